@@ -1,0 +1,278 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using App.Ui;
+
+namespace App.Color
+{
+	/// <summary>
+	/// Drawn HSB picker on a 112 by 112 design grid, with a hue ring track and a one-pixel-high
+	/// saturation track.
+	/// </summary>
+	internal class Control12 : UserControl
+	{
+		private ChecksumMode mode;
+
+		private HueTrack hueTrack;
+
+		private ValueTrack saturationTrack;
+
+		private Image backImage;
+
+		private float hue;
+
+		private float saturation;
+
+		private float brightness;
+
+		private SenderEventHandlerAlt colorChanged;
+
+		private EventHandler valueChanged;
+
+		public Control12()
+		{
+			bool initialized = false;
+			try
+			{
+				// User paint, all painting in WM_PAINT and double buffering together avoid flicker
+				// when the control redraws on every value change.
+				SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, value: true);
+				AutoScaleMode = AutoScaleMode.Font;
+				hue = 0f;
+				saturation = 0f;
+				brightness = 1f;
+				mode = ChecksumMode.Value1;
+				ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(Control12));
+				backImage = (Image)componentResourceManager.GetObject("HSBControlBack");
+				Size size = new Size(112, 112);
+				Size = size;
+				hueTrack = new HueTrack(GainLevel.Value3);
+				// Ring bounds and the saturation bar below are in design units; OnPaint scales
+				// them to the actual size.
+				Rectangle value = new Rectangle(7, 7, 93, 93);
+				hueTrack.method_21(value);
+				hueTrack.method_23(0f);
+				hueTrack.method_25(360f);
+				hueTrack.vmethod_1(hue);
+				saturationTrack = new ValueTrack(GainLevel.Value1);
+				Rectangle value2 = new Rectangle(17, 53, 74, 1);
+				saturationTrack.method_21(value2);
+				saturationTrack.method_23(0f);
+				saturationTrack.method_25(1f);
+				saturationTrack.vmethod_1(saturation);
+				// Thirteen matches the height of the saturation gradient rectangle drawn in
+				// OnPaint.
+				saturationTrack.method_33(13f);
+				initialized = true;
+			}
+			finally
+			{
+				if (!initialized)
+				{
+					Dispose(true);
+				}
+			}
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			Graphics graphics = e.Graphics;
+			System.Drawing.Color backColor = BackColor;
+			graphics.Clear(backColor);
+			// A square scale factor from the smaller side keeps the drawing round, e.g. a 224 by
+			// 168 control scales by 1.5.
+			float num = (float)((double)Math.Min(Width, Height) / 112.0);
+			graphics.ScaleTransform(num, num);
+			if (mode == ChecksumMode.Value1)
+			{
+				graphics.DrawImage(backImage, 0, 0, 112, 112);
+			}
+			// When disabled, a half-transparent layer of the back color is drawn and the tracks
+			// and preview are skipped.
+			if (!Enabled)
+			{
+				System.Drawing.Color backColor2 = BackColor;
+				System.Drawing.Color backColor3 = BackColor;
+				System.Drawing.Color backColor4 = BackColor;
+				SolidBrush solidBrush = new SolidBrush(System.Drawing.Color.FromArgb(128, (int)backColor4.R, (int)backColor3.G, (int)backColor2.B));
+				graphics.FillRectangle(solidBrush, 0, 0, 112, 112);
+				return;
+			}
+			Pen pen = new Pen(System.Drawing.Color.Black, 1f);
+			Pen pen2 = new Pen(System.Drawing.Color.Black, 2f);
+			if (mode == ChecksumMode.Value1)
+			{
+				graphics.SmoothingMode = SmoothingMode.None;
+				graphics.DrawImage(backImage, 0, 0, 112, 112);
+				Rectangle rectangle = new Rectangle(17, 47, 74, 13);
+				Rectangle rect = rectangle;
+				RectangleF rectangleF = rect;
+				System.Drawing.Color fullColor = HsbColor.smethod_1(hue, 1f, 1f);
+				System.Drawing.Color white = System.Drawing.Color.White;
+				// Gradient runs from white to the hue at full saturation and brightness, showing
+				// what the saturation slider sets.
+				LinearGradientBrush brush = new LinearGradientBrush(rectangleF, white, fullColor, 0f);
+				graphics.FillRectangle(brush, rectangleF);
+				brush.Dispose();
+				SolidBrush obj = new SolidBrush(HsbColor.smethod_1(hue, saturation, brightness));
+				graphics.FillRectangle(obj, 90, 2, 16, 10);
+				obj.Dispose();
+				hueTrack.vmethod_13(graphics);
+				// Clips to the gradient bar so the saturation thumb cannot draw outside it; this
+				// must stay after the hue ring is drawn.
+				graphics.SetClip(rectangleF);
+				saturationTrack.vmethod_13(graphics);
+			}
+			pen.Dispose();
+			pen2.Dispose();
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			hueTrack.vmethod_7();
+			saturationTrack.vmethod_7();
+			// Non-short-circuit OR so both tracks are queried even when the first reports true.
+			if (hueTrack.method_5() | saturationTrack.method_5())
+			{
+				RaiseValueChanged();
+			}
+			base.OnMouseUp(e);
+		}
+
+		protected override void OnGotFocus(EventArgs e)
+		{
+			// Focus gained by a left-button click is skipped here, leaving the click to position
+			// the tracks.
+			if (MouseButtons != MouseButtons.Left)
+			{
+				hueTrack.vmethod_9(this);
+				saturationTrack.vmethod_10();
+			}
+			if (hueTrack.method_2() | saturationTrack.method_2())
+			{
+				Refresh();
+			}
+			base.OnGotFocus(e);
+		}
+
+		protected override void OnLostFocus(EventArgs e)
+		{
+			hueTrack.vmethod_10();
+			saturationTrack.vmethod_10();
+			if (hueTrack.method_2() | saturationTrack.method_2())
+			{
+				Refresh();
+			}
+			base.OnLostFocus(e);
+		}
+
+		private void ApplyHue(float value, bool notify)
+		{
+			SetValues(value, saturation, brightness, notify);
+		}
+
+		private void ApplySaturation(float value, bool notify)
+		{
+			SetValues(hue, value, brightness, notify);
+		}
+
+		public void SetValues(float newHue, float newSaturation, float newBrightness, bool notify)
+		{
+			// Zeroes the value whenever FloatValidator.IsFinite returns true for it.
+			if (FloatValidator.IsFinite(newHue))
+			{
+				newHue = 0f;
+			}
+			if (FloatValidator.IsFinite(newSaturation))
+			{
+				newSaturation = 0f;
+			}
+			// Only an actual change updates the tracks, redraws and raises ColorChanged, so
+			// setting the same color twice raises nothing.
+			if ((double)newHue != (double)hue || (double)newSaturation != (double)saturation || (double)newBrightness != (double)brightness)
+			{
+				hue = newHue;
+				saturation = newSaturation;
+				brightness = newBrightness;
+				hueTrack.vmethod_1(newHue);
+				saturationTrack.vmethod_1(saturation);
+				Refresh();
+				RaiseColorChanged(notify);
+			}
+		}
+
+		public float GetHueValue()
+		{
+			return hue;
+		}
+
+		public void SetHueValue(float value)
+		{
+			ApplyHue(value, notify: false);
+		}
+
+		public float GetSaturationValue()
+		{
+			return saturation;
+		}
+
+		public void SetSaturationValue(float value)
+		{
+			ApplySaturation(value, notify: false);
+		}
+
+		public float GetBrightnessValue()
+		{
+			return brightness;
+		}
+
+		/// <summary>
+		/// Synchronized on the instance so concurrent subscriptions are not lost while combining
+		/// delegates.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		public void AddColorChanged(SenderEventHandlerAlt handler)
+		{
+			colorChanged = (SenderEventHandlerAlt)Delegate.Combine(colorChanged, handler);
+		}
+
+		protected void OnColorChanged(object sender, ColorChangedEventArgs e)
+		{
+			// Copied to a local so a concurrent change to the field cannot swap it between the
+			// null check and the call.
+			SenderEventHandlerAlt @delegate = colorChanged;
+			if (@delegate != null)
+			{
+				@delegate(sender, e);
+			}
+		}
+
+		protected void RaiseColorChanged(bool notify)
+		{
+			OnColorChanged(this, new ColorChangedEventArgs(notify));
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		public void AddValueChanged(EventHandler handler)
+		{
+			valueChanged = (EventHandler)Delegate.Combine(valueChanged, handler);
+		}
+
+		protected void OnValueChanged(object sender, EventArgs e)
+		{
+			EventHandler eventHandler = valueChanged;
+			if (eventHandler != null)
+			{
+				eventHandler(sender, e);
+			}
+		}
+
+		protected void RaiseValueChanged()
+		{
+			OnValueChanged(this, EventArgs.Empty);
+		}
+	}
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using OloLocalize;
+using App.Ui;
+
+namespace App.Color
+{
+	/// <summary>
+	/// Runs one export of the settings to an OpenEXR file on a worker thread behind a progress
+	/// dialog. Create one instance per file; the result of the last run is kept in status.
+	/// </summary>
+	internal class ExrExporter
+	{
+		protected DialogTask worker;
+
+		private string applicationName;
+
+		private string path;
+
+		private ExportSettings settings;
+
+		private CompassDirection status;
+
+		[SpecialName]
+		public static string GetFileExtension()
+		{
+			return ".exr";
+		}
+
+		[SpecialName]
+		public static string GetFileFilter()
+		{
+			return "OpenEXR (*.exr)|*.exr";
+		}
+
+		public ExrExporter(string applicationName, string path, ExportSettings settings)
+		{
+			if (applicationName == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pApplicationName is null.", 19, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
+			}
+			if (path == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 24, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
+			}
+			if (settings == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 29, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
+			}
+			this.applicationName = applicationName;
+			this.path = path;
+			this.settings = settings;
+			// West is the success state. Export treats any other value as a failed write.
+			status = CompassDirection.West;
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool Export()
+		{
+			DialogTask task;
+			// worker must be assigned before ExportWork runs, because the handler reads progress
+			// and cancellation from this field.
+			worker = (task = new DialogTask());
+			task.SetSupportsCancellation(false);
+			// The handler is combined with any handler the task already has, not put in its place.
+			task.SetDoWorkHandler((System.ComponentModel.DoWorkEventHandler)Delegate.Combine(worker.GetDoWorkHandler(), new System.ComponentModel.DoWorkEventHandler(ExportWork)));
+			System.ComponentModel.RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = worker.RunWithDialog(OloLocalize.Translations._("Saving OpenEXR file:"));
+			// Only an ExportCancelledError is handled quietly. Any other worker exception is
+			// wrapped and thrown again on the calling thread.
+			if (runWorkerCompletedEventArgs.Error != null)
+			{
+				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				{
+					new ExportCancelledDialog().ShowDialog();
+					return false;
+				}
+				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in OpenEXR thread.", runWorkerCompletedEventArgs.Error);
+			}
+			// This is reached only when the worker threw nothing. A writer that returns a failure
+			// code without throwing still gets the error message box below.
+			if (status == CompassDirection.West)
+			{
+				return true;
+			}
+			ApplicationBase.ShowIconMessage(SystemIcons.Exclamation, OloLocalize.Translations._("OpenEXR Export Error:"), OloLocalize.Translations._("Error while saving OpenEXR file."), OloLocalize.Translations._p("Dialog button", "OK"));
+			return false;
+		}
+
+		protected virtual unsafe void ExportWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+		{
+			worker.SetMessage(OloLocalize.Translations._("Saving..."));
+			worker.ReportProgressValue(0f);
+			using (AnsiString nativePath = new AnsiString(path))
+			{
+				ExrWriter writer = new ExrWriter();
+				writer.Write(nativePath.Pointer, settings, worker.ProgressCallback);
+				// Only Fourth counts as success. Third and any unexpected code become failure
+				// states, so new codes fall back to failure, never to success.
+				RankOrder result = (RankOrder)writer.GetResult();
+				if (result == RankOrder.Fourth)
+				{
+					status = CompassDirection.West;
+				}
+				else
+				{
+					if (result == RankOrder.Third)
+					{
+						status = CompassDirection.East;
+					}
+					else
+					{
+						status = CompassDirection.South;
+					}
+				}
+			}
+			// Cancellation was turned off in Export, so in practice this branch reports 100 when
+			// the worker finishes.
+			if (worker.IsCancellationPending())
+			{
+				e.Cancel = true;
+			}
+			else
+			{
+				worker.ReportProgressValue(100f);
+			}
+		}
+	}
+}

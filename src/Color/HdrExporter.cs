@@ -1,0 +1,133 @@
+using System;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using OloLocalize;
+using App.Ui;
+using App.ErrorHandling;
+
+namespace App.Color
+{
+	/// <summary>
+	/// Works the same way as ExrExporter but writes a Radiance file. The dialog and error texts are
+	/// separate so they can be translated.
+	/// </summary>
+	internal class HdrExporter
+	{
+		protected DialogTask worker;
+
+		private string applicationName;
+
+		private string path;
+
+		private ExportSettings settings;
+
+		private CompassDirection status;
+
+		[SpecialName]
+		public static string GetFileExtension()
+		{
+			return ".hdr";
+		}
+
+		[SpecialName]
+		public static string GetFileFilter()
+		{
+			return "Radiance (*.hdr)|*.hdr";
+		}
+
+		public HdrExporter(string applicationName, string path, ExportSettings settings)
+		{
+			if (applicationName == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pApplicationName is null.", 28, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
+			}
+			if (path == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 33, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
+			}
+			if (settings == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 38, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
+			}
+			this.applicationName = applicationName;
+			this.path = path;
+			this.settings = settings;
+			// West is the only value that makes Export return true. A failed write must set status
+			// to something else.
+			status = CompassDirection.West;
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool Export()
+		{
+			DialogTask task;
+			// Set before the dialog starts, because ExportWork reports through this field and not
+			// through sender.
+			worker = (task = new DialogTask());
+			task.SetSupportsCancellation(false);
+			task.SetDoWorkHandler((System.ComponentModel.DoWorkEventHandler)Delegate.Combine(worker.GetDoWorkHandler(), new System.ComponentModel.DoWorkEventHandler(ExportWork)));
+			System.ComponentModel.RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = worker.RunWithDialog(OloLocalize.Translations._("Saving Radiance file:"));
+			// Cancellation is turned off above, so an ExportCancelledError can only come from the
+			// writer or the callback. It is shown as a dialog instead of being thrown.
+			if (runWorkerCompletedEventArgs.Error != null)
+			{
+				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				{
+					new ExportCancelledDialog().ShowDialog();
+					return false;
+				}
+				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in Radiance thread.", runWorkerCompletedEventArgs.Error);
+			}
+			// A write can fail without any exception. That failure only shows up here, through
+			// status.
+			if (status == CompassDirection.West)
+			{
+				return true;
+			}
+			ApplicationBase.ShowIconMessage(SystemIcons.Exclamation, OloLocalize.Translations._("Radiance Export Error:"), OloLocalize.Translations._("Error while saving Radiance file."), OloLocalize.Translations._p("Dialog button", "OK"));
+			return false;
+		}
+
+		protected virtual unsafe void ExportWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+		{
+			worker.SetMessage(OloLocalize.Translations._("Saving..."));
+			worker.ReportProgressValue(0f);
+			// The writer takes a native ANSI path. The using block frees it after the writer and
+			// the result check have both finished.
+			using (AnsiString nativePath = new AnsiString(path))
+			{
+				RadianceWriter writer = new RadianceWriter();
+				writer.Write(nativePath.Pointer, settings, worker.ProgressCallback);
+				// Only Stage1 maps to success. Stage2 and any other code give the two failure
+				// states, so an unknown code counts as a failure.
+				StageLevel result = (StageLevel)writer.GetResult();
+				if (result == StageLevel.Stage1)
+				{
+					status = CompassDirection.West;
+				}
+				else
+				{
+					if (result == StageLevel.Stage2)
+					{
+						status = CompassDirection.East;
+					}
+					else
+					{
+						status = CompassDirection.South;
+					}
+				}
+			}
+			// The 100% report is sent only after the write is complete and no cancellation was
+			// requested.
+			if (worker.IsCancellationPending())
+			{
+				e.Cancel = true;
+			}
+			else
+			{
+				worker.ReportProgressValue(100f);
+			}
+		}
+	}
+}

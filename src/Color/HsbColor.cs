@@ -1,0 +1,149 @@
+using System;
+using OloLocalize;
+using App.Ui;
+
+namespace App.Color
+{
+	/// <summary>
+	/// Color stored as three child float properties, hue wrapped to [0, 360) and saturation and
+	/// brightness clamped to [0, 1] before they are stored.
+	/// </summary>
+	internal class HsbColor : AbstractProperty
+	{
+		private FloatProperty hueProperty;
+
+		private FloatProperty saturationProperty;
+
+		private FloatProperty brightnessProperty;
+
+		public HsbColor(string name, string displayName, float hue, float saturation, float brightness, HistoryManager history) : base(name, displayName, history)
+		{
+			// If any step below throws, the finally block disposes the partly built object.
+			bool initialized = false;
+			try
+			{
+				if (hue >= 0f)
+				{
+					double value = hue;
+					// Wraps a non-negative hue, e.g. 725 gives 725 - 2*360 = 5.
+					hue = (float)(value - (float)Math.Floor(value / 360.0) * 360.0);
+				}
+				else
+				{
+					// Wraps a negative hue, e.g. -30 gives 360 - 0 + (-30) = 330; an exact
+					// multiple such as -360 gives 360, not 0.
+					hue = (float)(360.0 - (float)Math.Floor(-hue / 360.0) * 360.0 + hue);
+				}
+				if (saturation > 1f)
+				{
+					saturation = 1f;
+				}
+				else if (saturation < 0f)
+				{
+					saturation = 0f;
+				}
+				if (brightness > 1f)
+				{
+					brightness = 1f;
+				}
+				else if (brightness < 0f)
+				{
+					brightness = 0f;
+				}
+				FloatProperty hueChild;
+				hueChild = (hueProperty = new FloatProperty("H", OloLocalize.Translations._("Hue"), hue, base.class35_0));
+				vmethod_2(hueChild);
+				FloatProperty saturationChild;
+				saturationChild = (saturationProperty = new FloatProperty("S", OloLocalize.Translations._("Saturation"), saturation, base.class35_0));
+				vmethod_2(saturationChild);
+				FloatProperty brightnessChild;
+				brightnessChild = (brightnessProperty = new FloatProperty("B", OloLocalize.Translations._("Brightness"), brightness, base.class35_0));
+				vmethod_2(brightnessChild);
+				initialized = true;
+			}
+			finally
+			{
+				if (!initialized)
+				{
+					Dispose(true);
+				}
+			}
+		}
+
+		public float GetHue()
+		{
+			return hueProperty.GetFloatValue();
+		}
+
+		public float GetSaturation()
+		{
+			return saturationProperty.GetFloatValue();
+		}
+
+		public float GetBrightness()
+		{
+			return brightnessProperty.GetFloatValue();
+		}
+
+		/// <summary>
+		/// Applies the same wrapping and clamping as the constructor, so stored values stay in
+		/// range.
+		/// </summary>
+		public void SetHsb(float hue, float saturation, float brightness)
+		{
+			if (hue >= 0f)
+			{
+				double value = hue;
+				hue = (float)(value - (float)Math.Floor(value / 360.0) * 360.0);
+			}
+			else
+			{
+				hue = (float)(360.0 - (float)Math.Floor(-hue / 360.0) * 360.0 + hue);
+			}
+			if (saturation > 1f)
+			{
+				saturation = 1f;
+			}
+			else if (saturation < 0f)
+			{
+				saturation = 0f;
+			}
+			if (brightness > 1f)
+			{
+				brightness = 1f;
+			}
+			else if (brightness < 0f)
+			{
+				brightness = 0f;
+			}
+			// The three sets are bracketed by method_7 and method_8(true); keep them inside that
+			// pair.
+			method_7();
+			hueProperty.SetFloatValue(hue);
+			saturationProperty.SetFloatValue(saturation);
+			brightnessProperty.SetFloatValue(brightness);
+			method_8(true);
+		}
+
+		public void SetHsbAndRefresh(float hue, float saturation, float brightness)
+		{
+			SetHsb(hue, saturation, brightness);
+			// The refresh step runs only when class35_0 is set.
+			if (class35_0 != null)
+			{
+				vmethod_12();
+			}
+		}
+
+		/// <summary>
+		/// Reads the stored values and passes them with the three output pointers to smethod_2.
+		/// </summary>
+		public unsafe void WriteRgb(float* red, float* green, float* blue)
+		{
+			float hue = hueProperty.GetFloatValue();
+			float saturation = saturationProperty.GetFloatValue();
+			float brightness = brightnessProperty.GetFloatValue();
+			smethod_2(hue, saturation, brightness, red, green, blue);
+		}
+	}
+}

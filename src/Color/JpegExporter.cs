@@ -1,0 +1,153 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Drawing.Imaging;
+using System.ComponentModel;
+using App.Ui;
+
+
+namespace App.Color
+{
+	internal partial class JpegExporter : ImageExporterBase
+	{
+		
+		private JpegExporterSettings settings;
+		
+		private ArtistInfo artistInfo;
+		
+		private MetaDataReader metaDataReader;
+		
+		protected DialogTask backgroundTask;
+		
+		protected string filePath;
+		
+		protected ImageExporterBase.RenderCallback renderCallback;
+		
+		protected string statusText;
+		
+		private CompassDirection exportStatus;
+		
+		public static string GetFileExtension()
+		{
+			return ".jpg";
+		}
+		
+		public static string GetFileFilter()
+		{
+			return "JPEG (*.jpg)|*.jpg";
+		}
+		
+		public void SetExportSettings(JpegExporterSettings value)
+		{
+			this.settings = value;
+		}
+		
+		public void SetArtistInfo(ArtistInfo value)
+		{
+			this.artistInfo = value;
+		}
+		
+		public void SetMetaDataReader(MetaDataReader value)
+		{
+			this.metaDataReader = value;
+		}
+		
+		/// <summary>
+		/// Both setters must have been called before this method, or it throws. Settings are
+		/// written back only when the dialog returns OK, so Cancel leaves them unchanged and
+		/// returns false.
+		/// </summary>
+		public virtual bool ExportWithDialog(string path, ImageExporterBase.RenderCallback callback, Bitmap bitmap)
+		{
+			if (path == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 18, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+			}
+			if (callback == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pRendererDelegate is null.", 23, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+			}
+			if (this.settings == null)
+			{
+				throw new AppException2(OloLocalize.Translations.InternalError, "Property fSettings cannot be null.", 28, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+			}
+			if (this.artistInfo == null)
+			{
+				throw new AppException2(OloLocalize.Translations.InternalError, "Property fArtistInfo cannot be null.", 33, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+			}
+			// The control is loaded from the current settings, so the dialog opens with the values
+			// last stored.
+			cJpegExportControl exportControl = new cJpegExportControl();
+			exportControl.LoadSettings(this.settings);
+			exportControl.LoadArtistInfo(this.artistInfo);
+			cOloDialog dialog = new cOloDialog();
+			dialog.SetButtons(NoiseLevel.Value2);
+			dialog.SetContentControl(exportControl);
+			dialog.SetIcon(FocusMode.Value5);
+			dialog.SetMessage(OloLocalize.Translations.@_("Jpeg export settings:"));
+			dialog.SetTitle(OloLocalize.Translations.@_("Jpeg export"));
+			dialog.SetResizable(true);
+			if (dialog.ShowDialog() == DialogResult.OK)
+			{
+				exportControl.StoreSettings(this.settings);
+				exportControl.StoreArtistInfo(this.artistInfo);
+				// Export repeats the same null checks, because it can also be called directly.
+				return this.Export(path, callback, bitmap);
+			}
+			return false;
+		}
+		
+		/// <summary>
+		/// Runs the save on a background task with a progress dialog. Returns false on cancellation
+		/// or a reported failure, and throws on any other worker exception.
+		/// </summary>
+		public bool Export(string path, ImageExporterBase.RenderCallback callback, Bitmap bitmap)
+		{
+			if (path == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 77, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+			}
+			if (callback == null)
+			{
+				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pRendererDelegate is null.", 82, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+			}
+			if (this.settings == null)
+			{
+				throw new AppException2(OloLocalize.Translations.InternalError, "Property fSettings cannot be null.", 87, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+			}
+			if (this.artistInfo == null)
+			{
+				throw new AppException2(OloLocalize.Translations.InternalError, "Property fArtistInfo cannot be null.", 92, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+			}
+			// The path and callback are kept in fields because the worker reads them, not the
+			// arguments.
+			this.filePath = path;
+			this.renderCallback = callback;
+			DialogTask task = new DialogTask();
+			this.backgroundTask = task;
+			task.SetSupportsCancellation(true);
+			// Combines the existing DoWork handler with the export handler so both run.
+			this.backgroundTask.SetDoWorkHandler(Delegate.Combine(this.backgroundTask.GetDoWorkHandler(), new DoWorkEventHandler(this.DoExportWork)) as DoWorkEventHandler);
+			RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = this.backgroundTask.RunWithDialog(OloLocalize.Translations.@_("Saving Jpeg file:"));
+			if (runWorkerCompletedEventArgs.Error != null)
+			{
+				// Cancellation is reported as an error of this type. The user sees a dialog, and
+				// the method returns false without throwing.
+				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				{
+					new Dialog2().ShowDialog();
+					return false;
+				}
+				// Other worker exceptions are rethrown on the caller's thread, wrapped with the
+				// original as the inner exception.
+				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in JpegExporter thread.", runWorkerCompletedEventArgs.Error);
+			}
+			else if (this.exportStatus != CompassDirection.North)
+			{
+				ApplicationBase.ShowIconMessage(SystemIcons.Exclamation, OloLocalize.Translations.@_("Jpeg Export Error:"), OloLocalize.Translations.@_("Error while saving Jpeg file."), OloLocalize.Translations._p("Dialog button", "OK"));
+				return false;
+			}
+			return true;
+		}
+	}
+}

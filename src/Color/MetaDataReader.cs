@@ -1,0 +1,42 @@
+using App.Ui;
+
+
+namespace App.Color
+{
+	internal class MetaDataReader
+	{
+			
+		private ImageFile metaDataSource;
+
+		public MetaDataReader()
+		{
+			this.metaDataSource = null;
+		}
+		
+		/// <summary>
+		/// Throws if no source has been set. A BatchSource is loaded before its metadata is read,
+		/// and any other source yields an empty MetaData.
+		/// </summary>
+		public MetaData ReadMetaData()
+		{
+			ImageFile source = this.metaDataSource;
+			if (source == null) {
+				throw new AppException2(OloLocalize.Translations.InternalError, "f_MetaDataSourceFile is null", 19, "XXXOLOgkWALdCfpcnHIeETwlNNDjtOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOVjIpbVBPooCNcJNLAOOOEWHXSFYFRAAUTCtnMzFWFqqyVUenJwmOjoxoepyBwVMPPFZxCcwRBZLcmbxsHLJVBTMzQOLOXXX");
+			}
+			BatchSource batchSource = source as BatchSource;
+			if (batchSource != null) {
+				// Load reports errors through this reference. It is not examined afterwards.
+				FileErrorInfo errorInfo = null;
+				batchSource.Load(true, WhiteBalance.Value1, ref errorInfo);
+				// The "as" cast returns null if the loaded metadata is not a MetaData.
+				return batchSource.GetMetaData() as MetaData;
+			}
+			return new MetaData();
+		}
+		
+		public void SetMetaDataSource(ImageFile source)
+		{
+			this.metaDataSource = source;
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace App.Color;
+internal partial class NativeCounter : IDisposable
+{
+    private bool ownsNativeInstance;
+    private unsafe void* nativeInstance;
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "Delete_BsbkZoFqNE")]
+    private static extern unsafe void Delete_BsbkZoFqNE(void** error, void* instance);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "BsbkZoFqNE_LNcPmJdBxF_2")]
+    private static extern unsafe int BsbkZoFqNE_LNcPmJdBxF_2(void** error);
+
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        if (disposing)
+        {
+            method_0();
+            return;
+        }
+        method_0();
+    }
+
+    public void Dispose()
+    {
+        Dispose(true);
+        GC.SuppressFinalize(this);
+    }
+
+    ~NativeCounter()
+    {
+        Dispose(false);
+    }
+}

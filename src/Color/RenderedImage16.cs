@@ -1,0 +1,69 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace App.Color;
+internal partial class RenderedImage16 : IDisposable
+{
+    private bool ownsNativeInstance;
+    private unsafe void* nativeInstance;
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "Delete_GfboKxAHUb")]
+    private static extern unsafe void Delete_GfboKxAHUb(void** error, void* instance);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "New_GfboKxAHUb_2")]
+    private static extern unsafe void* New_GfboKxAHUb_2(void** error, int value1, int value2, int value3);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "New_GfboKxAHUb_3")]
+    private static extern unsafe void* New_GfboKxAHUb_3(void** error, int value1, int value2, void* source);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "GfboKxAHUb_lswTLPGtuT_cBitmapLDR_4")]
+    private static extern unsafe void* GfboKxAHUb_lswTLPGtuT_cBitmapLDR_4(void** error, void* instance);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "GfboKxAHUb_dulhWUhFkO_6")]
+    private static extern unsafe void GfboKxAHUb_dulhWUhFkO_6(void** error, void* instance, void* other);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "GfboKxAHUb_qUwnzcloTy_7")]
+    private static extern unsafe int GfboKxAHUb_qUwnzcloTy_7(void** error, void* instance);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "GfboKxAHUb_qIXpcSvuzx_8")]
+    private static extern unsafe void* GfboKxAHUb_qIXpcSvuzx_8(void** error, void* instance);
+
+    [MethodImpl(MethodImplOptions.ForwardRef)]
+    [DllImport("OLOENGINEDLL.dll", EntryPoint = "GfboKxAHUb_ZILRBrVCuj_9")]
+    private static extern unsafe void GfboKxAHUb_ZILRBrVCuj_9(void** error, void* instance);
+
+    [SpecialName]
+    public unsafe void* GetPointer()
+    {
+        return nativeInstance;
+    }
+
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        if (disposing)
+        {
+            method_0();
+            return;
+        }
+        method_0();
+    }
+
+    public void Dispose()
+    {
+        Dispose(true);
+        GC.SuppressFinalize(this);
+    }
+
+    ~RenderedImage16()
+    {
+        Dispose(false);
+    }
+}

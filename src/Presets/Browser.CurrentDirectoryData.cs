@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using App.Ui;
+
+namespace App.Presets
+{
+    /// <summary>
+    /// Owns the folder list, the interval and their change signals, plus the saved recent-folder
+    /// list.
+    /// </summary>
+    internal class RecentFoldersManager : IDisposable
+    {
+        private int interval;
+        public ChangeNotifier IntervalSignal;
+        public ChangeNotifier PickerSignal;
+        public ChangeNotifier FoldersSignal;
+        public ImageSelection Picker;
+        private RecentFilesPresenter browser;
+        private List<string> folders;
+        private MainApplication application;
+        private List<string> recentFolders;
+
+        public RecentFoldersManager(Control owner, MainApplication application)
+        {
+            this.application = application;
+            interval = 100;
+            browser = new RecentFilesPresenter(owner, application.GetFileProviders());
+            folders = new List<string>();
+            IntervalSignal = new ChangeNotifier();
+            PickerSignal = new ChangeNotifier();
+            FoldersSignal = new ChangeNotifier();
+            Picker = new ImageSelection(PickerSignal);
+            recentFolders = null;
+        }
+
+        public void NavigateTo(string path)
+        {
+            if (browser.LastError() != path)
+            {
+                application.ClearHistory();
+                folders.Clear();
+                FoldersSignal.Raise();
+                browser.method_2(path);
+                AddRecentFolder(path);
+            }
+        }
+
+        public void ReplaceFolders(List<string> newFolders)
+        {
+            folders.Clear();
+            // Copies the entries, so later changes to newFolders do not alter this list.
+            foreach (string folder in newFolders)
+                folders.Add(folder);
+            FoldersSignal.Raise();
+        }
+
+        private void LoadRecentFolders()
+        {
+            if (recentFolders != null)
+            {
+                if (recentFolders is IDisposable)
+                    ((IDisposable)recentFolders).Dispose();
+                recentFolders = null;
+            }
+            recentFolders = new List<string>();
+            // A read failure leaves whatever was loaded so far, and the list is never null
+            // afterwards.
+            try
+            {
+                string path = Path.Combine(ApplicationBase.GetDataDirectory(), "BrowseRecentFolder.cfg");
+                if (File.Exists(path))
+                {
+                    using (StreamReader streamReader = new StreamReader(path))
+                    {
+                        string str;
+                        while ((str = streamReader.ReadLine()) != null)
+                        {
+                            if (recentFolders == null)
+                                LoadRecentFolders();
+                            // Stops once nine entries are loaded, so file lines past the ninth are
+                            // ignored. Blank lines are kept as entries.
+                            if (recentFolders.Count > 8)
+                                break;
+                            if (recentFolders == null)
+                                LoadRecentFolders();
+                            recentFolders.Add(str);
+                        }
+                        // An existing file always wins, even an empty one; the sample folder is
+                        // offered only when no file exists.
+                        return;
+                    }
+                }
+                string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                if (string.IsNullOrEmpty(folderPath))
+                    return;
+                if (recentFolders == null)
+                    LoadRecentFolders();
+                recentFolders.Add(string.Format("{0}\\{1}\\Sample Files\\", folderPath, application.GetDisplayName()));
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void SaveRecentFolders()
+        {
+            try
+            {
+                using (StreamWriter streamWriter = new StreamWriter(Path.Combine(ApplicationBase.GetDataDirectory(), "BrowseRecentFolder.cfg")))
+                {
+                    foreach (string value in GetRecentFolders())
+                        streamWriter.WriteLine(value);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void AddRecentFolder(string path)
+        {
+            if (recentFolders == null)
+                LoadRecentFolders();
+            int index;
+            // A path already in the list moves to the front without growing the list.
+            if ((index = recentFolders.IndexOf(path)) != -1)
+            {
+                recentFolders.RemoveAt(index);
+                recentFolders.Insert(0, path);
+            }
+            else
+            {
+                recentFolders.Insert(0, path);
+                // Example: eight entries plus the new path make nine, and the entry at index 8,
+                // the oldest, is dropped, leaving eight.
+                if (recentFolders.Count >= 9)
+                    recentFolders.RemoveAt(8);
+            }
+            // Every add rewrites the whole file; a failed write still leaves the in-memory change.
+            SaveRecentFolders();
+        }
+
+        public RecentFilesPresenter GetBrowser()
+        {
+            return browser;
+        }
+
+        public List<string> GetFolders()
+        {
+            return folders;
+        }
+
+        public List<string> GetRecentFolders()
+        {
+            if (recentFolders == null)
+                LoadRecentFolders();
+            // Returns the live list; changes by callers are written on the next save.
+            return recentFolders;
+        }
+
+        public int GetInterval()
+        {
+            return interval;
+        }
+
+        public void SetInterval(int value)
+        {
+            interval = value;
+            IntervalSignal.Raise();
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing)
+                return;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

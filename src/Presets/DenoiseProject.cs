@@ -1,0 +1,120 @@
+using System.Runtime.InteropServices;
+using App.Ui;
+
+namespace App.Presets
+{
+	/// <summary>
+	/// Denoise variant of the HDR project. It differs only in file suffix, document kind and the
+	/// creation paths.
+	/// </summary>
+	internal class DenoiseProject : HdrProject
+	{
+		protected DenoiseProject([MarshalAs(UnmanagedType.U1)] bool pHistorySupport, [MarshalAs(UnmanagedType.U1)] bool pUndoSupport, int pMaxUndoLevel)
+		: base(pHistorySupport, pUndoSupport, pMaxUndoLevel)
+		{
+		}
+
+		public override string GetFileSuffix()
+		{
+			return "-ANS";
+		}
+
+		public static string GetDenoiseProjectName()
+		{
+			return "ANSProject";
+		}
+
+		/// <summary>
+		/// The document kind is passed when loading, so a denoise file is read as an ANS project,
+		/// not an HDR one.
+		/// </summary>
+		protected override string GetDocumentKind()
+		{
+			return GetDenoiseProjectName();
+		}
+
+		/// <summary>
+		/// Auto-align comes from the caller instead of the selection's read-only state. De-ghost
+		/// stays at 0. This path logs only the DeNoise entry. The base path rules and the
+		/// null-on-failure result match the HDR version.
+		/// </summary>
+		public static DenoiseProject CreateDenoiseFromLightroom([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ImageSelection selection, [MarshalAs(UnmanagedType.U1)] bool autoAlign)
+		{
+			bool dirty = true;
+			MainApplication.LogEntry("Project", "DeNoise");
+			DenoiseProject project = new DenoiseProject(historySupport, undoSupport, maxUndoLevel);
+			project.HdrParams.AddSorted(selection);
+			if (project.DirtyFlag != dirty)
+			{
+				project.DirtyFlag = true;
+				project.RaiseDirtyChanged();
+			}
+			string cameraName = selection.GetImage(0).CameraName;
+			if (!string.IsNullOrEmpty(cameraName))
+			{
+				MainApplication.SetCameraName(cameraName);
+			}
+			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
+			int value = autoAlign ? 1 : 0;
+			project.AutoAlign.SetIntValue(value);
+			string basePath;
+			if (selection.IsDirty && !string.IsNullOrEmpty(selection.Title))
+			{
+				string folder = selection.Title.Trim();
+				if (folder.EndsWith("\\"))
+				{
+					basePath = folder + "FromLightroom";
+				}
+				else
+				{
+					basePath = folder + "\\FromLightroom";
+				}
+			}
+			else
+			{
+				StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
+				basePath = firstItem.ImageProperty.GetFilePath();
+			}
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			if ((int)status != 0 && status != ExposureMode.Value7)
+			{
+				((System.IDisposable)project)?.Dispose();
+				return null;
+			}
+			project.UpdateDerivedFlag();
+			if (selection.IsDirty)
+			{
+				project.IsExport = true;
+				project.NeedsTempCleanup = true;
+			}
+			return project;
+		}
+
+		/// <summary>
+		/// Loads under SuppressRefresh, so loading does not dirty the document. Returns null when
+		/// the load status is neither 0 nor Value7. The version 1 adjustment is then applied the
+		/// same way as for HDR.
+		/// </summary>
+		public static DenoiseProject CreateDenoiseFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
+		{
+			MainApplication.LogEntry("Project", "DeNoise");
+			DenoiseProject project = new DenoiseProject(historySupport, undoSupport, maxUndoLevel);
+			project.LoadFile(file.GetFilePath());
+			int version = 0;
+			project.SuppressRefresh = true;
+			FileErrorInfo error = null;
+			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			project.SuppressRefresh = false;
+			ExposureMode status = error.Status;
+			if ((int)status != 0 && status != ExposureMode.Value7)
+			{
+				((System.IDisposable)project)?.Dispose();
+				return null;
+			}
+			project.IsNew = false;
+			project.UpdateDerivedFlag();
+			project.ApplyAutoAdjust(version);
+			return project;
+		}
+	}
+}

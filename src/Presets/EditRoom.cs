@@ -1,0 +1,1403 @@
+using OloLocalize;
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using App.Ui;
+using App.Color;
+using ns3;
+using ns5;
+
+namespace App.Presets
+{
+	internal partial class EditRoom : RoomControl
+	{
+		private MainApplication application;
+		private ActionQueue actionQueue;
+		private cImageToolBarControl imageToolBar;
+		public PreviewPanel photoView;
+		private PreviewPanel2 histogramPreview;
+		private cProjectPresetPanel presetPanel;
+		private bool isApplyingPreset;
+		private cTMToolsControl tmTools;
+		private cRLToolsControl rlTools;
+		private cANSToolsControl ansTools;
+		private bool isPickingWhiteBalance;
+		private ImageDocument currentModule;
+		private bool isModuleBound;
+		private Point lastMousePosition;
+		private TableLayoutPanel Main_table;
+		private TableLayoutPanel Photo_table;
+		private Timer refreshTimer;
+		private TableLayoutPanel Tools_TableLayoutPanel;
+		private Panel Left_panel;
+		public cHistoryPanel fHistoryPanel;
+		private IContainer components;
+		private Panel Tool_Scroll_panel;
+		private Panel Tool_Panel;
+		private SplitContainer HistoryPreset_SplitContainer;
+		private Panel Preset_Panel;
+		private Control2 cToolPanel1;
+		private Label BInfoLabel;
+		private Label GInfoLabel;
+		private Label RInfoLabel;
+		private Panel HistogramPanel;
+		private int savedSplitterDistance;
+
+		/// <summary>
+		/// The flag is set only as the last step; if any earlier step throws, the finally block
+		/// disposes the partly built control before the exception propagates.
+		/// </summary>
+		public EditRoom(MainApplication app)
+		{
+			bool flag = false;
+			try
+			{
+                InitializeComponent();
+                LocalizeLabels();
+                BackColor = ThemeColors.color_29;
+
+                actionQueue = null;
+                application = app;
+                currentModule = null;
+                isModuleBound = false;
+                // Registers the exit handler so a dirty project gets a chance to be confirmed and
+                // closed before the application quits.
+                application.Options().method_1(new VoidCallback(OnApplicationExit));
+
+
+                {
+                    cImageToolBarControl c = new cImageToolBarControl();
+                    imageToolBar = c;
+                    c.Dock = DockStyle.Fill;
+                    imageToolBar.AddZoomCheckedChanged(new EventHandler(OnZoomCheckedChanged));
+                    imageToolBar.AddRotate270Clicked(new EventHandler(OnRotate270Clicked));
+                    imageToolBar.AddRotate90Clicked(new EventHandler(OnRotate90Clicked));
+                    imageToolBar.AddFlipXClicked(new EventHandler(OnFlipXClicked));
+                    imageToolBar.AddFlipYClicked(new EventHandler(OnFlipYClicked));
+                    imageToolBar.Bench_button.Click += new EventHandler(OnBenchClicked);
+                    imageToolBar.Crash_button.Click += new EventHandler(OnCrashClicked);
+                    imageToolBar.MemTracker_Button.Click += new EventHandler(OnMemTrackerClicked);
+                    imageToolBar.GCCollect_Button.Click += new EventHandler(OnGcCollectClicked);
+                    imageToolBar.AddWhiteBalancePickerCheckedChanged(new EventHandler(OnWhiteBalancePickerChanged));
+                    imageToolBar.BackColor = ThemeColors.MenuBackColor;
+                }
+
+                // The toolbar lives in a container owned by the main window, so it is cleared
+                // first to keep only this room's toolbar there.
+                application.mainWindow.EditRoomToolsContainerPanel.Controls.Clear();
+                application.mainWindow.EditRoomToolsContainerPanel.Controls.Add(imageToolBar);
+                {
+                    PreviewPanel c = new PreviewPanel(application.mainWindow);
+                    photoView = c;
+                    c.Dock = DockStyle.Fill;
+                    Point point = new Point(0, 38);
+                    photoView.Location = point;
+                    Padding padding = new Padding(0);
+                    photoView.Margin = padding;
+                    photoView.MouseMove += new MouseEventHandler(photoView_MouseMove);
+                    photoView.MouseClick += new MouseEventHandler(photoView_MouseClick);
+                    photoView.ViewMoved += new EventHandler(OnViewMoved);
+                    photoView.ViewReset += new EventHandler(OnViewReset);
+                    Photo_table.Controls.Add(photoView, 0, 1);
+                    isApplyingPreset = false;
+                    photoView.AllowDrop = true;
+                    photoView.DragDrop += new DragEventHandler(photoView_DragDrop);
+                    photoView.DragEnter += new DragEventHandler(photoView_DragEnter);
+                }
+
+                {
+                    histogramPreview = new PreviewPanel2();
+                    // The histogram is 256 wide, one column per level, scaled through LayoutHelper
+                    // for the current display.
+                    Size newSize = new Size(256, 100);
+                    Size size = LayoutHelper.smethod_1(this, newSize);
+                    histogramPreview.Size = size;
+                    Padding padding = new Padding(0);
+                    histogramPreview.Margin = padding;
+                    histogramPreview.Dock = DockStyle.Fill;
+                    HistogramPanel.Controls.Add(histogramPreview);
+                    histogramPreview.PerformLayout();
+                }
+                fHistoryPanel.ReplayFinished += new EventHandler(OnReplayFinished);
+                tmTools = new cTMToolsControl();
+                rlTools = new cRLToolsControl();
+                ansTools = new cANSToolsControl();
+
+
+                cProjectPresetPanel a = new cProjectPresetPanel();
+                presetPanel = a;
+                Preset_Panel.Controls.Add(a);
+                presetPanel.Dock = DockStyle.Fill;
+                presetPanel.cProjectPresetControl_0.SetPresets(application.GetPluginHost());
+                presetPanel.cProjectPresetControl_0.SetCanEdit(true);
+                presetPanel.Enabled = false;
+
+
+                // The preset half stays collapsed until an HDR project is bound; only BindHdr
+                // expands it.
+                HistoryPreset_SplitContainer.Panel1Collapsed = true;
+                Tools_TableLayoutPanel.BackColor = ThemeColors.color_7;
+                HistoryPreset_SplitContainer.Panel1MinSize = presetPanel.fToolPanel.method_13();
+                HistoryPreset_SplitContainer.Panel2MinSize = fHistoryPanel.fToolPanel.method_13();
+                // -1 means no splitter distance is saved; UpdateSplitter restores a saved value
+                // only when it is not -1.
+                savedSplitterDistance = -1;
+                presetPanel.fToolPanel.method_10(new EventHandler(OnToolPanelToggled));
+                fHistoryPanel.fToolPanel.method_10(new EventHandler(OnToolPanelToggled));
+
+
+
+				// Editing controls stay disabled until a bound project reports processing finished
+				// without error.
+				DisableControls();
+				isPickingWhiteBalance = false;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+        void DisposeComponents()
+        {
+            IContainer container = this.components;
+            if (container != null)
+            {
+                container.Dispose();
+            }
+        }
+
+		private void InitializeComponent()
+		{
+            components = new Container();
+
+			this.Main_table = new TableLayoutPanel();
+			this.Photo_table = new TableLayoutPanel();
+			this.HistoryPreset_SplitContainer = new System.Windows.Forms.SplitContainer();
+			this.Preset_Panel = new System.Windows.Forms.Panel();
+			this.Left_panel = new System.Windows.Forms.Panel();
+			this.fHistoryPanel = new ns5.cHistoryPanel();
+			this.Tools_TableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
+			this.Tool_Scroll_panel = new System.Windows.Forms.Panel();
+			this.Tool_Panel = new System.Windows.Forms.Panel();
+			this.cToolPanel1 = new App.Ui.Control2();
+			this.HistogramPanel = new System.Windows.Forms.Panel();
+			this.BInfoLabel = new System.Windows.Forms.Label();
+			this.GInfoLabel = new System.Windows.Forms.Label();
+            this.RInfoLabel = new System.Windows.Forms.Label();
+
+            this.refreshTimer = new System.Windows.Forms.Timer(this.components);
+
+			this.Main_table.SuspendLayout();
+			this.HistoryPreset_SplitContainer.Panel1.SuspendLayout();
+			this.HistoryPreset_SplitContainer.Panel2.SuspendLayout();
+			this.HistoryPreset_SplitContainer.SuspendLayout();
+            this.Left_panel.SuspendLayout();
+			this.Tools_TableLayoutPanel.SuspendLayout();
+            this.Tool_Scroll_panel.SuspendLayout();
+			this.cToolPanel1.method_3().SuspendLayout();
+            this.cToolPanel1.SuspendLayout();
+			this.SuspendLayout();
+
+
+			// 
+			// Main_table
+			// 
+			this.Main_table.ColumnCount = 3;
+            this.Main_table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 206f));
+            this.Main_table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
+            this.Main_table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 308f));
+
+			this.Main_table.Controls.Add(this.Photo_table, 1, 0);
+            this.Main_table.Controls.Add(this.HistoryPreset_SplitContainer, 0, 0);
+            this.Main_table.Controls.Add(this.Tools_TableLayoutPanel, 2, 0);
+            this.Main_table.Dock = DockStyle.Fill;
+			this.Main_table.Location = new Point(0, 0);
+            this.Main_table.Margin = new Padding(0);
+			this.Main_table.Name = "Main_table";
+            this.Main_table.RowCount = 1;
+            this.Main_table.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
+            this.Main_table.Size = new Size(793, 514);
+			this.Main_table.TabIndex = 2;
+			// 
+			// Photo_table
+			// 
+			this.Photo_table.BackColor = System.Drawing.Color.DimGray;
+			this.Photo_table.ColumnCount = 1;
+			this.Photo_table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
+			this.Photo_table.Dock = DockStyle.Fill;
+            this.Photo_table.Location = new Point(206, 0);
+            this.Photo_table.Margin = new Padding(0);
+            this.Photo_table.Name = "Photo_table";
+			this.Photo_table.RowCount = 2;
+			this.Photo_table.RowStyles.Add(new RowStyle(SizeType.Absolute, 0f));
+			this.Photo_table.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
+            this.Photo_table.Size = new Size(279, 514);
+			this.Photo_table.TabIndex = 0;
+			// 
+			// HistoryPreset_SplitContainer
+			// 
+            this.HistoryPreset_SplitContainer.BackColor = System.Drawing.Color.FromArgb(26, 165, 245);
+            this.HistoryPreset_SplitContainer.Dock = DockStyle.Fill;
+            this.HistoryPreset_SplitContainer.Location = new Point(0, 0);
+            this.HistoryPreset_SplitContainer.Margin = new Padding(0);
+            this.HistoryPreset_SplitContainer.Name = "HistoryPreset_SplitContainer";
+            this.HistoryPreset_SplitContainer.Orientation = Orientation.Horizontal;
+            // 
+            // HistoryPreset_SplitContainer.Panel1
+            // 
+            this.HistoryPreset_SplitContainer.Panel1.Controls.Add(this.Preset_Panel);
+            this.HistoryPreset_SplitContainer.Panel1MinSize = 150;
+            // 
+            // HistoryPreset_SplitContainer.Panel2
+            // 
+            this.HistoryPreset_SplitContainer.Panel2.Controls.Add(this.Left_panel);
+            this.HistoryPreset_SplitContainer.Panel2MinSize = 150;
+            this.HistoryPreset_SplitContainer.Size = new Size(206, 514);
+            this.HistoryPreset_SplitContainer.SplitterDistance = 335;
+            this.HistoryPreset_SplitContainer.SplitterWidth = 3;
+            this.HistoryPreset_SplitContainer.TabIndex = 2;
+            this.HistoryPreset_SplitContainer.DoubleClick += new EventHandler(HistoryPreset_SplitContainer_DoubleClick);
+            // 
+            // Preset_Panel
+            // 
+            this.Preset_Panel.BackColor = System.Drawing.Color.FromArgb(53, 53, 53);
+            this.Preset_Panel.Dock = DockStyle.Fill;
+            this.Preset_Panel.Location = new Point(0, 0);
+            this.Preset_Panel.Margin = new Padding(0);
+            this.Preset_Panel.Name = "Preset_Panel";
+            this.Preset_Panel.Size = new Size(206, 335);
+            this.Preset_Panel.TabIndex = 0;
+            // 
+            // Left_panel
+            // 
+            this.Left_panel.AutoScroll = true;
+            this.Left_panel.BackColor = System.Drawing.Color.FromArgb(53, 53, 53);
+            this.Left_panel.Controls.Add(this.fHistoryPanel);
+            this.Left_panel.Dock = DockStyle.Fill;
+            this.Left_panel.Location = new Point(0, 0);
+            this.Left_panel.Margin = new Padding(0);
+            this.Left_panel.Name = "Left_panel";
+            this.Left_panel.Size = new Size(206, 176);
+            this.Left_panel.TabIndex = 2;
+            // 
+            // fHistoryPanel
+            // 
+            this.fHistoryPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            this.fHistoryPanel.BackColor = System.Drawing.Color.FromArgb(53, 53, 53);
+            this.fHistoryPanel.Dock = DockStyle.Fill;
+            this.fHistoryPanel.Location = new Point(0, 0);
+            this.fHistoryPanel.Margin = new Padding(0);
+            this.fHistoryPanel.Name = "fHistoryPanel";
+            this.fHistoryPanel.Size = new Size(206, 176);
+            this.fHistoryPanel.TabIndex = 0;
+            // 
+            // Tools_TableLayoutPanel
+            // 
+            this.Tools_TableLayoutPanel.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
+            					| AnchorStyles.Left)
+            					| AnchorStyles.Right)));
+            this.Tools_TableLayoutPanel.BackColor = System.Drawing.Color.FromArgb(53, 53, 53);
+            this.Tools_TableLayoutPanel.ColumnCount = 1;
+            this.Tools_TableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
+            this.Tools_TableLayoutPanel.Controls.Add(this.Tool_Scroll_panel, 0, 1);
+            this.Tools_TableLayoutPanel.Controls.Add(this.cToolPanel1, 0, 0);
+            this.Tools_TableLayoutPanel.ForeColor = SystemColors.ControlText;
+            this.Tools_TableLayoutPanel.Location = new Point(485, 0);
+            this.Tools_TableLayoutPanel.Margin = new Padding(0);
+            this.Tools_TableLayoutPanel.Name = "Tools_TableLayoutPanel";
+            this.Tools_TableLayoutPanel.RowCount = 2;
+            this.Tools_TableLayoutPanel.RowStyles.Add(new RowStyle());
+            this.Tools_TableLayoutPanel.RowStyles.Add(new RowStyle());
+            this.Tools_TableLayoutPanel.Size = new Size(308, 514);
+            this.Tools_TableLayoutPanel.TabIndex = 1;
+            // 
+            // Tool_Scroll_panel
+            // 
+            this.Tool_Scroll_panel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.Tool_Scroll_panel.AutoScroll = true;
+            this.Tool_Scroll_panel.Controls.Add(this.Tool_Panel);
+            this.Tool_Scroll_panel.Location = new Point(0, 169);
+            this.Tool_Scroll_panel.Margin = new Padding(0);
+            this.Tool_Scroll_panel.Name = "Tool_Scroll_panel";
+            this.Tool_Scroll_panel.Size = new Size(308, 345);
+            this.Tool_Scroll_panel.TabIndex = 3;
+            // 
+            // Tool_Panel
+            // 
+            this.Tool_Panel.AutoSize = true;
+            this.Tool_Panel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            this.Tool_Panel.Location = new Point(0, 0);
+            this.Tool_Panel.Margin = new Padding(0);
+            this.Tool_Panel.MinimumSize = new Size(289, 180);
+            this.Tool_Panel.Name = "Tool_Panel";
+            this.Tool_Panel.Size = new Size(289, 180);
+            this.Tool_Panel.TabIndex = 0;
+            // 
+            // cToolPanel1
+            // 
+            this.cToolPanel1.method_5(false);
+            this.cToolPanel1.method_3().method_3(16);
+            this.cToolPanel1.method_3().Controls.Add(this.HistogramPanel);
+            this.cToolPanel1.method_3().Controls.Add(this.BInfoLabel);
+            this.cToolPanel1.method_3().Controls.Add(this.GInfoLabel);
+            this.cToolPanel1.method_3().Controls.Add(this.RInfoLabel);
+            this.cToolPanel1.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.cToolPanel1.method_3().method_0(16);
+            this.cToolPanel1.method_3().Margin = new Padding(0);
+            this.cToolPanel1.method_3().Name = "fPanel1";
+            this.cToolPanel1.method_3().method_1(16);
+            this.cToolPanel1.method_3().TabIndex = 1;
+            this.cToolPanel1.method_3().method_2(16);
+            this.cToolPanel1.method_6("Info");
+            this.cToolPanel1.method_7(false);
+            this.cToolPanel1.method_8(null);
+            this.cToolPanel1.method_9(null);
+            this.cToolPanel1.Location = new Point(0, 0);
+            this.cToolPanel1.Margin = new Padding(0);
+            this.cToolPanel1.Name = "cToolPanel1";
+            this.cToolPanel1.vmethod_2(new Size(306, 169));
+            this.cToolPanel1.TabIndex = 4;
+            this.cToolPanel1.Text = "cToolPanel21";
+            // 
+            // HistogramPanel
+            // 
+            this.HistogramPanel.BorderStyle = BorderStyle.FixedSingle;
+            this.HistogramPanel.Location = new Point(25, 7);
+            this.HistogramPanel.Name = "HistogramPanel";
+            this.HistogramPanel.Size = new Size(258, 102);
+            this.HistogramPanel.TabIndex = 9;
+            // 
+            // BInfoLabel
+            // 
+            this.BInfoLabel.Location = new Point(183, 114);
+            this.BInfoLabel.Name = "BInfoLabel";
+            this.BInfoLabel.Size = new Size(52, 13);
+            this.BInfoLabel.TabIndex = 8;
+            this.BInfoLabel.Text = "B: ";
+            // 
+            // GInfoLabel
+            // 
+            this.GInfoLabel.Location = new Point(126, 114);
+            this.GInfoLabel.Name = "GInfoLabel";
+            this.GInfoLabel.Size = new Size(52, 13);
+            this.GInfoLabel.TabIndex = 7;
+            this.GInfoLabel.Text = "G: ";
+            // 
+            // RInfoLabel
+            // 
+            this.RInfoLabel.Location = new Point(69, 114);
+            this.RInfoLabel.Name = "RInfoLabel";
+            this.RInfoLabel.Size = new Size(52, 13);
+            this.RInfoLabel.TabIndex = 6;
+            this.RInfoLabel.Text = "R: ";
+            // 
+            // EditRoom
+            // 
+            this.AllowDrop = true;
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.Controls.Add(this.Main_table);
+            this.Margin = new Padding(0);
+            this.Name = "EditRoom";
+            this.Size = new Size(793, 514);
+            this.Layout += new LayoutEventHandler(this.EditRoom_Layout);
+            this.ParentChanged += new EventHandler(this.EditRoom_ParentChanged);
+            this.Main_table.ResumeLayout(false);
+            this.HistoryPreset_SplitContainer.Panel1.ResumeLayout(false);
+            this.HistoryPreset_SplitContainer.Panel2.ResumeLayout(false);
+            this.HistoryPreset_SplitContainer.ResumeLayout(false);
+            this.Left_panel.ResumeLayout(false);
+            this.Tools_TableLayoutPanel.ResumeLayout(false);
+            this.Tool_Scroll_panel.ResumeLayout(false);
+            this.Tool_Scroll_panel.PerformLayout();
+            this.cToolPanel1.method_3().ResumeLayout(false);
+            this.cToolPanel1.ResumeLayout(false);
+            this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// On exit a dirty project switches the active room first so the user sees what the close
+		/// prompt is about. If the user refuses to close, the main form is shown again and the
+		/// project stays bound.
+		/// </summary>
+		private void OnApplicationExit()
+		{
+			try
+			{
+                if (currentModule != null)
+                {
+					if (currentModule.IsDirty)
+					{
+						application.ActiveRoom = ScanMode.Value2;
+					}
+					if (!currentModule.ConfirmClose())
+					{
+						application.ShowMainForm();
+					}
+					else
+					{
+						if (isModuleBound)
+						{
+							UnbindModule();
+						}
+						ImageDocument module = currentModule;
+						if (module != null)
+						{
+							((IDisposable)module).Dispose();
+						}
+						currentModule = null;
+					}
+				}
+			}
+            catch (Exception ex)
+            {
+                throw new AppException(Translations.InternalError, "Error during application exit.", ex, 557, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOFwTPECgslulcfHZkyvavjUMMLhsmAkTdEttYfxFrLMGoqzYfWoAqQqaGSsOLOXXX");
+            }
+		}
+
+
+		private void DisableControls()
+		{
+			HistoryPreset_SplitContainer.Enabled = false;
+            imageToolBar.Enabled = false;
+			Tools_TableLayoutPanel.Enabled = false;
+		}
+
+		private void EnableControls()
+		{
+			HistoryPreset_SplitContainer.Enabled = true;
+            imageToolBar.Enabled = true;
+			Tools_TableLayoutPanel.Enabled = true;
+		}
+
+		/// <summary>
+		/// Each Bind method requires that nothing is bound; BindModule unbinds and disposes the
+		/// previous project before calling one. Every subscription made here must be undone in the
+		/// matching Unbind method, or the project keeps calling into this control after it is
+		/// released.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+        private bool BindDenoise(DenoiseProject denoiseProject)
+		{
+			if (isModuleBound)
+			{
+				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 786, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOSzVRCFchHJMSJZCXEXzFGNujmICDUvrTuoBxNDpUoGtIzDvvHScykkmUtgNvOHULCTtQbshRtnFOLOXXX");
+			}
+			currentModule = denoiseProject;
+			denoiseProject.Engine.method_16(0).method_2(new EventHandler(OnModuleProcessed));
+			denoiseProject.Engine.vmethod_32(0, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.vmethod_32(1, new VoidCallback(OnRenderUpdated));
+			ShowToolControl(ansTools);
+			denoiseProject.RenderGate = photoView;
+			photoView.SetImageSource(denoiseProject.Engine);
+			histogramPreview.SetRenderer(denoiseProject.Engine);
+			fHistoryPanel.SetTimeline(denoiseProject.GetHistory());
+			ansTools.method_1(denoiseProject);
+			denoiseProject.UndoStack.method_0(new EventHandler(OnHistoryChanged));
+			denoiseProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
+			denoiseProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
+
+			application.mainWindow.method_7();
+			application.mainWindow.method_8();
+			isModuleBound = true;
+			return true;
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+        private bool BindHdr(HdrProject hdrProject)
+		{
+			if (isModuleBound)
+			{
+				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 713, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOCcgTNWKgQmnBdhkBkVFrVuIzaFJrygEuRsCpDpbjcMQvFxebBNicaoWHSnXQvwTLwNxweQgGaeaOLOXXX");
+			}
+			currentModule = hdrProject;
+			hdrProject.Engine.method_16(0).method_2(new EventHandler(OnModuleProcessed));
+			hdrProject.Engine.vmethod_32(0, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.vmethod_32(1, new VoidCallback(OnRenderUpdated));
+			ShowToolControl(tmTools);
+			hdrProject.RenderGate = photoView;
+			photoView.SetImageSource(hdrProject.Engine);
+			histogramPreview.SetRenderer(hdrProject.Engine);
+			fHistoryPanel.SetTimeline(hdrProject.GetHistory());
+			tmTools.method_1(hdrProject);
+			hdrProject.UndoStack.method_0(new EventHandler(OnHistoryChanged));
+			hdrProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
+			hdrProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
+			// Presets exist only for this project type, so the preset panel is enabled, reset and
+			// expanded here and nowhere else.
+			presetPanel.Enabled = true;
+			presetPanel.cProjectPresetControl_0.ResetPresetView();
+            HistoryPreset_SplitContainer.Panel1Collapsed = false;
+            UpdateSplitter();
+			presetPanel.Add_Button.Click += new EventHandler(OnAddPresetClicked);
+			presetPanel.cProjectPresetControl_0.AddSelectionChanged(new EventHandler(OnPresetSelected));
+			presetPanel.cProjectPresetControl_0.AddContextChanged(new EventHandler(OnPresetContextChanged));
+
+			application.mainWindow.method_7();
+			application.mainWindow.method_8();
+			isModuleBound = true;
+			return true;
+		}
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool BindHdr2(HdrProject2 hdrProject2)
+		{
+			if (isModuleBound)
+			{
+				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
+			}
+			currentModule = hdrProject2;
+			hdrProject2.Renderer.method_16(0).method_2(new EventHandler(OnModuleProcessed));
+			hdrProject2.Renderer.vmethod_32(0, new VoidCallback(OnRenderUpdated));
+			hdrProject2.Renderer.vmethod_32(1, new VoidCallback(OnRenderUpdated));
+			ShowToolControl(rlTools);
+			hdrProject2.Preview = photoView;
+			photoView.SetImageSource(hdrProject2.Renderer);
+			histogramPreview.SetRenderer(hdrProject2.Renderer);
+			fHistoryPanel.SetTimeline(hdrProject2.GetHistory());
+			rlTools.method_1(hdrProject2);
+			hdrProject2.UndoStack.method_0(new EventHandler(OnHistoryChanged));
+			hdrProject2.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
+			hdrProject2.FileLoaded += new EventHandler(OnModuleFileLoaded);
+
+			application.mainWindow.method_7();
+			application.mainWindow.method_8();
+			isModuleBound = true;
+			return true;
+		}
+		/// <summary>
+		/// Returns false when the document is equivalent to the one already open, when the user
+		/// declines to close the current one, or when it is none of the three known project types.
+		/// Controls are disabled before binding and re-enabled by OnModuleProcessed.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+        public bool BindModule(ImageDocument document)
+		{
+			HdrProject2 hdrProject2;
+			HdrProject hdrProject;
+			DenoiseProject denoiseProject;
+			ImageDocument current = currentModule;
+			if (current != null)
+			{
+				if (current.IsEquivalentTo(document))
+				{
+					return false;
+				}
+				if (!currentModule.ConfirmClose())
+				{
+					return false;
+				}
+				if (isModuleBound)
+				{
+					UnbindModule();
+				}
+				IDisposable disposable = currentModule;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+				currentModule = null;
+				// Forces collection so the released project's image memory is reclaimed before the
+				// next project is loaded.
+				GC.Collect();
+			}
+			MainApplication instance = MainApplication.GetInstance();
+			photoView.hasBackgroundTexture = instance.AreCommandsEnabled();
+			DisableControls();
+			// DenoiseProject is tested first, so a type that also derives from HdrProject is bound
+			// as a denoise project.
+			denoiseProject = (document as DenoiseProject);
+			hdrProject = (document as HdrProject);
+			hdrProject2 = (document as HdrProject2);
+			if (denoiseProject != null)
+			{
+				return BindDenoise(denoiseProject);
+			}
+			if (hdrProject != null)
+			{
+				return BindHdr(hdrProject);
+			}
+			return hdrProject2 != null && BindHdr2(hdrProject2);
+		}
+		/// <summary>
+		/// Mirrors BindHdr2 step for step: detaches callbacks, preview, histogram, history and
+		/// tools, then clears the bound flag.
+		/// </summary>
+		private void UnbindHdr2(HdrProject2 hdrProject2)
+		{
+			if (!isModuleBound)
+			{
+				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
+			}
+			hdrProject2.Renderer.method_16(0).method_3(new EventHandler(OnModuleProcessed));
+			hdrProject2.Renderer.vmethod_33(0, new VoidCallback(OnRenderUpdated));
+			hdrProject2.Renderer.vmethod_33(1, new VoidCallback(OnRenderUpdated));
+
+			hdrProject2.Preview = null;
+			photoView.SetImageSource(null);
+			histogramPreview.SetRenderer(null);
+			fHistoryPanel.SetTimeline(null);
+			rlTools.method_2();
+			hdrProject2.UndoStack.method_1(new EventHandler(OnHistoryChanged));
+			hdrProject2.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
+			hdrProject2.FileLoaded -= new EventHandler(OnModuleFileLoaded);
+
+			isModuleBound = false;
+		}
+		private void UnbindHdr(HdrProject hdrProject)
+		{
+			if (!isModuleBound)
+			{
+				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
+			}
+			hdrProject.Engine.method_16(0).method_3(new EventHandler(OnModuleProcessed));
+			hdrProject.Engine.vmethod_33(0, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.vmethod_33(1, new VoidCallback(OnRenderUpdated));
+
+			hdrProject.RenderGate = null;
+			photoView.SetImageSource(null);
+			histogramPreview.SetRenderer(null);
+			fHistoryPanel.SetTimeline(null);
+			tmTools.method_2();
+			hdrProject.UndoStack.method_1(new EventHandler(OnHistoryChanged));
+			hdrProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
+			hdrProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
+			presetPanel.Add_Button.Click -= new EventHandler(OnAddPresetClicked);
+			presetPanel.cProjectPresetControl_0.RemoveSelectionChanged(new EventHandler(OnPresetSelected));
+			presetPanel.cProjectPresetControl_0.RemoveContextChanged(new EventHandler(OnPresetContextChanged));
+			presetPanel.Enabled = false;
+            HistoryPreset_SplitContainer.Panel1Collapsed = true;
+            // Clearing the preset selection here keeps an old selection from showing against the
+            // next project.
+            ResetPresetSelection();
+
+            isModuleBound = false;
+		}
+		private void UnbindDenoise(DenoiseProject denoiseProject)
+		{
+			if (!isModuleBound)
+			{
+				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
+			}
+			denoiseProject.Engine.method_16(0).method_3(new EventHandler(OnModuleProcessed));
+			denoiseProject.Engine.vmethod_33(0, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.vmethod_33(1, new VoidCallback(OnRenderUpdated));
+			denoiseProject.RenderGate = null;
+			photoView.SetImageSource(null);
+			histogramPreview.SetRenderer(null);
+			fHistoryPanel.SetTimeline(null);
+			ansTools.method_2();
+			denoiseProject.UndoStack.method_1(new EventHandler(OnHistoryChanged));
+			denoiseProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
+			denoiseProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
+
+			isModuleBound = false;
+		}
+		/// <summary>
+		/// Throws for an unrecognised type, because only the three known types can have been bound.
+		/// </summary>
+		private void UnbindModule()
+		{
+            ImageDocument module = currentModule;
+			HdrProject2 hdrProject2;
+			HdrProject hdrProject;
+			DenoiseProject denoiseProject;
+			denoiseProject = (module as DenoiseProject);
+			hdrProject = (module as HdrProject);
+			hdrProject2 = (module as HdrProject2);
+			if (denoiseProject != null)
+			{
+				UnbindDenoise(denoiseProject);
+				return;
+			}
+			if (hdrProject != null)
+			{
+				UnbindHdr(hdrProject);
+				return;
+			}
+			if (hdrProject2 != null)
+			{
+				UnbindHdr2(hdrProject2);
+				return;
+			}
+			throw new AppException2(Translations.InternalError, "Cannot Unbind an unknown module type.", 854, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOOIoGvBwxuqcVqtoTEOoLETDjeceIORLkDBfghyHKGXhkGqOLOXXX");
+		}
+		/// <summary>
+		/// Tool_Panel holds at most one tool control; the current one is swapped out only when a
+		/// different one is requested.
+		/// </summary>
+		private void ShowToolControl(Control toolControl)
+		{
+			Control currentControl = null;
+			if (Tool_Panel.Controls.Count == 1)
+			{
+				currentControl = Tool_Panel.Controls[0];
+			}
+			if (currentControl != toolControl)
+			{
+				if (Tool_Panel.Controls.Count == 1)
+				{
+					Tool_Panel.Controls.RemoveAt(0);
+				}
+				Tool_Panel.Controls.Add(toolControl);
+			}
+		}
+
+		/// <summary>
+		/// Any undo-stack change means the image no longer matches a selected preset, so the
+		/// selection is cleared unless a preset is being applied right now.
+		/// </summary>
+		private void OnHistoryChanged(object sender, EventArgs e)
+		{
+			RefreshState();
+			ResetPresetSelection();
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+        public override bool CanUndo()
+		{
+            ImageDocument module = currentModule;
+			return module != null && module.UndoStack.method_6();
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+        public override bool CanRedo()
+		{
+            ImageDocument module = currentModule;
+			return module != null && module.UndoStack.method_7();
+		}
+		public override string UndoDescription()
+		{
+            ImageDocument module = currentModule;
+			if (module != null)
+			{
+				return module.UndoStack.method_8();
+			}
+			return "";
+		}
+		public override string RedoDescription()
+		{
+            ImageDocument module = currentModule;
+			if (module != null)
+			{
+				return module.UndoStack.method_9();
+			}
+			return "";
+		}
+		/// <summary>
+		/// Undo and Redo assume a project is open; callers are expected to check CanUndo or CanRedo
+		/// first.
+		/// </summary>
+		public override void Undo()
+		{
+			currentModule.UndoStack.method_4();
+		}
+		public override void Redo()
+		{
+			currentModule.UndoStack.method_5();
+		}
+
+		/// <summary>
+		/// Counts each call and compares the current date with the stored expiry date. The first
+		/// call after that date only raises ExpiredCount; any later call ends the process. The rest
+		/// of the method may run on a worker thread, so it re-posts itself to the UI thread.
+		/// </summary>
+		public void OnModuleProcessed(object sender, EventArgs e)
+		{
+            ExpiryGuard.CheckCount = ExpiryGuard.CheckCount + 1;
+			if (ExpiryGuard.ExpiredCount > 0)
+			{
+				Process.GetCurrentProcess().Kill();
+			}
+            DateTime newDateTime = new DateTime((int)ExpiryGuard.ExpiryYear, (int)ExpiryGuard.ExpiryMonth, (int)ExpiryGuard.ExpiryDay);
+            DateTime dt = newDateTime;
+			if (DateTime.Now > dt)
+			{
+				ExpiryGuard.ExpiredCount++;
+			}
+			if (base.InvokeRequired)
+			{
+				object[] array = new object[2];
+				array[0] = sender;
+				array[1] = e;
+				base.BeginInvoke(new EventHandler(OnModuleProcessed), array);
+				return;
+			}
+            ImageDocument module = currentModule;
+			if (module != null)
+			{
+				// A Value3 quality level is treated as a failed preprocessing run: the error text,
+				// if any, is shown and the project is unbound.
+				if (module.CreateImageRenderer().vmethod_16(0) == QualityLevel.Value3)
+				{
+					string text = currentModule.CreateImageRenderer().vmethod_17(0);
+					if (!string.IsNullOrEmpty(text))
+					{
+						Dialog0.ShowWarning(text, Translations._("Error during preprocessing:"));
+					}
+					UnbindModule();
+				}
+				else
+				{
+					EnableControls();
+					HdrProject2 hdrProject2 = currentModule as HdrProject2;
+					if (hdrProject2 != null)
+					{
+						rlTools.method_3(hdrProject2.Renderer.method_18(), hdrProject2.Renderer.method_19());
+					}
+					this.Focus();
+				}
+			}
+			application.mainWindow.method_7();
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+        public bool IsModuleReady()
+		{
+            ImageDocument module = currentModule;
+			// Ready means progress has reached 1 and processing did not end in the Value3 state.
+			return module != null && module.CreateImageRenderer().vmethod_15(0) >= 1f && currentModule.CreateImageRenderer().vmethod_16(0) != QualityLevel.Value3;
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+        public bool HasUnsavedChanges()
+		{
+            ImageDocument module = currentModule;
+			return module != null && module.IsDirty;
+		}
+		/// <summary>
+		/// May be raised off the UI thread, so it is marshalled before touching the main window.
+		/// </summary>
+		private void OnModuleDirtyChanged(object sender, EventArgs e)
+		{
+			if (base.InvokeRequired)
+			{
+				object[] array = new object[2];
+				array[0] = sender;
+				array[1] = e;
+				base.BeginInvoke(new EventHandler(OnModuleDirtyChanged), array);
+				return;
+			}
+			application.mainWindow.method_7();
+			application.mainWindow.method_8();
+		}
+		public string GetModuleName()
+		{
+            ImageDocument module = currentModule;
+			return module?.DocumentName;
+		}
+		private void OnModuleFileLoaded(object sender, EventArgs e)
+		{
+			if (base.InvokeRequired)
+			{
+				object[] array = new object[2];
+				array[0] = sender;
+				array[1] = e;
+				base.BeginInvoke(new EventHandler(OnModuleFileLoaded), array);
+				return;
+			}
+			application.mainWindow.method_8();
+		}
+		/// <summary>
+		/// With force set the close prompt is skipped. Throws when no project is open; returns
+		/// false only when the user cancels.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+        public bool CloseModule([MarshalAs(UnmanagedType.U1)] bool force)
+		{
+            ImageDocument module = currentModule;
+			if (module == null)
+			{
+				throw new AppException2(Translations.InternalError, "fModule is null.", 1249, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOTNUSqRtucaZefydjRVDOaahigOKwRBOcKFPGDfFTLATAAnAIAGLspOLOXXX");
+			}
+			if (!force && !module.ConfirmClose())
+			{
+				return false;
+			}
+			UnbindModule();
+            IDisposable disposable = currentModule;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+			currentModule = null;
+			GC.Collect();
+			DisableControls();
+			application.mainWindow.method_7();
+			return true;
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+        public bool TryCloseModule()
+		{
+			return CloseModule(false);
+		}
+		public void RunModule()
+		{
+            ImageDocument module = currentModule;
+			if (module == null)
+			{
+				throw new AppException2(Translations.InternalError, "fModule is null.", 1285, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOlPuTmFfVjQMzjzBVcaCcinoUoEroKabUnhTmJYZvhDZufkOLOXXX");
+			}
+			module.SaveAs();
+		}
+		public void ResetModule()
+		{
+            ImageDocument module = currentModule;
+			if (module == null)
+			{
+				throw new AppException2(Translations.InternalError, "fModule is null.", 1296, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOgFQOiGuzHCBpSpzyxPaXIQbkmAIWSzwpEkmjLIDFxIRQpKvjRLOLOXXX");
+			}
+			module.ExportImageDialog();
+		}
+		public void SaveModule()
+		{
+            ImageDocument module = currentModule;
+			if (module == null)
+			{
+				throw new AppException2(Translations.InternalError, "fModule is null.", 1307, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOBYtSAwlYCHBbiLxwgCwyuQWCHzhWRbpCjBXRJecNRCPBgbBmJXOLOXXX");
+			}
+			module.ExportProjectDialog();
+		}
+		[return: MarshalAs(UnmanagedType.U1)]
+        public bool IsHdrModule()
+		{
+			if (!IsModuleReady())
+			{
+				return false;
+			}
+            ImageDocument module = currentModule;
+			// The DenoiseProject test excludes a type that is also an HdrProject.
+			return module is HdrProject && !(module is DenoiseProject);
+		}
+		public void ExecuteHdrAction()
+		{
+			HdrProject hdrProject;
+            ImageDocument module = currentModule;
+			if (module == null)
+			{
+				throw new AppException2(Translations.InternalError, "fModule is null.", 1333, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
+			}
+			if ((hdrProject = (module as HdrProject)) == null)
+			{
+				throw new AppException2(Translations.InternalError, "Current module is not an HDRModule.", 1339, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
+			}
+			hdrProject.ShowSaveDialog();
+		}
+		public void StopModule()
+		{
+            ImageDocument module = currentModule;
+			if (module == null)
+			{
+				throw new AppException2(Translations.InternalError, "fModule is null.", 1351, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOVfVxoNKlPguPRtdAhEKhPaYwjzWpsUmBSnknKhAjhWbyArIBdDIyomVNMKQOLOXXX");
+			}
+			module.OpenInExternalEditor();
+		}
+		public void ApplyModule()
+		{
+            ImageDocument module = currentModule;
+			if (module == null)
+			{
+				throw new AppException2(Translations.InternalError, "fModule is null.", 1363, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOGYCFBbtJhIqkqadHqnJkLBrdXNezHXdSnHzucYkhnANwOLOXXX");
+			}
+			module.SaveDocument();
+		}
+		private void photoView_MouseMove(object sender, MouseEventArgs e)
+		{
+            Point point = e.Location;
+			lastMousePosition = point;
+			method_33();
+		}
+
+		private void OnRenderUpdated()
+		{
+			method_33();
+		}
+
+		/// <summary>
+		/// A left click while white-balance picking is on maps the view point to source-image
+		/// coordinates; clicks outside the image are ignored.
+		/// </summary>
+		private void photoView_MouseClick(object sender, MouseEventArgs e)
+		{
+			float sourceY = 0f;
+			float sourceX = 0f;
+			if (isPickingWhiteBalance)
+			{
+				if (e.Button == MouseButtons.Left)
+				{
+                    if (photoView.TryGetSourcePoint(e.X, e.Y, ref sourceX, ref sourceY))
+					{
+                        currentModule.CreateImageRenderer().vmethod_23(sourceX, sourceY);
+					}
+				}
+			}
+		}
+        private void OnBenchClicked(object sender, EventArgs e)
+		{
+        }
+        private void OnCrashClicked(object sender, EventArgs e)
+		{
+            new CrashSimulator().method_16();
+		}
+        private void OnMemTrackerClicked(object sender, EventArgs e)
+		{
+            string report = MemoryTracker.Report(true);
+            ApplicationBase.ShowDebugDialog("MemTracker:", report);
+		}
+        private void OnGcCollectClicked(object sender, EventArgs e)
+		{
+			GC.Collect();
+		}
+		private void OnZoomCheckedChanged(object sender, EventArgs e)
+		{
+			if (currentModule != null)
+			{
+				// Zoom checked means FullViewMode off; the view is updated only when the two
+				// differ, so the two handlers cannot trigger each other endlessly.
+				int fullView = imageToolBar.GetZoomChecked() ? 0 : 1;
+				if ((photoView.FullViewMode ? 1 : 0) != fullView)
+				{
+					byte b = (byte)( (imageToolBar.GetZoomChecked() ? 0 : 1));
+					photoView.FullViewMode = b != 0;
+				}
+			}
+		}
+		private void OnViewMoved(object sender, EventArgs e)
+		{
+			if (currentModule != null)
+			{
+				int zoomChecked = photoView.FullViewMode ? 0 : 1;
+				if ((imageToolBar.GetZoomChecked() ? 1 : 0) != zoomChecked)
+				{
+					byte b = (byte)( (photoView.FullViewMode ? 0 : 1));
+					imageToolBar.SetZoomChecked(b != 0);
+				}
+			}
+		}
+		private void OnViewReset(object sender, EventArgs e)
+		{
+			imageToolBar.Zoom_ToolStripButton.Enabled = photoView.ZoomEnabled;
+		}
+		/// <summary>
+		/// An ExportCancelledError from the rotation is caught and reported through a dialog; the
+		/// view is refreshed only when rotation succeeds.
+		/// </summary>
+		private void OnRotate90Clicked(object sender, EventArgs e)
+		{
+			if (currentModule != null)
+			{
+				bool flag = false;
+				try
+				{
+					currentModule.CreateImageRenderer().vmethod_24();
+				}
+				catch(ExportCancelledError)
+				{
+					flag = true;
+				}
+				if (flag)
+				{
+					new Dialog2().ShowDialog();
+				}
+				else
+				{
+					photoView.RefreshView();
+				}
+			}
+		}
+		private void OnRotate270Clicked(object sender, EventArgs e)
+		{
+			if (currentModule != null)
+			{
+				bool flag = false;
+				try
+				{
+					currentModule.CreateImageRenderer().vmethod_25();
+				}
+				catch (ExportCancelledError)
+				{
+					flag = true;
+				}
+				if (flag)
+				{
+					new Dialog2().ShowDialog();
+				}
+				else
+				{
+					photoView.RefreshView();
+				}
+			}
+		}
+		private void OnFlipXClicked(object sender, EventArgs e)
+		{
+            ImageDocument module = currentModule;
+			if (module != null)
+			{
+				module.CreateImageRenderer().vmethod_26();
+				photoView.RefreshView();
+			}
+		}
+
+		private void OnFlipYClicked(object sender, EventArgs e)
+		{
+            ImageDocument module = currentModule;
+			if (module != null)
+			{
+				module.CreateImageRenderer().vmethod_27();
+				photoView.RefreshView();
+			}
+		}
+		/// <summary>
+		/// Toggles the local flag rather than reading the button state, so the flag and the button
+		/// must change together. While picking, the view is frozen so clicks land on a fixed image.
+		/// </summary>
+		private void OnWhiteBalancePickerChanged(object sender, EventArgs e)
+		{
+            if (currentModule != null)
+            {
+                bool picking = !isPickingWhiteBalance;
+                isPickingWhiteBalance = picking;
+                byte b = (byte)(picking ? 1 : 0);
+                photoView.SetFrozen(b != 0);
+            }
+		}
+		private void OnReplayFinished(object sender, EventArgs e)
+		{
+			if (currentModule != null)
+			{
+				photoView.FullViewMode = true;
+			}
+		}
+
+		private void OnAddPresetClicked(object sender, EventArgs e)
+		{
+			ImageDocument module = currentModule;
+			if (module != null)
+			{
+				module.SavePreset2();
+				presetPanel.method_1();
+			}
+		}
+		private void OnPresetSelected(object sender, EventArgs e)
+		{
+			if (currentModule != null)
+			{
+				int index = presetPanel.cProjectPresetControl_0.GetSelectedIndex();
+				if (index != -1)
+				{
+					// The flag stops OnHistoryChanged from clearing the preset that is being
+					// applied.
+					isApplyingPreset = true;
+                    currentModule.ApplyPreset2(application.GetPluginHost().method_3(index));
+					isApplyingPreset = false;
+				}
+			}
+		}
+		private void ResetPresetSelection()
+		{
+			if (!isApplyingPreset)
+			{
+                cProjectPresetControl presetControl = presetPanel.cProjectPresetControl_0;
+                if (presetControl.GetSelectedIndex() != -1)
+				{
+					presetControl.ResetPresetView();
+				}
+			}
+		}
+		/// <summary>
+		/// Index -1 means no preset is in context, and null is passed to clear the preview.
+		/// </summary>
+		private void OnPresetContextChanged(object sender, EventArgs e)
+		{
+			int index;
+            ImageDocument module = currentModule;
+			if (module != null)
+			{
+				index = presetPanel.cProjectPresetControl_0.GetContextIndex();
+				if (index != -1)
+				{
+                    currentModule.PreviewPreset2(application.GetPluginHost().method_3(index));
+				}
+				else
+				{
+					module.PreviewPreset2(null);
+				}
+			}
+		}
+		/// <summary>
+		/// Leaving or changing parent turns off white-balance picking.
+		/// </summary>
+		private void EditRoom_ParentChanged(object sender, EventArgs e)
+		{
+			if (imageToolBar.GetWhiteBalancePickerChecked())
+			{
+				imageToolBar.SetWhiteBalancePickerChecked(false);
+			}
+		}
+		public void RefreshPhoto()
+		{
+            ImageDocument module = currentModule;
+			if (module != null)
+			{
+				module.CreateImageRenderer().vmethod_28();
+				photoView.Invalidate();
+			}
+		}
+
+
+// DRAG AND DROP
+
+		private void photoView_DragEnter(object sender, DragEventArgs e)
+		{
+			// Drops are refused while a project is still processing. Otherwise exactly one
+			// existing file is accepted.
+			if (currentModule != null && !IsModuleReady())
+			{
+				e.Effect = DragDropEffects.None;
+			}
+			else
+			{
+				if (e.Data != null && e.Data.GetDataPresent(DataFormats.FileDrop))
+				{
+					string[] array = (string[])e.Data.GetData(DataFormats.FileDrop, false);
+					if (array.Length == 1)
+					{
+                        if (System.IO.File.Exists(array[0]))
+						{
+							e.Effect = DragDropEffects.Copy;
+							return;
+						}
+					}
+				}
+				e.Effect = DragDropEffects.None;
+			}
+		}
+		private void photoView_DragDrop(object sender, DragEventArgs e)
+		{
+			ImageFile imageFile = null;
+            string[] array = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
+			if (array.Length == 1)
+			{
+                if (!System.IO.File.Exists(array[0]))
+				{
+					return;
+				}
+				imageFile = application.LoadResource(array[0]);
+				if (imageFile == null)
+				{
+					return;
+				}
+                FileErrorInfo errorInfo = null;
+				imageFile.vmethod_1(true, WhiteBalance.Value1, ref errorInfo);
+				// A nonzero error code or either rejection check on the loaded file shows a
+				// warning and stops before the file is handed on.
+				if (errorInfo.enum10_0 != 0)
+				{
+					Dialog0.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.method_5()) + " " + errorInfo.Details, Translations._("File Error:"));
+					return;
+				}
+				if (imageFile.method_9() || imageFile.method_10())
+				{
+					Dialog0.ShowWarning(string.Format(Translations._("Error reading file: '{0}'.") + " ", imageFile.method_5()), Translations._("File Error:"));
+					return;
+				}
+				application.browseRoomView.method_14(imageFile);
+			}
+		}
+		private void EditRoom_Layout(object sender, LayoutEventArgs e)
+		{
+
+		}
+
+
+
+
+		/// <summary>
+		/// Double-clicking the split area toggles the left column between 8 and 206 pixels.
+		/// </summary>
+		private void HistoryPreset_SplitContainer_DoubleClick(object sender, EventArgs e)
+		{
+            float width;
+            if (Main_table.ColumnStyles[0].Width == 8f)
+                width = 206f;
+            else
+                width = 8f;
+            Main_table.ColumnStyles[0].Width = width;
+		}
+
+		private void OnToolPanelToggled(object sender, EventArgs e)
+		{
+            UpdateSplitter();
+		}
+
+		/// <summary>
+		/// A collapsed tool panel pins the splitter to its minimum size, and the user's distance is
+		/// saved once. Example: height 514, history minimum 30, splitter width 3, so distance = 514
+		/// - 30 - 3 = 481. With both panels open, the saved distance is restored and reset to -1.
+		/// </summary>
+		private void UpdateSplitter()
+        {
+            if (HistoryPreset_SplitContainer.Panel1Collapsed)
+                return;
+            if (!presetPanel.fToolPanel.method_4() && !fHistoryPanel.fToolPanel.method_4())
+            {
+                if (savedSplitterDistance != -1)
+                {
+                    HistoryPreset_SplitContainer.SplitterDistance = savedSplitterDistance;
+                    savedSplitterDistance = -1;
+                }
+            }
+            if (presetPanel.fToolPanel.method_4())
+            {
+                if (savedSplitterDistance == -1)
+                {
+                    savedSplitterDistance = HistoryPreset_SplitContainer.SplitterDistance;
+                }
+                HistoryPreset_SplitContainer.SplitterDistance = presetPanel.fToolPanel.method_13() + HistoryPreset_SplitContainer.SplitterWidth;
+            }
+            else if (fHistoryPanel.fToolPanel.method_4())
+            {
+                if (savedSplitterDistance == -1)
+                {
+                    savedSplitterDistance = HistoryPreset_SplitContainer.SplitterDistance;
+                }
+                int splitterDistance = HistoryPreset_SplitContainer.Height - fHistoryPanel.fToolPanel.method_13();
+                HistoryPreset_SplitContainer.SplitterDistance = splitterDistance - HistoryPreset_SplitContainer.SplitterWidth;
+            }
+            HistoryPreset_SplitContainer.IsSplitterFixed = presetPanel.fToolPanel.method_4() || fHistoryPanel.fToolPanel.method_4();
+        }
+
+		private void LocalizeLabels()
+		{
+            cToolPanel1.method_6(Translations._("Info"));
+            BInfoLabel.Text = Translations._("B:") + " ";
+            GInfoLabel.Text = Translations._("G:") + " ";
+            RInfoLabel.Text = Translations._("R:") + " ";
+        }
+
+		/// <summary>
+		/// Disposes the designer components, then the base control, even if the first step throws.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					DisposeComponents();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+	}
+}

@@ -1,0 +1,79 @@
+namespace App.Presets
+{
+    using App.Ui;
+    using OloLocalize;
+    using System.Collections.Generic;
+    using System.Runtime.InteropServices;
+
+    internal class FileSelectionUndoAction : UndoableAction
+    {
+        private ExifSession session;
+        private List<string> savedSelection;
+        private List<string> currentSelection;
+
+        /// <summary>
+        /// Copies the list, so later changes to the caller's list don't alter the state that undo
+        /// restores.
+        /// </summary>
+        public FileSelectionUndoAction(ExifSession exifSession, List<string> selection)
+        {
+            this.session = exifSession;
+            this.savedSelection = new List<string>();
+            using (List<string>.Enumerator enumerator = selection.GetEnumerator())
+            {
+                while (enumerator.MoveNext())
+                {
+                    string item = enumerator.Current;
+                    this.savedSelection.Add(item);
+                }
+            }
+        }
+
+        public override string GetDescription()
+        {
+            return Translations.@_("Change file selection");
+        }
+
+        /// <summary>
+        /// Takes a snapshot of the session's current selection as the redo state; it must run
+        /// before Redo has anything to apply.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool CanExecute()
+        {
+            this.currentSelection = new List<string>();
+            using (List<string>.Enumerator enumerator = this.session.method_8().GetEnumerator())
+            {
+                while (enumerator.MoveNext())
+                {
+                    string item = enumerator.Current;
+                    this.currentSelection.Add(item);
+                }
+            }
+            return true;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool Undo()
+        {
+            this.session.method_1(this.savedSelection);
+            return true;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool Redo()
+        {
+            this.session.method_1(this.currentSelection);
+            return true;
+        }
+
+        /// <summary>
+        /// Rolling back means restoring the selection as it was before the change.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool Rollback()
+        {
+            return this.Undo();
+        }
+    }
+}

@@ -1,0 +1,651 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using App.Ui;
+using App.Color;
+using OloLocalize;
+
+namespace App.Presets
+{
+	/// <summary>
+	/// Document for a merged exposure stack. Its renderer, stack parameters, orientation, align and
+	/// de-ghost settings are all registered properties, so they are saved and compared with the
+	/// document.
+	/// </summary>
+	internal class HdrProject : ImageDocument
+	{
+		public HdrStackDocument HdrParams;
+
+		public IntProperty Orientation;
+
+		public IntProperty AutoAlign;
+
+		public IntProperty DeGhost;
+
+		public HdrRenderer Engine;
+
+		protected bool SuppressRefresh;
+
+		private bool isDerivedSource;
+
+		/// <summary>
+		/// If any step throws, the finally block disposes the base document, so a half-built
+		/// project never keeps registered properties or the history hook.
+		/// </summary>
+		protected HdrProject([MarshalAs(UnmanagedType.U1)] bool pHistorySupport, [MarshalAs(UnmanagedType.U1)] bool pUndoSupport, int pMaxUndoLevel)
+		: base("HDRModule", pHistorySupport, pUndoSupport, pMaxUndoLevel)
+		{
+			bool constructed = false;
+			try
+			{
+				SuppressRefresh = false;
+				// The engine is created and registered before History.Start, which is handed the
+				// engine as the node it tracks.
+				Engine = new HdrRenderer(History, 2, this);
+				RegisterProperty(Engine);
+				HdrParams = new HdrStackDocument("HDRParams", null);
+				RegisterProperty(HdrParams);
+				// Orientation starts at 1. The same property also stores the preset mode (see
+				// SetPresetMode), so the two share one value.
+				Orientation = new IntProperty("Orientation", 1, (HistoryManager)null);
+				RegisterProperty(Orientation);
+				AutoAlign = new IntProperty("AutoAlignMode", 0, (HistoryManager)null);
+				RegisterProperty(AutoAlign);
+				DeGhost = new IntProperty("DeGhostMode", 0, (HistoryManager)null);
+				RegisterProperty(DeGhost);
+				RegisterProperty(History);
+				History.Start(Engine);
+				// The handler is attached after every property is registered, so building the
+				// defaults does not mark the document dirty.
+				History.AddChangedHandler(OnHistoryChanged);
+				isDerivedSource = false;
+				constructed = true;
+			}
+			finally
+			{
+				if (!constructed)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Unregisters the engine before disposing it, so the document no longer refers to a
+		/// disposed property. Calling it twice does nothing, because Engine is cleared.
+		/// </summary>
+		private void ReleaseEngine()
+		{
+			HdrRenderer engine = Engine;
+			if (engine != null)
+			{
+				UnregisterProperty(engine);
+				((IDisposable)Engine)?.Dispose();
+				Engine = null;
+			}
+		}
+
+		public virtual string GetFileSuffix()
+		{
+			return "-HDR";
+		}
+
+		public static string GetHdrProjectName()
+		{
+			return "HDRProject";
+		}
+
+		protected override string GetDocumentKind()
+		{
+			return GetHdrProjectName();
+		}
+
+		public override ImagePyramid CreateImageRenderer()
+		{
+			return Engine;
+		}
+
+		/// <summary>
+		/// Returns the file path of every stack image, in stack order. An empty stack gives an
+		/// empty list.
+		/// </summary>
+		protected override List<string> GetTempFiles()
+		{
+			List<string> list = new List<string>();
+			int count = HdrParams.Stack.GetCount();
+			for (int i = 0; i < count; i++)
+			{
+				string item = HdrParams.Stack.GetImageItem(i).ImageProperty.GetFilePath();
+				list.Add(item);
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// True only when both are HDR projects with the same file path, stack parameters, align
+		/// mode and de-ghost mode. Orientation is not compared. If either side has no project file,
+		/// the result is false, even when it is compared with itself.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool IsEquivalentTo(ImageDocument document)
+		{
+			if (!(document is HdrProject other))
+			{
+				return false;
+			}
+			if (DocumentFile != null)
+			{
+				ProjectFile otherFile = other.DocumentFile;
+				if (otherFile != null)
+				{
+					if (DocumentFile.GetFilePath() != otherFile.GetFilePath())
+					{
+						return false;
+					}
+					if (!HdrParams.IsSameAs(other.HdrParams))
+					{
+						return false;
+					}
+					if (AutoAlign.GetIntValue() != other.AutoAlign.GetIntValue())
+					{
+						return false;
+					}
+					if (DeGhost.GetIntValue() != other.DeGhost.GetIntValue())
+					{
+						return false;
+					}
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Saves the project file beside basePath with this type's suffix and the first extension
+		/// of the project file type. Status 0 and Value7 both count as success. Only then does the
+		/// document take the saved path and raise the loaded event.
+		/// </summary>
+		protected FileErrorInfo CreateProjectFile(string basePath, WhiteBalance errorMode)
+		{
+			ProjectFileType fileType = new ProjectFileType(MainApplication.GetInstance());
+			string extension = fileType.GetExtensions()[0];
+			string suffix = GetFileSuffix();
+			string savedPath = null;
+			FileErrorInfo result = FileHelper.SaveFile(basePath, suffix, extension, errorMode, fileType, ref savedPath);
+			ExposureMode status = result.Status;
+			if ((int)status == 0 || status == ExposureMode.Value7)
+			{
+				DocumentFile = fileType.CreateFile(savedPath) as ProjectFile;
+				RaiseFileLoaded();
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Builds a project from a library selection. The selection must hold at least one image,
+		/// because image 0 supplies the camera name and orientation. Returns null, with the project
+		/// disposed, when the file cannot be created.
+		/// </summary>
+		public static HdrProject CreateFromLightroom([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ImageSelection selection)
+		{
+			bool dirty = true;
+			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
+			project.HdrParams.AddSorted(selection);
+			// New projects start dirty, so the first save writes the file even with no edits.
+			if (project.DirtyFlag != dirty)
+			{
+				project.DirtyFlag = true;
+				project.RaiseDirtyChanged();
+			}
+			string cameraName = selection.GetImage(0).CameraName;
+			if (!string.IsNullOrEmpty(cameraName))
+			{
+				MainApplication.SetCameraName(cameraName);
+			}
+			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
+			// A read-only selection turns auto-align on (1). Otherwise it stays off (0).
+			int value = selection.IsReadOnly() ? 1 : 0;
+			project.AutoAlign.SetIntValue(value);
+			// Selected index 1 or 2 maps straight to the de-ghost mode. Any other index gives 0.
+			switch (selection.GetSelectedIndex())
+			{
+			case 2:
+				project.DeGhost.SetIntValue(2);
+				break;
+			case 1:
+				project.DeGhost.SetIntValue(1);
+				break;
+			default:
+				project.DeGhost.SetIntValue(0);
+				break;
+			}
+			string basePath;
+			// A dirty, titled selection saves into its title folder under the name FromLightroom.
+			// For example, "C:\Out" and "C:\Out\" both give "C:\Out\FromLightroom". Otherwise the
+			// project is saved beside the first stack image.
+			if (selection.IsDirty && !string.IsNullOrEmpty(selection.Title))
+			{
+				string folder = selection.Title.Trim();
+				basePath = (folder.EndsWith("\\") ? (folder + "FromLightroom") : (folder + "\\FromLightroom"));
+			}
+			else
+			{
+				StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
+				basePath = firstItem.ImageProperty.GetFilePath();
+			}
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			if ((int)status != 0 && status != ExposureMode.Value7)
+			{
+				((IDisposable)project)?.Dispose();
+				return null;
+			}
+			project.UpdateDerivedFlag();
+			// A dirty selection marks the project as an export with temporary files to clean up.
+			// GetTempFiles supplies those paths.
+			if (selection.IsDirty)
+			{
+				project.IsExport = true;
+				project.NeedsTempCleanup = true;
+			}
+			MainApplication.LogEntry("Project", "ToneMap");
+			MainApplication.LogEntry("Project ToneMap From", "HDR Builder");
+			int imageCount = project.HdrParams.Stack.GetCount();
+			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
+			int deGhost = project.DeGhost.GetIntValue();
+			MainApplication.LogEntry("Project ToneMap DeGhost", deGhost.ToString());
+			int autoAlign = project.AutoAlign.GetIntValue();
+			MainApplication.LogEntry("Project ToneMap AutoAlign", autoAlign.ToString());
+			return project;
+		}
+
+		/// <summary>
+		/// Same flow as the selection path, but align and de-ghost keep their defaults of 0. The
+		/// batch must yield a first image.
+		/// </summary>
+		public static HdrProject CreateFromBatch([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, BatchSource source)
+		{
+			bool dirty = true;
+			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
+			project.HdrParams.AddFromItemSource(source);
+			if (project.DirtyFlag != dirty)
+			{
+				project.DirtyFlag = true;
+				project.RaiseDirtyChanged();
+			}
+			string cameraName = source.GetFirstImage().GetCameraName();
+			if (!string.IsNullOrEmpty(cameraName))
+			{
+				MainApplication.SetCameraName(cameraName);
+			}
+			project.Orientation.SetIntValue((int)source.GetFirstImage().GetOrientation());
+			StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
+			string basePath = firstItem.ImageProperty.GetFilePath();
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			if ((int)status != 0 && status != ExposureMode.Value7)
+			{
+				((IDisposable)project)?.Dispose();
+				return null;
+			}
+			project.UpdateDerivedFlag();
+			MainApplication.LogEntry("Project", "ToneMap");
+			MainApplication.LogEntry("Project ToneMap From", "LDRI File");
+			int imageCount = project.HdrParams.Stack.GetCount();
+			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
+			return project;
+		}
+
+		/// <summary>
+		/// Loads an existing project. SuppressRefresh stays on while the file writes into the
+		/// history, so loading does not mark the document dirty or trigger an autosave.
+		/// </summary>
+		public static HdrProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
+		{
+			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
+			project.LoadFile(file.GetFilePath());
+			int version = 0;
+			project.SuppressRefresh = true;
+			FileErrorInfo error = null;
+			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			project.SuppressRefresh = false;
+			// The error info is read without a null check. SaveAndCommit must set it.
+			ExposureMode status = error.Status;
+			if ((int)status != 0 && status != ExposureMode.Value7)
+			{
+				((IDisposable)project)?.Dispose();
+				return null;
+			}
+			project.IsNew = false;
+			project.UpdateDerivedFlag();
+			// Runs after UpdateDerivedFlag, because the adjustment depends on that flag.
+			project.ApplyAutoAdjust(version);
+			MainApplication.LogEntry("Project", "ToneMap");
+			MainApplication.LogEntry("Project ToneMap From", "Project File");
+			int imageCount = project.HdrParams.Stack.GetCount();
+			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
+			int deGhost = project.DeGhost.GetIntValue();
+			MainApplication.LogEntry("Project ToneMap DeGhost", deGhost.ToString());
+			int autoAlign = project.AutoAlign.GetIntValue();
+			MainApplication.LogEntry("Project ToneMap AutoAlign", autoAlign.ToString());
+			return project;
+		}
+
+		public static HdrProject CreateFromHdriFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, FileSource source)
+		{
+			bool dirty = true;
+			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
+			project.HdrParams.AddFromFile(source);
+			if (project.DirtyFlag != dirty)
+			{
+				project.DirtyFlag = true;
+				project.RaiseDirtyChanged();
+			}
+			// File sources have no orientation metadata, so orientation is fixed at 1.
+			project.Orientation.SetIntValue(1);
+			StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
+			string basePath = firstItem.ImageProperty.GetFilePath();
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			if ((int)status != 0 && status != ExposureMode.Value7)
+			{
+				((IDisposable)project)?.Dispose();
+				return null;
+			}
+			project.UpdateDerivedFlag();
+			MainApplication.LogEntry("Project", "ToneMap");
+			MainApplication.LogEntry("Project ToneMap From", "HDRI File");
+			int imageCount = project.HdrParams.Stack.GetCount();
+			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
+			return project;
+		}
+
+		/// <summary>
+		/// Checks only the first stack image. If that resource cannot be loaded, the flag is false.
+		/// The stack must not be empty.
+		/// </summary>
+		protected void UpdateDerivedFlag()
+		{
+			string path = HdrParams.Stack.GetImageItem(0).ImageProperty.GetFilePath();
+			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
+			if (imageFile != null)
+			{
+				int derived = (imageFile is LowDynamicRawFile) ? 1 : 0;
+				isDerivedSource = ((uint)derived != 0);
+			}
+			else
+			{
+				isDerivedSource = false;
+			}
+		}
+
+		/// <summary>
+		/// Applies only to version 1 files built from derived sources. Brightness drops by 50 and
+		/// contrast by 30, clamped at -200 and -100. For example, brightness -120 becomes -170, and
+		/// -160 jumps straight to -200. Every history level and the live engine are shifted the
+		/// same way.
+		/// </summary>
+		protected void ApplyAutoAdjust(int version)
+		{
+			if (version != 1 || !isDerivedSource)
+			{
+				return;
+			}
+			for (int i = 0; i < History.LevelCount; i++)
+			{
+				HistoryLevel level = History.GetLevel(i);
+				// Each history node must contain Brightness and Contrast float children. Otherwise
+				// the cast or the call fails.
+				FloatProperty brightness = (FloatProperty)level.Node.FindChild("Brightness");
+				if (brightness.GetFloatValue() < -150f)
+				{
+					brightness.SetFloatValue(-200f);
+				}
+				else
+				{
+					brightness.SetFloatValue((float)((double)brightness.GetFloatValue() - 50.0));
+				}
+				FloatProperty contrast = (FloatProperty)level.Node.FindChild("Contrast");
+				if (contrast.GetFloatValue() < -70f)
+				{
+					contrast.SetFloatValue(-100f);
+				}
+				else
+				{
+					contrast.SetFloatValue((float)((double)contrast.GetFloatValue() - 30.0));
+				}
+			}
+			FloatProperty engineBrightness = Engine.BrightnessLevel;
+			if (engineBrightness.GetFloatValue() < -150f)
+			{
+				engineBrightness.SetFloatValue(-200f);
+			}
+			else
+			{
+				engineBrightness.SetFloatValue((float)((double)engineBrightness.GetFloatValue() - 50.0));
+			}
+			FloatProperty engineContrast = Engine.ContrastLevel;
+			if (engineContrast.GetFloatValue() < -70f)
+			{
+				engineContrast.SetFloatValue(-100f);
+			}
+			else
+			{
+				engineContrast.SetFloatValue((float)((double)engineContrast.GetFloatValue() - 30.0));
+			}
+		}
+
+		/// <summary>
+		/// The mode is stored in Orientation. The document is marked dirty and autosaved only when
+		/// the value actually changes.
+		/// </summary>
+		public void SetPresetMode(WorkflowState mode)
+		{
+			if (Orientation.GetIntValue() != (int)mode)
+			{
+				Orientation.SetIntValue((int)mode);
+				if (!DirtyFlag)
+				{
+					DirtyFlag = true;
+					RaiseDirtyChanged();
+				}
+				UpdateAutoSave();
+			}
+		}
+
+		public WorkflowState GetPresetMode()
+		{
+			return (WorkflowState)Orientation.GetIntValue();
+		}
+
+		/// <summary>
+		/// Any history change dirties the document and schedules an autosave, unless a load is in
+		/// progress.
+		/// </summary>
+		private void OnHistoryChanged(object sender, EventArgs e)
+		{
+			if (SuppressRefresh)
+			{
+				return;
+			}
+			if (!DirtyFlag)
+			{
+				DirtyFlag = true;
+				RaiseDirtyChanged();
+			}
+			UpdateAutoSave();
+		}
+
+		/// <summary>
+		/// Filter index 1 is EXR and 2 is HDR, matching the order the filters are joined. The
+		/// export runs only when the file name's extension matches the chosen filter.
+		/// </summary>
+		public void ShowSaveDialog()
+		{
+			SaveFileDialog saveFileDialog = new SaveFileDialog();
+			saveFileDialog.FileName = DocumentFile.GetFileName();
+			saveFileDialog.InitialDirectory = Path.GetDirectoryName(DocumentFile.GetFilePath());
+			saveFileDialog.Filter = ExrExporter.GetFileFilter();
+			saveFileDialog.Filter = saveFileDialog.Filter + "|" + HdrExporter.GetFileFilter();
+			saveFileDialog.DefaultExt = ExrExporter.GetFileExtension();
+			if (saveFileDialog.ShowDialog() != DialogResult.OK)
+			{
+				return;
+			}
+			ExpiryGuard.CheckCount++;
+			if (ExpiryGuard.ExpiredCount > 0)
+			{
+				Process.GetCurrentProcess().Kill();
+			}
+			if (DateTime.Now > new DateTime((int)ExpiryGuard.ExpiryYear, (int)ExpiryGuard.ExpiryMonth, (int)ExpiryGuard.ExpiryDay))
+			{
+				ExpiryGuard.ExpiredCount++;
+			}
+			if (saveFileDialog.FilterIndex == 1)
+			{
+				if (FileHelper.ValidateExtension(saveFileDialog.FileName, ExrExporter.GetFileExtension()))
+				{
+					ExportFirstFormat(saveFileDialog.FileName);
+				}
+			}
+			else if (saveFileDialog.FilterIndex == 2 && FileHelper.ValidateExtension(saveFileDialog.FileName, HdrExporter.GetFileExtension()))
+			{
+				ExportSecondFormat(saveFileDialog.FileName);
+			}
+		}
+
+		/// <summary>
+		/// Returns without exporting when AreCommandsEnabled is true. Preview rendering is paused
+		/// during the export and restored in finally, even if the export throws.
+		/// </summary>
+		public void ExportFirstFormat(string path)
+		{
+			if (MainApplication.GetInstance().AreCommandsEnabled())
+			{
+				return;
+			}
+			PreviewPanel gate = RenderGate;
+			if (gate != null)
+			{
+				gate.RenderingEnabled = false;
+			}
+			// Level 0 is unloaded before the render output is taken.
+			Engine.UnloadLevel(0);
+			try
+			{
+				ExportSettings settings = Engine.GetRenderOutput();
+				new ExrExporter(MainApplication.GetInstance().GetDisplayName(), path, settings).Export();
+			}
+			finally
+			{
+				PreviewPanel restoredGate = RenderGate;
+				if (restoredGate != null)
+				{
+					restoredGate.RenderingEnabled = true;
+				}
+			}
+		}
+
+		public void ExportSecondFormat(string path)
+		{
+			if (MainApplication.GetInstance().AreCommandsEnabled())
+			{
+				return;
+			}
+			PreviewPanel gate = RenderGate;
+			if (gate != null)
+			{
+				gate.RenderingEnabled = false;
+			}
+			Engine.UnloadLevel(0);
+			try
+			{
+				ExportSettings settings = Engine.GetRenderOutput();
+				new HdrExporter(MainApplication.GetInstance().GetDisplayName(), path, settings).Export();
+			}
+			finally
+			{
+				PreviewPanel restoredGate = RenderGate;
+				if (restoredGate != null)
+				{
+					restoredGate.RenderingEnabled = true;
+				}
+			}
+		}
+
+		public override void SavePreset2()
+		{
+			// When there is no document name, the localized default name is used.
+			string name = string.IsNullOrEmpty(DocumentName) ? Translations._("Untilted") : FileHelper.GetFileNameWithoutExtension(DocumentName);
+			MainApplication.GetInstance().RunPlugin(name, Engine);
+		}
+
+		public override void ApplyPreset2(ProjectPreset preset)
+		{
+			ApplyPresetKeepingWhiteBalance(preset);
+			History.SetComment(preset.GetDisplayName());
+		}
+
+		public override void PreviewPreset2(ProjectPreset preset)
+		{
+			if (preset != null)
+			{
+				ApplyPresetKeepingWhiteBalance(preset);
+			}
+			else
+			{
+				History.SyncNodeToCurrent();
+			}
+		}
+
+		/// <summary>
+		/// Applies the preset to a copy of the renderer, then converts the preset's temperature and
+		/// tint to the current white point. The image keeps its own white reference while the
+		/// preset's relative shift is kept. Only the final CopyValueFrom changes the engine.
+		/// </summary>
+		private void ApplyPresetKeepingWhiteBalance(ProjectPreset preset)
+		{
+			ColorParameter original = (ColorParameter)Engine.WhiteBalance.CreateCopy();
+			AbstractProperty node = Engine.CreateCopy();
+			preset.ApplyRendererTo(node);
+			ColorParameter adjusted = (ColorParameter)node.FindChild(Engine.WhiteBalance.GetName());
+			float temperature = 0f;
+			float tint = 0f;
+			XyYConverter.AdaptTemperatureTint(adjusted.GetWhiteX(), adjusted.GetWhiteY(), adjusted.GetTemperature(), adjusted.GetTint(), original.GetWhiteX(), original.GetWhiteY(), ref temperature, ref tint);
+			adjusted.SetWhiteX(original.GetWhiteX());
+			adjusted.SetWhiteY(original.GetWhiteY());
+			adjusted.SetTemperature(temperature);
+			adjusted.SetTint(tint);
+			Engine.CopyValueFrom(node);
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool IsDerivedSource()
+		{
+			return isDerivedSource;
+		}
+
+		/// <summary>
+		/// Releases the engine before the base dispose, and the base dispose runs even if releasing
+		/// throws.
+		/// </summary>
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					ReleaseEngine();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+	}
+}

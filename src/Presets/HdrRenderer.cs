@@ -1,0 +1,469 @@
+using System;
+
+namespace App.Presets
+{
+    /// <summary>
+    /// Renderer settings for merged, tone-mapped exposures. Every control is registered with the
+    /// history manager so edits can be undone. The renderer owns its pyramid passes and curve
+    /// settings and frees them on dispose.
+    /// </summary>
+    internal class HdrRenderer : ImagePyramid
+    {
+        private HdrProject project;
+
+        public ToneMappingOperatorProperty toneMappingOperator;
+
+        public Ui.FloatProperty GlobalContrast;
+
+        public Ui.FloatProperty DetailContrast;
+
+        public Ui.BoolProperty AutoContrast;
+
+        public Ui.FloatProperty HdrContrast;
+
+        public Ui.BoolProperty AutoExposure;
+
+        public Ui.BoolProperty AutoSaturation;
+
+        public Ui.FloatProperty HdrExposure;
+
+        public Ui.FloatProperty HdrFineExposure;
+
+        public Ui.FloatProperty DetailSize;
+
+        public Ui.FloatProperty DetailThreshold;
+
+        public Ui.FloatProperty EdgeSharpen;
+
+        public Ui.BoolProperty PanoramaMode;
+
+        public Ui.FloatProperty BasicStrength;
+
+        public Ui.FloatProperty GlobalOperatorStrength;
+
+        public Ui.FloatProperty GlobalOperatorCompression;
+
+        public Ui.FloatProperty ToneMappingCoefficientA;
+
+        public Ui.FloatProperty ToneMappingCoefficientB;
+
+        public Ui.FloatProperty ToneMappingCoefficientC;
+
+        public Ui.FloatProperty ToneMappingCoefficientD;
+
+        public Ui.FloatProperty BaseExposure;
+
+        public Ui.FloatProperty BrightnessLevel;
+
+        public Ui.FloatProperty ContrastLevel;
+
+        public Ui.FloatProperty SaturationLevel;
+
+        public Color.ColorParameter WhiteBalance;
+
+        public Ui.BoolProperty UseRawLinearCurve;
+
+        public Color.ControlPointSettings BrightnessCurve;
+
+        public Color.ControlPointSettings SaturationCurve;
+
+        public Color.ControlPointSettings HueToHueCurve;
+
+        public Color.ControlPointSettings HueToSaturationCurve;
+
+        public Color.ControlPointSettings HueToIntensityCurve;
+
+        public Ui.BoolProperty DuoToneEnabled;
+
+        public Color.HsbColor DuoToneFirstColor;
+
+        public Color.HsbColor DuoToneSecondColor;
+
+        public Ui.FloatProperty DuoToneMix;
+
+        public Ui.BoolProperty NaturalMode;
+
+        /// <summary>
+        /// Registers all properties, seeds the hue curves, then builds one tone-mapping pass per
+        /// level. If any step throws, the base is disposed before the exception leaves.
+        /// </summary>
+        public HdrRenderer(Ui.HistoryManager history, int levelCount, HdrProject hdrProject) : base("HDRRenderer", history, levelCount)
+        {
+            float whiteX = 0f;
+            float whiteY = 0f;
+            // Set to true only after every property and every pass has been built; the finally
+            // block below disposes the base when construction stops early.
+            bool flag = false;
+            checked
+            {
+                try
+                {
+                    this.project = hdrProject;
+                    ToneMappingOperatorProperty operatorProperty = new ToneMappingOperatorProperty("TMOperator", OloLocalize.Translations._("Operator"), DrabeVex.eToneMappingOperator.kToneMappingOperator_LocalAdvanced, base.historyManager);
+                    this.toneMappingOperator = operatorProperty;
+                    base.AddProperty(operatorProperty);
+                    Ui.FloatProperty basicStrength = new Ui.FloatProperty("TMBasicStrength", OloLocalize.Translations._("TM Strength"), 0f, base.historyManager);
+                    this.BasicStrength = basicStrength;
+                    base.AddProperty(basicStrength);
+                    Ui.FloatProperty globalContrast = new Ui.FloatProperty("TMGlobalContrast", OloLocalize.Translations._("TM Strength"), 0f, base.historyManager);
+                    this.GlobalContrast = globalContrast;
+                    base.AddProperty(globalContrast);
+                    Ui.FloatProperty detailContrast = new Ui.FloatProperty("TMDetailContrast", OloLocalize.Translations._("Detail Strength"), 0f, base.historyManager);
+                    this.DetailContrast = detailContrast;
+                    base.AddProperty(detailContrast);
+                    Ui.BoolProperty autoContrast = new Ui.BoolProperty("TMAutoContrast", OloLocalize.Translations._("Auto Contrast"), true, base.historyManager);
+                    this.AutoContrast = autoContrast;
+                    base.AddProperty(autoContrast);
+                    Ui.FloatProperty hdrContrast = new Ui.FloatProperty("TMContrast", OloLocalize.Translations._("HDR Contrast"), 0f, base.historyManager);
+                    this.HdrContrast = hdrContrast;
+                    base.AddProperty(hdrContrast);
+                    Ui.BoolProperty autoSaturation = new Ui.BoolProperty("TMAutoSaturation", OloLocalize.Translations._("Auto Saturation"), false, base.historyManager);
+                    this.AutoSaturation = autoSaturation;
+                    base.AddProperty(autoSaturation);
+                    Ui.BoolProperty autoExposure = new Ui.BoolProperty("TMAutoExposure", OloLocalize.Translations._("Auto Exposure"), true, base.historyManager);
+                    this.AutoExposure = autoExposure;
+                    base.AddProperty(autoExposure);
+                    Ui.FloatProperty hdrExposure = new Ui.FloatProperty("TMExposure", OloLocalize.Translations._("HDR Exposure"), 0f, base.historyManager);
+                    this.HdrExposure = hdrExposure;
+                    base.AddProperty(hdrExposure);
+                    Ui.FloatProperty hdrFineExposure = new Ui.FloatProperty("TMFineExposure", OloLocalize.Translations._("HDR Fine Exposure"), 0f, base.historyManager);
+                    this.HdrFineExposure = hdrFineExposure;
+                    base.AddProperty(hdrFineExposure);
+                    Ui.FloatProperty detailSize = new Ui.FloatProperty("TMRadius", OloLocalize.Translations._("Detail Size"), 100f, base.historyManager);
+                    this.DetailSize = detailSize;
+                    base.AddProperty(detailSize);
+                    Ui.FloatProperty detailThreshold = new Ui.FloatProperty("TMThreshold", OloLocalize.Translations._("Detail Threshold"), 100f, base.historyManager);
+                    this.DetailThreshold = detailThreshold;
+                    base.AddProperty(detailThreshold);
+                    Ui.FloatProperty edgeSharpen = new Ui.FloatProperty("TMEdgeSharpen", OloLocalize.Translations._("Edge Sharpen"), 100f, base.historyManager);
+                    this.EdgeSharpen = edgeSharpen;
+                    base.AddProperty(edgeSharpen);
+                    Ui.BoolProperty panoramaMode = new Ui.BoolProperty("TMPanoramaMode", OloLocalize.Translations._("Panorama Mode"), false, base.historyManager);
+                    this.PanoramaMode = panoramaMode;
+                    base.AddProperty(panoramaMode);
+                    Ui.FloatProperty globalStrength = new Ui.FloatProperty("TMGlobalOperatorStrength", OloLocalize.Translations._("Strength"), 0f, base.historyManager);
+                    this.GlobalOperatorStrength = globalStrength;
+                    base.AddProperty(globalStrength);
+                    Ui.FloatProperty globalCompression = new Ui.FloatProperty("TMGlobalOperatorCompression", OloLocalize.Translations._("Compression"), 0f, base.historyManager);
+                    this.GlobalOperatorCompression = globalCompression;
+                    base.AddProperty(globalCompression);
+                    // The four coefficients take no display label and default to 1.
+                    Ui.FloatProperty coefficientA = new Ui.FloatProperty("TMA", 1f, base.historyManager);
+                    this.ToneMappingCoefficientA = coefficientA;
+                    base.AddProperty(coefficientA);
+                    Ui.FloatProperty coefficientB = new Ui.FloatProperty("TMB", 1f, base.historyManager);
+                    this.ToneMappingCoefficientB = coefficientB;
+                    base.AddProperty(coefficientB);
+                    Ui.FloatProperty coefficientC = new Ui.FloatProperty("TMC", 1f, base.historyManager);
+                    this.ToneMappingCoefficientC = coefficientC;
+                    base.AddProperty(coefficientC);
+                    Ui.FloatProperty coefficientD = new Ui.FloatProperty("TMD", 1f, base.historyManager);
+                    this.ToneMappingCoefficientD = coefficientD;
+                    base.AddProperty(coefficientD);
+                    Ui.FloatProperty baseExposure = new Ui.FloatProperty("Exposure", OloLocalize.Translations._("Exposure"), 0f, base.historyManager);
+                    this.BaseExposure = baseExposure;
+                    base.AddProperty(baseExposure);
+                    Ui.FloatProperty brightness = new Ui.FloatProperty("Brightness", OloLocalize.Translations._("Brightness"), 0f, base.historyManager);
+                    this.BrightnessLevel = brightness;
+                    base.AddProperty(brightness);
+                    Ui.FloatProperty contrast = new Ui.FloatProperty("Contrast", OloLocalize.Translations._("Contrast"), 0f, base.historyManager);
+                    this.ContrastLevel = contrast;
+                    base.AddProperty(contrast);
+                    Ui.FloatProperty saturation = new Ui.FloatProperty("Saturation", OloLocalize.Translations._("Saturation"), 100f, base.historyManager);
+                    this.SaturationLevel = saturation;
+                    base.AddProperty(saturation);
+                    Ui.BoolProperty rawLinearCurve = new Ui.BoolProperty("UseRawLinearCurve", OloLocalize.Translations._("RAW Linear Curve"), false, base.historyManager);
+                    this.UseRawLinearCurve = rawLinearCurve;
+                    base.AddProperty(rawLinearCurve);
+                    Ui.BoolProperty naturalMode = new Ui.BoolProperty("NaturalMode", OloLocalize.Translations._("Natural Mode"), false, base.historyManager);
+                    this.NaturalMode = naturalMode;
+                    base.AddProperty(naturalMode);
+                    // whiteX and whiteY start at 0 and are filled here before the white balance
+                    // default is built from them.
+                    Color.WhitePoint.GetWhitePoint(ref whiteX, ref whiteY);
+                    Color.ColorParameter whiteBalance = new Color.ColorParameter("WhiteBalance", OloLocalize.Translations._("White Balance"), whiteX, whiteY, base.historyManager);
+                    this.WhiteBalance = whiteBalance;
+                    base.AddProperty(whiteBalance);
+                    Ui.BoolProperty duoToneEnabled = new Ui.BoolProperty("DuoToneEnabled", OloLocalize.Translations._("Duo Tone Enabled"), false, base.historyManager);
+                    this.DuoToneEnabled = duoToneEnabled;
+                    base.AddProperty(duoToneEnabled);
+                    Color.HsbColor duoToneFirst = new Color.HsbColor("DuoToneColor1", OloLocalize.Translations._("Duo Tone"), 45f, 0.06f, 1f, base.historyManager);
+                    this.DuoToneFirstColor = duoToneFirst;
+                    base.AddProperty(duoToneFirst);
+                    Color.HsbColor duoToneSecond = new Color.HsbColor("DuoToneColor2", OloLocalize.Translations._("Duo Tone"), 45f, 0.8f, 1f, base.historyManager);
+                    this.DuoToneSecondColor = duoToneSecond;
+                    base.AddProperty(duoToneSecond);
+                    Ui.FloatProperty duoToneMix = new Ui.FloatProperty("DuoToneMix", OloLocalize.Translations._("Duo Tone Mix"), 0f, base.historyManager);
+                    this.DuoToneMix = duoToneMix;
+                    base.AddProperty(duoToneMix);
+                    Color.ControlPointSettings brightnessCurve = new Color.ControlPointSettings("LLCurve", OloLocalize.Translations._("Brightness Curve"), Color.PriorityLevel.Normal, base.historyManager);
+                    this.BrightnessCurve = brightnessCurve;
+                    base.AddProperty(brightnessCurve);
+                    Color.ControlPointSettings saturationCurve = new Color.ControlPointSettings("SSCurve", OloLocalize.Translations._("Saturation Curve"), Color.PriorityLevel.Normal, base.historyManager);
+                    this.SaturationCurve = saturationCurve;
+                    base.AddProperty(saturationCurve);
+                    Color.ControlPointSettings hueToHue = new Color.ControlPointSettings("HHCurve", OloLocalize.Translations._("Hue To Hue Curve"), Color.PriorityLevel.Critical, base.historyManager);
+                    this.HueToHueCurve = hueToHue;
+                    // Each hue curve starts flat: both end points and seven inner points all sit
+                    // at 0.5, giving nine points. The inner points are not added in x order
+                    // (0.0945 and 0.8932 come last), so any ordering is left to
+                    // ControlPointSettings.
+                    hueToHue.SetPointCore(0, 0f, 0.5f);
+                    this.HueToHueCurve.SetPointCore(1, 1f, 0.5f);
+                    this.HueToHueCurve.AddPointCore(0.189f, 0.5f);
+                    this.HueToHueCurve.AddPointCore(0.2864f, 0.5f);
+                    this.HueToHueCurve.AddPointCore(0.5265f, 0.5f);
+                    this.HueToHueCurve.AddPointCore(0.689f, 0.5f);
+                    this.HueToHueCurve.AddPointCore(0.7864f, 0.5f);
+                    this.HueToHueCurve.AddPointCore(0.0945f, 0.5f);
+                    this.HueToHueCurve.AddPointCore(0.8932f, 0.5f);
+                    base.AddProperty(this.HueToHueCurve);
+                    // Built the same way as HueToHueCurve, with the same nine flat points at 0.5.
+                    Color.ControlPointSettings hueToSaturation = new Color.ControlPointSettings("HSCurve", OloLocalize.Translations._("Hue To Saturation Curve"), Color.PriorityLevel.Critical, base.historyManager);
+                    this.HueToSaturationCurve = hueToSaturation;
+                    hueToSaturation.SetPointCore(0, 0f, 0.5f);
+                    this.HueToSaturationCurve.SetPointCore(1, 1f, 0.5f);
+                    this.HueToSaturationCurve.AddPointCore(0.189f, 0.5f);
+                    this.HueToSaturationCurve.AddPointCore(0.2864f, 0.5f);
+                    this.HueToSaturationCurve.AddPointCore(0.5265f, 0.5f);
+                    this.HueToSaturationCurve.AddPointCore(0.689f, 0.5f);
+                    this.HueToSaturationCurve.AddPointCore(0.7864f, 0.5f);
+                    this.HueToSaturationCurve.AddPointCore(0.0945f, 0.5f);
+                    this.HueToSaturationCurve.AddPointCore(0.8932f, 0.5f);
+                    base.AddProperty(this.HueToSaturationCurve);
+                    // Built the same way as HueToHueCurve, with the same nine flat points at 0.5.
+                    Color.ControlPointSettings hueToIntensity = new Color.ControlPointSettings("HLCurve", OloLocalize.Translations._("Hue To Intensity Curve"), Color.PriorityLevel.Critical, base.historyManager);
+                    this.HueToIntensityCurve = hueToIntensity;
+                    hueToIntensity.SetPointCore(0, 0f, 0.5f);
+                    this.HueToIntensityCurve.SetPointCore(1, 1f, 0.5f);
+                    this.HueToIntensityCurve.AddPointCore(0.189f, 0.5f);
+                    this.HueToIntensityCurve.AddPointCore(0.2864f, 0.5f);
+                    this.HueToIntensityCurve.AddPointCore(0.5265f, 0.5f);
+                    this.HueToIntensityCurve.AddPointCore(0.689f, 0.5f);
+                    this.HueToIntensityCurve.AddPointCore(0.7864f, 0.5f);
+                    this.HueToIntensityCurve.AddPointCore(0.0945f, 0.5f);
+                    this.HueToIntensityCurve.AddPointCore(0.8932f, 0.5f);
+                    base.AddProperty(this.HueToIntensityCurve);
+                    // One ToneMappingPass per pyramid level, indexed from 0 up to levels.Length -
+                    // 1. GetRenderOutput casts slot 0 to ToneMappingPass, so every slot must hold
+                    // that type.
+                    int index = 0;
+                    while (index < this.levels.Length)
+                    {
+                        this.levels[index] = null;
+                        try
+                        {
+                            // Each slot is nulled first, so a pass whose constructor throws leaves
+                            // null in its slot rather than a stale object.
+                            this.levels[index] = new ToneMappingPass(this.project, index);
+                        }
+                        catch (Exception ex)
+                        {
+                            for (int remaining = index; remaining > 0; remaining--)
+                            {
+                                IDisposable disposable = this.levels[index] as IDisposable;
+                                if (disposable != null)
+                                {
+                                    disposable.Dispose();
+                                }
+                                this.levels[index] = null;
+                            }
+                            throw ex;
+                        }
+                        index++;
+                    }
+                    flag = true;
+                }
+                finally
+                {
+                    if (!flag)
+                    {
+                        base.Dispose(true);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Frees the passes first and then the five curves. Each field is set to null after
+        /// disposal, so a second call finds nothing left to free. Null entries and a null levels
+        /// array are skipped.
+        /// </summary>
+        private void ReleaseResources()
+        {
+            PyramidLevel[] array = this.levels;
+            if (array != null)
+            {
+                checked
+                {
+                    for (int i = 0; i < this.levels.Length; i++)
+                    {
+                        object obj = this.levels[i];
+                        if (obj != null)
+                        {
+                            IDisposable disposable = obj as IDisposable;
+                            if (disposable != null)
+                            {
+                                disposable.Dispose();
+                            }
+                            this.levels[i] = null;
+                        }
+                    }
+                }
+            }
+            Color.ControlPointSettings brightnessCurve = this.BrightnessCurve;
+            if (brightnessCurve != null)
+            {
+                ((IDisposable)brightnessCurve).Dispose();
+                this.BrightnessCurve = null;
+            }
+            Color.ControlPointSettings saturationCurve = this.SaturationCurve;
+            if (saturationCurve != null)
+            {
+                ((IDisposable)saturationCurve).Dispose();
+                this.SaturationCurve = null;
+            }
+            Color.ControlPointSettings hueToHue = this.HueToHueCurve;
+            if (hueToHue != null)
+            {
+                ((IDisposable)hueToHue).Dispose();
+                this.HueToHueCurve = null;
+            }
+            Color.ControlPointSettings hueToSaturation = this.HueToSaturationCurve;
+            if (hueToSaturation != null)
+            {
+                ((IDisposable)hueToSaturation).Dispose();
+                this.HueToSaturationCurve = null;
+            }
+            Color.ControlPointSettings hueToIntensity = this.HueToIntensityCurve;
+            // The last curve uses an early return. Any cleanup added after this point would be
+            // skipped when HueToIntensityCurve is null.
+            if (hueToIntensity == null)
+            {
+                return;
+            }
+            ((IDisposable)hueToIntensity).Dispose();
+            this.HueToIntensityCurve = null;
+        }
+
+        /// <summary>
+        /// Level 0 is processed before the levels are re-initialized. The project's preset mode
+        /// then moves to the started mode mapped from its current mode.
+        /// </summary>
+        public override void Start()
+        {
+            checked
+            {
+                this.levels[0].Process();
+                this.InitializeLevels();
+                // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
+                int value = (int)Color.ModeMapper.GetStartedMode((int)this.project.GetPresetMode());
+                this.project.SetPresetMode((Color.WorkflowState)value);
+            }
+        }
+
+        /// <summary>
+        /// Refreshes level 0, re-initializes the levels and moves the project to the stopped mode
+        /// mapped from its current mode.
+        /// </summary>
+        public override void Stop()
+        {
+            checked
+            {
+                this.levels[0].Refresh();
+                this.InitializeLevels();
+                int value = (int)Color.ModeMapper.GetStoppedMode((int)this.project.GetPresetMode());
+                this.project.SetPresetMode((Color.WorkflowState)value);
+            }
+        }
+
+        /// <summary>
+        /// Flushes levels 0 and 1, so at least two levels must exist or this throws
+        /// IndexOutOfRangeException. The project then moves to the paused mode.
+        /// </summary>
+        public override void Pause()
+        {
+            checked
+            {
+                this.levels[0].Flush();
+                this.levels[1].Flush();
+                this.InitializeLevels();
+                int value = (int)Color.ModeMapper.GetPausedMode((int)this.project.GetPresetMode());
+                this.project.SetPresetMode((Color.WorkflowState)value);
+            }
+        }
+
+        /// <summary>
+        /// Resets levels 0 and 1, which also needs at least two levels, and then moves the project
+        /// to the resumed mode.
+        /// </summary>
+        public override void Resume()
+        {
+            checked
+            {
+                this.levels[0].Reset();
+                this.levels[1].Reset();
+                this.InitializeLevels();
+                int value = (int)Color.ModeMapper.GetResumedMode((int)this.project.GetPresetMode());
+                this.project.SetPresetMode((Color.WorkflowState)value);
+            }
+        }
+
+        /// <summary>
+        /// Passes straight through to the base pyramid.
+        /// </summary>
+        public override Color.PreviewBitmapSource GetRenderedImage(int levelIndex)
+        {
+            return base.GetRenderedImage(levelIndex);
+        }
+
+        /// <summary>
+        /// Returns the export output of level 0, the top pass. It throws while that level's quality
+        /// is Value2, meaning the renderer is not ready.
+        /// </summary>
+        public Color.ExportSettings GetRenderOutput()
+        {
+            checked
+            {
+                PyramidLevel level = this.levels[0];
+                if (level.qualityLevel == QualityLevel.Value2)
+                {
+                    throw new Ui.AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 277, "XXXOLOFQAbIwIcRIBXCJsFZiOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOKBqJwtERcqfCEMubxuHwUSQqkQNdEIaINdLylUoZsuJkjXIrxvCflHGdKKLAdAveTDFanGcSvBslYLiBKJMuzvVNplHhOLOXXX");
+                }
+                return ((ToneMappingPass)level).GetOutput();
+            }
+        }
+
+        /// <summary>
+        /// Here the viewport coordinates are written to the white balance point. The value goes
+        /// through the property, so the history manager records it.
+        /// </summary>
+        public override void SetViewport(float x, float y)
+        {
+            this.WhiteBalance.SetValue(x, y);
+        }
+
+        /// <summary>
+        /// The finally block makes sure the base is disposed even if freeing the passes or curves
+        /// throws. The finalizer path skips ReleaseResources and releases only the base.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.ReleaseResources();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                base.Dispose(false);
+            }
+        }
+    }
+}

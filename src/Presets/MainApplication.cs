@@ -1,0 +1,500 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using App.Color;
+using App.Ui;
+using OloLocalize;
+
+namespace App.Presets
+{
+
+    /// <summary>
+    /// Application singleton. It owns the command history, the lazily created browse and edit
+    /// rooms, the preferences and the display color settings.
+    /// </summary>
+    internal class MainApplication : ApplicationBase
+    {
+        // Fields
+        private static MainApplication instance;
+        public ActionQueue commandHistory;
+        public BrowseRoom browseRoomView;
+        public EditRoom editRoomView;
+        private ExifSession exifSession;
+        private ExportSettings preferences;
+        private DisplayColorProfileSettings displayColorProfileSettings;
+        private PresetManager presetManager;
+        private bool reservedFlag;
+        private bool commandsEnabled;
+        private ScanMode activeRoom;
+        public MainForm mainWindow;
+        public int pendingTasks;
+        public int busyCount;
+        public int retryCount;
+        public int frameCount;
+        public bool hasUnsavedChanges;
+        public ChangeNotifier roomChangeTracker;
+
+        // Methods
+        public static MainApplication GetInstance()
+        {
+            if (instance == null)
+            {
+                instance = new MainApplication();
+            }
+            return instance;
+        }
+
+        protected MainApplication()
+        {
+            bool flag = false;
+            try
+            {
+                this.browseRoomView = null;
+                this.editRoomView = null;
+                this.exifSession = null;
+                this.activeRoom = ScanMode.Value1;
+                this.pendingTasks = 0;
+                this.busyCount = 0;
+                this.retryCount = 0;
+                this.frameCount = 0;
+                this.hasUnsavedChanges = false;
+                // 0x20 (32) is passed to ActionQueue as its size argument.
+                this.commandHistory = new ActionQueue(0x20);
+                this.roomChangeTracker = new ChangeNotifier();
+                this.preferences = null;
+                this.displayColorProfileSettings = null;
+                this.presetManager = null;
+                this.reservedFlag = false;
+                this.commandsEnabled = true;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    this.Dispose(true);
+                }
+            }
+        }
+
+        public override string GetAppId()
+        {
+            return "EclipseHdrProApp";
+        }
+
+        public override string GetAppName()
+        {
+            return "Eclipse HDR PRO";
+        }
+
+        public string GetDisplayName()
+        {
+            return "Eclipse HDR PRO";
+        }
+
+        public string GetShortCode()
+        {
+            return "pe";
+        }
+
+        public override Form0 CreateMainForm()
+        {
+            MainForm form = new MainForm(this, this.commandHistory);
+            this.mainWindow = form;
+            return form;
+        }
+
+        /// <summary>
+        /// List of file format providers offered to the base class. Keep the order when adding
+        /// entries, since callers may rely on it.
+        /// </summary>
+        public override List<FileFormat> GetFileProviders()
+        {
+            List<FileFormat> list = new List<FileFormat>();
+            list.Add(new RawFileFormat());
+            list.Add(new ContrastFeature());
+            list.Add(new TiffSaveFormat());
+            list.Add(new ClipboardFeature());
+            list.Add(new ExportFeature());
+            list.Add(new ProjectFileType(this));
+            return list;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool ShouldSkipCrashHandler()
+        {
+            return false;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool ConfirmContinueReading(string string_5, string string_6)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Creates the room on first access, so the first call for a room can be slow.
+        /// </summary>
+        public Control0 GetCurrentRoom()
+        {
+            return this.GetRoom(this.ActiveRoom);
+        }
+
+        public Control0 GetRoom(ScanMode room)
+        {
+            // The edit room is created on every call, even when the browse room is requested, so
+            // both exist after the first call.
+            if (this.editRoomView == null)
+            {
+                this.editRoomView = new EditRoom(this);
+            }
+            switch (room)
+            {
+                case ScanMode.Value2:
+                    if (this.editRoomView == null)
+                    {
+                        this.editRoomView = new EditRoom(this);
+                    }
+                    return this.editRoomView;
+
+                case ScanMode.Value1:
+                    if (this.browseRoomView == null)
+                    {
+                        // The EXIF session is created once and shared by the browse room. It takes
+                        // mainWindow, so CreateMainForm should run before the browse room is first
+                        // requested.
+                        if (this.exifSession == null)
+                        {
+                            this.exifSession = new ExifSession(this.mainWindow, this);
+                        }
+                        this.browseRoomView = new BrowseRoom(this, this.commandHistory, this.exifSession);
+                    }
+                    return this.browseRoomView;
+            }
+            throw new AppException2(Translations.InternalError, "Invalid room ID", 0xde, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOCNwvoYtqDrklQoSWpFgAkrSVeOsmKPOsybsAAzyijwNaLihJGCZwIhwZOWKDauVlumDmKSylqtglHsTUWUaabGzLnqmcaiKOOLOXXX");
+        }
+
+        public void ClearHistory()
+        {
+            this.commandHistory.Clear();
+        }
+
+        public ExportSettings GetPreferences()
+        {
+            if (this.preferences == null)
+            {
+                this.LoadPreferences();
+            }
+            return this.preferences;
+        }
+
+        /// <summary>
+        /// Loads preferences first when needed, so Save always has an object to write. A fresh load
+        /// of a missing file calls back into this method.
+        /// </summary>
+        public void SavePreferences()
+        {
+            if (this.preferences == null)
+            {
+                this.LoadPreferences();
+            }
+            string text = ApplicationBase.GetDataDirectory();
+            text = Path.Combine(text, "Preferences.pref");
+            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(text) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
+            // Only Value10 counts as success. Any other status becomes a localized error that
+            // names the data directory path.
+            if (result.Status != ExposureMode.Value10)
+            {
+                string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), text);
+                throw new AppException2(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
+            }
+        }
+
+        /// <summary>
+        /// Replaces preferences before reading, so fields not found in the file keep the defaults
+        /// from the ExportSettings constructor.
+        /// </summary>
+        private void LoadPreferences()
+        {
+            this.preferences = new ExportSettings(null);
+            string str = ApplicationBase.GetDataDirectory();
+            str = Path.Combine(str, "Preferences.pref");
+            int num = 0;
+            FileErrorInfo result = null;
+            (new PreferenceFileFactory(this).CreateFile(str) as PreferenceFile).Load(this.preferences, this.preferences.GetFormatVersion(), 1, ref num, WhiteBalance.Value1, ref result);
+            // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
+            // defaults are written out at once. Value10 means it loaded. Any other status becomes
+            // an access error.
+            switch (result.Status)
+            {
+                case ExposureMode.Value9:
+                    {
+                        string message = string.Format(Translations._("Configuration file 'Preferences.pref' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), str);
+                        throw new AppException2(message, message, result.Error, 0x137, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
+                    }
+                case ExposureMode.Value1:
+                    // preferences is already set at this point, so SavePreferences does not call
+                    // LoadPreferences again and there is no loop.
+                    this.SavePreferences();
+                    return;
+
+                case ExposureMode.Value10:
+                    return;
+            }
+            {
+                string str2 = string.Format(Translations._("Unable to read configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), str);
+                throw new AppException2(str2, str2, result.Error, 0x13e, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
+            }
+        }
+
+        /// <summary>
+        /// Never returns null. When the configured profile is missing or failed to load, it falls
+        /// back to the standard profile.
+        /// </summary>
+        public DisplayColorProfile GetDisplayColorProfile()
+        {
+            this.EnsureDisplayColorProfileSettings();
+            DisplayColorProfile local1 = this.displayColorProfileSettings.Profile;
+            if (this.displayColorProfileSettings.HasError || (local1 == null))
+            {
+                local1 = DisplayColorProfile.CreateStandard(0);
+            }
+            return local1;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool EditDisplayColorProfile()
+        {
+            cOloDialog dialog2;
+            this.EnsureDisplayColorProfileSettings();
+            cDisplayColorSpaceControl ctrl = new cDisplayColorSpaceControl(this.displayColorProfileSettings);
+            dialog2 = new cOloDialog();
+            dialog2.SetButtons(NoiseLevel.Value2);
+            dialog2.SetContent(ctrl);
+            dialog2.SetIcon(FocusMode.Value5);
+            dialog2.SetMessage(Translations._("Display color profile settings:"));
+            dialog2.SetTitle(Translations._("Display color profile"));
+            dialog2.SetResizable(true);
+            ExportSettings local1 = this.GetPreferences();
+            // On Cancel, the dialog may already have changed the shared settings object, so the
+            // values stored in preferences are copied back into it.
+            if (dialog2.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
+            {
+                this.displayColorProfileSettings.IccFileName = local1.displayColorPrefs.IccFileName;
+                this.displayColorProfileSettings.ColorSpaceMode = local1.displayColorPrefs.ColorSpaceMode;
+                return false;
+            }
+            // On OK, the edited values are copied into preferences and written to disk.
+            // SavePreferences can throw here.
+            local1.displayColorPrefs.IccFileName = this.displayColorProfileSettings.IccFileName;
+            local1.displayColorPrefs.ColorSpaceMode = this.displayColorProfileSettings.ColorSpaceMode;
+            this.SavePreferences();
+            return true;
+        }
+
+        /// <summary>
+        /// Built once from the stored preferences. Later edits reach it only through
+        /// EditDisplayColorProfile.
+        /// </summary>
+        private void EnsureDisplayColorProfileSettings()
+        {
+            if (this.displayColorProfileSettings == null)
+            {
+                this.displayColorProfileSettings = new DisplayColorProfileSettings();
+                ExportSettings local1 = this.GetPreferences();
+                this.displayColorProfileSettings.IccFileName = local1.displayColorPrefs.IccFileName;
+                this.displayColorProfileSettings.ColorSpaceMode = local1.displayColorPrefs.ColorSpaceMode;
+            }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool EditExternalEditorPreferences()
+        {
+            cOloDialog dialog2;
+            ExportSettings settings = this.GetPreferences();
+            cExternalEditorPrefsControl control = new cExternalEditorPrefsControl();
+            control.LoadSettings(settings.externalEditorPrefs);
+            dialog2 = new cOloDialog();
+            dialog2.SetButtons(NoiseLevel.Value2);
+            dialog2.SetContent(control);
+            dialog2.SetIcon(FocusMode.Value5);
+            dialog2.SetMessage(Translations._("External Editor Preferences:"));
+            dialog2.SetTitle(Translations._("External Editor Preferences"));
+            dialog2.SetResizable(true);
+            // The control writes into the preferences only on OK, so Cancel leaves them unchanged.
+            if (dialog2.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {
+                control.SaveSettings(settings.externalEditorPrefs);
+                this.SavePreferences();
+                return true;
+            }
+            return false;
+        }
+
+        public string GetExternalEditorPath()
+        {
+            return this.GetPreferences().externalEditorPrefs.EditorPath;
+        }
+
+        /// <summary>
+        /// Returns the file name without folder or extension, for example "Photoshop" from
+        /// "Photoshop.exe". Returns null when no path is set.
+        /// </summary>
+        public string GetExternalEditorName()
+        {
+            string path = this.GetExternalEditorPath();
+            if (!string.IsNullOrEmpty(path))
+            {
+                return Path.GetFileNameWithoutExtension(path);
+            }
+            return null;
+        }
+
+        public ToggleState GetExportFileType()
+        {
+            return this.GetPreferences().externalEditorPrefs.ExportFileType;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool EditLanguagePreferences()
+        {
+            cOloDialog dialog2;
+            string str;
+            cLanguagePrefsControl control = new cLanguagePrefsControl();
+            System.Globalization.CultureInfo[] supportedCultures = Translations.GetSupportedCultures();
+            List<System.Globalization.CultureInfo> list = new List<System.Globalization.CultureInfo>();
+            // Index 0 is a null entry that stands for the default language. Real cultures start at
+            // index 1.
+            list.Add(null);
+            for (int i = 0; i < supportedCultures.Length; i++)
+            {
+                list.Add(supportedCultures[i]);
+            }
+            control.SetCultures(list.ToArray());
+            ExportSettings local1 = this.GetPreferences();
+            int index = 0;
+            // The search starts at 1 to skip the null entry. When no culture matches the stored
+            // language, index stays 0, which is Default.
+            if (1 < list.Count)
+            {
+                int num2 = 1;
+                do
+                {
+                    // The comparison ignores case, so a stored "en-us" matches the culture
+                    // "en-US".
+                    if (local1.GetLanguage().ToLowerInvariant() == list[num2].Name.ToLowerInvariant())
+                    {
+                        index = num2;
+                        break;
+                    }
+                    num2++;
+                }
+                while (num2 < list.Count);
+            }
+            control.SetSelectedIndex(index);
+            dialog2 = new cOloDialog();
+            dialog2.SetButtons(NoiseLevel.Value2);
+            dialog2.SetContent(control);
+            dialog2.SetIcon(FocusMode.Value5);
+            dialog2.SetMessage(Translations._("Language Preferences:"));
+            dialog2.SetTitle(Translations._("Language Preferences"));
+            dialog2.SetResizable(true);
+            if (dialog2.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            {
+                return false;
+            }
+            index = control.GetSelectedIndex();
+            // Choosing the null entry stores the literal "Default" rather than a culture name.
+            if (index == 0)
+            {
+                str = "Default";
+            }
+            else
+            {
+                str = list[index].Name;
+            }
+            // Nothing is saved and no restart prompt appears when the choice is the same as
+            // before. The method still returns true because the user pressed OK.
+            if (local1.GetLanguage().ToLowerInvariant() != str.ToLowerInvariant())
+            {
+                local1.SetLanguage(str);
+                this.SavePreferences();
+                object[] textArgs;
+                textArgs = new object[] { this.GetAppName() };
+                string title = Translations._("Language changed", textArgs);
+                object[] strArray1;
+                strArray1 = new object[] { this.GetAppName() };
+                string text = Translations._("Restart required:", strArray1);
+                object[] strArray2;
+                strArray2 = new object[] { this.GetAppName() };
+                Dialog0.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", strArray2), text, title);
+            }
+            return true;
+        }
+
+        public PresetManager GetPluginHost()
+        {
+            if (this.presetManager == null)
+            {
+                this.presetManager = new PresetManager();
+            }
+            return this.presetManager;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool RunPlugin(string string_5, AbstractProperty property)
+        {
+            // GetPluginHost creates presetManager when it is null, so the AddPreset call below
+            // never runs on a null field.
+            if (this.presetManager == null)
+            {
+                this.GetPluginHost();
+            }
+            return this.presetManager.AddPreset(true, string_5, property);
+        }
+
+        public void SetCommandsEnabled([MarshalAs(UnmanagedType.U1)] bool enabled)
+        {
+            this.commandsEnabled = enabled;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool AreCommandsEnabled()
+        {
+            return this.commandsEnabled;
+        }
+
+        public static void LogEntry(string string_5, string string_6)
+        {
+        }
+
+        public static void SetCameraName(string string_5)
+        {
+            // Rejects null and empty names before they are passed on to LogEntry.
+            if (string.IsNullOrEmpty(string_5))
+            {
+                throw new ArgumentNullError(Translations.InternalError, "pCameraName cannot be null nor empty.", 0x2b7, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOwBkfgyVpfeELIvnDmFpentTLwLBhdYfnpfrBVToTAJdqrGKeETUJeYtrXqQPQGeRBgpGNxmEzRHIlOtBARxMtOLOXXX");
+            }
+            LogEntry("Camera", string_5);
+        }
+
+        public ScanMode ActiveRoom
+        {
+            get
+            {
+                return this.activeRoom;
+            }
+            // Listeners are notified only when the room actually changes. Setting the same room
+            // does nothing.
+            set
+            {
+                if (this.activeRoom != value)
+                {
+                    this.activeRoom = value;
+                    this.roomChangeTracker.Notify();
+                }
+            }
+        }
+    }
+}

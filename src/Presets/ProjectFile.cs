@@ -1,0 +1,45 @@
+namespace App.Presets {
+	internal class ProjectFile : App.Ui.ExportFile {
+		public ProjectFile(App.Ui.ApplicationBase catalog, string path, App.Ui.ExtensionFormat format)
+			: base(path, format)
+		{
+			// The catalog passed here replaces the one taken from the format in the base
+			// constructor.
+			bool constructed = false;
+			try {
+				this.catalog = catalog;
+				constructed = true;
+			} finally {
+				if (!constructed) {
+					base.Dispose(true);
+				}
+			}
+		}
+
+		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+		{
+			base.Dispose(disposing);
+		}
+
+		/// <summary>Returns the display name of the project, or null when the file is corrupted or has no project information.</summary>
+		public override string GetDisplayName()
+		{
+			// The project information must be present and non-null, but its text is not shown; the
+			// name is always built from the application name.
+			if (!isCorrupted) {
+				App.Ui.StringProperty info = projectInfo;
+				if (info != null) {
+					if (info.GetStringValue() != null) {
+						return string.Format(OloLocalize.Translations.@_("{0} Project"), MainApplication.GetInstance().GetAppName());
+					}
+				}
+			}
+			return null;
+		}
+
+		public override string GetSubtitle()
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using App.Ui;
+
+namespace App.Presets
+{
+    /// <summary>
+    /// Undo and Redo are named the opposite way round here. Undo applies the addition, and Redo
+    /// restores the list saved in CanExecute. Rollback reapplies the addition.
+    /// </summary>
+    class AddImagesCommand : UndoableAction
+    {
+        private ExifSession m_pFrom;
+        private List<ImageItem> m_vList;
+        private List<ImageItem> m_vAddItems;
+
+        public AddImagesCommand( ExifSession pFrom, List<ImageItem> pAddItems ) {
+            m_pFrom = pFrom;
+            m_vAddItems = pAddItems;
+        }
+
+        public override string GetDescription( ) {
+            return Translations._( "Add image(s) to Image Selection" );
+        }
+
+        /// <summary>
+        /// Takes the snapshot that Redo restores, so this must run before the list changes.
+        /// </summary>
+        public override bool CanExecute( ) {
+            m_vList = m_pFrom.m_pHdrBuilder.CloneImages( );
+            return true;
+        }
+
+        public override bool Undo( ) {
+            bool bDone = false;
+            // With an empty list this returns false; otherwise it returns false when every image
+            // was already present.
+            if ( m_vAddItems.Count > 0 ) {
+                bDone = m_pFrom.m_pHdrBuilder.AddImages( m_vAddItems );
+            }
+            return bDone;
+        }
+
+        public override bool Redo( ) {
+            m_pFrom.m_pHdrBuilder.RestoreImages( m_vList );
+            return true;
+        }
+
+        public override bool Rollback( ) {
+            return Undo( );
+        }
+    }
+
+    /// <summary>
+    /// Same inverted pairing as AddImagesCommand. Undo applies the removal, which throws if any
+    /// image is no longer present.
+    /// </summary>
+    class RemoveImagesCommand : UndoableAction
+    {
+        private ExifSession m_pFrom;
+        private List<ImageItem> m_vList;
+        private List<ImageItem> m_vRemoveItems;
+
+        public RemoveImagesCommand( ExifSession pFrom, List<ImageItem> pRemoveItems ) {
+            m_pFrom = pFrom;
+            m_vRemoveItems = pRemoveItems;
+        }
+
+        public override string GetDescription( ) {
+            return Translations._( "Remove image(s) from Image Selection" );
+        }
+
+        public override bool CanExecute( ) {
+            m_vList = m_pFrom.m_pHdrBuilder.CloneImages( );
+            return true;
+        }
+
+        public override bool Undo( ) {
+            bool bDone = false;
+            if ( m_vRemoveItems.Count > 0 ) {
+                m_pFrom.m_pHdrBuilder.RemoveImages( m_vRemoveItems );
+                bDone = true;
+            }
+            return bDone;
+        }
+
+        public override bool Redo( ) {
+            m_pFrom.m_pHdrBuilder.RestoreImages( m_vList );
+            return true;
+        }
+
+        public override bool Rollback( ) {
+            return Undo( );
+        }
+    }
+
+    /// <summary>
+    /// Undo clears the list, and Redo restores the snapshot taken in CanExecute.
+    /// </summary>
+    class ClearImagesCommand : UndoableAction
+    {
+        private ExifSession m_pFrom;
+        private List<ImageItem> m_vList;
+
+        public ClearImagesCommand( ExifSession pFrom ) {
+            m_pFrom = pFrom;
+        }
+
+        public override string GetDescription( ) {
+            return Translations._( "Remove all images from Image Selection" );
+        }
+
+        public override bool CanExecute( ) {
+            m_vList = m_pFrom.m_pHdrBuilder.CloneImages( );
+            return true;
+        }
+
+        public override bool Undo( ) {
+            m_pFrom.m_pHdrBuilder.ClearImages( );
+            return true;
+        }
+
+        public override bool Redo( ) {
+            m_pFrom.m_pHdrBuilder.RestoreImages( m_vList );
+            return true;
+        }
+
+        public override bool Rollback( ) {
+            return Undo( );
+        }
+    }
+}

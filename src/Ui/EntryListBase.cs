@@ -1,0 +1,9 @@
+namespace App.Ui
+{
+    internal abstract class EntryListBase
+    {
+        public EntryListBase()
+        {
+        }
+    }
+}

@@ -1,0 +1,240 @@
+using System;
+using System.Runtime.InteropServices;
+using OloLocalize;
+
+namespace App.Ui
+{
+	internal abstract partial class EnumProperty : PropertyBase
+	{
+		public EnumProperty(string finalName, string groupName, Type type, int value, HistoryManager history) : base(finalName, groupName, history)
+		{
+			bool initialized = false;
+			try
+			{
+				Initialize(type, value);
+				initialized = true;
+			}
+			finally
+			{
+				if (!initialized)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Fills tags, values and descriptions as parallel arrays in Enum.GetNames order; index i
+		/// in each refers to the same enum member.
+		/// </summary>
+		private void Initialize(Type type, int value)
+		{
+			enumType = type;
+			string[] array = Enum.GetNames(type);
+			tags = array;
+			descriptions = new string[array.Length];
+			values = new int[array.Length];
+			int index = 0;
+			// The guard keeps the do-while from reading tags[0] when the enum has no members.
+			if (0 < array.Length)
+			{
+				do
+				{
+					Enum field = (Enum)Enum.Parse(type, tags[index]);
+					// Formatting with "d" yields the underlying number as text, e.g. a member
+					// declared as 3 gives "3", which becomes values[index] = 3.
+					values[index] = Convert.ToInt32(Enum.Format(type, field, "d"));
+					descriptions[index] = GetDescription(field);
+					index++;
+				}
+				while (index < tags.Length);
+			}
+			selectedTag = GetTag(value);
+		}
+
+		/// <summary>
+		/// Every enum member must carry a non-empty DescriptionAttribute; otherwise construction
+		/// fails with an internal error.
+		/// </summary>
+		private static string GetDescription(Enum field)
+		{
+			object[] customAttributes = field.GetType().GetField(field.ToString()).GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);
+			bool flag = customAttributes != null && customAttributes.Length > 0;
+			string result;
+			if (flag)
+			{
+				result = ((System.ComponentModel.DescriptionAttribute)customAttributes[0]).Description;
+				bool flag2 = string.IsNullOrEmpty(result);
+				if (flag2)
+				{
+					throw new AppException2(OloLocalize.Translations.InternalError, "An enum field Description Attribute is null or empty.", 116, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIAJPqxwHbZkOnlPkyqsHOlUPlhDmsqFXDwtjQKtaAEyYuIQPZYUPfSMxClaKMFsVxYIOxHAeQhQhqiWJSQyabPfUcHCJOLOXXX");
+				}
+			}
+			else
+			{
+				throw new AppException2(OloLocalize.Translations.InternalError, "An enum field is missing a Description Attribute.", 109, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIAJPqxwHbZkOnlPkyqsHOlUPlhDmsqFXDwtjQKtaAEyYuIQPZYUPfSMxClaKMFsVxYIOxHAeQhQhqiWJSQyabPfUcHCJOLOXXX");
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Returns the description of the selected entry, or an empty string if no tag matches.
+		/// </summary>
+		public override string ToString()
+		{
+			for (int index = 0; index < tags.Length; index++)
+			{
+				if (tags[index] == selectedTag)
+				{
+					return descriptions[index];
+				}
+			}
+			return "";
+		}
+
+		public virtual string SelectedTag
+		{
+			get
+			{
+				return selectedTag;
+			}
+			set
+			{
+				// Throws on an unknown tag before any state changes, so selectedTag stays valid.
+				ValidateTag(value, false);
+				bool flag = selectedTag != value;
+				if (flag)
+				{
+					selectedTag = value;
+					NotifyChanged();
+				}
+			}
+		}
+
+		public override void Save(TextFileSerializer serializer)
+		{
+			serializer.NestingDepth++;
+			serializer.WriteString(GetId(), selectedTag);
+			serializer.NestingDepth--;
+		}
+
+		/// <summary>
+		/// An unknown stored tag is fatal for a read-only serializer; for a writable one the user
+		/// may confirm keeping it or cancel the read.
+		/// </summary>
+		public override void Read(TextFileSerializer serializer, PropertyElement element)
+		{
+			string text = serializer.ReadString(element);
+			bool flag = !ValidateTag(text, true);
+			if (flag)
+			{
+				bool flag2 = !serializer.Writable;
+				if (flag2)
+				{
+					throw new CorruptedFileException(string.Format(OloLocalize.Translations.@_("The '{0}' file is corrupted."), serializer.GetFileName()), string.Format("An invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 177, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");
+				}
+				bool flag3 = !serializer.GetProductInfo().ConfirmInvalidProperty(serializer.GetFileName(), text);
+				if (flag3)
+				{
+					throw new ReadCanceledException(string.Format(OloLocalize.Translations.@_("User canceled '{0}' file reading."), serializer.GetFileName()), string.Format("User cancel after the invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 186, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");
+				}
+			}
+			// After confirmation the unrecognised text is stored as is, so selectedTag may hold a
+			// tag outside the tag list.
+			selectedTag = text;
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool TrySelectTag(string tag)
+		{
+			ValidateTag(tag, false);
+			bool flag = selectedTag != tag;
+			if (flag)
+			{
+				SelectedTag = tag;
+			}
+			// The result reports whether the property is modified overall, not whether this call
+			// changed it.
+			return IsModified();
+		}
+
+		/// <summary>
+		/// Throws for an unknown tag, so the trailing -1 is reached only if validation and the
+		/// lookup disagree.
+		/// </summary>
+		protected int GetValue(string tag)
+		{
+			ValidateTag(tag, false);
+			for (int index = 0; index < tags.Length; index++)
+			{
+				if (tags[index] == tag)
+				{
+					return values[index];
+				}
+			}
+			return -1;
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		protected bool ValidateTag(string tag, [MarshalAs(UnmanagedType.U1)] bool quiet)
+		{
+			for (int index = 0; index < tags.Length; index++)
+			{
+				if (tags[index] == tag)
+				{
+					return true;
+				}
+			}
+			bool flag3 = !quiet;
+			if (flag3)
+			{
+				throw new AppException2(OloLocalize.Translations.InternalError, "Invalid enum field Tag.", 282, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOLzwQNhfBQhnURiAsoBtNoEDAuRLPsgnBCdgJrqIEbwbvsdaXrFFnwJiRAljZpeIOyqiRegIEvgMXNOLOXXX");
+			}
+			return false;
+		}
+
+		public string[] Tags
+		{
+			get
+			{
+				return tags;
+			}
+		}
+
+		public string[] Descriptions
+		{
+			get
+			{
+				return descriptions;
+			}
+		}
+
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+
+		protected string selectedTag;
+
+		protected Type enumType;
+
+		protected string[] tags;
+
+		protected int[] values;
+
+		protected string[] descriptions;
+	}
+}

@@ -1,0 +1,172 @@
+namespace App.Ui {
+	/// <summary>Document file stored through the text serializer.</summary>
+	internal abstract class ExportFile : ImageFile {
+		protected ApplicationBase catalog;
+
+		protected StringProperty projectInfo;
+
+		protected IntProperty primaryIndex;
+
+		protected StringProperty previousInfo;
+
+		protected StringProperty backupInfo;
+
+		protected IntProperty previousIndex;
+
+		protected IntProperty backupIndex;
+
+		public ExportFile(string path, ExtensionFormat format)
+			: base(path, format)
+		{
+			// If assigning the catalog throws, the base part is disposed so a half-built object
+			// does not keep its resources.
+			bool constructed = false;
+			try {
+				catalog = format.catalog;
+				constructed = true;
+			} finally {
+				if (!constructed) {
+					base.Dispose(true);
+				}
+			}
+		}
+
+		protected virtual void WriteTo(AbstractProperty property, string blockName, int version, ref int position)
+		{
+			// Despite its name, this calls the serializer's Read, which advances position through
+			// the file.
+			new TextFileSerializer().Read(blockName, version, catalog, property, filePath, ref position);
+		}
+
+		public void TrySave(AbstractProperty property, string blockName, int version, ref int position, WhiteBalance mode, ref FileErrorInfo errorInfo)
+		{
+			FileErrorInfo handled;
+			FileErrorInfo created;
+			FileErrorInfo retried;
+			System.Exception error = null;
+			retried = null;
+			try {
+				WriteTo(property, blockName, version, ref position);
+			} catch (System.Exception ex) {
+				error = ex;
+			}
+			// A FileErrorInfo is built even when no exception occurred, and error handling runs on
+			// it in both cases.
+			created = new FileErrorInfo(filePath, error, fileFormat);
+			errorInfo = created;
+			created.HandleError2(mode, DradaTor.eIOMessageCategory.OpeningFile);
+			handled = errorInfo;
+			// Value7 means the user picked a new location; the operation is retried there with a
+			// fresh error record.
+			if (handled.Status == ExposureMode.Value7) {
+				SetPath(handled.NewPath);
+				TrySave(property, blockName, version, ref position, mode, ref retried);
+				// The retry result replaces the first one only when the retry itself reported a
+				// problem or a relocation.
+				if (retried.Status != default(ExposureMode)) {
+					errorInfo = retried;
+				}
+			}
+		}
+
+		public void SaveAndCommit(AbstractProperty property, string blockName, int version, ref int position, WhiteBalance mode, ref FileErrorInfo errorInfo)
+		{
+			TrySave(property, blockName, version, ref position, mode, ref errorInfo);
+			ExposureMode status = errorInfo.Status;
+			// The file enters the recent list on success or after relocation, but not on any other
+			// error status.
+			if (status == default(ExposureMode) || status == ExposureMode.Value7) {
+				catalog.AddRecentFile(filePath);
+			}
+		}
+
+		protected virtual void WriteBitmap(string path, AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap)
+		{
+			new TextFileSerializer().Save(blockName, version, catalog, property, path, bitmap);
+		}
+
+		public FileErrorInfo SaveBitmapAtomically(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
+		{
+			FileErrorInfo result;
+			string tempPath = null;
+			System.Exception error = null;
+			try {
+				// If the temporary path cannot be computed, nothing is written and the error goes
+				// straight to handling.
+				tempPath = FileHelper.ComputeSavePath(filePath, "", ".tmp");
+			} catch (System.Exception ex) {
+				error = ex;
+			}
+			if (error == null) {
+				try {
+					WriteBitmap(tempPath, property, blockName, version, bitmap);
+					// Writing to a temporary file first and then replacing keeps the existing file
+					// intact if the write fails.
+					FileHelper.ReplaceFile(tempPath, filePath);
+				} catch (System.Exception ex) {
+					try {
+						// Cleanup errors are swallowed so the original write error is the one
+						// reported.
+						if (System.IO.File.Exists(tempPath)) {
+							System.IO.File.Delete(tempPath);
+						}
+					} catch (System.Exception) {
+					}
+					error = ex;
+				}
+			}
+			result = new FileErrorInfo(filePath, error, fileFormat);
+			// Error handling runs only on failure here, unlike TrySave.
+			if (result.Status != default(ExposureMode)) {
+				result.HandleError2(mode, DradaTor.eIOMessageCategory.SavingFile);
+				if (result.Status == ExposureMode.Value7) {
+					SetPath(result.NewPath);
+					result = SaveBitmapAtomically(property, blockName, version, bitmap, mode);
+					if (result.Status == default(ExposureMode)) {
+						// A successful save after relocation is reported as Value7 with the new
+						// path, so callers still see that the location changed.
+						result.Status = ExposureMode.Value7;
+						result.NewPath = filePath;
+					}
+				}
+			}
+			return result;
+		}
+
+		public FileErrorInfo SaveBitmapAndCommit(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
+		{
+			FileErrorInfo result = SaveBitmapAtomically(property, blockName, version, bitmap, mode);
+			ExposureMode status = result.Status;
+			if (status == default(ExposureMode) || status == ExposureMode.Value7) {
+				catalog.AddRecentFile(filePath);
+			}
+			return result;
+		}
+
+		public static string GetTypeName()
+		{
+			return "OloFile";
+		}
+
+		public override string GetFileKind()
+		{
+			return "OloFile";
+		}
+
+		public virtual string GetSubFamily()
+		{
+			// The three checks run in this order, so an unprocessed file reports that state even
+			// if it is also corrupted.
+			if (!isProcessed) {
+				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not yet processed.", 554, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
+			}
+			if (isInaccessible) {
+				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not accessible.", 559, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
+			}
+			if (isCorrupted) {
+				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is corrupted.", 564, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
+			}
+			return projectInfo.GetStringValue();
+		}
+	}
+}

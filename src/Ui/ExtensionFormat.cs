@@ -1,0 +1,23 @@
+namespace App.Ui {
+	/// <summary>Format support object for documents with a single extension</summary>
+	internal abstract class ExtensionFormat : FileFormat {
+		/// <summary>Document extension, ex: ".ecx"</summary>
+		protected string extension;
+
+		/// <summary>
+		/// Project files read the catalog from this field during construction.
+		/// </summary>
+		public ApplicationBase catalog;
+
+		/// <summary>Returns the allowed file extensions.</summary>
+		///
+		/// <returns>the allowed file extensions.</returns>
+		public override string[] GetExtensions()
+		{
+			// A fresh array is returned on each call, so callers may change it freely.
+			string[] array = new System.String[1];
+			array[0] = extension;
+			return array;
+		}
+	}
+}

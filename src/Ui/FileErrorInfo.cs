@@ -1,0 +1,358 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Drawing;
+using DradaTor;
+using OloLocalize;
+namespace App.Ui
+{
+	/// <summary>
+	/// Sorts a file error into a category with a translated title and details, and can prompt the
+	/// user to locate the file or save elsewhere.
+	/// </summary>
+	internal class FileErrorInfo
+	{
+		public Exception Error;
+		public ExposureMode Category;
+		public string Title;
+		public string Details;
+		public string FilePath;
+		public string NewPath;
+		public FileFormat FileFilter;
+		public FileErrorInfo(string filePath, Exception error, FileFormat fileFormat)
+		{
+			if (error == null)
+			{
+				Initialize(ExposureMode.Value0, null, filePath, fileFormat);
+				return;
+			}
+			try
+			{
+				// Rethrowing lets the catch clauses pick the category by type; the order matters
+				// because the more derived types must come before IOException and
+				// ArgumentException.
+				throw error;
+			}
+			catch (FileNotFoundException ex)
+			{
+				Initialize(ExposureMode.Value1, ex, filePath, fileFormat);
+			}
+			catch (DirectoryNotFoundException ex2)
+			{
+				Initialize(ExposureMode.Value2, ex2, filePath, fileFormat);
+			}
+			catch (UnauthorizedAccessException ex3)
+			{
+				Initialize(ExposureMode.Value3, ex3, filePath, fileFormat);
+			}
+			catch (PathTooLongException ex4)
+			{
+				Initialize(ExposureMode.Value4, ex4, filePath, fileFormat);
+			}
+			catch (IOException ex5)
+			{
+				// Any other IOException ends up here, after its more specific subclasses above.
+				Initialize(ExposureMode.Value5, ex5, filePath, fileFormat);
+			}
+			catch (ArgumentNullException ex6)
+			{
+				Initialize(ExposureMode.Value6, ex6, filePath, fileFormat);
+			}
+			catch (NotSupportedException ex7)
+			{
+				Initialize(ExposureMode.Value6, ex7, filePath, fileFormat);
+			}
+			catch (ArgumentException ex8)
+			{
+				Initialize(ExposureMode.Value6, ex8, filePath, fileFormat);
+			}
+			catch (CorruptedFileException ex9)
+			{
+				Initialize(ExposureMode.Value9, ex9, filePath, fileFormat);
+			}
+			catch (ReadCanceledException ex10)
+			{
+				Initialize(ExposureMode.Value8, ex10, filePath, fileFormat);
+			}
+			catch (ExportCancelledError ex11)
+			{
+				Initialize(ExposureMode.Value10, ex11, filePath, fileFormat);
+			}
+			catch (Exception ex12)
+			{
+				// Anything not matched above is reported as an internal error.
+				Initialize(ExposureMode.Value6, ex12, filePath, fileFormat);
+			}
+		}
+		public static FileErrorInfo CreateFileNotFound(string filePath, FileFormat fileFormat)
+		{
+			// The base constructor sets the empty category first; Initialize then overwrites every
+			// field.
+			FileErrorInfo errorInfo = new FileErrorInfo(filePath, null, fileFormat);
+			errorInfo.Initialize(ExposureMode.Value1, new FileNotFoundException(), filePath, fileFormat);
+			return errorInfo;
+		}
+		private void Initialize(ExposureMode category, Exception error, string filePath, FileFormat fileFormat)
+		{
+			// Every field is reset so Initialize can be called again on an existing instance.
+			Category = ExposureMode.Value0;
+			Title = "";
+			Details = "";
+			FilePath = filePath;
+			NewPath = "";
+			Error = error;
+			if (error != null)
+			{
+				AppException appException = error as AppException;
+				if (appException != null)
+				{
+					// AppException supplies its own message text, which is used in place of
+					// Message.
+					Details = appException.GetMessage();
+				}
+				else
+				{
+					Details = error.Message;
+				}
+			}
+			FileFilter = fileFormat;
+			Category = category;
+			switch (category)
+			{
+				// This category keeps its fixed details text and ignores the exception message.
+				case ExposureMode.Value10:
+					Title = Translations.@_("Out of memory");
+					Details = Translations.@_("Not enough memory to complete operation.");
+					break;
+				case ExposureMode.Value9:
+					Title = Translations.@_("Invalid file format");
+					break;
+				case ExposureMode.Value8:
+					Title = Translations.@_("User cancel");
+					break;
+				// Value7 means a new path was chosen, so there is nothing to display.
+				case ExposureMode.Value7:
+					Title = "";
+					Details = "";
+					break;
+				case ExposureMode.Value4:
+					Title = Translations.@_("Path too long");
+					break;
+				case ExposureMode.Value3:
+					Title = Translations.@_("Unauthorized access");
+					break;
+				case ExposureMode.Value2:
+					Title = Translations.@_("Directory not found");
+					break;
+				case ExposureMode.Value1:
+					Title = Translations.@_("File not found");
+					break;
+				case ExposureMode.Value0:
+				{
+					break;
+				}
+				case ExposureMode.Value6:
+					Title = Translations.@_("Internal error");
+					break;
+				case ExposureMode.Value5:
+					Title = Translations.@_("File error");
+					break;
+				default:
+					throw new ArgumentNullError(Translations.InternalError, "The argument pCategory is invalid in cIOError::Initialize().", 195, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOaSZwOmYUqmmhGmDcDfJjJrQIaJCqMQXNCKyUkkbhxiddlKvDPDkClrZmsAlrAgBxzsjJIlSyjRPlFKpNmUyFQawmoVgAYsdynjENYCkudsSnXIArniEjddhLtynsxiplzqBdaURyUgmZywubmNJEaMIdlUqjZDOLOXXX");
+			}
+		}
+		public void HandleError2(WhiteBalance errorHandling, eIOMessageCategory messageCategory)
+		{
+			// Value0 means no error; nothing is shown and nothing is thrown.
+			ExposureMode category = Category;
+			if (category == ExposureMode.Value0)
+			{
+				return;
+			}
+			switch (errorHandling)
+			{
+				case WhiteBalance.Value1:
+					break;
+				// Value3 offers a new path only for the categories where another location can
+				// help; a user cancel (Value8) is never shown again.
+				case WhiteBalance.Value3:
+					if (messageCategory == eIOMessageCategory.OpeningFile)
+					{
+						if (category == ExposureMode.Value1 || category == ExposureMode.Value2)
+						{
+							ShowDialogAskNewPath2(eIOMessageCategory.OpeningFile);
+						}
+						else if (category != ExposureMode.Value8)
+						{
+							ShowDialog2(eIOMessageCategory.OpeningFile);
+						}
+					}
+					else if (messageCategory == eIOMessageCategory.SavingFile)
+					{
+						// Saving also offers another location for access, I/O and path-length
+						// errors, not just missing files or folders.
+						if (category == ExposureMode.Value1 || category == ExposureMode.Value2 || category == ExposureMode.Value3 || category == ExposureMode.Value5 || category == ExposureMode.Value4)
+						{
+							ShowDialogAskNewPath2(eIOMessageCategory.SavingFile);
+						}
+						else if (category != ExposureMode.Value8)
+						{
+							ShowDialog2(eIOMessageCategory.SavingFile);
+						}
+					}
+					else
+					{
+						throw new ArgumentNullError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::HandleError().", 263, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
+					}
+					break;
+				case WhiteBalance.Value2:
+					if (category != ExposureMode.Value8)
+					{
+						ShowDialog2(messageCategory);
+					}
+					break;
+				case WhiteBalance.Value0:
+					// Value0 handling rethrows the original exception to the caller; rethrowing
+					// this way resets its stack trace.
+					throw Error;
+				default:
+					throw new ArgumentNullError(Translations.InternalError, "The argument pErrorHandling is invalid in cIOError::HandleError().", 268, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
+			}
+		}
+		public void ShowDialog2(eIOMessageCategory messageCategory)
+		{
+			string message,
+				fileName = null;
+			object[] openArgs,
+				saveArgs;
+			// The dialog must run on the main form's thread; Invoke blocks until it closes, so
+			// callers then see the updated state.
+			if (ApplicationBase.IsMainFormInvokeRequired())
+			{
+				Form mainForm = ApplicationBase.GetMainForm();
+				object[] invokeArgs = new object[1];
+				invokeArgs[0] = messageCategory;
+				mainForm.Invoke(new ShowDialogDelegate(ShowDialog2), invokeArgs);
+				return;
+			}
+			try
+			{
+				// GetFileName throws on paths with invalid characters; the full path is shown as
+				// is in that case.
+				fileName = System.IO.Path.GetFileName(FilePath);
+			}
+			catch (Exception)
+			{
+				fileName = FilePath;
+			}
+			switch (messageCategory)
+			{
+				case eIOMessageCategory.OpeningFile:
+					openArgs = new object[1];
+					openArgs[0] = fileName;
+					message = Translations.@_("Cannot open file '{0}'.", openArgs) + System.Environment.NewLine;
+					message = message + System.Environment.NewLine;
+					message = message + Translations.@_("Additional information:") + System.Environment.NewLine;
+					message = message + Details;
+					break;
+				case eIOMessageCategory.SavingFile:
+					saveArgs = new object[1];
+					saveArgs[0] = fileName;
+					message = Translations.@_("Cannot save file '{0}'.", saveArgs) + System.Environment.NewLine;
+					message = message + System.Environment.NewLine;
+					message = message + Translations.@_("Additional information:") + System.Environment.NewLine;
+					message = message + Details;
+					break;
+				default:
+					throw new ArgumentNullError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::ShowDialog().", 315, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOQmnRflsRKOAfgkPoHVsVTroExLAKBztfLiMEQVTNvoEMwMwxqjTEoKizzFhwOGhshwCgLcgRmiMYcdOLOXXX");
+			}
+			ApplicationBase.ShowIconMessage(SystemIcons.Exclamation, Title + ":", message, Translations._p("Dialog button", "OK"));
+		}
+		/// <summary>
+		/// Returns the chosen path and sets Category to Value7, or returns null and sets Category
+		/// to Value8 when either dialog is cancelled.
+		/// </summary>
+		public string ShowDialogAskNewPath2(eIOMessageCategory messageCategory)
+		{
+			string fileName = null;
+			OpenFileDialog openFileDialog;
+			SaveFileDialog saveFileDialog;
+			string saveMessage,
+				openMessage;
+			if (ApplicationBase.IsMainFormInvokeRequired())
+			{
+				Form mainForm = ApplicationBase.GetMainForm();
+				object[] invokeArgs = new object[1];
+				invokeArgs[0] = messageCategory;
+				// Invoke returns the path chosen on the UI thread, so it is passed back to the
+				// caller.
+				return (string)mainForm.Invoke(new AskNewPathDelegate(ShowDialogAskNewPath2), invokeArgs);
+			}
+			try
+			{
+				fileName = System.IO.Path.GetFileName(FilePath);
+			}
+			catch (Exception)
+			{
+				fileName = FilePath;
+			}
+			switch (messageCategory)
+			{
+				case eIOMessageCategory.OpeningFile:
+				{
+					openMessage = string.Format(Translations.@_("Cannot open file '{0}'.\n\nAdditional information:\n{1}"), fileName, Details);
+					openMessage += string.Concat("\n\n\n", Translations.@_("Would you like to locate it?"));
+					// Button 0 is "Locate..."; any other result, including closing the dialog,
+					// counts as a cancel.
+					if (ApplicationBase.ShowIconMessageWithExtra(SystemIcons.Exclamation, Translations.@_("Cannot open file:"), openMessage, Translations._p("Dialog button", "Locate..."), Translations._p("Dialog button", "Cancel"), 0, 1) == 0)
+					{
+						openFileDialog = new OpenFileDialog();
+						openFileDialog.Title = string.Format(Translations.@_("Locate file '{0}'"), fileName);
+						openFileDialog.FileName = fileName;
+						openFileDialog.Filter = FileFilter.BuildFilter();
+						if (openFileDialog.ShowDialog() == DialogResult.OK)
+						{
+							NewPath = openFileDialog.FileName;
+							Category = ExposureMode.Value7;
+							break;
+						}
+						NewPath = null;
+						Category = ExposureMode.Value8;
+						break;
+					}
+					NewPath = null;
+					Category = ExposureMode.Value8;
+					break;
+				}
+				case eIOMessageCategory.SavingFile:
+				{
+					saveMessage = string.Format(Translations.@_("Cannot save file '{0}'.\n\nAdditional information:\n{1}"), fileName, Details);
+					saveMessage += string.Concat("\n\n\n", Translations.@_("Would you like to save it with a different name or location?"));
+					if (ApplicationBase.ShowIconMessageWithExtra(SystemIcons.Exclamation, Translations.@_("Cannot save file:"), saveMessage, Translations._p("Dialog button", "Save as..."), Translations._p("Dialog button", "Cancel"), 0, 1) == 0)
+					{
+						saveFileDialog = new SaveFileDialog();
+						saveFileDialog.FileName = fileName;
+						saveFileDialog.Filter = FileFilter.BuildFilter();
+						if (saveFileDialog.ShowDialog() == DialogResult.OK)
+						{
+							NewPath = saveFileDialog.FileName;
+							Category = ExposureMode.Value7;
+							break;
+						}
+						NewPath = null;
+						Category = ExposureMode.Value8;
+						break;
+					}
+					NewPath = null;
+					Category = ExposureMode.Value8;
+					break;
+				}
+				default:
+					throw new ArgumentNullError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::ShowDialogAskNewPath().", 419, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOUvGPRDdRwWaFzMcYPDhBSAUTqVMjFVXjrEtVqHQfJIneLqDwpvaDQvluHuWkclvKZbzHDKsAdIxhojcQLZqzraotUPIjxYVMJnhTTZdTNOLOXXX");
+			}
+			return NewPath;
+		}
+		public delegate string AskNewPathDelegate(eIOMessageCategory messageCategory);
+		public delegate void ShowDialogDelegate(eIOMessageCategory messageCategory);
+	}
+}

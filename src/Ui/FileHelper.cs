@@ -1,0 +1,213 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using DradaTor;
+using OloLocalize;
+namespace App.Ui
+{
+	internal partial class FileHelper
+	{
+		public static string GetFileExtension(string path)
+		{
+			return Path.GetExtension(path);
+		}
+		public static string GetFileName(string path)
+		{
+			return Path.GetFileName(path);
+		}
+		public static string GetFileNameWithoutExtension(string path)
+		{
+			return Path.GetFileNameWithoutExtension(path);
+		}
+		public static string GetFullPath(string path)
+		{
+			return Path.GetFullPath(path);
+		}
+		/// <summary>
+		/// The caller reads the outcome through error; when the user picks another file, the open
+		/// is retried on that path and a failed retry replaces error.
+		/// </summary>
+		public static FileStream OpenFile(string path, FileMode mode, FileAccess access, FileShare share, WhiteBalance errorHandling, ref FileErrorInfo error, FileFormat fileFormat)
+		{
+			FileStream fileStream;
+			Exception openError = null;
+			FileErrorInfo retryError = null;
+			fileStream = null;
+			try
+			{
+				fileStream = File.Open(path, mode, access, share);
+			}
+			catch (Exception ex)
+			{
+				openError = ex;
+			}
+			FileErrorInfo errorInfo;
+			errorInfo = new FileErrorInfo(path, openError, fileFormat);
+			error = errorInfo;
+			errorInfo.HandleError2(errorHandling, eIOMessageCategory.OpeningFile);
+			FileErrorInfo current;
+			current = error;
+			if (current.Category == ExposureMode.Value7)
+			{
+				fileStream = OpenFile(current.NewPath, mode, access, share, errorHandling, ref retryError, fileFormat);
+				// A successful retry leaves error as Value7 with NewPath, so the caller can tell
+				// the file was opened from a new location.
+				if (retryError.Category != ExposureMode.Value0)
+				{
+					error = retryError;
+				}
+			}
+			return fileStream;
+		}
+		public static void MoveFile(string sourcePath, string destinationPath)
+		{
+			if ((File.GetAttributes(sourcePath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+			{
+				throw new IOException(string.Format(Translations.@_("The file '{0}' is write-protected."), sourcePath));
+			}
+			File.Move(sourcePath, destinationPath);
+		}
+		/// <summary>
+		/// Names only, without directory parts; subdirectories are not listed.
+		/// </summary>
+		public static List<string> ListFileNames(string directory)
+		{
+			int index;
+			FileInfo[] files = new DirectoryInfo(directory).GetFiles();
+			List<string> list = new List<string>();
+			index = 0;
+			if (0 < files.Length)
+			{
+				do
+				{
+					FileInfo fileInfo = files[index];
+					list.Add(fileInfo.Name);
+					index++;
+				}
+				while (index < files.Length);
+			}
+			return list;
+		}
+		public static FileErrorInfo SaveFile(string path, string suffix, string extension, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
+		{
+			return TrySaveFile(path, suffix, extension, true, errorHandling, fileFormat, ref savePath);
+		}
+		/// <summary>
+		/// On a user-chosen new path the call recurses until it succeeds or is cancelled; savePath
+		/// holds the last result.
+		/// </summary>
+		public static FileErrorInfo TrySaveFile(string path, string suffix, string extension, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool checkExisting, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
+		{
+			savePath = null;
+			Exception saveError = null;
+			try
+			{
+				savePath = ComputeUniquePath(path, suffix, extension, checkExisting);
+			}
+			catch (Exception ex)
+			{
+				saveError = ex;
+			}
+			FileErrorInfo errorInfo = new FileErrorInfo(path, saveError, fileFormat);
+			if (errorInfo.Category != ExposureMode.Value0)
+			{
+				errorInfo.HandleError2(errorHandling, eIOMessageCategory.SavingFile);
+				if (errorInfo.Category == ExposureMode.Value7)
+				{
+					string str = errorInfo.NewPath;
+					TrySaveFile(str, suffix, extension, checkExisting, errorHandling, fileFormat, ref savePath);
+					// The result of the recursive call is not kept, and errorInfo is Value7 at
+					// this point, so this branch is not taken after a retry.
+					if (errorInfo.Category == ExposureMode.Value0)
+					{
+						errorInfo.Category = ExposureMode.Value7;
+						errorInfo.NewPath = str;
+					}
+				}
+			}
+			return errorInfo;
+		}
+		public static string ComputeSavePath(string path, string suffix, string extension)
+		{
+			return ComputeUniquePath(path, suffix, extension, true);
+		}
+		public static string ComputeUniquePath(string path, string suffix, string extension, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool checkExisting)
+		{
+			if (suffix == null)
+			{
+				suffix = "";
+			}
+			if (extension == null)
+			{
+				extension = "";
+			}
+			Path.GetFileNameWithoutExtension(path);
+			string directoryName = Path.GetDirectoryName(path);
+			// Taking the directory from path means a bare file name gives an empty directory and
+			// ListFileNames throws.
+			List<string> fileList = ListFileNames(directoryName);
+			path = MakeUniqueFileName(fileList, path, suffix, extension, checkExisting);
+			return path;
+		}
+		/// <summary>
+		/// The target is moved to a unique .bak name first, so a failed move can restore it; the
+		/// backup is deleted only after success.
+		/// </summary>
+		public static void ReplaceFile(string sourcePath, string targetPath)
+		{
+			string backupPath = null;
+			bool flag;
+			if (flag = File.Exists(targetPath))
+			{
+				string extension = ".bak";
+				string anID = "";
+				backupPath = ComputeUniquePath(targetPath, anID, extension, true);
+				// Checked before renaming so a read-only target is never moved away and left as
+				// the backup.
+				if ((File.GetAttributes(targetPath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+				{
+					throw new IOException(string.Format(Translations.@_("The file '{0}' is write-protected."), targetPath));
+				}
+				File.Move(targetPath, backupPath);
+			}
+			try
+			{
+				MoveFile(sourcePath, targetPath);
+			}
+			catch (Exception ex)
+			{
+				if (flag)
+				{
+					// Puts the original file back before rethrowing; if the restore itself fails,
+					// that error is thrown in place of the first.
+					MoveFile(backupPath, targetPath);
+				}
+				throw ex;
+			}
+			if (flag)
+			{
+				File.Delete(backupPath);
+			}
+		}
+		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+		public static bool ValidateExtension(string path, string expectedExtension)
+		{
+			bool result;
+			string extension = Path.GetExtension(path);
+			result = true;
+			if (string.IsNullOrEmpty(extension))
+			{
+				result = false;
+			}
+			else if (extension.ToLowerInvariant() != expectedExtension.ToLowerInvariant())
+			{
+				result = false;
+			}
+			if (!result)
+			{
+				MessageDialog.ShowWarning(string.Format("The file '{0}' has an invalid extension. File extension should be: '{1}'.", path, expectedExtension), "Extension error:");
+			}
+			return result;
+		}
+	}
+}

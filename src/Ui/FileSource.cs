@@ -1,0 +1,58 @@
+using DradaTor.Language;
+using RenraDex;
+using App.Color;
+using System;
+using System.Windows.Forms;
+
+namespace App.Ui {
+    internal abstract class FileSource : ImageFile {
+        public FileSource(string path, FileFormat format) : base(path, format) {
+        }
+        
+        /// <summary>
+        /// Reads the file and always hands the outcome, success or failure, to the error handler. A
+        /// choice of ExposureMode.Value7 switches to the new path and loads again, repeating for as
+        /// long as that choice is made.
+        /// </summary>
+        public App.Color.ExportSettings LoadImage(WhiteBalance whiteBalance, ref FileErrorInfo errorInfo) {
+            App.Color.ExportSettings image;
+            FileErrorInfo info;
+            FileErrorInfo retryInfo;
+            FileErrorInfo current;
+            System.Exception exception;
+            retryInfo = null;
+            image = null;
+            exception = null;
+            // Any exception is caught here so it reaches the handler rather than the caller.
+            try {
+                image = this.ReadImage();
+            } catch (System.Exception caught) {
+                exception = caught;
+            }
+            info = new FileErrorInfo(this.SourcePath, exception, Registry);
+            errorInfo = info;
+            info.HandleError2(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
+            current = errorInfo;
+            if (current.Choice == ExposureMode.Value7) {
+                SetPath(current.NewPath);
+                image = this.LoadImage(whiteBalance, ref retryInfo);
+                // The retry's info replaces the first only when its Choice is nonzero. The retry's
+                // image is returned either way.
+                if (retryInfo.Choice != 0) {
+                    errorInfo = retryInfo;
+                }
+            }
+            return image;
+        }
+
+        public static string DefaultFormatName() {
+            return "HDRImage";
+        }
+
+        protected abstract App.Color.ExportSettings ReadImage();
+
+        public override string GetDisplayName() {
+            return FileSource.DefaultFormatName();
+        }
+    }
+}

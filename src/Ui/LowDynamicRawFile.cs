@@ -1,0 +1,164 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using OloLocalize;
+using App.Color;
+
+namespace App.Ui
+{
+	/// <summary>
+	/// Image source for camera raw files. It reads size, capture date and an embedded preview, not
+	/// full pixel data.
+	/// </summary>
+	internal class LowDynamicRawFile : BatchSource
+	{
+		private bool hasCaptureTime;
+
+		private DateTime captureTime;
+
+		protected override void LoadImage(bool keepOpen)
+		{
+			RuntimeHelpers.PrepareConstrainedRegions();
+			try
+			{
+				FileErrorInfo errorInfo = null;
+				// Opening and closing the file at once checks that it exists and can be read, and
+				// reports errors through FileHelper before the raw reader touches it.
+				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetPath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
+				{
+				}
+				RawReader reader = new RawReader(GetPath());
+				reader.ReadInfo(ref imageInfo);
+				RotateFlipType rotateFlipType = RotateFlipType.RotateNoneFlipNone;
+				ExposureMath info;
+				// Maps the raw orientation code to the GDI+ rotate/flip needed to show the preview
+				// upright. Any other code leaves the preview as it is.
+				switch ((info = imageInfo).GetOrientation())
+				{
+				case WorkflowState.Pending:
+					rotateFlipType = RotateFlipType.RotateNoneFlipX;
+					break;
+				case WorkflowState.Queued:
+					rotateFlipType = RotateFlipType.Rotate180FlipNone;
+					break;
+				case WorkflowState.Running:
+					rotateFlipType = RotateFlipType.Rotate180FlipX;
+					break;
+				case WorkflowState.Paused:
+					rotateFlipType = RotateFlipType.Rotate90FlipX;
+					break;
+				case WorkflowState.TimedOut:
+					rotateFlipType = RotateFlipType.Rotate90FlipNone;
+					break;
+				case WorkflowState.Cancelled:
+					rotateFlipType = RotateFlipType.Rotate270FlipX;
+					break;
+				case WorkflowState.Finished:
+					rotateFlipType = RotateFlipType.Rotate270FlipNone;
+					break;
+				}
+				// The orientation stored in imageInfo is reset after it has been read, so later
+				// code will not apply the rotation again.
+				info.SetOrientation(WorkflowState.Started);
+				ExposureMath dateInfo = imageInfo;
+				if (dateInfo.HasDateTime())
+				{
+					string path = dateInfo.GetDateTimeText();
+					// hasCaptureTime stays false when the date text cannot be parsed, so
+					// captureTime is only meaningful while the flag is set.
+					hasCaptureTime = ExposureMath.TryParseDateTime(path, ref captureTime);
+				}
+				Bitmap bitmap = null;
+				if (reader.ReadPreview(ref bitmap) == ReadResult.Success && bitmap != null)
+				{
+					Bitmap image;
+					// Clone keeps the native orientation. Only the resampled path applies the
+					// rotation.
+					if (skipResampling)
+					{
+						image = ImageResampler.CloneBitmap(bitmap);
+					}
+					else
+					{
+						image = ImageResampler.ResizeRotated(bitmap, rotateFlipType, ImageFile.PreviewSize, InterpolationMode.HighQualityBicubic);
+					}
+					this.previewBitmap = image;
+					hasPreview = true;
+					previewPending = false;
+				}
+				IDisposable disposable = reader as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			finally
+			{
+				// The source is disposed on every path unless keepOpen is set, including when a
+				// read throws.
+				if (!keepOpen)
+				{
+					Dispose(true);
+				}
+			}
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		protected override bool CanReadDirectly()
+		{
+			return true;
+		}
+
+		public override string GetFormatName()
+		{
+			return "Low Dynamic RAW file";
+		}
+
+		/// <summary>
+		/// Returns -1 for both sides when the size is unknown or reading fails. Both sides are set
+		/// only when both are known.
+		/// </summary>
+		public override void GetImageSize(ref int width, ref int height)
+		{
+			width = -1;
+			height = -1;
+			try
+			{
+				RawReader reader = new RawReader(GetPath());
+				if (reader.ReadInfo(ref imageInfo) == ReadResult.Success)
+				{
+					ExposureMath info = imageInfo;
+					if (info.HasWidth() && info.HasHeight())
+					{
+						width = info.GetWidth();
+						height = imageInfo.GetHeight();
+					}
+				}
+			}
+			catch (Exception)
+			{
+				width = -1;
+				height = -1;
+			}
+		}
+
+		public LowDynamicRawFile(string path, FileFormat format) : base(path, format)
+		{
+			bool flag = false;
+			try
+			{
+				hasCaptureTime = false;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(true);
+				}
+			}
+		}
+	}
+}

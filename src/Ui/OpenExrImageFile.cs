@@ -1,0 +1,58 @@
+using DradaTor.Language;
+using RenraDex;
+using App.Color;
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace App.Ui {
+    internal class OpenExrImageFile : FileSource {
+        public OpenExrImageFile(string path, FileFormat format) : base(path, format) {
+        }
+        
+        protected override void LoadImage(bool reload) {
+        }
+
+        public override string GetFormatName() {
+            return RenraDex.Translations._("High Dynamic OpenEXR file");
+        }
+
+        public override string GetSourceKind() {
+            return null;
+        }
+
+        protected override ExportSettings ReadImage() {
+            NativeCallbackObject reader;
+            InputFormat status;
+            ExportSettings image;
+            image = null;
+            FileErrorInfo info = null;
+            // The file is opened and closed before the native reader is given the path, so a
+            // missing or unreadable file fails through the shared file helper.
+            FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref info, null);
+            stream.Close();
+            stream.Dispose();
+            reader = new NativeCallbackObject();
+            // The native reader expects a null-terminated ANSI path. This buffer is released as
+            // soon as Read returns.
+            IntPtr hglobal = Marshal.StringToHGlobalAnsi(this.GetSourcePath());
+            unsafe {
+                image = reader.Read((sbyte*)(void*)hglobal);
+            }
+            Marshal.FreeHGlobal(hglobal);
+            // The error code is read while the reader still exists, before Dispose.
+            status = (InputFormat)reader.GetError();
+            reader.Dispose();
+            // Value1 is tested before the general nonzero check so that memory exhaustion raises
+            // its own error. Every other nonzero code is treated as corruption.
+            if (status == InputFormat.Value1) {
+                throw new ExportCancelledError("Not enough memory to complete operation.", "Out of Memory while reading OpenEXR file.", 323, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
+            }
+            if (status != 0) {
+                string text1 = string.Format(RenraDex.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());
+                throw new CorruptedFileException(text1, text1, 329, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
+            }
+            return image;
+        }
+    }
+}

@@ -1,0 +1,236 @@
+using ns3;
+using System;
+using System.Drawing;
+namespace App.Ui
+{
+	internal partial class PageGridControl : PagedScrollBase
+	{
+		/// <summary>
+		/// Static, so it is shared by all grids; a second grid at the same zoom skips resizing
+		/// because another already recorded that size.
+		/// </summary>
+		private static int lastCellSize = -1;
+
+		private RecentFilesPresenter presenter;
+
+		public Type pageType;
+
+		private Brush backgroundBrush;
+
+		private Brush hoverBrush;
+
+		private Brush selectedBrush;
+
+		private Pen borderPen;
+
+		private bool dimmed;
+
+		public PageGridControl(RecentFilesPresenter filesPresenter, SharpnessLevel scrollDirection) : base(scrollDirection)
+		{
+			bool flag = false;
+			try
+			{
+				this.presenter = filesPresenter;
+				this.pageType = null;
+				Size defaultCellSize = new Size(150, 150);
+				this.SetViewSize(defaultCellSize);
+				this.SetShowSelection(true);
+				this.backgroundBrush = new SolidBrush(ThemeColors.ItemBackColor);
+				this.selectedBrush = new SolidBrush(ThemeColors.SelectedBackColor);
+				this.hoverBrush = new SolidBrush(ThemeColors.HoverBackColor);
+				this.borderPen = new Pen(ThemeColors.BorderColor);
+				// Presenter handlers are removed in ReleaseGridResources; fresh delegates of the
+				// same target and method compare equal, so removal works.
+				this.presenter.itemChanged.AddHandler(new CountCallback(this.OnPageChanged));
+				this.presenter.AddListChanged(new EventHandler(this.OnListChanged));
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
+		private void ReleaseGridResources()
+		{
+			this.presenter.itemChanged.RemoveHandler(new CountCallback(this.OnPageChanged));
+			this.presenter.RemoveListChanged(new EventHandler(this.OnListChanged));
+			this.presenter = null;
+			if (this.backgroundBrush != null)
+			{
+				this.backgroundBrush.Dispose();
+			}
+			this.backgroundBrush = null;
+			if (this.hoverBrush != null)
+			{
+				this.hoverBrush.Dispose();
+			}
+			this.hoverBrush = null;
+			if (this.selectedBrush != null)
+			{
+				this.selectedBrush.Dispose();
+			}
+			this.selectedBrush = null;
+			if (this.borderPen != null)
+			{
+				this.borderPen.Dispose();
+			}
+			this.borderPen = null;
+		}
+
+		public void OnPageChanged(int index)
+		{
+			// Presenter events may arrive off the UI thread; they are re-posted to the UI thread
+			// rather than handled here.
+			if (this.InvokeRequired)
+			{
+				object[] args = new object[]
+				{
+					index
+				};
+				this.BeginInvoke(new IntCallback(this.OnPageChanged), args);
+				return;
+			}
+			try
+			{
+				if (this.presenter != null)
+				{
+					// -1 signals the whole list changed: the item count is reloaded and everything
+					// repainted; otherwise only that item's cell is repainted.
+					if (index == -1)
+					{
+						this.SuspendUpdates();
+						this.SetItemsPerRow(this.presenter.GetCount());
+						this.ResumeUpdates(false);
+						this.Invalidate();
+					}
+					else
+					{
+						this.ScrollToItem(index);
+					}
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		private void OnListChanged(object sender, EventArgs e)
+		{
+			this.SuspendUpdates();
+			this.ClearSelection();
+			this.ResumeUpdates(false);
+			this.Invalidate();
+		}
+
+		public void SetZoomLevel(int zoomLevel)
+		{
+			// Cell size is the resampler minimum plus the zoom offset, e.g. a minimum of 64 with
+			// zoom 36 gives 100x100 cells.
+			int num = ImageResampler.GetMinimumSize() + zoomLevel;
+			if (num != lastCellSize)
+			{
+				Size size = new Size(num, num);
+				this.SetViewSize(size);
+				lastCellSize = num;
+			}
+		}
+
+		public void Dim()
+		{
+			// Dim sets the flag without repainting; Undim repaints immediately.
+			this.dimmed = true;
+		}
+
+		public void Undim()
+		{
+			this.dimmed = false;
+			this.Invalidate();
+		}
+
+		protected override string GetTooltipText(int index)
+		{
+			string result;
+			if (this.presenter != null)
+			{
+				ImageFile imageFile = this.presenter.GetItem(index);
+				if (imageFile != null)
+				{
+					// Loaded items show description and details; failed or pending items show
+					// their path and status text instead.
+					if (!imageFile.IsFailed() && !imageFile.IsPending())
+					{
+						string text = imageFile.GetDescription();
+						if (text != null)
+						{
+							// Each part is wrapped in newlines; if description is null, details
+							// are appended to a null result, which concatenation treats as empty.
+							string str = "\n";
+							result = str + text + str;
+						}
+						else
+						{
+							result = null;
+						}
+						string text2 = imageFile.GetDetails();
+						if (text2 != null)
+						{
+							string str2 = "\n";
+							result = result + str2 + text2 + str2;
+						}
+					}
+					else
+					{
+						string str3 = "\n";
+						result = str3 + imageFile.GetPath() + str3;
+						string str4 = "\n";
+						result = result + str4 + imageFile.GetStatusText() + str4;
+					}
+				}
+				else
+				{
+					result = null;
+				}
+			}
+			else
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		protected override string GetTooltipTitle(int index)
+		{
+			string result = null;
+			if (this.presenter != null)
+			{
+				ImageFile imageFile = this.presenter.GetItem(index);
+				if (imageFile != null)
+				{
+					result = imageFile.GetName();
+				}
+			}
+			return result;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					this.ReleaseGridResources();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+				return;
+			}
+			base.Dispose(false);
+		}
+	}
+}

@@ -1,0 +1,406 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+namespace App.Ui
+{
+	internal abstract partial class PagedScrollBase : ScrollablePanel
+	{
+		/// <summary>
+		/// Number of items laid out; despite the accessor names GetItemsPerRow/SetItemsPerRow, it
+		/// bounds valid indices in ScrollToItem.
+		/// </summary>
+		private int itemCount;
+
+		private Size viewSize;
+
+		private Size cellSize;
+
+		private bool showSelection;
+
+		private bool showHover;
+
+		private List<int> selectedIndices;
+
+		private int anchorIndex;
+
+		private int hoverIndex;
+
+		protected bool layoutSuspended;
+
+		private SharpnessLevel direction;
+
+		private ToolTip toolTip;
+
+		private Timer tooltipTimer;
+
+		public ChangeNotifier itemCache;
+
+		public IndexNotifier changeNotifier;
+
+		public IndexNotifier itemActivator;
+
+		protected abstract void DrawItem(Graphics graphics, RectangleF clipRectangle, int index, Rectangle bounds);
+
+		/// <summary>
+		/// Only Value1 and Value2 are accepted as scroll directions; any other value throws before
+		/// any field is set.
+		/// </summary>
+		public PagedScrollBase(SharpnessLevel scrollDirection) : base(scrollDirection)
+		{
+			bool flag = false;
+			// If construction fails partway, the finally block disposes the base so a half-built
+			// control does not keep its window handle.
+			try
+			{
+				if (scrollDirection != SharpnessLevel.Value2 && scrollDirection != SharpnessLevel.Value1)
+				{
+					throw new ArgumentNullError(OloLocalize.Translations.InternalError, "The pDir argument must be equal to eScrollDirection::Horizontal or eScrollDirection::Vertical.", 26, "XXXOLOpNwKUbReNrUCmkCjtWuyvIbTTsQclZRseiCObITYwlxnRTHehaJorySSpUrohxJDODLwvOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLObYnUFrPeFgSJxIUyRBsnAPvAOunaSKWtVgpdsHRWcLHYvTdWMcUvlgYBUVSSazuFQBbQSQIEJoTsXxHOLOXXX");
+				}
+				this.direction = scrollDirection;
+				this.itemCache = new ChangeNotifier();
+				this.changeNotifier = new IndexNotifier();
+				this.itemActivator = new IndexNotifier();
+				this.toolTip = new ToolTip();
+				this.toolTip.InitialDelay = 500;
+				this.toolTip.ReshowDelay = 100;
+				Timer timer = new Timer();
+				this.tooltipTimer = timer;
+				this.tooltipTimer.Interval = 500;
+				this.tooltipTimer.Tick += new EventHandler(this.tooltipTimer_Tick);
+				this.itemCount = 0;
+				Size defaultViewSize = new Size(20, 20);
+				this.viewSize = defaultViewSize;
+				// -1 means no anchor and no hovered item; the hover checks elsewhere compare
+				// against this value.
+				this.anchorIndex = -1;
+				this.selectedIndices = new List<int>();
+				this.hoverIndex = -1;
+				this.showHover = true;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
+		private void ReleaseResources()
+		{
+			if (this.itemCache != null)
+			{
+				this.itemCache.Dispose();
+			}
+			this.itemCache = null;
+			if (this.changeNotifier != null)
+			{
+				this.changeNotifier.Dispose();
+			}
+			this.changeNotifier = null;
+			if (this.itemActivator != null)
+			{
+				this.itemActivator.Dispose();
+			}
+			this.itemActivator = null;
+			this.selectedIndices = null;
+			// The tick handler is detached and the timer stopped before disposal so a pending tick
+			// cannot run against released fields.
+			this.tooltipTimer.Tick -= new EventHandler(this.tooltipTimer_Tick);
+			this.tooltipTimer.Stop();
+			if (this.tooltipTimer != null)
+			{
+				this.tooltipTimer.Dispose();
+			}
+			this.tooltipTimer = null;
+			if (this.toolTip != null)
+			{
+				this.toolTip.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// Runs once per hover pause; the timer is stopped first so the tooltip is set only once
+		/// until the mouse moves to another item.
+		/// </summary>
+		private void tooltipTimer_Tick(object sender, EventArgs e)
+		{
+			this.tooltipTimer.Stop();
+			if (this.GetHoverIndex() != -1)
+			{
+				string text = this.GetTooltipText(this.GetHoverIndex());
+				if (text != null)
+				{
+					// The title is set only when there is text, so an item with no text leaves
+					// whatever title was set before.
+					this.toolTip.SetToolTip(this, text);
+					string text2 = this.GetTooltipTitle(this.GetHoverIndex());
+					if (text2 != null)
+					{
+						this.toolTip.ToolTipTitle = text2;
+					}
+				}
+			}
+		}
+
+		protected virtual string GetTooltipText(int index)
+		{
+			return null;
+		}
+
+		protected virtual string GetTooltipTitle(int index)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Out-of-range indices are ignored; for a valid index this repaints the cell's bounds
+		/// rather than changing the scroll position.
+		/// </summary>
+		protected void ScrollToItem(int index)
+		{
+			if (index >= 0 && index < this.itemCount)
+			{
+				Point point = this.GetCellPosition(index);
+				Rectangle bounds = this.GetCellBounds(point);
+				this.InvalidateScrolledRectangle(bounds);
+			}
+		}
+
+		protected override void OnSizeChanged(EventArgs e)
+		{
+			// Updates are suspended around the base resize and relayout so the control repaints
+			// once instead of on each intermediate step.
+			this.SuspendUpdates();
+			base.OnSizeChanged(e);
+			this.UpdateLayout();
+			this.ResumeUpdates(true);
+		}
+
+		protected override void OnMouseMove(MouseEventArgs mea)
+		{
+			// Only a change of hovered item restarts the delay; moving within one cell leaves a
+			// pending or shown tooltip alone.
+			if (this.UpdateHover())
+			{
+				if (this.hoverIndex != -1)
+				{
+					this.tooltipTimer.Stop();
+					this.tooltipTimer.Start();
+					this.toolTip.Hide(this);
+				}
+				else
+				{
+					this.tooltipTimer.Stop();
+					this.toolTip.Hide(this);
+					this.toolTip.SetToolTip(this, null);
+				}
+			}
+			base.OnMouseMove(mea);
+		}
+
+		protected override void OnMouseDoubleClick(MouseEventArgs e)
+		{
+			Point location = e.Location;
+			Point point = this.ClientToContent(location);
+			int num = this.GetIndexAt(point);
+			if (num != -1)
+			{
+				this.itemActivator.Raise(num);
+			}
+			base.OnMouseDoubleClick(e);
+		}
+
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			if (this.direction == SharpnessLevel.Value1)
+			{
+				// One wheel notch is 120 units, so each notch scrolls one cell height; integer
+				// division drops partial deltas below 120.
+				this.ScrollY = this.ScrollY - this.cellSize.Height * (e.Delta / 120);
+				this.toolTip.Hide(this);
+			}
+			base.OnMouseWheel(e);
+		}
+
+		/// <summary>
+		/// Clears any earlier selection, then selects first..last inclusive in either order; the
+		/// anchor stays at the original first argument.
+		/// </summary>
+		private void SelectRange(int first, int last)
+		{
+			this.ClearSelection();
+			this.anchorIndex = first;
+			if (first > last)
+			{
+				int num = first;
+				first = last;
+				last = num;
+			}
+			int num2 = first;
+			int num3 = last;
+			for (int i = num2; i <= num3; i++)
+			{
+				List<int> list = this.selectedIndices;
+				int value = i;
+				list.Add(value);
+				Point point = this.GetCellPosition(i);
+				Rectangle bounds = this.GetCellBounds(point);
+				this.InvalidateScrolledRectangle(bounds);
+			}
+		}
+
+		public bool ContainsIndex(int index)
+		{
+			List<int>.Enumerator enumerator = this.GetSelectedIndices().GetEnumerator();
+			while (enumerator.MoveNext())
+			{
+				if (enumerator.Current == index)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Row-major layout: with 4 columns, index 9 maps to column 1, row 2.
+		/// </summary>
+		private Point GetCellPosition(int index)
+		{
+			int num = this.GetColumnCount();
+			Point point = new Point(index % num, index / num);
+			return point;
+		}
+
+		private Rectangle GetCellBounds(Point cell)
+		{
+			Rectangle rectangle = new Rectangle(this.cellSize.Width * cell.X, this.cellSize.Height * cell.Y, this.cellSize.Width, this.cellSize.Height);
+			return rectangle;
+		}
+
+		public int GetItemsPerRow()
+		{
+			return this.itemCount;
+		}
+
+		public void SetItemsPerRow(int value)
+		{
+			this.itemCount = value;
+			this.UpdateLayout();
+		}
+
+		public Size GetViewSize()
+		{
+			return this.viewSize;
+		}
+
+		/// <summary>
+		/// While layout is suspended only the size is stored; the relayout and scroll restore
+		/// happen when layout resumes.
+		/// </summary>
+		public void SetViewSize(Size value)
+		{
+			if (this.layoutSuspended)
+			{
+				this.viewSize = value;
+				return;
+			}
+			this.SuspendUpdates();
+			int num;
+			// The item at the top-left corner is captured under the old size so the view can be
+			// scrolled to keep it in place after resizing.
+			if (this.viewSize != new Size(0, 0))
+			{
+				this.UpdateLayout();
+				Point location = new Point(0, 0);
+				Point point = this.ClientToContent(location);
+				num = this.GetIndexAt(point);
+			}
+			else
+			{
+				num = -1;
+			}
+			this.viewSize = value;
+			this.UpdateLayout();
+			if (num != -1)
+			{
+				Point point2 = this.GetCellPosition(num);
+				Point point3 = this.CellToClient(point2);
+				if (this.direction == SharpnessLevel.Value1)
+				{
+					this.ScrollY = this.ScrollY + point3.Y;
+				}
+				else
+				{
+					this.ScrollX = this.ScrollX + point3.X;
+				}
+			}
+			this.ResumeUpdates(true);
+		}
+
+		public Size GetCellSize()
+		{
+			return this.cellSize;
+		}
+
+		public void SetShowSelection(bool value)
+		{
+			this.showSelection = value;
+			// Changing either display flag drops the current selection.
+			this.ClearSelection();
+		}
+
+		public void SetShowHover(bool value)
+		{
+			this.showHover = value;
+			this.ClearSelection();
+		}
+
+		public List<int> GetSelectedIndices()
+		{
+			return this.selectedIndices;
+		}
+
+		public int GetAnchorIndex()
+		{
+			return this.anchorIndex;
+		}
+
+		public int GetHoverIndex()
+		{
+			return this.hoverIndex;
+		}
+
+		public void SetLayoutSuspended(bool value)
+		{
+			if (value != this.layoutSuspended)
+			{
+				this.layoutSuspended = value;
+				this.UpdateLayout();
+			}
+		}
+
+		/// <summary>
+		/// Resources are released inside try so base disposal still runs if releasing throws.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					this.ReleaseResources();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+				return;
+			}
+			base.Dispose(false);
+		}
+	}
+}

@@ -1,0 +1,462 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Drawing.Imaging;
+using ns3;
+
+namespace App.Ui {
+	abstract partial class ScrollablePanel : Panel
+	{
+		// user-controlled variables
+		 private int contentHeight;	// content height
+		 private int contentWidth;	// content width
+		 private int scrollY;	// current vertical offset
+		 private int scrollX;	// current horizontal offset
+
+		// internal variables
+		 private int viewportHeight;					// panel height - (horizontalScrollBar->Height)
+		 private int viewportWidth;					// panel width	- (verticalScrollBar->Width)
+		 private SolidBrush backgroundBrush;			// brush used to fill in the panel background
+		 private VScrollBar verticalScrollBar;
+		 private HScrollBar horizontalScrollBar;
+		 private Graphics bufferGraphics;			// secondary graphics context for double-buffering
+		 private Bitmap bufferBitmap;				// image used for double-buffering
+		 private bool updatesSuspended;				// are updates suspended?
+		 private ContrastLevel paintState;				// state variable for OnPaint()
+		 private bool scrollEventsDisabled;					// temporarily disable scroll bar events when we're changing ranges
+
+		protected abstract void DrawContent(Graphics pGraphics, RectangleF pClipRectangleF);
+
+		public ScrollablePanel(SharpnessLevel pDir)
+		{
+			// Value1 creates only the vertical bar, Value2 only the horizontal one, Value3 both;
+			// any other value throws.
+			bool createScrollBarsX = (pDir == SharpnessLevel.Value1);
+			bool createScrollBarsY = (pDir == SharpnessLevel.Value2);
+			bool createScrollBarsXY = (pDir == SharpnessLevel.Value3);
+
+			// With UserPaint and AllPaintingInWmPaint the control paints everything itself, which
+			// together with the empty OnPaintBackground prevents flicker from background erasing.
+			this.SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
+
+			contentHeight = this.Height;
+			contentWidth = this.Width;
+
+			if (!createScrollBarsX && !createScrollBarsY && !createScrollBarsXY)
+			{
+				throw new LocalizedException(OloLocalize.Translations.InternalError, "pDir has an invalide value in cScrollableControl().", 75, "XXXOLOONWjRxkKNvmytSIniQzOjBUxSJzujGmMrfFTpkQKzVPlMjAmmiCoIZwKXtPdlAvEYnGwJUWLsQOLOXXX", "Fri Oct 18 13:51:20 2019", "XXXOLOwsDAZxDDSfAcYffVvjIRFjQzyTzjnxEoOWtIuaaVklTYvdsyOHOhsXwTTRHJGRYKluFyrCLdhpgBnvmlLpLVCooaFOLOXXX");
+			}
+
+			if (createScrollBarsX || createScrollBarsXY)
+			{
+				// create, initialize, and format our vertical scroll bar
+				verticalScrollBar = new VScrollBar();
+				verticalScrollBar.Enabled = false;   // will get enabled by UpdateScrollBars() later on
+				
+				verticalScrollBar.Minimum = 0;
+				// WinForms scroll bars reach at most Maximum - LargeChange + 1, so Maximum =
+				// contentHeight - 1 lets the last page end exactly at the content bottom.
+				verticalScrollBar.Maximum = contentHeight - 1;
+				verticalScrollBar.LargeChange = this.Height;
+				verticalScrollBar.SmallChange = 5;
+
+				if (pDir == SharpnessLevel.Value3)
+				{
+					verticalScrollBar.Height = this.Height - verticalScrollBar.Width;	// leave room for the horizontal scroll bar
+				}
+				else
+				{
+					verticalScrollBar.Height = this.Height;
+				}
+
+				Point verticalLocation = new Point(this.Width - verticalScrollBar.Width, 0);
+				verticalScrollBar.Location = verticalLocation;
+
+				// The viewport excludes the scroll bar strip, so drawing and hit tests must stay
+				// within viewportWidth.
+				viewportWidth = this.Width - verticalScrollBar.Width;
+
+				this.Controls.Add(verticalScrollBar);
+			}   // if (createScrollBarsX || createScrollBarsXY)
+
+			if (createScrollBarsY || createScrollBarsXY)
+			{
+				// same as above, but with an horizontal scrollbar
+				horizontalScrollBar = new HScrollBar();
+				horizontalScrollBar.Enabled = false;
+
+				horizontalScrollBar.Minimum = 0;
+				horizontalScrollBar.Maximum = contentWidth - 1;
+				horizontalScrollBar.LargeChange = this.Width;
+				horizontalScrollBar.SmallChange = 5;
+
+				if (pDir == SharpnessLevel.Value3)
+				{
+					horizontalScrollBar.Width = this.Width - horizontalScrollBar.Height;	// leave room for the vertical scroll bar
+				}
+				else
+				{
+					horizontalScrollBar.Width = this.Width;
+				}
+
+				Point horizontalLocation = new Point(0, this.Height - horizontalScrollBar.Height);
+				horizontalScrollBar.Location = horizontalLocation;
+
+				viewportHeight = this.Height - horizontalScrollBar.Height;
+
+				this.Controls.Add(horizontalScrollBar);
+			}   // if (createScrollBarsY || createScrollBarsXY)
+
+			// Handlers are attached only after both bars are fully set up, so changing their
+			// ranges above raises no scroll events.
+			if (verticalScrollBar != null)
+			{
+				verticalScrollBar.ValueChanged += new EventHandler(verticalScrollBar_ValueChanged);
+			}
+
+			if (horizontalScrollBar != null)
+			{
+				horizontalScrollBar.ValueChanged += new EventHandler(horizontalScrollBar_ValueChanged);
+			}
+
+			backgroundBrush = new SolidBrush(ThemeColors.PanelBackground);
+		}
+
+		// releases the double-buffering resources and the scroll bars
+		private void ReleaseResources()
+		{
+			if (bufferGraphics != null)
+			{
+				bufferGraphics.Dispose();
+				bufferGraphics = null;
+			}
+
+			if (bufferBitmap != null)
+			{
+				bufferBitmap.Dispose();
+				bufferBitmap = null;
+			}
+
+			// dispose of and then kill our scrollbars
+			if (horizontalScrollBar != null)
+			{
+				// The handler is detached before disposing so a late ValueChanged cannot touch a
+				// bar that is already null.
+				horizontalScrollBar.ValueChanged -= new EventHandler(horizontalScrollBar_ValueChanged);
+
+				horizontalScrollBar?.Dispose();
+				horizontalScrollBar = null;
+			}
+
+			if (verticalScrollBar != null)
+			{
+				verticalScrollBar.ValueChanged -= new EventHandler(verticalScrollBar_ValueChanged);
+
+				verticalScrollBar?.Dispose();
+				verticalScrollBar = null;
+			}
+
+			// dispose of some other resources
+			backgroundBrush = null;
+		}
+
+		protected override void OnBackColorChanged(EventArgs e)
+		{
+			base.OnBackColorChanged(e);
+		}
+
+		// mouse wheel handling
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			// if we have a vertical scrollbar, scroll
+			if (verticalScrollBar != null)
+			{
+				int wheelLines = SystemInformation.MouseWheelScrollLines;	// typically three
+				// e.Delta is 120 per wheel notch; with 3 lines per notch one notch moves 3 * 40 =
+				// 120 pixels, scrolling up for positive delta.
+				this.ScrollY = this.ScrollY - ((e.Delta * wheelLines) / 120) * 40;
+			}
+
+			base.OnMouseWheel(e);
+		}
+
+		protected override void OnMouseClick(MouseEventArgs e)
+		{
+			this.Focus();
+			base.OnMouseClick(e);
+		}
+
+		protected override void OnMouseEnter(EventArgs e)
+		{
+			base.OnMouseEnter(e);
+		}
+
+		/// <summary>
+		/// Sealed and empty so derived classes can't bring back background erasing; painting fills
+		/// the whole area itself.
+		/// </summary>
+		protected sealed override void OnPaintBackground(PaintEventArgs e)
+		{
+		}
+
+		protected void SuspendUpdates()
+		{
+			updatesSuspended = true;
+		}
+
+		protected void ResumeUpdates(bool pForceUpdate)
+		{
+			updatesSuspended = false;
+
+			if (pForceUpdate)
+			{
+				// A full repaint resets paintState so OnPaint redraws everything instead of
+				// shifting the old picture.
+				paintState = ContrastLevel.Value0;
+				this.Invalidate();
+				this.Update();
+			}
+		}
+
+		private void verticalScrollBar_ValueChanged(object sender, EventArgs e)
+		{
+			// Set while ranges are being changed, so that clamping the scroll bar value does not
+			// start a repaint.
+			if (scrollEventsDisabled == false)
+			{
+				scrollY = verticalScrollBar.Value;
+				// The state tells OnPaint which axis moved, so it can shift the buffer and redraw
+				// only the exposed strip.
+				paintState = ContrastLevel.Value1;
+				this.Invalidate();
+				this.Update();
+			}
+		}
+
+		private void horizontalScrollBar_ValueChanged(object sender, EventArgs e)
+		{
+			if (scrollEventsDisabled == false)
+			{
+				scrollX = horizontalScrollBar.Value;
+				paintState = ContrastLevel.Value2;
+				this.Invalidate();
+				this.Update();
+			}
+		}
+
+		protected Point ToScrolledPoint(Point pPt)
+		{
+			// Example: with scrollY = 200, client point (10, 5) maps to content point (10, 205).
+			Point result = new Point(pPt.X + scrollX, pPt.Y + scrollY);
+			return result;
+		}
+
+		protected Point ToUnscrolledPoint(Point pPt)
+		{
+			Point result = new Point(pPt.X - scrollX, pPt.Y - scrollY);
+			return result;
+		}
+
+		// converts a raw rectangle into a scroll-adjusted rectangle, and then signals for the updated rectangle to be updated
+		protected void InvalidateScrolledRectangle(Rectangle pRect)
+		{
+			var scrolledRect = new Rectangle(pRect.X - scrollX, pRect.Y - scrollY, pRect.Width, pRect.Height);
+			var visibleRect = new Rectangle(0, 0, viewportWidth, viewportHeight);
+
+			// don't invalidate rectangles that are completely outside of our visible rectangle
+			if (scrolledRect.IntersectsWith(visibleRect))
+			{
+				this.Invalidate(scrolledRect);
+				this.Update();
+			}
+		}
+
+		// shifts the picture in the bitmap 'pDelta' scanlines vertically
+		// abs(pDelta) must be less than pBitmap->Height
+		private unsafe void ShiftBitmapVertically(Bitmap pBitmap, int pDelta)
+		{
+			// Shifting by a full height or more would move every row out of the bitmap; callers
+			// must repaint everything in that case.
+			if (Math.Abs(pDelta) >= pBitmap.Height)
+			{
+				throw new LocalizedException(OloLocalize.Translations.InternalError, "The absolute value of the pDelta argument must be less than pBitmap->Height.", 60, "XXXOLOANDivgrZEjisqZOHWRZtbMUiOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOldwkFQMvlKNpowbUDDHyHcZlUYwrOutNgAHhBtCNGJeYTsAAkEjiirtLZvQmCPBYDdDxJGKdBoDGSqyjnyCNHNYKHqiFtfOLOXXX");
+			}
+
+			if (pDelta != 0)
+			{
+				BitmapData bitmapData;
+
+				var bitmapRect = new Rectangle(0, 0, pBitmap.Width, pBitmap.Height);
+
+				// Locking as 24 bpp fixes the row layout; Stride may be larger than Width * 3
+				// because of padding.
+				bitmapData = pBitmap.LockBits(bitmapRect, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+
+				byte* pixels = (byte*)bitmapData.Scan0.ToPointer();
+
+				Module.ShiftRowsVertically(pixels, bitmapData.Stride, pBitmap.Height, pDelta);
+
+				pBitmap.UnlockBits(bitmapData);
+			}
+		}
+
+		// same as above, but for horizontal shifting
+		private unsafe void ShiftBitmapHorizontally(Bitmap pBitmap, int pDelta)
+		{
+			if (Math.Abs(pDelta) >= pBitmap.Width)
+			{
+				throw new LocalizedException(OloLocalize.Translations.InternalError, "The absolute value of the pDelta argument must be less than pBitmap->Width.", 86, "XXXOLOANDivgrZEjisqZOHWRZtbMUiOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOfqWrlgZHpOJSdjvzkwmSfjWryHSFbxGvSJPoOSNVBEoIRebrmohlvMKJOrjUuaipHsXHmvtZmHPAiSipejwtsNvLFMczTbOLOXXX");
+			}
+
+			if (pDelta != 0)
+			{
+				BitmapData bitmapData;
+
+				var bitmapRect = new Rectangle(0, 0, pBitmap.Width, pBitmap.Height);
+
+				bitmapData = pBitmap.LockBits(bitmapRect, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+
+				byte* pixels = (byte*)bitmapData.Scan0.ToPointer();
+
+				Module.ShiftRowsHorizontally(pixels, bitmapData.Stride, pBitmap.Height, pDelta);
+
+				pBitmap.UnlockBits(bitmapData);
+			}
+		}
+
+		public int ContentHeight
+		{
+			set
+			{
+				contentHeight = value;
+
+				if (verticalScrollBar != null)
+				{
+					// Setting the maximum to value - 1 keeps the same range rule as the
+					// constructor.
+					verticalScrollBar.Maximum = value - 1;
+					this.UpdateScrollBars();
+				}
+
+				this.Invalidate();
+			}
+		}
+
+		public int ContentWidth
+		{
+			set
+			{
+				contentWidth = value;
+
+				if (horizontalScrollBar != null)
+				{
+					horizontalScrollBar.Maximum = value - 1;
+					this.UpdateScrollBars();
+				}
+
+				this.Invalidate();
+			}
+		}
+
+		public int ScrollX
+		{
+			get
+			{
+				return scrollX;
+			}
+			set
+			{
+				HScrollBar scrollBar = horizontalScrollBar;
+
+				if (scrollBar != null)
+				{
+					// While the bar is disabled, because the content fits, setting the value is
+					// ignored.
+					if (scrollBar.Enabled == true)
+					{
+						if (value < horizontalScrollBar.Minimum)
+						{
+							horizontalScrollBar.Value = horizontalScrollBar.Minimum;
+						}
+						else if (value > horizontalScrollBar.Maximum - horizontalScrollBar.LargeChange)
+						{
+							horizontalScrollBar.Value = horizontalScrollBar.Maximum - horizontalScrollBar.LargeChange;
+						}
+						else
+						{
+							horizontalScrollBar.Value = value;
+						}
+					}
+				}
+			}
+		}
+
+		public int ScrollY
+		{
+			get
+			{
+				return scrollY;
+			}
+			set
+			{
+				VScrollBar scrollBar = verticalScrollBar;
+
+				if (scrollBar != null)
+				{
+					if (scrollBar.Enabled == true)
+					{
+						if (value < verticalScrollBar.Minimum)
+						{
+							verticalScrollBar.Value = verticalScrollBar.Minimum;
+						}
+						else if (value > verticalScrollBar.Maximum - verticalScrollBar.LargeChange)
+						{
+							verticalScrollBar.Value = verticalScrollBar.Maximum - verticalScrollBar.LargeChange;
+						}
+						else
+						{
+							verticalScrollBar.Value = value;
+						}
+					}
+				}
+			}
+		}
+
+		public int ViewportHeight
+		{
+			get { return viewportHeight; }
+		}
+
+		public int ViewportWidth
+		{
+			get { return viewportWidth; }
+		}
+
+		public SolidBrush BackgroundBrush
+		{
+			get { return backgroundBrush; }
+		}
+
+		// IDisposable
+		protected override void Dispose(bool disposing)
+		{
+			// ReleaseResources runs only on explicit dispose; in the finalizer path the managed
+			// objects may already be gone.
+			if (disposing)
+			{
+				try
+				{
+					this.ReleaseResources();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			else
+			{
+				base.Dispose(false);
+			}
+		}
+	};
+}

@@ -1,0 +1,1212 @@
+using OloLocalize;
+using Serial;
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Management;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace App.Ui
+{
+	internal class IntProperty : PropertyBase
+	{
+		private int mCurrent;
+
+		private int mInitial;
+
+		public IntProperty(string pID, string pUIName, int pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
+		{
+			// The flag stays false only if an assignment throws. In that case the partly built
+			// object is disposed before the exception leaves the constructor. The same pattern is
+			// used in every constructor below.
+			checked
+			{
+				bool flag = false;
+				try
+				{
+					mCurrent = pInitialValue;
+					mInitial = pInitialValue;
+					flag = true;
+				}
+				finally
+				{
+					if (!flag)
+					{
+						Dispose(disposing: true);
+					}
+				}
+			}
+		}
+
+		public IntProperty(string pID, int pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
+		{
+			checked
+			{
+				bool flag = false;
+				try
+				{
+					mCurrent = pInitialValue;
+					mInitial = pInitialValue;
+					flag = true;
+				}
+				finally
+				{
+					if (!flag)
+					{
+						Dispose(disposing: true);
+					}
+				}
+			}
+		}
+
+		public override AbstractProperty CreateCopy()
+		{
+			// The copy gets no history manager, so it stands alone as a value snapshot.
+			string iD = GetID();
+			string uIName = GetUIName();
+			int mCurrent = this.mCurrent;
+			return new IntProperty(iD, uIName, mCurrent, null);
+		}
+
+		public override void CopyValueFrom(AbstractProperty pFrom)
+		{
+			checked
+			{
+				// Values may only be restored from a property with the same ID. A different ID
+				// throws before the type is checked.
+				if (GetID() != pFrom.GetID())
+				{
+					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
+				}
+				IntProperty NFrom = pFrom as IntProperty;
+				if (NFrom == null)
+				{
+					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cLongProperty^ type", 286, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
+				}
+				int nValue = NFrom.mCurrent;
+				// Touch runs only on a real change, so restoring an identical value leaves the
+				// property untouched.
+				if (mCurrent != nValue)
+				{
+					mCurrent = nValue;
+					Touch();
+				}
+			}
+		}
+
+		public override string ToString()
+		{
+			int value = mCurrent;
+			return value.ToString();
+		}
+
+		public override void WriteTo(TextFileSerializer pFile)
+		{
+			checked
+			{
+				// Nesting depth is raised around the write so that the entry is nested one level
+				// below its parent, and it is restored afterwards.
+				pFile.NestingDepth++;
+				pFile.WriteInt(GetID(), mCurrent);
+				pFile.NestingDepth--;
+			}
+		}
+
+		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
+		{
+			// The loaded value is compared first, so reading back the value the property already
+			// holds does not call Touch.
+			int mCurrent = pFile.ReadInt(pPacket);
+			if (this.mCurrent != mCurrent)
+			{
+				this.mCurrent = mCurrent;
+				Touch();
+			}
+		}
+
+		[SpecialName]
+		public int GetIntValue()
+		{
+			return mCurrent;
+		}
+
+		[SpecialName]
+		public void SetIntValue(int pNewValue)
+		{
+			checked
+			{
+				if (mCurrent != pNewValue)
+				{
+					mCurrent = pNewValue;
+					Touch();
+				}
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(disposing: true);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing: false);
+			}
+		}
+	}
+	internal class FloatProperty : PropertyBase
+	{
+		private float mCurrent;
+
+		private float mInitial;
+
+		public FloatProperty(string pID, string pUIName, float pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				mInitial = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public FloatProperty(string pID, float pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				mInitial = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public override AbstractProperty CreateCopy()
+		{
+			string iD = GetID();
+			string uIName = GetUIName();
+			// The copy gets no history manager and carries only the current value, so its initial
+			// value equals that value.
+			float mCurrent = this.mCurrent;
+			return new FloatProperty(iD, uIName, mCurrent, null);
+		}
+
+		public override void CopyValueFrom(AbstractProperty pFrom)
+		{
+			checked
+			{
+				if (GetID() != pFrom.GetID())
+				{
+					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
+				}
+				FloatProperty cFloatProperty2 = pFrom as FloatProperty;
+				if (cFloatProperty2 == null)
+				{
+					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cFloatProperty^ type", 513, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
+				}
+				float value = cFloatProperty2.mCurrent;
+				if (mCurrent != value)
+				{
+					mCurrent = value;
+					Touch();
+				}
+			}
+		}
+
+		public override string ToString()
+		{
+			float value = mCurrent;
+			// The value is shown with two decimals, for example 3.14159 becomes "3.14". Formatting
+			// follows the current culture.
+			return value.ToString("F2");
+		}
+
+		public override void WriteTo(TextFileSerializer pFile)
+		{
+			checked
+			{
+				pFile.NestingDepth++;
+				pFile.WriteFloat(GetID(), mCurrent);
+				pFile.NestingDepth--;
+			}
+		}
+
+		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
+		{
+			float mCurrent = pFile.ReadFloat(pPacket);
+			if (this.mCurrent != mCurrent)
+			{
+				this.mCurrent = mCurrent;
+				Touch();
+			}
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public bool TrySetFloatValue(float pNewValue)
+		{
+			float num = mCurrent;
+			// The value changes only when the floats differ both as float and when widened to
+			// double. The return value reports whether the property is writeable, and it is
+			// returned whether or not the value changed.
+			if (num != pNewValue && (double)num != (double)pNewValue)
+			{
+				mCurrent = pNewValue;
+				Touch();
+			}
+			return IsWriteable();
+		}
+
+		public virtual void ResetFloatValue()
+		{
+			// This restores the value given at construction. It goes through TrySetFloatValue, so
+			// Touch runs only if the value actually differs.
+			TrySetFloatValue(mInitial);
+		}
+
+		[SpecialName]
+		public float GetFloatValue()
+		{
+			return mCurrent;
+		}
+
+		[SpecialName]
+		public void SetFloatValue(float pNewValue)
+		{
+			if (mCurrent != pNewValue)
+			{
+				mCurrent = pNewValue;
+				Touch();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(disposing: true);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing: false);
+			}
+		}
+	}
+	internal class BoolProperty : PropertyBase
+	{
+		private bool mCurrent;
+
+		private bool mInitial;
+
+		public BoolProperty(string pID, string pUIName, bool pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				mInitial = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public BoolProperty(string pID, bool pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				mInitial = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public override AbstractProperty CreateCopy()
+		{
+			string iD = GetID();
+			string uIName = GetUIName();
+			bool mCurrent = this.mCurrent;
+			return new BoolProperty(iD, uIName, mCurrent, null);
+		}
+
+		public override void CopyValueFrom(AbstractProperty pFrom)
+		{
+			checked
+			{
+				if (GetID() != pFrom.GetID())
+				{
+					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
+				}
+				BoolProperty cBoolProperty2 = pFrom as BoolProperty;
+				if (cBoolProperty2 == null)
+				{
+					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cBoolProperty^ type", 749, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
+				}
+				bool value = cBoolProperty2.mCurrent;
+				if (mCurrent != value)
+				{
+					mCurrent = value;
+					Touch();
+				}
+			}
+		}
+
+		public override string ToString()
+		{
+			bool value = mCurrent;
+			return value.ToString();
+		}
+
+		public override void WriteTo(TextFileSerializer pFile)
+		{
+			checked
+			{
+				pFile.NestingDepth++;
+				pFile.WriteBool(GetID(), mCurrent);
+				pFile.NestingDepth--;
+			}
+		}
+
+		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
+		{
+			bool mCurrent = pFile.ReadBool(pPacket);
+			if (this.mCurrent != mCurrent)
+			{
+				this.mCurrent = mCurrent;
+				Touch();
+			}
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public bool TrySetBoolValue(bool pNewValue)
+		{
+			if (mCurrent != pNewValue)
+			{
+				mCurrent = pNewValue;
+				Touch();
+			}
+			return IsWriteable();
+		}
+
+		[SpecialName]
+		[return: MarshalAs(UnmanagedType.I1)]
+		public bool GetBoolValue()
+		{
+			return mCurrent;
+		}
+
+		[SpecialName]
+		public void SetBoolValue(bool pNewValue)
+		{
+			if (mCurrent != pNewValue)
+			{
+				mCurrent = pNewValue;
+				Touch();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(disposing: true);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing: false);
+			}
+		}
+	}
+	internal class BoolPropertyEditor : BoundPropertyBase
+	{
+		[SpecialName]
+		public BoolProperty GetBoolProperty()
+		{
+			// The cast throws if the bound property is not a BoolProperty. AttachBoolProperty
+			// keeps this from happening by accepting only that type.
+			return (BoolProperty)boundProperty;
+		}
+
+		public void AttachBoolProperty(BoolProperty prop)
+		{
+			Bind(prop);
+		}
+
+		public BoolPropertyEditor(Control pCheckBox) : base(pCheckBox)
+		{
+		}
+	}
+	internal class StringProperty : PropertyBase
+	{
+		protected string mCurrent;
+
+		public StringProperty(string pID, string pUIName, string pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public StringProperty(string pID, string pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public override AbstractProperty CreateCopy()
+		{
+			string iD = GetID();
+			string uIName = GetUIName();
+			string mCurrent = this.mCurrent;
+			return new StringProperty(iD, uIName, mCurrent, null);
+		}
+
+		public override void CopyValueFrom(AbstractProperty pFrom)
+		{
+			if (GetID() != pFrom.GetID())
+			{
+				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
+			}
+			StringProperty cStringProperty2 = pFrom as StringProperty;
+			if (cStringProperty2 == null)
+			{
+				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cStringProperty^ type", 981, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
+			}
+			// The value is copied through the virtual setter, so subclasses that override
+			// SetStringValue see restores as well.
+			SetStringValue(cStringProperty2.mCurrent);
+		}
+
+		public override string ToString()
+		{
+			// The text is wrapped in double quotes, for example abc becomes "abc". A null value
+			// gives an empty pair of quotes.
+			string arg = "\"";
+			return arg + mCurrent + arg;
+		}
+
+		public override void WriteTo(TextFileSerializer pFile)
+		{
+			checked
+			{
+				pFile.NestingDepth++;
+				pFile.WriteString(GetID(), mCurrent);
+				pFile.NestingDepth--;
+			}
+		}
+
+		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
+		{
+			// The loaded text replaces the value directly, without a comparison and without Touch.
+			mCurrent = pFile.ReadString(pPacket);
+		}
+
+		[SpecialName]
+		public virtual string GetStringValue()
+		{
+			return mCurrent;
+		}
+
+		[SpecialName]
+		public virtual void SetStringValue(string pNewValue)
+		{
+			if (mCurrent != pNewValue)
+			{
+				mCurrent = pNewValue;
+				Touch();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(disposing: true);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing: false);
+			}
+		}
+	}
+	internal class DateTimeProperty : PropertyBase
+	{
+		private System.DateTime mCurrent;
+
+		public DateTimeProperty(string pID, System.DateTime pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public override AbstractProperty CreateCopy()
+		{
+			// The copy carries no UI name, because this class only has a constructor without one.
+			System.DateTime mCurrent = this.mCurrent;
+			return new DateTimeProperty(GetID(), mCurrent, null);
+		}
+
+		public override void CopyValueFrom(AbstractProperty pFrom)
+		{
+			if (GetID() != pFrom.GetID())
+			{
+				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
+			}
+			DateTimeProperty cDateTimeProperty2 = pFrom as DateTimeProperty;
+			if (cDateTimeProperty2 == null)
+			{
+				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cDateTimeProperty^ type", 1171, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
+			}
+			SetDateTimeValue(cDateTimeProperty2.mCurrent);
+		}
+
+		public override string ToString()
+		{
+			return mCurrent.ToString();
+		}
+
+		public override void WriteTo(TextFileSerializer pFile)
+		{
+			checked
+			{
+				pFile.NestingDepth++;
+				pFile.WriteDate(GetID(), mCurrent);
+				pFile.NestingDepth--;
+			}
+		}
+
+		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
+		{
+			System.DateTime mCurrent = pFile.ReadDate(pPacket);
+			// The loaded date replaces the value directly, without a comparison and without Touch.
+			this.mCurrent = mCurrent;
+		}
+
+		[SpecialName]
+		public System.DateTime GetDateTimeValue()
+		{
+			return mCurrent;
+		}
+
+		[SpecialName]
+		public void SetDateTimeValue(System.DateTime pNewValue)
+		{
+			if (mCurrent != pNewValue)
+			{
+				mCurrent = pNewValue;
+				Touch();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(disposing: true);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing: false);
+			}
+		}
+	}
+	internal class ThumbnailProperty : PropertyBase
+	{
+		private Bitmap mCurrent;
+
+		public ThumbnailProperty(string pID, Bitmap pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				mCurrent = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public override AbstractProperty CreateCopy()
+		{
+			// Copying a thumbnail always throws. Generic code that copies properties must not be
+			// handed this type.
+			throw new NotImplementedError(Translations.InternalError, "Not implemented.", 1313, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOXvSymPwYaaNMwcFyKRllchXXTUaNXrnvSVuSMsikPfaJoKqoUwPfUiseFdUXaIIuPAVCcvQRswLPoAZOOLOXXX");
+		}
+
+		public override void CopyValueFrom(AbstractProperty pFrom)
+		{
+			// Restoring a thumbnail from another property always throws.
+			throw new NotImplementedError(Translations.InternalError, "cFileThumbnailProperty::RestoreChildPropertiesFrom() is not implemented.", 1328, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOJngYsjDqoLuOIdGADPzvTUYtBRcOwkketnkyiKUCHhZlRHUVqvepSnjkvIopPzwCnynltGIggqBPfsGaLublEphdAtNOFJcCMEyIWSOLOXXX");
+		}
+
+		public override string ToString()
+		{
+			// Converting a thumbnail to text always throws, which includes use as a command
+			// description.
+			throw new NotImplementedError(Translations.InternalError, "cFileThumbnailProperty::ToString() is not implemented.", 1362, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOwcsbQbeNykmghbhNbCSDzdiWBvsXnJQrDNOFCsaTbvbqMMxLgAegPZquPSFfpMuWqzzSFSFAqQbrZIFOLOXXX");
+		}
+
+		public override void WriteTo(TextFileSerializer pFile)
+		{
+			checked
+			{
+				pFile.NestingDepth++;
+				pFile.WriteBitmap(GetID(), mCurrent);
+				pFile.NestingDepth--;
+			}
+		}
+
+		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
+		{
+			try
+			{
+				// A corrupted thumbnail does not abort loading the whole project. The thumbnail
+				// simply becomes null, so callers of GetBitmapValue must handle null.
+				mCurrent = pFile.ReadBitmap2(pPacket);
+			}
+			catch (CorruptedFileException)
+			{
+				mCurrent = null;
+			}
+		}
+
+		[SpecialName]
+		public Bitmap GetBitmapValue()
+		{
+			return mCurrent;
+		}
+
+		[SpecialName]
+		public void SetBitmapValue(Bitmap pNewValue)
+		{
+			// Unlike the other setters, this one does not compare values and does not call Touch.
+			// Only the reference is stored.
+			mCurrent = pNewValue;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					// Only the reference is dropped here. The Bitmap itself is not disposed by
+					// this class.
+					mCurrent = null;
+				}
+				finally
+				{
+					base.Dispose(disposing: true);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing: false);
+			}
+		}
+	}
+	internal class PathProperty : PropertyBase
+	{
+		protected string path;
+
+		public PathProperty(string pID, string pUIName, string pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				path = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public PathProperty(string pID, string pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
+		{
+			bool flag = false;
+			try
+			{
+				path = pInitialValue;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+				{
+					Dispose(disposing: true);
+				}
+			}
+		}
+
+		public override AbstractProperty CreateCopy()
+		{
+			string iD = GetID();
+			string uIName = GetUIName();
+			string mCurrent = this.path;
+			return new PathProperty(iD, uIName, mCurrent, null);
+		}
+
+		public override void CopyValueFrom(AbstractProperty pFrom)
+		{
+			if (GetID() != pFrom.GetID())
+			{
+				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
+			}
+			PathProperty cPathProperty2 = pFrom as PathProperty;
+			if (cPathProperty2 == null)
+			{
+				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cPathProperty^ type", 1528, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
+			}
+			// The value is copied through the virtual setter, so overrides of SetPathValue also
+			// apply to restores.
+			SetPathValue(cPathProperty2.path);
+		}
+
+		public override string ToString()
+		{
+			string arg = "\"";
+			return arg + path + arg;
+		}
+
+		public override void WriteTo(TextFileSerializer pFile)
+		{
+			checked
+			{
+				pFile.NestingDepth++;
+				string projectPath = pFile.GetFileName();
+				projectPath = System.IO.Path.GetDirectoryName(projectPath);
+				// The path is stored relative to the folder that holds the project file, so a
+				// project folder can be moved without breaking the link. ReadFrom resolves it back
+				// against the same folder.
+				string pPathStr = FileHelper.GetPathRelativeToStationDir(path, projectPath);
+				pFile.WriteString(GetID(), pPathStr);
+				pFile.NestingDepth--;
+			}
+		}
+
+		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
+		{
+			// This mirrors WriteTo: the stored text is relative to the project file's folder and
+			// is turned back into a full path here. The full path is assigned directly, without
+			// Touch.
+			string pPathStr = pFile.ReadString(pPacket);
+			string projectPath = pFile.GetFileName();
+			projectPath = System.IO.Path.GetDirectoryName(projectPath);
+			path = FileHelper.GetFullPathFromRelative(pPathStr, projectPath);
+		}
+
+		[SpecialName]
+		public virtual string GetPathValue()
+		{
+			return path;
+		}
+
+		[SpecialName]
+		public virtual void SetPathValue(string pNewValue)
+		{
+			if (path != pNewValue)
+			{
+				path = pNewValue;
+				Touch();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(disposing: true);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing: false);
+			}
+		}
+	}
+	/// <summary>
+	/// This is an undoable action around a single property change. It keeps a snapshot of the
+	/// history, the live property and a copy of its earlier value.
+	/// </summary>
+	internal class PropertyMoveCommand : UndoableAction
+	{
+		private HistoryManager mHistory;
+
+		private AbstractProperty mMemento;
+
+		private AbstractProperty mMemento2;
+
+		private AbstractProperty mMemento3;
+
+		private string mDescription;
+
+		public PropertyMoveCommand(HistoryManager pHistory, AbstractProperty pProperty)
+		{
+			mHistory = pHistory;
+			mMemento2 = pProperty;
+		}
+
+		public override string GetDescription()
+		{
+			return mDescription;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool CanExecute()
+		{
+			// The description, a snapshot of the history and a copy of the property's current
+			// value are all captured here, before anything changes. Rollback relies on the
+			// property copy and Redo relies on the history snapshot, so both must be taken at this
+			// point.
+			mDescription = mMemento2.ToString();
+			mMemento = mHistory.CreateCopy();
+			mMemento3 = mMemento2.CreateCopy();
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Undo()
+		{
+			// The live property itself is passed to the history, not the copy.
+			mHistory.AddChangedLevel(mMemento2);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Redo()
+		{
+			// The history is reset to the snapshot taken in CanExecute.
+			mHistory.ApplyNode(mMemento);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Rollback()
+		{
+			// The property's value is put back from the copy taken in CanExecute. Then the same
+			// step as Undo runs, which registers the property with the history.
+			mMemento2.CopyValueFrom(mMemento3);
+			return Undo();
+		}
+	}
+	/// <summary>
+	/// This is an undoable action that sets the history's current level to a fixed value. A
+	/// snapshot of the whole history is kept for the reverse step.
+	/// </summary>
+	internal class ChangeLevelCommand : UndoableAction
+	{
+		private HistoryManager mHistory;
+
+		private AbstractProperty mMemento;
+
+		private int mLevel;
+
+		public ChangeLevelCommand(HistoryManager pHistory, int pLevel)
+		{
+			mHistory = pHistory;
+			mLevel = pLevel;
+		}
+
+		public override string GetDescription()
+		{
+			return Translations._("Change timeline level");
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool CanExecute()
+		{
+			// The snapshot must be taken before the level is changed, because Redo restores
+			// exactly this state.
+			mMemento = mHistory.CreateCopy();
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Undo()
+		{
+			mHistory.CurrentLevel = mLevel;
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Redo()
+		{
+			mHistory.ApplyNode(mMemento);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Rollback()
+		{
+			return Undo();
+		}
+	}
+	/// <summary>
+	/// This is an undoable action that inserts a version after the given level, with a snapshot of
+	/// the history taken beforehand.
+	/// </summary>
+	internal class CreateVersionCommand : UndoableAction
+	{
+		private HistoryManager mHistory;
+
+		private int mLevel;
+
+		private AbstractProperty mMemento;
+
+		public CreateVersionCommand(HistoryManager pHistory, int pLevel)
+		{
+			mHistory = pHistory;
+			mLevel = pLevel;
+		}
+
+		public override string GetDescription()
+		{
+			return Translations._("Create version");
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool CanExecute()
+		{
+			mMemento = mHistory.CreateCopy();
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Undo()
+		{
+			mHistory.InsertVersionAfter(mLevel);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Redo()
+		{
+			mHistory.ApplyNode(mMemento);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Rollback()
+		{
+			return Undo();
+		}
+	}
+	/// <summary>
+	/// This is an undoable action that removes the given level, with a snapshot of the history
+	/// taken beforehand.
+	/// </summary>
+	internal class RemoveVersionCommand : UndoableAction
+	{
+		private HistoryManager mHistory;
+
+		private int mLevel;
+
+		private AbstractProperty mMemento;
+
+		public RemoveVersionCommand(HistoryManager pHistory, int pLevel)
+		{
+			mHistory = pHistory;
+			mLevel = pLevel;
+		}
+
+		public override string GetDescription()
+		{
+			return Translations._("Remove version");
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool CanExecute()
+		{
+			mMemento = mHistory.CreateCopy();
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Undo()
+		{
+			mHistory.RemoveLevel(mLevel);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Redo()
+		{
+			mHistory.ApplyNode(mMemento);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Rollback()
+		{
+			return Undo();
+		}
+	}
+	/// <summary>
+	/// This is an undoable action that sets a level's comment and the stop-on-comment flag
+	/// together, with a snapshot of the history taken beforehand.
+	/// </summary>
+	internal class ModifyHistoryCommentCommand : UndoableAction
+	{
+		private HistoryManager mHistory;
+
+		private int mLevel;
+
+		private string mComment;
+
+		private bool mStopOnComment;
+
+		private AbstractProperty mMemento;
+
+		public ModifyHistoryCommentCommand(HistoryManager pHistory, int pLevel, string pComment, [MarshalAs(UnmanagedType.I1)] bool pStopOnComment)
+		{
+			mHistory = pHistory;
+			mLevel = pLevel;
+			mComment = pComment;
+			mStopOnComment = pStopOnComment;
+		}
+
+		public override string GetDescription()
+		{
+			return Translations._("Modify history comment");
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool CanExecute()
+		{
+			mMemento = mHistory.CreateCopy();
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Undo()
+		{
+			mHistory.ApplyLevelComment(mLevel, mComment);
+			// The flag is global to the history and is not tied to the level. It is set every
+			// time, even when the comment does not change.
+			mHistory.StopOnComment = mStopOnComment;
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Redo()
+		{
+			mHistory.ApplyNode(mMemento);
+			return true;
+		}
+
+		[return: MarshalAs(UnmanagedType.I1)]
+		public override bool Rollback()
+		{
+			return Undo();
+		}
+	}
+}
