@@ -14,11 +14,11 @@ namespace App.Color
 		
 		public ArtistInfo() : base("ArtistInfo", null) { try {
 			this.artistName = new StringProperty("ArtistName", "", null);
-			this.AddChild(this.artistName);
+			this.Append(this.artistName);
 			this.artistCopyright = new StringProperty("ArtistCopyright", "", null);
-			this.AddChild(this.artistCopyright);
+			this.Append(this.artistCopyright);
 			this.addArtistInfo = new BoolProperty("AddArtistInfo", false, null);
-			this.AddChild(this.addArtistInfo);
+			this.Append(this.addArtistInfo);
 		} catch { base.Dispose(true); throw; }}
 
 		public string GetArtistName()

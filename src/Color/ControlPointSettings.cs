@@ -27,21 +27,21 @@ namespace App.Color
 			this.curveModel = new CurveModel();
 			this.curveModel.SetMode((int)mode);
 			// The count starts at 2, which is the floor TryRemovePoint enforces.
-			this.pointCount = new IntProperty("CPCount", 2, this.history);
-			this.AddChild(this.pointCount);
+			this.pointCount = new IntProperty("CPCount", 2, this.owner);
+			this.Append(this.pointCount);
 			// All ten slots are created up front and registered as children, so the child list
 			// stays fixed however many points are in use. Only the first pointCount slots are
 			// reachable through GetPoint.
 			this.points = new ControlPoint[10];
 			for (int index = 0; index < 10; index++)
 			{
-				this.points[index] = new ControlPoint("CP" + index.ToString(), new ControlPointValues(0f, 0f, 0f, 0f, 0f, 0f), this.history);
-				this.AddChild(this.points[index]);
+				this.points[index] = new ControlPoint("CP" + index.ToString(), new ControlPointValues(0f, 0f, 0f, 0f, 0f, 0f), this.owner);
+				this.Append(this.points[index]);
 			}
 			// The interpolation property is added after the points, so children register in the
 			// order count, CP0 to CP9, then mode.
-			this.interpolationMode = new IntProperty("InterpolationMode", 1, this.history);
-			this.AddChild(this.interpolationMode);
+			this.interpolationMode = new IntProperty("InterpolationMode", 1, this.owner);
+			this.Append(this.interpolationMode);
 			// Copies the curve model's initial state into the point slots before the object is
 			// used.
 			this.UpdateControlPoints();
@@ -81,9 +81,9 @@ namespace App.Color
 		public int AddPoint(float x, float y)
 		{
 			int num = this.AddPointCore(x, y);
-			if (this.history != null && num != -1)
+			if (this.owner != null && num != -1)
 			{
-				this.RecordChange();
+				this.NotifyOwner();
 			}
 			return num;
 		}
@@ -110,11 +110,11 @@ namespace App.Color
 		public int RemovePoint(int index)
 		{
 			bool result = this.TryRemovePoint(index);
-			if (this.history != null)
+			if (this.owner != null)
 			{
 				if (result)
 				{
-					this.RecordChange();
+					this.NotifyOwner();
 				}
 			}
 			return (!result) ? 0 : 1;
@@ -146,9 +146,9 @@ namespace App.Color
 		public int SetPoint(int index, float x, float y)
 		{
 			int result = this.SetPointCore(index, x, y);
-			if (this.history != null)
+			if (this.owner != null)
 			{
-				this.RecordChange();
+				this.NotifyOwner();
 			}
 			return result;
 		}
@@ -171,9 +171,9 @@ namespace App.Color
 		public void SetPointTangents(int index, float inX, float inY, float outX, float outY)
 		{
 			this.SetPointTangentsCore(index, inX, inY, outX, outY);
-			if (this.history != null)
+			if (this.owner != null)
 			{
-				this.RecordChange();
+				this.NotifyOwner();
 			}
 		}
 		
@@ -203,9 +203,9 @@ namespace App.Color
 		public void SetInterpolationMode(PriorityLevel mode)
 		{
 			this.SetInterpolationModeCore(mode);
-			if (this.history != null)
+			if (this.owner != null)
 			{
-				this.RecordChange();
+				this.NotifyOwner();
 			}
 		}
 		

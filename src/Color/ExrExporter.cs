@@ -92,10 +92,10 @@ namespace App.Color
 		{
 			worker.SetMessage(OloLocalize.Translations._("Saving..."));
 			worker.ReportProgressValue(0f);
-			using (AnsiString nativePath = new AnsiString(path))
+			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
-				ExrWriter writer = new ExrWriter();
-				writer.Write(nativePath.Pointer, settings, worker.ProgressCallback);
+				NativeCallbackObject writer = new NativeCallbackObject();
+				writer.Write(nativePath.NativeBuffer, settings, worker.progressHandler);
 				// Only Fourth counts as success. Third and any unexpected code become failure
 				// states, so new codes fall back to failure, never to success.
 				RankOrder result = (RankOrder)writer.GetResult();

@@ -95,10 +95,10 @@ namespace App.Color
 			worker.ReportProgressValue(0f);
 			// The writer takes a native ANSI path. The using block frees it after the writer and
 			// the result check have both finished.
-			using (AnsiString nativePath = new AnsiString(path))
+			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
-				RadianceWriter writer = new RadianceWriter();
-				writer.Write(nativePath.Pointer, settings, worker.ProgressCallback);
+				NativeRecordObject writer = new NativeRecordObject();
+				writer.Write(nativePath.NativeBuffer, settings, worker.progressHandler);
 				// Only Stage1 maps to success. Stage2 and any other code give the two failure
 				// states, so an unknown code counts as a failure.
 				StageLevel result = (StageLevel)writer.GetResult();

@@ -51,14 +51,14 @@ namespace App.Color
 					brightness = 0f;
 				}
 				FloatProperty hueChild;
-				hueChild = (hueProperty = new FloatProperty("H", OloLocalize.Translations._("Hue"), hue, base.class35_0));
-				vmethod_2(hueChild);
+				hueChild = (hueProperty = new FloatProperty("H", OloLocalize.Translations._("Hue"), hue, base.owner));
+				Append(hueChild);
 				FloatProperty saturationChild;
-				saturationChild = (saturationProperty = new FloatProperty("S", OloLocalize.Translations._("Saturation"), saturation, base.class35_0));
-				vmethod_2(saturationChild);
+				saturationChild = (saturationProperty = new FloatProperty("S", OloLocalize.Translations._("Saturation"), saturation, base.owner));
+				Append(saturationChild);
 				FloatProperty brightnessChild;
-				brightnessChild = (brightnessProperty = new FloatProperty("B", OloLocalize.Translations._("Brightness"), brightness, base.class35_0));
-				vmethod_2(brightnessChild);
+				brightnessChild = (brightnessProperty = new FloatProperty("B", OloLocalize.Translations._("Brightness"), brightness, base.owner));
+				Append(brightnessChild);
 				initialized = true;
 			}
 			finally
@@ -118,20 +118,20 @@ namespace App.Color
 			}
 			// The three sets are bracketed by method_7 and method_8(true); keep them inside that
 			// pair.
-			method_7();
+			SuppressNotifications();
 			hueProperty.SetFloatValue(hue);
 			saturationProperty.SetFloatValue(saturation);
 			brightnessProperty.SetFloatValue(brightness);
-			method_8(true);
+			ResumeNotifications(true);
 		}
 
 		public void SetHsbAndRefresh(float hue, float saturation, float brightness)
 		{
 			SetHsb(hue, saturation, brightness);
 			// The refresh step runs only when class35_0 is set.
-			if (class35_0 != null)
+			if (owner != null)
 			{
-				vmethod_12();
+				NotifyOwner();
 			}
 		}
 

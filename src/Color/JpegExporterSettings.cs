@@ -23,13 +23,13 @@ namespace App.Color
 		
 		public JpegExporterSettings() : base("JpegExporterSettings", null) { try {
 			this.colorSpace = new IntProperty("ColorSpace", 0, null);
-			this.AddChild(this.colorSpace);
+			this.Append(this.colorSpace);
 			this.resolution = new IntProperty("Resolution", 300, null);
-			this.AddChild(this.resolution);
+			this.Append(this.resolution);
 			this.resolutionUnit = new IntProperty("ResolutionUnit", 2, null);
-			this.AddChild(this.resolutionUnit);
+			this.Append(this.resolutionUnit);
 			this.jpegQuality = new FloatProperty("JpegQuality", 90F, null);
-			this.AddChild(this.jpegQuality);
+			this.Append(this.jpegQuality);
 		} catch { base.Dispose(true); throw; }}
 		
 		/// <summary>

@@ -115,19 +115,19 @@ namespace App.Color
 				// go back to these defaults: color space 0, 8 bits, 300, unit 2, compression 1.
 				IntProperty colorSpace = new IntProperty("ColorSpace", 0, null);
 				colorSpaceSetting = colorSpace;
-				AddProperty(colorSpace);
+				Append(colorSpace);
 				IntProperty bitDepth = new IntProperty("BitDepth", 8, null);
 				bitDepthSetting = bitDepth;
-				AddProperty(bitDepth);
+				Append(bitDepth);
 				IntProperty resolution = new IntProperty("Resolution", 300, null);
 				resolutionSetting = resolution;
-				AddProperty(resolution);
+				Append(resolution);
 				IntProperty resolutionUnit = new IntProperty("ResolutionUnit", 2, null);
 				resolutionUnitSetting = resolutionUnit;
-				AddProperty(resolutionUnit);
+				Append(resolutionUnit);
 				IntProperty compression = new IntProperty("TiffCompression", 1, null);
 				compressionSetting = compression;
-				AddProperty(compression);
+				Append(compression);
 				flag = true;
 			}
 			finally

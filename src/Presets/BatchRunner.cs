@@ -89,10 +89,10 @@ namespace App.Presets
 			tiffSettings = new TiffExportSettings();
 			tiffArtistInfo = new ArtistInfo();
 			ExportSettings settings = MainApplication.GetInstance().GetPreferences();
-			this.jpegSettings.CopyFrom(settings.JpegSettings);
-			this.jpegArtistInfo.CopyFrom(settings.Artist);
-			this.tiffSettings.CopyFrom(settings.TiffSettings);
-			this.tiffArtistInfo.CopyFrom(settings.Artist);
+			this.jpegSettings.UpdateFrom(settings.JpegSettings);
+			this.jpegArtistInfo.UpdateFrom(settings.Artist);
+			this.tiffSettings.UpdateFrom(settings.TiffSettings);
+			this.tiffArtistInfo.UpdateFrom(settings.Artist);
 			sourceDirectory = settings.Batch.GetSourceDirectory();
 			destinationDirectory = settings.Batch.GetDestinationDirectory();
 			sourceFileType = SourceFileType.Unspecified;
@@ -393,7 +393,7 @@ namespace App.Presets
 			{
 				// The handler is unhooked before closing, so a closing project cannot fire
 				// OnProjectProcessed for a set that is already finished.
-				this.currentProject.Engine.GetStage(0).RemoveProcessedHandler(this.OnProjectProcessed);
+				this.currentProject.Engine.GetLevel(0).RemoveProcessedHandler(this.OnProjectProcessed);
 				this.app.editRoomView.CloseModule(true);
 				this.currentProject = null;
 				GC.Collect();
@@ -445,15 +445,15 @@ namespace App.Presets
 							errorInfo = null;
 							// Multi-image sets are loaded first so read errors stop the batch
 							// before alignment or deghosting work begins.
-							current.Load(true, WhiteBalance.Value1, ref errorInfo);
-							if (errorInfo.Status != FileStatus.Ok)
+							current.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+							if (errorInfo.Category != ExposureMode.Value0)
 							{
-								this.Fail(string.Format(Translations.@_("Error reading file: '{0}'."), current.GetFilePath()) + " " + errorInfo.Details);
+								this.Fail(string.Format(Translations.@_("Error reading file: '{0}'."), current.GetSourcePath()) + " " + errorInfo.Details);
 								return;
 							}
-							if (current.IsCorrupted() || current.IsUnsupported())
+							if (current.IsCorrupted() || current.IsInaccessible())
 							{
-								this.Fail(string.Format(Translations.@_("Error reading file: '{0}'."), current.GetFilePath()));
+								this.Fail(string.Format(Translations.@_("Error reading file: '{0}'."), current.GetSourcePath()));
 								return;
 							}
 							ImageItem item = new ImageItem(current);
@@ -481,13 +481,13 @@ namespace App.Presets
 							return;
 						}
 					}
-					this.currentProject.Engine.GetStage(0).AddProcessedHandler(this.OnProjectProcessed);
+					this.currentProject.Engine.GetLevel(0).AddProcessedHandler(this.OnProjectProcessed);
 					if (this.currentProject != null)
 					{
 						this.app.ActiveRoom = ScanMode.Value2;
 						if (!this.app.editRoomView.BindModule(this.currentProject))
 						{
-							this.currentProject.Engine.GetStage(0).RemoveProcessedHandler(this.OnProjectProcessed);
+							this.currentProject.Engine.GetLevel(0).RemoveProcessedHandler(this.OnProjectProcessed);
 							IDisposable project = this.currentProject;
 							if (project != null)
 							{
@@ -552,9 +552,9 @@ namespace App.Presets
 			if (this.currentProject.CreateImageRenderer().GetState(0) == QualityLevel.Value3)
 			{
 				string text = Translations.@_("Cannot create project.") + " ";
-				if (!string.IsNullOrEmpty(this.currentProject.CreateImageRenderer().GetStateMessage(0)))
+				if (!string.IsNullOrEmpty(this.currentProject.CreateImageRenderer().GetLabel(0)))
 				{
-					text += this.currentProject.CreateImageRenderer().GetStateMessage(0);
+					text += this.currentProject.CreateImageRenderer().GetLabel(0);
 				}
 				this.hasError = true;
 				this.errorMessage = text;
@@ -627,7 +627,7 @@ namespace App.Presets
 			// The file is reserved with the chosen extension first. The actual export then writes
 			// to the path that comes back, which may differ from basePath.
 			errorInfo = FileHelper.SaveFile(basePath, suffix, extension, WhiteBalance.Value1, format, ref savedPath);
-			if (errorInfo.Status != FileStatus.Ok)
+			if (errorInfo.Category != ExposureMode.Value0)
 			{
 				string text = Translations.@_("Error saving file.") + " " + errorInfo.Details;
 				this.hasError = true;

@@ -31,7 +31,7 @@ namespace App.Presets
         {
             if (this.checkBox.Checked != this.getter())
             {
-                this.actionQueue.method_3(new BoolToggleUndoAction(this.getter(), this.checkBox.Checked, this.setter, this.getter, this.describer));
+                this.actionQueue.Record(new BoolToggleUndoAction(this.getter(), this.checkBox.Checked, this.setter, this.getter, this.describer));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using App.Ui;
+using OloLocalize;
 using App.Color;
 
 namespace App.Presets
@@ -95,64 +96,64 @@ namespace App.Presets
 			{
 				project = hdrProject;
 				intensityLevels = new FloatProperty[6];
-				intensityLevels[0] = new FloatProperty("RLIntensity0", Translations._("Intensity0"), 0f, class35_0);
-				vmethod_2(intensityLevels[0]);
-				intensityLevels[1] = new FloatProperty("RLIntensity1", Translations._("Intensity1"), 0f, class35_0);
-				vmethod_2(intensityLevels[1]);
-				intensityLevels[2] = new FloatProperty("RLIntensity2", Translations._("Intensity2"), 0f, class35_0);
-				vmethod_2(intensityLevels[2]);
-				intensityLevels[3] = new FloatProperty("RLIntensity3", Translations._("Intensity3"), 0f, class35_0);
-				vmethod_2(intensityLevels[3]);
-				intensityLevels[4] = new FloatProperty("RLIntensity4", Translations._("Intensity4"), 0f, class35_0);
-				vmethod_2(intensityLevels[4]);
-				intensityLevels[5] = new FloatProperty("RLIntensity5", Translations._("Intensity5"), 0f, class35_0);
-				vmethod_2(intensityLevels[5]);
+				intensityLevels[0] = new FloatProperty("RLIntensity0", Translations._("Intensity0"), 0f, owner);
+				Append(intensityLevels[0]);
+				intensityLevels[1] = new FloatProperty("RLIntensity1", Translations._("Intensity1"), 0f, owner);
+				Append(intensityLevels[1]);
+				intensityLevels[2] = new FloatProperty("RLIntensity2", Translations._("Intensity2"), 0f, owner);
+				Append(intensityLevels[2]);
+				intensityLevels[3] = new FloatProperty("RLIntensity3", Translations._("Intensity3"), 0f, owner);
+				Append(intensityLevels[3]);
+				intensityLevels[4] = new FloatProperty("RLIntensity4", Translations._("Intensity4"), 0f, owner);
+				Append(intensityLevels[4]);
+				intensityLevels[5] = new FloatProperty("RLIntensity5", Translations._("Intensity5"), 0f, owner);
+				Append(intensityLevels[5]);
 				// Colour levels and white balance start at the white point that this call fills
 				// into defaultX and defaultY, not at 0,0.
 				WhitePoint.GetWhitePoint(ref defaultX, ref defaultY);
 				colorLevels = new ColorParameter[6];
-				colorLevels[0] = new ColorParameter("RLColor0", Translations._("Color0"), defaultX, defaultY, class35_0);
-				vmethod_2(colorLevels[0]);
-				colorLevels[1] = new ColorParameter("RLColor1", Translations._("Color1"), defaultX, defaultY, class35_0);
-				vmethod_2(colorLevels[1]);
-				colorLevels[2] = new ColorParameter("RLColor2", Translations._("Color2"), defaultX, defaultY, class35_0);
-				vmethod_2(colorLevels[2]);
-				colorLevels[3] = new ColorParameter("RLColor3", Translations._("Color3"), defaultX, defaultY, class35_0);
-				vmethod_2(colorLevels[3]);
-				colorLevels[4] = new ColorParameter("RLColor4", Translations._("Color4"), defaultX, defaultY, class35_0);
-				vmethod_2(colorLevels[4]);
-				colorLevels[5] = new ColorParameter("RLColor5", Translations._("Color5"), defaultX, defaultY, class35_0);
-				vmethod_2(colorLevels[5]);
+				colorLevels[0] = new ColorParameter("RLColor0", Translations._("Color0"), defaultX, defaultY, owner);
+				Append(colorLevels[0]);
+				colorLevels[1] = new ColorParameter("RLColor1", Translations._("Color1"), defaultX, defaultY, owner);
+				Append(colorLevels[1]);
+				colorLevels[2] = new ColorParameter("RLColor2", Translations._("Color2"), defaultX, defaultY, owner);
+				Append(colorLevels[2]);
+				colorLevels[3] = new ColorParameter("RLColor3", Translations._("Color3"), defaultX, defaultY, owner);
+				Append(colorLevels[3]);
+				colorLevels[4] = new ColorParameter("RLColor4", Translations._("Color4"), defaultX, defaultY, owner);
+				Append(colorLevels[4]);
+				colorLevels[5] = new ColorParameter("RLColor5", Translations._("Color5"), defaultX, defaultY, owner);
+				Append(colorLevels[5]);
 				// -1 is the starting value, kept apart from the indices 0 and up.
-				IntProperty intProperty = new IntProperty("RLAmbientLightIndex", Translations._("Ambient Light"), -1, class35_0);
+				IntProperty intProperty = new IntProperty("RLAmbientLightIndex", Translations._("Ambient Light"), -1, owner);
 				ambientLightIndex = intProperty;
-				vmethod_2(intProperty);
-				FloatProperty floatProperty = new FloatProperty("Exposure", Translations._("Exposure"), 0f, class35_0);
+				Append(intProperty);
+				FloatProperty floatProperty = new FloatProperty("Exposure", Translations._("Exposure"), 0f, owner);
 				exposure = floatProperty;
-				vmethod_2(floatProperty);
-				floatProperty = new FloatProperty("Brightness", Translations._("Brightness"), 0f, class35_0);
+				Append(floatProperty);
+				floatProperty = new FloatProperty("Brightness", Translations._("Brightness"), 0f, owner);
 				brightness = floatProperty;
-				vmethod_2(floatProperty);
-				floatProperty = new FloatProperty("Contrast", Translations._("Contrast"), 0f, class35_0);
+				Append(floatProperty);
+				floatProperty = new FloatProperty("Contrast", Translations._("Contrast"), 0f, owner);
 				contrast = floatProperty;
-				vmethod_2(floatProperty);
+				Append(floatProperty);
 				// Saturation starts at 100 while the other tone settings start at 0.
-				floatProperty = new FloatProperty("Saturation", Translations._("Saturation"), 100f, class35_0);
+				floatProperty = new FloatProperty("Saturation", Translations._("Saturation"), 100f, owner);
 				saturation = floatProperty;
-				vmethod_2(floatProperty);
-				ColorParameter colorParameter = new ColorParameter("WhiteBalance", Translations._("White Balance"), defaultX, defaultY, class35_0);
+				Append(floatProperty);
+				ColorParameter colorParameter = new ColorParameter("WhiteBalance", Translations._("White Balance"), defaultX, defaultY, owner);
 				whiteBalance = colorParameter;
-				vmethod_2(colorParameter);
-				BoolProperty boolProperty = new BoolProperty("UseRawLinearCurve", Translations._("Raw Linear Curve"), false, class35_0);
+				Append(colorParameter);
+				BoolProperty boolProperty = new BoolProperty("UseRawLinearCurve", Translations._("Raw Linear Curve"), false, owner);
 				useRawLinearCurve = boolProperty;
-				vmethod_2(boolProperty);
-				ControlPointSettings curve = new ControlPointSettings("LLCurve", Translations._("Brightness Curve"), PriorityLevel.Normal, class35_0);
+				Append(boolProperty);
+				ControlPointSettings curve = new ControlPointSettings("LLCurve", Translations._("Brightness Curve"), PriorityLevel.Normal, owner);
 				brightnessCurve = curve;
-				vmethod_2(curve);
-				curve = new ControlPointSettings("SSCurve", Translations._("Saturation Curve"), PriorityLevel.Normal, class35_0);
+				Append(curve);
+				curve = new ControlPointSettings("SSCurve", Translations._("Saturation Curve"), PriorityLevel.Normal, owner);
 				saturationCurve = curve;
-				vmethod_2(curve);
-				curve = new ControlPointSettings("HHCurve", Translations._("Hue To Hue Curve"), PriorityLevel.Critical, class35_0);
+				Append(curve);
+				curve = new ControlPointSettings("HHCurve", Translations._("Hue To Hue Curve"), PriorityLevel.Critical, owner);
 				hueToHueCurve = curve;
 				// The two end points are moved, not added, and further points are then added at
 				// fixed hues. Every point sits at 0.5, so the curve starts flat. The last two adds
@@ -166,8 +167,8 @@ namespace App.Presets
 				hueToHueCurve.AddPointCore(0.7864f, 0.5f);
 				hueToHueCurve.AddPointCore(0.0945f, 0.5f);
 				hueToHueCurve.AddPointCore(0.8932f, 0.5f);
-				vmethod_2(curve);
-				curve = new ControlPointSettings("HSCurve", Translations._("Hue To Saturation Curve"), PriorityLevel.Critical, class35_0);
+				Append(curve);
+				curve = new ControlPointSettings("HSCurve", Translations._("Hue To Saturation Curve"), PriorityLevel.Critical, owner);
 				hueToSaturationCurve = curve;
 				curve.SetPointCore(0, 0f, 0.5f);
 				hueToSaturationCurve.SetPointCore(1, 1f, 0.5f);
@@ -178,8 +179,8 @@ namespace App.Presets
 				hueToSaturationCurve.AddPointCore(0.7864f, 0.5f);
 				hueToSaturationCurve.AddPointCore(0.0945f, 0.5f);
 				hueToSaturationCurve.AddPointCore(0.8932f, 0.5f);
-				vmethod_2(curve);
-				curve = new ControlPointSettings("HLCurve", Translations._("Hue To Intensity Curve"), PriorityLevel.Critical, class35_0);
+				Append(curve);
+				curve = new ControlPointSettings("HLCurve", Translations._("Hue To Intensity Curve"), PriorityLevel.Critical, owner);
 				hueToIntensityCurve = curve;
 				curve.SetPointCore(0, 0f, 0.5f);
 				hueToIntensityCurve.SetPointCore(1, 1f, 0.5f);
@@ -190,7 +191,7 @@ namespace App.Presets
 				hueToIntensityCurve.AddPointCore(0.7864f, 0.5f);
 				hueToIntensityCurve.AddPointCore(0.0945f, 0.5f);
 				hueToIntensityCurve.AddPointCore(0.8932f, 0.5f);
-				vmethod_2(curve);
+				Append(curve);
 				for (int num = 0; num < levels.Length; num++)
 				{
 					// Cleared before the attempt so a failed constructor call leaves null here,
@@ -290,7 +291,7 @@ namespace App.Presets
 
 		public int GetPipelineIndex()
 		{
-			return project.Params.class28_0.vmethod_5();
+			return project.Params.Stack.vmethod_5();
 		}
 
 		public int GetAmbientLightIndex()

@@ -49,12 +49,12 @@ namespace App.Presets
 				project.DirtyFlag = true;
 				project.RaiseDirtyChanged();
 			}
-			string cameraName = selection.GetImage(0).CameraName;
+			string cameraName = selection.GetImage(0).DisplayName;
 			if (!string.IsNullOrEmpty(cameraName))
 			{
 				MainApplication.SetCameraName(cameraName);
 			}
-			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
+			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
 			int value = autoAlign ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
 			string basePath;
@@ -72,10 +72,10 @@ namespace App.Presets
 			}
 			else
 			{
-				StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
-				basePath = firstItem.ImageProperty.GetFilePath();
+				StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
+				basePath = firstItem.ImageProperty.GetPathValue();
 			}
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();
@@ -99,13 +99,13 @@ namespace App.Presets
 		{
 			MainApplication.LogEntry("Project", "DeNoise");
 			DenoiseProject project = new DenoiseProject(historySupport, undoSupport, maxUndoLevel);
-			project.LoadFile(file.GetFilePath());
+			project.LoadFile(file.GetSourcePath());
 			int version = 0;
 			project.SuppressRefresh = true;
 			FileErrorInfo error = null;
 			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.SuppressRefresh = false;
-			ExposureMode status = error.Status;
+			ExposureMode status = error.Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();

@@ -492,21 +492,21 @@ namespace App.Presets
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 786, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOSzVRCFchHJMSJZCXEXzFGNujmICDUvrTuoBxNDpUoGtIzDvvHScykkmUtgNvOHULCTtQbshRtnFOLOXXX");
 			}
 			currentModule = denoiseProject;
-			denoiseProject.Engine.method_16(0).method_2(new EventHandler(OnModuleProcessed));
-			denoiseProject.Engine.vmethod_32(0, new VoidCallback(OnRenderUpdated));
-			denoiseProject.Engine.vmethod_32(1, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.GetLevel(0).method_2(new EventHandler(OnModuleProcessed));
+			denoiseProject.Engine.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(ansTools);
 			denoiseProject.RenderGate = photoView;
 			photoView.SetImageSource(denoiseProject.Engine);
 			histogramPreview.SetRenderer(denoiseProject.Engine);
 			fHistoryPanel.SetTimeline(denoiseProject.GetHistory());
 			ansTools.method_1(denoiseProject);
-			denoiseProject.UndoStack.method_0(new EventHandler(OnHistoryChanged));
+			denoiseProject.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
 			denoiseProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
 			denoiseProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
 
-			application.mainWindow.method_7();
-			application.mainWindow.method_8();
+			application.mainWindow.UpdateMenuState();
+			application.mainWindow.UpdateWindowTitle();
 			isModuleBound = true;
 			return true;
 		}
@@ -518,16 +518,16 @@ namespace App.Presets
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 713, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOCcgTNWKgQmnBdhkBkVFrVuIzaFJrygEuRsCpDpbjcMQvFxebBNicaoWHSnXQvwTLwNxweQgGaeaOLOXXX");
 			}
 			currentModule = hdrProject;
-			hdrProject.Engine.method_16(0).method_2(new EventHandler(OnModuleProcessed));
-			hdrProject.Engine.vmethod_32(0, new VoidCallback(OnRenderUpdated));
-			hdrProject.Engine.vmethod_32(1, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.GetLevel(0).method_2(new EventHandler(OnModuleProcessed));
+			hdrProject.Engine.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(tmTools);
 			hdrProject.RenderGate = photoView;
 			photoView.SetImageSource(hdrProject.Engine);
 			histogramPreview.SetRenderer(hdrProject.Engine);
 			fHistoryPanel.SetTimeline(hdrProject.GetHistory());
 			tmTools.method_1(hdrProject);
-			hdrProject.UndoStack.method_0(new EventHandler(OnHistoryChanged));
+			hdrProject.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
 			hdrProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
 			// Presets exist only for this project type, so the preset panel is enabled, reset and
@@ -540,8 +540,8 @@ namespace App.Presets
 			presetPanel.cProjectPresetControl_0.AddSelectionChanged(new EventHandler(OnPresetSelected));
 			presetPanel.cProjectPresetControl_0.AddContextChanged(new EventHandler(OnPresetContextChanged));
 
-			application.mainWindow.method_7();
-			application.mainWindow.method_8();
+			application.mainWindow.UpdateMenuState();
+			application.mainWindow.UpdateWindowTitle();
 			isModuleBound = true;
 			return true;
 		}
@@ -554,21 +554,21 @@ namespace App.Presets
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
 			}
 			currentModule = hdrProject2;
-			hdrProject2.Renderer.method_16(0).method_2(new EventHandler(OnModuleProcessed));
-			hdrProject2.Renderer.vmethod_32(0, new VoidCallback(OnRenderUpdated));
-			hdrProject2.Renderer.vmethod_32(1, new VoidCallback(OnRenderUpdated));
+			hdrProject2.Renderer.GetLevel(0).method_2(new EventHandler(OnModuleProcessed));
+			hdrProject2.Renderer.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			hdrProject2.Renderer.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(rlTools);
 			hdrProject2.Preview = photoView;
 			photoView.SetImageSource(hdrProject2.Renderer);
 			histogramPreview.SetRenderer(hdrProject2.Renderer);
 			fHistoryPanel.SetTimeline(hdrProject2.GetHistory());
 			rlTools.method_1(hdrProject2);
-			hdrProject2.UndoStack.method_0(new EventHandler(OnHistoryChanged));
+			hdrProject2.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject2.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
 			hdrProject2.FileLoaded += new EventHandler(OnModuleFileLoaded);
 
-			application.mainWindow.method_7();
-			application.mainWindow.method_8();
+			application.mainWindow.UpdateMenuState();
+			application.mainWindow.UpdateWindowTitle();
 			isModuleBound = true;
 			return true;
 		}
@@ -636,16 +636,16 @@ namespace App.Presets
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
 			}
-			hdrProject2.Renderer.method_16(0).method_3(new EventHandler(OnModuleProcessed));
-			hdrProject2.Renderer.vmethod_33(0, new VoidCallback(OnRenderUpdated));
-			hdrProject2.Renderer.vmethod_33(1, new VoidCallback(OnRenderUpdated));
+			hdrProject2.Renderer.GetLevel(0).method_3(new EventHandler(OnModuleProcessed));
+			hdrProject2.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			hdrProject2.Renderer.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 
 			hdrProject2.Preview = null;
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
 			rlTools.method_2();
-			hdrProject2.UndoStack.method_1(new EventHandler(OnHistoryChanged));
+			hdrProject2.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject2.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
 			hdrProject2.FileLoaded -= new EventHandler(OnModuleFileLoaded);
 
@@ -657,16 +657,16 @@ namespace App.Presets
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
 			}
-			hdrProject.Engine.method_16(0).method_3(new EventHandler(OnModuleProcessed));
-			hdrProject.Engine.vmethod_33(0, new VoidCallback(OnRenderUpdated));
-			hdrProject.Engine.vmethod_33(1, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.GetLevel(0).method_3(new EventHandler(OnModuleProcessed));
+			hdrProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 
 			hdrProject.RenderGate = null;
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
 			tmTools.method_2();
-			hdrProject.UndoStack.method_1(new EventHandler(OnHistoryChanged));
+			hdrProject.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
 			hdrProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
 			presetPanel.Add_Button.Click -= new EventHandler(OnAddPresetClicked);
@@ -686,15 +686,15 @@ namespace App.Presets
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
 			}
-			denoiseProject.Engine.method_16(0).method_3(new EventHandler(OnModuleProcessed));
-			denoiseProject.Engine.vmethod_33(0, new VoidCallback(OnRenderUpdated));
-			denoiseProject.Engine.vmethod_33(1, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.GetLevel(0).method_3(new EventHandler(OnModuleProcessed));
+			denoiseProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			denoiseProject.RenderGate = null;
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
 			ansTools.method_2();
-			denoiseProject.UndoStack.method_1(new EventHandler(OnHistoryChanged));
+			denoiseProject.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
 			denoiseProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
 			denoiseProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
 
@@ -763,20 +763,20 @@ namespace App.Presets
         public override bool CanUndo()
 		{
             ImageDocument module = currentModule;
-			return module != null && module.UndoStack.method_6();
+			return module != null && module.UndoStack.CanUndo();
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public override bool CanRedo()
 		{
             ImageDocument module = currentModule;
-			return module != null && module.UndoStack.method_7();
+			return module != null && module.UndoStack.CanRedo();
 		}
 		public override string UndoDescription()
 		{
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				return module.UndoStack.method_8();
+				return module.UndoStack.GetUndoText();
 			}
 			return "";
 		}
@@ -785,7 +785,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				return module.UndoStack.method_9();
+				return module.UndoStack.GetRedoText();
 			}
 			return "";
 		}
@@ -795,11 +795,11 @@ namespace App.Presets
 		/// </summary>
 		public override void Undo()
 		{
-			currentModule.UndoStack.method_4();
+			currentModule.UndoStack.Undo();
 		}
 		public override void Redo()
 		{
-			currentModule.UndoStack.method_5();
+			currentModule.UndoStack.Redo();
 		}
 
 		/// <summary>
@@ -833,12 +833,12 @@ namespace App.Presets
 			{
 				// A Value3 quality level is treated as a failed preprocessing run: the error text,
 				// if any, is shown and the project is unbound.
-				if (module.CreateImageRenderer().vmethod_16(0) == QualityLevel.Value3)
+				if (module.CreateImageRenderer().GetState(0) == QualityLevel.Value3)
 				{
-					string text = currentModule.CreateImageRenderer().vmethod_17(0);
+					string text = currentModule.CreateImageRenderer().GetLabel(0);
 					if (!string.IsNullOrEmpty(text))
 					{
-						Dialog0.ShowWarning(text, Translations._("Error during preprocessing:"));
+						MessageDialog.ShowWarning(text, Translations._("Error during preprocessing:"));
 					}
 					UnbindModule();
 				}
@@ -848,19 +848,19 @@ namespace App.Presets
 					HdrProject2 hdrProject2 = currentModule as HdrProject2;
 					if (hdrProject2 != null)
 					{
-						rlTools.method_3(hdrProject2.Renderer.method_18(), hdrProject2.Renderer.method_19());
+						rlTools.method_3(hdrProject2.Renderer.GetPipelineIndex(), hdrProject2.Renderer.GetAmbientLightIndex());
 					}
 					this.Focus();
 				}
 			}
-			application.mainWindow.method_7();
+			application.mainWindow.UpdateMenuState();
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool IsModuleReady()
 		{
             ImageDocument module = currentModule;
 			// Ready means progress has reached 1 and processing did not end in the Value3 state.
-			return module != null && module.CreateImageRenderer().vmethod_15(0) >= 1f && currentModule.CreateImageRenderer().vmethod_16(0) != QualityLevel.Value3;
+			return module != null && module.CreateImageRenderer().GetScale(0) >= 1f && currentModule.CreateImageRenderer().GetState(0) != QualityLevel.Value3;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool HasUnsavedChanges()
@@ -881,8 +881,8 @@ namespace App.Presets
 				base.BeginInvoke(new EventHandler(OnModuleDirtyChanged), array);
 				return;
 			}
-			application.mainWindow.method_7();
-			application.mainWindow.method_8();
+			application.mainWindow.UpdateMenuState();
+			application.mainWindow.UpdateWindowTitle();
 		}
 		public string GetModuleName()
 		{
@@ -899,7 +899,7 @@ namespace App.Presets
 				base.BeginInvoke(new EventHandler(OnModuleFileLoaded), array);
 				return;
 			}
-			application.mainWindow.method_8();
+			application.mainWindow.UpdateWindowTitle();
 		}
 		/// <summary>
 		/// With force set the close prompt is skipped. Throws when no project is open; returns
@@ -926,7 +926,7 @@ namespace App.Presets
 			currentModule = null;
 			GC.Collect();
 			DisableControls();
-			application.mainWindow.method_7();
+			application.mainWindow.UpdateMenuState();
 			return true;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -1030,7 +1030,7 @@ namespace App.Presets
 				{
                     if (photoView.TryGetSourcePoint(e.X, e.Y, ref sourceX, ref sourceY))
 					{
-                        currentModule.CreateImageRenderer().vmethod_23(sourceX, sourceY);
+                        currentModule.CreateImageRenderer().SetViewport(sourceX, sourceY);
 					}
 				}
 			}
@@ -1092,7 +1092,7 @@ namespace App.Presets
 				bool flag = false;
 				try
 				{
-					currentModule.CreateImageRenderer().vmethod_24();
+					currentModule.CreateImageRenderer().Start();
 				}
 				catch(ExportCancelledError)
 				{
@@ -1115,7 +1115,7 @@ namespace App.Presets
 				bool flag = false;
 				try
 				{
-					currentModule.CreateImageRenderer().vmethod_25();
+					currentModule.CreateImageRenderer().Stop();
 				}
 				catch (ExportCancelledError)
 				{
@@ -1136,7 +1136,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().vmethod_26();
+				module.CreateImageRenderer().Pause();
 				photoView.RefreshView();
 			}
 		}
@@ -1146,7 +1146,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().vmethod_27();
+				module.CreateImageRenderer().Resume();
 				photoView.RefreshView();
 			}
 		}
@@ -1191,7 +1191,7 @@ namespace App.Presets
 					// The flag stops OnHistoryChanged from clearing the preset that is being
 					// applied.
 					isApplyingPreset = true;
-                    currentModule.ApplyPreset2(application.GetPluginHost().method_3(index));
+                    currentModule.ApplyPreset2(application.GetPluginHost().GetPreset(index));
 					isApplyingPreset = false;
 				}
 			}
@@ -1219,7 +1219,7 @@ namespace App.Presets
 				index = presetPanel.cProjectPresetControl_0.GetContextIndex();
 				if (index != -1)
 				{
-                    currentModule.PreviewPreset2(application.GetPluginHost().method_3(index));
+                    currentModule.PreviewPreset2(application.GetPluginHost().GetPreset(index));
 				}
 				else
 				{
@@ -1242,7 +1242,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().vmethod_28();
+				module.CreateImageRenderer().ReleaseAll();
 				photoView.Invalidate();
 			}
 		}
@@ -1291,17 +1291,17 @@ namespace App.Presets
 					return;
 				}
                 FileErrorInfo errorInfo = null;
-				imageFile.vmethod_1(true, WhiteBalance.Value1, ref errorInfo);
+				imageFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
 				// A nonzero error code or either rejection check on the loaded file shows a
 				// warning and stops before the file is handed on.
-				if (errorInfo.enum10_0 != 0)
+				if (errorInfo.Category != 0)
 				{
-					Dialog0.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.method_5()) + " " + errorInfo.Details, Translations._("File Error:"));
+					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 					return;
 				}
-				if (imageFile.method_9() || imageFile.method_10())
+				if (imageFile.IsInaccessible() || imageFile.IsCorrupted())
 				{
-					Dialog0.ShowWarning(string.Format(Translations._("Error reading file: '{0}'.") + " ", imageFile.method_5()), Translations._("File Error:"));
+					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'.") + " ", imageFile.GetSourceName()), Translations._("File Error:"));
 					return;
 				}
 				application.browseRoomView.method_14(imageFile);

@@ -24,10 +24,10 @@ namespace App.Presets
             {
                 StringProperty pathProperty = new StringProperty("EditorPath", "Photoshop.exe", null);
                 this.editorPath = pathProperty;
-                this.AddProperty(pathProperty);
+                this.Append(pathProperty);
                 IntProperty typeProperty = new IntProperty("ExportFileType", 0, null);
                 this.exportFileType = typeProperty;
-                this.AddProperty(typeProperty);
+                this.Append(typeProperty);
                 flag = true;
             }
             finally

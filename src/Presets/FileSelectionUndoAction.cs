@@ -7,7 +7,7 @@ namespace App.Presets
 
     internal class FileSelectionUndoAction : UndoableAction
     {
-        private ExifSession session;
+        private RecentFoldersManager session;
         private List<string> savedSelection;
         private List<string> currentSelection;
 
@@ -15,7 +15,7 @@ namespace App.Presets
         /// Copies the list, so later changes to the caller's list don't alter the state that undo
         /// restores.
         /// </summary>
-        public FileSelectionUndoAction(ExifSession exifSession, List<string> selection)
+        public FileSelectionUndoAction(RecentFoldersManager exifSession, List<string> selection)
         {
             this.session = exifSession;
             this.savedSelection = new List<string>();
@@ -42,7 +42,7 @@ namespace App.Presets
         public override bool CanExecute()
         {
             this.currentSelection = new List<string>();
-            using (List<string>.Enumerator enumerator = this.session.method_8().GetEnumerator())
+            using (List<string>.Enumerator enumerator = this.session.GetFolders().GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
@@ -56,14 +56,14 @@ namespace App.Presets
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Undo()
         {
-            this.session.method_1(this.savedSelection);
+            this.session.ReplaceFolders(this.savedSelection);
             return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Redo()
         {
-            this.session.method_1(this.currentSelection);
+            this.session.ReplaceFolders(this.currentSelection);
             return true;
         }
 

@@ -44,23 +44,23 @@ namespace App.Presets
 				SuppressRefresh = false;
 				// The engine is created and registered before History.Start, which is handed the
 				// engine as the node it tracks.
-				Engine = new HdrRenderer(History, 2, this);
-				RegisterProperty(Engine);
+				Engine = new HdrRenderer(owner, 2, this);
+				Append(Engine);
 				HdrParams = new HdrStackDocument("HDRParams", null);
-				RegisterProperty(HdrParams);
+				Append(HdrParams);
 				// Orientation starts at 1. The same property also stores the preset mode (see
 				// SetPresetMode), so the two share one value.
 				Orientation = new IntProperty("Orientation", 1, (HistoryManager)null);
-				RegisterProperty(Orientation);
+				Append(Orientation);
 				AutoAlign = new IntProperty("AutoAlignMode", 0, (HistoryManager)null);
-				RegisterProperty(AutoAlign);
+				Append(AutoAlign);
 				DeGhost = new IntProperty("DeGhostMode", 0, (HistoryManager)null);
-				RegisterProperty(DeGhost);
-				RegisterProperty(History);
-				History.Start(Engine);
+				Append(DeGhost);
+				Append(owner);
+				owner.Start(Engine);
 				// The handler is attached after every property is registered, so building the
 				// defaults does not mark the document dirty.
-				History.AddChangedHandler(OnHistoryChanged);
+				owner.AddChangedHandler(OnHistoryChanged);
 				isDerivedSource = false;
 				constructed = true;
 			}
@@ -82,7 +82,7 @@ namespace App.Presets
 			HdrRenderer engine = Engine;
 			if (engine != null)
 			{
-				UnregisterProperty(engine);
+				RemoveChild(engine);
 				((IDisposable)Engine)?.Dispose();
 				Engine = null;
 			}
@@ -115,10 +115,10 @@ namespace App.Presets
 		protected override List<string> GetTempFiles()
 		{
 			List<string> list = new List<string>();
-			int count = HdrParams.Stack.GetCount();
+			int count = HdrParams.Stack.GetChildCount();
 			for (int i = 0; i < count; i++)
 			{
-				string item = HdrParams.Stack.GetImageItem(i).ImageProperty.GetFilePath();
+				string item = HdrParams.Stack.GetItem(i).ImageProperty.GetFilePath();
 				list.Add(item);
 			}
 			return list;
@@ -141,7 +141,7 @@ namespace App.Presets
 				ProjectFile otherFile = other.DocumentFile;
 				if (otherFile != null)
 				{
-					if (DocumentFile.GetFilePath() != otherFile.GetFilePath())
+					if (DocumentFile.GetSourcePath() != otherFile.GetSourcePath())
 					{
 						return false;
 					}
@@ -175,7 +175,7 @@ namespace App.Presets
 			string suffix = GetFileSuffix();
 			string savedPath = null;
 			FileErrorInfo result = FileHelper.SaveFile(basePath, suffix, extension, errorMode, fileType, ref savedPath);
-			ExposureMode status = result.Status;
+			ExposureMode status = result.Category;
 			if ((int)status == 0 || status == ExposureMode.Value7)
 			{
 				DocumentFile = fileType.CreateFile(savedPath) as ProjectFile;
@@ -200,12 +200,12 @@ namespace App.Presets
 				project.DirtyFlag = true;
 				project.RaiseDirtyChanged();
 			}
-			string cameraName = selection.GetImage(0).CameraName;
+			string cameraName = selection.GetImage(0).DisplayName;
 			if (!string.IsNullOrEmpty(cameraName))
 			{
 				MainApplication.SetCameraName(cameraName);
 			}
-			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
+			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
 			// A read-only selection turns auto-align on (1). Otherwise it stays off (0).
 			int value = selection.IsReadOnly() ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
@@ -233,10 +233,10 @@ namespace App.Presets
 			}
 			else
 			{
-				StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
-				basePath = firstItem.ImageProperty.GetFilePath();
+				StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
+				basePath = firstItem.ImageProperty.GetPathValue();
 			}
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
@@ -252,7 +252,7 @@ namespace App.Presets
 			}
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "HDR Builder");
-			int imageCount = project.HdrParams.Stack.GetCount();
+			int imageCount = project.HdrParams.Stack.GetChildCount();
 			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
 			int deGhost = project.DeGhost.GetIntValue();
 			MainApplication.LogEntry("Project ToneMap DeGhost", deGhost.ToString());
@@ -281,9 +281,9 @@ namespace App.Presets
 				MainApplication.SetCameraName(cameraName);
 			}
 			project.Orientation.SetIntValue((int)source.GetFirstImage().GetOrientation());
-			StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
-			string basePath = firstItem.ImageProperty.GetFilePath();
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
+			string basePath = firstItem.ImageProperty.GetPathValue();
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
@@ -292,7 +292,7 @@ namespace App.Presets
 			project.UpdateDerivedFlag();
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "LDRI File");
-			int imageCount = project.HdrParams.Stack.GetCount();
+			int imageCount = project.HdrParams.Stack.GetChildCount();
 			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
 			return project;
 		}
@@ -304,14 +304,14 @@ namespace App.Presets
 		public static HdrProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
 		{
 			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
-			project.LoadFile(file.GetFilePath());
+			project.LoadFile(file.GetSourcePath());
 			int version = 0;
 			project.SuppressRefresh = true;
 			FileErrorInfo error = null;
 			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.SuppressRefresh = false;
 			// The error info is read without a null check. SaveAndCommit must set it.
-			ExposureMode status = error.Status;
+			ExposureMode status = error.Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
@@ -323,7 +323,7 @@ namespace App.Presets
 			project.ApplyAutoAdjust(version);
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "Project File");
-			int imageCount = project.HdrParams.Stack.GetCount();
+			int imageCount = project.HdrParams.Stack.GetChildCount();
 			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
 			int deGhost = project.DeGhost.GetIntValue();
 			MainApplication.LogEntry("Project ToneMap DeGhost", deGhost.ToString());
@@ -344,9 +344,9 @@ namespace App.Presets
 			}
 			// File sources have no orientation metadata, so orientation is fixed at 1.
 			project.Orientation.SetIntValue(1);
-			StackImageItem firstItem = project.HdrParams.Stack.GetElement(0) as StackImageItem;
-			string basePath = firstItem.ImageProperty.GetFilePath();
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Status;
+			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
+			string basePath = firstItem.ImageProperty.GetPathValue();
+			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
@@ -355,7 +355,7 @@ namespace App.Presets
 			project.UpdateDerivedFlag();
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "HDRI File");
-			int imageCount = project.HdrParams.Stack.GetCount();
+			int imageCount = project.HdrParams.Stack.GetChildCount();
 			MainApplication.LogEntry("Project ToneMap Image Count", imageCount.ToString());
 			return project;
 		}
@@ -366,7 +366,7 @@ namespace App.Presets
 		/// </summary>
 		protected void UpdateDerivedFlag()
 		{
-			string path = HdrParams.Stack.GetImageItem(0).ImageProperty.GetFilePath();
+			string path = HdrParams.Stack.GetItem(0).ImageProperty.GetFilePath();
 			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
 			if (imageFile != null)
 			{
@@ -391,12 +391,12 @@ namespace App.Presets
 			{
 				return;
 			}
-			for (int i = 0; i < History.LevelCount; i++)
+			for (int i = 0; i < owner.LevelCount; i++)
 			{
-				HistoryLevel level = History.GetLevel(i);
+				HistoryLevel level = owner.GetLevel(i);
 				// Each history node must contain Brightness and Contrast float children. Otherwise
 				// the cast or the call fails.
-				FloatProperty brightness = (FloatProperty)level.Node.FindChild("Brightness");
+				FloatProperty brightness = (FloatProperty)level.Node.FindByFullId("Brightness");
 				if (brightness.GetFloatValue() < -150f)
 				{
 					brightness.SetFloatValue(-200f);
@@ -405,7 +405,7 @@ namespace App.Presets
 				{
 					brightness.SetFloatValue((float)((double)brightness.GetFloatValue() - 50.0));
 				}
-				FloatProperty contrast = (FloatProperty)level.Node.FindChild("Contrast");
+				FloatProperty contrast = (FloatProperty)level.Node.FindByFullId("Contrast");
 				if (contrast.GetFloatValue() < -70f)
 				{
 					contrast.SetFloatValue(-100f);
@@ -483,8 +483,8 @@ namespace App.Presets
 		public void ShowSaveDialog()
 		{
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.FileName = DocumentFile.GetFileName();
-			saveFileDialog.InitialDirectory = Path.GetDirectoryName(DocumentFile.GetFilePath());
+			saveFileDialog.FileName = DocumentFile.GetSourceName();
+			saveFileDialog.InitialDirectory = Path.GetDirectoryName(DocumentFile.GetSourcePath());
 			saveFileDialog.Filter = ExrExporter.GetFileFilter();
 			saveFileDialog.Filter = saveFileDialog.Filter + "|" + HdrExporter.GetFileFilter();
 			saveFileDialog.DefaultExt = ExrExporter.GetFileExtension();
@@ -583,7 +583,7 @@ namespace App.Presets
 		public override void ApplyPreset2(ProjectPreset preset)
 		{
 			ApplyPresetKeepingWhiteBalance(preset);
-			History.SetComment(preset.GetDisplayName());
+			owner.SetComment(preset.GetDisplayName());
 		}
 
 		public override void PreviewPreset2(ProjectPreset preset)
@@ -594,7 +594,7 @@ namespace App.Presets
 			}
 			else
 			{
-				History.SyncNodeToCurrent();
+				owner.SyncNodeToCurrent();
 			}
 		}
 
@@ -606,9 +606,9 @@ namespace App.Presets
 		private void ApplyPresetKeepingWhiteBalance(ProjectPreset preset)
 		{
 			ColorParameter original = (ColorParameter)Engine.WhiteBalance.CreateCopy();
-			AbstractProperty node = Engine.CreateCopy();
+			AbstractProperty node = Engine.Clone();
 			preset.ApplyRendererTo(node);
-			ColorParameter adjusted = (ColorParameter)node.FindChild(Engine.WhiteBalance.GetName());
+			ColorParameter adjusted = (ColorParameter)node.FindByFullId(Engine.WhiteBalance.GetName());
 			float temperature = 0f;
 			float tint = 0f;
 			XyYConverter.AdaptTemperatureTint(adjusted.GetWhiteX(), adjusted.GetWhiteY(), adjusted.GetTemperature(), adjusted.GetTint(), original.GetWhiteX(), original.GetWhiteY(), ref temperature, ref tint);
@@ -616,7 +616,7 @@ namespace App.Presets
 			adjusted.SetWhiteY(original.GetWhiteY());
 			adjusted.SetTemperature(temperature);
 			adjusted.SetTint(tint);
-			Engine.CopyValueFrom(node);
+			Engine.UpdateFrom(node);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]

@@ -28,23 +28,23 @@ namespace App.Presets
 			try
 			{
 				this.isLoading = false;
-				ColorGradingStage renderer = new ColorGradingStage("HDRRenderer", this.historyManager, 2, this);
+				ColorGradingStage renderer = new ColorGradingStage("HDRRenderer", this.owner, 2, this);
 				this.Renderer = renderer;
-				this.AddChild(renderer);
+				this.Append(renderer);
 				HdrStackDocument parameters = new HdrStackDocument("HDRParams", null);
 				this.Params = parameters;
-				this.AddChild(parameters);
+				this.Append(parameters);
 				IntProperty orientation = new IntProperty("Orientation", 1, (HistoryManager)null);
 				this.Orientation = orientation;
-				this.AddChild(orientation);
+				this.Append(orientation);
 				IntProperty autoAlignMode = new IntProperty("AutoAlignMode", 0, (HistoryManager)null);
 				this.AutoAlignMode = autoAlignMode;
-				this.AddChild(autoAlignMode);
-				this.AddChild(this.historyManager);
+				this.Append(autoAlignMode);
+				this.Append(this.owner);
 				// The history manager starts on the renderer, so renderer edits are what fire
 				// OnHistoryChanged.
-				this.historyManager.Start(this.Renderer);
-				this.historyManager.AddChangedHandler(new EventHandler(this.OnHistoryChanged));
+				this.owner.Start(this.Renderer);
+				this.owner.AddChangedHandler(new EventHandler(this.OnHistoryChanged));
 				this.isHdrActive = false;
 				flag = true;
 			}
@@ -96,13 +96,13 @@ namespace App.Presets
 		protected override List<string> GetTempFiles()
 		{
 			List<string> list = new List<string>();
-			int num = this.Params.Stack.GetCount();
+			int num = this.Params.Stack.GetChildCount();
 			int num2 = 0;
 			if (num2 < num)
 			{
 				do
 				{
-					string text = this.Params.Stack.GetItem(num2).ImageProperty.GetStringValue();
+					string text = this.Params.Stack.GetItem(num2).ImageProperty.GetPathValue();
 					list.Add(text);
 					num2++;
 				}
@@ -130,7 +130,7 @@ namespace App.Presets
 					ProjectFile otherFile = project.DocumentFile;
 					if (otherFile != null)
 					{
-						if (this.DocumentFile.GetPath() != otherFile.GetPath())
+						if (this.DocumentFile.GetSourcePath() != otherFile.GetSourcePath())
 						{
 							result = false;
 							return result;
@@ -159,7 +159,7 @@ namespace App.Presets
 			string suffix = this.GetSuffix();
 			string text2 = null;
 			FileErrorInfo error = FileHelper.SaveFile(sourcePath, suffix, text, mode, fileType, ref text2);
-			ExposureMode status = error.Result;
+			ExposureMode status = error.Category;
 			if (status == default(ExposureMode) || status == ExposureMode.Value7)
 			{
 				this.DocumentFile = (fileType.CreateFile(text2) as ProjectFile);
@@ -183,12 +183,12 @@ namespace App.Presets
 				project.DirtyFlag = true;
 				project.RaiseDirtyChanged();
 			}
-			string text = selection.GetImage(0).CameraName;
+			string text = selection.GetImage(0).DisplayName;
 			if (!string.IsNullOrEmpty(text))
 			{
 				MainApplication.SetCameraName(text);
 			}
-			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
+			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
 			// A read-only selection gives auto-align mode 1, otherwise 0.
 			int autoAlignMode = selection.IsReadOnly() ? 1 : 0;
 			project.AutoAlignMode.SetIntValue(autoAlignMode);
@@ -210,9 +210,9 @@ namespace App.Presets
 			}
 			else
 			{
-				text2 = (project.Params.Stack.GetElement(0) as StackImageItem).ImageProperty.GetStringValue();
+				text2 = (project.Params.Stack.GetChild(0) as StackImageItem).ImageProperty.GetStringValue();
 			}
-			ExposureMode status = project.SaveNewProject(text2, WhiteBalance.Value2).Result;
+			ExposureMode status = project.SaveNewProject(text2, WhiteBalance.Value2).Category;
 			if (status != default(ExposureMode) && status != ExposureMode.Value7)
 			{
 				if (project != null)
@@ -237,14 +237,14 @@ namespace App.Presets
 		{
 			MainApplication.LogEntry("Project", "ReLight");
 			HdrProject2 project = new HdrProject2(historySupport, undoSupport, maxUndoLevel);
-			project.LoadFile(exportFile.GetPath());
+			project.LoadFile(exportFile.GetSourcePath());
 			int num = 0;
 			// Suppresses the dirty flag and auto-save while the session replays into the history.
 			project.isLoading = true;
 			FileErrorInfo error = null;
 			exportFile.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref num, WhiteBalance.Value2, ref error);
 			project.isLoading = false;
-			ExposureMode status = error.Result;
+			ExposureMode status = error.Category;
 			if (status != default(ExposureMode) && status != ExposureMode.Value7)
 			{
 				if (project != null)
@@ -264,7 +264,7 @@ namespace App.Presets
 		/// </summary>
 		protected void RefreshHdrState()
 		{
-			string path = this.Params.Stack.GetItem(0).ImageProperty.GetStringValue();
+			string path = this.Params.Stack.GetItem(0).ImageProperty.GetPathValue();
 			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
 			if (imageFile != null)
 			{
@@ -280,10 +280,10 @@ namespace App.Presets
 		{
 			if (mode == 1 && this.isHdrActive)
 			{
-				for (int num = 0; num < this.historyManager.LevelCount; num++)
+				for (int num = 0; num < this.owner.LevelCount; num++)
 				{
-					HistoryLevel level = this.historyManager.GetLevel(num);
-					FloatProperty levelBrightness = (FloatProperty)level.Node.FindProperty("Brightness");
+					HistoryLevel level = this.owner.GetLevel(num);
+					FloatProperty levelBrightness = (FloatProperty)level.Node.FindByFullId("Brightness");
 					float num3;
 					// Brightness drops by 50 with a floor of -200; e.g. -120 becomes -170, and
 					// -160 becomes -200 rather than -210.
@@ -296,7 +296,7 @@ namespace App.Presets
 						num3 = levelBrightness.GetFloatValue() - 50f;
 					}
 					levelBrightness.SetFloatValue(num3);
-					FloatProperty levelContrast = (FloatProperty)level.Node.FindProperty("Contrast");
+					FloatProperty levelContrast = (FloatProperty)level.Node.FindByFullId("Contrast");
 					float num4;
 					// Contrast drops by 30 with a floor of -100; e.g. -50 becomes -80, and -80
 					// becomes -100.

@@ -99,110 +99,110 @@ namespace App.Presets
                 try
                 {
                     this.project = hdrProject;
-                    ToneMappingOperatorProperty operatorProperty = new ToneMappingOperatorProperty("TMOperator", OloLocalize.Translations._("Operator"), DrabeVex.eToneMappingOperator.kToneMappingOperator_LocalAdvanced, base.historyManager);
+                    ToneMappingOperatorProperty operatorProperty = new ToneMappingOperatorProperty("TMOperator", OloLocalize.Translations._("Operator"), DrabeVex.eToneMappingOperator.kToneMappingOperator_LocalAdvanced, base.owner);
                     this.toneMappingOperator = operatorProperty;
-                    base.AddProperty(operatorProperty);
-                    Ui.FloatProperty basicStrength = new Ui.FloatProperty("TMBasicStrength", OloLocalize.Translations._("TM Strength"), 0f, base.historyManager);
+                    base.Append(operatorProperty);
+                    Ui.FloatProperty basicStrength = new Ui.FloatProperty("TMBasicStrength", OloLocalize.Translations._("TM Strength"), 0f, base.owner);
                     this.BasicStrength = basicStrength;
-                    base.AddProperty(basicStrength);
-                    Ui.FloatProperty globalContrast = new Ui.FloatProperty("TMGlobalContrast", OloLocalize.Translations._("TM Strength"), 0f, base.historyManager);
+                    base.Append(basicStrength);
+                    Ui.FloatProperty globalContrast = new Ui.FloatProperty("TMGlobalContrast", OloLocalize.Translations._("TM Strength"), 0f, base.owner);
                     this.GlobalContrast = globalContrast;
-                    base.AddProperty(globalContrast);
-                    Ui.FloatProperty detailContrast = new Ui.FloatProperty("TMDetailContrast", OloLocalize.Translations._("Detail Strength"), 0f, base.historyManager);
+                    base.Append(globalContrast);
+                    Ui.FloatProperty detailContrast = new Ui.FloatProperty("TMDetailContrast", OloLocalize.Translations._("Detail Strength"), 0f, base.owner);
                     this.DetailContrast = detailContrast;
-                    base.AddProperty(detailContrast);
-                    Ui.BoolProperty autoContrast = new Ui.BoolProperty("TMAutoContrast", OloLocalize.Translations._("Auto Contrast"), true, base.historyManager);
+                    base.Append(detailContrast);
+                    Ui.BoolProperty autoContrast = new Ui.BoolProperty("TMAutoContrast", OloLocalize.Translations._("Auto Contrast"), true, base.owner);
                     this.AutoContrast = autoContrast;
-                    base.AddProperty(autoContrast);
-                    Ui.FloatProperty hdrContrast = new Ui.FloatProperty("TMContrast", OloLocalize.Translations._("HDR Contrast"), 0f, base.historyManager);
+                    base.Append(autoContrast);
+                    Ui.FloatProperty hdrContrast = new Ui.FloatProperty("TMContrast", OloLocalize.Translations._("HDR Contrast"), 0f, base.owner);
                     this.HdrContrast = hdrContrast;
-                    base.AddProperty(hdrContrast);
-                    Ui.BoolProperty autoSaturation = new Ui.BoolProperty("TMAutoSaturation", OloLocalize.Translations._("Auto Saturation"), false, base.historyManager);
+                    base.Append(hdrContrast);
+                    Ui.BoolProperty autoSaturation = new Ui.BoolProperty("TMAutoSaturation", OloLocalize.Translations._("Auto Saturation"), false, base.owner);
                     this.AutoSaturation = autoSaturation;
-                    base.AddProperty(autoSaturation);
-                    Ui.BoolProperty autoExposure = new Ui.BoolProperty("TMAutoExposure", OloLocalize.Translations._("Auto Exposure"), true, base.historyManager);
+                    base.Append(autoSaturation);
+                    Ui.BoolProperty autoExposure = new Ui.BoolProperty("TMAutoExposure", OloLocalize.Translations._("Auto Exposure"), true, base.owner);
                     this.AutoExposure = autoExposure;
-                    base.AddProperty(autoExposure);
-                    Ui.FloatProperty hdrExposure = new Ui.FloatProperty("TMExposure", OloLocalize.Translations._("HDR Exposure"), 0f, base.historyManager);
+                    base.Append(autoExposure);
+                    Ui.FloatProperty hdrExposure = new Ui.FloatProperty("TMExposure", OloLocalize.Translations._("HDR Exposure"), 0f, base.owner);
                     this.HdrExposure = hdrExposure;
-                    base.AddProperty(hdrExposure);
-                    Ui.FloatProperty hdrFineExposure = new Ui.FloatProperty("TMFineExposure", OloLocalize.Translations._("HDR Fine Exposure"), 0f, base.historyManager);
+                    base.Append(hdrExposure);
+                    Ui.FloatProperty hdrFineExposure = new Ui.FloatProperty("TMFineExposure", OloLocalize.Translations._("HDR Fine Exposure"), 0f, base.owner);
                     this.HdrFineExposure = hdrFineExposure;
-                    base.AddProperty(hdrFineExposure);
-                    Ui.FloatProperty detailSize = new Ui.FloatProperty("TMRadius", OloLocalize.Translations._("Detail Size"), 100f, base.historyManager);
+                    base.Append(hdrFineExposure);
+                    Ui.FloatProperty detailSize = new Ui.FloatProperty("TMRadius", OloLocalize.Translations._("Detail Size"), 100f, base.owner);
                     this.DetailSize = detailSize;
-                    base.AddProperty(detailSize);
-                    Ui.FloatProperty detailThreshold = new Ui.FloatProperty("TMThreshold", OloLocalize.Translations._("Detail Threshold"), 100f, base.historyManager);
+                    base.Append(detailSize);
+                    Ui.FloatProperty detailThreshold = new Ui.FloatProperty("TMThreshold", OloLocalize.Translations._("Detail Threshold"), 100f, base.owner);
                     this.DetailThreshold = detailThreshold;
-                    base.AddProperty(detailThreshold);
-                    Ui.FloatProperty edgeSharpen = new Ui.FloatProperty("TMEdgeSharpen", OloLocalize.Translations._("Edge Sharpen"), 100f, base.historyManager);
+                    base.Append(detailThreshold);
+                    Ui.FloatProperty edgeSharpen = new Ui.FloatProperty("TMEdgeSharpen", OloLocalize.Translations._("Edge Sharpen"), 100f, base.owner);
                     this.EdgeSharpen = edgeSharpen;
-                    base.AddProperty(edgeSharpen);
-                    Ui.BoolProperty panoramaMode = new Ui.BoolProperty("TMPanoramaMode", OloLocalize.Translations._("Panorama Mode"), false, base.historyManager);
+                    base.Append(edgeSharpen);
+                    Ui.BoolProperty panoramaMode = new Ui.BoolProperty("TMPanoramaMode", OloLocalize.Translations._("Panorama Mode"), false, base.owner);
                     this.PanoramaMode = panoramaMode;
-                    base.AddProperty(panoramaMode);
-                    Ui.FloatProperty globalStrength = new Ui.FloatProperty("TMGlobalOperatorStrength", OloLocalize.Translations._("Strength"), 0f, base.historyManager);
+                    base.Append(panoramaMode);
+                    Ui.FloatProperty globalStrength = new Ui.FloatProperty("TMGlobalOperatorStrength", OloLocalize.Translations._("Strength"), 0f, base.owner);
                     this.GlobalOperatorStrength = globalStrength;
-                    base.AddProperty(globalStrength);
-                    Ui.FloatProperty globalCompression = new Ui.FloatProperty("TMGlobalOperatorCompression", OloLocalize.Translations._("Compression"), 0f, base.historyManager);
+                    base.Append(globalStrength);
+                    Ui.FloatProperty globalCompression = new Ui.FloatProperty("TMGlobalOperatorCompression", OloLocalize.Translations._("Compression"), 0f, base.owner);
                     this.GlobalOperatorCompression = globalCompression;
-                    base.AddProperty(globalCompression);
+                    base.Append(globalCompression);
                     // The four coefficients take no display label and default to 1.
-                    Ui.FloatProperty coefficientA = new Ui.FloatProperty("TMA", 1f, base.historyManager);
+                    Ui.FloatProperty coefficientA = new Ui.FloatProperty("TMA", 1f, base.owner);
                     this.ToneMappingCoefficientA = coefficientA;
-                    base.AddProperty(coefficientA);
-                    Ui.FloatProperty coefficientB = new Ui.FloatProperty("TMB", 1f, base.historyManager);
+                    base.Append(coefficientA);
+                    Ui.FloatProperty coefficientB = new Ui.FloatProperty("TMB", 1f, base.owner);
                     this.ToneMappingCoefficientB = coefficientB;
-                    base.AddProperty(coefficientB);
-                    Ui.FloatProperty coefficientC = new Ui.FloatProperty("TMC", 1f, base.historyManager);
+                    base.Append(coefficientB);
+                    Ui.FloatProperty coefficientC = new Ui.FloatProperty("TMC", 1f, base.owner);
                     this.ToneMappingCoefficientC = coefficientC;
-                    base.AddProperty(coefficientC);
-                    Ui.FloatProperty coefficientD = new Ui.FloatProperty("TMD", 1f, base.historyManager);
+                    base.Append(coefficientC);
+                    Ui.FloatProperty coefficientD = new Ui.FloatProperty("TMD", 1f, base.owner);
                     this.ToneMappingCoefficientD = coefficientD;
-                    base.AddProperty(coefficientD);
-                    Ui.FloatProperty baseExposure = new Ui.FloatProperty("Exposure", OloLocalize.Translations._("Exposure"), 0f, base.historyManager);
+                    base.Append(coefficientD);
+                    Ui.FloatProperty baseExposure = new Ui.FloatProperty("Exposure", OloLocalize.Translations._("Exposure"), 0f, base.owner);
                     this.BaseExposure = baseExposure;
-                    base.AddProperty(baseExposure);
-                    Ui.FloatProperty brightness = new Ui.FloatProperty("Brightness", OloLocalize.Translations._("Brightness"), 0f, base.historyManager);
+                    base.Append(baseExposure);
+                    Ui.FloatProperty brightness = new Ui.FloatProperty("Brightness", OloLocalize.Translations._("Brightness"), 0f, base.owner);
                     this.BrightnessLevel = brightness;
-                    base.AddProperty(brightness);
-                    Ui.FloatProperty contrast = new Ui.FloatProperty("Contrast", OloLocalize.Translations._("Contrast"), 0f, base.historyManager);
+                    base.Append(brightness);
+                    Ui.FloatProperty contrast = new Ui.FloatProperty("Contrast", OloLocalize.Translations._("Contrast"), 0f, base.owner);
                     this.ContrastLevel = contrast;
-                    base.AddProperty(contrast);
-                    Ui.FloatProperty saturation = new Ui.FloatProperty("Saturation", OloLocalize.Translations._("Saturation"), 100f, base.historyManager);
+                    base.Append(contrast);
+                    Ui.FloatProperty saturation = new Ui.FloatProperty("Saturation", OloLocalize.Translations._("Saturation"), 100f, base.owner);
                     this.SaturationLevel = saturation;
-                    base.AddProperty(saturation);
-                    Ui.BoolProperty rawLinearCurve = new Ui.BoolProperty("UseRawLinearCurve", OloLocalize.Translations._("RAW Linear Curve"), false, base.historyManager);
+                    base.Append(saturation);
+                    Ui.BoolProperty rawLinearCurve = new Ui.BoolProperty("UseRawLinearCurve", OloLocalize.Translations._("RAW Linear Curve"), false, base.owner);
                     this.UseRawLinearCurve = rawLinearCurve;
-                    base.AddProperty(rawLinearCurve);
-                    Ui.BoolProperty naturalMode = new Ui.BoolProperty("NaturalMode", OloLocalize.Translations._("Natural Mode"), false, base.historyManager);
+                    base.Append(rawLinearCurve);
+                    Ui.BoolProperty naturalMode = new Ui.BoolProperty("NaturalMode", OloLocalize.Translations._("Natural Mode"), false, base.owner);
                     this.NaturalMode = naturalMode;
-                    base.AddProperty(naturalMode);
+                    base.Append(naturalMode);
                     // whiteX and whiteY start at 0 and are filled here before the white balance
                     // default is built from them.
                     Color.WhitePoint.GetWhitePoint(ref whiteX, ref whiteY);
-                    Color.ColorParameter whiteBalance = new Color.ColorParameter("WhiteBalance", OloLocalize.Translations._("White Balance"), whiteX, whiteY, base.historyManager);
+                    Color.ColorParameter whiteBalance = new Color.ColorParameter("WhiteBalance", OloLocalize.Translations._("White Balance"), whiteX, whiteY, base.owner);
                     this.WhiteBalance = whiteBalance;
-                    base.AddProperty(whiteBalance);
-                    Ui.BoolProperty duoToneEnabled = new Ui.BoolProperty("DuoToneEnabled", OloLocalize.Translations._("Duo Tone Enabled"), false, base.historyManager);
+                    base.Append(whiteBalance);
+                    Ui.BoolProperty duoToneEnabled = new Ui.BoolProperty("DuoToneEnabled", OloLocalize.Translations._("Duo Tone Enabled"), false, base.owner);
                     this.DuoToneEnabled = duoToneEnabled;
-                    base.AddProperty(duoToneEnabled);
-                    Color.HsbColor duoToneFirst = new Color.HsbColor("DuoToneColor1", OloLocalize.Translations._("Duo Tone"), 45f, 0.06f, 1f, base.historyManager);
+                    base.Append(duoToneEnabled);
+                    Color.HsbColor duoToneFirst = new Color.HsbColor("DuoToneColor1", OloLocalize.Translations._("Duo Tone"), 45f, 0.06f, 1f, base.owner);
                     this.DuoToneFirstColor = duoToneFirst;
-                    base.AddProperty(duoToneFirst);
-                    Color.HsbColor duoToneSecond = new Color.HsbColor("DuoToneColor2", OloLocalize.Translations._("Duo Tone"), 45f, 0.8f, 1f, base.historyManager);
+                    base.Append(duoToneFirst);
+                    Color.HsbColor duoToneSecond = new Color.HsbColor("DuoToneColor2", OloLocalize.Translations._("Duo Tone"), 45f, 0.8f, 1f, base.owner);
                     this.DuoToneSecondColor = duoToneSecond;
-                    base.AddProperty(duoToneSecond);
-                    Ui.FloatProperty duoToneMix = new Ui.FloatProperty("DuoToneMix", OloLocalize.Translations._("Duo Tone Mix"), 0f, base.historyManager);
+                    base.Append(duoToneSecond);
+                    Ui.FloatProperty duoToneMix = new Ui.FloatProperty("DuoToneMix", OloLocalize.Translations._("Duo Tone Mix"), 0f, base.owner);
                     this.DuoToneMix = duoToneMix;
-                    base.AddProperty(duoToneMix);
-                    Color.ControlPointSettings brightnessCurve = new Color.ControlPointSettings("LLCurve", OloLocalize.Translations._("Brightness Curve"), Color.PriorityLevel.Normal, base.historyManager);
+                    base.Append(duoToneMix);
+                    Color.ControlPointSettings brightnessCurve = new Color.ControlPointSettings("LLCurve", OloLocalize.Translations._("Brightness Curve"), Color.PriorityLevel.Normal, base.owner);
                     this.BrightnessCurve = brightnessCurve;
-                    base.AddProperty(brightnessCurve);
-                    Color.ControlPointSettings saturationCurve = new Color.ControlPointSettings("SSCurve", OloLocalize.Translations._("Saturation Curve"), Color.PriorityLevel.Normal, base.historyManager);
+                    base.Append(brightnessCurve);
+                    Color.ControlPointSettings saturationCurve = new Color.ControlPointSettings("SSCurve", OloLocalize.Translations._("Saturation Curve"), Color.PriorityLevel.Normal, base.owner);
                     this.SaturationCurve = saturationCurve;
-                    base.AddProperty(saturationCurve);
-                    Color.ControlPointSettings hueToHue = new Color.ControlPointSettings("HHCurve", OloLocalize.Translations._("Hue To Hue Curve"), Color.PriorityLevel.Critical, base.historyManager);
+                    base.Append(saturationCurve);
+                    Color.ControlPointSettings hueToHue = new Color.ControlPointSettings("HHCurve", OloLocalize.Translations._("Hue To Hue Curve"), Color.PriorityLevel.Critical, base.owner);
                     this.HueToHueCurve = hueToHue;
                     // Each hue curve starts flat: both end points and seven inner points all sit
                     // at 0.5, giving nine points. The inner points are not added in x order
@@ -217,9 +217,9 @@ namespace App.Presets
                     this.HueToHueCurve.AddPointCore(0.7864f, 0.5f);
                     this.HueToHueCurve.AddPointCore(0.0945f, 0.5f);
                     this.HueToHueCurve.AddPointCore(0.8932f, 0.5f);
-                    base.AddProperty(this.HueToHueCurve);
+                    base.Append(this.HueToHueCurve);
                     // Built the same way as HueToHueCurve, with the same nine flat points at 0.5.
-                    Color.ControlPointSettings hueToSaturation = new Color.ControlPointSettings("HSCurve", OloLocalize.Translations._("Hue To Saturation Curve"), Color.PriorityLevel.Critical, base.historyManager);
+                    Color.ControlPointSettings hueToSaturation = new Color.ControlPointSettings("HSCurve", OloLocalize.Translations._("Hue To Saturation Curve"), Color.PriorityLevel.Critical, base.owner);
                     this.HueToSaturationCurve = hueToSaturation;
                     hueToSaturation.SetPointCore(0, 0f, 0.5f);
                     this.HueToSaturationCurve.SetPointCore(1, 1f, 0.5f);
@@ -230,9 +230,9 @@ namespace App.Presets
                     this.HueToSaturationCurve.AddPointCore(0.7864f, 0.5f);
                     this.HueToSaturationCurve.AddPointCore(0.0945f, 0.5f);
                     this.HueToSaturationCurve.AddPointCore(0.8932f, 0.5f);
-                    base.AddProperty(this.HueToSaturationCurve);
+                    base.Append(this.HueToSaturationCurve);
                     // Built the same way as HueToHueCurve, with the same nine flat points at 0.5.
-                    Color.ControlPointSettings hueToIntensity = new Color.ControlPointSettings("HLCurve", OloLocalize.Translations._("Hue To Intensity Curve"), Color.PriorityLevel.Critical, base.historyManager);
+                    Color.ControlPointSettings hueToIntensity = new Color.ControlPointSettings("HLCurve", OloLocalize.Translations._("Hue To Intensity Curve"), Color.PriorityLevel.Critical, base.owner);
                     this.HueToIntensityCurve = hueToIntensity;
                     hueToIntensity.SetPointCore(0, 0f, 0.5f);
                     this.HueToIntensityCurve.SetPointCore(1, 1f, 0.5f);
@@ -243,7 +243,7 @@ namespace App.Presets
                     this.HueToIntensityCurve.AddPointCore(0.7864f, 0.5f);
                     this.HueToIntensityCurve.AddPointCore(0.0945f, 0.5f);
                     this.HueToIntensityCurve.AddPointCore(0.8932f, 0.5f);
-                    base.AddProperty(this.HueToIntensityCurve);
+                    base.Append(this.HueToIntensityCurve);
                     // One ToneMappingPass per pyramid level, indexed from 0 up to levels.Length -
                     // 1. GetRenderOutput casts slot 0 to ToneMappingPass, so every slot must hold
                     // that type.
@@ -426,7 +426,7 @@ namespace App.Presets
             checked
             {
                 PyramidLevel level = this.levels[0];
-                if (level.qualityLevel == QualityLevel.Value2)
+                if (level.state == QualityLevel.Value2)
                 {
                     throw new Ui.AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 277, "XXXOLOFQAbIwIcRIBXCJsFZiOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOKBqJwtERcqfCEMubxuHwUSQqkQNdEIaINdLylUoZsuJkjXIrxvCflHGdKKLAdAveTDFanGcSvBslYLiBKJMuzvVNplHhOLOXXX");
                 }

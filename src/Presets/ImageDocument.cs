@@ -99,13 +99,13 @@ abstract internal class ImageDocument : HistoryDocument {
       // Documents with history first try a silent save in mode Value1. The user is asked only when
       // that save returns a status other than default or Value7.
       if( HasHistory ) {
-         ExposureMode status = RunOperation( WhiteBalance.Value1 ).Status;
+         ExposureMode status = RunOperation( WhiteBalance.Value1 ).Category;
          askUser = status != default( ExposureMode ) && status != ExposureMode.Value7;
       }
 
       if( !HasHistory || askUser ) {
          // DocumentFile must be non-null here, because its path names the file in the prompt.
-         string fileName = FileHelper.GetFileName( DocumentFile.GetPath() );
+         string fileName = FileHelper.GetFileName( DocumentFile.GetSourcePath() );
          DialogResult resDlg = MessageDialog.ShowQuestion( string.Format( Translations._( "Save changes to file '{0}' before closing?" ), fileName ), Translations._( "File not saved" ) );
          // Cancel stops the close. No keeps the close going without saving. Yes closes only if the
          // save succeeds.
@@ -160,7 +160,7 @@ abstract internal class ImageDocument : HistoryDocument {
          result = DocumentFile.SaveBitmapAndCommit( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
       }
 
-      ExposureMode status = result.Status;
+      ExposureMode status = result.Category;
       // Default and Value7 both count as a successful save. Only then is the dirty flag cleared
       // and DirtyChanged raised.
       if( status == default( ExposureMode ) || status == ExposureMode.Value7 ) {
@@ -198,8 +198,8 @@ abstract internal class ImageDocument : HistoryDocument {
       if( !HasHistory && IsNew && !IsExport ) {
          ProjectFileType fileType = new ProjectFileType( MainApplication.GetInstance() );
          SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-         saveFileDialog1.FileName = DocumentFile.GetFileName();
-         saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetPath() );
+         saveFileDialog1.FileName = DocumentFile.GetSourceName();
+         saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
          saveFileDialog1.Filter = String.Format( "{0} (*{1})|*{1}", fileType.GetDescription(), fileType.GetExtensions()[0] );
 
          if( saveFileDialog1.ShowDialog() == DialogResult.OK &&
@@ -214,7 +214,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // Projects commit in mode Value3. Exports go through the save-as dialog instead.
       if( !IsExport ) {
-         ExposureMode status = RunOperation( WhiteBalance.Value3 ).Status;
+         ExposureMode status = RunOperation( WhiteBalance.Value3 ).Category;
          if( status != default( ExposureMode ) && status != ExposureMode.Value7 )
             retVal = false;
       }
@@ -254,7 +254,7 @@ abstract internal class ImageDocument : HistoryDocument {
       // show file save dialog
       saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.FileName = DocumentFile.GetExportName();
-      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetPath() );
+      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
 
       // Filter indices are 1-based. For exports, 1 is TIFF and 2 is JPEG.
       if( IsExport ) {
@@ -314,7 +314,7 @@ abstract internal class ImageDocument : HistoryDocument {
                   LoadFile( saveFileDialog1.FileName );
                   // Only Value0 counts as success here, which is stricter than the success test in
                   // RunOperation.
-                  res = ( RunOperation( WhiteBalance.Value3 ).Status == ExposureMode.Value0 );
+                  res = ( RunOperation( WhiteBalance.Value3 ).Category == ExposureMode.Value0 );
                }
                else {
                   res = false;
@@ -409,7 +409,7 @@ abstract internal class ImageDocument : HistoryDocument {
    public bool ExportImageDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.FileName = DocumentFile.GetExportName();
-      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetPath() );
+      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
       saveFileDialog1.Filter = ImageExporter.GetFileFilter();
 
@@ -484,7 +484,7 @@ abstract internal class ImageDocument : HistoryDocument {
    public bool ExportProjectDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.FileName = DocumentFile.GetExportName();
-      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetPath() );
+      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = JpegExporter.GetFileExtension();
       saveFileDialog1.Filter = JpegExporter.GetFileFilter();
 
@@ -508,7 +508,7 @@ abstract internal class ImageDocument : HistoryDocument {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.Title = Translations._( "Export to External Editor" );
       saveFileDialog1.FileName = DocumentFile.GetExportName();
-      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetPath() );
+      saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       // The default ToggleState selects TIFF. Any other value selects JPEG.
       if( fileType == default( ToggleState ) ) {
          saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
@@ -615,7 +615,7 @@ abstract internal class ImageDocument : HistoryDocument {
          ProjectFile file = DocumentFile;
          // Returns null when no file is loaded.
          if( file != null )
-            return FileHelper.GetFileName( file.GetPath() );
+            return FileHelper.GetFileName( file.GetSourcePath() );
          return null;
       }
    }

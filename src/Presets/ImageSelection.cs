@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using App.Ui;
+using OloLocalize;
 using App.Color;
 
 namespace App.Presets
@@ -393,11 +394,11 @@ namespace App.Presets
                 // Notifications are muted during the lazy refresh so that reading a description
                 // does not raise a change event; the caller's previous setting is restored
                 // afterward.
-                bool    bWereNotificationsEnabled = m_pNotifier.AreNotificationsEnabled();
+                bool    bWereNotificationsEnabled = m_pNotifier.GetEnabled();
 
-                m_pNotifier.EnableNotifications( false );
+                m_pNotifier.SetEnabled( false );
                 UpdateStatus( true );
-                m_pNotifier.EnableNotifications( bWereNotificationsEnabled );
+                m_pNotifier.SetEnabled( bWereNotificationsEnabled );
             }
 
             pszAProject = Translations._( "an HDR Project" );
@@ -420,11 +421,11 @@ namespace App.Presets
             string                  pszMessage, pszAProject, pszProject;
 
             if ( null == m_szStatus ) {
-                bool    bWereNotificationsEnabled = m_pNotifier.AreNotificationsEnabled();
+                bool    bWereNotificationsEnabled = m_pNotifier.GetEnabled();
 
-                m_pNotifier.EnableNotifications( false );
+                m_pNotifier.SetEnabled( false );
                 UpdateStatus( true );
-                m_pNotifier.EnableNotifications( bWereNotificationsEnabled );
+                m_pNotifier.SetEnabled( bWereNotificationsEnabled );
             }
 
             pszAProject = Translations._( "a Relight Project" );
@@ -499,11 +500,11 @@ namespace App.Presets
             string                  pszMessage, pszAProject, pszProject;
 
             if ( null == m_szStatus ) {
-                bool    bWereNotificationsEnabled = m_pNotifier.AreNotificationsEnabled();
+                bool    bWereNotificationsEnabled = m_pNotifier.GetEnabled();
 
-                m_pNotifier.EnableNotifications( false );
+                m_pNotifier.SetEnabled( false );
                 UpdateStatus( true );
-                m_pNotifier.EnableNotifications( bWereNotificationsEnabled );
+                m_pNotifier.SetEnabled( bWereNotificationsEnabled );
             }
 
             pszAProject = Translations._( "a Denoise Project" );
@@ -696,7 +697,7 @@ namespace App.Presets
                 }
             }
 
-            m_pNotifier.NotifyChanged( );
+            m_pNotifier.Raise( );
         }
 
         public bool IsDirty {

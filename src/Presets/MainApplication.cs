@@ -20,7 +20,7 @@ namespace App.Presets
         public ActionQueue commandHistory;
         public BrowseRoom browseRoomView;
         public EditRoom editRoomView;
-        private ExifSession exifSession;
+        private RecentFoldersManager exifSession;
         private ExportSettings preferences;
         private DisplayColorProfileSettings displayColorProfileSettings;
         private PresetManager presetManager;
@@ -136,12 +136,12 @@ namespace App.Presets
         /// <summary>
         /// Creates the room on first access, so the first call for a room can be slow.
         /// </summary>
-        public Control0 GetCurrentRoom()
+        public RoomControl GetCurrentRoom()
         {
             return this.GetRoom(this.ActiveRoom);
         }
 
-        public Control0 GetRoom(ScanMode room)
+        public RoomControl GetRoom(ScanMode room)
         {
             // The edit room is created on every call, even when the browse room is requested, so
             // both exist after the first call.
@@ -166,7 +166,7 @@ namespace App.Presets
                         // requested.
                         if (this.exifSession == null)
                         {
-                            this.exifSession = new ExifSession(this.mainWindow, this);
+                            this.exifSession = new RecentFoldersManager(this.mainWindow, this);
                         }
                         this.browseRoomView = new BrowseRoom(this, this.commandHistory, this.exifSession);
                     }
@@ -177,7 +177,7 @@ namespace App.Presets
 
         public void ClearHistory()
         {
-            this.commandHistory.Clear();
+            this.commandHistory.Reset();
         }
 
         public ExportSettings GetPreferences()
@@ -204,7 +204,7 @@ namespace App.Presets
             FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(text) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
             // Only Value10 counts as success. Any other status becomes a localized error that
             // names the data directory path.
-            if (result.Status != ExposureMode.Value10)
+            if (result.Category != ExposureMode.Value10)
             {
                 string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), text);
                 throw new AppException2(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
@@ -226,7 +226,7 @@ namespace App.Presets
             // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
             // defaults are written out at once. Value10 means it loaded. Any other status becomes
             // an access error.
-            switch (result.Status)
+            switch (result.Category)
             {
                 case ExposureMode.Value9:
                     {
@@ -428,7 +428,7 @@ namespace App.Presets
                 string text = Translations._("Restart required:", strArray1);
                 object[] strArray2;
                 strArray2 = new object[] { this.GetAppName() };
-                Dialog0.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", strArray2), text, title);
+                MessageDialog.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", strArray2), text, title);
             }
             return true;
         }
@@ -492,7 +492,7 @@ namespace App.Presets
                 if (this.activeRoom != value)
                 {
                     this.activeRoom = value;
-                    this.roomChangeTracker.Notify();
+                    this.roomChangeTracker.Raise();
                 }
             }
         }

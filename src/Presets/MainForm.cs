@@ -422,9 +422,9 @@ namespace App.Presets {
 			menuStrip1.BackColor = ThemeColors.MenuBackColor;
 			// After subscribing, the handler is called once by hand so the session state is
 			// applied before the first real change arrives.
-			roomSession.method_0( new System.EventHandler( OnSessionChanged));
+			roomSession.AddChangedHandler( new System.EventHandler( OnSessionChanged));
 			OnSessionChanged( null, null);
-			app.roomChangeTracker.method_1( new VoidCallback( RefreshRoomPanels));
+			app.roomChangeTracker.Subscribe( new VoidCallback( RefreshRoomPanels));
 			batchProgressControl = new cBatchProgressControl();
 			batchProgressControl.Dock = System.Windows.Forms.DockStyle.Fill;
 			// The batch progress view lives in Panel1. Panel1 stays collapsed until
@@ -566,7 +566,7 @@ namespace App.Presets {
 			request.method_0( filenames);
 			// Any parse status other than const_0 stops the import with one generic warning.
 			if( request.enum7_0 != Enum7.const_0) {
-				Dialog0.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
+				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
 			}
 			else {
 				switch( request.enum8_0) {
@@ -594,22 +594,22 @@ namespace App.Presets {
 						foreach( var filename in request.list_0) {
 							ImageFile image = app.LoadResource( filename);
 							if( image == null) {
-								Dialog0.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
+								MessageDialog.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
 								return;
 							}
 							// Only JPEG, TIFF and low-dynamic raw files are accepted for projects.
 							if( !(image is JpegImageFile) && !(image is TiffImageFile) && !(image is LowDynamicRawFile)) {
-								Dialog0.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
+								MessageDialog.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
 								return;
 							}
 							FileErrorInfo error = null;
-							image.vmethod_1( true, WhiteBalance.Value1, ref error);
-							if( error.enum10_0 != Enum10.const_0) {
-								Dialog0.ShowWarning( String.Concat( String.Format( OloLocalize.Translations.@_("Error reading file: '{0}'."), image.method_5()), " ", error.Details), OloLocalize.Translations.@_("Import error"));
+							image.OpenFile( true, WhiteBalance.Value1, ref error);
+							if( error.Category != ExposureMode.Value0) {
+								MessageDialog.ShowWarning( String.Concat( String.Format( OloLocalize.Translations.@_("Error reading file: '{0}'."), image.GetSourceName()), " ", error.Details), OloLocalize.Translations.@_("Import error"));
 								return;
 							}
-							if( image.method_9() || image.method_10()) {
-								Dialog0.ShowWarning( String.Format( OloLocalize.Translations.@_("Error reading file: '{0}'."), image.method_5()), OloLocalize.Translations.@_("Import error"));
+							if( image.IsInaccessible() || image.IsCorrupted()) {
+								MessageDialog.ShowWarning( String.Format( OloLocalize.Translations.@_("Error reading file: '{0}'."), image.GetSourceName()), OloLocalize.Translations.@_("Import error"));
 								return;
 							}
 							files.Add( new ImageItem( image));
@@ -625,7 +625,7 @@ namespace App.Presets {
 							case DisplayMode.Value0:
 							{
 								if( !documentInfo.IsReady()) {
-									Dialog0.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", documentInfo.GetDescription()), OloLocalize.Translations.@_("Import error"));
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", documentInfo.GetDescription()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								// A request value of exactly 1 means read-only. Any other number
@@ -639,7 +639,7 @@ namespace App.Presets {
 									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, documentInfo);
 								}
 								catch( ExportCancelledError) {
-									Dialog0.ShowWarning( OloLocalize.Translations.@_("Cannot create HDR Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
+									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create HDR Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								// The edit room is made active before the project is bound, so the
@@ -651,7 +651,7 @@ namespace App.Presets {
 							case DisplayMode.Value1:
 							{
 								if( !documentInfo.IsSelectionConsistent()) {
-									Dialog0.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", documentInfo.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", documentInfo.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								documentInfo.IsDirty = request.bool_0;
@@ -661,7 +661,7 @@ namespace App.Presets {
 									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, documentInfo);
 								}
 								catch( ExportCancelledError) {
-									Dialog0.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
+									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								app.ActiveRoom = ScanMode.Value2;
@@ -671,7 +671,7 @@ namespace App.Presets {
 							case DisplayMode.Value2:
 							{
 								if( !documentInfo.IsSelectionConsistentStrict()) {
-									Dialog0.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", documentInfo.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", documentInfo.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								documentInfo.SetReadOnly( request.int_0 == 1);
@@ -682,7 +682,7 @@ namespace App.Presets {
 									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, documentInfo, documentInfo.IsReadOnly());
 								}
 								catch( ExportCancelledError) {
-									Dialog0.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
+									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								app.ActiveRoom = ScanMode.Value2;
@@ -710,12 +710,12 @@ namespace App.Presets {
 		{
 			Room_SplitContainer.Panel1Collapsed = !showRoomSelection;
 			
-			Control0 currentRoom = app.GetCurrentRoom();
-			Control0 previousRoom = null;
+			RoomControl currentRoom = app.GetCurrentRoom();
+			RoomControl previousRoom = null;
 			
 			if (Room_SplitContainer.Panel2.Controls.Count > 0)
 			{
-				previousRoom = (Control0) Room_SplitContainer.Panel2.Controls[0];
+				previousRoom = (RoomControl) Room_SplitContainer.Panel2.Controls[0];
 			}
 			if (previousRoom != null)
 			{
@@ -895,7 +895,7 @@ namespace App.Presets {
 			{
 				// If the PDF cannot be launched, for example because it is missing or has no
 				// associated viewer, a warning naming the path is shown instead of an error.
-				Dialog0.ShowWarning( OloLocalize.Translations.@_("Cannot open user manual located at '{0}'.", filename), OloLocalize.Translations.@_("Error"));
+				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot open user manual located at '{0}'.", filename), OloLocalize.Translations.@_("Error"));
 			}
 		
 		}

@@ -132,7 +132,7 @@ namespace App.Presets
 				m_renderer.RemoveOffsetHandler(0, new App.Ui.VoidCallback(this.OnRendererOffsetChanged));
 
 				m_renderer.SetSizeProvider(1, null);
-				m_renderer.method_6(new System.EventHandler(this.OnRendererChanged));
+				m_renderer.RemoveChangedListener(new System.EventHandler(this.OnRendererChanged));
 			}
 
 			//stores the image source
@@ -151,7 +151,7 @@ namespace App.Presets
 				// Level 1 asks this panel for its target size through GetImageSize, so the scaled
 				// level always follows the current fitted size.
 				OutputDevice.SetSizeProvider(1, new PyramidLevel.SizeProvider(GetImageSize));
-				m_renderer.method_5(new System.EventHandler(this.OnRendererChanged));
+				m_renderer.AddChangedListener(new System.EventHandler(this.OnRendererChanged));
 				OutputDevice.InvalidateBaseLevel();
 			}
 

@@ -26,7 +26,7 @@ namespace App.Presets {
 		{
 			// The project information must be present and non-null, but its text is not shown; the
 			// name is always built from the application name.
-			if (!isCorrupted) {
+			if (!Corrupted) {
 				App.Ui.StringProperty info = projectInfo;
 				if (info != null) {
 					if (info.GetStringValue() != null) {
@@ -37,7 +37,7 @@ namespace App.Presets {
 			return null;
 		}
 
-		public override string GetSubtitle()
+		public override string GetSourceKind()
 		{
 			return null;
 		}

@@ -29,36 +29,36 @@ internal class ProjectPreset : AbstractProperty
         }
         StringProperty typeProperty = new StringProperty("Type", "Type", "HDRPreset", null);
         this.typeProperty = typeProperty;
-        this.AddChild(typeProperty);
+        this.Append(typeProperty);
         StringProperty nameProperty = new StringProperty("Name", "Name", name, null);
         this.nameProperty = nameProperty;
-        this.AddChild(nameProperty);
+        this.Append(nameProperty);
 
         IntProperty categoryProperty = new IntProperty("Category", "Category", 0, null);
         this.categoryProperty = categoryProperty;
-        this.AddChild(categoryProperty);
+        this.Append(categoryProperty);
         BoolProperty canDeleteProperty = new BoolProperty("CanDelete", "CanDelete", true, null);
         this.canDeleteProperty = canDeleteProperty;
-        this.AddChild(canDeleteProperty);
+        this.Append(canDeleteProperty);
         BoolProperty isUserPresetProperty = new BoolProperty("IsUserPreset", "IsUserPreset", true, null);
         this.isUserPresetProperty = isUserPresetProperty;
-        this.AddChild(isUserPresetProperty);
+        this.Append(isUserPresetProperty);
         BoolProperty isFavoriteProperty = new BoolProperty("IsFavorite", "IsFavorite", false, null);
         this.isFavoriteProperty = isFavoriteProperty;
-        this.AddChild(isFavoriteProperty);
+        this.Append(isFavoriteProperty);
         // The creation time is taken in UTC when the object is built, so a loaded preset gets a
         // fresh stamp here before the stored values replace it.
         DateTime createdDate = DateTime.UtcNow;
         DateTimeProperty createdDateProperty = new DateTimeProperty("CreatedUTCDate", createdDate, null);
         this.createdDateProperty = createdDateProperty;
-        this.AddChild(createdDateProperty);
+        this.Append(createdDateProperty);
         // A temporary renderer supplies the default settings; only its copy is kept, and the
         // renderer is disposed when the block ends.
         using (HdrRenderer renderer = new HdrRenderer(null, 0, null))
         {
-            AbstractProperty rendererProperty = renderer.CreateCopy();
+            AbstractProperty rendererProperty = renderer.Clone();
             this.rendererProperty = rendererProperty;
-            this.AddChild(rendererProperty);
+            this.Append(rendererProperty);
         }
         // With no path, Save and Delete throw until SaveToPath or LoadPreset sets one.
         this.path = null;
@@ -84,7 +84,7 @@ internal class ProjectPreset : AbstractProperty
         {
             throw new ArgumentNullError(Translations.InternalError, "Argument pProperty has an invalid ID", 0x16, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhkmdourUXLogRbLQpTcoyAFlyWjnBfxEautppWLdafOnnzILPcBNljqHbgRDKkIThCVxbytLTeCpVUOLOXXX");
         }
-        this.rendererProperty.CopyValueFrom(property);
+        this.rendererProperty.UpdateFrom(property);
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ internal class ProjectPreset : AbstractProperty
         {
             throw new ArgumentNullError(Translations.InternalError, "Argument pProperty has an invalid ID", 0x28, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPoWOsZMMkJKyRIKEpPfrSZnITCBlrMcdtbgQDtxtWKqqckKYhqVqkBEMiKIFpTlEzyAiMmmOarzcGOLOXXX");
         }
-        property.CopyValueFrom(this.rendererProperty);
+        property.UpdateFrom(this.rendererProperty);
     }
 
     /// <summary>
@@ -121,8 +121,8 @@ internal class ProjectPreset : AbstractProperty
             return null;
         }
         FileErrorInfo errorInfo = null;
-        exportFile.Open(true, WhiteBalance.Value1, ref errorInfo);
-        if (errorInfo.ErrorCode != FileErrorCode.None)
+        exportFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+        if (errorInfo.Category != ExposureMode.Value0)
         {
             return null;
         }
@@ -135,7 +135,7 @@ internal class ProjectPreset : AbstractProperty
         errorInfo = null;
         int count = 0;
         exportFile.TrySave(preset, ProjectPreset.PresetTypeId(), 1, ref count, WhiteBalance.Value1, ref errorInfo);
-        if (errorInfo.ErrorCode != FileErrorCode.None)
+        if (errorInfo.Category != ExposureMode.Value0)
         {
             return null;
         }

@@ -126,14 +126,14 @@ namespace App.Presets {
 		protected void SetScale(float value)
 		{
 			scale = value;
-			scaleChanged.Notify();
+			scaleChanged.Raise();
 		}
 
 		/// <summary>Stores the offset and notifies the offset listeners.</summary>
 		protected void SetOffset(float value)
 		{
 			offset = value;
-			offsetChanged.Notify();
+			offsetChanged.Raise();
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]

@@ -32,12 +32,12 @@ namespace App.Presets {
 		/// The copy is made without a history manager, so it is detached from the original's undo
 		/// history.
 		/// </summary>
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
-			return new ToneMappingOperatorProperty(GetId(), GetGroupName(), (DrabeVex.eToneMappingOperator)GetValue(selectedTag), null);
+			return new ToneMappingOperatorProperty(GetId(), GetLabel(), (DrabeVex.eToneMappingOperator)GetValue(selectedTag), null);
 		}
 
-		public override void CopyFrom(AbstractProperty source)
+		public override void UpdateFrom(AbstractProperty source)
 		{
 			// Copying is allowed only between properties with the same ID; a mismatch is an
 			// internal error, not a silent no-op.
@@ -72,7 +72,7 @@ namespace App.Presets {
 				if (flag)
 				{
 					selectedTag = tag;
-					NotifyChanged();
+					RaiseChanged();
 				}
 			}
 		}

@@ -22,25 +22,25 @@ namespace App.Presets {
          // If a child fails to construct, the finally block disposes the partially built item.
          bool constructed = false;
          try {
-            PathProperty image = new PathProperty( "Image", pImagePath, history );
+            PathProperty image = new PathProperty( "Image", pImagePath, owner );
             ImageProperty = image;
-            AddChild( image );
+            Append( image );
 
-            IntProperty orientation = new IntProperty( "Orientation", (int)pOrientation, history );
+            IntProperty orientation = new IntProperty( "Orientation", (int)pOrientation, owner );
             OrientationProperty = orientation;
-            AddChild( orientation );
+            Append( orientation );
 
-            FloatProperty ev = new FloatProperty( "EV", pEv, history );
+            FloatProperty ev = new FloatProperty( "EV", pEv, owner );
             EvProperty = ev;
-            AddChild( ev );
+            Append( ev );
 
-            FloatProperty dx = new FloatProperty( "dX", pDx, history );
+            FloatProperty dx = new FloatProperty( "dX", pDx, owner );
             DxProperty = dx;
-            AddChild( dx );
+            Append( dx );
 
-            FloatProperty dy = new FloatProperty( "dY", pDy, history );
+            FloatProperty dy = new FloatProperty( "dY", pDy, owner );
             DyProperty = dy;
-            AddChild( dy );
+            Append( dy );
 
             constructed = true;
          }
@@ -75,16 +75,16 @@ namespace App.Presets {
    //=================================================================================
 
    internal class HdrStackDocument : AbstractProperty {
-      public ImageStack Stack;
+      public HdrImageStack Stack;
 
       public HdrStackDocument( string pID, HistoryManager pHistory )
          : base( pID, pHistory ) {
 
          bool constructed = false;
          try {
-            ImageStack stack = new ImageStack( "HDRImageStack", history );
+            HdrImageStack stack = new HdrImageStack( "HDRImageStack", owner );
             Stack = stack;
-            AddChild( stack );
+            Append( stack );
             constructed = true;
          }
          finally {
@@ -99,22 +99,22 @@ namespace App.Presets {
       public bool IsSameAs( HdrStackDocument other ) {
          if( other == null )
             return false;
-         return Stack.IsSameAs( other.Stack );
+         return Stack.SameAs( other.Stack );
       }
 
       public void AddFromFile( FileSource source ) {
          // Each Add method replaces the whole stack rather than appending to it.
          Stack.ClearChildren();
-         string path = source.GetPath();
+         string path = source.GetSourcePath();
          // A plain file gets the Started orientation and zero EV and offsets.
-         Stack.AddChild( new StackImageItem( "HDRImageStackItem", history, path, WorkflowState.Started, 0f, 0f, 0f ) );
+         Stack.Append( new StackImageItem( "HDRImageStackItem", owner, path, WorkflowState.Started, 0f, 0f, 0f ) );
       }
 
       public void AddFromItemSource( BatchSource source ) {
          Stack.ClearChildren();
          string path = source.GetPath();
          WorkflowState orientation = source.GetMetaData().GetOrientation();
-         Stack.AddChild( new StackImageItem( "HDRImageStackItem", history, path, orientation, 0f, 0f, 0f ) );
+         Stack.Append( new StackImageItem( "HDRImageStackItem", owner, path, orientation, 0f, 0f, 0f ) );
       }
 
       /// <summary>
@@ -150,7 +150,7 @@ namespace App.Presets {
          Stack.ClearChildren();
          for( int i = 0; i < count; i++ ) {
             ImageItem image = sorted[i];
-            Stack.AddChild( new StackImageItem( "HDRImageStackItem", history, image.SourcePath, image.Orientation, image.ExposureOffset, 0f, 0f ) );
+            Stack.Append( new StackImageItem( "HDRImageStackItem", owner, image.SourcePath, image.State, image.ExposureOffset, 0f, 0f ) );
          }
       }
    }

@@ -1,5 +1,6 @@
 using System.Drawing;
 using App.Ui;
+using OloLocalize;
 using App.Color;
 
 namespace App.Presets
@@ -61,7 +62,7 @@ namespace App.Presets
                 throw new ArgumentNullError( Translations.InternalError, "The pImageFileInfo argument in cHDRBuilderItem::cHDRBuilderItem() has an invalid type.", 1181, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOqwyGNiFxNMWNWEJeCqMCdMSyiePnGGVdIoViQUUAIVpYCCYOfBNsmesCjQCyovfIGyNiDlaGKJOxcmqOLOXXX" );
             }
 
-            SourcePath = pInfo.GetFilePath();
+            SourcePath = pInfo.GetSourcePath();
             // A thumbnail is made only for TIFF/JPEG files that WIC can read and that pass both
             // version checks. Otherwise Thumbnail stays null, and Clone handles that case.
             if ( ( pImageInfo.IsSupportedByWic() ) && ( !pImageInfo.IsStandardVersion() ) && ( !pImageInfo.IsIncompleteVersion() )

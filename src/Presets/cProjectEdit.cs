@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using App.Ui;
+using OloLocalize;
 
 namespace App.Presets
 {
@@ -9,11 +10,11 @@ namespace App.Presets
     /// </summary>
     class AddImagesCommand : UndoableAction
     {
-        private ExifSession m_pFrom;
+        private RecentFoldersManager m_pFrom;
         private List<ImageItem> m_vList;
         private List<ImageItem> m_vAddItems;
 
-        public AddImagesCommand( ExifSession pFrom, List<ImageItem> pAddItems ) {
+        public AddImagesCommand( RecentFoldersManager pFrom, List<ImageItem> pAddItems ) {
             m_pFrom = pFrom;
             m_vAddItems = pAddItems;
         }
@@ -26,7 +27,7 @@ namespace App.Presets
         /// Takes the snapshot that Redo restores, so this must run before the list changes.
         /// </summary>
         public override bool CanExecute( ) {
-            m_vList = m_pFrom.m_pHdrBuilder.CloneImages( );
+            m_vList = m_pFrom.Picker.CloneImages( );
             return true;
         }
 
@@ -35,13 +36,13 @@ namespace App.Presets
             // With an empty list this returns false; otherwise it returns false when every image
             // was already present.
             if ( m_vAddItems.Count > 0 ) {
-                bDone = m_pFrom.m_pHdrBuilder.AddImages( m_vAddItems );
+                bDone = m_pFrom.Picker.AddImages( m_vAddItems );
             }
             return bDone;
         }
 
         public override bool Redo( ) {
-            m_pFrom.m_pHdrBuilder.RestoreImages( m_vList );
+            m_pFrom.Picker.RestoreImages( m_vList );
             return true;
         }
 
@@ -56,11 +57,11 @@ namespace App.Presets
     /// </summary>
     class RemoveImagesCommand : UndoableAction
     {
-        private ExifSession m_pFrom;
+        private RecentFoldersManager m_pFrom;
         private List<ImageItem> m_vList;
         private List<ImageItem> m_vRemoveItems;
 
-        public RemoveImagesCommand( ExifSession pFrom, List<ImageItem> pRemoveItems ) {
+        public RemoveImagesCommand( RecentFoldersManager pFrom, List<ImageItem> pRemoveItems ) {
             m_pFrom = pFrom;
             m_vRemoveItems = pRemoveItems;
         }
@@ -70,21 +71,21 @@ namespace App.Presets
         }
 
         public override bool CanExecute( ) {
-            m_vList = m_pFrom.m_pHdrBuilder.CloneImages( );
+            m_vList = m_pFrom.Picker.CloneImages( );
             return true;
         }
 
         public override bool Undo( ) {
             bool bDone = false;
             if ( m_vRemoveItems.Count > 0 ) {
-                m_pFrom.m_pHdrBuilder.RemoveImages( m_vRemoveItems );
+                m_pFrom.Picker.RemoveImages( m_vRemoveItems );
                 bDone = true;
             }
             return bDone;
         }
 
         public override bool Redo( ) {
-            m_pFrom.m_pHdrBuilder.RestoreImages( m_vList );
+            m_pFrom.Picker.RestoreImages( m_vList );
             return true;
         }
 
@@ -98,10 +99,10 @@ namespace App.Presets
     /// </summary>
     class ClearImagesCommand : UndoableAction
     {
-        private ExifSession m_pFrom;
+        private RecentFoldersManager m_pFrom;
         private List<ImageItem> m_vList;
 
-        public ClearImagesCommand( ExifSession pFrom ) {
+        public ClearImagesCommand( RecentFoldersManager pFrom ) {
             m_pFrom = pFrom;
         }
 
@@ -110,17 +111,17 @@ namespace App.Presets
         }
 
         public override bool CanExecute( ) {
-            m_vList = m_pFrom.m_pHdrBuilder.CloneImages( );
+            m_vList = m_pFrom.Picker.CloneImages( );
             return true;
         }
 
         public override bool Undo( ) {
-            m_pFrom.m_pHdrBuilder.ClearImages( );
+            m_pFrom.Picker.ClearImages( );
             return true;
         }
 
         public override bool Redo( ) {
-            m_pFrom.m_pHdrBuilder.RestoreImages( m_vList );
+            m_pFrom.Picker.RestoreImages( m_vList );
             return true;
         }
 

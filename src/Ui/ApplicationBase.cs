@@ -42,15 +42,15 @@ namespace App.Ui
                 // Cached in a static so the static dialog helpers can prefix captions with the app
                 // name without an instance.
                 appName = this.GetAppName();
-                this.vmethod_2(new StringProperty("AppID", this.GetAppId(), null));
-                this.vmethod_2(new StringProperty("AppName", this.GetAppName(), null));
+                this.Append(new StringProperty("AppID", this.GetAppId(), null));
+                this.Append(new StringProperty("AppName", this.GetAppName(), null));
                 // Each call re-parses the whole product version and overwrites all four outputs;
                 // only the major part is used here.
                 ParseProductVersion(ref major, ref minor, ref build, ref revision);
-                this.vmethod_2(new IntProperty("MajorV", major, null));
+                this.Append(new IntProperty("MajorV", major, null));
                 // Same parse again; only the minor part is taken from this result.
                 ParseProductVersion(ref major, ref minor, ref build, ref revision);
-                this.vmethod_2(new IntProperty("MinorV", minor, null));
+                this.Append(new IntProperty("MinorV", minor, null));
                 // Set only after every step has succeeded, so the finally block disposes the base
                 // object just when an exception escaped.
                 flag = true;
@@ -84,7 +84,7 @@ namespace App.Ui
             // Reads section "RecentFiles" at version 1 into the list; failure is reported through
             // error rather than thrown.
             this.recentFilesConfig.method_14(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
-            ExposureMode result = error.enum10_0;
+            ExposureMode result = error.Category;
             // This error kind is handled by writing a fresh file from the new, empty list and
             // flagging the reset, so later runs find a valid file.
             if (result == ExposureMode.Value1)
@@ -126,7 +126,7 @@ namespace App.Ui
                 this.recentFilesConfig = factory.vmethod_0(str) as ConfigurationFile;
             }
             FileErrorInfo error = this.recentFilesConfig.method_16(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
-            if (error.enum10_0 != default(ExposureMode))
+            if (error.Category != default(ExposureMode))
             {
                 string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
                 throw new AppException2(message, message, error.Error, 0x1fb, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOPCBXwssfQwMvTdkThrUMTroSsDQXyqpECVrdyUcQVJKVzjtjBLijNnPwRfSOLOXXX");

@@ -74,7 +74,7 @@ namespace App.Ui
 			boundProperty = property;
 			// Subscribing before raising the events means a value change made by a bound-changed
 			// handler is still forwarded.
-			boundProperty.AddValueChanged(new EventHandler(OnPropertyValueChanged));
+			boundProperty.AddChangedListener(new EventHandler(OnPropertyValueChanged));
 			RaiseBoundChanged();
 			// Raised right after binding so listeners pick up the new property's current value
 			// without waiting for a change.
@@ -88,7 +88,7 @@ namespace App.Ui
 			}
 			// A new delegate with the same target and method still matches the one added in Bind,
 			// so removal works.
-			boundProperty.RemoveValueChanged(new EventHandler(OnPropertyValueChanged));
+			boundProperty.RemoveChangedListener(new EventHandler(OnPropertyValueChanged));
 			boundProperty = null;
 			RaiseBoundChanged();
 		}

@@ -106,12 +106,12 @@ namespace App.Ui
 				if (flag)
 				{
 					selectedTag = value;
-					NotifyChanged();
+					RaiseChanged();
 				}
 			}
 		}
 
-		public override void Save(TextFileSerializer serializer)
+		public override void Visit(TextFileSerializer serializer)
 		{
 			serializer.NestingDepth++;
 			serializer.WriteString(GetId(), selectedTag);
@@ -133,7 +133,7 @@ namespace App.Ui
 				{
 					throw new CorruptedFileException(string.Format(OloLocalize.Translations.@_("The '{0}' file is corrupted."), serializer.GetFileName()), string.Format("An invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 177, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");
 				}
-				bool flag3 = !serializer.GetProductInfo().ConfirmInvalidProperty(serializer.GetFileName(), text);
+				bool flag3 = !serializer.GetProductInfo().ConfirmContinueReading(serializer.GetFileName(), text);
 				if (flag3)
 				{
 					throw new ReadCanceledException(string.Format(OloLocalize.Translations.@_("User canceled '{0}' file reading."), serializer.GetFileName()), string.Format("User cancel after the invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 186, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");
@@ -155,7 +155,7 @@ namespace App.Ui
 			}
 			// The result reports whether the property is modified overall, not whether this call
 			// changed it.
-			return IsModified();
+			return NotifyOwner();
 		}
 
 		/// <summary>

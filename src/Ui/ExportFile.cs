@@ -35,7 +35,7 @@ namespace App.Ui {
 		{
 			// Despite its name, this calls the serializer's Read, which advances position through
 			// the file.
-			new TextFileSerializer().Read(blockName, version, catalog, property, filePath, ref position);
+			new TextFileSerializer().Read(blockName, version, catalog, property, SourcePath, ref position);
 		}
 
 		public void TrySave(AbstractProperty property, string blockName, int version, ref int position, WhiteBalance mode, ref FileErrorInfo errorInfo)
@@ -52,18 +52,18 @@ namespace App.Ui {
 			}
 			// A FileErrorInfo is built even when no exception occurred, and error handling runs on
 			// it in both cases.
-			created = new FileErrorInfo(filePath, error, fileFormat);
+			created = new FileErrorInfo(SourcePath, error, Registry);
 			errorInfo = created;
 			created.HandleError2(mode, DradaTor.eIOMessageCategory.OpeningFile);
 			handled = errorInfo;
 			// Value7 means the user picked a new location; the operation is retried there with a
 			// fresh error record.
-			if (handled.Status == ExposureMode.Value7) {
+			if (handled.Category == ExposureMode.Value7) {
 				SetPath(handled.NewPath);
 				TrySave(property, blockName, version, ref position, mode, ref retried);
 				// The retry result replaces the first one only when the retry itself reported a
 				// problem or a relocation.
-				if (retried.Status != default(ExposureMode)) {
+				if (retried.Category != default(ExposureMode)) {
 					errorInfo = retried;
 				}
 			}
@@ -72,11 +72,11 @@ namespace App.Ui {
 		public void SaveAndCommit(AbstractProperty property, string blockName, int version, ref int position, WhiteBalance mode, ref FileErrorInfo errorInfo)
 		{
 			TrySave(property, blockName, version, ref position, mode, ref errorInfo);
-			ExposureMode status = errorInfo.Status;
+			ExposureMode status = errorInfo.Category;
 			// The file enters the recent list on success or after relocation, but not on any other
 			// error status.
 			if (status == default(ExposureMode) || status == ExposureMode.Value7) {
-				catalog.AddRecentFile(filePath);
+				catalog.AddRecentFile(SourcePath);
 			}
 		}
 
@@ -93,7 +93,7 @@ namespace App.Ui {
 			try {
 				// If the temporary path cannot be computed, nothing is written and the error goes
 				// straight to handling.
-				tempPath = FileHelper.ComputeSavePath(filePath, "", ".tmp");
+				tempPath = FileHelper.ComputeSavePath(SourcePath, "", ".tmp");
 			} catch (System.Exception ex) {
 				error = ex;
 			}
@@ -102,7 +102,7 @@ namespace App.Ui {
 					WriteBitmap(tempPath, property, blockName, version, bitmap);
 					// Writing to a temporary file first and then replacing keeps the existing file
 					// intact if the write fails.
-					FileHelper.ReplaceFile(tempPath, filePath);
+					FileHelper.ReplaceFile(tempPath, SourcePath);
 				} catch (System.Exception ex) {
 					try {
 						// Cleanup errors are swallowed so the original write error is the one
@@ -115,18 +115,18 @@ namespace App.Ui {
 					error = ex;
 				}
 			}
-			result = new FileErrorInfo(filePath, error, fileFormat);
+			result = new FileErrorInfo(SourcePath, error, Registry);
 			// Error handling runs only on failure here, unlike TrySave.
-			if (result.Status != default(ExposureMode)) {
+			if (result.Category != default(ExposureMode)) {
 				result.HandleError2(mode, DradaTor.eIOMessageCategory.SavingFile);
-				if (result.Status == ExposureMode.Value7) {
+				if (result.Category == ExposureMode.Value7) {
 					SetPath(result.NewPath);
 					result = SaveBitmapAtomically(property, blockName, version, bitmap, mode);
-					if (result.Status == default(ExposureMode)) {
+					if (result.Category == default(ExposureMode)) {
 						// A successful save after relocation is reported as Value7 with the new
 						// path, so callers still see that the location changed.
-						result.Status = ExposureMode.Value7;
-						result.NewPath = filePath;
+						result.Category = ExposureMode.Value7;
+						result.NewPath = SourcePath;
 					}
 				}
 			}
@@ -136,9 +136,9 @@ namespace App.Ui {
 		public FileErrorInfo SaveBitmapAndCommit(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
 		{
 			FileErrorInfo result = SaveBitmapAtomically(property, blockName, version, bitmap, mode);
-			ExposureMode status = result.Status;
+			ExposureMode status = result.Category;
 			if (status == default(ExposureMode) || status == ExposureMode.Value7) {
-				catalog.AddRecentFile(filePath);
+				catalog.AddRecentFile(SourcePath);
 			}
 			return result;
 		}
@@ -148,7 +148,7 @@ namespace App.Ui {
 			return "OloFile";
 		}
 
-		public override string GetFileKind()
+		public override string GetFormatName()
 		{
 			return "OloFile";
 		}
@@ -157,13 +157,13 @@ namespace App.Ui {
 		{
 			// The three checks run in this order, so an unprocessed file reports that state even
 			// if it is also corrupted.
-			if (!isProcessed) {
+			if (!Processed) {
 				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not yet processed.", 554, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
 			}
-			if (isInaccessible) {
+			if (Inaccessible) {
 				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not accessible.", 559, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
 			}
-			if (isCorrupted) {
+			if (Corrupted) {
 				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is corrupted.", 564, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
 			}
 			return projectInfo.GetStringValue();

@@ -1,5 +1,3 @@
-using DradaTor.Language;
-using RenraDex;
 using App.Color;
 using System;
 using System.Windows.Forms;
@@ -33,12 +31,12 @@ namespace App.Ui {
             errorInfo = info;
             info.HandleError2(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
             current = errorInfo;
-            if (current.Choice == ExposureMode.Value7) {
+            if (current.Category == ExposureMode.Value7) {
                 SetPath(current.NewPath);
                 image = this.LoadImage(whiteBalance, ref retryInfo);
                 // The retry's info replaces the first only when its Choice is nonzero. The retry's
                 // image is returned either way.
-                if (retryInfo.Choice != 0) {
+                if (retryInfo.Category != 0) {
                     errorInfo = retryInfo;
                 }
             }

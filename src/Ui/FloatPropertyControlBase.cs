@@ -38,7 +38,7 @@ namespace App.Ui
         {
             this.source = property;
             base.UpdateEnabledState();
-            this.source.method_5(new EventHandler(this.Source_Changed));
+            this.source.AddChangedListener(new EventHandler(this.Source_Changed));
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace App.Ui
         {
             if (this.source != null)
             {
-                this.source.method_6(new EventHandler(this.Source_Changed));
+                this.source.RemoveChangedListener(new EventHandler(this.Source_Changed));
                 this.source = null;
                 base.UpdateEnabledState();
             }

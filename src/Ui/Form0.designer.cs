@@ -41,7 +41,7 @@ namespace App.Ui
             try
             {
                 this.cancelClose = false;
-                this.session.method_3();
+                this.session.Raise();
                 e.Cancel = this.cancelClose;
             }
             catch (Exception)

@@ -62,7 +62,7 @@ namespace App.Ui {
             }
 
             // With history but no undo, UndoStack is still null when passed here.
-            history = new HistoryManager( UndoStack );
+            owner = new HistoryManager( UndoStack );
             constructed = true;
          }
          finally
@@ -75,7 +75,7 @@ namespace App.Ui {
       //====================================================================================
 
       public HistoryManager GetHistory()
-      { return history; }
+      { return owner; }
 
       /// <summary>
       /// Both branches forward to the base Dispose with the same flag. The disposing branch has no

@@ -64,38 +64,38 @@ namespace App.Ui
 		{
 			// Each level stores its own full copy, so later edits to the source do not change
 			// recorded levels.
-			Node = source.CreateCopy();
+			Node = source.Clone();
 			System.DateTime dateTime = System.DateTime.UtcNow;
 			if (changed != null)
 			{
 				// The changed property is stored as an id relative to source, so that it can be
 				// found again inside Node with FindById.
-				string id = source.GetChildId(changed);
-				changedId = new StringProperty("HyChgedID", id, history);
+				string id = source.GetIdPath(changed);
+				changedId = new StringProperty("HyChgedID", id, owner);
 			}
 			else
 			{
-				changedId = new StringProperty("HyChgedID", "", history);
+				changedId = new StringProperty("HyChgedID", "", owner);
 			}
-			category = new IntProperty("HyCat", (int)kind, history);
-			user = new StringProperty("HyUser", OloLocalize.Translations.@_("Unknown"), history);
-			timestamp = new DateTimeProperty("HyDT", dateTime, history);
-			comment = new StringProperty("HyCom", "", history);
+			category = new IntProperty("HyCat", (int)kind, owner);
+			user = new StringProperty("HyUser", OloLocalize.Translations.@_("Unknown"), owner);
+			timestamp = new DateTimeProperty("HyDT", dateTime, owner);
+			comment = new StringProperty("HyCom", "", owner);
 			// A null info is stored as an empty string so that the string property always holds a
 			// value.
 			if (info == null)
 			{
 				info = "";
 			}
-			machineInfo = new StringProperty("HyMInf", info, history);
-			AddChild(category);
-			AddChild(changedId);
-			AddChild(timestamp);
-			AddChild(user);
-			AddChild(comment);
-			AddChild(machineInfo);
+			machineInfo = new StringProperty("HyMInf", info, owner);
+			Append(category);
+			Append(changedId);
+			Append(timestamp);
+			Append(user);
+			Append(comment);
+			Append(machineInfo);
 			// The snapshot is added last, after the metadata children.
-			AddChild(Node);
+			Append(Node);
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace App.Ui
 		/// snapshot, category 2 exposes only the changed property, and category 4 exposes metadata
 		/// only. Any other category throws.
 		/// </summary>
-		protected override System.Collections.Generic.List<AbstractProperty> GetChildren()
+		protected override System.Collections.Generic.List<AbstractProperty> GetVisitableChildren()
 		{
 			System.Collections.Generic.List<AbstractProperty> list = new System.Collections.Generic.List<AbstractProperty>();
 			list.Add(category);
@@ -123,12 +123,12 @@ namespace App.Ui
 				// is exposed in its place.
 				if (changedId.GetStringValue() == "HistoryLevelUnknownProperty")
 				{
-					IntProperty item = new IntProperty(changedId.GetStringValue(), 0, history);
+					IntProperty item = new IntProperty(changedId.GetStringValue(), 0, owner);
 					list.Add(item);
 				}
 				else
 				{
-					AbstractProperty item2 = Node.FindById(changedId.GetStringValue());
+					AbstractProperty item2 = Node.FindByFullId(changedId.GetStringValue());
 					list.Add(item2);
 				}
 			}
@@ -169,7 +169,7 @@ namespace App.Ui
 				}
 				else
 				{
-					text = Node.FindById(changedId.GetStringValue()).ToString();
+					text = Node.FindByFullId(changedId.GetStringValue()).ToString();
 				}
 				break;
 			case 4:
@@ -208,21 +208,21 @@ namespace App.Ui
 				}
 				else
 				{
-					AbstractProperty current = Node.FindById(changedId.GetStringValue());
+					AbstractProperty current = Node.FindByFullId(changedId.GetStringValue());
 					AbstractProperty before = null;
 					if (previous != null)
 					{
-						before = previous.Node.FindById(changedId.GetStringValue());
+						before = previous.Node.FindByFullId(changedId.GetStringValue());
 					}
 					// The display name is preferred, and the internal name is used when no display
 					// name is set.
-					if (current.GetDisplayName() != null)
+					if (current.GetLabel() != null)
 					{
-						info.title = current.GetDisplayName();
+						info.title = current.GetLabel();
 					}
 					else
 					{
-						info.title = current.GetName();
+						info.title = current.GetId();
 					}
 					info.currentValue = current.ToString();
 					if (before != null)

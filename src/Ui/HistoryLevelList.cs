@@ -17,14 +17,14 @@ namespace App.Ui
 		/// A new level copies the last level's snapshot, so the history continues from the latest
 		/// recorded state.
 		/// </summary>
-		public override AbstractProperty CreateLevel()
+		public override AbstractProperty CreateItem()
 		{
-			int num = GetCount();
+			int num = GetChildCount();
 			if (num == 0)
 			{
 				return new HistoryLevel(SourceNode, null, FlashMode.Value1);
 			}
-			return new HistoryLevel((GetAt(num - 1) as HistoryLevel).Node, null, FlashMode.Value1);
+			return new HistoryLevel((GetChild(num - 1) as HistoryLevel).Node, null, FlashMode.Value1);
 		}
 	}
 }

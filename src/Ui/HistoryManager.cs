@@ -41,16 +41,16 @@ namespace App.Ui
 		/// </summary>
 		public void Start(AbstractProperty node)
 		{
-			AbstractProperty.CheckNotNull(node);
+			AbstractProperty.Placeholder(node);
 			savedNode = node;
 			currentLevel = new IntProperty("CurrentLevel", 0, null);
 			levels = new HistoryLevelList(null);
-			levels.AddChild(new HistoryLevel(node, null, FlashMode.Value1));
-			levels.SourceNode = node.CreateCopy();
+			levels.Append(new HistoryLevel(node, null, FlashMode.Value1));
+			levels.SourceNode = node.Clone();
 			stopOnComment = new BoolProperty("StopOnComment", false, null);
-			AddChild(currentLevel);
-			AddChild(stopOnComment);
-			AddChild(levels);
+			Append(currentLevel);
+			Append(stopOnComment);
+			Append(levels);
 		}
 
 		/// <summary>
@@ -59,18 +59,18 @@ namespace App.Ui
 		/// </summary>
 		public void OverwriteFirstLevel(AbstractProperty node)
 		{
-			if (levels.GetCount() != 1)
+			if (levels.GetChildCount() != 1)
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot overwite History first level.", 87, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOOKIWIlbeUCEnWpXbbMnUmNGoDhbRWDlEoTtnEwSiPHvMMclVEanuwJRqaqWEgsLCjmtSFIsTuoghXsyzNOLOXXX");
 			}
-			levels.RemoveAt(0);
-			levels.AddChild(new HistoryLevel(node, null, FlashMode.Value1));
+			levels.RemoveChildAt(0);
+			levels.Append(new HistoryLevel(node, null, FlashMode.Value1));
 		}
 
 		public HistoryLevel GetLevel(int index)
 		{
 			// Valid indices are 0 to count minus 1; both bounds throw.
-			if (index >= levels.GetCount())
+			if (index >= levels.GetChildCount())
 			{
 				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "pIndex is out of range.", 107, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtQPvfEHqqCupRomZSgdEtsOZQETeUpuDrviOsTqnoHZFdSuzzMjUPkqrkLReMiYLtuHuKglyOLOXXX");
 			}
@@ -78,7 +78,7 @@ namespace App.Ui
 			{
 				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "pIndex cannot be less than zero.", 112, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtQPvfEHqqCupRomZSgdEtsOZQETeUpuDrviOsTqnoHZFdSuzzMjUPkqrkLReMiYLtuHuKglyOLOXXX");
 			}
-			return levels.GetAt(index) as HistoryLevel;
+			return levels.GetChild(index) as HistoryLevel;
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -90,7 +90,7 @@ namespace App.Ui
 			}
 			if (actionQueue != null)
 			{
-				actionQueue.Execute(new PropertyMoveCommand(this, changed));
+				actionQueue.Record(new PropertyMoveCommand(this, changed));
 				return true;
 			}
 			AddChangedLevel(changed);
@@ -108,18 +108,18 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 209, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOnGzgEYzsvHiYnbJSPmyYnUWeNcsOJDcnmBzxfSIGdlqagIwnaaoOyJIJWKhrbKKyuNgpMioricOLOXXX");
 			}
-			int num = levels.GetCount() - 1;
+			int num = levels.GetChildCount() - 1;
 			if (num > CurrentLevel)
 			{
 				do
 				{
-					levels.RemoveAt(num);
+					levels.RemoveChildAt(num);
 					num--;
 				}
 				while (num > CurrentLevel);
 			}
-			levels.AddChild(level);
-			currentLevel.SetIntValue(levels.GetCount() - 1);
+			levels.Append(level);
+			currentLevel.SetIntValue(levels.GetChildCount() - 1);
 		}
 
 		internal void AddChangedLevel(AbstractProperty changed)
@@ -143,19 +143,19 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 233, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtcHVpdQBVOBFiDnIqMTXuXcGPTYNqxZLZVLnJSyRPXUmwGztQMFacSeglIjwswzASLlaaWGFewydwooCOLOXXX");
 			}
-			int num = levels.GetCount() - 1;
+			int num = levels.GetChildCount() - 1;
 			if (num >= CurrentLevel)
 			{
 				do
 				{
-					levels.RemoveAt(num);
+					levels.RemoveChildAt(num);
 					num--;
 				}
 				while (num >= CurrentLevel);
 			}
-			levels.AddChild(level);
-			currentLevel.SetIntValue(levels.GetCount() - 1);
-			NotifyChanged();
+			levels.Append(level);
+			currentLevel.SetIntValue(levels.GetChildCount() - 1);
+			RaiseChanged();
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -168,7 +168,7 @@ namespace App.Ui
 			}
 			if (actionQueue != null)
 			{
-				actionQueue.Execute(new PresetChangeAction(this, text, node));
+				actionQueue.Record(new PresetChangeAction(this, text, node));
 				return true;
 			}
 			ApplyComment(text);
@@ -185,7 +185,7 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 295, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBTbMTDapWhqQUgnwJLhZTkRHeLDmbMrgqIoAamHMgFjHUhesTgjFMaiYQDSikLuDGFGOLOXXX");
 			}
-			if ((levels.GetAt(currentLevel.GetIntValue()) as HistoryLevel).GetKind() == FlashMode.Value5)
+			if ((levels.GetChild(currentLevel.GetIntValue()) as HistoryLevel).GetKind() == FlashMode.Value5)
 			{
 				ReplaceCurrentLevel(new HistoryLevel(savedNode, null, FlashMode.Value5, text));
 				return;
@@ -202,7 +202,7 @@ namespace App.Ui
 			}
 			if (actionQueue != null)
 			{
-				actionQueue.Execute(new CreateVersionCommand(this, index));
+				actionQueue.Record(new CreateVersionCommand(this, index));
 				return true;
 			}
 			InsertVersionAfter(index);
@@ -229,8 +229,8 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 359, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBWstnbKsYOTNufuaryqRwjfHqXlorECUnMlDKEnLLhBfVtKomOLOXXX");
 			}
-			HistoryLevel version = new HistoryLevel((levels.GetAt(index) as HistoryLevel).Node, null, FlashMode.Value4);
-			levels.InsertAt(version, index + 1);
+			HistoryLevel version = new HistoryLevel((levels.GetChild(index) as HistoryLevel).Node, null, FlashMode.Value4);
+			levels.InsertChild(version, index + 1);
 			IntProperty level = currentLevel;
 			// This shift keeps the current index pointing at the same level when the insertion is
 			// at or before it.
@@ -251,7 +251,7 @@ namespace App.Ui
 			}
 			if (actionQueue != null)
 			{
-				actionQueue.Execute(new RemoveVersionCommand(this, index));
+				actionQueue.Record(new RemoveVersionCommand(this, index));
 				return true;
 			}
 			RemoveLevel(index);
@@ -267,7 +267,7 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 417, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOAYcYdGwCdNKtfmDqRlBEOAgDTpvKyoGOvGAUPfHjGdgtXEYvoCKoOLOXXX");
 			}
-			levels.RemoveAt(index);
+			levels.RemoveChildAt(index);
 			IntProperty level = currentLevel;
 			level.SetIntValue(level.GetIntValue() - 1);
 		}
@@ -281,7 +281,7 @@ namespace App.Ui
 			}
 			if (actionQueue != null)
 			{
-				actionQueue.Execute(new ModifyHistoryCommentCommand(this, index, text, stop));
+				actionQueue.Record(new ModifyHistoryCommentCommand(this, index, text, stop));
 				return true;
 			}
 			ApplyLevelComment(index, text);
@@ -296,7 +296,7 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 463, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLObhXetdbhvYEEYuhKotaqvvdhPDxgigywXLdRfFXZsFvQHVKxJtLtFPKJNexKQBllBRgIFxrnOLOXXX");
 			}
-			(levels.GetAt(index) as HistoryLevel).SetComment(text);
+			(levels.GetChild(index) as HistoryLevel).SetComment(text);
 		}
 
 		public string GetLevelComment(int index)
@@ -305,7 +305,7 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 482, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOjbiCLavMCdACHQmxzqvXfpArCWkRlunGkmoEqqiyOrPqyFgRqAQFrbxiddSMvYjtRoOLOXXX");
 			}
-			return (levels.GetAt(index) as HistoryLevel).GetComment();
+			return (levels.GetChild(index) as HistoryLevel).GetComment();
 		}
 
 		/// <summary>
@@ -323,16 +323,16 @@ namespace App.Ui
 			// Level 0 has no predecessor, so its previous value stays null.
 			if (index != 0)
 			{
-				previous = (levels.GetAt(index - 1) as HistoryLevel);
+				previous = (levels.GetChild(index - 1) as HistoryLevel);
 			}
-			HistoryLevel level = levels.GetAt(index) as HistoryLevel;
+			HistoryLevel level = levels.GetChild(index) as HistoryLevel;
 			HistoryEntryInfo info = level.ToEntryInfo(savedNode, previous);
 			if (level.GetKind() == FlashMode.Value4)
 			{
 				info.versionNumber = 0;
 				for (num = 0; num <= index; num++)
 				{
-					if ((levels.GetAt(num) as HistoryLevel).GetKind() == FlashMode.Value4)
+					if ((levels.GetChild(num) as HistoryLevel).GetKind() == FlashMode.Value4)
 					{
 						HistoryEntryInfo counted = info;
 						counted.versionNumber++;
@@ -348,16 +348,16 @@ namespace App.Ui
 			{
 				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 546, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOZUVsUIQqVTmQwiiPdcsisMsVgusJQCisNNPMRHNLjPGAZxklBFejUhQTMRpDXNpxDtaOlNRQeALYGTABjbdqIKOLOXXX");
 			}
-			return (levels.GetAt(index) as HistoryLevel).GetKind();
+			return (levels.GetChild(index) as HistoryLevel).GetKind();
 		}
 
 		/// <summary>
 		/// After the level list is copied in, the tracked node is resynchronised to the restored
 		/// current level.
 		/// </summary>
-		public override void CopyValueFrom(AbstractProperty source)
+		public override void UpdateFrom(AbstractProperty source)
 		{
-			base.CopyValueFrom(source);
+			base.UpdateFrom(source);
 			SyncNodeToCurrent();
 		}
 
@@ -379,7 +379,7 @@ namespace App.Ui
 			}
 			if (actionQueue != null)
 			{
-				actionQueue.Execute(new ChangeLevelCommand(this, index));
+				actionQueue.Record(new ChangeLevelCommand(this, index));
 				return true;
 			}
 			CurrentLevel = index;
@@ -392,14 +392,14 @@ namespace App.Ui
 		/// </summary>
 		public void SyncNodeTo(int index)
 		{
-			HistoryLevel level = levels.GetAt(index) as HistoryLevel;
-			savedNode.CopyValueFrom(level.Node);
+			HistoryLevel level = levels.GetChild(index) as HistoryLevel;
+			savedNode.UpdateFrom(level.Node);
 		}
 
 		public void SyncNodeToCurrent()
 		{
-			HistoryLevel level = levels.GetAt(currentLevel.GetIntValue()) as HistoryLevel;
-			savedNode.CopyValueFrom(level.Node);
+			HistoryLevel level = levels.GetChild(currentLevel.GetIntValue()) as HistoryLevel;
+			savedNode.UpdateFrom(level.Node);
 		}
 
 		internal int CurrentLevel
@@ -433,7 +433,7 @@ namespace App.Ui
 				{
 					throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1263, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOqSPqTcuYkrYmYUaJwpsUlxNsfknydpuNewAQJznJVkObjQdKOLVWrovaOLOXXX");
 				}
-				return levels.GetCount();
+				return levels.GetChildCount();
 			}
 		}
 

@@ -99,7 +99,7 @@ namespace App.Ui
 			result = errorInfo;
 			errorInfo.HandleError2(mode, eIOMessageCategory.OpeningFile);
 			FileErrorInfo current = result;
-			ExposureMode chosenOption = current.SelectedOption;
+			ExposureMode chosenOption = current.Category;
 			// The default option counts as a successful load and clears both flags.
 			if (chosenOption == default(ExposureMode))
 			{
@@ -119,7 +119,7 @@ namespace App.Ui
 				// The retry sets the flags for the new path itself. Its result replaces this one
 				// only when it also ended with a non-default option.
 				this.OpenFile(preview, mode, ref retryResult);
-				if (retryResult.SelectedOption != default(ExposureMode))
+				if (retryResult.Category != default(ExposureMode))
 				{
 					result = retryResult;
 				}

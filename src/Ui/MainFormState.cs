@@ -23,19 +23,19 @@ namespace App.Ui
 			{
 				IntProperty xProperty = new IntProperty("X", 0, (HistoryManager)null);
 				this.x = xProperty;
-				this.vmethod_2(xProperty);
+				this.Append(xProperty);
 				IntProperty yProperty = new IntProperty("Y", 0, (HistoryManager)null);
 				this.y = yProperty;
-				this.vmethod_2(yProperty);
+				this.Append(yProperty);
 				IntProperty widthProperty = new IntProperty("Width", -1, (HistoryManager)null);
 				this.width = widthProperty;
-				this.vmethod_2(widthProperty);
+				this.Append(widthProperty);
 				IntProperty heightProperty = new IntProperty("Height", -1, (HistoryManager)null);
 				this.height = heightProperty;
-				this.vmethod_2(heightProperty);
+				this.Append(heightProperty);
 				BoolProperty maximizedProperty = new BoolProperty("IsMaximized", true, (HistoryManager)null);
 				this.isMaximized = maximizedProperty;
-				this.vmethod_2(maximizedProperty);
+				this.Append(maximizedProperty);
 				flag = true;
 			}
 			finally

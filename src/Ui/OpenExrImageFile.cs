@@ -1,5 +1,3 @@
-using DradaTor.Language;
-using RenraDex;
 using App.Color;
 using System;
 using System.IO;
@@ -14,7 +12,7 @@ namespace App.Ui {
         }
 
         public override string GetFormatName() {
-            return RenraDex.Translations._("High Dynamic OpenEXR file");
+            return OloLocalize.Translations._("High Dynamic OpenEXR file");
         }
 
         public override string GetSourceKind() {
@@ -49,7 +47,7 @@ namespace App.Ui {
                 throw new ExportCancelledError("Not enough memory to complete operation.", "Out of Memory while reading OpenEXR file.", 323, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
             }
             if (status != 0) {
-                string text1 = string.Format(RenraDex.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());
+                string text1 = string.Format(OloLocalize.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());
                 throw new CorruptedFileException(text1, text1, 329, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
             }
             return image;

@@ -41,8 +41,8 @@ namespace App.Ui
 				this.borderPen = new Pen(ThemeColors.BorderColor);
 				// Presenter handlers are removed in ReleaseGridResources; fresh delegates of the
 				// same target and method compare equal, so removal works.
-				this.presenter.itemChanged.AddHandler(new CountCallback(this.OnPageChanged));
-				this.presenter.AddListChanged(new EventHandler(this.OnListChanged));
+				this.presenter.changeTracker.AddHandler(new CountCallback(this.OnPageChanged));
+				this.presenter.AddPagesChanged(new EventHandler(this.OnListChanged));
 				flag = true;
 			}
 			finally
@@ -56,8 +56,8 @@ namespace App.Ui
 
 		private void ReleaseGridResources()
 		{
-			this.presenter.itemChanged.RemoveHandler(new CountCallback(this.OnPageChanged));
-			this.presenter.RemoveListChanged(new EventHandler(this.OnListChanged));
+			this.presenter.changeTracker.RemoveHandler(new CountCallback(this.OnPageChanged));
+			this.presenter.RemovePagesChanged(new EventHandler(this.OnListChanged));
 			this.presenter = null;
 			if (this.backgroundBrush != null)
 			{
@@ -103,7 +103,7 @@ namespace App.Ui
 					if (index == -1)
 					{
 						this.SuspendUpdates();
-						this.SetItemsPerRow(this.presenter.GetCount());
+						this.SetItemsPerRow(this.presenter.PageCount());
 						this.ResumeUpdates(false);
 						this.Invalidate();
 					}
@@ -156,7 +156,7 @@ namespace App.Ui
 			string result;
 			if (this.presenter != null)
 			{
-				ImageFile imageFile = this.presenter.GetItem(index);
+				ImageFile imageFile = this.presenter.GetPage(index);
 				if (imageFile != null)
 				{
 					// Loaded items show description and details; failed or pending items show
@@ -185,7 +185,7 @@ namespace App.Ui
 					else
 					{
 						string str3 = "\n";
-						result = str3 + imageFile.GetPath() + str3;
+						result = str3 + imageFile.GetSourcePath() + str3;
 						string str4 = "\n";
 						result = result + str4 + imageFile.GetStatusText() + str4;
 					}
@@ -207,10 +207,10 @@ namespace App.Ui
 			string result = null;
 			if (this.presenter != null)
 			{
-				ImageFile imageFile = this.presenter.GetItem(index);
+				ImageFile imageFile = this.presenter.GetPage(index);
 				if (imageFile != null)
 				{
-					result = imageFile.GetName();
+					result = imageFile.GetSourceName();
 				}
 			}
 			return result;

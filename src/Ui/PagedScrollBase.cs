@@ -36,9 +36,9 @@ namespace App.Ui
 
 		public ChangeNotifier itemCache;
 
-		public IndexNotifier changeNotifier;
+		public IntNotifier changeNotifier;
 
-		public IndexNotifier itemActivator;
+		public IntNotifier itemActivator;
 
 		protected abstract void DrawItem(Graphics graphics, RectangleF clipRectangle, int index, Rectangle bounds);
 
@@ -59,8 +59,8 @@ namespace App.Ui
 				}
 				this.direction = scrollDirection;
 				this.itemCache = new ChangeNotifier();
-				this.changeNotifier = new IndexNotifier();
-				this.itemActivator = new IndexNotifier();
+				this.changeNotifier = new IntNotifier();
+				this.itemActivator = new IntNotifier();
 				this.toolTip = new ToolTip();
 				this.toolTip.InitialDelay = 500;
 				this.toolTip.ReshowDelay = 100;
@@ -204,7 +204,7 @@ namespace App.Ui
 		protected override void OnMouseDoubleClick(MouseEventArgs e)
 		{
 			Point location = e.Location;
-			Point point = this.ClientToContent(location);
+			Point point = this.ToScrolledPoint(location);
 			int num = this.GetIndexAt(point);
 			if (num != -1)
 			{
@@ -316,7 +316,7 @@ namespace App.Ui
 			{
 				this.UpdateLayout();
 				Point location = new Point(0, 0);
-				Point point = this.ClientToContent(location);
+				Point point = this.ToScrolledPoint(location);
 				num = this.GetIndexAt(point);
 			}
 			else

@@ -37,8 +37,8 @@ namespace App.Ui
 			// The snapshots are taken here so that Redo and Rollback can restore the state as it
 			// was just before the action executed.
 			description = OloLocalize.Translations.@_("Preset");
-			savedHistory = history.CreateCopy();
-			nodeSnapshot = node.CreateCopy();
+			savedHistory = history.Clone();
+			nodeSnapshot = node.Clone();
 			return true;
 		}
 
@@ -64,7 +64,7 @@ namespace App.Ui
 		{
 			// The target node is restored first, because the preset level that Undo then records
 			// copies this node's current value.
-			node.CopyValueFrom(nodeSnapshot);
+			node.UpdateFrom(nodeSnapshot);
 			return Undo();
 		}
 	}

@@ -27,24 +27,24 @@ namespace App.Ui
 
             // Default of 100 matches the hard cap in RegisterFile, so by default every stored
             // entry can be shown.
-            maxVisibleCount = new IntProperty("MaxVisibleCount", 100, historyManager);
-            recentFiles = new RecentFileList(historyManager);
+            maxVisibleCount = new IntProperty("MaxVisibleCount", 100, owner);
+            recentFiles = new RecentFileList(owner);
             menuPresenter = new RecentFilesPresenter(ownerControl, fileFormats);
 
-            AddChild(maxVisibleCount);
-            AddChild(recentFiles);
+            Append(maxVisibleCount);
+            Append(recentFiles);
 		}
 
-        public override void OnAttached(AbstractProperty property)
+        public override void UpdateFrom(AbstractProperty property)
         {
-            base.OnAttached(property);
+            base.UpdateFrom(property);
 
             UpdateMenuItems();
         }
 
         public override void OnSettingsLoaded(TextFileSerializer serializer, PropertyElement element)
         {
-            base.OnSettingsLoaded(serializer, element);
+            base.ReadFrom(serializer, element);
 
             UpdateMenuItems();
         }
@@ -64,7 +64,7 @@ namespace App.Ui
 		        list.Add(entry.GetFileName());
 	        }
 
-            menuPresenter.UpdateMenuItems(list);
+            menuPresenter.Reset(list);
         }
 
         // reoders the list of recently opened files
@@ -90,19 +90,19 @@ namespace App.Ui
 
 		        // The menu may hold fewer items than the list because it is capped by the visible
 		        // count, so a stored entry at index n may have no menu item yet.
-		        if (menuPresenter.GetMenuItem(n) != null)
+		        if (menuPresenter.GetPage(n) != null)
 		        {   // menu item for this filename already exists - need to move it too
-			        menuPresenter.MoveMenuItem(n, 0);  // need to move this menu item to the correct index
+			        menuPresenter.MovePage(n, 0);  // need to move this menu item to the correct index
 		        }
 		        else
 		        {   // menu item doesn't exist yet
-			        menuPresenter.InsertMenuItem(0, pString, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
+			        menuPresenter.InsertPage(0, pString, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
 		        }
 	        }
 	        else
 	        {
-                recentFiles.Insert(new RecentFileEntry(pString, historyManager), 0);    // insert this new filenmae at the start of the list
-                menuPresenter.InsertMenuItem(0, pString, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
+                recentFiles.Insert(new RecentFileEntry(pString, owner), 0);    // insert this new filenmae at the start of the list
+                menuPresenter.InsertPage(0, pString, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
             }
 
 	        // Runs after the insert, so the list peaks at 101 entries and is trimmed back; index

@@ -123,7 +123,7 @@ namespace App.Ui
 				}
 
 				// Then save the base:
-				modManager.WriteTo(this);
+				modManager.Visit(this);
 
 				// CloseElement...
 				WriteBlockEnd(lFileHeader);

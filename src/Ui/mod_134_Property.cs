@@ -63,24 +63,24 @@ namespace App.Ui
 			}
 		}
 
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
 			// The copy gets no history manager, so it stands alone as a value snapshot.
-			string iD = GetID();
-			string uIName = GetUIName();
+			string iD = GetId();
+			string uIName = GetLabel();
 			int mCurrent = this.mCurrent;
 			return new IntProperty(iD, uIName, mCurrent, null);
 		}
 
-		public override void CopyValueFrom(AbstractProperty pFrom)
+		public override void UpdateFrom(AbstractProperty pFrom)
 		{
 			checked
 			{
 				// Values may only be restored from a property with the same ID. A different ID
 				// throws before the type is checked.
-				if (GetID() != pFrom.GetID())
+				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
+					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
 				IntProperty NFrom = pFrom as IntProperty;
 				if (NFrom == null)
@@ -93,7 +93,7 @@ namespace App.Ui
 				if (mCurrent != nValue)
 				{
 					mCurrent = nValue;
-					Touch();
+					RaiseChanged();
 				}
 			}
 		}
@@ -104,14 +104,14 @@ namespace App.Ui
 			return value.ToString();
 		}
 
-		public override void WriteTo(TextFileSerializer pFile)
+		public override void Visit(TextFileSerializer pFile)
 		{
 			checked
 			{
 				// Nesting depth is raised around the write so that the entry is nested one level
 				// below its parent, and it is restored afterwards.
 				pFile.NestingDepth++;
-				pFile.WriteInt(GetID(), mCurrent);
+				pFile.WriteInt(GetId(), mCurrent);
 				pFile.NestingDepth--;
 			}
 		}
@@ -124,7 +124,7 @@ namespace App.Ui
 			if (this.mCurrent != mCurrent)
 			{
 				this.mCurrent = mCurrent;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -142,7 +142,7 @@ namespace App.Ui
 				if (mCurrent != pNewValue)
 				{
 					mCurrent = pNewValue;
-					Touch();
+					RaiseChanged();
 				}
 			}
 		}
@@ -207,23 +207,23 @@ namespace App.Ui
 			}
 		}
 
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
-			string iD = GetID();
-			string uIName = GetUIName();
+			string iD = GetId();
+			string uIName = GetLabel();
 			// The copy gets no history manager and carries only the current value, so its initial
 			// value equals that value.
 			float mCurrent = this.mCurrent;
 			return new FloatProperty(iD, uIName, mCurrent, null);
 		}
 
-		public override void CopyValueFrom(AbstractProperty pFrom)
+		public override void UpdateFrom(AbstractProperty pFrom)
 		{
 			checked
 			{
-				if (GetID() != pFrom.GetID())
+				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
+					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
 				}
 				FloatProperty cFloatProperty2 = pFrom as FloatProperty;
 				if (cFloatProperty2 == null)
@@ -234,7 +234,7 @@ namespace App.Ui
 				if (mCurrent != value)
 				{
 					mCurrent = value;
-					Touch();
+					RaiseChanged();
 				}
 			}
 		}
@@ -247,12 +247,12 @@ namespace App.Ui
 			return value.ToString("F2");
 		}
 
-		public override void WriteTo(TextFileSerializer pFile)
+		public override void Visit(TextFileSerializer pFile)
 		{
 			checked
 			{
 				pFile.NestingDepth++;
-				pFile.WriteFloat(GetID(), mCurrent);
+				pFile.WriteFloat(GetId(), mCurrent);
 				pFile.NestingDepth--;
 			}
 		}
@@ -263,7 +263,7 @@ namespace App.Ui
 			if (this.mCurrent != mCurrent)
 			{
 				this.mCurrent = mCurrent;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -277,9 +277,9 @@ namespace App.Ui
 			if (num != pNewValue && (double)num != (double)pNewValue)
 			{
 				mCurrent = pNewValue;
-				Touch();
+				RaiseChanged();
 			}
-			return IsWriteable();
+			return NotifyOwner();
 		}
 
 		public virtual void ResetFloatValue()
@@ -301,7 +301,7 @@ namespace App.Ui
 			if (mCurrent != pNewValue)
 			{
 				mCurrent = pNewValue;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -365,21 +365,21 @@ namespace App.Ui
 			}
 		}
 
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
-			string iD = GetID();
-			string uIName = GetUIName();
+			string iD = GetId();
+			string uIName = GetLabel();
 			bool mCurrent = this.mCurrent;
 			return new BoolProperty(iD, uIName, mCurrent, null);
 		}
 
-		public override void CopyValueFrom(AbstractProperty pFrom)
+		public override void UpdateFrom(AbstractProperty pFrom)
 		{
 			checked
 			{
-				if (GetID() != pFrom.GetID())
+				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
+					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
 				}
 				BoolProperty cBoolProperty2 = pFrom as BoolProperty;
 				if (cBoolProperty2 == null)
@@ -390,7 +390,7 @@ namespace App.Ui
 				if (mCurrent != value)
 				{
 					mCurrent = value;
-					Touch();
+					RaiseChanged();
 				}
 			}
 		}
@@ -401,12 +401,12 @@ namespace App.Ui
 			return value.ToString();
 		}
 
-		public override void WriteTo(TextFileSerializer pFile)
+		public override void Visit(TextFileSerializer pFile)
 		{
 			checked
 			{
 				pFile.NestingDepth++;
-				pFile.WriteBool(GetID(), mCurrent);
+				pFile.WriteBool(GetId(), mCurrent);
 				pFile.NestingDepth--;
 			}
 		}
@@ -417,7 +417,7 @@ namespace App.Ui
 			if (this.mCurrent != mCurrent)
 			{
 				this.mCurrent = mCurrent;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -427,9 +427,9 @@ namespace App.Ui
 			if (mCurrent != pNewValue)
 			{
 				mCurrent = pNewValue;
-				Touch();
+				RaiseChanged();
 			}
-			return IsWriteable();
+			return NotifyOwner();
 		}
 
 		[SpecialName]
@@ -445,7 +445,7 @@ namespace App.Ui
 			if (mCurrent != pNewValue)
 			{
 				mCurrent = pNewValue;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -524,19 +524,19 @@ namespace App.Ui
 			}
 		}
 
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
-			string iD = GetID();
-			string uIName = GetUIName();
+			string iD = GetId();
+			string uIName = GetLabel();
 			string mCurrent = this.mCurrent;
 			return new StringProperty(iD, uIName, mCurrent, null);
 		}
 
-		public override void CopyValueFrom(AbstractProperty pFrom)
+		public override void UpdateFrom(AbstractProperty pFrom)
 		{
-			if (GetID() != pFrom.GetID())
+			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
+				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
 			}
 			StringProperty cStringProperty2 = pFrom as StringProperty;
 			if (cStringProperty2 == null)
@@ -556,12 +556,12 @@ namespace App.Ui
 			return arg + mCurrent + arg;
 		}
 
-		public override void WriteTo(TextFileSerializer pFile)
+		public override void Visit(TextFileSerializer pFile)
 		{
 			checked
 			{
 				pFile.NestingDepth++;
-				pFile.WriteString(GetID(), mCurrent);
+				pFile.WriteString(GetId(), mCurrent);
 				pFile.NestingDepth--;
 			}
 		}
@@ -584,7 +584,7 @@ namespace App.Ui
 			if (mCurrent != pNewValue)
 			{
 				mCurrent = pNewValue;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -627,18 +627,18 @@ namespace App.Ui
 			}
 		}
 
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
 			// The copy carries no UI name, because this class only has a constructor without one.
 			System.DateTime mCurrent = this.mCurrent;
-			return new DateTimeProperty(GetID(), mCurrent, null);
+			return new DateTimeProperty(GetId(), mCurrent, null);
 		}
 
-		public override void CopyValueFrom(AbstractProperty pFrom)
+		public override void UpdateFrom(AbstractProperty pFrom)
 		{
-			if (GetID() != pFrom.GetID())
+			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
+				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
 			}
 			DateTimeProperty cDateTimeProperty2 = pFrom as DateTimeProperty;
 			if (cDateTimeProperty2 == null)
@@ -653,12 +653,12 @@ namespace App.Ui
 			return mCurrent.ToString();
 		}
 
-		public override void WriteTo(TextFileSerializer pFile)
+		public override void Visit(TextFileSerializer pFile)
 		{
 			checked
 			{
 				pFile.NestingDepth++;
-				pFile.WriteDate(GetID(), mCurrent);
+				pFile.WriteDate(GetId(), mCurrent);
 				pFile.NestingDepth--;
 			}
 		}
@@ -682,7 +682,7 @@ namespace App.Ui
 			if (mCurrent != pNewValue)
 			{
 				mCurrent = pNewValue;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -725,14 +725,14 @@ namespace App.Ui
 			}
 		}
 
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
 			// Copying a thumbnail always throws. Generic code that copies properties must not be
 			// handed this type.
 			throw new NotImplementedError(Translations.InternalError, "Not implemented.", 1313, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOXvSymPwYaaNMwcFyKRllchXXTUaNXrnvSVuSMsikPfaJoKqoUwPfUiseFdUXaIIuPAVCcvQRswLPoAZOOLOXXX");
 		}
 
-		public override void CopyValueFrom(AbstractProperty pFrom)
+		public override void UpdateFrom(AbstractProperty pFrom)
 		{
 			// Restoring a thumbnail from another property always throws.
 			throw new NotImplementedError(Translations.InternalError, "cFileThumbnailProperty::RestoreChildPropertiesFrom() is not implemented.", 1328, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOJngYsjDqoLuOIdGADPzvTUYtBRcOwkketnkyiKUCHhZlRHUVqvepSnjkvIopPzwCnynltGIggqBPfsGaLublEphdAtNOFJcCMEyIWSOLOXXX");
@@ -745,12 +745,12 @@ namespace App.Ui
 			throw new NotImplementedError(Translations.InternalError, "cFileThumbnailProperty::ToString() is not implemented.", 1362, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOwcsbQbeNykmghbhNbCSDzdiWBvsXnJQrDNOFCsaTbvbqMMxLgAegPZquPSFfpMuWqzzSFSFAqQbrZIFOLOXXX");
 		}
 
-		public override void WriteTo(TextFileSerializer pFile)
+		public override void Visit(TextFileSerializer pFile)
 		{
 			checked
 			{
 				pFile.NestingDepth++;
-				pFile.WriteBitmap(GetID(), mCurrent);
+				pFile.WriteBitmap(GetId(), mCurrent);
 				pFile.NestingDepth--;
 			}
 		}
@@ -842,19 +842,19 @@ namespace App.Ui
 			}
 		}
 
-		public override AbstractProperty CreateCopy()
+		public override AbstractProperty Clone()
 		{
-			string iD = GetID();
-			string uIName = GetUIName();
+			string iD = GetId();
+			string uIName = GetLabel();
 			string mCurrent = this.path;
 			return new PathProperty(iD, uIName, mCurrent, null);
 		}
 
-		public override void CopyValueFrom(AbstractProperty pFrom)
+		public override void UpdateFrom(AbstractProperty pFrom)
 		{
-			if (GetID() != pFrom.GetID())
+			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetID()}' of the parameter pFrom should be equal to '{GetID()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
+				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
 			}
 			PathProperty cPathProperty2 = pFrom as PathProperty;
 			if (cPathProperty2 == null)
@@ -872,7 +872,7 @@ namespace App.Ui
 			return arg + path + arg;
 		}
 
-		public override void WriteTo(TextFileSerializer pFile)
+		public override void Visit(TextFileSerializer pFile)
 		{
 			checked
 			{
@@ -883,7 +883,7 @@ namespace App.Ui
 				// project folder can be moved without breaking the link. ReadFrom resolves it back
 				// against the same folder.
 				string pPathStr = FileHelper.GetPathRelativeToStationDir(path, projectPath);
-				pFile.WriteString(GetID(), pPathStr);
+				pFile.WriteString(GetId(), pPathStr);
 				pFile.NestingDepth--;
 			}
 		}
@@ -911,7 +911,7 @@ namespace App.Ui
 			if (path != pNewValue)
 			{
 				path = pNewValue;
-				Touch();
+				RaiseChanged();
 			}
 		}
 
@@ -968,8 +968,8 @@ namespace App.Ui
 			// property copy and Redo relies on the history snapshot, so both must be taken at this
 			// point.
 			mDescription = mMemento2.ToString();
-			mMemento = mHistory.CreateCopy();
-			mMemento3 = mMemento2.CreateCopy();
+			mMemento = mHistory.Clone();
+			mMemento3 = mMemento2.Clone();
 			return true;
 		}
 
@@ -985,7 +985,7 @@ namespace App.Ui
 		public override bool Redo()
 		{
 			// The history is reset to the snapshot taken in CanExecute.
-			mHistory.ApplyNode(mMemento);
+			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
@@ -994,7 +994,7 @@ namespace App.Ui
 		{
 			// The property's value is put back from the copy taken in CanExecute. Then the same
 			// step as Undo runs, which registers the property with the history.
-			mMemento2.CopyValueFrom(mMemento3);
+			mMemento2.UpdateFrom(mMemento3);
 			return Undo();
 		}
 	}
@@ -1026,7 +1026,7 @@ namespace App.Ui
 		{
 			// The snapshot must be taken before the level is changed, because Redo restores
 			// exactly this state.
-			mMemento = mHistory.CreateCopy();
+			mMemento = mHistory.Clone();
 			return true;
 		}
 
@@ -1040,7 +1040,7 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool Redo()
 		{
-			mHistory.ApplyNode(mMemento);
+			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
@@ -1076,7 +1076,7 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool CanExecute()
 		{
-			mMemento = mHistory.CreateCopy();
+			mMemento = mHistory.Clone();
 			return true;
 		}
 
@@ -1090,7 +1090,7 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool Redo()
 		{
-			mHistory.ApplyNode(mMemento);
+			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
@@ -1126,7 +1126,7 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool CanExecute()
 		{
-			mMemento = mHistory.CreateCopy();
+			mMemento = mHistory.Clone();
 			return true;
 		}
 
@@ -1140,7 +1140,7 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool Redo()
 		{
-			mHistory.ApplyNode(mMemento);
+			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
@@ -1182,7 +1182,7 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool CanExecute()
 		{
-			mMemento = mHistory.CreateCopy();
+			mMemento = mHistory.Clone();
 			return true;
 		}
 
@@ -1199,7 +1199,7 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool Redo()
 		{
-			mHistory.ApplyNode(mMemento);
+			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
