@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using App.Ui;
+using Xunit;
+
+namespace App.Tests
+{
+	public class InfrastructureTests
+	{
+		[Fact]
+		public void BracketNamesSortNaturallyThroughTheShellStandIn()
+		{
+			var names = new List<string> { "img10.tif", "img2.tif", "IMG1.tif", "img2b.tif", "img002.tif" };
+			NaturalStringComparer.SortNaturally(names);
+			Assert.Equal(new[] { "IMG1.tif", "img2.tif", "img002.tif", "img2b.tif", "img10.tif" }, names);
+		}
+
+		[Fact]
+		public void ReportOfAnAppExceptionNamesItsSiteAndInnerError()
+		{
+			var inner = new CorruptedFileException("Bad file", "The header is too short.", 12, "XXXOLOfileOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOfuncOLOXXX");
+			var error = new AppException2(OloLocalize.Translations.InternalError, "Reading failed.", inner, 34, "XXXOLOouterOLOXXX", "Thu Jul 25 10:00:00 2019", "XXXOLOouterfuncOLOXXX");
+			string report = error.GetDetails();
+			Assert.Contains("Reading failed.", report);
+			Assert.Contains("XXXOLOouterOLOXXX(34), Thu Jul 25 10:00:00 2019", report);
+			Assert.Contains("Inner Exception Report", report);
+			Assert.Contains("XXXOLOfileOLOXXX(12)", report);
+		}
+
+		[Fact]
+		public void CorruptedFileErrorIsSortedAsInvalidFormatWithItsMessage()
+		{
+			var error = new CorruptedFileException("Bad file", "The header is too short.", 12, "XXXOLOfileOLOXXX", "date", "XXXOLOfuncOLOXXX");
+			var info = new FileErrorInfo("/tmp/a.ecx", error, null);
+			Assert.Equal(ExposureMode.Value9, info.Category);
+			Assert.Equal("Invalid file format", info.Title);
+			Assert.Contains("The header is too short.", info.Details);
+		}
+	}
+}
