@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using App.Ui;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace App.Tests
 {
 	public class InfrastructureTests

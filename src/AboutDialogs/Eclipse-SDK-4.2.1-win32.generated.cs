@@ -174,6 +174,22 @@ namespace AboutDialogs
 			this.TrySetPath(this.folderBrowserDialog.SelectedPath);
 		}
 
+		private void _SelectFolder_ComboBox_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			int index = this._SelectFolder_ComboBox.SelectedIndex;
+			if (index < 0)
+				return;
+			// The choice is cleared at once, so picking the same entry again is seen as a change;
+			// the text box on top keeps showing the current folder.
+			this._SelectFolder_ComboBox.SelectedIndex = -1;
+			if (index == 0)
+				this.BrowseWithFileDialog();
+			else if (index == 1)
+				this.BrowseWithFolderDialog();
+			else if (this.recentFolders != null && index - 2 < this.recentFolders.Count)
+				this.TrySetPath(this.recentFolders[index - 2]);
+		}
+
 		private void FillComboBox(bool refresh)
 		{
 			// The two browse entries always sit at indices 0 and 1, with recent folders after

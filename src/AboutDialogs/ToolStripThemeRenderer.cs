@@ -35,6 +35,8 @@ namespace AboutDialogs
   protected override void OnRenderToolStripBorder(System.Windows.Forms.ToolStripRenderEventArgs e)
   {
     base.OnRenderToolStripBorder(e);
+          // Mono attaches a renderer without calling Initialize, so it runs here on first use.
+          if (borderPen == null) Initialize(e.ToolStrip);
         
           // The two lines over the bottom 2 pixel rows cover the system border with the background
           // colour. For a 28 pixel high strip, these are rows 27 and 26.

@@ -130,6 +130,42 @@ namespace App.Color
 			pen2.Dispose();
 		}
 
+		/// <summary>Mouse positions go to the tracks in design units, as OnPaint scales them.</summary>
+		private PointF ToDesign(Point point)
+		{
+			float num = (float)((double)Math.Min(Width, Height) / 112.0);
+			return new PointF(point.X / num, point.Y / num);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				if (hueTrack.BeginDrag(ToDesign(e.Location)))
+				{
+					ApplyHue(hueTrack.GetValue(), false);
+				}
+				if (saturationTrack.BeginDrag(ToDesign(e.Location)))
+				{
+					ApplySaturation(saturationTrack.GetValue(), false);
+				}
+			}
+			base.OnMouseDown(e);
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			if (hueTrack.Drag(ToDesign(e.Location)))
+			{
+				ApplyHue(hueTrack.GetValue(), false);
+			}
+			if (saturationTrack.Drag(ToDesign(e.Location)))
+			{
+				ApplySaturation(saturationTrack.GetValue(), false);
+			}
+			base.OnMouseMove(e);
+		}
+
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			hueTrack.vmethod_7();

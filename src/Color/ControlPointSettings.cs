@@ -11,7 +11,7 @@ namespace App.Color
 		
 		public static int MaxPointCount = 10;
 		
-		private CurveModel curveModel;
+		private NativeTransform curveModel;
 		
 		private IntProperty interpolationMode;
 		
@@ -24,7 +24,7 @@ namespace App.Color
 		/// never keeps its children registered.
 		/// </summary>
 		public ControlPointSettings(string name, string caption, PriorityLevel mode, HistoryManager historyManager) : base(name, caption, historyManager) { try {
-			this.curveModel = new CurveModel();
+			this.curveModel = new NativeTransform();
 			this.curveModel.SetMode((int)mode);
 			// The count starts at 2, which is the floor TryRemovePoint enforces.
 			this.pointCount = new IntProperty("CPCount", 2, this.owner);
@@ -233,9 +233,48 @@ namespace App.Color
 		/// <summary>
 		/// Returns the live model, not a copy. It becomes null once this object is disposed.
 		/// </summary>
-		public CurveModel GetCurveModel()
+		public NativeTransform GetCurveModel()
 		{
 			return this.curveModel;
+		}
+		
+		private bool updatingPoints;
+		
+		/// <summary>
+		/// Copies the curve model's points and mode into the stored children, raising one change.
+		/// </summary>
+		private void UpdateControlPoints()
+		{
+			ControlPointValues[] values = this.curveModel.GetPoints();
+			this.updatingPoints = true;
+			this.SuppressNotifications();
+			this.pointCount.SetIntValue(values.Length);
+			for (int index = 0; index < values.Length; index++)
+			{
+				this.points[index].SetValues(values[index]);
+			}
+			this.interpolationMode.SetIntValue(this.curveModel.GetMode());
+			this.ResumeNotifications(true);
+			this.updatingPoints = false;
+		}
+		
+		/// <summary>
+		/// Values put into the children from outside (undo, a loaded file, a preset) go back into
+		/// the curve model before the change is passed on.
+		/// </summary>
+		protected override void RaiseChanged()
+		{
+			if (!this.updatingPoints && this.curveModel != null)
+			{
+				ControlPointValues[] values = new ControlPointValues[this.pointCount.GetIntValue()];
+				for (int index = 0; index < values.Length; index++)
+				{
+					values[index] = this.points[index].GetValues();
+				}
+				this.curveModel.SetMode(this.interpolationMode.GetIntValue());
+				this.curveModel.SetPoints(values);
+			}
+			base.RaiseChanged();
 		}
 		
 		protected override void Dispose(bool disposing)

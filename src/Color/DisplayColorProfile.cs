@@ -33,6 +33,26 @@ internal partial class DisplayColorProfile : IDisposable
         return nativeInstance;
     }
 
+    /// <summary>A standard colour space by index: 0 is sRGB.</summary>
+    public static unsafe DisplayColorProfile CreateStandard(int index)
+    {
+        void* error = null;
+        void* instance = ZeDLTzjYDP_UNkrQGzZkx_2(&error, index);
+        NativeError.Check(error);
+        return Wrap(instance, true);
+    }
+
+    private unsafe void method_0()
+    {
+        void* instance = nativeInstance;
+        nativeInstance = null;
+        if (instance != null && ownsNativeInstance)
+        {
+            void* error = null;
+            Delete_ZeDLTzjYDP(&error, instance);
+        }
+    }
+
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)

@@ -75,6 +75,93 @@ internal partial class ExportSettings : IDisposable
         return nativeInstance;
     }
 
+    /// <summary>A new black HDR image of width x height (linear float RGB).</summary>
+    public unsafe ExportSettings(int width, int height)
+    {
+        void* error = null;
+        void* instance = New_crfZhwlSad_2(&error, width, height);
+        NativeError.Check(error);
+        ownsNativeInstance = true;
+        nativeInstance = instance;
+    }
+
+    public unsafe int GetWidth()
+    {
+        void* error = null;
+        int result = crfZhwlSad_gvUuCazYwf_4(&error, nativeInstance);
+        NativeError.Check(error);
+        return result;
+    }
+
+    public unsafe int GetHeight()
+    {
+        void* error = null;
+        int result = crfZhwlSad_RkVKAJYkBV_5(&error, nativeInstance);
+        NativeError.Check(error);
+        return result;
+    }
+
+    /// <summary>
+    /// A new image resampled to width x height; highQuality averages the covered pixels (box
+    /// filter), else each pixel is the nearest one.
+    /// </summary>
+    public unsafe ExportSettings Resize(int width, int height, bool highQuality)
+    {
+        void* error = null;
+        void* instance = crfZhwlSad_kVSREIXhlG_11(&error, nativeInstance, width, height, highQuality);
+        NativeError.Check(error);
+        return Wrap(instance, true);
+    }
+
+    /// <summary>Turns the image as an EXIF orientation (WorkflowState 1..8) says it is shown.</summary>
+    public unsafe void ApplyOrientation(int orientation)
+    {
+        void* error = null;
+        crfZhwlSad_HRPwaOEiWE_12(&error, nativeInstance, orientation);
+        NativeError.Check(error);
+    }
+
+    /// <summary>The four turns below work in place; out of memory raises ExportCancelledError.</summary>
+    public unsafe void RotateRight()
+    {
+        void* error = null;
+        crfZhwlSad_CEDAzkGQon_15(&error, nativeInstance);
+        NativeError.Check(error);
+    }
+
+    public unsafe void RotateLeft()
+    {
+        void* error = null;
+        crfZhwlSad_KQDRQpwwoJ_16(&error, nativeInstance);
+        NativeError.Check(error);
+    }
+
+    public unsafe void FlipX()
+    {
+        void* error = null;
+        crfZhwlSad_LuXsuRqmfp_17(&error, nativeInstance);
+        NativeError.Check(error);
+    }
+
+    public unsafe void FlipY()
+    {
+        void* error = null;
+        crfZhwlSad_ZeOIJkwTKQ_18(&error, nativeInstance);
+        NativeError.Check(error);
+    }
+
+    /// <summary>Releases the native image if this wrapper owns it; safe to call twice.</summary>
+    private unsafe void method_0()
+    {
+        void* instance = nativeInstance;
+        nativeInstance = null;
+        if (instance != null && ownsNativeInstance)
+        {
+            void* error = null;
+            Delete_crfZhwlSad(&error, instance);
+        }
+    }
+
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)

@@ -98,7 +98,7 @@ namespace App.Color
 				writer.Write(nativePath.NativeBuffer, settings, worker.progressHandler);
 				// Only Fourth counts as success. Third and any unexpected code become failure
 				// states, so new codes fall back to failure, never to success.
-				RankOrder result = (RankOrder)writer.GetResult();
+				RankOrder result = (RankOrder)writer.GetError();
 				if (result == RankOrder.Fourth)
 				{
 					status = CompassDirection.West;

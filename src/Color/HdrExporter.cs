@@ -101,7 +101,7 @@ namespace App.Color
 				writer.Write(nativePath.NativeBuffer, settings, worker.progressHandler);
 				// Only Stage1 maps to success. Stage2 and any other code give the two failure
 				// states, so an unknown code counts as a failure.
-				StageLevel result = (StageLevel)writer.GetResult();
+				StageLevel result = (StageLevel)writer.GetError();
 				if (result == StageLevel.Stage1)
 				{
 					status = CompassDirection.West;

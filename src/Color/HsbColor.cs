@@ -145,5 +145,29 @@ namespace App.Color
 			float brightness = brightnessProperty.GetFloatValue();
 			smethod_2(hue, saturation, brightness, red, green, blue);
 		}
+
+		/// <summary>HSB (hue in degrees, saturation and brightness in [0, 1]) to an opaque colour.</summary>
+		public static unsafe System.Drawing.Color smethod_1(float hue, float saturation, float brightness)
+		{
+			float red, green, blue;
+			smethod_2(hue, saturation, brightness, &red, &green, &blue);
+			return System.Drawing.Color.FromArgb((int)(red * 255f + 0.5f), (int)(green * 255f + 0.5f), (int)(blue * 255f + 0.5f));
+		}
+
+		/// <summary>HSB (hue in degrees, saturation and brightness in [0, 1]) to RGB in [0, 1].</summary>
+		public static unsafe void smethod_2(float hue, float saturation, float brightness, float* red, float* green, float* blue)
+		{
+			float h = (float)(hue - Math.Floor(hue / 360.0) * 360.0) / 60f;
+			int sector = Math.Min(5, (int)h);
+			float f = h - sector;
+			float p = brightness * (1f - saturation);
+			float q = brightness * (1f - saturation * f);
+			float t = brightness * (1f - saturation * (1f - f));
+			float[] rgb = sector == 0 ? new float[] { brightness, t, p } : sector == 1 ? new float[] { q, brightness, p } : sector == 2 ? new float[] { p, brightness, t }
+				: sector == 3 ? new float[] { p, q, brightness } : sector == 4 ? new float[] { t, p, brightness } : new float[] { brightness, p, q };
+			*red = rgb[0];
+			*green = rgb[1];
+			*blue = rgb[2];
+		}
 	}
 }

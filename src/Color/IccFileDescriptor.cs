@@ -21,12 +21,9 @@ namespace App.Color
 			return OloLocalize.Translations.@_("ICC File");
 		}
 		
-		/// <summary>
-		/// The array has four entries, but only the first two are set.
-		/// </summary>
 		public override string[] GetExtensions()
 		{
-			string[] extensions = new string[4];
+			string[] extensions = new string[2];
 			extensions[0] = ".icc";
 			extensions[1] = ".icm";
 			return extensions;

@@ -27,6 +27,14 @@ namespace App.Color
 		
 		private CompassDirection exportStatus;
 		
+		/// <summary>
+		/// The application name is written into the file as the software that made it.
+		/// </summary>
+		public JpegExporter(string applicationName)
+		{
+			this.statusText = applicationName;
+		}
+		
 		public static string GetFileExtension()
 		{
 			return ".jpg";
@@ -82,15 +90,15 @@ namespace App.Color
 			exportControl.LoadArtistInfo(this.artistInfo);
 			cOloDialog dialog = new cOloDialog();
 			dialog.SetButtons(NoiseLevel.Value2);
-			dialog.SetContentControl(exportControl);
+			dialog.SetContent(exportControl);
 			dialog.SetIcon(FocusMode.Value5);
 			dialog.SetMessage(OloLocalize.Translations.@_("Jpeg export settings:"));
 			dialog.SetTitle(OloLocalize.Translations.@_("Jpeg export"));
 			dialog.SetResizable(true);
 			if (dialog.ShowDialog() == DialogResult.OK)
 			{
-				exportControl.StoreSettings(this.settings);
-				exportControl.StoreArtistInfo(this.artistInfo);
+				exportControl.SaveSettings(this.settings);
+				exportControl.SaveArtistInfo(this.artistInfo);
 				// Export repeats the same null checks, because it can also be called directly.
 				return this.Export(path, callback, bitmap);
 			}
@@ -135,7 +143,7 @@ namespace App.Color
 				// the method returns false without throwing.
 				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
 				{
-					new Dialog2().ShowDialog();
+					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
 				// Other worker exceptions are rethrown on the caller's thread, wrapped with the
@@ -148,6 +156,49 @@ namespace App.Color
 				return false;
 			}
 			return true;
+		}
+		
+		/// <summary>
+		/// Renders the image at 8 bits (first half of the progress), then writes it with its tags
+		/// (second half). North marks a written file; out of memory is raised as such.
+		/// </summary>
+		private void DoExportWork(object sender, DoWorkEventArgs e)
+		{
+			this.backgroundTask.SetMessage(OloLocalize.Translations.@_("Saving..."));
+			this.backgroundTask.ReportProgressValue(0f);
+			ImageBuffer buffer = null;
+			try
+			{
+				this.renderCallback(8, (CompressionMode)this.settings.GetColorSpace(), ref buffer);
+				this.backgroundTask.ReportProgressValue(50f);
+				using (NativeSceneObject writer = new NativeSceneObject(this.filePath, buffer, this.settings.GetJpegQuality()))
+				{
+					writer.SetColorSpace((int)this.settings.GetColorSpace());
+					writer.SetResolution(this.settings.GetResolution(), (int)this.settings.GetResolutionUnit());
+					WriteTags(this.statusText, this.artistInfo, this.metaDataReader.ReadMetaData(), writer.SetSoftware, writer.SetDateTime, writer.SetArtist, writer.SetCopyright, writer.SetCamera, writer.SetExposureTime, writer.SetFNumber, writer.SetIso, writer.SetExposureBias, writer.SetDateTimeOriginal);
+					int result = writer.Save(this.backgroundTask.cancelQuery, this.backgroundTask.progressHandler, 50f, 100f);
+					if (result == 1)
+					{
+						throw new ExportCancelledError(OloLocalize.Translations.@_("Not enough memory to complete operation."), "Out of memory while writing the Jpeg file.", 0, null, null, null);
+					}
+					this.exportStatus = (result == 0) ? CompassDirection.North : CompassDirection.South;
+				}
+			}
+			finally
+			{
+				if (buffer != null)
+				{
+					buffer.Dispose();
+				}
+			}
+			if (this.backgroundTask.IsCancellationPending())
+			{
+				e.Cancel = true;
+			}
+			else
+			{
+				this.backgroundTask.ReportProgressValue(100f);
+			}
 		}
 	}
 }

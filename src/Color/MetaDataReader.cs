@@ -27,7 +27,7 @@ namespace App.Color
 			if (batchSource != null) {
 				// Load reports errors through this reference. It is not examined afterwards.
 				FileErrorInfo errorInfo = null;
-				batchSource.Load(true, WhiteBalance.Value1, ref errorInfo);
+				batchSource.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
 				// The "as" cast returns null if the loaded metadata is not a MetaData.
 				return batchSource.GetMetaData() as MetaData;
 			}

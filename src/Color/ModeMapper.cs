@@ -25,6 +25,52 @@ namespace App.Color
         [MethodImpl(MethodImplOptions.ForwardRef)]
         private static extern unsafe int NativeCall5(void** error, int value);
 
+        // EXIF orientation (WorkflowState 1..8, 0 taken as 1) after turning an image of the given
+        // orientation: Paused = mirrored left-right, Resumed = mirrored top-bottom, Started = turned
+        // 90 degrees clockwise, Stopped = turned 90 degrees counter-clockwise.
+        public static unsafe int GetPausedMode(int orientation)
+        {
+            void* error = null;
+            int result = NativeCall2(&error, orientation);
+            NativeError.Check(error);
+            return result;
+        }
+
+        public static unsafe int GetResumedMode(int orientation)
+        {
+            void* error = null;
+            int result = NativeCall3(&error, orientation);
+            NativeError.Check(error);
+            return result;
+        }
+
+        public static unsafe int GetStartedMode(int orientation)
+        {
+            void* error = null;
+            int result = NativeCall4(&error, orientation);
+            NativeError.Check(error);
+            return result;
+        }
+
+        public static unsafe int GetStoppedMode(int orientation)
+        {
+            void* error = null;
+            int result = NativeCall5(&error, orientation);
+            NativeError.Check(error);
+            return result;
+        }
+
+        private unsafe void ReleaseNative()
+        {
+            void* instance = this.nativeObject;
+            this.nativeObject = null;
+            if (instance != null && this.released)
+            {
+                void* error = null;
+                NativeDelete(&error, instance);
+            }
+        }
+
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (disposing)

@@ -61,6 +61,141 @@ namespace App.Color
         [MethodImpl(MethodImplOptions.ForwardRef)]
         private static extern unsafe void NativeCall17(void** error, void* instance);
 
+        /// <summary>
+        /// The ReLight render engine (stubs/OLOENGINEDLL/relight.c): mixes the images of up to six
+        /// light groups and grades the mix into the preview and export bitmaps. The engine only
+        /// refers to the light images, so they must live until they are replaced or Clear is called.
+        /// </summary>
+        public unsafe NativeBufferHandle()
+        {
+            void* error = null;
+            this.nativeObject = NativeNew(&error);
+            NativeError.Check(error);
+            this.released = true;
+        }
+
+        private unsafe void ReleaseNative()
+        {
+            if (this.nativeObject != null)
+            {
+                void* instance = this.nativeObject;
+                this.nativeObject = null;
+                if (this.released)
+                {
+                    void* error = null;
+                    NativeDelete(&error, instance);
+                }
+            }
+        }
+
+        /// <summary>True when the last mix could not be allocated.</summary>
+        public unsafe bool IsOutOfMemory()
+        {
+            void* error = null;
+            bool ready = false, outOfMemory = false;
+            NativeCall3(&error, this.nativeObject, &ready, &outOfMemory);
+            NativeError.Check(error);
+            return outOfMemory;
+        }
+
+        public unsafe void SetLightImage(ExportSettings image, int index)
+        {
+            void* error = null;
+            NativeCall4(&error, this.nativeObject, image.GetPointer(), index, false);
+            NativeError.Check(error);
+        }
+
+        /// <summary>Renders the graded mix into a bitmap of the light images' size.</summary>
+        public unsafe void Render(PreviewBitmapSource bitmap)
+        {
+            void* error = null;
+            NativeCall5(&error, this.nativeObject, bitmap.GetPointer());
+            NativeError.Check(error);
+        }
+
+        public unsafe void Render(RenderedImage16 bitmap)
+        {
+            void* error = null;
+            NativeCall6(&error, this.nativeObject, bitmap.GetPointer());
+            NativeError.Check(error);
+        }
+
+        /// <summary>Drops every light image.</summary>
+        public unsafe void Clear()
+        {
+            void* error = null;
+            NativeCall7(&error, this.nativeObject);
+            NativeError.Check(error);
+        }
+
+        /// <summary>The light whose image is the ambient light, -1 for none.</summary>
+        public unsafe void SetAmbientLight(int index)
+        {
+            void* error = null;
+            NativeCall8(&error, this.nativeObject, index);
+            NativeError.Check(error);
+        }
+
+        /// <summary>Intensity in EV; colour x, y seen against the white whiteX, whiteY.</summary>
+        public unsafe void SetLight(int index, float intensity, float x, float y, float whiteX, float whiteY)
+        {
+            void* error = null;
+            NativeCall9(&error, this.nativeObject, index, intensity, x, y, whiteX, whiteY);
+            NativeError.Check(error);
+        }
+
+        /// <summary>
+        /// The grading of ToneMapper.Render: settings = white-balance gains (3), exposure gain,
+        /// compression, contrast, brightness, saturation; curves = the five curves, 256 samples each.
+        /// </summary>
+        public unsafe void SetGrading(float[] settings, float[] curves, [MarshalAs(UnmanagedType.U1)] bool rawLinear)
+        {
+            void* error = null;
+            fixed (float* c = curves)
+            {
+                NativeCall11(&error, this.nativeObject, settings[0], settings[1], settings[2], settings[3], settings[4], settings[5], settings[6], settings[7], c, rawLinear);
+            }
+            NativeError.Check(error);
+        }
+
+        /// <summary>The CIE xy chromaticity of the last mix of the lights at a pixel.</summary>
+        public unsafe bool TryReadStats(int x, int y, ref float chromaX, ref float chromaY)
+        {
+            void* error = null;
+            float cx = 0f, cy = 0f;
+            bool ok = false;
+            NativeCall13(&error, this.nativeObject, x, y, &cx, &cy, &ok);
+            NativeError.Check(error);
+            if (ok)
+            {
+                chromaX = cx;
+                chromaY = cy;
+            }
+            return ok;
+        }
+
+        /// <summary>Turns every light image: 0 clockwise, 1 counter-clockwise, 2 flip X, 3 flip Y.</summary>
+        public unsafe void Orient(int operation)
+        {
+            void* error = null;
+            switch (operation)
+            {
+                case 0:
+                    NativeCall14(&error, this.nativeObject);
+                    break;
+                case 1:
+                    NativeCall15(&error, this.nativeObject);
+                    break;
+                case 2:
+                    NativeCall16(&error, this.nativeObject);
+                    break;
+                default:
+                    NativeCall17(&error, this.nativeObject);
+                    break;
+            }
+            NativeError.Check(error);
+        }
+
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (disposing)

@@ -20,6 +20,17 @@ internal partial class NativeColorSpace : IDisposable
     [DllImport("OLOENGINEDLL.dll", EntryPoint = "urobUaNoLX_lswTLPGtuT_cColorSpace_3")]
     private static extern unsafe void* urobUaNoLX_lswTLPGtuT_cColorSpace_3(void** error, void* instance);
 
+    private unsafe void method_0()
+    {
+        void* instance = nativeInstance;
+        nativeInstance = null;
+        if (instance != null && ownsNativeInstance)
+        {
+            void* error = null;
+            Delete_urobUaNoLX(&error, instance);
+        }
+    }
+
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)

@@ -16,6 +16,17 @@ internal partial class NativeCounter : IDisposable
     [DllImport("OLOENGINEDLL.dll", EntryPoint = "BsbkZoFqNE_LNcPmJdBxF_2")]
     private static extern unsafe int BsbkZoFqNE_LNcPmJdBxF_2(void** error);
 
+    private unsafe void method_0()
+    {
+        void* instance = nativeInstance;
+        nativeInstance = null;
+        if (instance != null && ownsNativeInstance)
+        {
+            void* error = null;
+            Delete_BsbkZoFqNE(&error, instance);
+        }
+    }
+
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)

@@ -29,6 +29,47 @@ namespace App.Color
 			nativeInstance = pNativeInstance;
 		}
 
+		private void ReleaseNative()
+		{
+			if (nativeInstance != null)
+			{
+				void* instance = nativeInstance;
+				nativeInstance = null;
+				if (ownsNativeInstance)
+				{
+					void* error = null;
+					Delete_zhCigvooPH(&error, instance);
+				}
+			}
+		}
+
+		/// <summary>The next entry of the list, or null after the last one.</summary>
+		public NativeDataReader GetNext()
+		{
+			void* error = null;
+			void* entry = zhCigvooPH_IMIvzussBG_2(&error, nativeInstance);
+			NativeError.Check(error);
+			return entry == null ? null : FromNative(entry, false);
+		}
+
+		/// <summary>
+		/// One EXIF entry: ifd (0 image, 1 Exif), tag, TIFF type and count; returns the value, count
+		/// elements in host byte order (ASCII text NUL-terminated), owned by the list.
+		/// </summary>
+		public byte* GetValue(out int ifd, out ushort tag, out int type, out int count)
+		{
+			void* error = null;
+			int i = 0, t = 0, c = 0;
+			ushort g = 0;
+			byte* value = zhCigvooPH_QvSLPdwxLE_3(&error, nativeInstance, &i, &g, &t, &c);
+			NativeError.Check(error);
+			ifd = i;
+			tag = g;
+			type = t;
+			count = c;
+			return value;
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

@@ -26,6 +26,32 @@ namespace App.Color
 			nativeInstance = pNativeInstance;
 		}
 
+		private void ReleaseNative()
+		{
+			if (nativeInstance != null)
+			{
+				void* instance = nativeInstance;
+				nativeInstance = null;
+				if (ownsNativeInstance)
+				{
+					void* error = null;
+					Delete_DFJAxBZNLi(&error, instance);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The first entry of this list of EXIF entries, or null when it is empty. The entries belong
+		/// to the list and live as long as it does.
+		/// </summary>
+		public NativeDataReader GetFirst()
+		{
+			void* error = null;
+			void* entry = DFJAxBZNLi_SoeLaumaWW_2(&error, nativeInstance);
+			NativeError.Check(error);
+			return entry == null ? null : NativeDataReader.FromNative(entry, false);
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

@@ -16,6 +16,17 @@ internal partial class NativeIntBuffer : IDisposable
     [DllImport("OLOENGINEDLL.dll", EntryPoint = "ZTBMtEpFAv_xCciyzsyPD_2")]
     private static extern unsafe void* ZTBMtEpFAv_xCciyzsyPD_2(void** error, void* instance, int count, int* values);
 
+    private unsafe void method_0()
+    {
+        void* instance = nativeInstance;
+        nativeInstance = null;
+        if (instance != null && ownsNativeInstance)
+        {
+            void* error = null;
+            Delete_ZTBMtEpFAv(&error, instance);
+        }
+    }
+
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)

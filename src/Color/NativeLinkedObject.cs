@@ -18,6 +18,17 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "DFRFLgIuTo_yLQKeANDZt_3")]
 		private static extern void* DFRFLgIuTo_yLQKeANDZt_3(void** context, void* instance, void* other);
 
+		private void ReleaseNative()
+		{
+			void* instance = nativeInstance;
+			nativeInstance = null;
+			if (instance != null && ownsNativeInstance)
+			{
+				void* context = null;
+				Delete_DFRFLgIuTo(&context, instance);
+			}
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

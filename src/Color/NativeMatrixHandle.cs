@@ -26,6 +26,17 @@ namespace App.Color
         [MethodImpl(MethodImplOptions.ForwardRef)]
         private static extern unsafe void NativeCall7(void** error, float value1, float value2, float value3, float value4, float value5, float value6, float value7, float value8, float value9, float* result1, float* result2, float* result3);
 
+        private unsafe void ReleaseNative()
+        {
+            void* instance = this.nativeObject;
+            this.nativeObject = null;
+            if (instance != null && this.released)
+            {
+                void* error = null;
+                NativeDelete(&error, instance);
+            }
+        }
+
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (disposing)

@@ -27,6 +27,70 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "JSLejiSihI_qjLyMbZBYN_6")]
 		private static extern int JSLejiSihI_qjLyMbZBYN_6(void** context, sbyte* text, int* result1, int* result2);
 
+		/// <summary>
+		/// The engine's TIFF/JPEG reader for the file at path; it keeps only the path, so each call
+		/// below reads the file again. status: 0 ok, 1 out of memory, 2 unreadable.
+		/// </summary>
+		public NativeNamedObject(string path)
+		{
+			using (App.Ui.NativeStringHolder text = new App.Ui.NativeStringHolder(path))
+			{
+				void* error = null;
+				nativeInstance = New_JSLejiSihI_2(&error, text.NativeBuffer);
+				NativeError.Check(error);
+			}
+			ownsNativeInstance = true;
+		}
+
+		private void ReleaseNative()
+		{
+			if (nativeInstance != null)
+			{
+				void* instance = nativeInstance;
+				nativeInstance = null;
+				if (ownsNativeInstance)
+				{
+					void* error = null;
+					Delete_JSLejiSihI(&error, instance);
+				}
+			}
+		}
+
+		/// <summary>The decoded image, linear float RGB in the stored orientation, or null.</summary>
+		public ExportSettings Read(ref int status)
+		{
+			void* error = null;
+			int result = 0;
+			void* image = JSLejiSihI_yxcBovlFao_3(&error, nativeInstance, &result);
+			NativeError.Check(error);
+			status = result;
+			return image == null ? null : ExportSettings.Wrap(image, true);
+		}
+
+		/// <summary>The file's EXIF entries (an empty list when it has none).</summary>
+		public NativeHandleWrapper GetMetaData()
+		{
+			void* error = null;
+			void* list = JSLejiSihI_eySVqkFQZp_5(&error, nativeInstance);
+			NativeError.Check(error);
+			return NativeHandleWrapper.FromNative(list, true);
+		}
+
+		/// <summary>Reads only the image size; returns the status.</summary>
+		public static int GetImageSize(string path, ref int width, ref int height)
+		{
+			using (App.Ui.NativeStringHolder text = new App.Ui.NativeStringHolder(path))
+			{
+				void* error = null;
+				int w = 0, h = 0;
+				int status = JSLejiSihI_qjLyMbZBYN_6(&error, text.NativeBuffer, &w, &h);
+				NativeError.Check(error);
+				width = w;
+				height = h;
+				return status;
+			}
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

@@ -24,6 +24,17 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "sFFZqwOjdv_pRZMsyttPc_5")]
 		private static extern float sFFZqwOjdv_pRZMsyttPc_5(void** context, void* instance, int index);
 
+		private void ReleaseNative()
+		{
+			void* instance = nativeInstance;
+			nativeInstance = null;
+			if (instance != null && ownsNativeInstance)
+			{
+				void* context = null;
+				Delete_sFFZqwOjdv(&context, instance);
+			}
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

@@ -25,6 +25,56 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "MvrXNIGclT_zfFPmmWGqr_5")]
 		private static extern void MvrXNIGclT_zfFPmmWGqr_5(void** context, void* instance, sbyte* text, void* other, BackgroundTask.ProgressHandler progressHandler);
 
+		/// <summary>A Radiance .hdr reader and writer.</summary>
+		public NativeRecordObject()
+		{
+			void* context = null;
+			void* instance = New_MvrXNIGclT_2(&context);
+			NativeError.Check(context);
+			ownsNativeInstance = true;
+			nativeInstance = instance;
+		}
+
+		/// <summary>
+		/// Reads the file at path (a native ANSI string) into a new HDR image, or returns null and
+		/// leaves the reason in GetError.
+		/// </summary>
+		public ExportSettings Read(sbyte* path)
+		{
+			void* context = null;
+			void* image = MvrXNIGclT_OkPIqqmJYv_3(&context, nativeInstance, path);
+			NativeError.Check(context);
+			return image == null ? null : ExportSettings.Wrap(image, true);
+		}
+
+		/// <summary>Status of the last Read or Write: 0 ok, 1 out of memory, 2 or more unreadable or not written.</summary>
+		public int GetError()
+		{
+			void* context = null;
+			int result = MvrXNIGclT_bRCIoZzltM_4(&context, nativeInstance);
+			NativeError.Check(context);
+			return result;
+		}
+
+		/// <summary>Writes image to path, reporting progress 0..100 through progress (may be null).</summary>
+		public void Write(sbyte* path, ExportSettings image, BackgroundTask.ProgressHandler progress)
+		{
+			void* context = null;
+			MvrXNIGclT_zfFPmmWGqr_5(&context, nativeInstance, path, image.GetPointer(), progress);
+			NativeError.Check(context);
+		}
+
+		private void ReleaseNative()
+		{
+			void* instance = nativeInstance;
+			nativeInstance = null;
+			if (instance != null && ownsNativeInstance)
+			{
+				void* context = null;
+				Delete_MvrXNIGclT(&context, instance);
+			}
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

@@ -18,6 +18,17 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "SCLxeRQlSB_OHHrsYmkxB_3")]
 		private static extern void SCLxeRQlSB_OHHrsYmkxB_3(void** context, void* instance);
 
+		private void ReleaseNative()
+		{
+			void* instance = nativeInstance;
+			nativeInstance = null;
+			if (instance != null && ownsNativeInstance)
+			{
+				void* context = null;
+				Delete_SCLxeRQlSB(&context, instance);
+			}
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

@@ -28,6 +28,66 @@ namespace App.Color
         [MethodImpl(MethodImplOptions.ForwardRef)]
         private static extern unsafe int NativeCall7(void** error, sbyte* text, int* value1, int* value2);
 
+        /// <summary>
+        /// The engine's camera-raw reader (LibRaw) for the file at path; it keeps only the path, so
+        /// each call below reads the file again. status: 0 ok, 1 out of memory, 2 unreadable.
+        /// </summary>
+        public unsafe NativeTextHandle(string path)
+        {
+            using (App.Ui.NativeStringHolder text = new App.Ui.NativeStringHolder(path))
+            {
+                void* error = null;
+                this.nativeObject = NativeNew(&error, text.NativeBuffer);
+                NativeError.Check(error);
+            }
+            this.released = true;
+        }
+
+        private unsafe void ReleaseNative()
+        {
+            if (this.nativeObject != null)
+            {
+                void* instance = this.nativeObject;
+                this.nativeObject = null;
+                if (this.released)
+                {
+                    void* error = null;
+                    NativeDelete(&error, instance);
+                }
+            }
+        }
+
+        /// <summary>The embedded preview as an 8-bit BGR bitmap in the sensor's orientation, or null.</summary>
+        public unsafe PreviewBitmapSource ReadPreview(ref int status)
+        {
+            void* error = null;
+            int result = 0;
+            void* bitmap = NativeCall3(&error, this.nativeObject, &result);
+            NativeError.Check(error);
+            status = result;
+            return bitmap == null ? null : PreviewBitmapSource.Wrap(bitmap, true);
+        }
+
+        /// <summary>The demosaiced image, linear and upright, or null.</summary>
+        public unsafe ExportSettings Read(ref int status)
+        {
+            void* error = null;
+            int result = 0;
+            void* image = NativeCall5(&error, this.nativeObject, &result);
+            NativeError.Check(error);
+            status = result;
+            return image == null ? null : ExportSettings.Wrap(image, true);
+        }
+
+        /// <summary>The file's EXIF entries, or null when it cannot be read as a raw file.</summary>
+        public unsafe NativeHandleWrapper GetMetaData()
+        {
+            void* error = null;
+            void* list = NativeCall6(&error, this.nativeObject);
+            NativeError.Check(error);
+            return list == null ? null : NativeHandleWrapper.FromNative(list, true);
+        }
+
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (disposing)

@@ -15,6 +15,17 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "PZtFmvacTW_YJojwvSZIw_2")]
 		private static extern void PZtFmvacTW_YJojwvSZIw_2(void** context, void* instance, void* other, int int1, int int2, [MarshalAs(UnmanagedType.U1)] bool flag);
 
+		private void ReleaseNative()
+		{
+			void* instance = nativeInstance;
+			nativeInstance = null;
+			if (instance != null && ownsNativeInstance)
+			{
+				void* context = null;
+				Delete_PZtFmvacTW(&context, instance);
+			}
+		}
+
 		protected virtual void Dispose(bool disposing)
 		{
 			ReleaseNative();

@@ -61,6 +61,72 @@ internal partial class PreviewBitmapSource : IDisposable
         return nativeInstance;
     }
 
+    /// <summary>A new black width x height bitmap of B,G,R bytes in the given colour space.</summary>
+    public unsafe PreviewBitmapSource(int width, int height, DisplayColorProfile profile)
+    {
+        void* error = null;
+        void* instance = New_HwzzWnfxYQ_3(&error, width, height, profile == null ? null : profile.GetPointer());
+        NativeError.Check(error);
+        ownsNativeInstance = true;
+        nativeInstance = instance;
+    }
+
+    /// <summary>This bitmap as its cBitmapLDR base, for the TIFF and JPEG writers.</summary>
+    public unsafe ImageBuffer ToImageBuffer(bool owned)
+    {
+        void* error = null;
+        void* instance = HwzzWnfxYQ_lswTLPGtuT_cBitmapLDR_5(&error, nativeInstance);
+        NativeError.Check(error);
+        return new ImageBuffer(instance, this, owned);
+    }
+
+    /// <summary>Width in pixels.</summary>
+    public unsafe int method_2()
+    {
+        void* error = null;
+        int result = HwzzWnfxYQ_gvUuCazYwf_6(&error, nativeInstance);
+        NativeError.Check(error);
+        return result;
+    }
+
+    /// <summary>Height in pixels.</summary>
+    public unsafe int method_3()
+    {
+        void* error = null;
+        int result = HwzzWnfxYQ_RkVKAJYkBV_7(&error, nativeInstance);
+        NativeError.Check(error);
+        return result;
+    }
+
+    /// <summary>Bytes per row, a multiple of 4.</summary>
+    public unsafe int method_4()
+    {
+        void* error = null;
+        int result = HwzzWnfxYQ_qUwnzcloTy_8(&error, nativeInstance);
+        NativeError.Check(error);
+        return result;
+    }
+
+    /// <summary>The pixels, top row first, owned by the bitmap.</summary>
+    public unsafe byte* method_5()
+    {
+        void* error = null;
+        byte* result = HwzzWnfxYQ_XTaYQjXJqB_9(&error, nativeInstance);
+        NativeError.Check(error);
+        return result;
+    }
+
+    private unsafe void method_0()
+    {
+        void* instance = nativeInstance;
+        nativeInstance = null;
+        if (instance != null && ownsNativeInstance)
+        {
+            void* error = null;
+            Delete_HwzzWnfxYQ(&error, instance);
+        }
+    }
+
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)

@@ -46,6 +46,36 @@ internal partial class RenderedImage16 : IDisposable
         return nativeInstance;
     }
 
+    /// <summary>A new black width x height bitmap of 16-bit R,G,B samples in standard colour space colorSpace (0..2).</summary>
+    public unsafe RenderedImage16(int width, int height, int colorSpace)
+    {
+        void* error = null;
+        void* instance = New_GfboKxAHUb_2(&error, width, height, colorSpace);
+        NativeError.Check(error);
+        ownsNativeInstance = true;
+        nativeInstance = instance;
+    }
+
+    /// <summary>This bitmap as its cBitmapLDR base, for the TIFF and JPEG writers.</summary>
+    public unsafe ImageBuffer ToImageBuffer(bool owned)
+    {
+        void* error = null;
+        void* instance = GfboKxAHUb_lswTLPGtuT_cBitmapLDR_4(&error, nativeInstance);
+        NativeError.Check(error);
+        return new ImageBuffer(instance, this, owned);
+    }
+
+    private unsafe void method_0()
+    {
+        void* instance = nativeInstance;
+        nativeInstance = null;
+        if (instance != null && ownsNativeInstance)
+        {
+            void* error = null;
+            Delete_GfboKxAHUb(&error, instance);
+        }
+    }
+
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)

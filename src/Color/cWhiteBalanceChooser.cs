@@ -20,7 +20,7 @@ namespace App.Color
     /// The host takes the hosted control's natural size before Dock Fill is set, so the fill keeps
     /// that size instead of collapsing it.
     /// </summary>
-    protected override System.Windows.Forms.Control CreateHostedControl()
+    protected override System.Windows.Forms.Control CreateContent()
     {
       whiteBalanceControl = new cWhiteBalanceControl();
       this.AutoSize = false;
@@ -35,7 +35,7 @@ namespace App.Color
       whiteBalanceControl.method_11(this.OnWhiteBalanceApplied);
       return whiteBalanceControl;
     }
-    protected override System.Windows.Forms.Control GetHostedControl()
+    protected override System.Windows.Forms.Control GetTargetControl()
     {
       return whiteBalanceControl;
     }
@@ -49,8 +49,8 @@ namespace App.Color
     {
       base.BindSettings(settings);
       ColorParameter whiteBalanceClass = class19_0;
-      whiteBalanceControl.method_9(whiteBalanceClass.method_12(), 
-        whiteBalanceClass.method_14(), whiteBalanceClass.method_17(), whiteBalanceClass.method_19());
+      whiteBalanceControl.method_9(whiteBalanceClass.GetWhiteX(), 
+        whiteBalanceClass.GetWhiteY(), whiteBalanceClass.GetTemperature(), whiteBalanceClass.GetTint());
 
     }
     protected override void RefreshSettings(EventArgs e)
@@ -58,8 +58,8 @@ namespace App.Color
       ColorParameter whiteBalanceClass = class19_0;
       if (whiteBalanceClass != null)
       {
-        whiteBalanceControl.method_9(whiteBalanceClass.method_12(), 
-          whiteBalanceClass.method_14(), whiteBalanceClass.method_17(), whiteBalanceClass.method_19());
+        whiteBalanceControl.method_9(whiteBalanceClass.GetWhiteX(), 
+          whiteBalanceClass.GetWhiteY(), whiteBalanceClass.GetTemperature(), whiteBalanceClass.GetTint());
       }
     }
 #endregion
@@ -84,7 +84,7 @@ namespace App.Color
       if (whiteBalanceClass != null)
       {
         cWhiteBalanceControl cWB = whiteBalanceControl;
-        whiteBalanceClass.method_11(cWB.method_7(), cWB.method_8());
+        whiteBalanceClass.SetValue(cWB.method_7(), cWB.method_8());
       }
     }
 #endregion

@@ -95,9 +95,7 @@ namespace App.ErrorHandling {
 
 				if (result == DialogResult.Yes)
 				{
-					// The report carries appException, which is null for exceptions that aren't
-					// AppException.
-					Host.SendExceptionReport(appException);
+					Host.SendExceptionReport(e.ExceptionObject as Exception);
 				}
 			}
 			catch (Exception)

@@ -88,7 +88,7 @@ namespace App.Presets
 			jpegArtistInfo = new ArtistInfo();
 			tiffSettings = new TiffExportSettings();
 			tiffArtistInfo = new ArtistInfo();
-			ExportSettings settings = MainApplication.GetInstance().GetPreferences();
+			UserPreferences settings = MainApplication.GetInstance().GetPreferences();
 			this.jpegSettings.UpdateFrom(settings.JpegSettings);
 			this.jpegArtistInfo.UpdateFrom(settings.Artist);
 			this.tiffSettings.UpdateFrom(settings.TiffSettings);
@@ -162,14 +162,14 @@ namespace App.Presets
 						return;
 					}
 				}
-				ExportSettings settings = app.GetPreferences();
+				UserPreferences settings = app.GetPreferences();
 				this.sourceDirectory = settings.Batch.GetSourceDirectory();
 				this.destinationDirectory = settings.Batch.GetDestinationDirectory();
 				cOloDialog dialog = new cOloDialog();
 				dialog.SetButtons(NoiseLevel.Value2);
 				dialog.SetContent(this.batchControl);
 				dialog.SetIcon(FocusMode.Value5);
-				dialog.SetHeading(Translations.@_("Batch settings:"));
+				dialog.SetMessage(Translations.@_("Batch settings:"));
 				dialog.SetTitle(Translations.@_("Batch"));
 				dialog.SetResizable(true);
 				batchControl.jpegExportControl.LoadSettings(this.jpegSettings);
@@ -393,7 +393,7 @@ namespace App.Presets
 			{
 				// The handler is unhooked before closing, so a closing project cannot fire
 				// OnProjectProcessed for a set that is already finished.
-				this.currentProject.Engine.GetLevel(0).RemoveProcessedHandler(this.OnProjectProcessed);
+				this.currentProject.Engine.GetLevel(0).RemoveChanged(this.OnProjectProcessed);
 				this.app.editRoomView.CloseModule(true);
 				this.currentProject = null;
 				GC.Collect();
@@ -481,13 +481,13 @@ namespace App.Presets
 							return;
 						}
 					}
-					this.currentProject.Engine.GetLevel(0).AddProcessedHandler(this.OnProjectProcessed);
 					if (this.currentProject != null)
 					{
+						this.currentProject.Engine.GetLevel(0).AddChanged(this.OnProjectProcessed);
 						this.app.ActiveRoom = ScanMode.Value2;
 						if (!this.app.editRoomView.BindModule(this.currentProject))
 						{
-							this.currentProject.Engine.GetLevel(0).RemoveProcessedHandler(this.OnProjectProcessed);
+							this.currentProject.Engine.GetLevel(0).RemoveChanged(this.OnProjectProcessed);
 							IDisposable project = this.currentProject;
 							if (project != null)
 							{
@@ -497,6 +497,11 @@ namespace App.Presets
 							GC.Collect();
 							this.Fail(Translations.@_("Cannot create project."));
 						}
+					}
+					else
+					{
+						// The project file could not be created: the batch ends with this set.
+						this.Fail(Translations.@_("Cannot create project."));
 					}
 					return;
 				}
@@ -608,8 +613,8 @@ namespace App.Presets
 			FileErrorInfo errorInfo = null;
 			// Output takes its name from the first file of the current set. currentSetIndex - 1 is
 			// the 0-based index of the active set.
-			string fileTitle = this.imageSets[this.currentSetIndex - 1][0].GetFileTitle();
-			string basePath = this.destinationDirectory.EndsWith("\\") ? (this.destinationDirectory + fileTitle) : (this.destinationDirectory + "\\" + fileTitle);
+			string fileTitle = this.imageSets[this.currentSetIndex - 1][0].GetSourceExtension();
+			string basePath = this.destinationDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? (this.destinationDirectory + fileTitle) : (this.destinationDirectory + Path.DirectorySeparatorChar + fileTitle);
 			FileFormat format = null;
 			switch (this.saveFormat)
 			{

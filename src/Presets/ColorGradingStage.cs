@@ -147,13 +147,13 @@ namespace App.Presets
 				BoolProperty boolProperty = new BoolProperty("UseRawLinearCurve", Translations._("Raw Linear Curve"), false, owner);
 				useRawLinearCurve = boolProperty;
 				Append(boolProperty);
-				ControlPointSettings curve = new ControlPointSettings("LLCurve", Translations._("Brightness Curve"), PriorityLevel.Normal, owner);
+				ControlPointSettings curve = new ControlPointSettings("LLCurve", Translations._("Brightness Curve"), Color.PriorityLevel.Normal, owner);
 				brightnessCurve = curve;
 				Append(curve);
-				curve = new ControlPointSettings("SSCurve", Translations._("Saturation Curve"), PriorityLevel.Normal, owner);
+				curve = new ControlPointSettings("SSCurve", Translations._("Saturation Curve"), Color.PriorityLevel.Normal, owner);
 				saturationCurve = curve;
 				Append(curve);
-				curve = new ControlPointSettings("HHCurve", Translations._("Hue To Hue Curve"), PriorityLevel.Critical, owner);
+				curve = new ControlPointSettings("HHCurve", Translations._("Hue To Hue Curve"), Color.PriorityLevel.Critical, owner);
 				hueToHueCurve = curve;
 				// The two end points are moved, not added, and further points are then added at
 				// fixed hues. Every point sits at 0.5, so the curve starts flat. The last two adds
@@ -168,7 +168,7 @@ namespace App.Presets
 				hueToHueCurve.AddPointCore(0.0945f, 0.5f);
 				hueToHueCurve.AddPointCore(0.8932f, 0.5f);
 				Append(curve);
-				curve = new ControlPointSettings("HSCurve", Translations._("Hue To Saturation Curve"), PriorityLevel.Critical, owner);
+				curve = new ControlPointSettings("HSCurve", Translations._("Hue To Saturation Curve"), Color.PriorityLevel.Critical, owner);
 				hueToSaturationCurve = curve;
 				curve.SetPointCore(0, 0f, 0.5f);
 				hueToSaturationCurve.SetPointCore(1, 1f, 0.5f);
@@ -180,7 +180,7 @@ namespace App.Presets
 				hueToSaturationCurve.AddPointCore(0.0945f, 0.5f);
 				hueToSaturationCurve.AddPointCore(0.8932f, 0.5f);
 				Append(curve);
-				curve = new ControlPointSettings("HLCurve", Translations._("Hue To Intensity Curve"), PriorityLevel.Critical, owner);
+				curve = new ControlPointSettings("HLCurve", Translations._("Hue To Intensity Curve"), Color.PriorityLevel.Critical, owner);
 				hueToIntensityCurve = curve;
 				curve.SetPointCore(0, 0f, 0.5f);
 				hueToIntensityCurve.SetPointCore(1, 1f, 0.5f);
@@ -237,22 +237,22 @@ namespace App.Presets
 		public override void Start()
 		{
 			// Start, Stop, Pause and Resume all touch the levels first, then call
-			// InitializeLevels, then map the current workflow state to a new one. Levels 0 and 1
+			// RaiseChanged (which re-initializes the levels), then map the current workflow state to a new one. Levels 0 and 1
 			// must exist, so these are only valid after the constructor has finished and before
 			// Dispose.
 			levels[0].Process();
-			InitializeLevels();
+			RaiseChanged();
 			// The state goes through int for the mapping and is cast back, so the mapper must
 			// return a value WorkflowState can hold.
-			int state = ModeMapper.smethod_2((int)project.GetOrientation());
+			int state = ModeMapper.GetStartedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
 		public override void Stop()
 		{
 			levels[0].Refresh();
-			InitializeLevels();
-			int state = ModeMapper.smethod_3((int)project.GetOrientation());
+			RaiseChanged();
+			int state = ModeMapper.GetStoppedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
@@ -261,8 +261,8 @@ namespace App.Presets
 			levels[0].Flush();
 			// Pause and Resume act on the first two levels; Start and Stop act only on level 0.
 			levels[1].Flush();
-			InitializeLevels();
-			int state = ModeMapper.smethod_0((int)project.GetOrientation());
+			RaiseChanged();
+			int state = ModeMapper.GetPausedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
@@ -270,8 +270,8 @@ namespace App.Presets
 		{
 			levels[0].Reset();
 			levels[1].Reset();
-			InitializeLevels();
-			int state = ModeMapper.smethod_1((int)project.GetOrientation());
+			RaiseChanged();
+			int state = ModeMapper.GetResumedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
@@ -286,12 +286,12 @@ namespace App.Presets
 		/// </summary>
 		public override void SetViewport(float x, float y)
 		{
-			whiteBalance.method_11(x, y);
+			whiteBalance.SetValue(x, y);
 		}
 
 		public int GetPipelineIndex()
 		{
-			return project.Params.Stack.vmethod_5();
+			return project.Params.Stack.GetChildCount();
 		}
 
 		public int GetAmbientLightIndex()

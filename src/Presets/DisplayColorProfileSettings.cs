@@ -81,6 +81,41 @@ namespace App.Presets
             }
         }
 
+        [DllImport("gdi32.dll", CharSet = CharSet.Unicode, EntryPoint = "GetICMProfileW")]
+        private static extern bool GetICMProfile(System.IntPtr hdc, ref uint size, System.Text.StringBuilder fileName);
+
+        /// <summary>
+        /// Asks the system for the colour profile of the screen. Returns null where there is none
+        /// or the system offers no such query.
+        /// </summary>
+        private string FindMonitorIccPath()
+        {
+            try
+            {
+                using (System.Drawing.Graphics screen = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+                {
+                    System.IntPtr hdc = screen.GetHdc();
+                    try
+                    {
+                        uint size = 260;
+                        System.Text.StringBuilder fileName = new System.Text.StringBuilder((int)size);
+                        if (GetICMProfile(hdc, ref size, fileName))
+                        {
+                            return fileName.ToString();
+                        }
+                    }
+                    finally
+                    {
+                        screen.ReleaseHdc(hdc);
+                    }
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+            return null;
+        }
+
         public ReadMode ColorSpaceMode
         {
             get

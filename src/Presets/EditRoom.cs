@@ -66,7 +66,7 @@ namespace App.Presets
                 isModuleBound = false;
                 // Registers the exit handler so a dirty project gets a chance to be confirmed and
                 // closed before the application quits.
-                application.Options().method_1(new VoidCallback(OnApplicationExit));
+                application.Options.Subscribe(new VoidCallback(OnApplicationExit));
 
 
                 {
@@ -492,7 +492,7 @@ namespace App.Presets
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 786, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOSzVRCFchHJMSJZCXEXzFGNujmICDUvrTuoBxNDpUoGtIzDvvHScykkmUtgNvOHULCTtQbshRtnFOLOXXX");
 			}
 			currentModule = denoiseProject;
-			denoiseProject.Engine.GetLevel(0).method_2(new EventHandler(OnModuleProcessed));
+			denoiseProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
 			denoiseProject.Engine.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
 			denoiseProject.Engine.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(ansTools);
@@ -518,7 +518,7 @@ namespace App.Presets
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 713, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOCcgTNWKgQmnBdhkBkVFrVuIzaFJrygEuRsCpDpbjcMQvFxebBNicaoWHSnXQvwTLwNxweQgGaeaOLOXXX");
 			}
 			currentModule = hdrProject;
-			hdrProject.Engine.GetLevel(0).method_2(new EventHandler(OnModuleProcessed));
+			hdrProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
 			hdrProject.Engine.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
 			hdrProject.Engine.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(tmTools);
@@ -554,11 +554,11 @@ namespace App.Presets
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
 			}
 			currentModule = hdrProject2;
-			hdrProject2.Renderer.GetLevel(0).method_2(new EventHandler(OnModuleProcessed));
+			hdrProject2.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
 			hdrProject2.Renderer.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
 			hdrProject2.Renderer.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(rlTools);
-			hdrProject2.Preview = photoView;
+			hdrProject2.RenderGate = photoView;
 			photoView.SetImageSource(hdrProject2.Renderer);
 			histogramPreview.SetRenderer(hdrProject2.Renderer);
 			fHistoryPanel.SetTimeline(hdrProject2.GetHistory());
@@ -636,11 +636,11 @@ namespace App.Presets
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
 			}
-			hdrProject2.Renderer.GetLevel(0).method_3(new EventHandler(OnModuleProcessed));
+			hdrProject2.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			hdrProject2.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
 			hdrProject2.Renderer.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 
-			hdrProject2.Preview = null;
+			hdrProject2.RenderGate = null;
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
@@ -657,7 +657,7 @@ namespace App.Presets
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
 			}
-			hdrProject.Engine.GetLevel(0).method_3(new EventHandler(OnModuleProcessed));
+			hdrProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			hdrProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
 			hdrProject.Engine.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 
@@ -686,7 +686,7 @@ namespace App.Presets
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
 			}
-			denoiseProject.Engine.GetLevel(0).method_3(new EventHandler(OnModuleProcessed));
+			denoiseProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			denoiseProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
 			denoiseProject.Engine.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			denoiseProject.RenderGate = null;
@@ -1017,6 +1017,24 @@ namespace App.Presets
 		}
 
 		/// <summary>
+		/// Shows the displayed red, green and blue under the last mouse position; the values stay
+		/// empty off the image. A render can finish on another thread, so this re-posts itself.
+		/// </summary>
+		private unsafe void method_33()
+		{
+			if (base.InvokeRequired)
+			{
+				base.BeginInvoke(new MethodInvoker(method_33));
+				return;
+			}
+			float red = 0f, green = 0f, blue = 0f;
+			bool found = currentModule != null && photoView.TryGetSourcePointUnsafe(lastMousePosition.X, lastMousePosition.Y, &red, &green, &blue);
+			RInfoLabel.Text = Translations._("R:") + " " + (found ? ((int)red).ToString() : "");
+			GInfoLabel.Text = Translations._("G:") + " " + (found ? ((int)green).ToString() : "");
+			BInfoLabel.Text = Translations._("B:") + " " + (found ? ((int)blue).ToString() : "");
+		}
+
+		/// <summary>
 		/// A left click while white-balance picking is on maps the view point to source-image
 		/// coordinates; clicks outside the image are ignored.
 		/// </summary>
@@ -1100,7 +1118,7 @@ namespace App.Presets
 				}
 				if (flag)
 				{
-					new Dialog2().ShowDialog();
+					new ExportCancelledDialog().ShowDialog();
 				}
 				else
 				{
@@ -1123,7 +1141,7 @@ namespace App.Presets
 				}
 				if (flag)
 				{
-					new Dialog2().ShowDialog();
+					new ExportCancelledDialog().ShowDialog();
 				}
 				else
 				{

@@ -34,7 +34,7 @@ namespace App.Presets {
 		{
 			// The previous value is captured here rather than in the constructor, so it reflects
 			// the cell at the moment the command is executed.
-			previousValue = new ValueColumn(session.Picker.GetValue(rowIndex, columnIndex));
+			previousValue = new ValueColumn(session.Picker.GetColumn(rowIndex, columnIndex));
 			return true;
 		}
 
@@ -43,14 +43,14 @@ namespace App.Presets {
 		{
 			// Undo writes newValue and Redo writes previousValue, so the two fields are applied in
 			// the opposite roles to their names.
-			session.Picker.SetValue(newValue, rowIndex, columnIndex);
+			session.Picker.SetColumn(newValue, rowIndex, columnIndex);
 			return true;
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 		public override bool Redo()
 		{
-			session.Picker.SetValue(previousValue, rowIndex, columnIndex);
+			session.Picker.SetColumn(previousValue, rowIndex, columnIndex);
 			return true;
 		}
 

@@ -60,7 +60,7 @@ namespace App.Presets
 				owner.Start(Engine);
 				// The handler is attached after every property is registered, so building the
 				// defaults does not mark the document dirty.
-				owner.AddChangedHandler(OnHistoryChanged);
+				owner.AddChangedListener(OnHistoryChanged);
 				isDerivedSource = false;
 				constructed = true;
 			}
@@ -118,7 +118,7 @@ namespace App.Presets
 			int count = HdrParams.Stack.GetChildCount();
 			for (int i = 0; i < count; i++)
 			{
-				string item = HdrParams.Stack.GetItem(i).ImageProperty.GetFilePath();
+				string item = HdrParams.Stack.GetItem(i).ImageProperty.GetPathValue();
 				list.Add(item);
 			}
 			return list;
@@ -275,12 +275,12 @@ namespace App.Presets
 				project.DirtyFlag = true;
 				project.RaiseDirtyChanged();
 			}
-			string cameraName = source.GetFirstImage().GetCameraName();
+			string cameraName = source.GetMetaData().GetCameraName();
 			if (!string.IsNullOrEmpty(cameraName))
 			{
 				MainApplication.SetCameraName(cameraName);
 			}
-			project.Orientation.SetIntValue((int)source.GetFirstImage().GetOrientation());
+			project.Orientation.SetIntValue((int)source.GetMetaData().GetOrientation());
 			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 			string basePath = firstItem.ImageProperty.GetPathValue();
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
@@ -366,7 +366,8 @@ namespace App.Presets
 		/// </summary>
 		protected void UpdateDerivedFlag()
 		{
-			string path = HdrParams.Stack.GetItem(0).ImageProperty.GetFilePath();
+			string path = HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue();
+			WorkingPath = path;
 			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
 			if (imageFile != null)
 			{
@@ -605,10 +606,10 @@ namespace App.Presets
 		/// </summary>
 		private void ApplyPresetKeepingWhiteBalance(ProjectPreset preset)
 		{
-			ColorParameter original = (ColorParameter)Engine.WhiteBalance.CreateCopy();
+			ColorParameter original = (ColorParameter)Engine.WhiteBalance.Clone();
 			AbstractProperty node = Engine.Clone();
 			preset.ApplyRendererTo(node);
-			ColorParameter adjusted = (ColorParameter)node.FindByFullId(Engine.WhiteBalance.GetName());
+			ColorParameter adjusted = (ColorParameter)node.FindByFullId(Engine.WhiteBalance.GetId());
 			float temperature = 0f;
 			float tint = 0f;
 			XyYConverter.AdaptTemperatureTint(adjusted.GetWhiteX(), adjusted.GetWhiteY(), adjusted.GetTemperature(), adjusted.GetTint(), original.GetWhiteX(), original.GetWhiteY(), ref temperature, ref tint);

@@ -18,7 +18,6 @@ namespace App.Presets
 		public IntProperty AutoAlignMode;
 		public ColorGradingStage Renderer;
 		private bool isLoading;
-		public PreviewPanel Preview;
 		private bool isHdrActive;
 		protected HdrProject2([MarshalAs(UnmanagedType.U1)] bool pHistorySupport, [MarshalAs(UnmanagedType.U1)] bool pUndoSupport, int pMaxUndoLevel) : base("HDRModule", pHistorySupport, pUndoSupport, pMaxUndoLevel)
 		{
@@ -44,7 +43,7 @@ namespace App.Presets
 				// The history manager starts on the renderer, so renderer edits are what fire
 				// OnHistoryChanged.
 				this.owner.Start(this.Renderer);
-				this.owner.AddChangedHandler(new EventHandler(this.OnHistoryChanged));
+				this.owner.AddChangedListener(new EventHandler(this.OnHistoryChanged));
 				this.isHdrActive = false;
 				flag = true;
 			}
@@ -210,7 +209,7 @@ namespace App.Presets
 			}
 			else
 			{
-				text2 = (project.Params.Stack.GetChild(0) as StackImageItem).ImageProperty.GetStringValue();
+				text2 = (project.Params.Stack.GetChild(0) as StackImageItem).ImageProperty.GetPathValue();
 			}
 			ExposureMode status = project.SaveNewProject(text2, WhiteBalance.Value2).Category;
 			if (status != default(ExposureMode) && status != ExposureMode.Value7)
@@ -265,6 +264,7 @@ namespace App.Presets
 		protected void RefreshHdrState()
 		{
 			string path = this.Params.Stack.GetItem(0).ImageProperty.GetPathValue();
+			this.WorkingPath = path;
 			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
 			if (imageFile != null)
 			{

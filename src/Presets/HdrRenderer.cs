@@ -355,7 +355,7 @@ namespace App.Presets
             checked
             {
                 this.levels[0].Process();
-                this.InitializeLevels();
+                this.RaiseChanged();
                 // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
                 int value = (int)Color.ModeMapper.GetStartedMode((int)this.project.GetPresetMode());
                 this.project.SetPresetMode((Color.WorkflowState)value);
@@ -371,7 +371,7 @@ namespace App.Presets
             checked
             {
                 this.levels[0].Refresh();
-                this.InitializeLevels();
+                this.RaiseChanged();
                 int value = (int)Color.ModeMapper.GetStoppedMode((int)this.project.GetPresetMode());
                 this.project.SetPresetMode((Color.WorkflowState)value);
             }
@@ -387,7 +387,7 @@ namespace App.Presets
             {
                 this.levels[0].Flush();
                 this.levels[1].Flush();
-                this.InitializeLevels();
+                this.RaiseChanged();
                 int value = (int)Color.ModeMapper.GetPausedMode((int)this.project.GetPresetMode());
                 this.project.SetPresetMode((Color.WorkflowState)value);
             }
@@ -403,7 +403,7 @@ namespace App.Presets
             {
                 this.levels[0].Reset();
                 this.levels[1].Reset();
-                this.InitializeLevels();
+                this.RaiseChanged();
                 int value = (int)Color.ModeMapper.GetResumedMode((int)this.project.GetPresetMode());
                 this.project.SetPresetMode((Color.WorkflowState)value);
             }

@@ -136,11 +136,11 @@ abstract internal class ImageDocument : HistoryDocument {
       // The directory of the first file stands for all of them, so this needs at least one file.
       // It is lower-cased only to match against the import folder name.
       string directory = Path.GetDirectoryName( files[0] ).ToLowerInvariant();
-      int importIndex = directory.LastIndexOf( "\\_photoengine_import" );
+      int importIndex = directory.LastIndexOf( Path.DirectorySeparatorChar + "_photoengine_import" );
       // The last separator must be the one before the import folder, so the import folder is the
       // final path segment. For example, "c:\a\_photoengine_import" passes and
       // "c:\a\_photoengine_import\b" does not.
-      if( importIndex != -1 && directory.LastIndexOf( "\\" ) <= importIndex ) {
+      if( importIndex != -1 && directory.LastIndexOf( Path.DirectorySeparatorChar ) <= importIndex ) {
          foreach( string file in files ) {
             if( File.Exists( file ) )
                File.Delete( file );
@@ -156,7 +156,7 @@ abstract internal class ImageDocument : HistoryDocument {
    protected FileErrorInfo RunOperation( WhiteBalance mode ) {
       FileErrorInfo result = null;
       // The thumbnail is disposed as soon as the commit returns.
-      using( Bitmap thumbnail = CreateImageRenderer().GetThumbnail( ImageFile.ThumbnailSize ) ) {
+      using( Bitmap thumbnail = CreateImageRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
          result = DocumentFile.SaveBitmapAndCommit( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
       }
 
@@ -253,7 +253,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // show file save dialog
       saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetExportName();
+      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
 
       // Filter indices are 1-based. For exports, 1 is TIFF and 2 is JPEG.
@@ -346,7 +346,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
    //--------------------------------------------------------------------------------------
    private bool ExportImageWithPreferences( string pFilename ) {
-      ExportSettings settings = MainApplication.GetInstance().GetPreferences();
+      UserPreferences settings = MainApplication.GetInstance().GetPreferences();
       return ExportImage( pFilename, settings.TiffSettings, settings.Artist, true );
    }
 
@@ -367,7 +367,7 @@ abstract internal class ImageDocument : HistoryDocument {
       exporter.SetMetaDataReader( metaData );
 
       ImagePyramid pyramid = CreateImageRenderer();
-      Bitmap thumbnail = pyramid.GetThumbnail( ImageFile.ThumbnailSize );
+      Bitmap thumbnail = pyramid.GetThumbnail( ImageFile.DefaultSize );
 
       // Preview rendering is paused before level 0 is unloaded, so the panel does not draw from a
       // level being released.
@@ -408,7 +408,7 @@ abstract internal class ImageDocument : HistoryDocument {
    //--------------------------------------------------------------------------------------
    public bool ExportImageDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetExportName();
+      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
       saveFileDialog1.Filter = ImageExporter.GetFileFilter();
@@ -427,7 +427,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
    //--------------------------------------------------------------------------------------
    private bool ExportProjectWithPreferences( string pFilename ) {
-      ExportSettings settings = MainApplication.GetInstance().GetPreferences();
+      UserPreferences settings = MainApplication.GetInstance().GetPreferences();
       // The JPEG path passes no thumbnail to the exporter.
       return ExportProject( pFilename, settings.JpegSettings, settings.Artist, true );
    }
@@ -483,7 +483,7 @@ abstract internal class ImageDocument : HistoryDocument {
    //--------------------------------------------------------------------------------------
    public bool ExportProjectDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetExportName();
+      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = JpegExporter.GetFileExtension();
       saveFileDialog1.Filter = JpegExporter.GetFileFilter();
@@ -507,7 +507,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.Title = Translations._( "Export to External Editor" );
-      saveFileDialog1.FileName = DocumentFile.GetExportName();
+      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       // The default ToggleState selects TIFF. Any other value selects JPEG.
       if( fileType == default( ToggleState ) ) {

@@ -56,13 +56,13 @@ namespace App.Presets {
 
 		/// <summary>Initializes all levels.</summary>
 		///
-		protected override void InitializeLevels()
+		protected override void RaiseChanged()
 		{
 			// Every slot must be filled, or this throws on a null level.
 			for (int i = 0; i < levels.Length; i++) {
 				levels[i].Initialize();
 			}
-			base.InitializeLevels();
+			base.RaiseChanged();
 		}
 
 		/// <summary>Adds a scale handler to the given level.</summary>

@@ -21,7 +21,7 @@ namespace App.Presets
         public BrowseRoom browseRoomView;
         public EditRoom editRoomView;
         private RecentFoldersManager exifSession;
-        private ExportSettings preferences;
+        private UserPreferences preferences;
         private DisplayColorProfileSettings displayColorProfileSettings;
         private PresetManager presetManager;
         private bool reservedFlag;
@@ -180,7 +180,7 @@ namespace App.Presets
             this.commandHistory.Reset();
         }
 
-        public ExportSettings GetPreferences()
+        public UserPreferences GetPreferences()
         {
             if (this.preferences == null)
             {
@@ -201,10 +201,10 @@ namespace App.Presets
             }
             string text = ApplicationBase.GetDataDirectory();
             text = Path.Combine(text, "Preferences.pref");
-            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(text) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
-            // Only Value10 counts as success. Any other status becomes a localized error that
+            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(text) as PreferenceFile).SaveBitmapAtomically(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
+            // Only Value0 counts as success. Any other status becomes a localized error that
             // names the data directory path.
-            if (result.Category != ExposureMode.Value10)
+            if (result.Category != ExposureMode.Value0)
             {
                 string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), text);
                 throw new AppException2(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
@@ -213,18 +213,18 @@ namespace App.Presets
 
         /// <summary>
         /// Replaces preferences before reading, so fields not found in the file keep the defaults
-        /// from the ExportSettings constructor.
+        /// from the UserPreferences constructor.
         /// </summary>
         private void LoadPreferences()
         {
-            this.preferences = new ExportSettings(null);
+            this.preferences = new UserPreferences(null);
             string str = ApplicationBase.GetDataDirectory();
             str = Path.Combine(str, "Preferences.pref");
             int num = 0;
             FileErrorInfo result = null;
-            (new PreferenceFileFactory(this).CreateFile(str) as PreferenceFile).Load(this.preferences, this.preferences.GetFormatVersion(), 1, ref num, WhiteBalance.Value1, ref result);
+            (new PreferenceFileFactory(this).CreateFile(str) as PreferenceFile).TrySave(this.preferences, this.preferences.GetFormatVersion(), 1, ref num, WhiteBalance.Value1, ref result);
             // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
-            // defaults are written out at once. Value10 means it loaded. Any other status becomes
+            // defaults are written out at once. Value0 means it loaded. Any other status becomes
             // an access error.
             switch (result.Category)
             {
@@ -239,7 +239,7 @@ namespace App.Presets
                     this.SavePreferences();
                     return;
 
-                case ExposureMode.Value10:
+                case ExposureMode.Value0:
                     return;
             }
             {
@@ -276,7 +276,7 @@ namespace App.Presets
             dialog2.SetMessage(Translations._("Display color profile settings:"));
             dialog2.SetTitle(Translations._("Display color profile"));
             dialog2.SetResizable(true);
-            ExportSettings local1 = this.GetPreferences();
+            UserPreferences local1 = this.GetPreferences();
             // On Cancel, the dialog may already have changed the shared settings object, so the
             // values stored in preferences are copied back into it.
             if (dialog2.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
@@ -302,7 +302,7 @@ namespace App.Presets
             if (this.displayColorProfileSettings == null)
             {
                 this.displayColorProfileSettings = new DisplayColorProfileSettings();
-                ExportSettings local1 = this.GetPreferences();
+                UserPreferences local1 = this.GetPreferences();
                 this.displayColorProfileSettings.IccFileName = local1.displayColorPrefs.IccFileName;
                 this.displayColorProfileSettings.ColorSpaceMode = local1.displayColorPrefs.ColorSpaceMode;
             }
@@ -312,7 +312,7 @@ namespace App.Presets
         public bool EditExternalEditorPreferences()
         {
             cOloDialog dialog2;
-            ExportSettings settings = this.GetPreferences();
+            UserPreferences settings = this.GetPreferences();
             cExternalEditorPrefsControl control = new cExternalEditorPrefsControl();
             control.LoadSettings(settings.externalEditorPrefs);
             dialog2 = new cOloDialog();
@@ -372,7 +372,7 @@ namespace App.Presets
                 list.Add(supportedCultures[i]);
             }
             control.SetCultures(list.ToArray());
-            ExportSettings local1 = this.GetPreferences();
+            UserPreferences local1 = this.GetPreferences();
             int index = 0;
             // The search starts at 1 to skip the null entry. When no culture matches the stored
             // language, index stays 0, which is Default.

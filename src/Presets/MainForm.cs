@@ -439,7 +439,7 @@ namespace App.Presets {
 		private void MainForm_Load( object sender, System.EventArgs e)
 		{
 			Text = app.GetDisplayName();
-			app.GetPreferences().class39_0.method_12( this);
+			app.GetPreferences().class39_0.RestoreWindow( this);
 		}
 
 		/// <summary>
@@ -461,7 +461,7 @@ namespace App.Presets {
 			}
 			catch( System.Exception) {
 			}
-			ExportSettings userConfig = app.GetPreferences();
+			UserPreferences userConfig = app.GetPreferences();
 			
 			// The identifier is generated only when none is stored, and it is saved before the
 			// counter is raised, so it survives even if later steps fail.
@@ -486,7 +486,7 @@ namespace App.Presets {
 			Serial.LicenseStatus check;
 			try
 			{
-				app.Title(Serial.Strings.GetString("SupportUrl", currentCultureInfo));
+				app.Title = Serial.Strings.GetString("SupportUrl", currentCultureInfo);
 				var license = new Serial.License(Serial.ProductType.Eclipse);
 				check = license.Check();
 			}
@@ -496,19 +496,21 @@ namespace App.Presets {
 			}
 
 			// Only Valid and Evaluation keep the window open. Any other status closes it.
+			// SetCommandsEnabled(true) is the restricted evaluation mode that every reader of the
+			// flag checks, so a valid licence clears it and an evaluation copy sets it.
 			switch (check)
 			{
 				case Serial.LicenseStatus.Valid:
-					app.SetCommandsEnabled(true);
+					app.SetCommandsEnabled(false);
 				break;
 				
 				case Serial.LicenseStatus.Evaluation:
-					app.SetCommandsEnabled(false);
+					app.SetCommandsEnabled(true);
 				break;
 				
 				default:
 					Close();
-				break;
+				return;
 			}
 			
 			// Menu state is refreshed after SetCommandsEnabled, because the enabled flags depend
@@ -517,14 +519,15 @@ namespace App.Presets {
 			// The expiry dialog is modal and the window closes after it is dismissed.
 			if( ExpiryGuard.IsExpired()) {
 				cOloDialog expiredDialog = new cOloDialog();
-				expiredDialog.method_1( NoiseLevel.Value0);
-				expiredDialog.method_3(new cAppExpirationControl( app.GetDisplayName()));
-				expiredDialog.method_14( FocusMode.Value2);
-				expiredDialog.method_12( String.Format(  OloLocalize.Translations.@_("{0} expired"), app.GetDisplayName()));
-				expiredDialog.method_10( app.GetDisplayName());
-				expiredDialog.method_7( false);
+				expiredDialog.SetButtons( NoiseLevel.Value0);
+				expiredDialog.SetContent(new cAppExpirationControl( app.GetDisplayName()));
+				expiredDialog.SetIcon( FocusMode.Value2);
+				expiredDialog.SetMessage( String.Format(  OloLocalize.Translations.@_("{0} expired"), app.GetDisplayName()));
+				expiredDialog.SetTitle( app.GetDisplayName());
+				expiredDialog.SetResizable( false);
 				expiredDialog.ShowDialog();
 				Close();
+				return;
 			}
 			app.browseRoomView.method_23();
 			if( isFirstRun) {
@@ -539,8 +542,8 @@ namespace App.Presets {
 			ShowGettingStarted();
 			// Files passed on the command line are imported only on runs other than the first, and
 			// only when at least one is given.
-			if( !isFirstRun && app.Arguments().Length > 0) {
-				ImportFiles( app.Arguments());
+			if( !isFirstRun && app.Arguments.Length > 0) {
+				ImportFiles( app.Arguments);
 			}
 		}
 
@@ -565,7 +568,7 @@ namespace App.Presets {
 			ImportRequest request = new ImportRequest();
 			request.method_0( filenames);
 			// Any parse status other than const_0 stops the import with one generic warning.
-			if( request.enum7_0 != Enum7.const_0) {
+			if( request.enum7_0 != PriorityLevel.Value0) {
 				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
 			}
 			else {
@@ -698,8 +701,7 @@ namespace App.Presets {
 
 		private void OnSessionChanged( object sender, System.EventArgs e)
 		{
-			roomSession.method_10();
-			roomSession.method_11();
+			UpdateUndoRedoMenu();
 		}
 
 		/// <summary>
@@ -874,7 +876,7 @@ namespace App.Presets {
 
 		private void contentsHelpToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			ExportSettings userConfig = MainApplication.GetInstance().GetPreferences();
+			UserPreferences userConfig = MainApplication.GetInstance().GetPreferences();
 			string language;
 			// Only French selects the French manual. Every other language opens the English one.
 			if (userConfig.method_11().TwoLetterISOLanguageName.ToLowerInvariant() == "fr")
@@ -1119,17 +1121,17 @@ namespace App.Presets {
 
 		private void ShowGettingStarted()
 		{
-			ExportSettings userConfig = app.GetPreferences();
+			UserPreferences userConfig = app.GetPreferences();
 			if (!userConfig.method_18())
 			{
 				var gettingStartedControl = new cBrowseGettingStartedControl();
 				var cOloDialog = new cOloDialog();
-				cOloDialog.method_1(NoiseLevel.Value0);
-				cOloDialog.method_3(gettingStartedControl);
-				cOloDialog.method_14(FocusMode.Value2);
-				cOloDialog.method_12(OloLocalize.Translations.@_("How to create a new project:"));
-				cOloDialog.method_10(OloLocalize.Translations.@_("Getting started"));
-				cOloDialog.method_7(false);
+				cOloDialog.SetButtons(NoiseLevel.Value0);
+				cOloDialog.SetContent(gettingStartedControl);
+				cOloDialog.SetIcon(FocusMode.Value2);
+				cOloDialog.SetMessage(OloLocalize.Translations.@_("How to create a new project:"));
+				cOloDialog.SetTitle(OloLocalize.Translations.@_("Getting started"));
+				cOloDialog.SetResizable(false);
 				cOloDialog.ShowDialog();
 				// Preferences are written only when the "do not show again" choice changed.
 				if (userConfig.method_18() != gettingStartedControl._DoNotShowAgainCheckBox.Checked)

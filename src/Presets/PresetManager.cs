@@ -292,20 +292,20 @@ namespace App.Presets
                 cProjectPresetEditControl control = new cProjectPresetEditControl();
                 control.method_3(preset);
                 cOloDialog dialog = new cOloDialog();
-                dialog.method_1(NoiseLevel.Value2);
-                dialog.method_3(control);
-                dialog.method_14(FocusMode.Value5);
+                dialog.SetButtons(NoiseLevel.Value2);
+                dialog.SetContent(control);
+                dialog.SetIcon(FocusMode.Value5);
                 if (isEdit)
                 {
-                    dialog.method_12(OloLocalize.Translations.@_("Edit preset:"));
-                    dialog.method_10(OloLocalize.Translations.@_("Edit Preset"));
+                    dialog.SetMessage(OloLocalize.Translations.@_("Edit preset:"));
+                    dialog.SetTitle(OloLocalize.Translations.@_("Edit Preset"));
                 }
                 else
                 {
-                    dialog.method_12(OloLocalize.Translations.@_("New preset from current settings:"));
-                    dialog.method_10(OloLocalize.Translations.@_("New Preset"));
+                    dialog.SetMessage(OloLocalize.Translations.@_("New preset from current settings:"));
+                    dialog.SetTitle(OloLocalize.Translations.@_("New Preset"));
                 }
-                dialog.method_7(true);
+                dialog.SetResizable(true);
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {
                     return false;

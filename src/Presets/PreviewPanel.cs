@@ -471,7 +471,7 @@ namespace App.Presets
 						{
 
 							//it is stored to check if it a single or a mouse double click
-							m_performance.method_1();
+							m_performance.Reset();
 
 							//if the full image is displayed
 							if (m_FitMode)
@@ -487,7 +487,7 @@ namespace App.Presets
 							}
 							else
 							{
-								m_performance.method_0();
+								m_performance.Start();
 							}
 						}
 					}
@@ -509,7 +509,7 @@ namespace App.Presets
 					if (renderer.GetState(0) != QualityLevel.Value2)
 					{
 						//if the double click time has not elapsed
-						long elapsed = m_performance.method_2();
+						long elapsed = m_performance.GetElapsedMilliseconds();
 						// A press and release between 1 and 299 ms apart is taken as the double
 						// click that returns to the fitted view. This does not happen while the
 						// magnifier is on.
@@ -545,8 +545,8 @@ namespace App.Presets
 						{
 							//such operation are avaible only if zoom is activated
 							m_dragged = true;
-							m_performance.method_2();
-							m_performance.method_1();
+							m_performance.GetElapsedMilliseconds();
+							m_performance.Reset();
 							//the panning is moved by the mouse offset since the last move
 							m_Panning_X = mea.X + (m_Panning_X - m_old_mouse_pos_X);
 							m_Panning_Y = mea.Y + (m_Panning_Y - m_old_mouse_pos_Y);
@@ -881,6 +881,31 @@ namespace App.Presets
 			// provider and must see the current panel size.
 			ComputeDisplaySize();
 			return this.m_size_integral;
+		}
+
+		/// <summary>
+		/// Computes the size that fits the whole image in the panel (never enlarged) and whether
+		/// zooming to full size shows more; a change of the latter is notified as a view reset
+		/// </summary>
+		private void ComputeDisplaySize()
+		{
+			System.Drawing.Size full = m_renderer != null ? m_renderer.GetSize(0) : System.Drawing.Size.Empty;
+			bool zoomEnabled = false;
+			if (full.Width > 0 && full.Height > 0 && this.Width > 0 && this.Height > 0)
+			{
+				double ratio = System.Math.Min(1.0, System.Math.Min((double)this.Width / full.Width, (double)this.Height / full.Height));
+				m_size_integral = new System.Drawing.Size(System.Math.Max(1, (int)(full.Width * ratio)), System.Math.Max(1, (int)(full.Height * ratio)));
+				zoomEnabled = ratio < 1.0;
+			}
+			else
+			{
+				m_size_integral = System.Drawing.Size.Empty;
+			}
+			if (zoomEnabled != m_fZoomEnabled)
+			{
+				m_fZoomEnabled = zoomEnabled;
+				RaiseViewReset();
+			}
 		}
 
 		/// <summary>

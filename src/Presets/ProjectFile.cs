@@ -41,5 +41,18 @@ namespace App.Presets {
 		{
 			return null;
 		}
+
+		/// <summary>Reads only the file header: the document kind, its version, the writer and the thumbnail.</summary>
+		protected override void LoadImage([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool preview)
+		{
+			App.Ui.FileSection header = new App.Ui.TextFileSerializer().ReadHeader(catalog, SourcePath);
+			projectInfo = header.FileId;
+			primaryIndex = header.FileVersion;
+			previousInfo = header.AppId;
+			backupInfo = header.AppName;
+			previousIndex = header.ScreenSizeX;
+			backupIndex = header.ScreenSizeY;
+			Thumbnail = header.Thumbnail.GetBitmapValue();
+		}
 	}
 }

@@ -288,7 +288,7 @@ internal class ProjectPreset : AbstractProperty
     [SpecialName]
     public void SetCategory(ColorChannel category)
     {
-        if (category < 0 || category > ColorChannel.Value0)
+        if (category < 0 || category > ColorChannel.Value12)
         {
             throw new AppException2(Translations.InternalError, "fCategory.set() unknown eProjectPresetCategory value", 0xB0, "XXXOLOhQUkpPSqHNnaCLFbvWTZpsHaWMejbFJEFjRVLFEERpyMpitXZeFrDWixQxPffRraoPNvBjOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPZuboMTuIxVAhzAyOpvgLsQMZOqXbeOiPeraTBwlmHQUTGVYeSFLEbNCwcTUSjyFZhEEhQrdespObEuzJiZJstlUfmmvOLOXXX");
         }

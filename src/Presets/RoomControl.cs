@@ -8,6 +8,30 @@ namespace App.Presets
     /// </summary>
     internal class RoomControl : UserControl
     {
+        private System.EventHandler roomChanged;
+
+        /// <summary>
+        /// Adds a handler of the "room changed" notification, raised when the room's undo state
+        /// or content changes.
+        /// </summary>
+        public void method_0(System.EventHandler handler)
+        {
+            roomChanged += handler;
+        }
+
+        public void method_1(System.EventHandler handler)
+        {
+            roomChanged -= handler;
+        }
+
+        protected void RaiseRoomChanged()
+        {
+            if (roomChanged != null)
+            {
+                roomChanged(this, System.EventArgs.Empty);
+            }
+        }
+
         public virtual bool CanUndo()
         {
             return false;

@@ -112,7 +112,7 @@ namespace App.Presets {
 
       public void AddFromItemSource( BatchSource source ) {
          Stack.ClearChildren();
-         string path = source.GetPath();
+         string path = source.GetSourcePath();
          WorkflowState orientation = source.GetMetaData().GetOrientation();
          Stack.Append( new StackImageItem( "HDRImageStackItem", owner, path, orientation, 0f, 0f, 0f ) );
       }

@@ -63,14 +63,14 @@ namespace App.Presets
             }
 
             SourcePath = pInfo.GetSourcePath();
-            // A thumbnail is made only for TIFF/JPEG files that WIC can read and that pass both
-            // version checks. Otherwise Thumbnail stays null, and Clone handles that case.
-            if ( ( pImageInfo.IsSupportedByWic() ) && ( !pImageInfo.IsStandardVersion() ) && ( !pImageInfo.IsIncompleteVersion() )
+            // A thumbnail is made only for TIFF/JPEG files that loaded without error. Otherwise
+            // Thumbnail stays null, and Clone handles that case.
+            if ( ( pImageInfo.IsProcessed() ) && ( !pImageInfo.IsInaccessible() ) && ( !pImageInfo.IsCorrupted() )
                     && ( ( pImageInfo.IsTiff() ) || ( pImageInfo.IsJpeg() ) ) ) {
                 Thumbnail = ImageResampler.Resize( pImageInfo.GetThumbnail(), 46 );
             }
 
-            pExifInfo = pImageInfo.GetExifInfo();
+            pExifInfo = pImageInfo.GetMetaData();
             ShutterSpeed         = new ValueColumn( 0.0f, (pExifInfo.HasExposureTime()) );
             FNumber              = new ValueColumn( 0.0f, (pExifInfo.HasFNumber()) );
             Iso                  = new ValueColumn( 0.0f, (pExifInfo.HasIso()) );
@@ -88,13 +88,13 @@ namespace App.Presets
                 ExposureCompensation.Value = ( float )( pExifInfo.ExposureBias( ) );
             }
 
-            if ( pExifInfo.HasImageType() ) {
-                State = pExifInfo.ImageType();
+            if ( pExifInfo.HasOrientation() ) {
+                State = pExifInfo.GetOrientation();
             } else {
                 State = WorkflowState.Started;
             }
 
-            DisplayName = pExifInfo.HiddenTag( );
+            DisplayName = pExifInfo.GetCameraName( );
         }
 
         /// <summary>

@@ -517,6 +517,30 @@ namespace App.Ui
 		}
 
 		/// <summary>
+		/// Reads back what Visit wrote: each child block of pElement goes to the child with the
+		/// same ID, looked up among the children first and then among those Visit writes. Children
+		/// the file lacks keep their values, and blocks with an unknown ID are skipped.
+		/// </summary>
+		public virtual void ReadFrom(TextFileSerializer pFile, PropertyElement pElement)
+		{
+			notificationsSuppressed = true;
+			foreach (PropertyElement element in pFile.ReadDataContent(pElement, false))
+			{
+				string text = pFile.ReadId(element);
+				AbstractProperty found = children.Find(c => c.id == text);
+				if (found == null)
+				{
+					found = GetVisitableChildren().Find(c => c.id == text);
+				}
+				if (found != null)
+				{
+					found.ReadFrom(pFile, element);
+				}
+			}
+			ResumeNotifications(true);
+		}
+
+		/// <summary>
 		/// Subclasses can override this to choose which children Visit writes.
 		/// </summary>
 		protected virtual List<AbstractProperty> GetVisitableChildren()
@@ -550,9 +574,9 @@ namespace App.Ui
 			return label;
 		}
 
-		protected virtual void Dispose(bool pDispose)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (pDispose)
+			if (disposing)
 			{
 				// ClearChildren has to run while children is still set, because it unsubscribes
 				// from each child.

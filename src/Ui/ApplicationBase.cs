@@ -14,7 +14,7 @@ namespace App.Ui
     internal abstract partial class ApplicationBase : AbstractProperty
     {
         private RecentFilesOption recentFiles;
-        private ConfigurationFile recentFilesConfig;
+        private PreferenceFile recentFilesConfig;
         private static Form0 mainForm;
         private static int instanceCount = 0;
         private static string appName;
@@ -76,14 +76,14 @@ namespace App.Ui
             this.recentFiles = new RecentFilesOption(owner, this.GetFileProviders(), null);
             str = GetDataDirectory();
             str = Path.Combine(str, "RecentFiles.cfg");
-            ConfigFileFactory factory = new ConfigFileFactory(this);
-            this.recentFilesConfig = factory.vmethod_0(str) as ConfigurationFile;
+            PreferenceFileFactory factory = new PreferenceFileFactory(this);
+            this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
             AutoSaveTimer timer = new AutoSaveTimer();
-            timer.method_0();
+            timer.Start();
             int version = 0;
             // Reads section "RecentFiles" at version 1 into the list; failure is reported through
             // error rather than thrown.
-            this.recentFilesConfig.method_14(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
+            this.recentFilesConfig.TrySave(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
             ExposureMode result = error.Category;
             // This error kind is handled by writing a fresh file from the new, empty list and
             // flagging the reset, so later runs find a valid file.
@@ -109,7 +109,7 @@ namespace App.Ui
                 }
             }
             // Time taken by the load, measured from the timer started before the read.
-            this.recentFilesLoadTime = timer.method_2();
+            this.recentFilesLoadTime = timer.GetElapsedMilliseconds();
         }
 
         /// <summary>
@@ -122,10 +122,10 @@ namespace App.Ui
             str = Path.Combine(str, "RecentFiles.cfg");
             if (this.recentFilesConfig == null)
             {
-                ConfigFileFactory factory = new ConfigFileFactory(this);
-                this.recentFilesConfig = factory.vmethod_0(str) as ConfigurationFile;
+                PreferenceFileFactory factory = new PreferenceFileFactory(this);
+                this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
             }
-            FileErrorInfo error = this.recentFilesConfig.method_16(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
+            FileErrorInfo error = this.recentFilesConfig.SaveBitmapAtomically(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
             if (error.Category != default(ExposureMode))
             {
                 string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
@@ -212,6 +212,27 @@ namespace App.Ui
             this.commandLineArgs = args;
         }
 
+        /// <summary>
+        /// The per-user folder of the configuration files, named after the application and
+        /// created when missing.
+        /// </summary>
+        public static string GetDataDirectory()
+        {
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), appName);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public static int GetScreenSizeX()
+        {
+            return Screen.PrimaryScreen.Bounds.Width;
+        }
+
+        public static int GetScreenSizeY()
+        {
+            return Screen.PrimaryScreen.Bounds.Height;
+        }
+
         public static Form0 GetMainForm()
         {
             return mainForm;
@@ -245,7 +266,7 @@ namespace App.Ui
             List<FileFormat> formats = this.GetFileProviders();
             for (int i = 0; i < formats.Count; i++)
             {
-                if (formats[i].method_2(fileName))
+                if (formats[i].Supports(fileName))
                 {
                     return formats[i];
                 }
@@ -336,6 +357,21 @@ namespace App.Ui
             dialog.method_1(text);
             dialog.ShowDialog();
             return dialog;
+        }
+
+        /// <summary>
+        /// Nothing is sent anywhere: the report, with a description of the machine, is kept as a
+        /// text file in the data directory and shown for review.
+        /// </summary>
+        public virtual void SendExceptionReport(Exception exception)
+        {
+            SystemInfo info = new SystemInfo();
+            string report = BuildExceptionReport(exception) + "************** System **************" + Environment.NewLine + Environment.NewLine
+                + string.Format("Application: {0} {1}{10}OS: {2} {3} ({4}), language {5}, locale {6}{10}Processor: {7}, {8} logical processors{10}Memory: {9} total{10}",
+                    appName, GetProductVersion(), info.OsName, info.OsVersion, info.OsServicePack, info.OsLanguage, info.OsLocale, info.ProcessorName, info.LogicalProcessorCount, info.TotalPhysicalMemory, Environment.NewLine);
+            string path = Path.Combine(GetDataDirectory(), "ExceptionReport-" + DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".txt");
+            File.WriteAllText(path, report);
+            ShowDebugDialog(Translations.@_("Exception report"), string.Format(Translations.@_("The report was saved to '{0}'."), path) + Environment.NewLine + Environment.NewLine + report);
         }
 
         /// <summary>

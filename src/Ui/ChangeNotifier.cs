@@ -34,6 +34,16 @@ namespace App.Ui
             }
         }
 
+        public void Subscribe(VoidCallback handler)
+        {
+            handlers.Add(handler);
+        }
+
+        public void Unsubscribe(VoidCallback handler)
+        {
+            handlers.Remove(handler);
+        }
+
         /// <summary>
         /// Calls every handler in order of registration unless disabled. Must not be called after
         /// Dispose, when the list is null.

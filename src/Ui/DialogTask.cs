@@ -26,7 +26,7 @@ namespace App.Ui
             base.SetMessage(null);
             this.dialog = new ProgressDialog();
             this.dialog.CanClose = this.GetSupportsCancellation();
-            this.dialog.method_10(text);
+            this.dialog.SetTitle(text);
             this.dialog.Task = this;
             this.RunAsync(null);
             this.dialog.ShowDialog();

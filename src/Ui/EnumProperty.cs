@@ -122,7 +122,7 @@ namespace App.Ui
 		/// An unknown stored tag is fatal for a read-only serializer; for a writable one the user
 		/// may confirm keeping it or cancel the read.
 		/// </summary>
-		public override void Read(TextFileSerializer serializer, PropertyElement element)
+		public override void ReadFrom(TextFileSerializer serializer, PropertyElement element)
 		{
 			string text = serializer.ReadString(element);
 			bool flag = !ValidateTag(text, true);
@@ -173,6 +173,21 @@ namespace App.Ui
 				}
 			}
 			return -1;
+		}
+
+		/// <summary>
+		/// The inverse of GetValue: the tag of the member whose number is value.
+		/// </summary>
+		protected string GetTag(int value)
+		{
+			for (int index = 0; index < values.Length; index++)
+			{
+				if (values[index] == value)
+				{
+					return tags[index];
+				}
+			}
+			throw new AppException2(OloLocalize.Translations.InternalError, "Invalid enum field value.", 0, null, null, null);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]

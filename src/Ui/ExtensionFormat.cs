@@ -9,6 +9,12 @@ namespace App.Ui {
 		/// </summary>
 		public ApplicationBase catalog;
 
+		public ExtensionFormat(ApplicationBase catalog, string extension)
+		{
+			this.catalog = catalog;
+			this.extension = extension;
+		}
+
 		/// <summary>Returns the allowed file extensions.</summary>
 		///
 		/// <returns>the allowed file extensions.</returns>

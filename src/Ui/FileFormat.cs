@@ -29,6 +29,18 @@ namespace App.Ui {
 			return text;
 		}
 
+		/// <summary>Returns true when the path's extension is one of GetExtensions(), in any case.</summary>
+		public bool Supports(string path)
+		{
+			string extension = FileHelper.GetFileExtension(path);
+			foreach (string current in GetExtensions()) {
+				if (string.Equals(current, extension, System.StringComparison.OrdinalIgnoreCase)) {
+					return true;
+				}
+			}
+			return false;
+		}
+
 		/// <summary>
 		/// Returns a new document object with the given file spec
 		/// </summary>

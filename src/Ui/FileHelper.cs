@@ -150,6 +150,68 @@ namespace App.Ui
 			return path;
 		}
 		/// <summary>
+		/// Builds name + suffix + extension beside path, where name is path's file name without
+		/// extension. With checkExisting that name is taken when existing does not hold it;
+		/// otherwise, or when it is taken, the first free "name (n)extension" with n from 1 is
+		/// returned. Names are compared without regard to case.
+		/// </summary>
+		public static string MakeUniqueFileName(List<string> existing, string path, string suffix, string extension, bool checkExisting)
+		{
+			string name = Path.GetFileNameWithoutExtension(path) + suffix;
+			string candidate = checkExisting ? name + extension : null;
+			for (int n = 1; candidate == null || existing.Exists(e => string.Equals(e, candidate, StringComparison.OrdinalIgnoreCase)); n++)
+			{
+				candidate = string.Format("{0} ({1}){2}", name, n, extension);
+			}
+			return Path.Combine(Path.GetDirectoryName(path), candidate);
+		}
+		/// <summary>
+		/// Returns path relative to baseDir ("..\" steps allowed) so a saved document can move with
+		/// the files beside it. A path on another root, a relative one or an empty one is returned
+		/// unchanged.
+		/// </summary>
+		public static string GetPathRelativeToStationDir(string path, string baseDir)
+		{
+			if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(baseDir) || !Path.IsPathRooted(path))
+			{
+				return path;
+			}
+			char[] separators = new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
+			string[] target = Path.GetFullPath(path).Split(separators);
+			string[] from = Path.GetFullPath(baseDir).TrimEnd(separators).Split(separators);
+			int common = 0;
+			while (common < from.Length && common < target.Length - 1 && string.Equals(from[common], target[common], StringComparison.OrdinalIgnoreCase))
+			{
+				common++;
+			}
+			if (common == 0)
+			{
+				return path;
+			}
+			List<string> parts = new List<string>();
+			for (int i = common; i < from.Length; i++)
+			{
+				parts.Add("..");
+			}
+			for (int i = common; i < target.Length; i++)
+			{
+				parts.Add(target[i]);
+			}
+			return string.Join(Path.DirectorySeparatorChar.ToString(), parts.ToArray());
+		}
+		/// <summary>
+		/// The inverse of GetPathRelativeToStationDir: a relative path is resolved against baseDir;
+		/// a rooted or empty one is returned unchanged.
+		/// </summary>
+		public static string GetFullPathFromRelative(string relative, string baseDir)
+		{
+			if (string.IsNullOrEmpty(relative) || Path.IsPathRooted(relative))
+			{
+				return relative;
+			}
+			return Path.GetFullPath(Path.Combine(baseDir, relative));
+		}
+		/// <summary>
 		/// The target is moved to a unique .bak name first, so a failed move can restore it; the
 		/// backup is deleted only after success.
 		/// </summary>

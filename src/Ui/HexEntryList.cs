@@ -6,6 +6,14 @@ namespace App.Ui
     {
         private List<HexEntry> entries;
 
+        /// <summary>
+        /// Starts empty; CreateDefault passes neither an owner nor the flag.
+        /// </summary>
+        private HexEntryList(object owner, bool flag)
+        {
+            this.entries = new List<HexEntry>();
+        }
+
         public static HexEntryList CreateDefault()
         {
             return new HexEntryList(null, false);

@@ -52,7 +52,7 @@ namespace App.Ui
 		{
 			// An unsupported path throws before any field changes, so the previous path and state
 			// stay intact.
-			if (!this.Registry.IsSupported(path))
+			if (!this.Registry.Supports(path))
 			{
 				throw new ArgumentNullError(Translations.InternalError, "The argument pPath has an unsupported extension.", 0x6f, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOpErjcUwUhTikdgiLMIVQIMJGPgzJVoBRIEtbierFtELxxKoOigEQPCQmqnYuFoTPPEOLOXXX");
 			}

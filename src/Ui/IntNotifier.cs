@@ -34,6 +34,16 @@ namespace App.Ui
             }
         }
 
+        public void AddHandler(CountCallback handler)
+        {
+            handlers.Add(handler);
+        }
+
+        public void RemoveHandler(CountCallback handler)
+        {
+            handlers.Remove(handler);
+        }
+
         public void Raise(int count)
         {
             // When disabled nothing is read, so this returns quietly even after Dispose; when

@@ -26,10 +26,10 @@ namespace App.Ui
 				FileErrorInfo errorInfo = null;
 				// Opening and closing the file at once checks that it exists and can be read, and
 				// reports errors through FileHelper before the raw reader touches it.
-				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetPath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
+				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetSourcePath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
 				{
 				}
-				RawReader reader = new RawReader(GetPath());
+				RawReader reader = new RawReader(GetSourcePath());
 				reader.ReadInfo(ref imageInfo);
 				RotateFlipType rotateFlipType = RotateFlipType.RotateNoneFlipNone;
 				ExposureMath info;
@@ -82,9 +82,9 @@ namespace App.Ui
 					}
 					else
 					{
-						image = ImageResampler.ResizeRotated(bitmap, rotateFlipType, ImageFile.PreviewSize, InterpolationMode.HighQualityBicubic);
+						image = ImageResampler.ResizeRotated(bitmap, rotateFlipType, ImageFile.DefaultSize, InterpolationMode.HighQualityBicubic);
 					}
-					this.previewBitmap = image;
+					this.Thumbnail = image;
 					hasPreview = true;
 					previewPending = false;
 				}
@@ -126,7 +126,7 @@ namespace App.Ui
 			height = -1;
 			try
 			{
-				RawReader reader = new RawReader(GetPath());
+				RawReader reader = new RawReader(GetSourcePath());
 				if (reader.ReadInfo(ref imageInfo) == ReadResult.Success)
 				{
 					ExposureMath info = imageInfo;

@@ -70,5 +70,33 @@ namespace App.Ui
             }
             return false;
 		}
+
+		/// <summary>
+		/// Stores the placement of form. A maximized or minimized window keeps its last normal
+		/// bounds, so it comes back at that size when restored.
+		/// </summary>
+		public void method_11(Form form)
+		{
+            Rectangle bounds = (form.WindowState == FormWindowState.Normal) ? form.DesktopBounds : form.RestoreBounds;
+            this.x.SetIntValue(bounds.X);
+            this.y.SetIntValue(bounds.Y);
+            this.width.SetIntValue(bounds.Width);
+            this.height.SetIntValue(bounds.Height);
+            this.isMaximized.SetBoolValue(form.WindowState == FormWindowState.Maximized);
+		}
+
+		/// <summary>
+		/// Keeps saved bounds on a screen: they are shrunk to the working area of the screen they
+		/// overlap most (or the nearest one) and moved inside it.
+		/// </summary>
+		private Rectangle method_13(Rectangle bounds)
+		{
+            Rectangle area = Screen.GetWorkingArea(bounds);
+            bounds.Width = System.Math.Min(bounds.Width, area.Width);
+            bounds.Height = System.Math.Min(bounds.Height, area.Height);
+            bounds.X = System.Math.Max(area.Left, System.Math.Min(bounds.X, area.Right - bounds.Width));
+            bounds.Y = System.Math.Max(area.Top, System.Math.Min(bounds.Y, area.Bottom - bounds.Height));
+            return bounds;
+		}
 	}
 }

@@ -23,14 +23,14 @@ namespace App.Ui
                 control.Message_Label.Text = message;
                 // Default noise level; the error and question entry points replace it after
                 // construction.
-                base.method_1(NoiseLevel.Value0);
-                base.method_7(true);
-                base.method_3(this.messageControl);
+                base.SetButtons(NoiseLevel.Value0);
+                base.SetResizable(true);
+                base.SetContent(this.messageControl);
                 // The message control is kept out of the tab order.
-                base.method_2().TabStop = false;
-                base.method_14(focusMode);
-                base.method_12(title);
-                base.method_10(detail);
+                base.GetContent().TabStop = false;
+                base.SetIcon(focusMode);
+                base.SetMessage(title);
+                base.SetTitle(detail);
                 flag = true;
             }
             finally
@@ -74,7 +74,7 @@ namespace App.Ui
         public static DialogResult ShowErrorWithDetail(string message, string title, string detail)
         {
             MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3);
-            dialog.method_1(NoiseLevel.Value4);
+            dialog.SetButtons(NoiseLevel.Value4);
             return dialog.ShowDialog();
         }
 
@@ -89,7 +89,7 @@ namespace App.Ui
         public static DialogResult ShowQuestionWithDetail(string message, string title, string detail)
         {
             MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3);
-            dialog.method_1(NoiseLevel.Value3);
+            dialog.SetButtons(NoiseLevel.Value3);
             return dialog.ShowDialog();
         }
     }

@@ -161,9 +161,9 @@ namespace App.Ui
 				{
 					// Loaded items show description and details; failed or pending items show
 					// their path and status text instead.
-					if (!imageFile.IsFailed() && !imageFile.IsPending())
+					if (!(imageFile.IsInaccessible() || imageFile.IsCorrupted()) && imageFile.IsProcessed())
 					{
-						string text = imageFile.GetDescription();
+						string text = imageFile.GetDisplayName();
 						if (text != null)
 						{
 							// Each part is wrapped in newlines; if description is null, details
@@ -175,7 +175,7 @@ namespace App.Ui
 						{
 							result = null;
 						}
-						string text2 = imageFile.GetDetails();
+						string text2 = imageFile.GetSourceKind();
 						if (text2 != null)
 						{
 							string str2 = "\n";
@@ -187,7 +187,7 @@ namespace App.Ui
 						string str3 = "\n";
 						result = str3 + imageFile.GetSourcePath() + str3;
 						string str4 = "\n";
-						result = result + str4 + imageFile.GetStatusText() + str4;
+						result = result + str4 + imageFile.GetLoadedPath() + str4;
 					}
 				}
 				else
@@ -200,6 +200,49 @@ namespace App.Ui
 				result = null;
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// A cell shows the item's thumbnail (once loaded) fitted above its file name, on the
+		/// normal, hover or selected background; a dimmed grid is drawn under a dark veil.
+		/// </summary>
+		protected override void DrawItem(Graphics graphics, RectangleF clipRectangle, int index, Rectangle bounds)
+		{
+			ImageFile imageFile = (this.presenter != null) ? this.presenter.GetPage(index) : null;
+			if (imageFile == null)
+			{
+				return;
+			}
+			Rectangle cell = Rectangle.Inflate(bounds, -2, -2);
+			Brush brush = this.ContainsIndex(index) ? this.selectedBrush : ((index == this.GetHoverIndex()) ? this.hoverBrush : this.backgroundBrush);
+			graphics.FillRectangle(brush, cell);
+			graphics.DrawRectangle(this.borderPen, cell.X, cell.Y, cell.Width - 1, cell.Height - 1);
+			int textHeight = this.Font.Height + 4;
+			Rectangle imageArea = new Rectangle(cell.X + 4, cell.Y + 4, cell.Width - 8, cell.Height - 8 - textHeight);
+			if (imageFile.IsProcessed() && !imageFile.IsInaccessible() && !imageFile.IsCorrupted())
+			{
+				Bitmap thumbnail = imageFile.GetThumbnail();
+				if (thumbnail != null && imageArea.Width > 0 && imageArea.Height > 0)
+				{
+					float scale = Math.Min((float)imageArea.Width / thumbnail.Width, (float)imageArea.Height / thumbnail.Height);
+					int width = Math.Max(1, (int)(thumbnail.Width * scale));
+					int height = Math.Max(1, (int)(thumbnail.Height * scale));
+					graphics.DrawImage(thumbnail, imageArea.X + (imageArea.Width - width) / 2, imageArea.Y + (imageArea.Height - height) / 2, width, height);
+				}
+			}
+			else if (imageFile.IsProcessed())
+			{
+				System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetLoadedPath(), this.Font, imageArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.WordBreak);
+			}
+			Rectangle textArea = new Rectangle(cell.X + 2, cell.Bottom - textHeight, cell.Width - 4, textHeight);
+			System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetSourceName(), this.Font, textArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.EndEllipsis);
+			if (this.dimmed)
+			{
+				using (Brush veil = new SolidBrush(System.Drawing.Color.FromArgb(128, 0, 0, 0)))
+				{
+					graphics.FillRectangle(veil, bounds);
+				}
+			}
 		}
 
 		protected override string GetTooltipTitle(int index)

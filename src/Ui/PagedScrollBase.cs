@@ -384,6 +384,176 @@ namespace App.Ui
 		}
 
 		/// <summary>
+		/// Vertical scrolling: as many columns as whole cells fit the view width. Horizontal
+		/// scrolling: as many rows as fit the view height, and the columns that the items need.
+		/// </summary>
+		private int GetColumnCount()
+		{
+			if (this.direction == SharpnessLevel.Value1)
+			{
+				return Math.Max(1, this.ViewportWidth / Math.Max(1, this.viewSize.Width));
+			}
+			int rows = Math.Max(1, this.ViewportHeight / Math.Max(1, this.viewSize.Height));
+			return Math.Max(1, (this.itemCount + rows - 1) / rows);
+		}
+
+		/// <summary>
+		/// Recomputes the cell size (vertical grids share the view width evenly between the
+		/// columns) and the scrolled content size. Does nothing while layout is suspended.
+		/// </summary>
+		private void UpdateLayout()
+		{
+			if (this.layoutSuspended)
+			{
+				return;
+			}
+			this.cellSize = this.viewSize;
+			int columns = this.GetColumnCount();
+			if (this.direction == SharpnessLevel.Value1)
+			{
+				this.cellSize.Width = Math.Max(this.viewSize.Width, this.ViewportWidth / columns);
+				this.ContentHeight = Math.Max(1, (this.itemCount + columns - 1) / columns * this.cellSize.Height);
+			}
+			else
+			{
+				this.ContentWidth = Math.Max(1, columns * this.cellSize.Width);
+			}
+		}
+
+		/// <summary>
+		/// Index of the item under a content (scrolled) point, or -1.
+		/// </summary>
+		private int GetIndexAt(Point point)
+		{
+			if (point.X < 0 || point.Y < 0 || this.cellSize.Width <= 0 || this.cellSize.Height <= 0)
+			{
+				return -1;
+			}
+			int columns = this.GetColumnCount();
+			int column = point.X / this.cellSize.Width;
+			if (column >= columns)
+			{
+				return -1;
+			}
+			int index = point.Y / this.cellSize.Height * columns + column;
+			return (index < this.itemCount) ? index : -1;
+		}
+
+		private Point CellToClient(Point cell)
+		{
+			return this.ToUnscrolledPoint(this.GetCellBounds(cell).Location);
+		}
+
+		/// <summary>
+		/// Follows the mouse; returns true when the hovered item changed, after repainting the old
+		/// and the new one.
+		/// </summary>
+		private bool UpdateHover()
+		{
+			int index = -1;
+			if (this.showHover)
+			{
+				Point point = this.PointToClient(Cursor.Position);
+				if (point.X >= 0 && point.Y >= 0 && point.X < this.ViewportWidth && point.Y < this.ViewportHeight)
+				{
+					index = this.GetIndexAt(this.ToScrolledPoint(point));
+				}
+			}
+			if (index == this.hoverIndex)
+			{
+				return false;
+			}
+			int previous = this.hoverIndex;
+			this.hoverIndex = index;
+			this.ScrollToItem(previous);
+			this.ScrollToItem(index);
+			return true;
+		}
+
+		public void ClearSelection()
+		{
+			if (this.selectedIndices.Count > 0)
+			{
+				this.selectedIndices.Clear();
+				this.Invalidate();
+			}
+			this.anchorIndex = -1;
+		}
+
+		/// <summary>
+		/// A click selects the item under the mouse, Ctrl+click toggles it, Shift+click selects
+		/// the range from the anchor; changeNotifier then reports the clicked index (-1 when the
+		/// click hit no item).
+		/// </summary>
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			if (this.showSelection && e.Button == MouseButtons.Left)
+			{
+				int index = this.GetIndexAt(this.ToScrolledPoint(e.Location));
+				if ((Control.ModifierKeys & Keys.Shift) != 0 && this.anchorIndex != -1 && index != -1)
+				{
+					this.SelectRange(this.anchorIndex, index);
+				}
+				else if ((Control.ModifierKeys & Keys.Control) != 0 && index != -1)
+				{
+					if (!this.selectedIndices.Remove(index))
+					{
+						this.selectedIndices.Add(index);
+					}
+					this.anchorIndex = index;
+					this.ScrollToItem(index);
+				}
+				else
+				{
+					this.ClearSelection();
+					if (index != -1)
+					{
+						this.selectedIndices.Add(index);
+						this.anchorIndex = index;
+						this.ScrollToItem(index);
+					}
+				}
+				this.changeNotifier.Raise(index);
+			}
+			base.OnMouseDown(e);
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			this.UpdateHover();
+			base.OnMouseLeave(e);
+		}
+
+		/// <summary>
+		/// Draws every cell that meets the clip rectangle (client coordinates).
+		/// </summary>
+		protected override void DrawContent(Graphics graphics, RectangleF clipRectangle)
+		{
+			if (this.itemCount == 0 || this.cellSize.Width <= 0 || this.cellSize.Height <= 0)
+			{
+				return;
+			}
+			int columns = this.GetColumnCount();
+			Point first = this.ToScrolledPoint(new Point((int)clipRectangle.Left, (int)clipRectangle.Top));
+			Point last = this.ToScrolledPoint(new Point((int)Math.Ceiling(clipRectangle.Right) - 1, (int)Math.Ceiling(clipRectangle.Bottom) - 1));
+			int lastColumn = Math.Min(columns - 1, last.X / this.cellSize.Width);
+			for (int row = Math.Max(0, first.Y / this.cellSize.Height); row <= last.Y / this.cellSize.Height; row++)
+			{
+				for (int column = Math.Max(0, first.X / this.cellSize.Width); column <= lastColumn; column++)
+				{
+					int index = row * columns + column;
+					if (index >= this.itemCount)
+					{
+						return;
+					}
+					Point cell = new Point(column, row);
+					Rectangle bounds = new Rectangle(this.CellToClient(cell), this.cellSize);
+					this.DrawItem(graphics, clipRectangle, index, bounds);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Resources are released inside try so base disposal still runs if releasing throws.
 		/// </summary>
 		protected override void Dispose(bool disposing)

@@ -55,7 +55,7 @@ namespace App.Ui
 		public override bool Redo()
 		{
 			// Redo restores the whole history from the copy taken in CanExecute.
-			history.CopyValueFrom(savedHistory);
+			history.UpdateFrom(savedHistory);
 			return true;
 		}
 

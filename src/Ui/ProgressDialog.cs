@@ -32,9 +32,9 @@ namespace App.Ui
                 base.Button1.Text = OloLocalize.Translations._p("Dialog button", "Cancel");
                 base.Button1.DialogResult = DialogResult.Cancel;
                 base.CancelButton = base.Button1;
-                base.method_7(true);
-                base.method_12(OloLocalize.Translations._("Please wait..."));
-                base.method_14(FocusMode.Value2);
+                base.SetResizable(true);
+                base.SetMessage(OloLocalize.Translations._("Please wait..."));
+                base.SetIcon(FocusMode.Value2);
                 ProgressBar newProgressBar = new ProgressBar();
                 this.progressBar = newProgressBar;
                 this.progressBar.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
@@ -47,7 +47,7 @@ namespace App.Ui
                 this.panel = new Panel();
                 this.panel.Size = new Size(472, 35);
                 this.panel.Controls.Add(this.progressBar);
-                base.method_3(this.panel);
+                base.SetContent(this.panel);
                 base.Shown += new EventHandler(this.ProgressDialog_Shown);
                 base.FormClosing += new FormClosingEventHandler(this.ProgressDialog_FormClosing);
                 this.canClose = false;
@@ -144,6 +144,24 @@ namespace App.Ui
                 {
                     base.Dispose(true);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Shows the progress (in percent) on the bar and, when given, the status as the heading;
+        /// callable from any thread.
+        /// </summary>
+        public void method_18(float progress, string status)
+        {
+            if (base.InvokeRequired)
+            {
+                base.BeginInvoke(new ProgressUpdateHandler(this.method_18), new object[] { progress, status });
+                return;
+            }
+            this.progressBar.Value = Math.Max(0, Math.Min(1000, (int)(progress * 10f)));
+            if (status != null)
+            {
+                base.SetMessage(status);
             }
         }
 

@@ -33,6 +33,6 @@ namespace App.Ui
 
         public override abstract void Visit(TextFileSerializer serializer);
 
-        public override abstract void Write(TextFileSerializer serializer, PropertyElement element);
+        public override abstract void ReadFrom(TextFileSerializer serializer, PropertyElement element);
     }
 }

@@ -27,8 +27,8 @@ namespace App.Ui
 
             // Default of 100 matches the hard cap in RegisterFile, so by default every stored
             // entry can be shown.
-            maxVisibleCount = new IntProperty("MaxVisibleCount", 100, owner);
-            recentFiles = new RecentFileList(owner);
+            maxVisibleCount = new IntProperty("MaxVisibleCount", 100, history);
+            recentFiles = new RecentFileList(history);
             menuPresenter = new RecentFilesPresenter(ownerControl, fileFormats);
 
             Append(maxVisibleCount);
@@ -42,7 +42,7 @@ namespace App.Ui
             UpdateMenuItems();
         }
 
-        public override void OnSettingsLoaded(TextFileSerializer serializer, PropertyElement element)
+        public override void ReadFrom(TextFileSerializer serializer, PropertyElement element)
         {
             base.ReadFrom(serializer, element);
 
@@ -56,11 +56,11 @@ namespace App.Ui
 
 	        // Stops at whichever is smaller, the stored count or the visible limit, so an empty
 	        // list yields an empty menu.
-	        for (int i = 0; (i < recentFiles.GetCount()) && (i < maxVisibleCount.GetIntValue()); i++)
+	        for (int i = 0; (i < recentFiles.GetChildCount()) && (i < maxVisibleCount.GetIntValue()); i++)
 	        {
                 RecentFileEntry entry;
 
-                entry = recentFiles.GetItem(i) as RecentFileEntry;
+                entry = recentFiles.GetChild(i) as RecentFileEntry;
 		        list.Add(entry.GetFileName());
 	        }
 
@@ -81,12 +81,12 @@ namespace App.Ui
 	        n = recentFiles.IndexOf(pString);
             if (n != -1)
 	        {   // we already have this filename on the list
-		        entry = recentFiles.GetItem(n) as RecentFileEntry;  // get it
+		        entry = recentFiles.GetChild(n) as RecentFileEntry;  // get it
 		        dateTimeNow = DateTime.UtcNow;
 		        entry.SetDate(dateTimeNow);  // update its date
 
-		        recentFiles.RemoveAt(n);  // remove it from its current place in the list
-		        recentFiles.Insert(entry, 0);    // insert it at the start of the list
+		        recentFiles.RemoveChildAt(n);  // remove it from its current place in the list
+		        recentFiles.InsertChild(entry, 0);    // insert it at the start of the list
 
 		        // The menu may hold fewer items than the list because it is capped by the visible
 		        // count, so a stored entry at index n may have no menu item yet.
@@ -101,15 +101,15 @@ namespace App.Ui
 	        }
 	        else
 	        {
-                recentFiles.Insert(new RecentFileEntry(pString, owner), 0);    // insert this new filenmae at the start of the list
+                recentFiles.InsertChild(new RecentFileEntry(pString, owner), 0);    // insert this new filenmae at the start of the list
                 menuPresenter.InsertPage(0, pString, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
             }
 
 	        // Runs after the insert, so the list peaks at 101 entries and is trimmed back; index
 	        // 100 is the oldest after moving the new entry to the front.
-	        if (recentFiles.GetCount() > 100)
+	        if (recentFiles.GetChildCount() > 100)
 	        {
-		        recentFiles.RemoveAt(100);  // remove list item 100, the oldest one, so that there are at most 100 items
+		        recentFiles.RemoveChildAt(100);  // remove list item 100, the oldest one, so that there are at most 100 items
 	        }
         }
 

@@ -349,6 +349,155 @@ namespace App.Ui
         {
             pagesChanged -= handler;
         }
+        /// <summary>
+        /// Shows the supported files of a folder in natural order, loads them in the background
+        /// and follows the files added, changed, removed or renamed there. LastError() then
+        /// reports the folder.
+        /// </summary>
+        public void method_2(string folder)
+        {
+            List<string> files = new List<string>();
+            try
+            {
+                foreach (string file in Directory.GetFiles(folder))
+                {
+                    if (FindFormatIndex(file) != -1)
+                        files.Add(file);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            NaturalStringComparer.SortNaturally(files);
+            Reset(files);
+            lastError = folder;
+            try
+            {
+                watcher = new FileSystemWatcher(folder);
+                watcher.Changed += new FileSystemEventHandler(watcher_Deleted);
+                watcher.Created += new FileSystemEventHandler(watcher_Deleted);
+                watcher.Deleted += new FileSystemEventHandler(watcher_Deleted);
+                watcher.Renamed += new RenamedEventHandler(watcher_Renamed);
+                watcher.EnableRaisingEvents = true;
+            }
+            catch (Exception)
+            {
+                watcher = null;
+            }
+            LoadAll();
+        }
+        /// <summary>
+        /// Replaces the pages (the old ones are disposed) by one page per supported path; nothing
+        /// is loaded yet.
+        /// </summary>
+        void LoadFileList(List<string> paths)
+        {
+            foreach (ImageFile page in pages)
+            {
+                if (page != null)
+                    page.Dispose();
+            }
+            pages = new List<ImageFile>();
+            foreach (string path in paths)
+            {
+                int num = FindFormatIndex(path);
+                if (num != -1)
+                    pages.Add(formats[num].CreateFile(path));
+            }
+            changeTracker.Raise(-1);
+        }
+        /// <summary>
+        /// Opens (preview, no dialogs) every page of firstIndex..lastIndex not yet processed and
+        /// reports each one; a background run stops when cancelled.
+        /// </summary>
+        void worker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            BackgroundWorker backgroundWorker = sender as BackgroundWorker;
+            lock (this)
+            {
+                for (int i = firstIndex; pages != null && i <= lastIndex && i < pages.Count; i++)
+                {
+                    if (backgroundWorker != null && backgroundWorker.CancellationPending)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
+                    ImageFile page = pages[i];
+                    if (page.IsProcessed())
+                        continue;
+                    FileErrorInfo errorInfo = null;
+                    page.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+                    changeTracker.Raise(i);
+                }
+            }
+        }
+        /// <summary>
+        /// Changed, Created and Deleted: the page of the file is dropped and, unless the file was
+        /// deleted, made again so it shows the file as it is now.
+        /// </summary>
+        void watcher_Deleted(object sender, FileSystemEventArgs e)
+        {
+            // The watcher reports on a pool thread; the pages change on the owner's thread.
+            if (owner != null && owner.InvokeRequired)
+            {
+                owner.BeginInvoke(new FileSystemEventDelegate(watcher_Deleted), new object[] { sender, e });
+                return;
+            }
+            // An event still queued from a folder left since is dropped.
+            if (sender != watcher)
+                return;
+            RemoveFile(e.FullPath);
+            if (e.ChangeType != WatcherChangeTypes.Deleted)
+                AddFile(e.FullPath);
+        }
+        void watcher_Renamed(object sender, RenamedEventArgs e)
+        {
+            if (owner != null && owner.InvokeRequired)
+            {
+                owner.BeginInvoke(new RenamedEventDelegate(watcher_Renamed), new object[] { sender, e });
+                return;
+            }
+            if (sender != watcher)
+                return;
+            RemoveFile(e.OldFullPath);
+            AddFile(e.FullPath);
+        }
+        void AddFile(string path)
+        {
+            int num = FindFormatIndex(path);
+            if (num == -1 || IndexOfPageIgnoreCase(path) != -1 || !File.Exists(path))
+                return;
+            if (worker != null)
+            {
+                worker.CancelAsync();
+                Monitor.Enter(this);
+                Monitor.Exit(this);
+            }
+            // Keeps the natural order of the folder listing.
+            System.Collections.IComparer comparer = new NaturalStringComparer();
+            int index = 0;
+            while (index < pages.Count && comparer.Compare(pages[index].GetSourcePath(), path) < 0)
+                index++;
+            pages.Insert(index, formats[num].CreateFile(path));
+            changeTracker.Raise(-1);
+            LoadAll();
+        }
+        void RemoveFile(string path)
+        {
+            int index = IndexOfPageIgnoreCase(path);
+            if (index == -1)
+                return;
+            if (worker != null)
+            {
+                worker.CancelAsync();
+                Monitor.Enter(this);
+                Monitor.Exit(this);
+            }
+            pages[index].Dispose();
+            pages.RemoveAt(index);
+            changeTracker.Raise(-1);
+            LoadAll();
+        }
         delegate void FileSystemEventDelegate(object sender, FileSystemEventArgs e);
         delegate void RenamedEventDelegate(object sender, RenamedEventArgs e);
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

@@ -437,6 +437,119 @@ namespace App.Ui {
 			get { return backgroundBrush; }
 		}
 
+		// scroll offsets the double-buffer picture was drawn at
+		private int paintedScrollX;
+		private int paintedScrollY;
+
+		// fits the viewport and the scroll bars to the panel size and the content size; the
+		// scroll position is clamped to the new range
+		protected void UpdateScrollBars()
+		{
+			scrollEventsDisabled = true;
+			viewportWidth = (verticalScrollBar != null) ? this.Width - verticalScrollBar.Width : this.Width;
+			viewportHeight = (horizontalScrollBar != null) ? this.Height - horizontalScrollBar.Height : this.Height;
+
+			if (verticalScrollBar != null)
+			{
+				verticalScrollBar.Location = new Point(viewportWidth, 0);
+				verticalScrollBar.Height = Math.Max(0, viewportHeight);
+				verticalScrollBar.LargeChange = Math.Max(1, viewportHeight);
+				verticalScrollBar.Enabled = contentHeight > viewportHeight;
+				int maxY = verticalScrollBar.Enabled ? contentHeight - viewportHeight : 0;
+				if (verticalScrollBar.Value > maxY)
+					verticalScrollBar.Value = Math.Max(verticalScrollBar.Minimum, maxY);
+				scrollY = verticalScrollBar.Value;
+			}
+
+			if (horizontalScrollBar != null)
+			{
+				horizontalScrollBar.Location = new Point(0, viewportHeight);
+				horizontalScrollBar.Width = Math.Max(0, viewportWidth);
+				horizontalScrollBar.LargeChange = Math.Max(1, viewportWidth);
+				horizontalScrollBar.Enabled = contentWidth > viewportWidth;
+				int maxX = horizontalScrollBar.Enabled ? contentWidth - viewportWidth : 0;
+				if (horizontalScrollBar.Value > maxX)
+					horizontalScrollBar.Value = Math.Max(horizontalScrollBar.Minimum, maxX);
+				scrollX = horizontalScrollBar.Value;
+			}
+
+			scrollEventsDisabled = false;
+			paintState = ContrastLevel.Value0;
+		}
+
+		protected override void OnSizeChanged(EventArgs e)
+		{
+			base.OnSizeChanged(e);
+			this.UpdateScrollBars();
+			this.Invalidate();
+		}
+
+		// paints through the double buffer: after a scroll (Value1/Value2) the old picture is
+		// shifted and only the uncovered strip is drawn, after a full update (Value0) everything,
+		// otherwise (Value3) only the invalidated rectangle
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			// while updates are suspended the last picture is shown as it is
+			if (updatesSuspended)
+			{
+				if (bufferBitmap != null)
+					e.Graphics.DrawImageUnscaled(bufferBitmap, 0, 0);
+				return;
+			}
+
+			int width = Math.Max(1, viewportWidth);
+			int height = Math.Max(1, viewportHeight);
+
+			if (bufferBitmap == null || bufferBitmap.Width != width || bufferBitmap.Height != height)
+			{
+				if (bufferGraphics != null)
+					bufferGraphics.Dispose();
+				if (bufferBitmap != null)
+					bufferBitmap.Dispose();
+				bufferBitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+				bufferGraphics = Graphics.FromImage(bufferBitmap);
+				paintState = ContrastLevel.Value0;
+			}
+
+			Rectangle all = new Rectangle(0, 0, width, height);
+			Rectangle dirty = Rectangle.Intersect(e.ClipRectangle, all);
+			int deltaY = paintedScrollY - scrollY;
+			int deltaX = paintedScrollX - scrollX;
+
+			if (paintState == ContrastLevel.Value0 || (paintState == ContrastLevel.Value1 && Math.Abs(deltaY) >= height) || (paintState == ContrastLevel.Value2 && Math.Abs(deltaX) >= width))
+			{
+				dirty = all;
+			}
+			else if (paintState == ContrastLevel.Value1 && deltaY != 0)
+			{
+				// the Graphics is released while the bits are locked and made again afterwards
+				bufferGraphics.Dispose();
+				ShiftBitmapVertically(bufferBitmap, deltaY);
+				bufferGraphics = Graphics.FromImage(bufferBitmap);
+				dirty = (deltaY > 0) ? new Rectangle(0, 0, width, deltaY) : new Rectangle(0, height + deltaY, width, -deltaY);
+			}
+			else if (paintState == ContrastLevel.Value2 && deltaX != 0)
+			{
+				bufferGraphics.Dispose();
+				ShiftBitmapHorizontally(bufferBitmap, deltaX);
+				bufferGraphics = Graphics.FromImage(bufferBitmap);
+				dirty = (deltaX > 0) ? new Rectangle(0, 0, deltaX, height) : new Rectangle(width + deltaX, 0, -deltaX, height);
+			}
+
+			if (dirty.Width > 0 && dirty.Height > 0)
+			{
+				bufferGraphics.SetClip(dirty);
+				bufferGraphics.FillRectangle(backgroundBrush, dirty);
+				this.DrawContent(bufferGraphics, dirty);
+				bufferGraphics.ResetClip();
+			}
+
+			e.Graphics.DrawImageUnscaled(bufferBitmap, 0, 0);
+			paintedScrollX = scrollX;
+			paintedScrollY = scrollY;
+			paintState = ContrastLevel.Value3;
+		}
+
 		// IDisposable
 		protected override void Dispose(bool disposing)
 		{

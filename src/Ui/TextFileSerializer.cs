@@ -111,7 +111,7 @@ namespace App.Ui
 				lHeaderClass.ScreenSizeX.SetIntValue(ApplicationBase.GetScreenSizeX());
 				lHeaderClass.ScreenSizeY.SetIntValue(ApplicationBase.GetScreenSizeY());
 				lHeaderClass.Thumbnail.SetBitmapValue(lThumbnailBitmap);
-				lHeaderClass.WriteTo(this);
+				lHeaderClass.Visit(this);
 
 				if (lHeaderClass != null)
 					((IDisposable)lHeaderClass).Dispose();
@@ -236,7 +236,7 @@ namespace App.Ui
 			lHeaderClass.ReadFrom(this, ldataPropertyList[0]);
 
 			StringProperty lFileID;
-			lFileID = (StringProperty)lHeaderClass.FindProperty("FileID");
+			lFileID = (StringProperty)lHeaderClass.FindByFullId("FileID");
 			if (lFileID.GetStringValue() != pFileID)
 			{
 				string lTemplate;
@@ -246,7 +246,7 @@ namespace App.Ui
 			}
 
 			IntProperty lFileVersion;
-			lFileVersion = (IntProperty)lHeaderClass.FindProperty("FileV");
+			lFileVersion = (IntProperty)lHeaderClass.FindByFullId("FileV");
 			// A file version of -1 is treated as unknown and refused.
 			if (lFileVersion.GetIntValue() == -1)
 			{
@@ -605,6 +605,63 @@ namespace App.Ui
 			// The id is the trimmed text before the first '{'. Data with no '{' gives IndexOf -1,
 			// and Substring then throws.
 			return pDataProperty.sData.Substring(0, lCopyLength).Trim();
+		}
+
+		/// <summary>
+		/// Splits the body of an element (the text inside its outer braces) into the 'id { ... }'
+		/// blocks it holds. Braces escaped with a backslash belong to string values and are
+		/// skipped. With pRecursive, the blocks nested in each block follow it in the list.
+		/// </summary>
+		public List<PropertyElement> ReadDataContent(PropertyElement pDataProperty, bool pRecursive)
+		{
+			string lData = pDataProperty.sData;
+			List<PropertyElement> lList = new List<PropertyElement>();
+			int lOpen = lData.IndexOf('{');
+			int lDepth = 0;
+			int lStart = lOpen + 1;
+			for (int i = lStart; lOpen >= 0 && i < lData.Length; ++i)
+			{
+				char c = lData[i];
+				if ((c != '{' && c != '}') || lData[i - 1] == '\\')
+					continue;
+				if (c == '{')
+				{
+					lDepth = lDepth + 1;
+					continue;
+				}
+				// A closing brace at depth zero ends the element itself.
+				if (lDepth == 0)
+					return lList;
+				lDepth = lDepth - 1;
+				if (lDepth == 0)
+				{
+					PropertyElement lElement = new PropertyElement(lData.Substring(lStart, i + 1 - lStart));
+					if (ReadId(lElement).Length == 0)
+						break;
+					lList.Add(lElement);
+					if (pRecursive)
+						lList.AddRange(ReadDataContent(lElement, true));
+					lStart = i + 1;
+				}
+			}
+			string lTemplate = Translations._("The '{0}' file is corrupted.");
+			throw new CorruptedFileException(String.Format(lTemplate, mPath), String.Format("Unbalanced braces or a block without ID found while reading the '{0}' file.", mPath), 0, null, null, null);
+		}
+
+		/// <summary>
+		/// Gets the value text of an element: what stands between its outer braces, trimmed.
+		/// </summary>
+		public string ReadValue(PropertyElement pDataProperty)
+		{
+			string lData = pDataProperty.sData;
+			int lOpen = lData.IndexOf('{');
+			int lClose = lData.LastIndexOf('}');
+			if (lOpen < 0 || lClose < lOpen)
+			{
+				string lTemplate = Translations._("The '{0}' file is corrupted.");
+				throw new CorruptedFileException(String.Format(lTemplate, mPath), String.Format("A value without braces was found while reading the '{0}' file.", mPath), 0, null, null, null);
+			}
+			return lData.Substring(lOpen + 1, lClose - lOpen - 1).Trim();
 		}
 
 		/// <summary>

@@ -35,13 +35,39 @@ typedef struct LdrBitmap
 	void *colorspace;
 } LdrBitmap;
 
+/* Colour space of a bitmap (cColorSpace): a standard space by index, 0 = sRGB, 1 and 2 wider ones. */
+typedef struct ColorProfile
+{
+	int index;
+} ColorProfile;
+
+/* Curve control point (ControlPointValues on the managed side): position and in/out tangent vectors. */
+typedef struct CurvePoint
+{
+	float x, y, inX, inY, outX, outY;
+} CurvePoint;
+
+#define CURVE_MAX_POINTS 32
+
+/* Tone/hue curve (NativeTransform); points sorted by x, the first at x 0 and the last at x 1.
+ * mode 0 linear, 1 and 2 smooth (monotone cubic), 3 smooth and periodic (hue curves). */
+typedef struct Curve
+{
+	int mode;
+	int count;
+	CurvePoint points[CURVE_MAX_POINTS];
+} Curve;
+
 typedef void (*ProgressHandler)(float percent);
 typedef unsigned char (*CancelQuery)(void);
 
-void engine_set_error(void **error, const char *message);
-HdrImage *hdr_image_new(int width, int height);
-void hdr_image_free(HdrImage *image);
-LdrBitmap *ldr_bitmap_new(int bits, int width, int height);
-void ldr_bitmap_free(LdrBitmap *bitmap);
+/* Helpers shared by the stand-in's files; hidden, so the library exports only the entry points. */
+#define ENGINE_HELPER __attribute__((visibility("hidden")))
+ENGINE_HELPER void engine_set_error(void **error, const char *message);
+ENGINE_HELPER HdrImage *hdr_image_new(int width, int height);
+ENGINE_HELPER void hdr_image_free(HdrImage *image);
+ENGINE_HELPER LdrBitmap *ldr_bitmap_new(int bits, int width, int height);
+ENGINE_HELPER void ldr_bitmap_free(LdrBitmap *bitmap);
+ENGINE_HELPER float curve_evaluate(const Curve *curve, float x);
 
 #endif

@@ -1,0 +1,12 @@
+using App.Ui;
+
+namespace App.Color
+{
+	/// <summary>
+	/// The metadata of an image file as the exporters and projects read it (MetaDataReader,
+	/// BatchSource.GetMetaData): its EXIF record.
+	/// </summary>
+	internal class MetaData : ExposureMath
+	{
+	}
+}

@@ -1,0 +1,16 @@
+using App.Ui;
+using OloLocalize;
+
+namespace App.Presets
+{
+	/// <summary>
+	/// Debug tool: raises an error on purpose, so the crash report can be tried.
+	/// </summary>
+	internal class CrashSimulator
+	{
+		public void method_16()
+		{
+			throw new AppException2( Translations.InternalError, "Crash requested from the debug tool bar.", 0, null, null, null);
+		}
+	}
+}

@@ -1,0 +1,196 @@
+using System.Globalization;
+using App.Color;
+using App.Ui;
+
+namespace App.Presets
+{
+	/// <summary>
+	/// The user preferences stored in Preferences.pref: window placement, language, install id,
+	/// launch counter, getting-started flag, display colour profile, external editor, JPEG and TIFF
+	/// export settings, artist information and the batch folders. A value missing from the file
+	/// keeps the default set here.
+	/// </summary>
+	internal class UserPreferences : AbstractProperty
+	{
+		public MainFormState class39_0;
+
+		public DisplayColorPreferences displayColorPrefs;
+
+		public ExternalEditorSettings externalEditorPrefs;
+
+		public JpegExporterSettings JpegSettings;
+
+		public TiffExportSettings TiffSettings;
+
+		public ArtistInfo Artist;
+
+		public BatchPreferences Batch;
+
+		private StringProperty language;
+
+		private StringProperty installId;
+
+		private IntProperty launchCount;
+
+		private BoolProperty hideGettingStarted;
+
+		public UserPreferences(HistoryManager history) : base("Preferences", history)
+		{
+			class39_0 = new MainFormState();
+			Append(class39_0);
+			language = new StringProperty("Language", "Default", null);
+			Append(language);
+			installId = new StringProperty("InstallID", "", null);
+			Append(installId);
+			launchCount = new IntProperty("LaunchCount", 0, null);
+			Append(launchCount);
+			hideGettingStarted = new BoolProperty("HideGettingStarted", false, null);
+			Append(hideGettingStarted);
+			displayColorPrefs = new DisplayColorPreferences();
+			Append(displayColorPrefs);
+			externalEditorPrefs = new ExternalEditorSettings();
+			Append(externalEditorPrefs);
+			JpegSettings = new JpegExporterSettings();
+			Append(JpegSettings);
+			TiffSettings = new TiffExportSettings();
+			Append(TiffSettings);
+			Artist = new ArtistInfo();
+			Append(Artist);
+			Batch = new BatchPreferences();
+			Append(Batch);
+		}
+
+		/// <summary>
+		/// The file ID written into the header of Preferences.pref and checked when it is read.
+		/// </summary>
+		public string GetFormatVersion()
+		{
+			return "Preferences";
+		}
+
+		/// <summary>
+		/// The UI culture of the chosen language; "Default" gives the system's UI culture.
+		/// </summary>
+		public CultureInfo method_11()
+		{
+			if (GetLanguage() == "Default")
+			{
+				return CultureInfo.InstalledUICulture;
+			}
+			return new CultureInfo(GetLanguage());
+		}
+
+		public string method_12()
+		{
+			return installId.GetStringValue();
+		}
+
+		public void method_13(string value)
+		{
+			installId.SetStringValue(value);
+		}
+
+		public int method_14()
+		{
+			return launchCount.GetIntValue();
+		}
+
+		public void method_15(int value)
+		{
+			launchCount.SetIntValue(value);
+		}
+
+		/// <summary>
+		/// A culture name such as "fr-FR", or "Default".
+		/// </summary>
+		public string GetLanguage()
+		{
+			return language.GetStringValue();
+		}
+
+		public void SetLanguage(string value)
+		{
+			language.SetStringValue(value);
+		}
+
+		public bool method_18()
+		{
+			return hideGettingStarted.GetBoolValue();
+		}
+
+		public void method_19(bool value)
+		{
+			hideGettingStarted.SetBoolValue(value);
+		}
+	}
+
+	/// <summary>
+	/// The stored display colour profile choice, copied to and from DisplayColorProfileSettings.
+	/// </summary>
+	internal class DisplayColorPreferences : AbstractProperty
+	{
+		private StringProperty iccFileName;
+
+		private IntProperty colorSpaceMode;
+
+		public DisplayColorPreferences() : base("DisplayColorPrefs", (HistoryManager)null)
+		{
+			iccFileName = new StringProperty("IccFileName", "", null);
+			Append(iccFileName);
+			colorSpaceMode = new IntProperty("ColorSpaceMode", (int)ReadMode.Value0, null);
+			Append(colorSpaceMode);
+		}
+
+		public string IccFileName
+		{
+			get { return iccFileName.GetStringValue(); }
+			// DisplayColorProfileSettings starts with no file name; it is stored as "" because a
+			// string property cannot write null.
+			set { iccFileName.SetStringValue(value ?? ""); }
+		}
+
+		public ReadMode ColorSpaceMode
+		{
+			get { return (ReadMode)colorSpaceMode.GetIntValue(); }
+			set { colorSpaceMode.SetIntValue((int)value); }
+		}
+	}
+
+	/// <summary>
+	/// The folders of the last batch run.
+	/// </summary>
+	internal class BatchPreferences : AbstractProperty
+	{
+		private StringProperty sourceDirectory;
+
+		private StringProperty destinationDirectory;
+
+		public BatchPreferences() : base("BatchPrefs", (HistoryManager)null)
+		{
+			sourceDirectory = new StringProperty("SourceDirectory", "", null);
+			Append(sourceDirectory);
+			destinationDirectory = new StringProperty("DestinationDirectory", "", null);
+			Append(destinationDirectory);
+		}
+
+		public string GetSourceDirectory()
+		{
+			return sourceDirectory.GetStringValue();
+		}
+
+		public void SetSourceDirectory(string value)
+		{
+			sourceDirectory.SetStringValue(value);
+		}
+
+		public string GetDestinationDirectory()
+		{
+			return destinationDirectory.GetStringValue();
+		}
+
+		public void SetDestinationDirectory(string value)
+		{
+			destinationDirectory.SetStringValue(value);
+		}
+	}
+}

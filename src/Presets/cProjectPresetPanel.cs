@@ -1,0 +1,99 @@
+namespace App.Presets
+{
+    using App.Ui;
+    using ns3;
+    using OloLocalize;
+    using System;
+    using System.Drawing;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Collapsible "Presets" panel of the Edit room: the preset list with its filter, and the button
+    /// that saves the current settings as a new preset.
+    /// </summary>
+    internal class cProjectPresetPanel : UserControl
+    {
+        public cProjectPresetControl cProjectPresetControl_0;
+        public Control2 fToolPanel;
+        public ActionButton Add_Button;
+
+        public cProjectPresetPanel()
+        {
+            bool flag = false;
+            try
+            {
+                this.InitializeComponent();
+                this.fToolPanel.method_6(Translations.@_("Presets"));
+                this.Add_Button.Text = Translations.@_("Add Preset");
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        private void InitializeComponent()
+        {
+            this.fToolPanel = new Control2();
+            this.cProjectPresetControl_0 = new cProjectPresetControl();
+            this.Add_Button = new ActionButton();
+            this.fToolPanel.method_3().SuspendLayout();
+            this.fToolPanel.SuspendLayout();
+            base.SuspendLayout();
+            this.fToolPanel.Dock = DockStyle.Fill;
+            this.fToolPanel.method_5(false);
+            this.fToolPanel.method_3().method_3(0x10);
+            this.fToolPanel.method_3().Controls.Add(this.cProjectPresetControl_0);
+            this.fToolPanel.method_3().Controls.Add(this.Add_Button);
+            this.fToolPanel.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.fToolPanel.method_3().method_0(0x10);
+            this.fToolPanel.method_3().Margin = new Padding(0);
+            this.fToolPanel.method_3().Name = "fPanel1";
+            this.fToolPanel.method_3().method_1(0x10);
+            this.fToolPanel.method_3().TabIndex = 1;
+            this.fToolPanel.method_3().method_2(0x10);
+            this.fToolPanel.method_7(false);
+            this.fToolPanel.method_8(null);
+            this.fToolPanel.method_9(null);
+            this.fToolPanel.Location = new Point(0, 0);
+            this.fToolPanel.Margin = new Padding(0);
+            this.fToolPanel.Name = "fToolPanel";
+            this.fToolPanel.vmethod_2(new Size(200, 200));
+            this.fToolPanel.TabIndex = 0;
+            this.cProjectPresetControl_0.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.cProjectPresetControl_0.Location = new Point(0, 0);
+            this.cProjectPresetControl_0.Name = "cProjectPresetControl_0";
+            this.cProjectPresetControl_0.Size = new Size(200, 0x7a);
+            this.cProjectPresetControl_0.TabIndex = 0;
+            this.Add_Button.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.Add_Button.AutoSize = true;
+            this.Add_Button.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            this.Add_Button.Location = new Point(3, 0x7e);
+            this.Add_Button.Name = "Add_Button";
+            this.Add_Button.Size = new Size(0x51, 0x19);
+            this.Add_Button.TabIndex = 1;
+            this.Add_Button.Text = "Add Preset";
+            this.Add_Button.UseVisualStyleBackColor = true;
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.BackColor = Color.FromArgb(0x35, 0x35, 0x35);
+            this.Controls.Add(this.fToolPanel);
+            this.Name = "cProjectPresetPanel";
+            this.Size = new Size(200, 200);
+            this.fToolPanel.method_3().ResumeLayout(false);
+            this.fToolPanel.method_3().PerformLayout();
+            this.fToolPanel.ResumeLayout(false);
+            base.ResumeLayout(false);
+        }
+
+        /// <summary>Rebuilds the list, e.g. after a preset was saved.</summary>
+        public void method_1()
+        {
+            this.cProjectPresetControl_0.RefreshPresetList();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Drawing;
+
+namespace App.Ui
+{
+	/// <summary>
+	/// Base of a drawn button's state: its gain level and its size.
+	/// </summary>
+	internal class ButtonStateBase
+	{
+		protected GainLevel gainLevel;
+		protected Size size_0;
+
+		public ButtonStateBase( GainLevel level)
+		{
+			gainLevel = level;
+		}
+	}
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Drawing;
+using App.Color;
+
+namespace App.Ui
+{
+	/// <summary>Reads a camera raw file's EXIF record and embedded preview through the engine's raw reader.</summary>
+	internal class RawReader : IDisposable
+	{
+		private NativeTextHandle reader;
+
+		private string path;
+
+		public RawReader(string path)
+		{
+			this.path = path;
+			reader = new NativeTextHandle(path);
+		}
+
+		/// <summary>
+		/// Replaces info with the file's EXIF record (a MetaData). A file that is not a readable raw
+		/// file throws CorruptedFileException, and a lack of memory ExportCancelledError.
+		/// </summary>
+		public ReadResult ReadInfo(ref ExposureMath info)
+		{
+			using (NativeHandleWrapper list = reader.GetMetaData())
+			{
+				BatchSource.ThrowOnStatus(list == null ? (int)ReadResult.Unreadable : 0, path);
+				info = ExposureMath.FromNative(list);
+			}
+			return ReadResult.Success;
+		}
+
+		/// <summary>Sets preview to a copy of the embedded preview (in the sensor's orientation) when there is one.</summary>
+		public ReadResult ReadPreview(ref Bitmap preview)
+		{
+			int status = 0;
+			using (PreviewBitmapSource bitmap = reader.ReadPreview(ref status))
+			{
+				if (bitmap != null)
+				{
+					using (Bitmap view = BitmapConverter.ToBitmap(bitmap))
+					{
+						preview = ImageResampler.CloneBitmap(view);
+					}
+				}
+			}
+			return (ReadResult)status;
+		}
+
+		public void Dispose()
+		{
+			reader.Dispose();
+		}
+	}
+}

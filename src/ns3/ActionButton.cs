@@ -1,0 +1,19 @@
+using System.Windows.Forms;
+
+namespace ns3
+{
+	/// <summary>
+	/// Flat push button in the colours of the dark tool panels ("Add Version", "Play!", the
+	/// folder picker).
+	/// </summary>
+	internal class ActionButton : Button
+	{
+		public ActionButton()
+		{
+			FlatStyle = FlatStyle.Flat;
+			BackColor = ThemeColors.ItemBackColor;
+			ForeColor = ThemeColors.color_21;
+			FlatAppearance.BorderColor = ThemeColors.BorderColor;
+		}
+	}
+}

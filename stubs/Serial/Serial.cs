@@ -1,0 +1,44 @@
+// Stand-in for the licence module "Serial" (an outside assembly that is not available here).
+// It answers as an unregistered copy: License.Check() always returns Evaluation. No key,
+// setting, file, date or environment variable makes it answer Valid.
+using System.Globalization;
+
+namespace Serial
+{
+	internal enum ProductType
+	{
+		Eclipse
+	}
+
+	internal enum LicenseStatus
+	{
+		Valid,
+		Evaluation
+	}
+
+	internal class License
+	{
+		private ProductType product;
+
+		public License( ProductType product)
+		{
+			this.product = product;
+		}
+
+		public LicenseStatus Check()
+		{
+			return LicenseStatus.Evaluation;
+		}
+	}
+
+	/// <summary>
+	/// The module's texts; it has one text for every culture.
+	/// </summary>
+	internal static class Strings
+	{
+		public static string GetString( string name, CultureInfo culture)
+		{
+			return (name == "SupportUrl") ? "https://www.bravador.example/support" : null;
+		}
+	}
+}
