@@ -79,6 +79,12 @@ namespace App.Color
 			tint.SetFloatValue(value);
 		}
 
+		/// <summary>The value as the history and the undo menu show it, as FloatProperty shows its own.</summary>
+		public override string ToString()
+		{
+			return string.Format("{0:0} K, {1:0}", GetTemperature(), GetTint());
+		}
+
 		/// <summary>Sets the white point without recording it in the history (live change).</summary>
 		public void method_16(float x, float y)
 		{

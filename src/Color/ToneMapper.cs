@@ -55,7 +55,8 @@ namespace App.Color
 		/// <summary>
 		/// Renders the image into a bitmap of the same size. settings: white-balance gains (3),
 		/// exposure gain, compression (0 to 1), contrast, brightness (-1 to 1), saturation
-		/// (1 = unchanged), duo-tone mix (0 to 1) and its two colours (RGB each); curves: the LL,
+		/// (1 = unchanged), duo-tone mix (0 to 1) and its two colours (RGB each), local radius (a
+		/// fraction of the larger side; 0 = global compression); curves: the LL,
 		/// SS, HH, HS and HL curves, 256 samples each.
 		/// </summary>
 		public static unsafe void Render(ExportSettings image, void* bitmap, float[] settings, float[] curves)

@@ -284,8 +284,9 @@ namespace App.Presets
 		private void OnFoldersChanged()
 		{
 			RecentFilesPresenter browser = session.GetBrowser();
+			// The grid's live list is refilled; ClearSelection would also drop the Shift+click anchor.
 			List<int> indices = grid.GetSelectedIndices();
-			grid.ClearSelection();
+			indices.Clear();
 			foreach (string path in session.GetFolders())
 			{
 				int index = browser.IndexOfPage(path);

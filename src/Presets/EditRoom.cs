@@ -757,6 +757,7 @@ namespace App.Presets
 		private void OnHistoryChanged(object sender, EventArgs e)
 		{
 			RefreshState();
+			RaiseRoomChanged();
 			ResetPresetSelection();
 		}
 		[return: MarshalAs(UnmanagedType.U1)]

@@ -7,9 +7,12 @@ namespace App.Presets
 	/// browse room (enum8_0 Value1). A project kind asks to build that project from the files
 	/// (enum8_0 Value3):
 	///   -hdr | -relight | -denoise   the project kind (enum9_0 Value0, Value1, Value2)
-	///   -align 0|1                   1 aligns the images (int_0)
-	///   -deghost 0|1|2               the de-ghosting mode (int_1)
-	///   -out FOLDER                  the project is saved in FOLDER, not beside the images
+	///   -align 0|1                   1 aligns the images (int_0; HDR and denoise)
+	///   -deghost 0|1|2               the de-ghosting mode (int_1; HDR only)
+	///   -export                      the files are a host's temporary exports (bool_0): the result
+	///                                is saved as an image, and closing deletes the files when they
+	///                                are __photoengine_temp* files in a _photoengine_import folder
+	///   -out FOLDER                  with -export, the project is FOLDER\FromLightroom (string_1)
 	/// enum7_0 is Value0 when the request was understood, Value1 for an unknown option, Value2 for
 	/// an option without a valid value and Value3 when no file is named.
 	/// </summary>
@@ -36,6 +39,9 @@ namespace App.Presets
 						enum8_0 = AlignmentMode.Value3;
 						enum9_0 = (option == "-hdr") ? DisplayMode.Value0 : (option == "-relight") ? DisplayMode.Value1 : DisplayMode.Value2;
 						break;
+					case "-export":
+						bool_0 = true;
+						break;
 					case "-align":
 					case "-deghost":
 					case "-out":
@@ -45,7 +51,6 @@ namespace App.Presets
 						}
 						string value = args[++i];
 						if( option == "-out") {
-							bool_0 = true;
 							string_1 = value;
 						}
 						else if( !int.TryParse( value, out int number) || number < 0 || number > ((option == "-align") ? 1 : 2)) {

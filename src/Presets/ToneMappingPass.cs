@@ -294,16 +294,20 @@ namespace App.Presets
 			{
 				gain *= 0.18f / key;
 			}
-			bool global = r.toneMappingOperator.ToneMappingOperator == DrabeVex.eToneMappingOperator.kToneMappingOperator_Global;
+			DrabeVex.eToneMappingOperator op = r.toneMappingOperator.ToneMappingOperator;
+			bool global = op == DrabeVex.eToneMappingOperator.kToneMappingOperator_Global;
 			float strength = global ? r.GlobalOperatorStrength.GetFloatValue() : r.BasicStrength.GetFloatValue();
-			float compression = r.toneMappingOperator.ToneMappingOperator == DrabeVex.eToneMappingOperator.kToneMappingOperator_None ? 0f : Math.Max(0f, Math.Min(1f, 0.5f + strength / 200f));
+			float compression = op == DrabeVex.eToneMappingOperator.kToneMappingOperator_None ? 0f : Math.Max(0f, Math.Min(1f, 0.5f + strength / 200f));
+			// The local operators adapt to the luminance around each pixel: Auto over a wide area,
+			// Local over a middle one, Advanced over a small one (more local detail).
+			float radius = op == DrabeVex.eToneMappingOperator.kToneMappingOperator_LocalSimple ? 0.1f : op == DrabeVex.eToneMappingOperator.kToneMappingOperator_LocalAdvanced ? 0.05f : op == DrabeVex.eToneMappingOperator.kToneMappingOperator_LocalExpert ? 0.02f : 0f;
 			float[] settings = {
 				gains[0], gains[1], gains[2], gain, compression,
 				(r.ContrastLevel.GetFloatValue() + r.HdrContrast.GetFloatValue()) / 100f,
 				r.BrightnessLevel.GetFloatValue() / 100f,
 				r.SaturationLevel.GetFloatValue() / 100f,
 				r.DuoToneEnabled.GetBoolValue() ? r.DuoToneMix.GetFloatValue() / 100f : 0f,
-				0f, 0f, 0f, 0f, 0f, 0f
+				0f, 0f, 0f, 0f, 0f, 0f, radius
 			};
 			fixed (float* tone = &settings[9])
 			{

@@ -179,6 +179,10 @@ namespace App.Presets
 			if (property != null)
 			{
 				operatorBox.SelectedIndex = Array.IndexOf(property.Tags, property.SelectedTag);
+				// The global operator has a strength of its own; the first slider edits the one in use.
+				FloatProperty strength = renderer.toneMappingOperator.ToneMappingOperator == DrabeVex.eToneMappingOperator.kToneMappingOperator_Global ? renderer.GlobalOperatorStrength : renderer.BasicStrength;
+				sliders[0].Unbind();
+				sliders[0].Bind(strength);
 			}
 		}
 

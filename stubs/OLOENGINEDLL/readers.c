@@ -69,6 +69,8 @@ static void meta_free(MetaList *list)
 
 void Delete_DFJAxBZNLi(void **error, void *instance) { meta_free(instance); }
 void *DFJAxBZNLi_SoeLaumaWW_2(void **error, void *instance) { return ((MetaList *)instance)->first; }
+/* An entry is one block with its value; the list frees its own entries, so this serves only an entry held alone. */
+void Delete_zhCigvooPH(void **error, void *instance) { free(instance); }
 void *zhCigvooPH_IMIvzussBG_2(void **error, void *instance) { return ((MetaEntry *)instance)->next; }
 
 unsigned char *zhCigvooPH_QvSLPdwxLE_3(void **error, void *instance, int *ifd, unsigned short *tag, int *type, int *count)
@@ -108,7 +110,7 @@ static int read_at(const TiffSource *s, unsigned long offset, void *buffer, size
 /* Adds the entries of the IFD at offset, and of the Exif IFD it points to; 0 when out of memory. */
 static int parse_ifd(MetaList *list, const TiffSource *s, unsigned long offset, int ifd)
 {
-	static const unsigned type_size[13] = { 0, 1, 1, 2, 4, 8, 1, 1, 2, 4, 8, 4, 8 };
+	static const unsigned type_size[14] = { 0, 1, 1, 2, 4, 8, 1, 1, 2, 4, 8, 4, 8, 4 };
 	unsigned char head[12], *value;
 	unsigned long exif = 0;
 	if (!read_at(s, offset, head, 2))
@@ -116,7 +118,7 @@ static int parse_ifd(MetaList *list, const TiffSource *s, unsigned long offset, 
 	for (unsigned i = 0, n = get16(s, head); i < n && read_at(s, offset + 2 + 12 * i, head, 12); i++)
 	{
 		unsigned tag = get16(s, head), type = get16(s, head + 2), count = get32(s, head + 4);
-		if (type < 1 || type > 12 || count < 1 || count > 65536)
+		if (type < 1 || type > 13 || count < 1 || count > 65536)
 			continue;
 		size_t size = type_size[type] * count, unit = (type == 5 || type == 10) ? 4 : type_size[type];
 		if (!(value = malloc(size)))
@@ -135,7 +137,7 @@ static int parse_ifd(MetaList *list, const TiffSource *s, unsigned long offset, 
 				value[a] = value[b];
 				value[b] = t;
 			}
-		if (ifd == 0 && tag == 0x8769 && type == 4)
+		if (ifd == 0 && tag == 0x8769 && (type == 4 || type == 13))
 			memcpy(&exif, value, 4);
 		int added = meta_add(list, ifd, tag, (int)type, (int)count, value, size);
 		free(value);

@@ -1,7 +1,7 @@
 /*
  * Part of the OLOENGINEDLL stand-in (see engine.h): the HDR tone-mapping pass of the Edit room.
  * Merges a bracketed set of LDR images into one HDR image, renders an HDR image into an 8-bit or
- * 16-bit bitmap with the renderer's settings (white balance, exposure, global compression,
+ * 16-bit bitmap with the renderer's settings (white balance, exposure, global or local compression,
  * contrast, brightness, saturation, curves, duo tone), and gives the statistics the preview needs
  * (log-average luminance, chromaticity at a pixel, histogram picture).
  */
@@ -12,7 +12,7 @@
 
 #define LUT_SIZE 256
 
-enum { P_GAIN_R, P_GAIN_G, P_GAIN_B, P_EXPOSURE, P_COMPRESSION, P_CONTRAST, P_BRIGHTNESS, P_SATURATION, P_DUOTONE_MIX, P_DUOTONE_1, P_DUOTONE_2 = P_DUOTONE_1 + 3 };
+enum { P_GAIN_R, P_GAIN_G, P_GAIN_B, P_EXPOSURE, P_COMPRESSION, P_CONTRAST, P_BRIGHTNESS, P_SATURATION, P_DUOTONE_MIX, P_DUOTONE_1, P_DUOTONE_2 = P_DUOTONE_1 + 3, P_RADIUS = P_DUOTONE_2 + 3 };
 enum { C_LL, C_SS, C_HH, C_HS, C_HL };
 
 static float srgb_decode(float v)
@@ -130,8 +130,9 @@ static void hsv_to_rgb(float h, float s, float v, float *rgb)
 	}
 }
 
-/* One pixel from linear scene values to display values in [0, 1]. */
-static void render_pixel(const float *in, const float *prm, const float *curves, float *out)
+/* One pixel from linear scene values to display values in [0, 1]; base is the pixel's local
+ * adaptation luminance for a local operator, 0 for a global one. */
+static void render_pixel(const float *in, const float *prm, const float *curves, float base, float *out)
 {
 	const float *ll = curves + C_LL * LUT_SIZE, *ss = curves + C_SS * LUT_SIZE;
 	float rgb[3], h, s, v, lum, scale, gamma = exp2f(-prm[P_BRIGHTNESS]);
@@ -141,9 +142,15 @@ static void render_pixel(const float *in, const float *prm, const float *curves,
 		if (!(rgb[c] > 0.0f))
 			rgb[c] = 0.0f;
 	}
-	/* Global compression (Reinhard with white 2), blended with the plain values by its strength. */
+	/* Local: the base luminance is pulled towards middle grey on the log scale by the strength, the
+	 * detail around it (the pixel's ratio to its base) is kept. Global: compression (Reinhard with
+	 * white 2) blended with the plain values by its strength. */
 	lum = 0.2126f * rgb[0] + 0.7152f * rgb[1] + 0.0722f * rgb[2];
-	if (lum > 0.0f) {
+	if (base > 0.0f) {
+		scale = powf(0.18f / base, prm[P_COMPRESSION]);
+		for (c = 0; c < 3; c++)
+			rgb[c] *= scale;
+	} else if (lum > 0.0f) {
 		float compressed = lum * (1.0f + lum / 4.0f) / (1.0f + lum);
 		scale = (1.0f - prm[P_COMPRESSION]) + prm[P_COMPRESSION] * compressed / lum;
 		for (c = 0; c < 3; c++)
@@ -172,20 +179,75 @@ static void render_pixel(const float *in, const float *prm, const float *curves,
 	}
 }
 
+/* Box blur of a w x h plane in place (rows, then columns), the window clamped at the edges. */
+static void box_blur(float *a, float *t, double *sums, int w, int h, int r)
+{
+	int x, y;
+	for (y = 0; y < h; y++) {
+		for (x = 0, sums[0] = 0.0; x < w; x++)
+			sums[x + 1] = sums[x] + a[(long)y * w + x];
+		for (x = 0; x < w; x++) {
+			int lo = x > r ? x - r : 0, hi = x + r < w ? x + r : w - 1;
+			t[(long)y * w + x] = (float)((sums[hi + 1] - sums[lo]) / (hi - lo + 1));
+		}
+	}
+	for (x = 0; x < w; x++) {
+		for (y = 0, sums[0] = 0.0; y < h; y++)
+			sums[y + 1] = sums[y] + t[(long)y * w + x];
+		for (y = 0; y < h; y++) {
+			int lo = y > r ? y - r : 0, hi = y + r < h ? y + r : h - 1;
+			a[(long)y * w + x] = (float)((sums[hi + 1] - sums[lo]) / (hi - lo + 1));
+		}
+	}
+}
+
+/* The local operators' adaptation luminance: the exposed log luminance blurred over a radius of
+ * P_RADIUS times the larger side (twice, close to a Gaussian). NULL when out of memory. */
+static float *local_base(const HdrImage *src, const float *prm)
+{
+	int w = src->width, h = src->height, r = (int)(prm[P_RADIUS] * (w > h ? w : h)) + 1, c;
+	long p, n = (long)w * h;
+	float *base = malloc(n * sizeof(float)), *tmp = malloc(n * sizeof(float));
+	double *sums = malloc(((w > h ? w : h) + 1) * sizeof(double));
+	if (base && tmp && sums) {
+		for (p = 0; p < n; p++) {
+			float lum = 0.0f, k[3] = { 0.2126f, 0.7152f, 0.0722f };
+			for (c = 0; c < 3; c++)
+				lum += k[c] * src->pixels[p * 3 + c] * prm[P_GAIN_R + c] * prm[P_EXPOSURE];
+			base[p] = logf(1e-6f + (lum > 0.0f ? lum : 0.0f));
+		}
+		box_blur(base, tmp, sums, w, h, r);
+		box_blur(base, tmp, sums, w, h, r);
+		for (p = 0; p < n; p++)
+			base[p] = expf(base[p]);
+	} else {
+		free(base);
+		base = NULL;
+	}
+	free(tmp);
+	free(sums);
+	return base;
+}
+
 void ToneMap_Render(void **error, void *image, void *bitmap, const float *params, const float *curves)
 {
 	HdrImage *src = (HdrImage *)image;
 	LdrBitmap *dst = (LdrBitmap *)bitmap;
+	float *base = NULL;
 	int x, y;
 	if (src == NULL || dst == NULL || src->width != dst->width || src->height != dst->height) {
 		engine_set_error(error, "ToneMap_Render: the image and the bitmap do not match.");
+		return;
+	}
+	if (params[P_RADIUS] > 0.0f && params[P_COMPRESSION] > 0.0f && !(base = local_base(src, params))) {
+		engine_set_error(error, "Out of memory while tone mapping the image.");
 		return;
 	}
 	for (y = 0; y < dst->height; y++) {
 		unsigned char *row = dst->data + (long)y * dst->stride;
 		for (x = 0; x < dst->width; x++) {
 			float rgb[3];
-			render_pixel(src->pixels + ((long)y * src->width + x) * 3, params, curves, rgb);
+			render_pixel(src->pixels + ((long)y * src->width + x) * 3, params, curves, base ? base[(long)y * src->width + x] : 0.0f, rgb);
 			if (dst->bits == 16) {
 				unsigned short *px = (unsigned short *)row + x * 3;
 				px[0] = (unsigned short)(rgb[0] * 65535.0f + 0.5f);
@@ -199,6 +261,7 @@ void ToneMap_Render(void **error, void *image, void *bitmap, const float *params
 			}
 		}
 	}
+	free(base);
 }
 
 /* Geometric mean of the luminance (the key of the scene), on at most about 65536 samples. */

@@ -2,15 +2,18 @@
  * Stand-in for the native image engine OLOENGINEDLL: the TIFF writer (NativeCallbackHandle, via
  * libtiff: 8 or 16 bits per sample RGB, LZW or no compression, an optional reduced-size thumbnail
  * as second directory) and the JPEG writer (NativeSceneObject, via libjpeg with the given quality).
- * Both take the bitmap to write as its cBitmapLDR base (an LdrBitmap). The TIFF writer stores the
- * text tags, date and resolution it is given, the JPEG writer the resolution; the colour space and
- * the EXIF exposure values are accepted and left out (no ICC profile, no EXIF block). Save reports progress, polls cancel and returns 0 ok, 1 out of memory, 2 cannot
- * write, 3 cancelled (the partial file is removed).
+ * Both take the bitmap to write as its cBitmapLDR base (an LdrBitmap) and store the tags they are
+ * given: camera, software, date, artist and copyright as image tags, the exposure values, the date
+ * taken and the colour space (EXIF ColorSpace: sRGB or uncalibrated; no ICC profile) in an EXIF
+ * IFD; the TIFF writer through libtiff, the JPEG writer in an APP1 Exif segment built here, with
+ * the resolution in its JFIF header. Save reports progress, polls cancel and returns 0 ok, 1 out
+ * of memory, 2 cannot write, 3 cancelled (the partial file is removed).
  */
 #include <setjmp.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <jpeglib.h>
+#include <math.h>
 #include <string.h>
 #include <tiffio.h>
 #include <unistd.h>
@@ -23,10 +26,23 @@ typedef struct Writer
 	int compression, unit;
 	float quality, resolution;
 	char *make, *model, *software, *artist, *copyright;
-	int datetime[6];
+	int datetime[6], original[6];
+	int colorspace, iso, has; /* has: the EXIF values set, HAS_* bits */
+	double exposure, fnumber, bias;
 	unsigned char *thumb;
 	int thumb_width, thumb_height;
 } Writer;
+
+enum { HAS_EXPOSURE = 1, HAS_FNUMBER = 2, HAS_ISO = 4, HAS_BIAS = 8 };
+
+/* d as an EXIF date "YYYY:MM:DD hh:mm:ss", or NULL when not set. */
+static const char *format_date(char out[32], const int d[6])
+{
+	if (d[0] <= 0)
+		return NULL;
+	snprintf(out, 32, "%04d:%02d:%02d %02d:%02d:%02d", d[0], d[1], d[2], d[3], d[4], d[5]);
+	return out;
+}
 
 static char *copy_text(char *old, const char *text)
 {
@@ -97,6 +113,25 @@ static int tiff_save(Writer *w, CancelQuery cancel, ProgressHandler progress, fl
 		free(row);
 		return t ? 1 : 2;
 	}
+	/* The EXIF IFD is written first, so the image's directory can point to it. */
+	unsigned short iso = (unsigned short)w->iso;
+	toff_t exif = 0;
+	if (TIFFCreateEXIFDirectory(t))
+		status = 2;
+	TIFFSetField(t, EXIFTAG_COLORSPACE, w->colorspace ? 0xFFFF : 1);
+	if (w->has & HAS_EXPOSURE)
+		TIFFSetField(t, EXIFTAG_EXPOSURETIME, w->exposure);
+	if (w->has & HAS_FNUMBER)
+		TIFFSetField(t, EXIFTAG_FNUMBER, w->fnumber);
+	if (w->has & HAS_ISO)
+		TIFFSetField(t, EXIFTAG_ISOSPEEDRATINGS, 1, &iso);
+	if (w->has & HAS_BIAS)
+		TIFFSetField(t, EXIFTAG_EXPOSUREBIASVALUE, w->bias);
+	if (format_date(date, w->original))
+		TIFFSetField(t, EXIFTAG_DATETIMEORIGINAL, date);
+	if (status || !TIFFWriteCustomDirectory(t, &exif) || TIFFCreateDirectory(t))
+		status = 2;
+	TIFFSetField(t, TIFFTAG_EXIFIFD, exif);
 	TIFFSetField(t, TIFFTAG_IMAGEWIDTH, b->width);
 	TIFFSetField(t, TIFFTAG_IMAGELENGTH, b->height);
 	TIFFSetField(t, TIFFTAG_BITSPERSAMPLE, b->bits);
@@ -117,11 +152,8 @@ static int tiff_save(Writer *w, CancelQuery cancel, ProgressHandler progress, fl
 	for (int i = 0; i < 5; i++)
 		if (texts[i] && *texts[i])
 			TIFFSetField(t, tags[i], texts[i]);
-	if (w->datetime[0] > 0)
-	{
-		snprintf(date, sizeof date, "%04d:%02d:%02d %02d:%02d:%02d", w->datetime[0], w->datetime[1], w->datetime[2], w->datetime[3], w->datetime[4], w->datetime[5]);
+	if (format_date(date, w->datetime))
 		TIFFSetField(t, TIFFTAG_DATETIME, date);
-	}
 	for (int y = 0; y < b->height && !status; y++)
 	{
 		bitmap_row(b, y, row, b->bits);
@@ -153,6 +185,85 @@ static int tiff_save(Writer *w, CancelQuery cancel, ProgressHandler progress, fl
 	return status;
 }
 
+/* ---- the JPEG's APP1 Exif segment: "Exif\0\0" and a little-endian TIFF structure, IFD0 and its EXIF IFD ---- */
+
+typedef struct Tag
+{
+	uint16_t tag, type;
+	uint32_t count;
+	const void *value; /* count values of the TIFF type, in the host's (little-endian) order */
+} Tag;
+
+static const int type_size[11] = { 0, 1, 1, 2, 4, 8, 0, 0, 0, 0, 8 };
+
+/* Puts the IFD of the n tags at offset at of tiff, the values longer than 4 bytes after it; returns the end. */
+static uint32_t put_ifd(unsigned char *tiff, uint32_t at, const Tag *tags, uint16_t n)
+{
+	uint32_t end = at + 6 + 12 * n;
+	memcpy(tiff + at, &n, 2);
+	for (int i = 0; i < n; i++)
+	{
+		unsigned char *entry = tiff + at + 2 + 12 * i;
+		uint32_t size = type_size[tags[i].type] * tags[i].count;
+		memcpy(entry, &tags[i].tag, 2), memcpy(entry + 2, &tags[i].type, 2), memcpy(entry + 4, &tags[i].count, 4);
+		if (size <= 4)
+			memcpy(entry + 8, tags[i].value, size);
+		else
+			memcpy(entry + 8, &end, 4), memcpy(tiff + end, tags[i].value, size), end += size + (size & 1);
+	}
+	return end;
+}
+
+/* v as a rational in millionths, reduced. */
+static void rational(double v, int32_t out[2])
+{
+	long long n = llround(v * 1e6), d = 1000000, a = llabs(n), b = d;
+	while (b)
+	{
+		long long r = a % b;
+		a = b, b = r;
+	}
+	out[0] = (int32_t)(n / a), out[1] = (int32_t)(d / a);
+}
+
+/* The segment's data (after its marker and length), of *length bytes; NULL when out of memory. */
+static unsigned char *exif_segment(const Writer *w, unsigned *length)
+{
+	char date[32], original[32];
+	const char *texts[6] = { w->make, w->model, w->software, format_date(date, w->datetime), w->artist, w->copyright };
+	const uint16_t text_tags[6] = { 0x010F, 0x0110, 0x0131, 0x0132, 0x013B, 0x8298 };
+	int32_t exposure[2], fnumber[2], bias[2];
+	uint16_t iso = (uint16_t)w->iso, colorspace = w->colorspace ? 0xFFFF : 1;
+	uint32_t exif = 0;
+	Tag ifd0[7], ifd1[6];
+	uint16_t n0 = 0, n1 = 0;
+	size_t size = 64;
+	for (int i = 0; i < 6; i++)
+		if (texts[i] && *texts[i])
+			ifd0[n0++] = (Tag){ text_tags[i], 2, strlen(texts[i]) + 1, texts[i] }, size += strlen(texts[i]) + 2;
+	ifd0[n0++] = (Tag){ 0x8769, 4, 1, &exif };
+	if (w->has & HAS_EXPOSURE)
+		rational(w->exposure, exposure), ifd1[n1++] = (Tag){ 0x829A, 5, 1, exposure };
+	if (w->has & HAS_FNUMBER)
+		rational(w->fnumber, fnumber), ifd1[n1++] = (Tag){ 0x829D, 5, 1, fnumber };
+	if (w->has & HAS_ISO)
+		ifd1[n1++] = (Tag){ 0x8827, 3, 1, &iso };
+	if (format_date(original, w->original))
+		ifd1[n1++] = (Tag){ 0x9003, 2, 20, original };
+	if (w->has & HAS_BIAS)
+		rational(w->bias, bias), ifd1[n1++] = (Tag){ 0x9204, 10, 1, bias };
+	ifd1[n1++] = (Tag){ 0xA001, 3, 1, &colorspace };
+	unsigned char *segment = calloc(1, size + 12 * (n0 + n1) + 3 * 8 + 20);
+	if (!segment)
+		return NULL;
+	memcpy(segment, "Exif\0\0II*\0\x08\0\0\0", 14);
+	/* The EXIF IFD follows IFD0; its offset is IFD0's last entry's value. */
+	exif = put_ifd(segment + 6, 8, ifd0, n0);
+	memcpy(segment + 6 + 8 + 2 + 12 * (n0 - 1) + 8, &exif, 4);
+	*length = 6 + put_ifd(segment + 6, exif, ifd1, n1);
+	return segment;
+}
+
 struct jpeg_failure
 {
 	struct jpeg_error_mgr manager;
@@ -171,6 +282,7 @@ static int jpeg_save(Writer *w, CancelQuery cancel, ProgressHandler progress, fl
 	struct jpeg_failure failure;
 	FILE *f = fopen(w->path, "wb");
 	JSAMPROW row = malloc((size_t)b->width * 3);
+	unsigned char *volatile exif = NULL;
 	volatile int status = 2;
 	if (!f || !row)
 	{
@@ -186,7 +298,7 @@ static int jpeg_save(Writer *w, CancelQuery cancel, ProgressHandler progress, fl
 		jpeg_destroy_compress(&cinfo);
 		fclose(f);
 		unlink(w->path);
-		free(row);
+		free(row), free(exif);
 		return status;
 	}
 	jpeg_create_compress(&cinfo);
@@ -203,6 +315,15 @@ static int jpeg_save(Writer *w, CancelQuery cancel, ProgressHandler progress, fl
 		cinfo.X_density = cinfo.Y_density = (UINT16)(w->resolution + 0.5f);
 	}
 	jpeg_start_compress(&cinfo, TRUE);
+	unsigned length;
+	if (!(exif = exif_segment(w, &length)))
+	{
+		status = 1;
+		longjmp(failure.jump, 1);
+	}
+	jpeg_write_marker(&cinfo, JPEG_APP0 + 1, exif, length);
+	free(exif);
+	exif = NULL;
 	while (cinfo.next_scanline < cinfo.image_height)
 	{
 		bitmap_row(b, cinfo.next_scanline, row, 8);
@@ -240,19 +361,19 @@ static void set_thumbnail(Writer *w, const unsigned char *data, int width, int h
 }
 
 #define W(instance) ((Writer *)(instance))
-#define SETTERS(cls, cs, res, cam, sw, dt, art, copy, exp, fn, iso, bias, orig) \
-	void cls##_JQqJrVUCYN_##cs(void **error, void *instance, int value) { } \
+#define SETTERS(cls, cs, res, cam, sw, dt, art, copy, exp, fn, is, bi, orig) \
+	void cls##_JQqJrVUCYN_##cs(void **error, void *instance, int value) { W(instance)->colorspace = value; } \
 	void cls##_XIajwRAeOf_##res(void **error, void *instance, float value, int unit) { W(instance)->resolution = value, W(instance)->unit = unit; } \
 	void cls##_FkQOHIkmlu_##cam(void **error, void *instance, const char *make, const char *model) { W(instance)->make = copy_text(W(instance)->make, make), W(instance)->model = copy_text(W(instance)->model, model); } \
 	void cls##_PxYsgyZekZ_##sw(void **error, void *instance, const char *text) { W(instance)->software = copy_text(W(instance)->software, text); } \
 	void cls##_dCjXONgVTi_##dt(void **error, void *instance, int y, int mo, int d, int h, int mi, int s) { memcpy(W(instance)->datetime, (int[6]){ y, mo, d, h, mi, s }, sizeof(int[6])); } \
 	void cls##_RhZMoYrkxg_##art(void **error, void *instance, const char *text) { W(instance)->artist = copy_text(W(instance)->artist, text); } \
 	void cls##_ACFguQVXsC_##copy(void **error, void *instance, const char *text) { W(instance)->copyright = copy_text(W(instance)->copyright, text); } \
-	void cls##_YrgiJpwJOb_##exp(void **error, void *instance, double value) { } \
-	void cls##_upKypgpgZc_##fn(void **error, void *instance, double value) { } \
-	void cls##_DcukrPotpC_##iso(void **error, void *instance, int value) { } \
-	void cls##_mWEWPwRFRF_##bias(void **error, void *instance, double value) { } \
-	void cls##_zyQsRrVPNX_##orig(void **error, void *instance, int y, int mo, int d, int h, int mi, int s) { }
+	void cls##_YrgiJpwJOb_##exp(void **error, void *instance, double value) { W(instance)->exposure = value, W(instance)->has |= HAS_EXPOSURE; } \
+	void cls##_upKypgpgZc_##fn(void **error, void *instance, double value) { W(instance)->fnumber = value, W(instance)->has |= HAS_FNUMBER; } \
+	void cls##_DcukrPotpC_##is(void **error, void *instance, int value) { W(instance)->iso = value, W(instance)->has |= HAS_ISO; } \
+	void cls##_mWEWPwRFRF_##bi(void **error, void *instance, double value) { W(instance)->bias = value, W(instance)->has |= HAS_BIAS; } \
+	void cls##_zyQsRrVPNX_##orig(void **error, void *instance, int y, int mo, int d, int h, int mi, int s) { memcpy(W(instance)->original, (int[6]){ y, mo, d, h, mi, s }, sizeof(int[6])); }
 
 /* ---- TIFF writer ---- */
 

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Presets;
+using App.Ui;
+using Xunit;
+
+namespace App.Tests
+{
+	/// <summary>
+	/// The Browse room's jobs through the program's own joins: the session MainApplication hands to
+	/// the room, the room's ActionQueue and its undo/redo overrides, its buttons and method_13/14.
+	/// </summary>
+	public class BrowseRoomTests
+	{
+		private static MainApplication App()
+		{
+			MainApplication app = TestApp.Start();
+			app.ActiveRoom = ScanMode.Value1;
+			return app;
+		}
+
+		private static RecentFoldersManager Session(MainApplication app)
+		{
+			return (RecentFoldersManager)typeof(MainApplication).GetField("exifSession", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
+		}
+
+		/// <summary>A fresh folder with plain JPEGs (no EXIF) of the given names.</summary>
+		private static string Folder(params string[] names)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "browse-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			foreach (string name in names)
+			{
+				using (Bitmap bitmap = new Bitmap(48, 32))
+				{
+					using (Graphics g = Graphics.FromImage(bitmap))
+						g.Clear(System.Drawing.Color.FromArgb(40 * name.Length % 255, 120, 60));
+					bitmap.Save(Path.Combine(dir, name), ImageFormat.Jpeg);
+				}
+			}
+			return dir;
+		}
+
+		/// <summary>Puts the files of a folder into the Image Selection as the Add button does.</summary>
+		private static void AddToSelection(MainApplication app, string dir, params string[] names)
+		{
+			Session(app).Picker.ClearImages();
+			app.ClearHistory();
+			List<ImageItem> items = new List<ImageItem>();
+			foreach (string name in names)
+			{
+				ImageFile file = app.LoadResource(Path.Combine(dir, name));
+				FileErrorInfo info = null;
+				file.OpenFile(true, WhiteBalance.Value1, ref info);
+				items.Add(new ImageItem(file));
+			}
+			app.commandHistory.Record(new AddImagesCommand(Session(app), items));
+		}
+
+		private static void SetShutter(MainApplication app, int row, float seconds)
+		{
+			app.commandHistory.Record(new ExifEditCommand(Session(app), seconds, row, 1));
+		}
+
+		private static void Pump(Func<bool> done)
+		{
+			for (int i = 0; i < 100 && !done(); i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+		}
+
+		[Fact]
+		public void EditedShutterSpeedsOrderTheBracketAroundItsMedianAndUndoRedoGoTheRightWay()
+		{
+			MainApplication app = App();
+			string dir = Folder("a.jpg", "b.jpg", "c.jpg");
+			AddToSelection(app, dir, "a.jpg", "b.jpg", "c.jpg");
+			ImageSelection picker = Session(app).Picker;
+			SetShutter(app, 0, 1f / 250f);
+			SetShutter(app, 1, 1f / 60f);
+			SetShutter(app, 2, 1f / 15f);
+			Assert.True(picker.IsReady());
+			// EV = log2(N²/t): the median shot is the reference, the shorter one lies above it.
+			Assert.Equal(Math.Log(250.0 / 60.0, 2.0), picker.GetImage(0).ExposureOffset, 3);
+			Assert.Equal(0f, picker.GetImage(1).ExposureOffset);
+			Assert.Equal(-2.0, picker.GetImage(2).ExposureOffset, 3);
+
+			RoomControl room = app.GetRoom(ScanMode.Value1);
+			Assert.Equal("Edit Exif value in Image Selection List", room.UndoDescription());
+			room.Undo();
+			Assert.False(picker.GetImage(2).ShutterSpeed.HasValue);
+			Assert.False(picker.IsReady());
+			room.Redo();
+			Assert.Equal(1f / 15f, picker.GetImage(2).ShutterSpeed.Value);
+			Assert.Equal(-2.0, picker.GetImage(2).ExposureOffset, 3);
+			for (int i = 0; i < 4; i++)
+				room.Undo();
+			Assert.Equal(0, picker.GetCount());
+			Assert.False(room.CanUndo());
+			room.Redo();
+			Assert.Equal(3, picker.GetCount());
+			Assert.Equal("Edit Exif value in Image Selection List", room.RedoDescription());
+		}
+
+		[Fact]
+		public void CreateHdrProjectOpensItBesideTheFirstImageAndTheSavedFileReopensThroughMethod14()
+		{
+			MainApplication app = App();
+			string dir = Folder("x1.jpg", "x2.jpg");
+			AddToSelection(app, dir, "x1.jpg", "x2.jpg");
+			SetShutter(app, 0, 1f / 30f);
+			SetShutter(app, 1, 1f / 125f);
+			// Not ready, the button would warn in a modal dialog.
+			Assert.True(Session(app).Picker.IsReady());
+			((Button)Find(app.browseRoomView, OloLocalize.Translations._("Create HDR Project"))).PerformClick();
+			// The stack is sorted by EV, so the brighter 1/30 s shot comes first and names the file.
+			Assert.Equal(ScanMode.Value2, app.ActiveRoom);
+			Assert.Equal("x1-HDR.ecx", app.editRoomView.GetModuleName());
+			// Creation only reserves the name; the file is written by the first save, which the
+			// evaluation mode does not offer.
+			string path = Path.Combine(dir, "x1-HDR.ecx");
+			Assert.False(File.Exists(path));
+			Assert.True(app.editRoomView.HasUnsavedChanges());
+			app.mainWindow.UpdateMenuState();
+			Assert.False(((ToolStripMenuItem)typeof(MainForm).GetField("saveToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.mainWindow)).Enabled);
+			ImageDocument project = (ImageDocument)typeof(EditRoom).GetField("currentModule", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.editRoomView);
+			// What File›Save commits once its dialog has confirmed the proposed name.
+			typeof(ImageDocument).GetMethod("RunOperation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, new object[] { WhiteBalance.Value3 });
+			Assert.True(File.Exists(path));
+			Assert.True(app.editRoomView.CloseModule(true));
+
+			ImageFile file = app.LoadResource(path);
+			FileErrorInfo info = null;
+			file.OpenFile(true, WhiteBalance.Value1, ref info);
+			app.ActiveRoom = ScanMode.Value1;
+			app.browseRoomView.method_14(file);
+			Assert.Equal(ScanMode.Value2, app.ActiveRoom);
+			Assert.Equal("x1-HDR.ecx", app.editRoomView.GetModuleName());
+			Assert.False(app.editRoomView.HasUnsavedChanges());
+			Assert.True(app.editRoomView.CloseModule(true));
+		}
+
+		private static Control Find(Control parent, string text)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				Control found = child.Text == text ? child : Find(child, text);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void FolderShowsAFailedFileFollowsTheDiskAndIsRecentAfterARestart()
+		{
+			MainApplication app = App();
+			string dir = Folder("p1.jpg");
+			File.WriteAllText(Path.Combine(dir, "p2.jpg"), "not a jpeg");
+			app.commandHistory.Record(new FileSelectionUndoAction(Session(app), new List<string> { Path.Combine(dir, "p1.jpg") }));
+			Assert.True(app.commandHistory.CanUndo());
+			app.browseRoomView.method_13(dir);
+			// Choosing a folder empties the room's undo history.
+			Assert.False(app.commandHistory.CanUndo());
+			RecentFilesPresenter browser = Session(app).GetBrowser();
+			Assert.Equal(2, browser.PageCount());
+			browser.LoadSingle(1);
+			Assert.True(browser.GetPage(1).IsCorrupted());
+			Assert.False(string.IsNullOrEmpty(browser.GetPage(1).GetResultMessage()));
+			browser.LoadSingle(0);
+			Assert.False(browser.GetPage(0).IsCorrupted());
+			Assert.NotNull(browser.GetPage(0).GetThumbnail());
+
+			// A click in the grid is an undoable file selection and keeps the Shift+click anchor.
+			PagedScrollBase grid = (PagedScrollBase)typeof(BrowseRoom).GetField("grid", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.browseRoomView);
+			Application.DoEvents();
+			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+			Assert.Equal(new[] { Path.Combine(dir, "p1.jpg") }, Session(app).GetFolders());
+			Assert.Equal(0, grid.GetAnchorIndex());
+			app.browseRoomView.Undo();
+			Assert.Empty(Session(app).GetFolders());
+			Assert.Empty(grid.GetSelectedIndices());
+
+			File.Copy(Path.Combine(dir, "p1.jpg"), Path.Combine(dir, "p3.jpg"));
+			File.Delete(Path.Combine(dir, "p2.jpg"));
+			Pump(() => browser.PageCount() == 2 && browser.IndexOfPage(Path.Combine(dir, "p3.jpg")) == 1);
+			Assert.Equal(Path.Combine(dir, "p3.jpg"), browser.GetPage(1).GetSourcePath());
+			Assert.Equal(2, browser.PageCount());
+
+			// A new session, as the next start makes, reads BrowseRecentFolder.cfg.
+			using (RecentFoldersManager restarted = new RecentFoldersManager(app.mainWindow, app))
+				Assert.Equal(dir, restarted.GetRecentFolders()[0]);
+		}
+
+		[Fact]
+		public void ASelectionThatIsNotReadyTellsWhatIsMissing()
+		{
+			MainApplication app = App();
+			string dir = Folder("n1.jpg", "n2.jpg");
+			AddToSelection(app, dir, "n1.jpg", "n2.jpg");
+			ImageSelection picker = Session(app).Picker;
+			Assert.False(picker.IsReady());
+			Assert.False(picker.IsExposureComputed());
+			Assert.Contains("Shutter Speed", picker.GetDescription());
+			SetShutter(app, 0, 1f / 60f);
+			// One image with a value and one without: still not ready, nothing computed.
+			Assert.False(picker.IsReady());
+			Assert.False(picker.IsSelectionConsistent());
+			// Compensation mode needs the compensation values instead.
+			picker.SetUseExposureCompensation(true);
+			Assert.Contains("Exposure Compensation", picker.GetDescription());
+			picker.SetUseExposureCompensation(false);
+			// A removal of an image that is not in the list is refused.
+			ImageItem stranger = picker.GetImage(0).Clone();
+			stranger.SourcePath = Path.Combine(dir, "none.jpg");
+			Assert.Throws<AppException2>(() => app.commandHistory.Record(new RemoveImagesCommand(Session(app), new List<ImageItem> { stranger })));
+			Assert.Equal(2, picker.GetCount());
+		}
+	}
+}

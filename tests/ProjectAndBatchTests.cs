@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using App.Presets;
+using App.Ui;
+using Xunit;
+
+namespace App.Tests
+{
+	/// <summary>
+	/// Project files (save, reopen, close, corrupted files) and the batch, through the program's own
+	/// classes. Saving and the batch need a licensed copy: those tests set the state a Valid licence
+	/// answer sets (SetCommandsEnabled(false)) and put the evaluation state back afterwards.
+	/// </summary>
+	public class ProjectAndBatchTests
+	{
+		private static readonly BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+
+		/// <summary>Bracketed JPEGs: shot i of each set of three gets 1/200, 1/50 or 1/12 s in its EXIF.</summary>
+		private static string Folder(params string[] names)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "pab-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			for (int i = 0; i < names.Length; i++)
+			{
+				MemoryStream jpeg = new MemoryStream();
+				using (Bitmap bitmap = new Bitmap(40, 30))
+				{
+					using (Graphics g = Graphics.FromImage(bitmap))
+						g.Clear(System.Drawing.Color.FromArgb(40 + 70 * (i % 3), 90, 200 - 60 * (i % 3)));
+					bitmap.Save(jpeg, ImageFormat.Jpeg);
+				}
+				byte[] data = jpeg.ToArray();
+				BinaryWriter w = new BinaryWriter(new MemoryStream());
+				// SOI, then an Exif APP1 whose TIFF IFD holds one ExposureTime (0x829A, RATIONAL at 26).
+				w.Write(data, 0, 2);
+				w.Write(new byte[] { 0xFF, 0xE1, 0, 42 });
+				w.Write(Encoding.ASCII.GetBytes("Exif\0\0II"));
+				w.Write((ushort)42); w.Write(8); w.Write((ushort)1); w.Write((ushort)0x829A); w.Write((ushort)5);
+				w.Write(1); w.Write(26); w.Write(0); w.Write(1); w.Write(new[] { 200, 50, 12 }[i % 3]);
+				w.Write(data, 2, data.Length - 2);
+				File.WriteAllBytes(Path.Combine(dir, names[i]), ((MemoryStream)w.BaseStream).ToArray());
+			}
+			return dir;
+		}
+
+		private static void Pump(Func<bool> done)
+		{
+			for (int i = 0; i < 400 && !done(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(25);
+			}
+			Assert.True(done());
+		}
+
+		/// <summary>A new HDR project of the files, built as the Create button builds it.</summary>
+		private static HdrProject Create(MainApplication app, string dir, params string[] names)
+		{
+			List<ImageItem> items = new List<ImageItem>();
+			foreach (string name in names)
+			{
+				ImageFile file = app.LoadResource(Path.Combine(dir, name));
+				FileErrorInfo info = null;
+				file.OpenFile(true, WhiteBalance.Value1, ref info);
+				items.Add(new ImageItem(file));
+			}
+			ImageSelection selection = new ImageSelection(new ChangeNotifier());
+			selection.AddImages(items);
+			Assert.True(selection.IsReady());
+			return HdrProject.CreateFromLightroom(true, true, 100, selection);
+		}
+
+		private static HdrProject Open(MainApplication app, string path)
+		{
+			ImageFile file = app.LoadResource(path);
+			FileErrorInfo info = null;
+			file.OpenFile(true, WhiteBalance.Value1, ref info);
+			Assert.Equal(ExposureMode.Value0, info.Category);
+			return HdrProject.CreateFromProjectFile(true, true, 100, (ExportFile)file);
+		}
+
+		private static HdrProject Bind(MainApplication app, HdrProject project)
+		{
+			Assert.NotNull(project);
+			app.ActiveRoom = ScanMode.Value2;
+			Assert.True(app.editRoomView.BindModule(project));
+			Pump(() => app.editRoomView.IsModuleReady());
+			return project;
+		}
+
+		private static List<string> Levels(HdrProject project)
+		{
+			List<string> levels = new List<string>();
+			HistoryManager history = project.GetHistory();
+			for (int i = 0; i < history.LevelCount; i++)
+				levels.Add(history.GetLevelInfo(i).title + "=" + history.GetLevelInfo(i).currentValue);
+			return levels;
+		}
+
+		private static bool MenuEnabled(MainApplication app, string name)
+		{
+			return ((ToolStripMenuItem)typeof(MainForm).GetField(name, Hidden).GetValue(app.mainWindow)).Enabled;
+		}
+
+		[Fact]
+		public void SavedProjectReopensWithItsImagesSettingsOrientationAndHistory()
+		{
+			MainApplication app = TestApp.Start();
+			string dir = Folder("r_1.jpg", "r_2.jpg", "r_3.jpg");
+			try
+			{
+				app.SetCommandsEnabled(false);
+				HdrProject project = Bind(app, Create(app, dir, "r_1.jpg", "r_2.jpg", "r_3.jpg"));
+				string path = Path.Combine(dir, project.DocumentName);
+				// File›Save of a new project commits through RunOperation once its dialog has
+				// confirmed the proposed name beside the first image.
+				typeof(ImageDocument).GetMethod("RunOperation", Hidden).Invoke(project, new object[] { WhiteBalance.Value3 });
+				Assert.True(app.editRoomView.CloseModule(true));
+
+				project = Bind(app, Open(app, path));
+				project.Engine.ContrastLevel.TrySetFloatValue(25f);
+				project.Engine.SaturationLevel.TrySetFloatValue(80f);
+				project.CreateImageRenderer().Start();
+				Assert.True(project.IsDirty);
+				List<string> levels = Levels(project);
+				Assert.Equal(3, levels.Count);
+				Assert.True(project.SaveDocument());
+				Assert.False(project.IsDirty);
+				Assert.True(app.editRoomView.CloseModule(true));
+
+				project = Bind(app, Open(app, path));
+				Assert.Equal(3, project.HdrParams.Stack.GetChildCount());
+				Assert.True(File.Exists(project.HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue()));
+				Assert.Equal(25f, project.Engine.ContrastLevel.GetFloatValue());
+				Assert.Equal(80f, project.Engine.SaturationLevel.GetFloatValue());
+				Assert.Equal(6, (int)project.GetPresetMode());
+				Assert.Equal(levels, Levels(project));
+				Assert.False(project.IsDirty);
+				Assert.Contains(path, File.ReadAllText(Path.Combine(ApplicationBase.GetDataDirectory(), "RecentFiles.cfg")));
+				Assert.True(app.editRoomView.CloseModule(true));
+			}
+			finally
+			{
+				app.SetCommandsEnabled(true);
+			}
+		}
+
+		[Fact]
+		public void ACorruptedProjectFileGivesTheCorruptedFileMessage()
+		{
+			MainApplication app = TestApp.Start();
+			string path = Path.Combine(Folder(), "bad.ecx");
+			File.WriteAllText(path, "not a project file");
+			ImageFile file = app.LoadResource(path);
+			FileErrorInfo info = null;
+			file.OpenFile(true, WhiteBalance.Value1, ref info);
+			Assert.True(file.IsCorrupted());
+			Assert.Equal(ExposureMode.Value9, info.Category);
+			Assert.Equal("Invalid file format", info.Title);
+			Assert.Equal(string.Format("Unknown file header found while reading the '{0}' file.", path), info.Details);
+		}
+
+		[Fact]
+		public void InEvaluationModeSaveAndBatchStayDisabledAndClosingDoesNotAsk()
+		{
+			MainApplication app = TestApp.Start();
+			app.SetCommandsEnabled(true);
+			string dir = Folder("e_1.jpg", "e_2.jpg", "e_3.jpg");
+			HdrProject project = Bind(app, Create(app, dir, "e_1.jpg", "e_2.jpg", "e_3.jpg"));
+			string path = Path.Combine(dir, project.DocumentName);
+			string before = File.Exists(path) ? File.ReadAllText(path) : null;
+			project.Engine.ContrastLevel.TrySetFloatValue(40f);
+			Assert.True(app.editRoomView.HasUnsavedChanges());
+			app.mainWindow.UpdateMenuState();
+			Assert.False(MenuEnabled(app, "saveToolStripMenuItem"));
+			Assert.False(MenuEnabled(app, "saveAsToolStripMenuItem"));
+			Assert.False(MenuEnabled(app, "batchStripMenuItem"));
+			// The batch refuses before its settings dialog, and the close needs no answer.
+			new BatchRunner(app.mainWindow, new cBatchProgressControl()).StartBatch();
+			Assert.True(app.editRoomView.TryCloseModule());
+			Assert.Equal(before, File.Exists(path) ? File.ReadAllText(path) : null);
+		}
+
+		/// <summary>
+		/// The batch dialog's answers are put into the runner's fields, then its own steps run: three
+		/// bracketed sets, paused after each; Continue saves a set, Cancel stops before the third.
+		/// </summary>
+		[Fact]
+		public void BatchSavesOneResultPerBracketedSetAndCancelStopsBetweenSets()
+		{
+			MainApplication app = TestApp.Start();
+			string source = Folder("s1_1.jpg", "s1_2.jpg", "s1_3.jpg", "s2_1.jpg", "s2_2.jpg", "s2_3.jpg", "s3_1.jpg", "s3_2.jpg", "s3_3.jpg");
+			string destination = Folder();
+			cBatchProgressControl progress = new cBatchProgressControl();
+			BatchRunner runner = new BatchRunner(app.mainWindow, progress);
+			var answers = new Dictionary<string, object> { { "app", app }, { "sourceDirectory", source }, { "imagesPerSet", 3 }, { "destinationDirectory", destination }, { "saveFormat", 0 }, { "pauseAfterEach", true } };
+			foreach (var answer in answers)
+				typeof(BatchRunner).GetField(answer.Key, Hidden).SetValue(runner, answer.Value);
+			try
+			{
+				app.SetCommandsEnabled(false);
+				typeof(BatchRunner).GetMethod("LoadImageSets", Hidden).Invoke(runner, null);
+				int[] progressWhenProcessed = { 166, 500, 833 };
+				for (int set = 0; set < 3; set++)
+				{
+					Pump(() => progress.Continue_Button.Enabled);
+					Assert.Equal(progressWhenProcessed[set], progress.Batch_ProgressBar.Value);
+					(set < 2 ? progress.Continue_Button : progress.Cancel_Button).PerformClick();
+				}
+				string[] results = Array.ConvertAll(Directory.GetFiles(destination), Path.GetFileName);
+				Array.Sort(results);
+				Assert.Equal(new[] { "s1_1-HDR.jpg", "s2_1-HDR.jpg" }, results);
+				// The sets' projects are not saved: the source folder keeps only its nine shots.
+				Assert.Equal(9, Directory.GetFiles(source).Length);
+				Assert.False(progress.Cancel_Button.Enabled);
+			}
+			finally
+			{
+				app.SetCommandsEnabled(true);
+			}
+		}
+	}
+}

@@ -1,0 +1,222 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using App.Presets;
+using App.Ui;
+using Xunit;
+
+namespace App.Tests
+{
+	/// <summary>
+	/// The start path (licence answer, first-run preferences, the hand-off) and the preference
+	/// dialogs' save paths, through MainApplication and MainForm as the program joins them.
+	/// </summary>
+	public class StartAndPreferencesTests
+	{
+		private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+		/// <summary>Drops the loaded preferences, so the next read comes from Preferences.pref as at a new start.</summary>
+		private static UserPreferences Reload(MainApplication app)
+		{
+			typeof(MainApplication).GetField("preferences", Private).SetValue(app, null);
+			return app.GetPreferences();
+		}
+
+		private static ToolStripItem Menu(MainForm form, string name)
+		{
+			return (ToolStripItem)typeof(MainForm).GetField(name, Private).GetValue(form);
+		}
+
+		/// <summary>A small JPEG with an Exif APP1 holding exposure time 1/den s and f/8.</summary>
+		private static string Bracket(string dir, string name, uint den)
+		{
+			MemoryStream jpeg = new MemoryStream();
+			using (Bitmap bitmap = new Bitmap(48, 32))
+				bitmap.Save(jpeg, ImageFormat.Jpeg);
+			byte[] image = jpeg.ToArray();
+			MemoryStream file = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(file);
+			w.Write(image, 0, 2);
+			w.Write(new byte[] { 0xFF, 0xE1, 0, 80 });
+			w.Write(Encoding.ASCII.GetBytes("Exif\0\0II*\0"));
+			// IFD0 at 8 points to the Exif IFD at 26; its two rationals are at 56 and 64.
+			w.Write(8u);
+			w.Write((ushort)1); w.Write((ushort)0x8769); w.Write((ushort)4); w.Write(1u); w.Write(26u); w.Write(0u);
+			w.Write((ushort)2); w.Write((ushort)0x829A); w.Write((ushort)5); w.Write(1u); w.Write(56u);
+			w.Write((ushort)0x829D); w.Write((ushort)5); w.Write(1u); w.Write(64u); w.Write(0u);
+			w.Write(1u); w.Write(den); w.Write(8u); w.Write(1u);
+			w.Write(image, 2, image.Length - 2);
+			string path = Path.Combine(dir, name);
+			File.WriteAllBytes(path, file.ToArray());
+			return path;
+		}
+
+		[Fact]
+		public void HandedOffBracketOpensAnHdrProjectThatEvaluationModeKeepsUnsavedAndWatermarked()
+		{
+			MainApplication app = TestApp.Start();
+			MainForm form = (MainForm)ApplicationBase.GetMainForm();
+			string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			form.ImportFiles(new[] { "-hdr", "-deghost", "2", "-align", "1", Bracket(dir, "a.jpg", 250), Bracket(dir, "b.jpg", 60), Bracket(dir, "c.jpg", 15) });
+			EditRoom room = app.editRoomView;
+			for (int i = 0; i < 200 && !room.IsModuleReady(); i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+			try
+			{
+				Assert.Equal(ScanMode.Value2, app.ActiveRoom);
+				HdrProject project = (HdrProject)typeof(EditRoom).GetField("currentModule", Private).GetValue(room);
+				Assert.Equal(2, project.DeGhost.GetIntValue());
+				Assert.Equal(1, project.AutoAlign.GetIntValue());
+				Assert.True(room.IsModuleReady());
+				// The stand-in answered Evaluation at Shown: the restricted mode.
+				Assert.True(app.AreCommandsEnabled());
+				Assert.True(room.photoView.hasBackgroundTexture);
+				string[] licensed = { "saveAsToolStripMenuItem", "exportToolStripMenuItem", "ExportToTiffToolStripMenuItem", "ExportToApp_ToolStripMenuItem", "batchStripMenuItem" };
+				Assert.All(licensed, name => Assert.False(Menu(form, name).Enabled));
+				// What a Valid answer sets lifts exactly these restrictions.
+				app.SetCommandsEnabled(false);
+				form.UpdateMenuState();
+				Assert.All(licensed, name => Assert.True(Menu(form, name).Enabled));
+			}
+			finally
+			{
+				app.SetCommandsEnabled(true);
+				room.TryCloseModule();
+				app.ActiveRoom = ScanMode.Value1;
+				form.UpdateMenuState();
+			}
+		}
+
+		[Fact]
+		public void FirstStartStoresTheInstallIdAndCountsTheLaunchInPreferencesPref()
+		{
+			MainApplication app = TestApp.Start();
+			string id = app.GetPreferences().method_12();
+			Assert.False(string.IsNullOrEmpty(id));
+			UserPreferences stored = Reload(app);
+			Assert.Equal(id, stored.method_12());
+			Assert.Equal(1, stored.method_14());
+		}
+
+		[Fact]
+		public void HandOffRequestFollowsItsOptionsAndRejectsBadOnes()
+		{
+			ImportRequest request = new ImportRequest();
+			request.method_0(new[] { "-Denoise", "-align", "1", "-export", "-out", "/tmp/x", "a.tif", "b.tif", "c.tif" });
+			Assert.Equal(PriorityLevel.Value0, request.enum7_0);
+			Assert.Equal(AlignmentMode.Value3, request.enum8_0);
+			Assert.Equal(DisplayMode.Value2, request.enum9_0);
+			Assert.Equal(new[] { "a.tif", "b.tif", "c.tif" }, request.list_0);
+			Assert.Equal(1, request.int_0);
+			Assert.True(request.bool_0);
+			Assert.Equal("/tmp/x", request.string_1);
+
+			request = new ImportRequest();
+			request.method_0(new[] { "/photos" });
+			Assert.Equal(PriorityLevel.Value0, request.enum7_0);
+			Assert.Equal(AlignmentMode.Value1, request.enum8_0);
+
+			foreach (var bad in new[] { new[] { "-hdr", "-fast", "a.tif" }, new[] { "-hdr", "a.tif", "-deghost", "3" }, new[] { "-hdr", "a.tif", "-out" }, new[] { "-relight" } })
+			{
+				request = new ImportRequest();
+				request.method_0(bad);
+				Assert.NotEqual(PriorityLevel.Value0, request.enum7_0);
+			}
+		}
+
+		[Fact]
+		public void DisplayProfileChoiceReachesThePreviewProfileAndIsSavedWhileANonIccFileGivesItsError()
+		{
+			MainApplication app = TestApp.Start();
+			app.GetDisplayColorProfile();
+			DisplayColorProfileSettings settings = (DisplayColorProfileSettings)typeof(MainApplication).GetField("displayColorProfileSettings", Private).GetValue(app);
+			string dir = Path.GetTempPath();
+			string notIcc = Path.Combine(dir, "not-a-profile.icc");
+			File.WriteAllText(notIcc, new string('x', 200));
+			// A bare ICC header: declared size 132, 'acsp' at 36.
+			byte[] header = new byte[132];
+			header[3] = 132;
+			Encoding.ASCII.GetBytes("acsp").CopyTo(header, 36);
+			string icc = Path.Combine(dir, "display-test.icc");
+			File.WriteAllBytes(icc, header);
+
+			cDisplayColorSpaceControl control = new cDisplayColorSpaceControl(settings);
+			control.IccFile_RadioButton.Checked = true;
+			control.IccFile_TextBox.Text = notIcc;
+			Assert.True(settings.HasError);
+			Assert.Contains("not a valid ICC profile", control.Status_Label.Text);
+			Assert.Null(settings.Profile);
+			Assert.NotNull(app.GetDisplayColorProfile());
+
+			control.IccFile_TextBox.Text = icc;
+			Assert.False(settings.HasError);
+			Assert.Same(settings.Profile, app.GetDisplayColorProfile());
+			// OK in EditDisplayColorProfile: copied into the preferences and saved.
+			UserPreferences prefs = app.GetPreferences();
+			prefs.displayColorPrefs.IccFileName = settings.IccFileName;
+			prefs.displayColorPrefs.ColorSpaceMode = settings.ColorSpaceMode;
+			app.SavePreferences();
+			prefs = Reload(app);
+			Assert.Equal(icc, prefs.displayColorPrefs.IccFileName);
+			Assert.Equal(1, (int)prefs.displayColorPrefs.ColorSpaceMode);
+			control.Standard_RadioButton.Checked = true;
+			Assert.Equal(2, (int)settings.ColorSpaceMode);
+		}
+
+		[Fact]
+		public void ExternalEditorChoiceIsSavedAndNamesTheExportMenuItem()
+		{
+			MainApplication app = TestApp.Start();
+			MainForm form = (MainForm)ApplicationBase.GetMainForm();
+			cExternalEditorPrefsControl control = new cExternalEditorPrefsControl();
+			control.LoadSettings(app.GetPreferences().externalEditorPrefs);
+			Assert.Equal("Photoshop.exe", control.EditorPath_TextBox.Text);
+			Assert.Equal(0, control.FileType_ComboBox.SelectedIndex);
+			control.EditorPath_TextBox.Text = "/usr/bin/gimp";
+			control.FileType_ComboBox.SelectedIndex = 1;
+			control.SaveSettings(app.GetPreferences().externalEditorPrefs);
+			app.SavePreferences();
+			Assert.Equal("/usr/bin/gimp", Reload(app).externalEditorPrefs.EditorPath);
+			Assert.Equal(1, (int)app.GetExportFileType());
+			form.UpdateMenuState();
+			Assert.Equal("Export To gimp...", Menu(form, "ExportToApp_ToolStripMenuItem").Text);
+
+			control.EditorPath_TextBox.Text = "";
+			control.SaveSettings(app.GetPreferences().externalEditorPrefs);
+			form.UpdateMenuState();
+			Assert.Equal("Export To Unknown...", Menu(form, "ExportToApp_ToolStripMenuItem").Text);
+			control.EditorPath_TextBox.Text = "Photoshop.exe";
+			control.FileType_ComboBox.SelectedIndex = 0;
+			control.SaveSettings(app.GetPreferences().externalEditorPrefs);
+			app.SavePreferences();
+		}
+
+		[Fact]
+		public void LanguageChoiceIsSavedAndIsTheCultureOfTheNextStart()
+		{
+			MainApplication app = TestApp.Start();
+			cLanguagePrefsControl control = new cLanguagePrefsControl();
+			control.SetCultures(new[] { null, CultureInfo.GetCultureInfo("en") });
+			Assert.Equal("Default", control.Language_ListBox.Items[0]);
+			control.SetSelectedIndex(1);
+			// OK in EditLanguagePreferences stores the chosen culture's name.
+			app.GetPreferences().SetLanguage(CultureInfo.GetCultureInfo("en").Name);
+			app.SavePreferences();
+			UserPreferences prefs = Reload(app);
+			Assert.Equal(1, control.GetSelectedIndex());
+			Assert.Equal("en", prefs.GetLanguage());
+			Assert.Equal("en", prefs.method_11().Name);
+			prefs.SetLanguage("Default");
+			app.SavePreferences();
+		}
+	}
+}
