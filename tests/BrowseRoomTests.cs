@@ -51,14 +51,7 @@ namespace App.Tests
 		{
 			Session(app).Picker.ClearImages();
 			app.ClearHistory();
-			List<ImageItem> items = new List<ImageItem>();
-			foreach (string name in names)
-			{
-				ImageFile file = app.LoadResource(Path.Combine(dir, name));
-				FileErrorInfo info = null;
-				file.OpenFile(true, WhiteBalance.Value1, ref info);
-				items.Add(new ImageItem(file));
-			}
+			List<ImageItem> items = TestApp.OpenItems(Array.ConvertAll(names, name => Path.Combine(dir, name)));
 			app.commandHistory.Record(new AddImagesCommand(Session(app), items));
 		}
 

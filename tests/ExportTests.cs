@@ -25,7 +25,7 @@ namespace App.Tests
 		{
 			if (project != null)
 				return project;
-			MainApplication app = TestApp.Start();
+			TestApp.Start();
 			folder = Path.Combine(Path.GetTempPath(), "exp-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			string source = Path.Combine(folder, "src.jpg");
@@ -50,11 +50,8 @@ namespace App.Tests
 					Assert.Equal(0, writer.Save(null, null, 0f, 100f));
 				}
 			}
-			ImageFile file = app.LoadResource(source);
-			FileErrorInfo info = null;
-			file.OpenFile(true, WhiteBalance.Value1, ref info);
 			ImageSelection selection = new ImageSelection(new ChangeNotifier());
-			selection.AddImages(new List<ImageItem> { new ImageItem(file) });
+			selection.AddImages(TestApp.OpenItems(source));
 			project = HdrProject.CreateFromLightroom(true, true, 100, selection);
 			Loaded(project);
 			return project;

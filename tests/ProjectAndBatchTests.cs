@@ -61,18 +61,10 @@ namespace App.Tests
 		}
 
 		/// <summary>A new HDR project of the files, built as the Create button builds it.</summary>
-		private static HdrProject Create(MainApplication app, string dir, params string[] names)
+		private static HdrProject Create(string dir, params string[] names)
 		{
-			List<ImageItem> items = new List<ImageItem>();
-			foreach (string name in names)
-			{
-				ImageFile file = app.LoadResource(Path.Combine(dir, name));
-				FileErrorInfo info = null;
-				file.OpenFile(true, WhiteBalance.Value1, ref info);
-				items.Add(new ImageItem(file));
-			}
 			ImageSelection selection = new ImageSelection(new ChangeNotifier());
-			selection.AddImages(items);
+			selection.AddImages(TestApp.OpenItems(Array.ConvertAll(names, name => Path.Combine(dir, name))));
 			Assert.True(selection.IsReady());
 			return HdrProject.CreateFromLightroom(true, true, 100, selection);
 		}
@@ -117,7 +109,7 @@ namespace App.Tests
 			try
 			{
 				app.SetCommandsEnabled(false);
-				HdrProject project = Bind(app, Create(app, dir, "r_1.jpg", "r_2.jpg", "r_3.jpg"));
+				HdrProject project = Bind(app, Create(dir, "r_1.jpg", "r_2.jpg", "r_3.jpg"));
 				string path = Path.Combine(dir, project.DocumentName);
 				// File›Save of a new project commits through RunOperation once its dialog has
 				// confirmed the proposed name beside the first image.
@@ -173,7 +165,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			app.SetCommandsEnabled(true);
 			string dir = Folder("e_1.jpg", "e_2.jpg", "e_3.jpg");
-			HdrProject project = Bind(app, Create(app, dir, "e_1.jpg", "e_2.jpg", "e_3.jpg"));
+			HdrProject project = Bind(app, Create(dir, "e_1.jpg", "e_2.jpg", "e_3.jpg"));
 			string path = Path.Combine(dir, project.DocumentName);
 			string before = File.Exists(path) ? File.ReadAllText(path) : null;
 			project.Engine.ContrastLevel.TrySetFloatValue(40f);

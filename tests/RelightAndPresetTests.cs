@@ -40,17 +40,8 @@ namespace App.Tests
 		/// <summary>The selection the Browse room hands to the project constructors.</summary>
 		private static ImageSelection Selection(params string[] paths)
 		{
-			MainApplication app = TestApp.Start();
-			List<ImageItem> items = new List<ImageItem>();
-			foreach (string path in paths)
-			{
-				ImageFile image = app.LoadResource(path);
-				FileErrorInfo error = null;
-				image.OpenFile(true, WhiteBalance.Value1, ref error);
-				items.Add(new ImageItem(image));
-			}
 			ImageSelection selection = new ImageSelection(new ChangeNotifier());
-			selection.AddImages(items);
+			selection.AddImages(TestApp.OpenItems(paths));
 			return selection;
 		}
 

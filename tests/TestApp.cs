@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Forms;
 using App.Presets;
 using App.Ui;
@@ -28,6 +29,20 @@ namespace App.Tests
 				Application.DoEvents();
 			}
 			return app;
+		}
+
+		/// <summary>The files opened as the Browse room opens them, as the items of a selection.</summary>
+		public static List<ImageItem> OpenItems(params string[] paths)
+		{
+			List<ImageItem> items = new List<ImageItem>();
+			foreach (string path in paths)
+			{
+				ImageFile file = Start().LoadResource(path);
+				FileErrorInfo info = null;
+				file.OpenFile(true, WhiteBalance.Value1, ref info);
+				items.Add(new ImageItem(file));
+			}
+			return items;
 		}
 	}
 }

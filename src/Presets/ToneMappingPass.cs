@@ -13,92 +13,34 @@ namespace App.Presets
 	/// at full size in the project's orientation and renders the export images; level 1 renders a
 	/// copy resampled to the size its provider asks for (the screen preview) and the histogram.
 	/// </summary>
-	internal class ToneMappingPass : PyramidLevel, IDisposable
+	internal class ToneMappingPass : RenderLevel
 	{
 		private HdrProject project;
 
 		private ExportSettings image;
 
-		private int sourceVersion;
-
 		private float logAverage;
-
-		private PreviewBitmapSource image8;
-
-		private RenderedImage16 image16;
-
-		private Size image16Size;
-
-		private PreviewBitmapSource histogram;
-
-		private int renderedBits;
-
-		private int bitsPerChannel;
-
-		private string label;
-
-		private DelayedWorker loader;
 
 		public ToneMappingPass(HdrProject project, int levelIndex) : base(levelIndex)
 		{
 			this.project = project;
-			bitsPerChannel = 8;
-			label = Translations._("Loading...");
 		}
 
-		private ToneMappingPass Top
+		protected override ExportSettings Source
 		{
-			get { return (ToneMappingPass)project.Engine.GetLevel(0); }
+			get { return image; }
 		}
 
-		/// <summary>Level 0 starts loading the source the first time; a loaded level renders again.</summary>
-		public override void Invalidate()
+		protected override RenderLevel Top
 		{
-			lock (this)
-			{
-				if (levelIndex == 0 && image == null)
-				{
-					if (loader == null)
-					{
-						loader = new DelayedWorker();
-						loader.WorkHandler = LoadSource;
-						loader.ProgressHandler = SetScale;
-						// Without a main form there is no UI thread to hand the work back to.
-						if (ApplicationBase.GetMainForm() != null)
-						{
-							loader.Start(null, 0);
-						}
-						else
-						{
-							loader.RunNow(null);
-						}
-					}
-					return;
-				}
-				if (state == QualityLevel.Value0)
-				{
-					state = QualityLevel.Value1;
-				}
-			}
-		}
-
-		private void ReportProgress(float value)
-		{
-			if (ApplicationBase.GetMainForm() != null)
-			{
-				loader.ReportProgress(value);
-			}
-			else
-			{
-				SetScale(value);
-			}
+			get { return (RenderLevel)project.Engine.GetLevel(0); }
 		}
 
 		/// <summary>
 		/// Reads the stack into one HDR image in the project's orientation, then reports the level
 		/// processed (state Value1; Value3 with the error as label, Value4 when out of memory).
 		/// </summary>
-		private void LoadSource(DelayedWorker worker, object workState)
+		protected override void LoadSource(DelayedWorker worker, object workState)
 		{
 			ExportSettings loaded = null;
 			string error = null;
@@ -122,23 +64,15 @@ namespace App.Presets
 					loaded = null;
 				}
 			}
-			lock (this)
+			Loaded(() =>
 			{
 				if (loaded != null)
 				{
 					image = loaded;
 					sourceVersion++;
-					label = "";
-					state = QualityLevel.Value1;
 				}
-				else
-				{
-					label = error ?? Translations._("The image could not be read.");
-					state = outOfMemory ? QualityLevel.Value4 : QualityLevel.Value3;
-				}
-			}
-			ReportProgress(1f);
-			RaiseChanged(this, EventArgs.Empty);
+				return loaded != null;
+			}, error, outOfMemory ? QualityLevel.Value4 : QualityLevel.Value3);
 		}
 
 		private ExportSettings ReadStack(ref string error)
@@ -189,103 +123,17 @@ namespace App.Presets
 			}
 		}
 
-		public override PreviewBitmapSource GetImage8()
+		protected override void Resample(RenderLevel top, Size size)
 		{
-			return image8;
+			DropSource();
+			image = ((ToneMappingPass)top).image.Resize(size.Width, size.Height, true);
 		}
 
-		public override RenderedImage16 GetImage16()
-		{
-			return image16;
-		}
-
-		public override void EnsureLoaded()
-		{
-			Load();
-		}
-
-		/// <summary>
-		/// Renders the level when it is not up to date. Running out of memory leaves it in state
-		/// Value4.
-		/// </summary>
-		public override void Load()
-		{
-			bool rendered = false;
-			lock (this)
-			{
-				if (levelIndex == 0 && image == null && loader == null)
-				{
-					Invalidate();
-				}
-				try
-				{
-					rendered = levelIndex == 0 ? RenderTop() : RenderPreview();
-				}
-				catch (ExportCancelledError)
-				{
-					Unload();
-					state = QualityLevel.Value4;
-					rendered = true;
-				}
-			}
-			if (rendered)
-			{
-				SetOffset(1f);
-			}
-		}
-
-		private bool RenderTop()
-		{
-			if (image == null || (state == QualityLevel.Value0 && renderedBits == bitsPerChannel))
-			{
-				return false;
-			}
-			Render(image, bitsPerChannel, logAverage);
-			return true;
-		}
-
-		private bool RenderPreview()
-		{
-			if (sizeProvider == null)
-			{
-				state = QualityLevel.Value2;
-				return false;
-			}
-			ToneMappingPass top = Top;
-			Size size = sizeProvider();
-			if (top.image == null || size.Width <= 0 || size.Height <= 0)
-			{
-				if (top.state == QualityLevel.Value4)
-				{
-					state = QualityLevel.Value4;
-				}
-				return false;
-			}
-			if (image == null || sourceVersion != top.sourceVersion || image.GetWidth() != size.Width || image.GetHeight() != size.Height)
-			{
-				if (image != null)
-				{
-					image.Dispose();
-					image = null;
-				}
-				image = top.image.Resize(size.Width, size.Height, true);
-				sourceVersion = top.sourceVersion;
-				state = QualityLevel.Value1;
-			}
-			else if (state == QualityLevel.Value0)
-			{
-				return false;
-			}
-			Render(image, 8, top.logAverage);
-			return true;
-		}
-
-		/// <summary>Tone-maps the image into the bitmap of the given depth with the renderer's settings.</summary>
-		private unsafe void Render(ExportSettings source, int bits, float key)
+		/// <summary>Tone-maps the image into the bitmap with the renderer's settings.</summary>
+		protected override unsafe void Draw(bool deep)
 		{
 			HdrRenderer r = project.Engine;
-			int width = source.GetWidth();
-			int height = source.GetHeight();
+			float key = levelIndex == 0 ? logAverage : ((ToneMappingPass)Top).logAverage;
 			float[] gains = new float[3];
 			r.WhiteBalance.GetRgbGains(gains);
 			float exposure = r.BaseExposure.GetFloatValue() + r.HdrExposure.GetFloatValue() + r.HdrFineExposure.GetFloatValue();
@@ -314,168 +162,26 @@ namespace App.Presets
 				r.DuoToneFirstColor.WriteRgb(tone, tone + 1, tone + 2);
 				r.DuoToneSecondColor.WriteRgb(tone + 3, tone + 4, tone + 5);
 			}
-			ControlPointSettings[] curves = { r.BrightnessCurve, r.SaturationCurve, r.HueToHueCurve, r.HueToSaturationCurve, r.HueToIntensityCurve };
-			float[] tables = new float[curves.Length * 256];
-			for (int c = 0; c < curves.Length; c++)
+			float[] tables = CurveTables(r.BrightnessCurve, r.SaturationCurve, r.HueToHueCurve, r.HueToSaturationCurve, r.HueToIntensityCurve);
+			ToneMapper.Render(image, deep ? image16.GetPointer() : image8.GetPointer(), settings, tables);
+		}
+
+		protected override void Turn(int operation)
+		{
+			switch (operation)
 			{
-				for (int i = 0; i < 256; i++)
-				{
-					tables[c * 256 + i] = curves[c].EvaluateCurve(i / 255f);
-				}
-			}
-			if (bits == 16)
-			{
-				if (image16 == null || image16Size != new Size(width, height))
-				{
-					ReleaseImage16();
-					image16 = new RenderedImage16(width, height, 0);
-					image16Size = new Size(width, height);
-				}
-				ToneMapper.Render(source, image16.GetPointer(), settings, tables);
-			}
-			else
-			{
-				if (image8 == null || image8.method_2() != width || image8.method_3() != height)
-				{
-					ReleaseImage8();
-					image8 = new PreviewBitmapSource(width, height, MainApplication.GetInstance().GetDisplayColorProfile());
-				}
-				ToneMapper.Render(source, image8.GetPointer(), settings, tables);
-				ReleaseHistogram();
-			}
-			renderedBits = bits;
-			state = QualityLevel.Value0;
-		}
-
-
-		public override void Unload()
-		{
-			lock (this)
-			{
-				ReleaseImage8();
-				ReleaseImage16();
-				ReleaseHistogram();
-				if (state == QualityLevel.Value0 || state == QualityLevel.Value4)
-				{
-					state = QualityLevel.Value1;
-				}
-			}
-		}
-
-		private void ReleaseImage8()
-		{
-			if (image8 != null)
-			{
-				image8.Dispose();
-				image8 = null;
-			}
-		}
-
-		private void ReleaseImage16()
-		{
-			if (image16 != null)
-			{
-				image16.Dispose();
-				image16 = null;
-			}
-		}
-
-		private void ReleaseHistogram()
-		{
-			if (histogram != null)
-			{
-				histogram.Dispose();
-				histogram = null;
-			}
-		}
-
-		/// <summary>Rotates the source 90 degrees clockwise.</summary>
-		public override void Process()
-		{
-			Orient(0);
-		}
-
-		/// <summary>Rotates the source 90 degrees counter-clockwise.</summary>
-		public override void Refresh()
-		{
-			Orient(1);
-		}
-
-		/// <summary>Mirrors the source horizontally.</summary>
-		public override void Flush()
-		{
-			Orient(2);
-		}
-
-		/// <summary>Mirrors the source vertically.</summary>
-		public override void Reset()
-		{
-			Orient(3);
-		}
-
-		/// <summary>
-		/// Turns the level's image in place. Rotations make the source new for the upper levels;
-		/// the renderer mirrors both levels itself.
-		/// </summary>
-		private void Orient(int operation)
-		{
-			lock (this)
-			{
-				if (image == null)
-				{
-					return;
-				}
-				switch (operation)
-				{
-				case 0:
-					image.RotateRight();
-					break;
-				case 1:
-					image.RotateLeft();
-					break;
-				case 2:
-					image.FlipX();
-					break;
-				default:
-					image.FlipY();
-					break;
-				}
-				if (levelIndex == 0 && operation < 2)
-				{
-					sourceVersion++;
-				}
-				Unload();
-			}
-		}
-
-		/// <summary>The histogram of the rendered image, made on demand.</summary>
-		public override PreviewBitmapSource GetPreviewImage()
-		{
-			lock (this)
-			{
-				if (histogram == null && image8 != null && state == QualityLevel.Value0)
-				{
-					histogram = new PreviewBitmapSource(256, 100, MainApplication.GetInstance().GetDisplayColorProfile());
-					ToneMapper.Histogram(image8, histogram);
-				}
-				return histogram;
-			}
-		}
-
-		/// <summary>The displayed red, green and blue (0 to 255) at the pixel.</summary>
-		public override unsafe bool TryReadPixels(int x, int y, float* red, float* green, float* blue)
-		{
-			lock (this)
-			{
-				if (state != QualityLevel.Value0 || image8 == null || x < 0 || y < 0 || x >= image8.method_2() || y >= image8.method_3())
-				{
-					return false;
-				}
-				byte* pixel = (byte*)image8.method_5() + y * image8.method_4() + x * 3;
-				*blue = pixel[0];
-				*green = pixel[1];
-				*red = pixel[2];
-				return true;
+			case 0:
+				image.RotateRight();
+				break;
+			case 1:
+				image.RotateLeft();
+				break;
+			case 2:
+				image.FlipX();
+				break;
+			default:
+				image.FlipY();
+				break;
 			}
 		}
 
@@ -496,30 +202,8 @@ namespace App.Presets
 				{
 					return new Size(image8.method_2(), image8.method_3());
 				}
-				return image != null ? new Size(image.GetWidth(), image.GetHeight()) : Size.Empty;
+				return base.GetSize();
 			}
-		}
-
-		public override void SetLock(bool locked, CompressionMode mode, int bitsPerChannel)
-		{
-			lock (this)
-			{
-				this.bitsPerChannel = bitsPerChannel;
-				if (state == QualityLevel.Value0 && renderedBits != bitsPerChannel)
-				{
-					state = QualityLevel.Value1;
-				}
-			}
-		}
-
-		public override void Release()
-		{
-			Unload();
-		}
-
-		public override string GetLabel()
-		{
-			return label;
 		}
 
 		/// <summary>The level's HDR image (at level 0 the full-size source, for the HDR exports).</summary>
@@ -528,20 +212,12 @@ namespace App.Presets
 			return image;
 		}
 
-		public void Dispose()
+		protected override void DropSource()
 		{
-			if (loader != null)
+			if (image != null)
 			{
-				loader.Stop();
-			}
-			lock (this)
-			{
-				Unload();
-				if (image != null)
-				{
-					image.Dispose();
-					image = null;
-				}
+				image.Dispose();
+				image = null;
 			}
 		}
 	}

@@ -279,6 +279,9 @@ namespace App.Presets
 
 		private LinearMapping mapping;
 
+		/// <summary>The bar changed the value since it was last recorded (or set from outside).</summary>
+		private bool moved;
+
 		protected override Control CreateContent()
 		{
 			panel = new Panel();
@@ -327,6 +330,7 @@ namespace App.Presets
 
 		protected override void OnSourceChanged(EventArgs e)
 		{
+			moved = false;
 			if (source != null)
 			{
 				float value = source.GetFloatValue();
@@ -337,16 +341,18 @@ namespace App.Presets
 
 		private void OnScroll(object sender, EventArgs e)
 		{
-			if (source != null)
+			if (source != null && source.GetFloatValue() != mapping.Evaluate(bar.Value))
 			{
 				source.SetFloatValue(mapping.Evaluate(bar.Value));
+				moved = true;
 			}
 		}
 
 		private void OnCommit(object sender, MouseEventArgs e)
 		{
-			if (source != null)
+			if (source != null && moved)
 			{
+				moved = false;
 				source.TrySetFloatValue(mapping.Evaluate(bar.Value));
 			}
 		}

@@ -69,5 +69,15 @@ ENGINE_HELPER void hdr_image_free(HdrImage *image);
 ENGINE_HELPER LdrBitmap *ldr_bitmap_new(int bits, int width, int height);
 ENGINE_HELPER void ldr_bitmap_free(LdrBitmap *bitmap);
 ENGINE_HELPER float curve_evaluate(const Curve *curve, float x);
+ENGINE_HELPER float srgb_decode(float v);
+
+/* Entry points that other files of the stand-in call as well. */
+void ToneMap_Render(void **error, void *image, void *bitmap, const float *params, const float *curves);
+unsigned char ToneMap_Chromaticity(void **error, void *image, int x, int y, float *cx, float *cy);
+/* the HDR image's in-place orientation operations */
+void crfZhwlSad_CEDAzkGQon_15(void **error, void *instance);
+void crfZhwlSad_KQDRQpwwoJ_16(void **error, void *instance);
+void crfZhwlSad_LuXsuRqmfp_17(void **error, void *instance);
+void crfZhwlSad_ZeOIJkwTKQ_18(void **error, void *instance);
 
 #endif

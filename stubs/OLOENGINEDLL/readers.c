@@ -186,19 +186,13 @@ done:
 
 /* ---- decoding ---- */
 
-static float srgb_linear(int value, int max)
-{
-	float v = (float)value / max;
-	return v <= 0.04045f ? v / 12.92f : powf((v + 0.055f) / 1.055f, 2.4f);
-}
-
 /* A table of the linear values of all 2^bits sRGB-encoded samples. */
 static float *srgb_table(int bits)
 {
 	int n = 1 << bits;
 	float *table = malloc(n * sizeof *table);
 	for (int i = 0; table && i < n; i++)
-		table[i] = srgb_linear(i, n - 1);
+		table[i] = srgb_decode((float)i / (n - 1));
 	return table;
 }
 

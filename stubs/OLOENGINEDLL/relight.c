@@ -14,21 +14,10 @@
 #define LUT_SIZE 256
 #define SETTINGS 32
 
-/* tonemap.c */
-void ToneMap_Render(void **error, void *image, void *bitmap, const float *params, const float *curves);
-unsigned char ToneMap_Chromaticity(void **error, void *image, int x, int y, float *cx, float *cy);
-
-/* engine.c: the HDR image's in-place orientation operations */
-void crfZhwlSad_CEDAzkGQon_15(void **error, void *instance);
-void crfZhwlSad_KQDRQpwwoJ_16(void **error, void *instance);
-void crfZhwlSad_LuXsuRqmfp_17(void **error, void *instance);
-void crfZhwlSad_ZeOIJkwTKQ_18(void **error, void *instance);
-
 typedef struct Relight
 {
 	HdrImage *src[LIGHTS];
 	unsigned char owned[LIGHTS];
-	unsigned muted[LIGHTS];
 	float gain[LIGHTS][3];
 	int ambient;
 	/* ToneMap_Render's settings (the first eight as given to _11, no duo tone) and its five curves */
@@ -107,7 +96,7 @@ static int mix_lights(void **error, Relight *e)
 	const HdrImage *ambient = (e->ambient >= 0 && e->ambient < LIGHTS) ? e->src[e->ambient] : NULL;
 	int used = 0;
 	for (int k = 0; k < LIGHTS; k++)
-		used += e->src[k] && !e->muted[k];
+		used += e->src[k] != NULL;
 	size_t n = (size_t)first->width * first->height;
 	for (size_t i = 0; i < 3 * n; i += 3)
 	{
@@ -116,7 +105,7 @@ static int mix_lights(void **error, Relight *e)
 		out[0] = out[1] = out[2] = 0.0f;
 		for (int k = 0; k < LIGHTS; k++)
 		{
-			if (!e->src[k] || e->muted[k])
+			if (!e->src[k])
 				continue;
 			const float *p = e->src[k]->pixels + i;
 			for (int c = 0; c < 3; c++)
@@ -273,14 +262,6 @@ void zFhWdqfZgc_xPIjIwkaDm_9(void **error, void *instance, int index, float inte
 		g[k] *= scale;
 }
 
-/* mixes the lights with the current light settings */
-void zFhWdqfZgc_cYDFdNRTha_10(void **error, void *instance)
-{
-	Relight *e = engine_of(error, instance);
-	if (e)
-		mix_lights(error, e);
-}
-
 /* Grading, as ToneMap_Render takes it: white-balance gains (r, g, b), exposure gain, compression,
  * contrast, brightness, saturation; curves = the LL, SS, HH, HS and HL curves (256 samples each)
  * or NULL for none; rawLinear = keep the values linear (no compression). */
@@ -296,16 +277,6 @@ void zFhWdqfZgc_OaujbkKTak_11(void **error, void *instance, float gainR, float g
 		memcpy(e->curves, curves, sizeof(e->curves));
 	else
 		identity_curves(e->curves);
-}
-
-/* mutes (nonzero) or unmutes each of the six lights */
-void zFhWdqfZgc_agnInSTPZy_12(void **error, void *instance, unsigned m0, unsigned m1, unsigned m2, unsigned m3, unsigned m4, unsigned m5)
-{
-	Relight *e = engine_of(error, instance);
-	if (!e)
-		return;
-	e->muted[0] = m0; e->muted[1] = m1; e->muted[2] = m2;
-	e->muted[3] = m3; e->muted[4] = m4; e->muted[5] = m5;
 }
 
 /* CIE xy chromaticity of the last mix at pixel (x, y) */

@@ -15,7 +15,7 @@
 enum { P_GAIN_R, P_GAIN_G, P_GAIN_B, P_EXPOSURE, P_COMPRESSION, P_CONTRAST, P_BRIGHTNESS, P_SATURATION, P_DUOTONE_MIX, P_DUOTONE_1, P_DUOTONE_2 = P_DUOTONE_1 + 3, P_RADIUS = P_DUOTONE_2 + 3 };
 enum { C_LL, C_SS, C_HH, C_HS, C_HL };
 
-static float srgb_decode(float v)
+float srgb_decode(float v)
 {
 	return v <= 0.04045f ? v / 12.92f : powf((v + 0.055f) / 1.055f, 2.4f);
 }

@@ -32,13 +32,13 @@ namespace Serial
 	}
 
 	/// <summary>
-	/// The module's texts; it has one text for every culture.
+	/// The module's texts. The stand-in holds none, so every lookup finds nothing.
 	/// </summary>
 	internal static class Strings
 	{
 		public static string GetString( string name, CultureInfo culture)
 		{
-			return (name == "SupportUrl") ? "https://www.bravador.example/support" : null;
+			return null;
 		}
 	}
 }
