@@ -81,6 +81,7 @@ namespace App.Tests
 		private static HdrProject Bind(MainApplication app, HdrProject project)
 		{
 			Assert.NotNull(project);
+			TestApp.CloseProject();
 			app.ActiveRoom = ScanMode.Value2;
 			Assert.True(app.editRoomView.BindModule(project));
 			Pump(() => app.editRoomView.IsModuleReady());

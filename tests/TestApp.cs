@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Presets;
 using App.Ui;
@@ -29,6 +30,20 @@ namespace App.Tests
 				Application.DoEvents();
 			}
 			return app;
+		}
+
+		/// <summary>
+		/// Closes the project an earlier test left open in the Edit room, without the unsaved-changes
+		/// question: binding another project asks it when the copy is licensed, and a modal question
+		/// would stop the run.
+		/// </summary>
+		public static void CloseProject()
+		{
+			EditRoom room = Start().editRoomView;
+			if (room != null && typeof(EditRoom).GetField("currentModule", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(room) != null)
+			{
+				room.CloseModule(true);
+			}
 		}
 
 		/// <summary>The files opened as the Browse room opens them, as the items of a selection.</summary>

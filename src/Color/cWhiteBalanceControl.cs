@@ -24,6 +24,9 @@ namespace App.Color
 
 		private EventHandler valueApplied;
 
+		// Set by a slider move, so a release applies only a real change.
+		private bool moved;
+
 		public cWhiteBalanceControl()
 		{
 			SuspendLayout();
@@ -71,6 +74,7 @@ namespace App.Color
 
 		private void OnScroll(object sender, EventArgs e)
 		{
+			moved = true;
 			ShowValues();
 			if (valueChanged != null)
 			{
@@ -80,8 +84,9 @@ namespace App.Color
 
 		private void OnBarMouseUp(object sender, MouseEventArgs e)
 		{
-			if (valueApplied != null)
+			if (moved && valueApplied != null)
 			{
+				moved = false;
 				valueApplied(this, EventArgs.Empty);
 			}
 		}
@@ -124,6 +129,7 @@ namespace App.Color
 		{
 			temperatureBar.Value = Math.Max(temperatureBar.Minimum, Math.Min(temperatureBar.Maximum, (int)Math.Round(temperature)));
 			tintBar.Value = Math.Max(tintBar.Minimum, Math.Min(tintBar.Maximum, (int)Math.Round(tint)));
+			moved = false;
 			ShowValues();
 		}
 	}

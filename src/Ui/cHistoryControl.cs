@@ -139,8 +139,22 @@ namespace App.Ui
 			if (index != hoverIndex)
 			{
 				hoverIndex = index;
-				toolTip.SetToolTip(this, (index < 0) ? null : DescribeLevel(index));
+				if (index < 0)
+				{
+					toolTip.Hide(this);
+				}
+				else
+				{
+					toolTip.Show(DescribeLevel(index), this, e.X, e.Y + 16);
+				}
 			}
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			hoverIndex = -1;
+			toolTip.Hide(this);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)

@@ -14,7 +14,7 @@ namespace ns5
     /// Timeline panel that adds versions and replays history levels one per timer tick, then
     /// restores the level that was current before the replay.
     /// </summary>
-    internal class cHistoryPanel : UserControl
+    internal class cHistoryPanel : UserControl, IMessageFilter
     {
         private App.Ui.cHistoryControl historyControl;
         private App.Ui.HistoryManager timeline;
@@ -52,6 +52,7 @@ namespace ns5
                 base.ResumeLayout();
                 this.historyControl.SizeChanged += new EventHandler(this.HistoryControl_SizeChanged);
                 this.IsReplaying = false;
+                Application.AddMessageFilter(this);
                 flag = true;
             }
             finally
@@ -260,6 +261,20 @@ namespace ns5
             }
         }
 
+        /// <summary>
+        /// The form is disabled while the replay runs, so no window of it gets the Esc key; it is
+        /// taken here, before any window. Esc in a comment stop goes to its dialog instead.
+        /// </summary>
+        public bool PreFilterMessage(ref Message m)
+        {
+            if (this.replayTimer.Enabled && (m.Msg == 0x100) && (((Keys)(int)m.WParam) == Keys.Escape))
+            {
+                this.StopReplay();
+                return true;
+            }
+            return false;
+        }
+
         protected void OnReplayFinished(object sender, EventArgs e)
         {
             if (this.ReplayFinished != null)
@@ -286,6 +301,7 @@ namespace ns5
             {
                 try
                 {
+                    Application.RemoveMessageFilter(this);
                     this.DisposeComponents();
                 }
                 finally
