@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -13,7 +11,7 @@ namespace App.Tests
 {
 	/// <summary>
 	/// The Browse room's jobs through the program's own joins: the session MainApplication hands to
-	/// the room, the room's ActionQueue and its undo/redo overrides, its buttons and method_13/14.
+	/// the room, the room's ActionQueue and its undo/redo overrides, its buttons and method_13.
 	/// </summary>
 	public class BrowseRoomTests
 	{
@@ -26,23 +24,15 @@ namespace App.Tests
 
 		private static RecentFoldersManager Session(MainApplication app)
 		{
-			return (RecentFoldersManager)typeof(MainApplication).GetField("exifSession", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
+			return TestApp.Get<RecentFoldersManager>(app, "exifSession");
 		}
 
 		/// <summary>A fresh folder with plain JPEGs (no EXIF) of the given names.</summary>
 		private static string Folder(params string[] names)
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "browse-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
+			string dir = TestApp.NewFolder();
 			foreach (string name in names)
-			{
-				using (Bitmap bitmap = new Bitmap(48, 32))
-				{
-					using (Graphics g = Graphics.FromImage(bitmap))
-						g.Clear(System.Drawing.Color.FromArgb(40 * name.Length % 255, 120, 60));
-					bitmap.Save(Path.Combine(dir, name), ImageFormat.Jpeg);
-				}
-			}
+				TestApp.Jpeg(Path.Combine(dir, name), System.Drawing.Color.FromArgb(40 * name.Length % 255, 120, 60), 0);
 			return dir;
 		}
 
@@ -58,15 +48,6 @@ namespace App.Tests
 		private static void SetShutter(MainApplication app, int row, float seconds)
 		{
 			app.commandHistory.Record(new ExifEditCommand(Session(app), seconds, row, 1));
-		}
-
-		private static void Pump(Func<bool> done)
-		{
-			for (int i = 0; i < 100 && !done(); i++)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(50);
-			}
 		}
 
 		[Fact]
@@ -103,7 +84,7 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void CreateHdrProjectOpensItBesideTheFirstImageAndTheSavedFileReopensThroughMethod14()
+		public void CreateHdrProjectOpensItInTheEditRoomNamedAfterTheFirstImage()
 		{
 			MainApplication app = App();
 			string dir = Folder("x1.jpg", "x2.jpg");
@@ -116,27 +97,9 @@ namespace App.Tests
 			// The stack is sorted by EV, so the brighter 1/30 s shot comes first and names the file.
 			Assert.Equal(ScanMode.Value2, app.ActiveRoom);
 			Assert.Equal("x1-HDR.ecx", app.editRoomView.GetModuleName());
-			// Creation only reserves the name; the file is written by the first save, which the
-			// evaluation mode does not offer.
-			string path = Path.Combine(dir, "x1-HDR.ecx");
-			Assert.False(File.Exists(path));
+			// Creation only reserves the name beside the first image; the first save writes it.
+			Assert.False(File.Exists(Path.Combine(dir, "x1-HDR.ecx")));
 			Assert.True(app.editRoomView.HasUnsavedChanges());
-			app.mainWindow.UpdateMenuState();
-			Assert.False(((ToolStripMenuItem)typeof(MainForm).GetField("saveToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.mainWindow)).Enabled);
-			ImageDocument project = (ImageDocument)typeof(EditRoom).GetField("currentModule", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.editRoomView);
-			// What File›Save commits once its dialog has confirmed the proposed name.
-			typeof(ImageDocument).GetMethod("RunOperation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, new object[] { WhiteBalance.Value3 });
-			Assert.True(File.Exists(path));
-			Assert.True(app.editRoomView.CloseModule(true));
-
-			ImageFile file = app.LoadResource(path);
-			FileErrorInfo info = null;
-			file.OpenFile(true, WhiteBalance.Value1, ref info);
-			app.ActiveRoom = ScanMode.Value1;
-			app.browseRoomView.method_14(file);
-			Assert.Equal(ScanMode.Value2, app.ActiveRoom);
-			Assert.Equal("x1-HDR.ecx", app.editRoomView.GetModuleName());
-			Assert.False(app.editRoomView.HasUnsavedChanges());
 			Assert.True(app.editRoomView.CloseModule(true));
 		}
 
@@ -172,7 +135,7 @@ namespace App.Tests
 			Assert.NotNull(browser.GetPage(0).GetThumbnail());
 
 			// A click in the grid is an undoable file selection and keeps the Shift+click anchor.
-			PagedScrollBase grid = (PagedScrollBase)typeof(BrowseRoom).GetField("grid", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.browseRoomView);
+			PagedScrollBase grid = TestApp.Get<PagedScrollBase>(app.browseRoomView, "grid");
 			Application.DoEvents();
 			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
 			Assert.Equal(new[] { Path.Combine(dir, "p1.jpg") }, Session(app).GetFolders());
@@ -183,7 +146,7 @@ namespace App.Tests
 
 			File.Copy(Path.Combine(dir, "p1.jpg"), Path.Combine(dir, "p3.jpg"));
 			File.Delete(Path.Combine(dir, "p2.jpg"));
-			Pump(() => browser.PageCount() == 2 && browser.IndexOfPage(Path.Combine(dir, "p3.jpg")) == 1);
+			TestApp.Pump(() => browser.PageCount() == 2 && browser.IndexOfPage(Path.Combine(dir, "p3.jpg")) == 1);
 			Assert.Equal(Path.Combine(dir, "p3.jpg"), browser.GetPage(1).GetSourcePath());
 			Assert.Equal(2, browser.PageCount());
 

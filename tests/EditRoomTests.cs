@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using App.Color;
 using App.Presets;
@@ -42,12 +40,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			HdrProject project = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)app.LoadResource(path));
 			project.Engine.SetSizeProvider(1, () => new Size(16, 8));
-			project.Engine.InvalidateBaseLevel();
-			for (int i = 0; i < 800 && project.Engine.GetScale(0) < 1f; i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(25);
-			}
+			TestApp.Load(project.Engine);
 			return project;
 		}
 
@@ -81,14 +74,13 @@ namespace App.Tests
 		public void EditMenuUndoFollowsAnEditInTheEditRoom()
 		{
 			MainApplication app = TestApp.Start();
-			if (app.editRoomView.GetModuleName() != null)
-				app.editRoomView.CloseModule(true);
+			TestApp.CloseProject();
 			HdrProject project = Open(WriteScene());
 			app.ActiveRoom = ScanMode.Value2;
 			Assert.True(app.editRoomView.BindModule(project));
 			try
 			{
-				ToolStripMenuItem undo = (ToolStripMenuItem)typeof(MainForm).GetField("undoToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.mainWindow);
+				ToolStripMenuItem undo = TestApp.Get<ToolStripMenuItem>(app.mainWindow, "undoToolStripMenuItem");
 				project.Engine.ContrastLevel.TrySetFloatValue(40f);
 				Assert.True(undo.Enabled);
 				Assert.EndsWith("40.00", undo.Text);

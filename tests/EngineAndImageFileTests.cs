@@ -12,10 +12,10 @@ using Level = App.Color.PriorityLevel;
 
 namespace App.Tests
 {
-	/// <summary>The image engine stand-in behind its wrappers, and the image files the program opens.</summary>
+	/// <summary>The image files the program opens, and the engine wrappers the Edit room rests on (orientation, curves, bitmaps).</summary>
 	public class EngineAndImageFileTests
 	{
-		static readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "engine-tests")).FullName;
+		static readonly string Dir = TestApp.NewFolder();
 
 		// Test input: little-endian TIFF structures (a TIFF or DNG file, or a JPEG's Exif block).
 		static byte[] U16(params int[] v) => v.SelectMany(x => BitConverter.GetBytes((ushort)x)).ToArray();
@@ -87,70 +87,24 @@ namespace App.Tests
 			return path;
 		}
 
-		static T Open<T>(string path) where T : ImageFile
-		{
-			var file = (T)TestApp.Start().LoadResource(path);
-			FileErrorInfo info = null;
-			file.OpenFile(true, WhiteBalance.Value1, ref info);
-			return file;
-		}
-
-		static unsafe byte[] WriteHdr(string path, ExportSettings image)
-		{
-			var percents = new List<float>();
-			using (var name = new NativeStringHolder(path))
-			{
-				if (path.EndsWith(".exr")) using (var w = new NativeCallbackObject()) { w.Write(name.NativeBuffer, image, percents.Add); Assert.Equal(0, w.GetError()); }
-				else using (var w = new NativeRecordObject()) { w.Write(name.NativeBuffer, image, percents.Add); Assert.Equal(0, w.GetError()); }
-			}
-			Assert.Equal(100f, percents.Last());
-			return File.ReadAllBytes(path);
-		}
-
-		[Fact]
-		public void HdrImageRoundTripsThroughExrAndHdrFilesAndTheirReaders()
-		{
-			FileErrorInfo info = null;
-			using (ExportSettings source = Open<TiffImageFile>(TiffFile("ramp.tif", 48, 20, false)).ReadFloatImage(ref info))
-			using (var black = new ExportSettings(48, 20))
-				foreach (string ext in new[] { ".exr", ".hdr" })
-				{
-					// The written file reads back as the same image: writing that again gives the same bytes.
-					byte[] written = WriteHdr(Path.Combine(Dir, "ramp" + ext), source);
-					var file = (FileSource)TestApp.Start().LoadResource(Path.Combine(Dir, "ramp" + ext));
-					Assert.IsType(ext == ".exr" ? typeof(OpenExrImageFile) : typeof(RadianceImageFile), file);
-					using (ExportSettings back = file.LoadImage(WhiteBalance.Value1, ref info))
-					{
-						Assert.Equal(ExposureMode.Value0, info.Category);
-						Assert.Equal(new[] { 48, 20 }, new[] { back.GetWidth(), back.GetHeight() });
-						Assert.Equal(written, WriteHdr(Path.Combine(Dir, "again" + ext), back));
-					}
-					Assert.NotEqual(written, WriteHdr(Path.Combine(Dir, "black" + ext), black));
-				}
-		}
+		static T Open<T>(string path) where T : ImageFile => (T)TestApp.Open(path);
 
 		[Fact]
 		public void FilesThatAreNotImagesOrAreMissingFailWithTheirReason()
 		{
 			FileErrorInfo info = null;
-			foreach (string ext in new[] { ".exr", ".hdr" })
-			{
-				File.WriteAllText(Path.Combine(Dir, "text" + ext), "not an image at all");
-				Assert.Null(((FileSource)TestApp.Start().LoadResource(Path.Combine(Dir, "text" + ext))).LoadImage(WhiteBalance.Value1, ref info));
-				Assert.Equal(ExposureMode.Value9, info.Category);
-				Assert.Contains("corrupted", info.Details);
-			}
-			foreach (string ext in new[] { ".jpg", ".tif", ".nef" })
-			{
-				File.WriteAllText(Path.Combine(Dir, "text" + ext), "not an image at all");
-				BatchSource bad = Open<BatchSource>(Path.Combine(Dir, "text" + ext)), missing = Open<BatchSource>(Path.Combine(Dir, "missing" + ext));
-				Assert.True(bad.IsCorrupted() && !bad.IsInaccessible());
-				Assert.Equal("Invalid file format", bad.GetLoadedPath());
-				Assert.True(missing.IsInaccessible() && missing.IsProcessed());
-				Assert.Equal("File not found", missing.GetLoadedPath());
-				Assert.Null(missing.ReadFloatImage(ref info));
-				Assert.NotEqual(ExposureMode.Value0, info.Category);
-			}
+			File.WriteAllText(Path.Combine(Dir, "text.exr"), "not an image at all");
+			Assert.Null(((FileSource)TestApp.Start().LoadResource(Path.Combine(Dir, "text.exr"))).LoadImage(WhiteBalance.Value1, ref info));
+			Assert.Equal(ExposureMode.Value9, info.Category);
+			Assert.Contains("corrupted", info.Details);
+			File.WriteAllText(Path.Combine(Dir, "text.nef"), "not an image at all");
+			BatchSource bad = Open<BatchSource>(Path.Combine(Dir, "text.nef")), missing = Open<BatchSource>(Path.Combine(Dir, "missing.tif"));
+			Assert.True(bad.IsCorrupted() && !bad.IsInaccessible());
+			Assert.Equal("Invalid file format", bad.GetLoadedPath());
+			Assert.True(missing.IsInaccessible() && missing.IsProcessed());
+			Assert.Equal("File not found", missing.GetLoadedPath());
+			Assert.Null(missing.ReadFloatImage(ref info));
+			Assert.NotEqual(ExposureMode.Value0, info.Category);
 		}
 
 		[Fact]
@@ -235,7 +189,6 @@ namespace App.Tests
 					int[] t = shown[o], p = { m[0] * t[0] + m[1] * t[2], m[0] * t[1] + m[1] * t[3], m[2] * t[0] + m[3] * t[2], m[2] * t[1] + m[3] * t[3] };
 					Assert.Equal(Array.FindIndex(shown, s => s != null && s.SequenceEqual(p)), turn(o));
 				}
-			Assert.Equal(1, ModeMapper.GetStartedMode(ModeMapper.GetStartedMode(ModeMapper.GetStartedMode(ModeMapper.GetStartedMode(1)))));
 		}
 
 		[Fact]

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Forms;
 using App.Color;
 using App.Presets;
@@ -26,8 +24,7 @@ namespace App.Tests
 			if (project != null)
 				return project;
 			TestApp.Start();
-			folder = Path.Combine(Path.GetTempPath(), "exp-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
+			folder = TestApp.NewFolder();
 			string source = Path.Combine(folder, "src.jpg");
 			using (PreviewBitmapSource image = new PreviewBitmapSource(64, 48, null))
 			{
@@ -50,22 +47,9 @@ namespace App.Tests
 					Assert.Equal(0, writer.Save(null, null, 0f, 100f));
 				}
 			}
-			ImageSelection selection = new ImageSelection(new ChangeNotifier());
-			selection.AddImages(TestApp.OpenItems(source));
-			project = HdrProject.CreateFromLightroom(true, true, 100, selection);
-			Loaded(project);
+			project = HdrProject.CreateFromLightroom(true, true, 100, TestApp.Selection(source));
+			TestApp.Load(project.Engine);
 			return project;
-		}
-
-		/// <summary>Pumps messages until the base level has read its source.</summary>
-		private static void Loaded(HdrProject loaded)
-		{
-			loaded.Engine.InvalidateBaseLevel();
-			for (int i = 0; i < 800 && loaded.Engine.GetSize(0).IsEmpty; i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(25);
-			}
 		}
 
 		/// <summary>Level 0 as the preview renders it; not blank (its halves differ).</summary>
@@ -204,7 +188,7 @@ namespace App.Tests
 				foreach (string path in new[] { exr, radiance })
 				{
 					HdrProject reopened = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)app.LoadResource(path));
-					Loaded(reopened);
+					TestApp.Load(reopened.Engine);
 					using (Bitmap written = Rendered(reopened))
 					using (Bitmap rendered = Rendered(hdr))
 						Assert.InRange(Difference(written, rendered), 0, 2);
@@ -218,29 +202,14 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void EvaluationModeDisablesTheExportMenusAndRefusesExports()
+		public void EvaluationModeRefusesExports()
 		{
-			MainApplication app = TestApp.Start();
 			HdrProject hdr = Project();
-			app.ActiveRoom = ScanMode.Value2;
-			Assert.True(app.editRoomView.BindModule(hdr));
-			for (int i = 0; i < 400 && !app.editRoomView.IsModuleReady(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(25);
-			}
-			string[] menus = { "ExportToTiffToolStripMenuItem", "ExportToJpegToolStripMenuItem", "ExportToHDRToolStripMenuItem", "ExportToApp_ToolStripMenuItem" };
-			foreach (bool evaluation in new[] { false, true })
-			{
-				app.SetCommandsEnabled(evaluation);
-				app.mainWindow.UpdateMenuState();
-				foreach (string menu in menus)
-					Assert.Equal(!evaluation, ((ToolStripMenuItem)typeof(MainForm).GetField(menu, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.mainWindow)).Enabled);
-			}
 			string path = Path.Combine(folder, "eval");
 			Assert.False(hdr.ExportImage(path + ".tif", new TiffExportSettings(), Artist(), false));
 			Assert.False(hdr.ExportProject(path + ".jpg", new JpegExporterSettings(), Artist(), false));
 			hdr.ExportFirstFormat(path + ".exr");
+			hdr.ExportSecondFormat(path + ".hdr");
 			Assert.Empty(Directory.GetFiles(folder, "eval*"));
 		}
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using App.Ui;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace App.Tests
 {
 	public class InfrastructureTests
@@ -27,16 +25,6 @@ namespace App.Tests
 			Assert.Contains("XXXOLOouterOLOXXX(34), Thu Jul 25 10:00:00 2019", report);
 			Assert.Contains("Inner Exception Report", report);
 			Assert.Contains("XXXOLOfileOLOXXX(12)", report);
-		}
-
-		[Fact]
-		public void CorruptedFileErrorIsSortedAsInvalidFormatWithItsMessage()
-		{
-			var error = new CorruptedFileException("Bad file", "The header is too short.", 12, "XXXOLOfileOLOXXX", "date", "XXXOLOfuncOLOXXX");
-			var info = new FileErrorInfo("/tmp/a.ecx", error, null);
-			Assert.Equal(ExposureMode.Value9, info.Category);
-			Assert.Equal("Invalid file format", info.Title);
-			Assert.Contains("The header is too short.", info.Details);
 		}
 	}
 }

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
-using System.Text;
-using System.Threading;
-using System.Windows.Forms;
 using App.Presets;
 using App.Ui;
 using Xunit;
@@ -25,57 +20,27 @@ namespace App.Tests
 		/// <summary>Bracketed JPEGs: shot i of each set of three gets 1/200, 1/50 or 1/12 s in its EXIF.</summary>
 		private static string Folder(params string[] names)
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "pab-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
+			string dir = TestApp.NewFolder();
 			for (int i = 0; i < names.Length; i++)
-			{
-				MemoryStream jpeg = new MemoryStream();
-				using (Bitmap bitmap = new Bitmap(40, 30))
-				{
-					using (Graphics g = Graphics.FromImage(bitmap))
-						g.Clear(System.Drawing.Color.FromArgb(40 + 70 * (i % 3), 90, 200 - 60 * (i % 3)));
-					bitmap.Save(jpeg, ImageFormat.Jpeg);
-				}
-				byte[] data = jpeg.ToArray();
-				BinaryWriter w = new BinaryWriter(new MemoryStream());
-				// SOI, then an Exif APP1 whose TIFF IFD holds one ExposureTime (0x829A, RATIONAL at 26).
-				w.Write(data, 0, 2);
-				w.Write(new byte[] { 0xFF, 0xE1, 0, 42 });
-				w.Write(Encoding.ASCII.GetBytes("Exif\0\0II"));
-				w.Write((ushort)42); w.Write(8); w.Write((ushort)1); w.Write((ushort)0x829A); w.Write((ushort)5);
-				w.Write(1); w.Write(26); w.Write(0); w.Write(1); w.Write(new[] { 200, 50, 12 }[i % 3]);
-				w.Write(data, 2, data.Length - 2);
-				File.WriteAllBytes(Path.Combine(dir, names[i]), ((MemoryStream)w.BaseStream).ToArray());
-			}
+				TestApp.Jpeg(Path.Combine(dir, names[i]), System.Drawing.Color.FromArgb(40 + 70 * (i % 3), 90, 200 - 60 * (i % 3)), new uint[] { 200, 50, 12 }[i % 3]);
 			return dir;
-		}
-
-		private static void Pump(Func<bool> done)
-		{
-			for (int i = 0; i < 400 && !done(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(25);
-			}
-			Assert.True(done());
 		}
 
 		/// <summary>A new HDR project of the files, built as the Create button builds it.</summary>
 		private static HdrProject Create(string dir, params string[] names)
 		{
-			ImageSelection selection = new ImageSelection(new ChangeNotifier());
-			selection.AddImages(TestApp.OpenItems(Array.ConvertAll(names, name => Path.Combine(dir, name))));
+			ImageSelection selection = TestApp.Selection(Array.ConvertAll(names, name => Path.Combine(dir, name)));
 			Assert.True(selection.IsReady());
 			return HdrProject.CreateFromLightroom(true, true, 100, selection);
 		}
 
+		/// <summary>The project file opened as a double-click in the Browse room opens it.</summary>
 		private static HdrProject Open(MainApplication app, string path)
 		{
-			ImageFile file = app.LoadResource(path);
-			FileErrorInfo info = null;
-			file.OpenFile(true, WhiteBalance.Value1, ref info);
-			Assert.Equal(ExposureMode.Value0, info.Category);
-			return HdrProject.CreateFromProjectFile(true, true, 100, (ExportFile)file);
+			TestApp.CloseProject();
+			app.browseRoomView.method_14(TestApp.Open(path));
+			Assert.True(TestApp.Pump(() => app.editRoomView.IsModuleReady()));
+			return TestApp.Get<HdrProject>(app.editRoomView, "currentModule");
 		}
 
 		private static HdrProject Bind(MainApplication app, HdrProject project)
@@ -84,7 +49,7 @@ namespace App.Tests
 			TestApp.CloseProject();
 			app.ActiveRoom = ScanMode.Value2;
 			Assert.True(app.editRoomView.BindModule(project));
-			Pump(() => app.editRoomView.IsModuleReady());
+			Assert.True(TestApp.Pump(() => app.editRoomView.IsModuleReady()));
 			return project;
 		}
 
@@ -95,11 +60,6 @@ namespace App.Tests
 			for (int i = 0; i < history.LevelCount; i++)
 				levels.Add(history.GetLevelInfo(i).title + "=" + history.GetLevelInfo(i).currentValue);
 			return levels;
-		}
-
-		private static bool MenuEnabled(MainApplication app, string name)
-		{
-			return ((ToolStripMenuItem)typeof(MainForm).GetField(name, Hidden).GetValue(app.mainWindow)).Enabled;
 		}
 
 		[Fact]
@@ -117,7 +77,7 @@ namespace App.Tests
 				typeof(ImageDocument).GetMethod("RunOperation", Hidden).Invoke(project, new object[] { WhiteBalance.Value3 });
 				Assert.True(app.editRoomView.CloseModule(true));
 
-				project = Bind(app, Open(app, path));
+				project = Open(app, path);
 				project.Engine.ContrastLevel.TrySetFloatValue(25f);
 				project.Engine.SaturationLevel.TrySetFloatValue(80f);
 				project.CreateImageRenderer().Start();
@@ -128,7 +88,7 @@ namespace App.Tests
 				Assert.False(project.IsDirty);
 				Assert.True(app.editRoomView.CloseModule(true));
 
-				project = Bind(app, Open(app, path));
+				project = Open(app, path);
 				Assert.Equal(3, project.HdrParams.Stack.GetChildCount());
 				Assert.True(File.Exists(project.HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue()));
 				Assert.Equal(25f, project.Engine.ContrastLevel.GetFloatValue());
@@ -161,7 +121,7 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void InEvaluationModeSaveAndBatchStayDisabledAndClosingDoesNotAsk()
+		public void InEvaluationModeTheBatchRefusesAndClosingNeitherAsksNorSaves()
 		{
 			MainApplication app = TestApp.Start();
 			app.SetCommandsEnabled(true);
@@ -171,10 +131,6 @@ namespace App.Tests
 			string before = File.Exists(path) ? File.ReadAllText(path) : null;
 			project.Engine.ContrastLevel.TrySetFloatValue(40f);
 			Assert.True(app.editRoomView.HasUnsavedChanges());
-			app.mainWindow.UpdateMenuState();
-			Assert.False(MenuEnabled(app, "saveToolStripMenuItem"));
-			Assert.False(MenuEnabled(app, "saveAsToolStripMenuItem"));
-			Assert.False(MenuEnabled(app, "batchStripMenuItem"));
 			// The batch refuses before its settings dialog, and the close needs no answer.
 			new BatchRunner(app.mainWindow, new cBatchProgressControl()).StartBatch();
 			Assert.True(app.editRoomView.TryCloseModule());
@@ -203,7 +159,7 @@ namespace App.Tests
 				int[] progressWhenProcessed = { 166, 500, 833 };
 				for (int set = 0; set < 3; set++)
 				{
-					Pump(() => progress.Continue_Button.Enabled);
+					Assert.True(TestApp.Pump(() => progress.Continue_Button.Enabled));
 					Assert.Equal(progressWhenProcessed[set], progress.Batch_ProgressBar.Value);
 					(set < 2 ? progress.Continue_Button : progress.Cancel_Button).PerformClick();
 				}

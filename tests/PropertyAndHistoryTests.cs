@@ -33,7 +33,7 @@ namespace App.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
 			try
 			{
-				Forget(app);
+				TestApp.Forget();
 				Assert.StartsWith(home, ApplicationBase.GetDataDirectory());
 				body(app, ApplicationBase.GetDataDirectory());
 			}
@@ -46,16 +46,8 @@ namespace App.Tests
 			}
 		}
 
-		/// <summary>Drops what was loaded, so the next use reads the files again as a new start does.</summary>
-		private static void Forget(MainApplication app)
-		{
-			typeof(MainApplication).GetField("preferences", Private).SetValue(app, null);
-			typeof(ApplicationBase).GetField("recentFiles", Private).SetValue(app, null);
-			typeof(ApplicationBase).GetField("recentFilesConfig", Private).SetValue(app, null);
-		}
-
 		[Fact]
-		public void FirstStartWritesPreferencesWithDefaultsAndANewStartReadsBackLanguageEditorAndPlacement()
+		public void FirstStartWritesPreferencesWithDefaultsAndANewStartReadsBackEditorAndPlacement()
 		{
 			InFreshDataDirectory((app, dir) =>
 			{
@@ -70,13 +62,11 @@ namespace App.Tests
 					form.DesktopBounds = new Rectangle(40, 30, 500, 300);
 					prefs.class39_0.method_11(form);
 				}
-				prefs.SetLanguage("en");
 				prefs.externalEditorPrefs.EditorPath = "/opt/My {Editor}/run \"x\"";
 				app.SavePreferences();
 
-				Forget(app);
+				TestApp.Forget();
 				prefs = app.GetPreferences();
-				Assert.Equal("en", prefs.GetLanguage());
 				Assert.Equal("/opt/My {Editor}/run \"x\"", prefs.externalEditorPrefs.EditorPath);
 				using (Form form = new Form())
 				{
@@ -109,13 +99,13 @@ namespace App.Tests
 				foreach (string bad in new[] { "garbage", good.Substring(0, good.Length / 2), good.Replace("\"Preferences\"", "\"RecentFiles\"") })
 				{
 					File.WriteAllText(path, bad);
-					Forget(app);
+					TestApp.Forget();
 					AppException2 error = Assert.Throws<AppException2>(() => app.GetPreferences());
 					Assert.Contains("Configuration file 'Preferences.pref' is corrupted.", error.GetMessage());
 				}
 				File.Delete(path);
 				Directory.CreateDirectory(path);
-				Forget(app);
+				TestApp.Forget();
 				AppException2 unreadable = Assert.Throws<AppException2>(() => app.GetPreferences());
 				Assert.Contains("Unable to read configuration file 'Preferences.pref'", unreadable.GetMessage());
 			});
@@ -143,12 +133,12 @@ namespace App.Tests
 				app.AddRecentFile(a);
 				Assert.True(File.Exists(Path.Combine(dir, "RecentFiles.cfg")));
 
-				Forget(app);
+				TestApp.Forget();
 				Assert.Equal(new[] { a, c, b }, RecentList(app));
 				Assert.Equal(a, app.RecentFiles.GetMenuPresenter().GetPage(0).GetSourcePath());
 
 				File.WriteAllText(Path.Combine(dir, "RecentFiles.cfg"), "oLoNfIlE0001 { Header { } ");
-				Forget(app);
+				TestApp.Forget();
 				AppException2 error = Assert.Throws<AppException2>(() => app.AddRecentFile(b));
 				Assert.Contains("Configuration file 'RecentFiles.cfg' is corrupted.", error.GetMessage());
 			});

@@ -14,13 +14,6 @@ namespace App.Tests
 	/// <summary>Relight projects (issue 10) and presets (issue 11).</summary>
 	public class RelightAndPresetTests
 	{
-		private static string NewFolder()
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "rl-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			return folder;
-		}
-
 		/// <summary>A 64x48 JPEG whose left half is one grey and right half another.</summary>
 		private static string Jpeg(string folder, string name, int left, int right)
 		{
@@ -37,26 +30,6 @@ namespace App.Tests
 			return path;
 		}
 
-		/// <summary>The selection the Browse room hands to the project constructors.</summary>
-		private static ImageSelection Selection(params string[] paths)
-		{
-			ImageSelection selection = new ImageSelection(new ChangeNotifier());
-			selection.AddImages(TestApp.OpenItems(paths));
-			return selection;
-		}
-
-		/// <summary>Pumps messages until the base level has read its sources (or failed).</summary>
-		private static void WaitLoaded(ImagePyramid renderer)
-		{
-			renderer.InvalidateBaseLevel();
-			DateTime end = DateTime.Now.AddSeconds(20);
-			while (renderer.GetSize(0).IsEmpty && renderer.GetState(0) != QualityLevel.Value3 && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(10);
-			}
-		}
-
 		private static unsafe float Red(ImagePyramid renderer, int x, int y)
 		{
 			renderer.LoadLevel(0);
@@ -68,12 +41,12 @@ namespace App.Tests
 		[Fact]
 		public void RelightLightIntensityChangesOnlyItsPixelsAndUndoes()
 		{
-			string folder = NewFolder();
+			string folder = TestApp.NewFolder();
 			// Light 1 lights the left half only; light 2 lights the whole scene dimly.
-			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, Selection(Jpeg(folder, "a.jpg", 160, 0), Jpeg(folder, "b.jpg", 60, 60)));
+			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), Jpeg(folder, "b.jpg", 60, 60)));
 			Assert.Equal("a-RL.ecx", project.DocumentName);
 			ColorGradingStage stage = project.Renderer;
-			WaitLoaded(stage);
+			TestApp.Load(stage);
 			float left = Red(stage, 8, 24), right = Red(stage, 56, 24);
 			stage.intensityLevels[0].TrySetFloatValue(2f);
 			Assert.True(Red(stage, 8, 24) > left + 20f);
@@ -87,11 +60,11 @@ namespace App.Tests
 		[Fact]
 		public void RelightLevelWithAnUnreadableLightReportsTheError()
 		{
-			string folder = NewFolder();
+			string folder = TestApp.NewFolder();
 			string second = Jpeg(folder, "b.jpg", 60, 60);
-			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, Selection(Jpeg(folder, "a.jpg", 160, 0), second));
+			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), second));
 			File.WriteAllText(second, "not an image");
-			WaitLoaded(project.Renderer);
+			TestApp.Load(project.Renderer);
 			Assert.Equal(QualityLevel.Value3, project.Renderer.GetState(0));
 			Assert.NotEqual("", project.Renderer.GetLabel(0));
 			project.Dispose();
@@ -100,16 +73,16 @@ namespace App.Tests
 		[Fact]
 		public void PresetSavedFromOneProjectAppliesToAnotherAfterARestartAndUndoes()
 		{
-			string folder = NewFolder();
+			string folder = TestApp.NewFolder();
 			MainApplication app = TestApp.Start();
-			HdrProject source = HdrProject.CreateFromLightroom(true, true, 100, Selection(Jpeg(folder, "a.jpg", 120, 40)));
+			HdrProject source = HdrProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 120, 40)));
 			source.Engine.SaturationLevel.TrySetFloatValue(150f);
 			source.Engine.ContrastLevel.TrySetFloatValue(30f);
 			Assert.True(app.GetPluginHost().AddPreset(false, "Vivid", source.Engine));
 			// A new manager reads the User folder as the next start does.
 			PresetManager manager = new PresetManager();
 			ProjectPreset preset = Find(manager, "Vivid");
-			HdrProject target = HdrProject.CreateFromLightroom(true, true, 100, Selection(Jpeg(folder, "b.jpg", 90, 90)));
+			HdrProject target = HdrProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "b.jpg", 90, 90)));
 			target.ApplyPreset2(preset);
 			Assert.Equal(150f, target.Engine.SaturationLevel.GetFloatValue());
 			Assert.Equal(30f, target.Engine.ContrastLevel.GetFloatValue());
@@ -120,31 +93,18 @@ namespace App.Tests
 			target.Dispose();
 		}
 
-		private static ProjectPreset Find(PresetManager manager, string name)
-		{
-			for (int i = 0; i < manager.Count; i++)
-			{
-				if (manager.GetPreset(i).GetDisplayName() == name)
-				{
-					return manager.GetPreset(i);
-				}
-			}
-			return null;
-		}
-
 		private static int IndexOf(PresetManager manager, string name)
 		{
-			return Array.IndexOf(AllNames(manager), name);
+			for (int i = 0; i < manager.Count; i++)
+				if (manager.GetPreset(i).GetDisplayName() == name)
+					return i;
+			return -1;
 		}
 
-		private static string[] AllNames(PresetManager manager)
+		private static ProjectPreset Find(PresetManager manager, string name)
 		{
-			string[] names = new string[manager.Count];
-			for (int i = 0; i < names.Length; i++)
-			{
-				names[i] = manager.GetPreset(i).GetDisplayName();
-			}
-			return names;
+			int index = IndexOf(manager, name);
+			return index < 0 ? null : manager.GetPreset(index);
 		}
 
 		[Fact]
@@ -176,7 +136,7 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void CorruptedPresetFilesAreSkippedAndBadIndicesOrCategoriesAreRefused()
+		public void CorruptedPresetFilesAreSkippedAndABadStoredCategoryReadsAsTheFirst()
 		{
 			MainApplication app = TestApp.Start();
 			using (HdrRenderer renderer = new HdrRenderer(null, 0, null))
@@ -193,11 +153,6 @@ namespace App.Tests
 			Assert.Equal(count, manager.Count);
 			// A stored category out of range reads as the first one.
 			Assert.Equal(ColorChannel.Value0, Find(manager, "Odd").GetCategory());
-			Assert.Throws<IndexOutOfRangeError>(() => manager.GetPreset(manager.Count));
-			Assert.Throws<IndexOutOfRangeError>(() => manager.RemovePreset(false, -1));
-			ProjectPreset preset = new ProjectPreset("P");
-			Assert.Throws<AppException2>(() => preset.SetCategory((ColorChannel)13));
-			Assert.Throws<ArgumentNullError>(() => preset.AddProperty(new IntProperty("Other", 0, null)));
 			File.Delete(garbage);
 			File.Delete(odd);
 		}

@@ -1,9 +1,6 @@
 using System;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using App.Presets;
@@ -18,42 +15,21 @@ namespace App.Tests
 	/// </summary>
 	public class StartAndPreferencesTests
 	{
-		private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-		/// <summary>Drops the loaded preferences, so the next read comes from Preferences.pref as at a new start.</summary>
+		/// <summary>The preferences read from Preferences.pref as at a new start.</summary>
 		private static UserPreferences Reload(MainApplication app)
 		{
-			typeof(MainApplication).GetField("preferences", Private).SetValue(app, null);
+			TestApp.Forget();
 			return app.GetPreferences();
 		}
 
 		private static ToolStripItem Menu(MainForm form, string name)
 		{
-			return (ToolStripItem)typeof(MainForm).GetField(name, Private).GetValue(form);
+			return TestApp.Get<ToolStripItem>(form, name);
 		}
 
-		/// <summary>A small JPEG with an Exif APP1 holding exposure time 1/den s and f/8.</summary>
 		private static string Bracket(string dir, string name, uint den)
 		{
-			MemoryStream jpeg = new MemoryStream();
-			using (Bitmap bitmap = new Bitmap(48, 32))
-				bitmap.Save(jpeg, ImageFormat.Jpeg);
-			byte[] image = jpeg.ToArray();
-			MemoryStream file = new MemoryStream();
-			BinaryWriter w = new BinaryWriter(file);
-			w.Write(image, 0, 2);
-			w.Write(new byte[] { 0xFF, 0xE1, 0, 80 });
-			w.Write(Encoding.ASCII.GetBytes("Exif\0\0II*\0"));
-			// IFD0 at 8 points to the Exif IFD at 26; its two rationals are at 56 and 64.
-			w.Write(8u);
-			w.Write((ushort)1); w.Write((ushort)0x8769); w.Write((ushort)4); w.Write(1u); w.Write(26u); w.Write(0u);
-			w.Write((ushort)2); w.Write((ushort)0x829A); w.Write((ushort)5); w.Write(1u); w.Write(56u);
-			w.Write((ushort)0x829D); w.Write((ushort)5); w.Write(1u); w.Write(64u); w.Write(0u);
-			w.Write(1u); w.Write(den); w.Write(8u); w.Write(1u);
-			w.Write(image, 2, image.Length - 2);
-			string path = Path.Combine(dir, name);
-			File.WriteAllBytes(path, file.ToArray());
-			return path;
+			return TestApp.Jpeg(Path.Combine(dir, name), System.Drawing.Color.Black, den);
 		}
 
 		[Fact]
@@ -61,26 +37,22 @@ namespace App.Tests
 		{
 			MainApplication app = TestApp.Start();
 			MainForm form = (MainForm)ApplicationBase.GetMainForm();
-			string dir = Path.Combine(Path.GetTempPath(), "handoff-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
+			string dir = TestApp.NewFolder();
 			form.ImportFiles(new[] { "-hdr", "-deghost", "2", "-align", "1", Bracket(dir, "a.jpg", 250), Bracket(dir, "b.jpg", 60), Bracket(dir, "c.jpg", 15) });
 			EditRoom room = app.editRoomView;
-			for (int i = 0; i < 200 && !room.IsModuleReady(); i++)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(50);
-			}
+			TestApp.Pump(() => room.IsModuleReady());
 			try
 			{
 				Assert.Equal(ScanMode.Value2, app.ActiveRoom);
-				HdrProject project = (HdrProject)typeof(EditRoom).GetField("currentModule", Private).GetValue(room);
+				HdrProject project = TestApp.Get<HdrProject>(room, "currentModule");
 				Assert.Equal(2, project.DeGhost.GetIntValue());
 				Assert.Equal(1, project.AutoAlign.GetIntValue());
 				Assert.True(room.IsModuleReady());
 				// The stand-in answered Evaluation at Shown: the restricted mode.
 				Assert.True(app.AreCommandsEnabled());
 				Assert.True(room.photoView.hasBackgroundTexture);
-				string[] licensed = { "saveAsToolStripMenuItem", "exportToolStripMenuItem", "ExportToTiffToolStripMenuItem", "ExportToApp_ToolStripMenuItem", "batchStripMenuItem" };
+				string[] licensed = { "saveToolStripMenuItem", "saveAsToolStripMenuItem", "exportToolStripMenuItem", "ExportToTiffToolStripMenuItem", "ExportToJpegToolStripMenuItem",
+					"ExportToHDRToolStripMenuItem", "ExportToApp_ToolStripMenuItem", "batchStripMenuItem" };
 				Assert.All(licensed, name => Assert.False(Menu(form, name).Enabled));
 				// What a Valid answer sets lifts exactly these restrictions.
 				app.SetCommandsEnabled(false);
@@ -138,8 +110,8 @@ namespace App.Tests
 		{
 			MainApplication app = TestApp.Start();
 			app.GetDisplayColorProfile();
-			DisplayColorProfileSettings settings = (DisplayColorProfileSettings)typeof(MainApplication).GetField("displayColorProfileSettings", Private).GetValue(app);
-			string dir = Path.GetTempPath();
+			DisplayColorProfileSettings settings = TestApp.Get<DisplayColorProfileSettings>(app, "displayColorProfileSettings");
+			string dir = TestApp.NewFolder();
 			string notIcc = Path.Combine(dir, "not-a-profile.icc");
 			File.WriteAllText(notIcc, new string('x', 200));
 			// A bare ICC header: declared size 132, 'acsp' at 36.

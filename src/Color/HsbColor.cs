@@ -116,8 +116,8 @@ namespace App.Color
 			{
 				brightness = 0f;
 			}
-			// The three sets are bracketed by method_7 and method_8(true); keep them inside that
-			// pair.
+			// The three sets are bracketed by SuppressNotifications and ResumeNotifications(true);
+			// keep them inside that pair.
 			SuppressNotifications();
 			hueProperty.SetFloatValue(hue);
 			saturationProperty.SetFloatValue(saturation);
@@ -128,7 +128,7 @@ namespace App.Color
 		public void SetHsbAndRefresh(float hue, float saturation, float brightness)
 		{
 			SetHsb(hue, saturation, brightness);
-			// The refresh step runs only when class35_0 is set.
+			// The refresh step runs only when owner is set.
 			if (owner != null)
 			{
 				NotifyOwner();

@@ -88,16 +88,6 @@ namespace App.Color
             }
         }
 
-        /// <summary>True when the last mix could not be allocated.</summary>
-        public unsafe bool IsOutOfMemory()
-        {
-            void* error = null;
-            bool ready = false, outOfMemory = false;
-            NativeCall3(&error, this.nativeObject, &ready, &outOfMemory);
-            NativeError.Check(error);
-            return outOfMemory;
-        }
-
         public unsafe void SetLightImage(ExportSettings image, int index)
         {
             void* error = null;
@@ -148,7 +138,7 @@ namespace App.Color
         /// The grading of ToneMapper.Render: settings = white-balance gains (3), exposure gain,
         /// compression, contrast, brightness, saturation; curves = the five curves, 256 samples each.
         /// </summary>
-        public unsafe void SetGrading(float[] settings, float[] curves, [MarshalAs(UnmanagedType.U1)] bool rawLinear)
+        public unsafe void SetGrading(float[] settings, float[] curves, bool rawLinear)
         {
             void* error = null;
             fixed (float* c = curves)

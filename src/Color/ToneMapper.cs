@@ -11,7 +11,7 @@ namespace App.Color
 	{
 		[MethodImpl(MethodImplOptions.ForwardRef)]
 		[DllImport("OLOENGINEDLL.dll", EntryPoint = "ToneMap_Merge")]
-		private static extern unsafe void* ToneMap_Merge(void** error, int count, void** images, float* offsets, [MarshalAs(UnmanagedType.U1)] bool encoded);
+		private static extern unsafe void* ToneMap_Merge(void** error, int count, void** images, float* offsets);
 
 		[MethodImpl(MethodImplOptions.ForwardRef)]
 		[DllImport("OLOENGINEDLL.dll", EntryPoint = "ToneMap_Render")]
@@ -31,10 +31,10 @@ namespace App.Color
 		private static extern unsafe void ToneMap_Histogram(void** error, void* bitmap, void* histogram);
 
 		/// <summary>
-		/// Merges same-sized images (values in [0, 1], sRGB-encoded or linear) into one HDR image;
+		/// Merges same-sized linear images (values in [0, 1]) into one HDR image;
 		/// each image's offset is its exposure value relative to the reference image.
 		/// </summary>
-		public static unsafe ExportSettings Merge(ExportSettings[] images, float[] offsets, bool encoded)
+		public static unsafe ExportSettings Merge(ExportSettings[] images, float[] offsets)
 		{
 			void*[] pointers = new void*[images.Length];
 			for (int i = 0; i < images.Length; i++)
@@ -46,7 +46,7 @@ namespace App.Color
 			fixed (void** p = pointers)
 			fixed (float* o = offsets)
 			{
-				merged = ToneMap_Merge(&error, images.Length, p, o, encoded);
+				merged = ToneMap_Merge(&error, images.Length, p, o);
 			}
 			NativeError.Check(error);
 			return ExportSettings.Wrap(merged, true);

@@ -66,7 +66,7 @@ namespace App.Color
 # region Implementation
     /// <summary>
     /// Changes made in the control are pushed through method_16, and an applied result is pushed
-    /// through method_11. Both calls do nothing while no settings are bound.
+    /// through SetValue. Both calls do nothing while no settings are bound.
     /// </summary>
     private void OnWhiteBalanceChanged(object sender, EventArgs e)
     {
@@ -89,7 +89,7 @@ namespace App.Color
     }
 #endregion
     /// <summary>
-    /// Returns null until CreateHostedControl has run.
+    /// Returns null until CreateContent has run.
     /// </summary>
     public cWhiteBalanceControl ExposeWhiteBalanceControl()
     {

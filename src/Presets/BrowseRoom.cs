@@ -129,7 +129,6 @@ namespace App.Presets
 			session.FoldersSignal.Subscribe(new VoidCallback(OnFoldersChanged));
 			session.IntervalSignal.Subscribe(new VoidCallback(OnIntervalChanged));
 			session.GetBrowser().changeTracker.AddHandler(new CountCallback(OnPagesChanged));
-			actionQueue.AddChangedHandler(new EventHandler(OnQueueChanged));
 			// File › Open has no handler of its own in the main window; the Browse room answers it.
 			application.mainWindow.openToolStripMenuItem.Click += new EventHandler(OnOpenClicked);
 			OnPickerChanged();
@@ -573,12 +572,6 @@ namespace App.Presets
 			method_14(imageFile);
 		}
 
-		// The undo/redo state of the room follows its queue.
-		private void OnQueueChanged(object sender, EventArgs e)
-		{
-			RaiseRoomChanged();
-		}
-
 		public override bool CanUndo()
 		{
 			return actionQueue.CanUndo();
@@ -617,7 +610,6 @@ namespace App.Presets
 				session.FoldersSignal.Unsubscribe(new VoidCallback(OnFoldersChanged));
 				session.IntervalSignal.Unsubscribe(new VoidCallback(OnIntervalChanged));
 				session.GetBrowser().changeTracker.RemoveHandler(new CountCallback(OnPagesChanged));
-				actionQueue.RemoveChangedHandler(new EventHandler(OnQueueChanged));
 				application.mainWindow.openToolStripMenuItem.Click -= new EventHandler(OnOpenClicked);
 			}
 			base.Dispose(disposing);

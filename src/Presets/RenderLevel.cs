@@ -72,15 +72,7 @@ namespace App.Presets
 						loader = new DelayedWorker();
 						loader.WorkHandler = LoadSource;
 						loader.ProgressHandler = SetScale;
-						// Without a main form there is no UI thread to hand the work back to.
-						if (ApplicationBase.GetMainForm() != null)
-						{
-							loader.Start(null, 0);
-						}
-						else
-						{
-							loader.RunNow(null);
-						}
+						loader.Start(null, 0);
 					}
 					return;
 				}
@@ -93,14 +85,7 @@ namespace App.Presets
 
 		protected void ReportProgress(float value)
 		{
-			if (ApplicationBase.GetMainForm() != null)
-			{
-				loader.ReportProgress(value);
-			}
-			else
-			{
-				SetScale(value);
-			}
+			loader.ReportProgress(value);
 		}
 
 		/// <summary>
@@ -257,8 +242,7 @@ namespace App.Presets
 
 		private static DisplayColorProfile DisplayProfile()
 		{
-			MainApplication app = MainApplication.GetInstance();
-			return app != null ? app.GetDisplayColorProfile() : DisplayColorProfile.CreateStandard(0);
+			return MainApplication.GetInstance().GetDisplayColorProfile();
 		}
 
 		public override void Unload()

@@ -100,7 +100,7 @@ namespace App.Presets
 				// A merge of the one image scales it by its exposure offset.
 				using (ExportSettings unscaled = image)
 				{
-					image = ToneMapper.Merge(new ExportSettings[] { unscaled }, new float[] { offset }, BatchSource.FloatImageIsEncoded);
+					image = ToneMapper.Merge(new ExportSettings[] { unscaled }, new float[] { offset });
 				}
 			}
 			image.ApplyOrientation((int)project.GetOrientation());

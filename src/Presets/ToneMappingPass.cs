@@ -112,7 +112,7 @@ namespace App.Presets
 					offsets[i] = item.EvProperty.GetFloatValue();
 					ReportProgress((i + 1f) / (count + 1f));
 				}
-				return ToneMapper.Merge(images.ToArray(), offsets, BatchSource.FloatImageIsEncoded);
+				return ToneMapper.Merge(images.ToArray(), offsets);
 			}
 			finally
 			{
@@ -191,18 +191,6 @@ namespace App.Presets
 			lock (this)
 			{
 				return image != null && ToneMapper.Chromaticity(image, x, y, ref first, ref second);
-			}
-		}
-
-		public override Size GetSize()
-		{
-			lock (this)
-			{
-				if (levelIndex > 0 && image8 != null)
-				{
-					return new Size(image8.method_2(), image8.method_3());
-				}
-				return base.GetSize();
 			}
 		}
 

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 using App.Ui;
@@ -66,7 +65,7 @@ namespace App.Presets
 			preset.SetName(Name_TextBox.Text);
 			// The stored name is shown from now on, not a translated factory name.
 			preset.SetDisplayName(null);
-			preset.SetCategory((ColorChannel)Math.Max(0, Category_ComboBox.SelectedIndex));
+			preset.SetCategory((ColorChannel)Category_ComboBox.SelectedIndex);
 		}
 	}
 }

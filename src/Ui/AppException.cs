@@ -8,7 +8,6 @@ namespace App.Ui
 	/// </summary>
 	internal class AppException : Exception
 	{
-		private string title;
 		private string message;
 		private Exception inner;
 		private int line;
@@ -31,7 +30,6 @@ namespace App.Ui
 		public AppException(string title, string message, Exception inner, int line, string file, string timestamp, string function)
 			: base(message, inner)
 		{
-			this.title = title;
 			this.message = message;
 			this.inner = inner;
 			this.line = line;
@@ -52,11 +50,6 @@ namespace App.Ui
 			nativeFile = file;
 			nativeLine = line;
 			nativeTimestamp = timestamp;
-		}
-
-		public string GetTitle()
-		{
-			return title;
 		}
 
 		/// <summary>

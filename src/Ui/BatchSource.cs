@@ -15,12 +15,6 @@ namespace App.Ui
 	/// </summary>
 	internal abstract class BatchSource : ImageFile
 	{
-		/// <summary>
-		/// ReadFloatImage gives linear values (not sRGB-encoded), which is how the HDR merge is told
-		/// to take them.
-		/// </summary>
-		public const bool FloatImageIsEncoded = false;
-
 		/// <summary>The GDI+ turn that shows an image with EXIF orientation code i upright.</summary>
 		private static readonly RotateFlipType[] uprightTurns = { RotateFlipType.RotateNoneFlipNone, RotateFlipType.RotateNoneFlipNone, RotateFlipType.RotateNoneFlipX, RotateFlipType.Rotate180FlipNone, RotateFlipType.Rotate180FlipX, RotateFlipType.Rotate90FlipX, RotateFlipType.Rotate90FlipNone, RotateFlipType.Rotate270FlipX, RotateFlipType.Rotate270FlipNone };
 
@@ -56,11 +50,9 @@ namespace App.Ui
 				}
 				using (Bitmap bitmap = new Bitmap(stream))
 				{
-					Thumbnail = skipResampling ? ImageResampler.CloneBitmap(bitmap) : ImageResampler.ResizeRotated(bitmap, uprightTurns[(int)imageInfo.GetOrientation()], DefaultSize, InterpolationMode.HighQualityBicubic);
+					Thumbnail = ImageResampler.ResizeRotated(bitmap, uprightTurns[(int)imageInfo.GetOrientation()], DefaultSize, InterpolationMode.HighQualityBicubic);
 				}
 			}
-			hasPreview = true;
-			previewPending = false;
 		}
 
 		/// <summary>True when the engine's camera-raw reader reads the file, false for its TIFF/JPEG reader.</summary>

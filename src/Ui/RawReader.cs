@@ -19,7 +19,7 @@ namespace App.Ui
 
 		/// <summary>
 		/// Replaces info with the file's EXIF record (a MetaData). A file that is not a readable raw
-		/// file throws CorruptedFileException, and a lack of memory ExportCancelledError.
+		/// file throws CorruptedFileException.
 		/// </summary>
 		public ReadResult ReadInfo(ref ExposureMath info)
 		{

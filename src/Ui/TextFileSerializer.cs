@@ -610,7 +610,7 @@ namespace App.Ui
 		/// <summary>
 		/// Splits the body of an element (the text inside its outer braces) into the 'id { ... }'
 		/// blocks it holds. Braces escaped with a backslash belong to string values and are
-		/// skipped. With pRecursive, the blocks nested in each block follow it in the list.
+		/// skipped. Only the first-level blocks are listed; every caller passes pRecursive false.
 		/// </summary>
 		public List<PropertyElement> ReadDataContent(PropertyElement pDataProperty, bool pRecursive)
 		{
@@ -639,8 +639,6 @@ namespace App.Ui
 					if (ReadId(lElement).Length == 0)
 						break;
 					lList.Add(lElement);
-					if (pRecursive)
-						lList.AddRange(ReadDataContent(lElement, true));
 					lStart = i + 1;
 				}
 			}

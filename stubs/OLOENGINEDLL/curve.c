@@ -35,7 +35,7 @@ static float auto_slope(const Curve *c, int i)
 	return d0 * d1 <= 0 ? 0 : 2 * d0 * d1 / (d0 + d1);
 }
 
-float curve_evaluate(const Curve *c, float x)
+static float curve_evaluate(const Curve *c, float x)
 {
 	const CurvePoint *p = c->points;
 	int n = c->count, i = 0;

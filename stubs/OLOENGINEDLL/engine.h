@@ -68,7 +68,6 @@ ENGINE_HELPER HdrImage *hdr_image_new(int width, int height);
 ENGINE_HELPER void hdr_image_free(HdrImage *image);
 ENGINE_HELPER LdrBitmap *ldr_bitmap_new(int bits, int width, int height);
 ENGINE_HELPER void ldr_bitmap_free(LdrBitmap *bitmap);
-ENGINE_HELPER float curve_evaluate(const Curve *curve, float x);
 ENGINE_HELPER float srgb_decode(float v);
 
 /* Entry points that other files of the stand-in call as well. */

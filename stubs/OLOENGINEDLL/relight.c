@@ -24,7 +24,6 @@ typedef struct Relight
 	float settings[SETTINGS];
 	float curves[5 * LUT_SIZE];
 	HdrImage *mix;
-	unsigned char outOfMemory;
 } Relight;
 
 static Relight *engine_of(void **error, void *instance)
@@ -88,11 +87,9 @@ static int mix_lights(void **error, Relight *e)
 	}
 	if (!e->mix && !(e->mix = hdr_image_new(first->width, first->height)))
 	{
-		e->outOfMemory = 1;
 		engine_set_error(error, "Out of memory while mixing the lights");
 		return 0;
 	}
-	e->outOfMemory = 0;
 	const HdrImage *ambient = (e->ambient >= 0 && e->ambient < LIGHTS) ? e->src[e->ambient] : NULL;
 	int used = 0;
 	for (int k = 0; k < LIGHTS; k++)
@@ -174,16 +171,6 @@ void *New_zFhWdqfZgc_2(void **error)
 	e->settings[0] = e->settings[1] = e->settings[2] = e->settings[3] = e->settings[7] = 1.0f;
 	identity_curves(e->curves);
 	return e;
-}
-
-/* *ready = there is a light image; *outOfMemory = the last mix could not be allocated */
-void zFhWdqfZgc_yLQKeANDZt_3(void **error, void *instance, unsigned char *ready, unsigned char *outOfMemory)
-{
-	Relight *e = engine_of(error, instance);
-	if (!e)
-		return;
-	*ready = first_light(e) != NULL;
-	*outOfMemory = e->outOfMemory;
 }
 
 /* Sets the image of light `index` (NULL removes it); copy = keep a copy, else only refer to the

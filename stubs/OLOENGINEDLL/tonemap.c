@@ -52,7 +52,7 @@ static float hat(float v)
 	return 1.0f - d * d * d + 1e-4f;
 }
 
-void *ToneMap_Merge(void **error, int count, void **images, const float *offsets, unsigned char encoded)
+void *ToneMap_Merge(void **error, int count, void **images, const float *offsets)
 {
 	HdrImage **in = (HdrImage **)images;
 	int i, c;
@@ -81,9 +81,9 @@ void *ToneMap_Merge(void **error, int count, void **images, const float *offsets
 			float m = px[0] > px[1] ? px[0] : px[1];
 			float w, scale = exp2f(offsets[i]);
 			m = m > px[2] ? m : px[2];
-			w = hat(encoded ? clamp01(m) : srgb_encode(m));
+			w = hat(srgb_encode(m));
 			for (c = 0; c < 3; c++)
-				sum[c] += w * scale * (encoded ? srgb_decode(clamp01(px[c])) : px[c]);
+				sum[c] += w * scale * px[c];
 			weights += w;
 		}
 		for (c = 0; c < 3; c++)

@@ -18,11 +18,8 @@ namespace Serial
 
 	internal class License
 	{
-		private ProductType product;
-
 		public License( ProductType product)
 		{
-			this.product = product;
 		}
 
 		public LicenseStatus Check()
