@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Color;
 using App.Presets;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace App.Tests
 {
-	/// <summary>The Edit room on an HDR project (issue 9): preview, undo, rotate/flip, white-balance pick, load errors.</summary>
+	/// <summary>The Edit room on an HDR project: preview, undo, rotate/flip, white balance, load errors.</summary>
 	public class EditRoomTests
 	{
 		/// <summary>A flat-scanline Radiance file: 32x16, dark grey left, mid grey right, a red block top right.</summary>
@@ -115,24 +116,46 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void WhiteBalancePickOfAGreyPixelIsNeutralAndRecorded()
+		public void WhiteBalancePickOfAGreyPixelIsNeutralAndRecordedAndASliderChangeUndoes()
 		{
-			using (HdrProject project = Open(WriteScene()))
+			MainApplication app = TestApp.Start();
+			TestApp.CloseProject();
+			HdrProject project = Open(WriteScene());
+			float x = 0, y = 0;
+			int[] grey = Pixel(project, 1, 10, 6);
+			Assert.True(project.Engine.TryReadStats(1, 14, 1, ref x, ref y));
+			project.Engine.SetViewport(x, y);
+			Assert.True(Pixel(project, 1, 10, 6)[2] > grey[2] + 20, "a red white makes grey blue");
+			Assert.True(project.Engine.TryReadStats(1, 10, 6, ref x, ref y));
+			Assert.Equal(0.3127, x, 3);
+			Assert.Equal(0.3290, y, 3);
+			project.Engine.SetViewport(x, y);
+			grey = Pixel(project, 1, 10, 6);
+			Assert.InRange(grey[0] - grey[2], -1, 1);
+			Assert.InRange(grey[1] - grey[2], -1, 1);
+			ColorParameter white = project.Engine.WhiteBalance;
+			float temperature = white.GetTemperature(), tint = white.GetTint();
+			Assert.InRange(temperature, 6450f, 6550f);
+			Assert.EndsWith(" K, 10", project.UndoStack.GetUndoText());
+			// A Temperature drag in the Edit room's panel, released: one step that undoes and redoes.
+			Assert.True(app.editRoomView.BindModule(project));
+			try
 			{
-				float x = 0, y = 0;
-				int[] grey = Pixel(project, 1, 10, 6);
-				Assert.True(project.Engine.TryReadStats(1, 14, 1, ref x, ref y));
-				project.Engine.SetViewport(x, y);
-				Assert.True(Pixel(project, 1, 10, 6)[2] > grey[2] + 20, "a red white makes grey blue");
-				Assert.True(project.Engine.TryReadStats(1, 10, 6, ref x, ref y));
-				Assert.Equal(0.3127, x, 3);
-				Assert.Equal(0.3290, y, 3);
-				project.Engine.SetViewport(x, y);
-				grey = Pixel(project, 1, 10, 6);
-				Assert.InRange(grey[0] - grey[2], -1, 1);
-				Assert.InRange(grey[1] - grey[2], -1, 1);
-				Assert.InRange(project.Engine.WhiteBalance.GetTemperature(), 6450f, 6550f);
-				Assert.EndsWith(" K, 10", project.UndoStack.GetUndoText());
+				cWhiteBalanceControl control = TestApp.Get<cWhiteBalanceChooser>(TestApp.Get<cTMToolsControl>(app.editRoomView, "tmTools"), "whiteBalanceChooser").ExposeWhiteBalanceControl();
+				TrackBar bar = TestApp.Get<TrackBar>(control, "temperatureBar");
+				bar.Value = 4000;
+				typeof(TrackBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { EventArgs.Empty });
+				Assert.InRange(white.GetTemperature(), 3950f, 4050f);
+				typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+				project.UndoStack.Undo();
+				Assert.Equal(temperature, white.GetTemperature(), 1);
+				Assert.Equal(tint, white.GetTint(), 1);
+				project.UndoStack.Redo();
+				Assert.InRange(white.GetTemperature(), 3950f, 4050f);
+			}
+			finally
+			{
+				app.editRoomView.CloseModule(true);
 			}
 		}
 

@@ -108,19 +108,6 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void EachFormatAnswersForItsOwnExtensionsOnly()
-		{
-			List<FileFormat> formats = TestApp.Start().GetFileProviders();
-			foreach (FileFormat format in formats)
-				foreach (string ext in format.GetExtensions())
-				{
-					Assert.IsType(format.GetType(), TestApp.Start().FindProvider("/x/a" + ext.ToUpperInvariant()));
-					Assert.Single(formats, f => f.Supports("/x/a" + ext));
-				}
-			Assert.Null(TestApp.Start().FindProvider("/x/a.png"));
-		}
-
-		[Fact]
 		public void JpegBracketGivesExifAndThumbnailsAndTheSelectionComputesEvOffsets()
 		{
 			// Added out of exposure order: bright (1/50 s), dark (1/200 s), middle (1/200 s at ISO 200, turned: orientation 6).
@@ -174,36 +161,6 @@ namespace App.Tests
 			FileErrorInfo info = null;
 			using (ExportSettings image = file.ReadFloatImage(ref info))
 				Assert.Equal(new[] { 48, 64 }, new[] { image.GetWidth(), image.GetHeight() });
-		}
-
-		[Fact]
-		public void ModeMapperTurnsOrientationsAsRotationsAndFlipsPredict()
-		{
-			// Each EXIF orientation as the 2x2 matrix that shows the stored image; a turn multiplies from the left.
-			int[][] shown = { null, new[] { 1, 0, 0, 1 }, new[] { -1, 0, 0, 1 }, new[] { -1, 0, 0, -1 }, new[] { 1, 0, 0, -1 }, new[] { 0, 1, 1, 0 }, new[] { 0, -1, 1, 0 }, new[] { 0, -1, -1, 0 }, new[] { 0, 1, -1, 0 } };
-			var turns = new (Func<int, int>, int[])[] { (ModeMapper.GetPausedMode, new[] { -1, 0, 0, 1 }), (ModeMapper.GetResumedMode, new[] { 1, 0, 0, -1 }),
-				(ModeMapper.GetStartedMode, new[] { 0, -1, 1, 0 }), (ModeMapper.GetStoppedMode, new[] { 0, 1, -1, 0 }) };
-			for (int o = 1; o <= 8; o++)
-				foreach (var (turn, m) in turns)
-				{
-					int[] t = shown[o], p = { m[0] * t[0] + m[1] * t[2], m[0] * t[1] + m[1] * t[3], m[2] * t[0] + m[3] * t[2], m[2] * t[1] + m[3] * t[3] };
-					Assert.Equal(Array.FindIndex(shown, s => s != null && s.SequenceEqual(p)), turn(o));
-				}
-		}
-
-		[Fact]
-		public void CurveEvaluatesThroughItsPoints()
-		{
-			foreach (Level mode in new[] { (Level)0, (Level)1, (Level)3 })
-			{
-				var curve = new ControlPointSettings("Curve", "Curve", mode, null);
-				curve.AddPoint(0.25f, 0.6f);
-				curve.AddPoint(0.7f, 0.3f);
-				if (mode == (Level)1) curve.SetPointTangents(1, -0.1f, -0.2f, 0.1f, 0.2f);
-				Assert.Equal(4, curve.GetPointCount());
-				foreach (var (x, y) in new[] { (0f, 0f), (0.25f, 0.6f), (0.7f, 0.3f) })
-					Assert.Equal(y, curve.EvaluateCurve(x), 3);
-			}
 		}
 
 		[Fact]

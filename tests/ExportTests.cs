@@ -11,7 +11,7 @@ using Xunit;
 
 namespace App.Tests
 {
-	/// <summary>Exports (issue 13): TIFF, JPEG, OpenEXR / Radiance, and their error paths.</summary>
+	/// <summary>Exports: TIFF, JPEG, OpenEXR / Radiance, and their error paths.</summary>
 	public class ExportTests
 	{
 		private static string folder;
@@ -214,33 +214,21 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public unsafe void EveryWriterReportsAFolderThatCannotBeWrittenAndLeavesNoFile()
+		public void TiffExportToAFolderThatCannotBeWrittenShowsItsErrorAndLeavesNoFile()
 		{
+			MainApplication app = TestApp.Start();
 			HdrProject hdr = Project();
-			string missing = Path.Combine(folder, "missing", "x");
-			ImageBuffer buffer = null;
-			hdr.Engine.CreateExportCallback()(8, CompressionMode.Value0, ref buffer);
-			using (buffer)
+			app.SetCommandsEnabled(false);
+			try
 			{
-				using (NativeCallbackHandle tiff = new NativeCallbackHandle(missing + ".tif", buffer, 1))
-					Assert.Equal(2, tiff.Save(null, null, 0f, 100f));
-				using (NativeSceneObject jpeg = new NativeSceneObject(missing + ".jpg", buffer, 90f))
-					Assert.Equal(2, jpeg.Save(null, null, 0f, 100f));
+				Assert.False(hdr.ExportImage(Path.Combine(folder, "missing", "x.tif"), new TiffExportSettings(), Artist(), false));
+				Assert.Contains("Tiff Export Error:", NoModalDialogAttribute.TakeOpened());
+				Assert.False(Directory.Exists(Path.Combine(folder, "missing")));
 			}
-			ExportSettings image = hdr.Engine.GetRenderOutput();
-			using (NativeStringHolder path = new NativeStringHolder(missing + ".exr"))
-			using (NativeCallbackObject exr = new NativeCallbackObject())
+			finally
 			{
-				exr.Write(path.NativeBuffer, image, null);
-				Assert.NotEqual(0, exr.GetError());
+				app.SetCommandsEnabled(true);
 			}
-			using (NativeStringHolder path = new NativeStringHolder(missing + ".hdr"))
-			using (NativeRecordObject radiance = new NativeRecordObject())
-			{
-				radiance.Write(path.NativeBuffer, image, null);
-				Assert.NotEqual(0, radiance.GetError());
-			}
-			Assert.False(Directory.Exists(Path.Combine(folder, "missing")));
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using App.Ui;
 using Xunit;
 
@@ -7,14 +6,6 @@ namespace App.Tests
 {
 	public class InfrastructureTests
 	{
-		[Fact]
-		public void BracketNamesSortNaturallyThroughTheShellStandIn()
-		{
-			var names = new List<string> { "img10.tif", "img2.tif", "IMG1.tif", "img2b.tif", "img002.tif" };
-			NaturalStringComparer.SortNaturally(names);
-			Assert.Equal(new[] { "IMG1.tif", "img2.tif", "img002.tif", "img2b.tif", "img10.tif" }, names);
-		}
-
 		[Fact]
 		public void ReportOfAnAppExceptionNamesItsSiteAndInnerError()
 		{

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace App.Tests
 {
-	/// <summary>Relight projects (issue 10) and presets (issue 11).</summary>
+	/// <summary>Relight projects and presets.</summary>
 	public class RelightAndPresetTests
 	{
 		/// <summary>A 64x48 JPEG whose left half is one grey and right half another.</summary>
@@ -66,7 +66,7 @@ namespace App.Tests
 			File.WriteAllText(second, "not an image");
 			TestApp.Load(project.Renderer);
 			Assert.Equal(QualityLevel.Value3, project.Renderer.GetState(0));
-			Assert.NotEqual("", project.Renderer.GetLabel(0));
+			Assert.Contains("b.jpg", project.Renderer.GetLabel(0));
 			project.Dispose();
 		}
 

@@ -182,6 +182,14 @@ namespace App.Tests
 			}
 		}
 
+		/// <summary>The modal dialog that the test expected and the watchdog closed, or null; the test does not fail for it.</summary>
+		public static string TakeOpened()
+		{
+			string dialog = opened;
+			opened = null;
+			return dialog;
+		}
+
 		public override void After(MethodInfo test)
 		{
 			if (opened != null)

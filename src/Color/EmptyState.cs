@@ -5,7 +5,9 @@ using OloLocalize;
 namespace App.Color
 {
 	/// <summary>
-	/// Loads a display colour profile from an ICC file.
+	/// Checks the header of an ICC file. Any valid file gives the standard display profile (sRGB),
+	/// not one loaded from the file, because the engine's DisplayColorProfile has no entry that
+	/// loads a file.
 	/// </summary>
 	internal class EmptyState
 	{

@@ -62,8 +62,8 @@ namespace App.Color
         private static extern unsafe void NativeCall17(void** error, void* instance);
 
         /// <summary>
-        /// The ReLight render engine (stubs/OLOENGINEDLL/relight.c): mixes the images of up to six
-        /// light groups and grades the mix into the preview and export bitmaps. The engine only
+        /// Creates an instance of the native ReLight render engine, which mixes the images of up to
+        /// six light groups and grades the mix into the preview and export bitmaps. The engine only
         /// refers to the light images, so they must live until they are replaced or Clear is called.
         /// </summary>
         public unsafe NativeBufferHandle()

@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 namespace App.Color
 {
 	/// <summary>
-	/// The engine's tone-mapping pass (stubs/OLOENGINEDLL/tonemap.c): merges a bracketed set into
-	/// one HDR image and renders HDR images into bitmaps with the renderer's settings.
+	/// The engine's tone-mapping pass: merges a bracketed set into one HDR image and renders HDR
+	/// images into bitmaps with the renderer's settings.
 	/// </summary>
 	internal static class ToneMapper
 	{

@@ -74,12 +74,13 @@ namespace App.Color
 
 		private void OnScroll(object sender, EventArgs e)
 		{
-			moved = true;
 			ShowValues();
 			if (valueChanged != null)
 			{
 				valueChanged(this, EventArgs.Empty);
 			}
+			// After the live change: its refresh comes back through method_9, which clears the flag.
+			moved = true;
 		}
 
 		private void OnBarMouseUp(object sender, MouseEventArgs e)

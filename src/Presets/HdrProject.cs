@@ -42,7 +42,7 @@ namespace App.Presets
 			try
 			{
 				SuppressRefresh = false;
-				// The engine is created and registered before History.Start, which is handed the
+				// The engine is created and registered before owner.Start, which is handed the
 				// engine as the node it tracks.
 				Engine = new HdrRenderer(owner, 2, this);
 				Append(Engine);
@@ -602,7 +602,7 @@ namespace App.Presets
 		/// <summary>
 		/// Applies the preset to a copy of the renderer, then converts the preset's temperature and
 		/// tint to the current white point. The image keeps its own white reference while the
-		/// preset's relative shift is kept. Only the final CopyValueFrom changes the engine.
+		/// preset's relative shift is kept. Only the final UpdateFrom changes the engine.
 		/// </summary>
 		private void ApplyPresetKeepingWhiteBalance(ProjectPreset preset)
 		{

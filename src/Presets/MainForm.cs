@@ -567,7 +567,7 @@ namespace App.Presets {
 		{
 			ImportRequest request = new ImportRequest();
 			request.method_0( filenames);
-			// Any parse status other than const_0 stops the import with one generic warning.
+			// Any parse status other than PriorityLevel.Value0 stops the import with one generic warning.
 			if( request.enum7_0 != PriorityLevel.Value0) {
 				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
 			}

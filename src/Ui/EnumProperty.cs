@@ -153,8 +153,8 @@ namespace App.Ui
 			{
 				SelectedTag = tag;
 			}
-			// The result reports whether the property is modified overall, not whether this call
-			// changed it.
+			// The result comes from NotifyOwner and reports whether the property has an owner, not
+			// whether this call changed it.
 			return NotifyOwner();
 		}
 

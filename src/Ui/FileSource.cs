@@ -34,7 +34,7 @@ namespace App.Ui {
             if (current.Category == ExposureMode.Value7) {
                 SetPath(current.NewPath);
                 image = this.LoadImage(whiteBalance, ref retryInfo);
-                // The retry's info replaces the first only when its Choice is nonzero. The retry's
+                // The retry's info replaces the first only when its Category is nonzero. The retry's
                 // image is returned either way.
                 if (retryInfo.Category != 0) {
                     errorInfo = retryInfo;

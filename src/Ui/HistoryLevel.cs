@@ -69,7 +69,7 @@ namespace App.Ui
 			if (changed != null)
 			{
 				// The changed property is stored as an id relative to source, so that it can be
-				// found again inside Node with FindById.
+				// found again inside Node with FindByFullId.
 				string id = source.GetIdPath(changed);
 				changedId = new StringProperty("HyChgedID", id, owner);
 			}

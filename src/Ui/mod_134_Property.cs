@@ -88,7 +88,7 @@ namespace App.Ui
 					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cLongProperty^ type", 286, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
 				int nValue = NFrom.mCurrent;
-				// Touch runs only on a real change, so restoring an identical value leaves the
+				// RaiseChanged runs only on a real change, so restoring an identical value leaves the
 				// property untouched.
 				if (mCurrent != nValue)
 				{
@@ -119,7 +119,7 @@ namespace App.Ui
 		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
 		{
 			// The loaded value is compared first, so reading back the value the property already
-			// holds does not call Touch.
+			// holds does not call RaiseChanged.
 			int mCurrent = pFile.ReadInt(pPacket);
 			if (this.mCurrent != mCurrent)
 			{
@@ -285,7 +285,7 @@ namespace App.Ui
 		public virtual void ResetFloatValue()
 		{
 			// This restores the value given at construction. It goes through TrySetFloatValue, so
-			// Touch runs only if the value actually differs.
+			// RaiseChanged runs only if the value actually differs.
 			TrySetFloatValue(mInitial);
 		}
 
@@ -568,7 +568,7 @@ namespace App.Ui
 
 		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
 		{
-			// The loaded text replaces the value directly, without a comparison and without Touch.
+			// The loaded text replaces the value directly, without a comparison and without RaiseChanged.
 			mCurrent = pFile.ReadString(pPacket);
 		}
 
@@ -666,7 +666,7 @@ namespace App.Ui
 		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
 		{
 			System.DateTime mCurrent = pFile.ReadDate(pPacket);
-			// The loaded date replaces the value directly, without a comparison and without Touch.
+			// The loaded date replaces the value directly, without a comparison and without RaiseChanged.
 			this.mCurrent = mCurrent;
 		}
 
@@ -778,7 +778,7 @@ namespace App.Ui
 		[SpecialName]
 		public void SetBitmapValue(Bitmap pNewValue)
 		{
-			// Unlike the other setters, this one does not compare values and does not call Touch.
+			// Unlike the other setters, this one does not compare values and does not call RaiseChanged.
 			// Only the reference is stored.
 			mCurrent = pNewValue;
 		}
@@ -890,9 +890,9 @@ namespace App.Ui
 
 		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
 		{
-			// This mirrors WriteTo: the stored text is relative to the project file's folder and
+			// This mirrors Visit: the stored text is relative to the project file's folder and
 			// is turned back into a full path here. The full path is assigned directly, without
-			// Touch.
+			// RaiseChanged.
 			string pPathStr = pFile.ReadString(pPacket);
 			string projectPath = pFile.GetFileName();
 			projectPath = System.IO.Path.GetDirectoryName(projectPath);
