@@ -22,7 +22,8 @@ namespace AboutDialogs
             borderPen = new System.Drawing.Pen(toolStrip.BackColor);
         }
         private void ToolStrip_BackColorChanged(object sender, System.EventArgs e) {
-            // Each change creates a new Pen without disposing the previous one.
+            // Each change replaces the Pen, disposing the previous one.
+            borderPen.Dispose();
             borderPen = new System.Drawing.Pen(((System.Windows.Forms.ToolStrip)(sender)).BackColor);
         }
   protected override void OnRenderToolStripBackground(System.Windows.Forms.ToolStripRenderEventArgs e)
@@ -61,7 +62,8 @@ namespace AboutDialogs
     // bounds.
     if (((System.Windows.Forms.ToolStripButton)(e.Item)).Checked == true)
     {
-      e.Graphics.DrawRectangle(new System.Drawing.Pen(ThemeColors.color_1), 0, 0, e.Item.Width - 1, e.Item.Height - 1);
+      using (System.Drawing.Pen framePen = new System.Drawing.Pen(ThemeColors.color_1))
+        e.Graphics.DrawRectangle(framePen, 0, 0, e.Item.Width - 1, e.Item.Height - 1);
     }
   }
   }

@@ -99,6 +99,7 @@ namespace App.Color
 				System.Drawing.Color backColor4 = BackColor;
 				SolidBrush solidBrush = new SolidBrush(System.Drawing.Color.FromArgb(128, (int)backColor4.R, (int)backColor3.G, (int)backColor2.B));
 				graphics.FillRectangle(solidBrush, 0, 0, 112, 112);
+				solidBrush.Dispose();
 				return;
 			}
 			Pen pen = new Pen(System.Drawing.Color.Black, 1f);

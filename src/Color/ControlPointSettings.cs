@@ -20,8 +20,8 @@ namespace App.Color
 		private ControlPoint[] points;
 		
 		/// <summary>
-		/// The constructor disposes the base and rethrows on any failure, so a half-built instance
-		/// never keeps its children registered.
+		/// The constructor disposes the curve model and the base and rethrows on any failure, so a
+		/// half-built instance never keeps its children registered.
 		/// </summary>
 		public ControlPointSettings(string name, string caption, PriorityLevel mode, HistoryManager historyManager) : base(name, caption, historyManager) { try {
 			this.curveModel = new NativeTransform();
@@ -45,7 +45,7 @@ namespace App.Color
 			// Copies the curve model's initial state into the point slots before the object is
 			// used.
 			this.UpdateControlPoints();
-		} catch { base.Dispose(true); throw; }}
+		} catch { this.Dispose(true); throw; }}
 		
 		/// <summary>
 		/// Safe to call more than once, because the field is set to null after the first dispose.

@@ -30,9 +30,8 @@ namespace App.Color
 				}
 				else
 				{
-					// Wraps a negative hue, e.g. -30 gives 360 - 0 + (-30) = 330; an exact
-					// multiple such as -360 gives 360, not 0.
-					hue = (float)(360.0 - (float)Math.Floor(-hue / 360.0) * 360.0 + hue);
+					// Wraps a negative hue, e.g. -30 gives -30 - (-1)*360 = 330 and -360 gives 0.
+					hue = (float)(hue - (float)Math.Floor(hue / 360.0) * 360.0);
 				}
 				if (saturation > 1f)
 				{
@@ -98,7 +97,7 @@ namespace App.Color
 			}
 			else
 			{
-				hue = (float)(360.0 - (float)Math.Floor(-hue / 360.0) * 360.0 + hue);
+				hue = (float)(hue - (float)Math.Floor(hue / 360.0) * 360.0);
 			}
 			if (saturation > 1f)
 			{
