@@ -17,5 +17,20 @@ namespace App.Tests
 			Assert.Contains("Inner Exception Report", report);
 			Assert.Contains("XXXOLOfileOLOXXX(12)", report);
 		}
+
+		[Fact]
+		public void DelayedStartStoppedAfterAnEarlierRunDoesNotRunBesideTheNextStart()
+		{
+			int runs = 0;
+			DelayedWorker worker = new DelayedWorker();
+			worker.WorkHandler = (w, state) => System.Threading.Interlocked.Increment(ref runs);
+			worker.Start(null, 0);
+			worker.Stop();
+			worker.Start(null, 200);
+			worker.Stop();
+			worker.Start(null, 200);
+			System.Threading.Thread.Sleep(800);
+			Assert.Equal(2, runs);
+		}
 	}
 }

@@ -166,7 +166,8 @@ namespace App.Tests
 		{
 			HistoryManager history;
 			ActionQueue queue;
-			FloatProperty saturation = Get(Tracked(out history, out queue), "Saturation");
+			AbstractProperty node = Tracked(out history, out queue);
+			FloatProperty saturation = Get(node, "Saturation");
 			int changes = 0;
 			queue.AddChangedHandler((s, e) => changes++);
 			Assert.False(queue.CanUndo());
@@ -200,6 +201,14 @@ namespace App.Tests
 			saturation.TrySetFloatValue(60f);
 			Assert.False(queue.CanRedo());
 			Assert.Equal(new[] { "40.00", "60.00" }, queue.GetUndoHistory().ToArray());
+			// A source with a child this node lacks is refused, and the node still reports its changes.
+			AbstractProperty other = new AbstractProperty("Engine", null);
+			other.Append(new FloatProperty("Exposure", "Exposure", 1f, null));
+			Assert.Throws<ArgumentNullError>(() => node.UpdateFrom(other));
+			int nodeChanges = 0;
+			node.AddChangedListener((s, e) => nodeChanges++);
+			saturation.TrySetFloatValue(70f);
+			Assert.Equal(1, nodeChanges);
 		}
 
 		[Fact]
@@ -260,6 +269,13 @@ namespace App.Tests
 			read.MoveToLevel(4);
 			Assert.Equal(25f, Get(readNode, "Saturation").GetFloatValue());
 			Assert.Equal(10f, Get(readNode, "Contrast").GetFloatValue());
+			// A version inserted or removed after the current level leaves the current level as it is.
+			read.MoveToLevel(1);
+			read.InsertVersion(2);
+			Assert.Equal(1, read.CurrentLevel);
+			read.RemoveVersion(4);
+			Assert.Equal(1, read.CurrentLevel);
+			Assert.Equal(FlashMode.Value4, read.GetLevelKind(3));
 		}
 	}
 }

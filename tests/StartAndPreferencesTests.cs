@@ -37,8 +37,10 @@ namespace App.Tests
 		{
 			MainApplication app = TestApp.Start();
 			MainForm form = (MainForm)ApplicationBase.GetMainForm();
-			string dir = TestApp.NewFolder();
-			form.ImportFiles(new[] { "-hdr", "-deghost", "2", "-align", "1", Bracket(dir, "a.jpg", 250), Bracket(dir, "b.jpg", 60), Bracket(dir, "c.jpg", 15) });
+			string dir = TestApp.NewFolder(), cwd = Environment.CurrentDirectory;
+			// Named as a shell in their folder passes them.
+			Environment.CurrentDirectory = dir;
+			form.ImportFiles(new[] { "-hdr", "-deghost", "2", "-align", "1", Path.GetFileName(Bracket(dir, "a.jpg", 250)), Path.GetFileName(Bracket(dir, "b.jpg", 60)), Path.GetFileName(Bracket(dir, "c.jpg", 15)) });
 			EditRoom room = app.editRoomView;
 			TestApp.Pump(() => room.IsModuleReady());
 			try
@@ -65,6 +67,7 @@ namespace App.Tests
 				room.TryCloseModule();
 				app.ActiveRoom = ScanMode.Value1;
 				form.UpdateMenuState();
+				Environment.CurrentDirectory = cwd;
 			}
 		}
 

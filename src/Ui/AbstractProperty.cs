@@ -120,32 +120,39 @@ namespace App.Ui
 					"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 			}
 			// While suppressed, child updates only set changePending; ResumeNotifications(true)
-			// then raises a single Changed for the whole update instead of one per child.
+			// then raises a single Changed for the whole update instead of one per child, also
+			// when a missing child ends the update with an error.
 			notificationsSuppressed = true;
 			// Every child of pFrom must already exist here with the same ID, matched recursively.
 			// Children here that pFrom lacks are left untouched, and the label is not copied.
-			foreach (AbstractProperty @class in pFrom.children)
+			try
 			{
-				bool found = false;
-				foreach (AbstractProperty class2 in children)
+				foreach (AbstractProperty @class in pFrom.children)
 				{
-					string a = class2.id;
-					if (@class.id == a)
+					bool found = false;
+					foreach (AbstractProperty class2 in children)
 					{
-						class2.UpdateFrom(@class);
-						found = true;
-						break;
+						string a = class2.id;
+						if (@class.id == a)
+						{
+							class2.UpdateFrom(@class);
+							found = true;
+							break;
+						}
+					}
+					if (!found)
+					{
+						string text4 = @class.id;
+						throw new ArgumentNullError(Translations.InternalError, string.Format("The child property ID '{0}' of the parameter pFrom was not found", text4), 489,
+							"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
+							"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 					}
 				}
-				if (!found)
-				{
-					string text4 = @class.id;
-					throw new ArgumentNullError(Translations.InternalError, string.Format("The child property ID '{0}' of the parameter pFrom was not found", text4), 489,
-						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
-						"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
-				}
 			}
-			ResumeNotifications(true);
+			finally
+			{
+				ResumeNotifications(true);
+			}
 		}
 
 		public virtual void Append(AbstractProperty pChild)

@@ -29,8 +29,8 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// A pending timer is stopped only when no thread has started; otherwise this blocks until
-        /// the running thread ends. Join exceptions are ignored.
+        /// A pending timer is stopped; when a thread has started (in this or an earlier run), this
+        /// also blocks until it ends. Join exceptions are ignored.
         /// </summary>
         public void Stop()
         {
@@ -43,6 +43,7 @@ namespace App.Ui
                 }
                 else
                 {
+                    currentTimer.Stop();
                     this.StopRequested = true;
                     try
                     {

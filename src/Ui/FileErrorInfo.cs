@@ -306,19 +306,21 @@ namespace App.Ui
 					// counts as a cancel.
 					if (ApplicationBase.ShowIconMessageWithExtra(SystemIcons.Exclamation, Translations.@_("Cannot open file:"), openMessage, Translations._p("Dialog button", "Locate..."), Translations._p("Dialog button", "Cancel"), 0, 1) == 0)
 					{
-						openFileDialog = new OpenFileDialog();
-						openFileDialog.Title = string.Format(Translations.@_("Locate file '{0}'"), fileName);
-						openFileDialog.FileName = fileName;
-						openFileDialog.Filter = FileFilter.BuildFilter();
-						if (openFileDialog.ShowDialog() == DialogResult.OK)
+						using (openFileDialog = new OpenFileDialog())
 						{
-							NewPath = openFileDialog.FileName;
-							Category = ExposureMode.Value7;
+							openFileDialog.Title = string.Format(Translations.@_("Locate file '{0}'"), fileName);
+							openFileDialog.FileName = fileName;
+							openFileDialog.Filter = FileFilter.BuildFilter();
+							if (openFileDialog.ShowDialog() == DialogResult.OK)
+							{
+								NewPath = openFileDialog.FileName;
+								Category = ExposureMode.Value7;
+								break;
+							}
+							NewPath = null;
+							Category = ExposureMode.Value8;
 							break;
 						}
-						NewPath = null;
-						Category = ExposureMode.Value8;
-						break;
 					}
 					NewPath = null;
 					Category = ExposureMode.Value8;
@@ -330,18 +332,20 @@ namespace App.Ui
 					saveMessage += string.Concat("\n\n\n", Translations.@_("Would you like to save it with a different name or location?"));
 					if (ApplicationBase.ShowIconMessageWithExtra(SystemIcons.Exclamation, Translations.@_("Cannot save file:"), saveMessage, Translations._p("Dialog button", "Save as..."), Translations._p("Dialog button", "Cancel"), 0, 1) == 0)
 					{
-						saveFileDialog = new SaveFileDialog();
-						saveFileDialog.FileName = fileName;
-						saveFileDialog.Filter = FileFilter.BuildFilter();
-						if (saveFileDialog.ShowDialog() == DialogResult.OK)
+						using (saveFileDialog = new SaveFileDialog())
 						{
-							NewPath = saveFileDialog.FileName;
-							Category = ExposureMode.Value7;
+							saveFileDialog.FileName = fileName;
+							saveFileDialog.Filter = FileFilter.BuildFilter();
+							if (saveFileDialog.ShowDialog() == DialogResult.OK)
+							{
+								NewPath = saveFileDialog.FileName;
+								Category = ExposureMode.Value7;
+								break;
+							}
+							NewPath = null;
+							Category = ExposureMode.Value8;
 							break;
 						}
-						NewPath = null;
-						Category = ExposureMode.Value8;
-						break;
 					}
 					NewPath = null;
 					Category = ExposureMode.Value8;

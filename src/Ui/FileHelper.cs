@@ -115,9 +115,9 @@ namespace App.Ui
 				if (errorInfo.Category == ExposureMode.Value7)
 				{
 					string str = errorInfo.NewPath;
-					TrySaveFile(str, suffix, extension, checkExisting, errorHandling, fileFormat, ref savePath);
-					// The result of the recursive call is not kept, and errorInfo is Value7 at
-					// this point, so this branch is not taken after a retry.
+					errorInfo = TrySaveFile(str, suffix, extension, checkExisting, errorHandling, fileFormat, ref savePath);
+					// A failed or cancelled retry is returned as it is; a successful one is reported
+					// as Value7 with the new path.
 					if (errorInfo.Category == ExposureMode.Value0)
 					{
 						errorInfo.Category = ExposureMode.Value7;
@@ -142,9 +142,9 @@ namespace App.Ui
 				extension = "";
 			}
 			Path.GetFileNameWithoutExtension(path);
-			string directoryName = Path.GetDirectoryName(path);
-			// Taking the directory from path means a bare file name gives an empty directory and
-			// ListFileNames throws.
+			// The directory is taken from the full path, so a bare file name lists the current
+			// directory.
+			string directoryName = Path.GetDirectoryName(Path.GetFullPath(path));
 			List<string> fileList = ListFileNames(directoryName);
 			path = MakeUniqueFileName(fileList, path, suffix, extension, checkExisting);
 			return path;

@@ -221,7 +221,7 @@ namespace App.Ui
 
 		/// <summary>
 		/// The version copies the snapshot at index and is inserted right after it. The current
-		/// index is shifted by one without checking where the insertion happened relative to it.
+		/// index is shifted by one when the insertion is at or before it.
 		/// </summary>
 		internal void InsertVersionAfter(int index)
 		{
@@ -233,8 +233,11 @@ namespace App.Ui
 			levels.InsertChild(version, index + 1);
 			IntProperty level = currentLevel;
 			// This shift keeps the current index pointing at the same level when the insertion is
-			// at or before it.
-			level.SetIntValue(level.GetIntValue() + 1);
+			// before it, and makes the version current when it is inserted right after the current level.
+			if (index <= level.GetIntValue())
+			{
+				level.SetIntValue(level.GetIntValue() + 1);
+			}
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -259,7 +262,7 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Decrements the current index unconditionally after removing a level.
+		/// Decrements the current index when the removed level is at or before it.
 		/// </summary>
 		internal void RemoveLevel(int index)
 		{
@@ -269,7 +272,10 @@ namespace App.Ui
 			}
 			levels.RemoveChildAt(index);
 			IntProperty level = currentLevel;
-			level.SetIntValue(level.GetIntValue() - 1);
+			if (index <= level.GetIntValue())
+			{
+				level.SetIntValue(level.GetIntValue() - 1);
+			}
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

@@ -57,7 +57,7 @@ namespace App.Ui
 				throw new ArgumentNullError(Translations.InternalError, "The argument pPath has an unsupported extension.", 0x6f, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOpErjcUwUhTikdgiLMIVQIMJGPgzJVoBRIEtbierFtELxxKoOigEQPCQmqnYuFoTPPEOLOXXX");
 			}
 			this.SourcePath = path;
-			this.SourceDirectory = FileHelper.GetFileExtension(path);
+			this.SourceDirectory = Path.GetDirectoryName(path);
 			this.SourceName = FileHelper.GetFileName(path);
 			this.SourceExtension = FileHelper.GetFileNameWithoutExtension(path);
 			this.Processed = false;

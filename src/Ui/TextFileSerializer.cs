@@ -796,8 +796,10 @@ namespace App.Ui
 					lStream = new MemoryStream(Convert.FromBase64String(lValueString));
 					try
 					{
-						// The stream is closed right after the Bitmap is built from it.
-						lBitmap = new Bitmap(lStream);
+						// GDI+ needs the stream of a Bitmap built from one for the bitmap's whole
+						// life, so a copy holding its own pixels is returned and the stream closed.
+						using (Bitmap lDecoded = new Bitmap(lStream))
+							lBitmap = new Bitmap(lDecoded);
 					}
 					finally
 					{
