@@ -29,7 +29,8 @@ namespace App.Tests
 			worker.Start(null, 200);
 			worker.Stop();
 			worker.Start(null, 200);
-			System.Threading.Thread.Sleep(800);
+			TestApp.Pump(() => runs >= 2);
+			System.Threading.Thread.Sleep(600);
 			Assert.Equal(2, runs);
 		}
 	}
