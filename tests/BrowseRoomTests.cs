@@ -143,6 +143,12 @@ namespace App.Tests
 			app.browseRoomView.Undo();
 			Assert.Empty(Session(app).GetFolders());
 			Assert.Empty(grid.GetSelectedIndices());
+			// Another grid zoomed to the level the room's grid shows gets that cell size too.
+			using (PageGridControl other = new PageGridControl(browser, SharpnessLevel.Value1))
+			{
+				other.SetZoomLevel(Session(app).GetInterval());
+				Assert.Equal(grid.GetViewSize(), other.GetViewSize());
+			}
 
 			File.Copy(Path.Combine(dir, "p1.jpg"), Path.Combine(dir, "p3.jpg"));
 			File.Delete(Path.Combine(dir, "p2.jpg"));

@@ -136,6 +136,11 @@ namespace App.Tests
 				TestApp.Forget();
 				Assert.Equal(new[] { a, c, b }, RecentList(app));
 				Assert.Equal(a, app.RecentFiles.GetMenuPresenter().GetPage(0).GetSourcePath());
+				// A page inserted at the end of a full menu takes the last place.
+				RecentFilesPresenter menu = app.RecentFiles.GetMenuPresenter();
+				menu.InsertPage(3, Path.Combine(dir, "d.ecx"), 3);
+				Assert.Equal(3, menu.PageCount());
+				Assert.Equal(Path.Combine(dir, "d.ecx"), menu.GetPage(2).GetSourcePath());
 
 				File.WriteAllText(Path.Combine(dir, "RecentFiles.cfg"), "oLoNfIlE0001 { Header { } ");
 				TestApp.Forget();

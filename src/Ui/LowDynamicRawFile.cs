@@ -20,6 +20,7 @@ namespace App.Ui
 
 		protected override void LoadImage(bool keepOpen)
 		{
+			RawReader reader = null;
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -29,7 +30,7 @@ namespace App.Ui
 				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetSourcePath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
 				{
 				}
-				RawReader reader = new RawReader(GetSourcePath());
+				reader = new RawReader(GetSourcePath());
 				reader.ReadInfo(ref imageInfo);
 				RotateFlipType rotateFlipType = RotateFlipType.RotateNoneFlipNone;
 				ExposureMath info;
@@ -84,20 +85,21 @@ namespace App.Ui
 					{
 						image = ImageResampler.ResizeRotated(bitmap, rotateFlipType, ImageFile.DefaultSize, InterpolationMode.HighQualityBicubic);
 					}
+					bitmap.Dispose();
 					this.Thumbnail = image;
 					hasPreview = true;
 					previewPending = false;
 				}
+			}
+			finally
+			{
 				IDisposable disposable = reader as IDisposable;
 				if (disposable != null)
 				{
 					disposable.Dispose();
 				}
-			}
-			finally
-			{
-				// The source is disposed on every path unless keepOpen is set, including when a
-				// read throws.
+				// The reader, and unless keepOpen is set the source, are disposed on every path,
+				// including when a read throws.
 				if (!keepOpen)
 				{
 					Dispose(true);
@@ -126,14 +128,16 @@ namespace App.Ui
 			height = -1;
 			try
 			{
-				RawReader reader = new RawReader(GetSourcePath());
-				if (reader.ReadInfo(ref imageInfo) == ReadResult.Success)
+				using (RawReader reader = new RawReader(GetSourcePath()))
 				{
-					ExposureMath info = imageInfo;
-					if (info.HasWidth() && info.HasHeight())
+					if (reader.ReadInfo(ref imageInfo) == ReadResult.Success)
 					{
-						width = info.GetWidth();
-						height = imageInfo.GetHeight();
+						ExposureMath info = imageInfo;
+						if (info.HasWidth() && info.HasHeight())
+						{
+							width = info.GetWidth();
+							height = imageInfo.GetHeight();
+						}
 					}
 				}
 			}

@@ -44,7 +44,10 @@ namespace App.Ui
 
         protected static DialogResult ShowCore(string message, string title, string detail, FocusMode focusMode)
         {
-            return new MessageDialog(message, title, detail, focusMode).ShowDialog();
+            using (MessageDialog dialog = new MessageDialog(message, title, detail, focusMode))
+            {
+                return dialog.ShowDialog();
+            }
         }
 
         public static DialogResult ShowInformation(string message, string title)
@@ -73,9 +76,11 @@ namespace App.Ui
         /// </summary>
         public static DialogResult ShowErrorWithDetail(string message, string title, string detail)
         {
-            MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3);
-            dialog.SetButtons(NoiseLevel.Value4);
-            return dialog.ShowDialog();
+            using (MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3))
+            {
+                dialog.SetButtons(NoiseLevel.Value4);
+                return dialog.ShowDialog();
+            }
         }
 
         public static DialogResult ShowQuestion(string message, string title)
@@ -88,9 +93,11 @@ namespace App.Ui
         /// </summary>
         public static DialogResult ShowQuestionWithDetail(string message, string title, string detail)
         {
-            MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3);
-            dialog.SetButtons(NoiseLevel.Value3);
-            return dialog.ShowDialog();
+            using (MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3))
+            {
+                dialog.SetButtons(NoiseLevel.Value3);
+                return dialog.ShowDialog();
+            }
         }
     }
 }

@@ -6,10 +6,9 @@ namespace App.Ui
 	internal partial class PageGridControl : PagedScrollBase
 	{
 		/// <summary>
-		/// Static, so it is shared by all grids; a second grid at the same zoom skips resizing
-		/// because another already recorded that size.
+		/// The cell size this grid was last zoomed to; a zoom to the same size skips resizing.
 		/// </summary>
-		private static int lastCellSize = -1;
+		private int lastCellSize = -1;
 
 		private RecentFilesPresenter presenter;
 
@@ -56,8 +55,11 @@ namespace App.Ui
 
 		private void ReleaseGridResources()
 		{
-			this.presenter.changeTracker.RemoveHandler(new CountCallback(this.OnPageChanged));
-			this.presenter.RemovePagesChanged(new EventHandler(this.OnListChanged));
+			if (this.presenter != null)
+			{
+				this.presenter.changeTracker.RemoveHandler(new CountCallback(this.OnPageChanged));
+				this.presenter.RemovePagesChanged(new EventHandler(this.OnListChanged));
+			}
 			this.presenter = null;
 			if (this.backgroundBrush != null)
 			{

@@ -108,10 +108,10 @@ namespace App.Ui
 			this.selectedIndices = null;
 			// The tick handler is detached and the timer stopped before disposal so a pending tick
 			// cannot run against released fields.
-			this.tooltipTimer.Tick -= new EventHandler(this.tooltipTimer_Tick);
-			this.tooltipTimer.Stop();
 			if (this.tooltipTimer != null)
 			{
+				this.tooltipTimer.Tick -= new EventHandler(this.tooltipTimer_Tick);
+				this.tooltipTimer.Stop();
 				this.tooltipTimer.Dispose();
 			}
 			this.tooltipTimer = null;

@@ -123,14 +123,16 @@ namespace App.Ui
             }
             // With a positive cap and a full list, the last page is dropped first so the count
             // stays at the cap. For example, with maxCount 10 and 10 pages, index 9 goes and the
-            // new page makes 10 again. A cap of zero or less means no limit.
+            // new page makes 10 again (an index past the shortened list adds it at the end). A cap
+            // of zero or less means no limit.
             if (pages.Count == maxCount && maxCount > 0)
             {
+                pages[maxCount - 1].Dispose();
                 pages.RemoveAt(maxCount - 1);
             }
             // The path must be supported by one of the formats.
             int num = FindFormatIndex(path);
-            pages.Insert(index, formats[num].CreateFile(path));
+            pages.Insert(Math.Min(index, pages.Count), formats[num].CreateFile(path));
             changeTracker.Raise(-1);
             modified = true;
             saveScheduler.Raise();
@@ -143,19 +145,13 @@ namespace App.Ui
                 Monitor.Enter(this);
                 Monitor.Exit(this);
             }
-            // Read after the wait, so this is the outcome of the last finished background run. A
-            // move is marked for saving only when that run was cancelled.
-            bool wasCancelled = cancelled;
             ImageFile item = pages[fromIndex];
             pages.RemoveAt(fromIndex);
             // toIndex counts positions after the page was removed.
             pages.Insert(toIndex, item);
             changeTracker.Raise(-1);
-            if (wasCancelled)
-            {
-                modified = true;
-                saveScheduler.Raise();
-            }
+            modified = true;
+            saveScheduler.Raise();
         }
         /// <summary>
         /// The first format that supports the path wins, so list order sets priority. Returns -1

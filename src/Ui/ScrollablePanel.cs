@@ -157,6 +157,10 @@ namespace App.Ui {
 			}
 
 			// dispose of some other resources
+			if (backgroundBrush != null)
+			{
+				backgroundBrush.Dispose();
+			}
 			backgroundBrush = null;
 		}
 
@@ -378,9 +382,9 @@ namespace App.Ui {
 						{
 							horizontalScrollBar.Value = horizontalScrollBar.Minimum;
 						}
-						else if (value > horizontalScrollBar.Maximum - horizontalScrollBar.LargeChange)
+						else if (value > horizontalScrollBar.Maximum - horizontalScrollBar.LargeChange + 1)
 						{
-							horizontalScrollBar.Value = horizontalScrollBar.Maximum - horizontalScrollBar.LargeChange;
+							horizontalScrollBar.Value = horizontalScrollBar.Maximum - horizontalScrollBar.LargeChange + 1;
 						}
 						else
 						{
@@ -409,9 +413,9 @@ namespace App.Ui {
 						{
 							verticalScrollBar.Value = verticalScrollBar.Minimum;
 						}
-						else if (value > verticalScrollBar.Maximum - verticalScrollBar.LargeChange)
+						else if (value > verticalScrollBar.Maximum - verticalScrollBar.LargeChange + 1)
 						{
-							verticalScrollBar.Value = verticalScrollBar.Maximum - verticalScrollBar.LargeChange;
+							verticalScrollBar.Value = verticalScrollBar.Maximum - verticalScrollBar.LargeChange + 1;
 						}
 						else
 						{

@@ -267,8 +267,8 @@ namespace App.Ui
 
 			try
 			{
-				ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-				ManagementObjectCollection objects = searcher.Get();
+				using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+				using ManagementObjectCollection objects = searcher.Get();
 
 				foreach (ManagementObject managementObject in objects)
 				{
@@ -287,6 +287,7 @@ namespace App.Ui
 
 						result += (property.Name + ": " + valueText + Environment.NewLine);
 					}
+					managementObject.Dispose();
 				}
 			}
 			catch (Exception e)
@@ -315,8 +316,8 @@ namespace App.Ui
 			string result = null;
 			try
 			{
-				ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT " + propertyName + " FROM " + className + "");
-				ManagementObjectCollection objects = searcher.Get();
+				using ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT " + propertyName + " FROM " + className + "");
+				using ManagementObjectCollection objects = searcher.Get();
 
 				foreach (ManagementObject managementObject in objects)
 				{
@@ -324,6 +325,7 @@ namespace App.Ui
 					{
 						result = managementObject[propertyName].ToString();
 					}
+					managementObject.Dispose();
 				}
 			}
 			catch (Exception)
