@@ -81,6 +81,10 @@ namespace App.Tests
 			room.Redo();
 			Assert.Equal(3, picker.GetCount());
 			Assert.Equal("Edit Exif value in Image Selection List", room.RedoDescription());
+			// A null snapshot restores an empty selection.
+			picker.RestoreImages(null);
+			Assert.Equal(0, picker.GetCount());
+			Assert.False(picker.IsReady());
 		}
 
 		[Fact]

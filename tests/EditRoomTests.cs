@@ -171,6 +171,17 @@ namespace App.Tests
 					Assert.Contains(Path.GetFileName(path), project.Engine.GetLabel(0));
 					Assert.True(project.Engine.GetSize(0).IsEmpty);
 				}
+			// Opened in the Edit room, the failed project is unbound with its message, and closing it still closes it.
+			MainApplication app = TestApp.Start();
+			TestApp.CloseProject();
+			HdrProject failed = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)app.LoadResource(garbage));
+			app.ActiveRoom = ScanMode.Value2;
+			Assert.True(app.editRoomView.BindModule(failed));
+			TestApp.Load(failed.Engine);
+			Assert.True(TestApp.Pump(() => !TestApp.Get<bool>(app.editRoomView, "isModuleBound")));
+			Assert.StartsWith("MessageDialog", NoModalDialogAttribute.TakeOpened());
+			Assert.True(app.editRoomView.CloseModule(true));
+			Assert.Null(TestApp.Get<ImageDocument>(app.editRoomView, "currentModule"));
 		}
 	}
 }

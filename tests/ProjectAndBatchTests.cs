@@ -105,6 +105,39 @@ namespace App.Tests
 			}
 		}
 
+		/// <summary>
+		/// A host's temporary exports in its import folder, opened as the hand-off's -export opens
+		/// them: a cancelled close keeps them, a close that goes ahead deletes them and the folder.
+		/// </summary>
+		[Fact]
+		public void ClosingAnExportProjectDeletesTheHostsTemporaryFilesOnlyWhenItCloses()
+		{
+			MainApplication app = TestApp.Start();
+			string import = Directory.CreateDirectory(Path.Combine(Folder(), "_photoengine_import")).FullName;
+			string[] paths = new string[3];
+			for (int i = 0; i < 3; i++)
+				paths[i] = TestApp.Jpeg(Path.Combine(import, "__photoengine_temp" + i + ".jpg"), System.Drawing.Color.FromArgb(40 + 70 * i, 90, 200 - 60 * i), new uint[] { 200, 50, 12 }[i]);
+			ImageSelection selection = TestApp.Selection(paths);
+			selection.IsDirty = true;
+			selection.Title = Folder();
+			try
+			{
+				app.SetCommandsEnabled(false);
+				HdrProject project = Bind(app, HdrProject.CreateFromLightroom(true, true, 100, selection));
+				project.Engine.ContrastLevel.TrySetFloatValue(40f);
+				Assert.False(app.editRoomView.TryCloseModule());
+				Assert.StartsWith("MessageDialog", NoModalDialogAttribute.TakeOpened());
+				Assert.All(paths, path => Assert.True(File.Exists(path)));
+				app.SetCommandsEnabled(true);
+				Assert.True(app.editRoomView.TryCloseModule());
+				Assert.False(Directory.Exists(import));
+			}
+			finally
+			{
+				app.SetCommandsEnabled(true);
+			}
+		}
+
 		[Fact]
 		public void ACorruptedProjectFileGivesTheCorruptedFileMessage()
 		{

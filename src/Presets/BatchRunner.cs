@@ -298,7 +298,9 @@ namespace App.Presets
 					if (imageFile != null && imageFile is OpenExrImageFile && this.sourceFileType == SourceFileType.OpenExr)
 					{
 						files.Add(imageFile);
+						continue;
 					}
+					imageFile?.Dispose();
 				}
 				if (files.Count == 0)
 				{
@@ -338,6 +340,7 @@ namespace App.Presets
 				if (files.Count < minimumCount)
 				{
 					BatchRunner.ShowBatchError(string.Format(Translations.@_("Source directory must contain at least {0} image files."), minimumCount));
+					files.ForEach(file => file.Dispose());
 					return;
 				}
 				int setSize = this.imagesPerSet;
@@ -346,6 +349,7 @@ namespace App.Presets
 				if (files.Count % setSize != 0)
 				{
 					BatchRunner.ShowBatchError(string.Format(Translations.@_("The number of image files in source directory is not a multiple of {0}."), setSize));
+					files.ForEach(file => file.Dispose());
 					return;
 				}
 				this.imageSets = new List<List<ImageFile>>();

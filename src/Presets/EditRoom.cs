@@ -161,7 +161,7 @@ namespace App.Presets
 			{
 				if (!flag)
 				{
-					base.Dispose(true);
+					Dispose(true);
 				}
 			}
 		}
@@ -918,7 +918,10 @@ namespace App.Presets
 			{
 				return false;
 			}
-			UnbindModule();
+			if (isModuleBound)
+			{
+				UnbindModule();
+			}
             IDisposable disposable = currentModule;
 			if (disposable != null)
 			{

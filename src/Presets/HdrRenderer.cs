@@ -259,14 +259,14 @@ namespace App.Presets
                         }
                         catch (Exception ex)
                         {
-                            for (int remaining = index; remaining > 0; remaining--)
+                            for (int remaining = index - 1; remaining >= 0; remaining--)
                             {
-                                IDisposable disposable = this.levels[index] as IDisposable;
+                                IDisposable disposable = this.levels[remaining] as IDisposable;
                                 if (disposable != null)
                                 {
                                     disposable.Dispose();
                                 }
-                                this.levels[index] = null;
+                                this.levels[remaining] = null;
                             }
                             throw ex;
                         }

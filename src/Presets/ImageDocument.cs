@@ -82,17 +82,18 @@ abstract internal class ImageDocument : HistoryDocument {
 
    //=====================================================================================
    public virtual bool ConfirmClose() {
-      // Export temp files are removed before any early return, so they are cleaned up even when
-      // closing proceeds without a prompt.
-      if( NeedsTempCleanup )
-         CleanupTempFiles();
-
+      // Export temp files are removed only when the close goes ahead, with or without a prompt;
+      // a cancelled close keeps them for the document that stays open.
       // While commands are enabled, closing is always allowed without saving.
-      if( MainApplication.GetInstance().AreCommandsEnabled() )
+      if( MainApplication.GetInstance().AreCommandsEnabled() ) {
+         CleanupTempFiles();
          return true;
+      }
 
-      if( !DirtyFlag )
+      if( !DirtyFlag ) {
+         CleanupTempFiles();
          return true;
+      }
 
       bool res = true;
       bool askUser = false;
@@ -116,6 +117,8 @@ abstract internal class ImageDocument : HistoryDocument {
             res = SaveDocument();
          }
       }
+      if( res )
+         CleanupTempFiles();
       return res;
    }
 
@@ -393,6 +396,8 @@ abstract internal class ImageDocument : HistoryDocument {
          panel = RenderGate;
          if( panel != null )
             panel.RenderingEnabled = true;
+         if( thumbnail != null )
+            thumbnail.Dispose();
       }
 
       // Only export documents become clean after an export. Project documents stay dirty until a

@@ -148,6 +148,7 @@ namespace App.Presets {
 				}
 				if (null != result) {
 					thumbnail = ImageResampler.Resize(result, size, InterpolationMode.Default);
+					result.Dispose();
 				}
 			} catch (Exception) {
 			}

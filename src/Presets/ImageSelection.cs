@@ -140,11 +140,11 @@ namespace App.Presets
 
         /// <summary>
         /// Replaces the list with copies of the snapshot, so the same snapshot can be restored more
-        /// than once. Passing null leaves the list null.
+        /// than once. Passing null empties the list.
         /// </summary>
         public void RestoreImages( List<ImageItem> pItems ) {
             if ( pItems == null ) {
-                m_vItems = null;
+                m_vItems = new List<ImageItem>( );
             } else {
                 m_vItems = new List<ImageItem>( );
                 foreach ( ImageItem p in pItems ) {

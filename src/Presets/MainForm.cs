@@ -93,7 +93,7 @@ namespace App.Presets {
 				// are released even though the caller never receives the instance.
 				if( initialized == false)
 				{
-					base.Dispose( true);
+					Dispose( true);
 				}
 			}
 		}
@@ -1083,7 +1083,8 @@ namespace App.Presets {
 		private void aboutToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			var version = ApplicationBase.GetProductVersion();
-			new cAboutForm( app.GetDisplayName(), version, false).ShowDialog();
+			using( cAboutForm aboutForm = new cAboutForm( app.GetDisplayName(), version, false))
+				aboutForm.ShowDialog();
 		}
 
 		private void batchStripMenuItem_Click( object sender, EventArgs e)

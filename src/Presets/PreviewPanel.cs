@@ -268,9 +268,8 @@ namespace App.Presets
 							}
 							else
 							{
-								// The bitmap is centred using its own size. The magnifier relies
-								// on this when it compares the bitmap size with m_size_integral to
-								// choose the fit-mode mapping.
+								// The bitmap is centred using its own size, the fitted size that
+								// the magnifier's fit-mode mapping assumes.
 								e.Graphics.DrawImage(bitmap_temp, (Width - bitmap_temp.Size.Width) / 2, (Height - bitmap_temp.Size.Height) / 2);
 								DrawTexture(e,(Width - bitmap_temp.Size.Width) / 2, (Height - bitmap_temp.Size.Height) / 2, bitmap_temp.Size.Width, bitmap_temp.Size.Height);
 								DrawMagnifier(e,bitmap_temp);
@@ -450,6 +449,7 @@ namespace App.Presets
 		/// <param name="e"></param>
 		protected override void OnSizeChanged(System.EventArgs e)
 		{
+			base.OnSizeChanged(e);
 			ComputeDisplaySize();
 			Invalidate();
 		}
@@ -659,6 +659,7 @@ namespace App.Presets
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
 			System.Drawing.RectangleF rectangleF1 = new System.Drawing.RectangleF(0f, 0f, (float)this.Width, (float)this.Height);
 			e.Graphics.DrawString(display_string, f_Verdana16B, solidBrush_blue2, rectangleF1, string_format);
+			string_format.Dispose();
 		}
 
 		/// <summary>
@@ -673,6 +674,7 @@ namespace App.Presets
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
 			System.Drawing.RectangleF rectangleF1 = new System.Drawing.RectangleF(0f, (float)this.Height - 100f, (float)this.Width, 100f);
 			e.Graphics.DrawString(display_string, f_Verdana16B, solidBrush_blue2, rectangleF1, string_format);
+			string_format.Dispose();
 		}
 
 		/// <summary>
@@ -691,10 +693,10 @@ namespace App.Presets
 					int int_Index_X;
 					int int_Index_Y;
 
-					// A bitmap of exactly the fitted size is treated as the fit-mode image, which
-					// is centred and has no pan. Any other size is mapped with the full-size image
-					// offsets and the pan.
-					if (bitmap.Width == m_size_integral.Width && bitmap.Height == m_size_integral.Height)
+					// The fit-mode image is centred and has no pan. In zoom mode the bitmap (the
+					// full-size level, or the small level stretched to full size) is mapped with
+					// the full-size image offsets and the pan, then scaled to the bitmap.
+					if (m_FitMode)
 					{
 						int int_X = (this.Width - m_size_integral.Width) / 2;
 						int_Index_X = smallscale_position.X - int_X;
@@ -705,9 +707,9 @@ namespace App.Presets
 					{
 						System.Drawing.Size currentSize = m_renderer.GetSize(0);
 						int int_X = (this.Width - currentSize.Width) / 2;
-						int_Index_X = smallscale_position.X - int_X - m_Panning_X;
+						int_Index_X = (int)System.Math.Floor((double)(smallscale_position.X - int_X - m_Panning_X) * bitmap.Width / currentSize.Width);
 						int int_Y = (this.Height - currentSize.Height) / 2;
-						int_Index_Y = smallscale_position.Y - int_Y - m_Panning_Y;
+						int_Index_Y = (int)System.Math.Floor((double)(smallscale_position.Y - int_Y - m_Panning_Y) * bitmap.Height / currentSize.Height);
 					}
 
 					if (int_Index_X >= 0 && int_Index_Y >= 0 && int_Index_X < bitmap.Width && int_Index_Y < bitmap.Height)

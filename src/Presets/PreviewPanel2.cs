@@ -75,6 +75,7 @@ namespace App.Presets
 				Rectangle sourceRectangle = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
 				Rectangle targetRectangle = new Rectangle(0, 0, Width, Height);
 				e.Graphics.DrawImage(bitmap, targetRectangle, sourceRectangle, GraphicsUnit.Pixel);
+				bitmap.Dispose();
 			}
 		}
 	}

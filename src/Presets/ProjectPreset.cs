@@ -186,6 +186,10 @@ internal class ProjectPreset : AbstractProperty
         {
             return false;
         }
+        finally
+        {
+            file?.Dispose();
+        }
         return true;
     }
 

@@ -114,7 +114,7 @@ namespace App.Presets
 			catch
 			{
 				// Releases the partly built control before the exception propagates.
-				base.Dispose(true);
+				Dispose(true);
 				throw;
 			}
 		}
