@@ -22,17 +22,10 @@ namespace App.Color
 			bool initialized = false;
 			try
 			{
-				if (hue >= 0f)
-				{
-					double value = hue;
-					// Wraps a non-negative hue, e.g. 725 gives 725 - 2*360 = 5.
-					hue = (float)(value - (float)Math.Floor(value / 360.0) * 360.0);
-				}
-				else
-				{
-					// Wraps a negative hue, e.g. -30 gives -30 - (-1)*360 = 330 and -360 gives 0.
-					hue = (float)(hue - (float)Math.Floor(hue / 360.0) * 360.0);
-				}
+				double value = hue;
+				// Wraps the hue into [0, 360), e.g. 725 gives 725 - 2*360 = 5, -30 gives
+				// -30 - (-1)*360 = 330 and -360 gives 0.
+				hue = (float)(value - (float)Math.Floor(value / 360.0) * 360.0);
 				if (saturation > 1f)
 				{
 					saturation = 1f;
@@ -90,15 +83,8 @@ namespace App.Color
 		/// </summary>
 		public void SetHsb(float hue, float saturation, float brightness)
 		{
-			if (hue >= 0f)
-			{
-				double value = hue;
-				hue = (float)(value - (float)Math.Floor(value / 360.0) * 360.0);
-			}
-			else
-			{
-				hue = (float)(hue - (float)Math.Floor(hue / 360.0) * 360.0);
-			}
+			double value = hue;
+			hue = (float)(value - (float)Math.Floor(value / 360.0) * 360.0);
 			if (saturation > 1f)
 			{
 				saturation = 1f;

@@ -37,13 +37,9 @@ namespace App.Ui
             System.Timers.Timer currentTimer = this.timer;
             if (currentTimer != null)
             {
-                if (this.thread == null)
+                currentTimer.Stop();
+                if (this.thread != null)
                 {
-                    currentTimer.Stop();
-                }
-                else
-                {
-                    currentTimer.Stop();
                     this.StopRequested = true;
                     try
                     {
