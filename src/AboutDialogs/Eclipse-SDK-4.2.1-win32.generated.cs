@@ -5,7 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using ns3;
+using App.Ui;
 
 namespace AboutDialogs
 {

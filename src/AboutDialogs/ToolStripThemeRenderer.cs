@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using ns3;
+using App.Ui;
 
 namespace AboutDialogs
 {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using AboutDialogs;
 using App.Ui;
-using ns3;
 using OloLocalize;
 
 namespace App.Presets

@@ -8,8 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using App.Ui;
 using App.Color;
-using ns3;
-using ns5;
 
 namespace App.Presets
 {
@@ -183,7 +181,7 @@ namespace App.Presets
 			this.HistoryPreset_SplitContainer = new System.Windows.Forms.SplitContainer();
 			this.Preset_Panel = new System.Windows.Forms.Panel();
 			this.Left_panel = new System.Windows.Forms.Panel();
-			this.fHistoryPanel = new ns5.cHistoryPanel();
+			this.fHistoryPanel = new cHistoryPanel();
 			this.Tools_TableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
 			this.Tool_Scroll_panel = new System.Windows.Forms.Panel();
 			this.Tool_Panel = new System.Windows.Forms.Panel();

@@ -10,8 +10,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 using App.Ui;
-using ns3;
-using ns5;
 using AboutDialogs;
 
 namespace App.Presets {
@@ -20,7 +18,7 @@ namespace App.Presets {
 		public ActionQueue roomSession;
 		public MainApplication app;
 
-		private ns5.cHistoryPanel _HistoryPanel;
+		private cHistoryPanel _HistoryPanel;
 		private BatchRunner batchRunner;
 		private cBatchProgressControl batchProgressControl;
 		private bool showRoomSelection;
@@ -756,7 +754,7 @@ namespace App.Presets {
 		public void UpdateMenuState() {
 			bool flag = app.AreCommandsEnabled();
 			bool isReplaying = false;
-			ns5.cHistoryPanel historyPanel = _HistoryPanel;
+			cHistoryPanel historyPanel = _HistoryPanel;
 			
 			if (historyPanel?.IsReplaying == true) {
 				isReplaying = true;

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using OloLocalize;
-using ns3;
+using App.Ui;
 using System.ComponentModel;
 
 namespace App.Presets

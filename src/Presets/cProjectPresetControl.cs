@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using App.Ui;
-using ns3;
 using OloLocalize;
 
 namespace App.Presets

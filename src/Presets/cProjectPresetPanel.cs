@@ -1,7 +1,6 @@
 namespace App.Presets
 {
     using App.Ui;
-    using ns3;
     using OloLocalize;
     using System;
     using System.Drawing;

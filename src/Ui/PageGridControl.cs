@@ -1,4 +1,3 @@
-using ns3;
 using System;
 using System.Drawing;
 namespace App.Ui

@@ -1,6 +1,5 @@
 namespace App.Ui
 {
-    using ns3;
     using OloLocalize;
     using System;
     using System.ComponentModel;

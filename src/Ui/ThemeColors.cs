@@ -1,7 +1,7 @@
-using System.Drawing;
-
-namespace ns3
+namespace App.Ui
 {
+	using System.Drawing;
+
 	/// <summary>
 	/// Colours and fonts of the application theme: a light top bar with its menus and tool
 	/// strips, dark room panels and thumbnail grids.

@@ -1,8 +1,8 @@
-using System.Drawing;
-using System.Windows.Forms;
-
-namespace ns3
+namespace App.Ui
 {
+	using System.Drawing;
+	using System.Windows.Forms;
+
 	/// <summary>
 	/// Renderer of the main menu strip. Items tagged "RoomButton" are drawn as buttons whose
 	/// checked state marks the room in front; everything else is drawn the professional way.

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace ns3
+namespace App.Ui
 {
 	/// <summary>
 	/// Drop-down list for picking one entry of a fixed set (a preset filter, a folder); the text

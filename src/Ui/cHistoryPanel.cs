@@ -1,7 +1,5 @@
-namespace ns5
+namespace App.Ui
 {
-    using App.Ui;
-    using ns3;
     using OloLocalize;
     using System;
     using System.ComponentModel;
@@ -22,8 +20,8 @@ namespace ns5
         private int savedLevel;
         private Timer replayTimer;
         public App.Ui.Control2 fToolPanel;
-        private ns3.ActionButton AddVersion_button;
-        private ns3.ActionButton Play_button;
+        private ActionButton AddVersion_button;
+        private ActionButton Play_button;
         private Panel History_Panel;
         private IContainer components;
 

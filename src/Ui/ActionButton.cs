@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace ns3
+namespace App.Ui
 {
 	/// <summary>
 	/// Flat push button in the colours of the dark tool panels ("Add Version", "Play!", the
