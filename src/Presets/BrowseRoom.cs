@@ -21,7 +21,7 @@ namespace App.Presets
 		private MainApplication application;
 		private ActionQueue actionQueue;
 		private RecentFoldersManager session;
-		private cFolderComboBox2 folderPicker;
+		private cFolderComboBox folderPicker;
 		private TrackBar zoomTrackBar;
 		private PageGridControl grid;
 		private DataGridView selectionList;
@@ -39,7 +39,7 @@ namespace App.Presets
 			BackColor = ThemeColors.color_29;
 			ForeColor = ThemeColors.color_21;
 
-			folderPicker = new cFolderComboBox2();
+			folderPicker = new cFolderComboBox();
 			folderPicker.Dock = DockStyle.Fill;
 			folderPicker.AddPathChanged(new EventHandler(OnFolderPathChanged));
 			zoomTrackBar = new TrackBar();

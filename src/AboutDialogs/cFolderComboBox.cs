@@ -9,7 +9,7 @@ using App.Ui;
 
 namespace AboutDialogs
 {
-	internal partial class cFolderComboBox2 : UserControl
+	internal partial class cFolderComboBox : UserControl
 	{
 		private IContainer components;
 
@@ -93,7 +93,7 @@ namespace AboutDialogs
 			this.PerformLayout();
 		}
 
-		public cFolderComboBox2()
+		public cFolderComboBox()
 		{
 			this.InitializeComponent();
 			// Runs after InitializeComponent so translated texts replace the designer defaults.
