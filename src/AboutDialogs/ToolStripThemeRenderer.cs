@@ -62,7 +62,7 @@ namespace AboutDialogs
     // bounds.
     if (((System.Windows.Forms.ToolStripButton)(e.Item)).Checked == true)
     {
-      using (System.Drawing.Pen framePen = new System.Drawing.Pen(ThemeColors.color_1))
+      using (System.Drawing.Pen framePen = new System.Drawing.Pen(ThemeColors.CheckedFrameColor))
         e.Graphics.DrawRectangle(framePen, 0, 0, e.Item.Width - 1, e.Item.Height - 1);
     }
   }

@@ -98,8 +98,8 @@ namespace AboutDialogs
 			this.InitializeComponent();
 			// Runs after InitializeComponent so translated texts replace the designer defaults.
 			this.LocalizeTexts();
-			this._PathTextBox.BackColor = ThemeColors.color_20;
-			this._PathTextBox.ForeColor = ThemeColors.color_21;
+			this._PathTextBox.BackColor = ThemeColors.TextBoxBackColor;
+			this._PathTextBox.ForeColor = ThemeColors.PanelForeColor;
 		}
 
 		protected virtual void OnPathChanged()

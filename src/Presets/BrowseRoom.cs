@@ -36,8 +36,8 @@ namespace App.Presets
 			// The designed size: the children are laid out against it before the room is docked
 			// (anchored children that start narrower than their margins lose them under Mono).
 			Size = new System.Drawing.Size(1000, 700);
-			BackColor = ThemeColors.color_29;
-			ForeColor = ThemeColors.color_21;
+			BackColor = ThemeColors.RoomBackColor;
+			ForeColor = ThemeColors.PanelForeColor;
 
 			folderPicker = new cFolderComboBox();
 			folderPicker.Dock = DockStyle.Fill;

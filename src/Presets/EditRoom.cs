@@ -56,7 +56,7 @@ namespace App.Presets
 			{
                 InitializeComponent();
                 LocalizeLabels();
-                BackColor = ThemeColors.color_29;
+                BackColor = ThemeColors.RoomBackColor;
 
                 actionQueue = null;
                 application = app;
@@ -138,7 +138,7 @@ namespace App.Presets
                 // The preset half stays collapsed until an HDR project is bound; only BindHdr
                 // expands it.
                 HistoryPreset_SplitContainer.Panel1Collapsed = true;
-                Tools_TableLayoutPanel.BackColor = ThemeColors.color_7;
+                Tools_TableLayoutPanel.BackColor = ThemeColors.ToolColumnBackColor;
                 HistoryPreset_SplitContainer.Panel1MinSize = presetPanel.fToolPanel.method_13();
                 HistoryPreset_SplitContainer.Panel2MinSize = fHistoryPanel.fToolPanel.method_13();
                 // -1 means no splitter distance is saved; UpdateSplitter restores a saved value

@@ -12,7 +12,7 @@ namespace App.Ui
 		{
 			FlatStyle = FlatStyle.Flat;
 			BackColor = ThemeColors.ItemBackColor;
-			ForeColor = ThemeColors.color_21;
+			ForeColor = ThemeColors.PanelForeColor;
 			FlatAppearance.BorderColor = ThemeColors.BorderColor;
 		}
 	}

@@ -38,7 +38,7 @@ namespace App.Ui
 			header.TextAlign = ContentAlignment.MiddleLeft;
 			header.ImageAlign = ContentAlignment.MiddleRight;
 			header.BackColor = ThemeColors.ItemBackColor;
-			header.ForeColor = ThemeColors.color_21;
+			header.ForeColor = ThemeColors.PanelForeColor;
 			header.Cursor = Cursors.Hand;
 			header.Click += new EventHandler(Header_Click);
 			// The body is added first, so the header docks at the top before the body fills the rest.

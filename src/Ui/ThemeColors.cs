@@ -15,14 +15,14 @@ namespace App.Ui
 		public static Color HoverBackColor = Color.FromArgb( 75, 75, 75);
 		public static Color BorderColor = Color.FromArgb( 100, 100, 100);
 		// Frame of a checked tool strip button.
-		public static Color color_1 = Color.FromArgb( 120, 120, 120);
+		public static Color CheckedFrameColor = Color.FromArgb( 120, 120, 120);
 		// Background of the edit room's tool column.
-		public static Color color_7 = Color.FromArgb( 64, 64, 64);
-		// Back and fore colour of path text boxes.
-		public static Color color_20 = Color.FromArgb( 40, 40, 40);
-		public static Color color_21 = Color.FromArgb( 220, 220, 220);
-		// Background of the edit room.
-		public static Color color_29 = Color.FromArgb( 53, 53, 53);
+		public static Color ToolColumnBackColor = Color.FromArgb( 64, 64, 64);
+		// Back colour of path text boxes; text colour on the dark panels.
+		public static Color TextBoxBackColor = Color.FromArgb( 40, 40, 40);
+		public static Color PanelForeColor = Color.FromArgb( 220, 220, 220);
+		// Background of the rooms.
+		public static Color RoomBackColor = Color.FromArgb( 53, 53, 53);
 
 		public static Font CreateUiFont( float sizeInPoints)
 		{

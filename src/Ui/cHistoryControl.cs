@@ -101,7 +101,7 @@ namespace App.Ui
 			int y = Height / 2;
 			int count = timeline.LevelCount;
 			using (Pen line = new Pen(ThemeColors.BorderColor))
-			using (Brush normal = new SolidBrush(ThemeColors.color_21))
+			using (Brush normal = new SolidBrush(ThemeColors.PanelForeColor))
 			using (Brush current = new SolidBrush(System.Drawing.Color.Orange))
 			{
 				g.DrawLine(line, Inset, y, LevelX(count - 1), y);
