@@ -29,7 +29,7 @@ namespace AboutDialogs
 
 		private List<string> recentFolders;
 
-		private string currentPath = (string)null;
+		private string currentPath = null;
 
 		private EventHandler pathChanged;
 
@@ -42,7 +42,7 @@ namespace AboutDialogs
 
 		private void InitializeComponent()
 		{
-			this.components = (IContainer)new Container();
+			this.components = new Container();
 			this._PathTextBox = new TextBox();
 			this.folderFileDialog = new OpenFileDialog();
 			this.toolTip = new ToolTip(this.components);
@@ -65,14 +65,14 @@ namespace AboutDialogs
 			this.folderBrowserDialog.Description = "Select a folder:";
 			this.folderBrowserDialog.ShowNewFolderButton = false;
 			this.SelectFolder_Button.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-			this.SelectFolder_Button.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+			this.SelectFolder_Button.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			this.SelectFolder_Button.Location = new Point(185, 0);
 			this.SelectFolder_Button.Margin = new Padding(0);
 			this.SelectFolder_Button.Name = "SelectFolder_Button";
 			this.SelectFolder_Button.Size = new Size(29, 21);
 			this.SelectFolder_Button.TabIndex = 4;
 			this.SelectFolder_Button.Text = "···";
-			this.toolTip.SetToolTip((Control)this.SelectFolder_Button, "Select folder");
+			this.toolTip.SetToolTip(this.SelectFolder_Button, "Select folder");
 			this.SelectFolder_Button.UseVisualStyleBackColor = false;
 			this.SelectFolder_Button.Click += new EventHandler(this.SelectFolder_Button_Click);
 			this._SelectFolder_ComboBox.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
@@ -84,9 +84,9 @@ namespace AboutDialogs
 			this._SelectFolder_ComboBox.SelectedIndexChanged += new EventHandler(this._SelectFolder_ComboBox_SelectedIndexChanged);
 			this.AutoScaleDimensions = new SizeF(6f, 13f);
 			this.AutoScaleMode = AutoScaleMode.Font;
-			this.Controls.Add((Control)this.SelectFolder_Button);
-			this.Controls.Add((Control)this._PathTextBox);
-			this.Controls.Add((Control)this._SelectFolder_ComboBox);
+			this.Controls.Add(this.SelectFolder_Button);
+			this.Controls.Add(this._PathTextBox);
+			this.Controls.Add(this._SelectFolder_ComboBox);
 			this.Name = "cFolderComboBox2";
 			this.Size = new Size(214, 21);
 			this.ResumeLayout(false);
@@ -108,7 +108,7 @@ namespace AboutDialogs
 			this._PathTextBox.Text = this.GetCurrentPath();
 			if (this.pathChanged == null)
 				return;
-			this.pathChanged((object)this, new EventArgs());
+			this.pathChanged(this, new EventArgs());
 		}
 
 		private bool TrySetPath(string path)
@@ -195,12 +195,12 @@ namespace AboutDialogs
 			// The two browse entries always sit at indices 0 and 1, with recent folders after
 			// them. A null list leaves only the browse entries.
 			this._SelectFolder_ComboBox.Items.Clear();
-			this._SelectFolder_ComboBox.Items.Add((object)OloLocalize.Translations.@_("Browse (Using File Dialog) ..."));
-			this._SelectFolder_ComboBox.Items.Add((object)OloLocalize.Translations.@_("Browse (Using Folder Dialog) ..."));
+			this._SelectFolder_ComboBox.Items.Add(OloLocalize.Translations.@_("Browse (Using File Dialog) ..."));
+			this._SelectFolder_ComboBox.Items.Add(OloLocalize.Translations.@_("Browse (Using Folder Dialog) ..."));
 			if (this.recentFolders == null)
 				return;
 			foreach (string folder in this.recentFolders)
-				this._SelectFolder_ComboBox.Items.Add((object)folder);
+				this._SelectFolder_ComboBox.Items.Add(folder);
 		}
 
 		[SpecialName]
@@ -238,8 +238,8 @@ namespace AboutDialogs
 
 		private void LocalizeTexts()
 		{
-			this.toolTip.SetToolTip((Control)this._SelectFolder_ComboBox, OloLocalize.Translations.@_("Current folder and recent folders"));
-			this.toolTip.SetToolTip((Control)this.SelectFolder_Button, OloLocalize.Translations.@_("Select folder"));
+			this.toolTip.SetToolTip(this._SelectFolder_ComboBox, OloLocalize.Translations.@_("Current folder and recent folders"));
+			this.toolTip.SetToolTip(this.SelectFolder_Button, OloLocalize.Translations.@_("Select folder"));
 			this.folderFileDialog.FileName = OloLocalize.Translations.@_("Current Folder");
             this.folderFileDialog.Filter = OloLocalize.Translations._p("File Dialog 'Folder' File Type", "Folder") + "|*.*";
             this.folderBrowserDialog.Description = OloLocalize.Translations.@_("Select a folder:");
@@ -253,7 +253,7 @@ namespace AboutDialogs
 	{
 		public CustomRendererToolStrip()
 		{
-			this.Renderer = (ToolStripRenderer)new ToolStripThemeRenderer();
+			this.Renderer = new ToolStripThemeRenderer();
 		}
 	}
 }
