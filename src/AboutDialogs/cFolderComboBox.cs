@@ -117,20 +117,20 @@ namespace AboutDialogs
 			// are not notified again.
 			if (path == this.currentPath)
 				return true;
-			bool flag;
+			bool exists;
 			// Any exception from the existence check, such as one caused by malformed text, is
 			// treated as "folder missing" rather than allowed to escape the UI event.
 			try
 			{
-				flag = Directory.Exists(path);
+				exists = Directory.Exists(path);
 			}
 			catch (Exception)
 			{
-				flag = false;
+				exists = false;
 			}
-			if (flag)
+			if (exists)
 				this.SetCurrentPath(path);
-			return flag;
+			return exists;
 		}
 
 		private void _PathTextBox_Leave(object sender, EventArgs e)

@@ -33,7 +33,7 @@ namespace App.Ui
         {
             // If construction fails, the finally block disposes the control instead of leaving it
             // partly built.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -51,11 +51,11 @@ namespace App.Ui
                 this.historyControl.SizeChanged += new EventHandler(this.HistoryControl_SizeChanged);
                 this.IsReplaying = false;
                 Application.AddMessageFilter(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -133,8 +133,7 @@ namespace App.Ui
             this.Play_button.Text = "Play!";
             this.Play_button.UseVisualStyleBackColor = true;
             this.Play_button.Click += new EventHandler(this.Play_button_Click);
-            SizeF ef = new SizeF(6f, 13f);
-            this.AutoScaleDimensions = ef;
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.FromArgb(0x35, 0x35, 0x35);
             this.Controls.Add(this.fToolPanel);
@@ -182,16 +181,15 @@ namespace App.Ui
         {
             // Ignores clicks while a replay is running, so savedLevel is not overwritten with a
             // mid-replay level.
-            bool flag = true;
             App.Ui.HistoryManager manager = this.timeline;
-            if ((manager != null) && (this.IsReplaying != flag))
+            if ((manager != null) && !this.IsReplaying)
             {
                 this.replayIndex = 0;
                 // Restored when the replay ends or is stopped.
                 this.savedLevel = manager.CurrentLevel;
-                string str = Translations.@_("Replay timeline:");
+                string title = Translations.@_("Replay timeline:");
                 // The information box is modal, so the timer only starts after the user closes it.
-                MessageDialog.ShowInformation(Translations.@_("Press 'esc' key to stop."), str);
+                MessageDialog.ShowInformation(Translations.@_("Press 'esc' key to stop."), title);
                 this.IsReplaying = true;
                 // Raised at the start as well as at the end, so listeners see both changes of
                 // IsReplaying.
@@ -211,13 +209,13 @@ namespace App.Ui
                 {
                     this.replayTimer.Stop();
                     this.timeline.CurrentLevel = this.replayIndex;
-                    int num = App.Ui.ApplicationBase.ShowIconMessageWithExtra(null, Translations.@_("Timeline comment:"), this.timeline.GetLevelComment(this.replayIndex), Translations._p("Dialog button", "OK"), Translations._p("Dialog button", "Cancel"), 0, 1);
+                    int pressedButton = App.Ui.ApplicationBase.ShowIconMessageWithExtra(null, Translations.@_("Timeline comment:"), this.timeline.GetLevelComment(this.replayIndex), Translations._p("Dialog button", "OK"), Translations._p("Dialog button", "Cancel"), 0, 1);
                     // Advanced before the end check, so with 3 levels the replay ends after
                     // showing index 2.
                     this.replayIndex++;
                     // Resumes only if levels remain and the user did not cancel; otherwise the
                     // saved level is restored.
-                    if ((this.replayIndex != this.timeline.LevelCount) && (num != 1))
+                    if ((this.replayIndex != this.timeline.LevelCount) && (pressedButton != 1))
                     {
                         this.replayTimer.Start();
                     }
