@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using AboutDialogs;
 using App.Ui;
-using ns3;
 using OloLocalize;
 
 namespace App.Presets
@@ -22,7 +21,7 @@ namespace App.Presets
 		private MainApplication application;
 		private ActionQueue actionQueue;
 		private RecentFoldersManager session;
-		private cFolderComboBox2 folderPicker;
+		private cFolderComboBox folderPicker;
 		private TrackBar zoomTrackBar;
 		private PageGridControl grid;
 		private DataGridView selectionList;
@@ -37,10 +36,10 @@ namespace App.Presets
 			// The designed size: the children are laid out against it before the room is docked
 			// (anchored children that start narrower than their margins lose them under Mono).
 			Size = new System.Drawing.Size(1000, 700);
-			BackColor = ThemeColors.color_29;
-			ForeColor = ThemeColors.color_21;
+			BackColor = ThemeColors.RoomBackColor;
+			ForeColor = ThemeColors.PanelForeColor;
 
-			folderPicker = new cFolderComboBox2();
+			folderPicker = new cFolderComboBox();
 			folderPicker.Dock = DockStyle.Fill;
 			folderPicker.AddPathChanged(new EventHandler(OnFolderPathChanged));
 			zoomTrackBar = new TrackBar();

@@ -8,8 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using App.Ui;
 using App.Color;
-using ns3;
-using ns5;
 
 namespace App.Presets
 {
@@ -58,7 +56,7 @@ namespace App.Presets
 			{
                 InitializeComponent();
                 LocalizeLabels();
-                BackColor = ThemeColors.color_29;
+                BackColor = ThemeColors.RoomBackColor;
 
                 actionQueue = null;
                 application = app;
@@ -140,7 +138,7 @@ namespace App.Presets
                 // The preset half stays collapsed until an HDR project is bound; only BindHdr
                 // expands it.
                 HistoryPreset_SplitContainer.Panel1Collapsed = true;
-                Tools_TableLayoutPanel.BackColor = ThemeColors.color_7;
+                Tools_TableLayoutPanel.BackColor = ThemeColors.ToolColumnBackColor;
                 HistoryPreset_SplitContainer.Panel1MinSize = presetPanel.fToolPanel.method_13();
                 HistoryPreset_SplitContainer.Panel2MinSize = fHistoryPanel.fToolPanel.method_13();
                 // -1 means no splitter distance is saved; UpdateSplitter restores a saved value
@@ -183,7 +181,7 @@ namespace App.Presets
 			this.HistoryPreset_SplitContainer = new System.Windows.Forms.SplitContainer();
 			this.Preset_Panel = new System.Windows.Forms.Panel();
 			this.Left_panel = new System.Windows.Forms.Panel();
-			this.fHistoryPanel = new ns5.cHistoryPanel();
+			this.fHistoryPanel = new cHistoryPanel();
 			this.Tools_TableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
 			this.Tool_Scroll_panel = new System.Windows.Forms.Panel();
 			this.Tool_Panel = new System.Windows.Forms.Panel();

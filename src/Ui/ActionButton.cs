@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace ns3
+namespace App.Ui
 {
 	/// <summary>
 	/// Flat push button in the colours of the dark tool panels ("Add Version", "Play!", the
@@ -12,7 +12,7 @@ namespace ns3
 		{
 			FlatStyle = FlatStyle.Flat;
 			BackColor = ThemeColors.ItemBackColor;
-			ForeColor = ThemeColors.color_21;
+			ForeColor = ThemeColors.PanelForeColor;
 			FlatAppearance.BorderColor = ThemeColors.BorderColor;
 		}
 	}
