@@ -5,7 +5,7 @@ using App.Ui;
 namespace App.Color
 {
 	/// <summary>
-	/// A value track drawn by Control12 in its design units: a range, a value, a thumb that can be
+	/// A value track drawn by HsbColorPicker in its design units: a range, a value, a thumb that can be
 	/// dragged, a focus state, and flags telling the owner to repaint or that the value was changed
 	/// by dragging.
 	/// </summary>
@@ -141,7 +141,7 @@ namespace App.Color
 		{
 		}
 
-		public virtual void vmethod_9(Control12 owner)
+		public virtual void vmethod_9(HsbColorPicker owner)
 		{
 			repaint |= !focused;
 			focused = true;

@@ -34,7 +34,7 @@ namespace App.Presets
 
 		private BoolPropertyEditor duoToneHost;
 
-		private Control12[] duoTonePickers;
+		private HsbColorPicker[] duoTonePickers;
 
 		private HdrRenderer renderer;
 
@@ -62,10 +62,10 @@ namespace App.Presets
 				if (i == 7)
 				{
 					duoToneBox = AddCheckBox(out duoToneHost);
-					duoTonePickers = new Control12[2];
+					duoTonePickers = new HsbColorPicker[2];
 					for (int p = 0; p < 2; p++)
 					{
-						duoTonePickers[p] = new Control12();
+						duoTonePickers[p] = new HsbColorPicker();
 						duoTonePickers[p].Location = new Point(30 + p * 130, top);
 						duoTonePickers[p].AddColorChanged(new SenderEventHandlerAlt(OnDuoToneColorChanged));
 						duoTonePickers[p].AddValueChanged(new EventHandler(OnDuoToneColorApplied));
@@ -235,7 +235,7 @@ namespace App.Presets
 			}
 			if (renderer != null)
 			{
-				foreach (Control12 picker in duoTonePickers)
+				foreach (HsbColorPicker picker in duoTonePickers)
 				{
 					HsbColor color = DuoToneColor(picker);
 					picker.SetValues(color.GetHue(), color.GetSaturation(), color.GetBrightness(), false);
@@ -248,7 +248,7 @@ namespace App.Presets
 		{
 			if (renderer != null)
 			{
-				Control12 picker = (Control12)sender;
+				HsbColorPicker picker = (HsbColorPicker)sender;
 				if (e.Notify)
 				{
 					DuoToneColor(picker).SetHsbAndRefresh(picker.GetHueValue(), picker.GetSaturationValue(), picker.GetBrightnessValue());

@@ -12,7 +12,7 @@ namespace App.Color
 	/// Drawn HSB picker on a 112 by 112 design grid, with a hue ring track and a one-pixel-high
 	/// saturation track.
 	/// </summary>
-	internal class Control12 : UserControl
+	internal class HsbColorPicker : UserControl
 	{
 		private ChecksumMode mode;
 
@@ -32,7 +32,7 @@ namespace App.Color
 
 		private EventHandler valueChanged;
 
-		public Control12()
+		public HsbColorPicker()
 		{
 			bool initialized = false;
 			try
@@ -45,7 +45,7 @@ namespace App.Color
 				saturation = 0f;
 				brightness = 1f;
 				mode = ChecksumMode.Value1;
-				ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(Control12));
+				ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(HsbColorPicker));
 				backImage = (Image)componentResourceManager.GetObject("HSBControlBack");
 				Size size = new Size(112, 112);
 				Size = size;
