@@ -53,19 +53,19 @@ namespace App.Color
 				// Ring bounds and the saturation bar below are in design units; OnPaint scales
 				// them to the actual size.
 				Rectangle value = new Rectangle(7, 7, 93, 93);
-				hueTrack.method_21(value);
-				hueTrack.method_23(0f);
-				hueTrack.method_25(360f);
-				hueTrack.vmethod_1(hue);
+				hueTrack.SetBounds(value);
+				hueTrack.SetMinimum(0f);
+				hueTrack.SetMaximum(360f);
+				hueTrack.SetValue(hue);
 				saturationTrack = new ValueTrack(GainLevel.Value1);
 				Rectangle value2 = new Rectangle(17, 53, 74, 1);
-				saturationTrack.method_21(value2);
-				saturationTrack.method_23(0f);
-				saturationTrack.method_25(1f);
-				saturationTrack.vmethod_1(saturation);
+				saturationTrack.SetBounds(value2);
+				saturationTrack.SetMinimum(0f);
+				saturationTrack.SetMaximum(1f);
+				saturationTrack.SetValue(saturation);
 				// Thirteen matches the height of the saturation gradient rectangle drawn in
 				// OnPaint.
-				saturationTrack.method_33(13f);
+				saturationTrack.SetThumbHeight(13f);
 				initialized = true;
 			}
 			finally
@@ -121,11 +121,11 @@ namespace App.Color
 				SolidBrush obj = new SolidBrush(HsbColor.smethod_1(hue, saturation, brightness));
 				graphics.FillRectangle(obj, 90, 2, 16, 10);
 				obj.Dispose();
-				hueTrack.vmethod_13(graphics);
+				hueTrack.Draw(graphics);
 				// Clips to the gradient bar so the saturation thumb cannot draw outside it; this
 				// must stay after the hue ring is drawn.
 				graphics.SetClip(rectangleF);
-				saturationTrack.vmethod_13(graphics);
+				saturationTrack.Draw(graphics);
 			}
 			pen.Dispose();
 			pen2.Dispose();
@@ -169,10 +169,10 @@ namespace App.Color
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			hueTrack.vmethod_7();
-			saturationTrack.vmethod_7();
+			hueTrack.EndDrag();
+			saturationTrack.EndDrag();
 			// Non-short-circuit OR so both tracks are queried even when the first reports true.
-			if (hueTrack.method_5() | saturationTrack.method_5())
+			if (hueTrack.TakeChanged() | saturationTrack.TakeChanged())
 			{
 				RaiseValueChanged();
 			}
@@ -185,10 +185,10 @@ namespace App.Color
 			// the tracks.
 			if (MouseButtons != MouseButtons.Left)
 			{
-				hueTrack.vmethod_9(this);
-				saturationTrack.vmethod_10();
+				hueTrack.Focus(this);
+				saturationTrack.Unfocus();
 			}
-			if (hueTrack.method_2() | saturationTrack.method_2())
+			if (hueTrack.TakeRepaint() | saturationTrack.TakeRepaint())
 			{
 				Refresh();
 			}
@@ -197,9 +197,9 @@ namespace App.Color
 
 		protected override void OnLostFocus(EventArgs e)
 		{
-			hueTrack.vmethod_10();
-			saturationTrack.vmethod_10();
-			if (hueTrack.method_2() | saturationTrack.method_2())
+			hueTrack.Unfocus();
+			saturationTrack.Unfocus();
+			if (hueTrack.TakeRepaint() | saturationTrack.TakeRepaint())
 			{
 				Refresh();
 			}
@@ -234,8 +234,8 @@ namespace App.Color
 				hue = newHue;
 				saturation = newSaturation;
 				brightness = newBrightness;
-				hueTrack.vmethod_1(newHue);
-				saturationTrack.vmethod_1(saturation);
+				hueTrack.SetValue(newHue);
+				saturationTrack.SetValue(saturation);
 				Refresh();
 				RaiseColorChanged(notify);
 			}

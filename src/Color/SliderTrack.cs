@@ -34,17 +34,17 @@ namespace App.Color
 			thumbSize = 4f + 2f * (float)gain;
 		}
 
-		public void method_21(Rectangle area)
+		public void SetBounds(Rectangle area)
 		{
 			bounds = area;
 		}
 
-		public void method_23(float min)
+		public void SetMinimum(float min)
 		{
 			minimum = min;
 		}
 
-		public void method_25(float max)
+		public void SetMaximum(float max)
 		{
 			maximum = max;
 		}
@@ -54,13 +54,13 @@ namespace App.Color
 			return value;
 		}
 
-		public virtual void vmethod_1(float newValue)
+		public virtual void SetValue(float newValue)
 		{
 			value = Math.Max(minimum, Math.Min(maximum, newValue));
 		}
 
 		/// <summary>True once after the track's look changed.</summary>
-		public bool method_2()
+		public bool TakeRepaint()
 		{
 			bool result = repaint;
 			repaint = false;
@@ -68,7 +68,7 @@ namespace App.Color
 		}
 
 		/// <summary>True once after the value was changed by dragging.</summary>
-		public bool method_5()
+		public bool TakeChanged()
 		{
 			bool result = changed;
 			changed = false;
@@ -76,12 +76,12 @@ namespace App.Color
 		}
 
 		/// <summary>The mouse was released: dragging ends.</summary>
-		public virtual void vmethod_7()
+		public virtual void EndDrag()
 		{
 			dragging = false;
 		}
 
-		public virtual void vmethod_10()
+		public virtual void Unfocus()
 		{
 			repaint |= focused;
 			focused = false;
@@ -102,7 +102,7 @@ namespace App.Color
 				return false;
 			}
 			float old = value;
-			vmethod_1(ValueAt(point));
+			SetValue(ValueAt(point));
 			changed |= value != old;
 			return value != old;
 		}
@@ -113,7 +113,7 @@ namespace App.Color
 
 		protected abstract PointF ThumbCenter();
 
-		public virtual void vmethod_13(Graphics graphics)
+		public virtual void Draw(Graphics graphics)
 		{
 			PointF center = ThumbCenter();
 			RectangleF thumb = ThumbRectangle(center);
@@ -141,7 +141,7 @@ namespace App.Color
 		{
 		}
 
-		public virtual void vmethod_9(HsbColorPicker owner)
+		public virtual void Focus(HsbColorPicker owner)
 		{
 			repaint |= !focused;
 			focused = true;
@@ -184,7 +184,7 @@ namespace App.Color
 			thumbHeight = thumbSize;
 		}
 
-		public void method_33(float height)
+		public void SetThumbHeight(float height)
 		{
 			thumbHeight = height;
 		}
