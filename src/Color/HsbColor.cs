@@ -42,15 +42,12 @@ namespace App.Color
 				{
 					brightness = 0f;
 				}
-				FloatProperty hueChild;
-				hueChild = (hueProperty = new FloatProperty("H", OloLocalize.Translations._("Hue"), hue, base.owner));
-				Append(hueChild);
-				FloatProperty saturationChild;
-				saturationChild = (saturationProperty = new FloatProperty("S", OloLocalize.Translations._("Saturation"), saturation, base.owner));
-				Append(saturationChild);
-				FloatProperty brightnessChild;
-				brightnessChild = (brightnessProperty = new FloatProperty("B", OloLocalize.Translations._("Brightness"), brightness, base.owner));
-				Append(brightnessChild);
+				hueProperty = new FloatProperty("H", OloLocalize.Translations._("Hue"), hue, base.owner);
+				Append(hueProperty);
+				saturationProperty = new FloatProperty("S", OloLocalize.Translations._("Saturation"), saturation, base.owner);
+				Append(saturationProperty);
+				brightnessProperty = new FloatProperty("B", OloLocalize.Translations._("Brightness"), brightness, base.owner);
+				Append(brightnessProperty);
 				initialized = true;
 			}
 			finally
@@ -121,26 +118,26 @@ namespace App.Color
 		}
 
 		/// <summary>
-		/// Reads the stored values and passes them with the three output pointers to smethod_2.
+		/// Reads the stored values and passes them with the three output pointers to HsbToRgb.
 		/// </summary>
 		public unsafe void WriteRgb(float* red, float* green, float* blue)
 		{
 			float hue = hueProperty.GetFloatValue();
 			float saturation = saturationProperty.GetFloatValue();
 			float brightness = brightnessProperty.GetFloatValue();
-			smethod_2(hue, saturation, brightness, red, green, blue);
+			HsbToRgb(hue, saturation, brightness, red, green, blue);
 		}
 
 		/// <summary>HSB (hue in degrees, saturation and brightness in [0, 1]) to an opaque colour.</summary>
-		public static unsafe System.Drawing.Color smethod_1(float hue, float saturation, float brightness)
+		public static unsafe System.Drawing.Color HsbToColor(float hue, float saturation, float brightness)
 		{
 			float red, green, blue;
-			smethod_2(hue, saturation, brightness, &red, &green, &blue);
+			HsbToRgb(hue, saturation, brightness, &red, &green, &blue);
 			return System.Drawing.Color.FromArgb((int)(red * 255f + 0.5f), (int)(green * 255f + 0.5f), (int)(blue * 255f + 0.5f));
 		}
 
 		/// <summary>HSB (hue in degrees, saturation and brightness in [0, 1]) to RGB in [0, 1].</summary>
-		public static unsafe void smethod_2(float hue, float saturation, float brightness, float* red, float* green, float* blue)
+		public static unsafe void HsbToRgb(float hue, float saturation, float brightness, float* red, float* green, float* blue)
 		{
 			float h = (float)(hue - Math.Floor(hue / 360.0) * 360.0) / 60f;
 			int sector = Math.Min(5, (int)h);

@@ -111,14 +111,14 @@ namespace App.Color
 				Rectangle rectangle = new Rectangle(17, 47, 74, 13);
 				Rectangle rect = rectangle;
 				RectangleF rectangleF = rect;
-				System.Drawing.Color fullColor = HsbColor.smethod_1(hue, 1f, 1f);
+				System.Drawing.Color fullColor = HsbColor.HsbToColor(hue, 1f, 1f);
 				System.Drawing.Color white = System.Drawing.Color.White;
 				// Gradient runs from white to the hue at full saturation and brightness, showing
 				// what the saturation slider sets.
 				LinearGradientBrush brush = new LinearGradientBrush(rectangleF, white, fullColor, 0f);
 				graphics.FillRectangle(brush, rectangleF);
 				brush.Dispose();
-				SolidBrush obj = new SolidBrush(HsbColor.smethod_1(hue, saturation, brightness));
+				SolidBrush obj = new SolidBrush(HsbColor.HsbToColor(hue, saturation, brightness));
 				graphics.FillRectangle(obj, 90, 2, 16, 10);
 				obj.Dispose();
 				hueTrack.Draw(graphics);
