@@ -47,19 +47,16 @@ namespace App.Color
 				mode = ChecksumMode.Value1;
 				ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(HsbColorPicker));
 				backImage = (Image)componentResourceManager.GetObject("HSBControlBack");
-				Size size = new Size(112, 112);
-				Size = size;
+				Size = new Size(112, 112);
 				hueTrack = new HueTrack(GainLevel.Value3);
 				// Ring bounds and the saturation bar below are in design units; OnPaint scales
 				// them to the actual size.
-				Rectangle value = new Rectangle(7, 7, 93, 93);
-				hueTrack.SetBounds(value);
+				hueTrack.SetBounds(new Rectangle(7, 7, 93, 93));
 				hueTrack.SetMinimum(0f);
 				hueTrack.SetMaximum(360f);
 				hueTrack.SetValue(hue);
 				saturationTrack = new ValueTrack(GainLevel.Value1);
-				Rectangle value2 = new Rectangle(17, 53, 74, 1);
-				saturationTrack.SetBounds(value2);
+				saturationTrack.SetBounds(new Rectangle(17, 53, 74, 1));
 				saturationTrack.SetMinimum(0f);
 				saturationTrack.SetMaximum(1f);
 				saturationTrack.SetValue(saturation);
@@ -80,12 +77,11 @@ namespace App.Color
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics graphics = e.Graphics;
-			System.Drawing.Color backColor = BackColor;
-			graphics.Clear(backColor);
+			graphics.Clear(BackColor);
 			// A square scale factor from the smaller side keeps the drawing round, e.g. a 224 by
 			// 168 control scales by 1.5.
-			float num = (float)((double)Math.Min(Width, Height) / 112.0);
-			graphics.ScaleTransform(num, num);
+			float scale = (float)(Math.Min(Width, Height) / 112.0);
+			graphics.ScaleTransform(scale, scale);
 			if (mode == ChecksumMode.Value1)
 			{
 				graphics.DrawImage(backImage, 0, 0, 112, 112);
@@ -94,10 +90,7 @@ namespace App.Color
 			// and preview are skipped.
 			if (!Enabled)
 			{
-				System.Drawing.Color backColor2 = BackColor;
-				System.Drawing.Color backColor3 = BackColor;
-				System.Drawing.Color backColor4 = BackColor;
-				SolidBrush solidBrush = new SolidBrush(System.Drawing.Color.FromArgb(128, (int)backColor4.R, (int)backColor3.G, (int)backColor2.B));
+				SolidBrush solidBrush = new SolidBrush(System.Drawing.Color.FromArgb(128, BackColor.R, BackColor.G, BackColor.B));
 				graphics.FillRectangle(solidBrush, 0, 0, 112, 112);
 				solidBrush.Dispose();
 				return;
@@ -108,23 +101,20 @@ namespace App.Color
 			{
 				graphics.SmoothingMode = SmoothingMode.None;
 				graphics.DrawImage(backImage, 0, 0, 112, 112);
-				Rectangle rectangle = new Rectangle(17, 47, 74, 13);
-				Rectangle rect = rectangle;
-				RectangleF rectangleF = rect;
+				RectangleF gradientBar = new Rectangle(17, 47, 74, 13);
 				System.Drawing.Color fullColor = HsbColor.HsbToColor(hue, 1f, 1f);
-				System.Drawing.Color white = System.Drawing.Color.White;
 				// Gradient runs from white to the hue at full saturation and brightness, showing
 				// what the saturation slider sets.
-				LinearGradientBrush brush = new LinearGradientBrush(rectangleF, white, fullColor, 0f);
-				graphics.FillRectangle(brush, rectangleF);
+				LinearGradientBrush brush = new LinearGradientBrush(gradientBar, System.Drawing.Color.White, fullColor, 0f);
+				graphics.FillRectangle(brush, gradientBar);
 				brush.Dispose();
-				SolidBrush obj = new SolidBrush(HsbColor.HsbToColor(hue, saturation, brightness));
-				graphics.FillRectangle(obj, 90, 2, 16, 10);
-				obj.Dispose();
+				SolidBrush previewBrush = new SolidBrush(HsbColor.HsbToColor(hue, saturation, brightness));
+				graphics.FillRectangle(previewBrush, 90, 2, 16, 10);
+				previewBrush.Dispose();
 				hueTrack.Draw(graphics);
 				// Clips to the gradient bar so the saturation thumb cannot draw outside it; this
 				// must stay after the hue ring is drawn.
-				graphics.SetClip(rectangleF);
+				graphics.SetClip(gradientBar);
 				saturationTrack.Draw(graphics);
 			}
 			pen.Dispose();
@@ -134,8 +124,8 @@ namespace App.Color
 		/// <summary>Mouse positions go to the tracks in design units, as OnPaint scales them.</summary>
 		private PointF ToDesign(Point point)
 		{
-			float num = (float)((double)Math.Min(Width, Height) / 112.0);
-			return new PointF(point.X / num, point.Y / num);
+			float scale = (float)(Math.Min(Width, Height) / 112.0);
+			return new PointF(point.X / scale, point.Y / scale);
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
