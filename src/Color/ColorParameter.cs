@@ -86,7 +86,7 @@ namespace App.Color
 		}
 
 		/// <summary>Sets the white point without recording it in the history (live change).</summary>
-		public void method_16(float x, float y)
+		public void SetWhitePoint(float x, float y)
 		{
 			float t = 0f, tn = 0f;
 			XyYConverter.XyToTemperatureTint(x, y, ref t, ref tn);
@@ -101,7 +101,7 @@ namespace App.Color
 		/// <summary>Sets the white point and records the change in the history.</summary>
 		public void SetValue(float x, float y)
 		{
-			method_16(x, y);
+			SetWhitePoint(x, y);
 			NotifyOwner();
 		}
 

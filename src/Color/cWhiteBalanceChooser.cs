@@ -7,7 +7,7 @@ namespace App.Color
     /// <summary>
     /// This control is used to choose the cameras whitebalance visually.
     /// </summary>
-  internal class cWhiteBalanceChooser : Control8
+  internal class cWhiteBalanceChooser : ColorParameterControlBase
   {
 # region Construction
     private cWhiteBalanceControl whiteBalanceControl;
@@ -31,8 +31,8 @@ namespace App.Color
       whiteBalanceControl.Name = "fWhiteBalanceControl";
       whiteBalanceControl.Text = "WhiteBalanceControl";
       whiteBalanceControl.TabIndex = 0;
-      whiteBalanceControl.method_14(this.OnWhiteBalanceChanged);
-      whiteBalanceControl.method_11(this.OnWhiteBalanceApplied);
+      whiteBalanceControl.AddValueChanged(this.OnWhiteBalanceChanged);
+      whiteBalanceControl.AddValueApplied(this.OnWhiteBalanceApplied);
       return whiteBalanceControl;
     }
     protected override System.Windows.Forms.Control GetTargetControl()
@@ -48,43 +48,43 @@ namespace App.Color
     public override void BindSettings(ColorParameter settings)
     {
       base.BindSettings(settings);
-      ColorParameter whiteBalanceClass = class19_0;
-      whiteBalanceControl.method_9(whiteBalanceClass.GetWhiteX(), 
-        whiteBalanceClass.GetWhiteY(), whiteBalanceClass.GetTemperature(), whiteBalanceClass.GetTint());
+      ColorParameter whiteBalance = source;
+      whiteBalanceControl.SetValues(whiteBalance.GetWhiteX(), 
+        whiteBalance.GetWhiteY(), whiteBalance.GetTemperature(), whiteBalance.GetTint());
 
     }
     protected override void RefreshSettings(EventArgs e)
     {
-      ColorParameter whiteBalanceClass = class19_0;
-      if (whiteBalanceClass != null)
+      ColorParameter whiteBalance = source;
+      if (whiteBalance != null)
       {
-        whiteBalanceControl.method_9(whiteBalanceClass.GetWhiteX(), 
-          whiteBalanceClass.GetWhiteY(), whiteBalanceClass.GetTemperature(), whiteBalanceClass.GetTint());
+        whiteBalanceControl.SetValues(whiteBalance.GetWhiteX(), 
+          whiteBalance.GetWhiteY(), whiteBalance.GetTemperature(), whiteBalance.GetTint());
       }
     }
 #endregion
 # region Implementation
     /// <summary>
-    /// Changes made in the control are pushed through method_16, and an applied result is pushed
+    /// Changes made in the control are pushed through SetWhitePoint, and an applied result is pushed
     /// through SetValue. Both calls do nothing while no settings are bound.
     /// </summary>
     private void OnWhiteBalanceChanged(object sender, EventArgs e)
     {
-      ColorParameter whiteBalanceClass = class19_0;
-      if (whiteBalanceClass != null)
+      ColorParameter whiteBalance = source;
+      if (whiteBalance != null)
       {
         cWhiteBalanceControl cWB = whiteBalanceControl;
-        whiteBalanceClass.method_16(cWB.method_7(), cWB.method_8());
+        whiteBalance.SetWhitePoint(cWB.GetWhiteX(), cWB.GetWhiteY());
       }
     }
 
     private void OnWhiteBalanceApplied(object sender, EventArgs e)
     {
-      ColorParameter whiteBalanceClass = class19_0;
-      if (whiteBalanceClass != null)
+      ColorParameter whiteBalance = source;
+      if (whiteBalance != null)
       {
         cWhiteBalanceControl cWB = whiteBalanceControl;
-        whiteBalanceClass.SetValue(cWB.method_7(), cWB.method_8());
+        whiteBalance.SetValue(cWB.GetWhiteX(), cWB.GetWhiteY());
       }
     }
 #endregion

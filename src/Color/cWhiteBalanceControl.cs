@@ -79,7 +79,7 @@ namespace App.Color
 			{
 				valueChanged(this, EventArgs.Empty);
 			}
-			// After the live change: its refresh comes back through method_9, which clears the flag.
+			// After the live change: its refresh comes back through SetValues, which clears the flag.
 			moved = true;
 		}
 
@@ -98,19 +98,19 @@ namespace App.Color
 		}
 
 		/// <summary>Adds a handler of the live change.</summary>
-		public void method_14(EventHandler handler)
+		public void AddValueChanged(EventHandler handler)
 		{
 			valueChanged += handler;
 		}
 
 		/// <summary>Adds a handler of the applied change.</summary>
-		public void method_11(EventHandler handler)
+		public void AddValueApplied(EventHandler handler)
 		{
 			valueApplied += handler;
 		}
 
 		/// <summary>The x of the chosen white point.</summary>
-		public float method_7()
+		public float GetWhiteX()
 		{
 			float x = 0f, y = 0f;
 			XyYConverter.TemperatureTintToXy(temperatureBar.Value, tintBar.Value, ref x, ref y);
@@ -118,7 +118,7 @@ namespace App.Color
 		}
 
 		/// <summary>The y of the chosen white point.</summary>
-		public float method_8()
+		public float GetWhiteY()
 		{
 			float x = 0f, y = 0f;
 			XyYConverter.TemperatureTintToXy(temperatureBar.Value, tintBar.Value, ref x, ref y);
@@ -126,7 +126,7 @@ namespace App.Color
 		}
 
 		/// <summary>Shows the white point's temperature and tint.</summary>
-		public void method_9(float x, float y, float temperature, float tint)
+		public void SetValues(float x, float y, float temperature, float tint)
 		{
 			temperatureBar.Value = Math.Max(temperatureBar.Minimum, Math.Min(temperatureBar.Maximum, (int)Math.Round(temperature)));
 			tintBar.Value = Math.Max(tintBar.Minimum, Math.Min(tintBar.Maximum, (int)Math.Round(tint)));

@@ -8,28 +8,28 @@ namespace App.Color
 	/// Base of the controls that edit a ColorParameter, as FloatPropertyControlBase is for a
 	/// FloatProperty: the bound parameter's changes reach RefreshSettings on the UI thread.
 	/// </summary>
-	internal abstract class Control8 : PropertyControlBase
+	internal abstract class ColorParameterControlBase : PropertyControlBase
 	{
-		protected ColorParameter class19_0;
+		protected ColorParameter source;
 
 		protected override AbstractProperty GetSource()
 		{
-			return class19_0;
+			return source;
 		}
 
 		public virtual void BindSettings(ColorParameter settings)
 		{
-			class19_0 = settings;
+			source = settings;
 			UpdateEnabledState();
-			class19_0.AddChangedListener(new EventHandler(Settings_Changed));
+			source.AddChangedListener(new EventHandler(Settings_Changed));
 		}
 
 		public virtual void UnbindSettings()
 		{
-			if (class19_0 != null)
+			if (source != null)
 			{
-				class19_0.RemoveChangedListener(new EventHandler(Settings_Changed));
-				class19_0 = null;
+				source.RemoveChangedListener(new EventHandler(Settings_Changed));
+				source = null;
 				UpdateEnabledState();
 			}
 		}
