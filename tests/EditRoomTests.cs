@@ -61,7 +61,7 @@ namespace App.Tests
 			{
 				int[] before = Pixel(project, 1, 4, 4);
 				PreviewBitmapSource histogram = project.Engine.GetPreviewImage();
-				Assert.Equal(new Size(256, 100), new Size(histogram.method_2(), histogram.method_3()));
+				Assert.Equal(new Size(256, 100), new Size(histogram.GetWidth(), histogram.GetHeight()));
 				Assert.True(project.Engine.BaseExposure.TrySetFloatValue(1.5f));
 				int[] after = Pixel(project, 1, 4, 4);
 				Assert.True(after[1] > before[1] + 20, before[1] + " -> " + after[1]);

@@ -169,8 +169,8 @@ namespace App.Tests
 			using (var profile = DisplayColorProfile.CreateStandard(0))
 			using (var image = new PreviewBitmapSource(5, 3, profile))
 			{
-				Assert.Equal(0, image.method_4() % 4);
-				for (int y = 0; y < 3; y++) for (int i = 0; i < 15; i++) image.method_5()[y * image.method_4() + i] = (byte)(y * 40 + i * 10);
+				Assert.Equal(0, image.GetStride() % 4);
+				for (int y = 0; y < 3; y++) for (int i = 0; i < 15; i++) image.GetPixels()[y * image.GetStride() + i] = (byte)(y * 40 + i * 10);
 				using (Bitmap bitmap = BitmapConverter.ToBitmap(image))
 					for (int y = 0; y < 3; y++) for (int x = 0; x < 5; x++)
 						Assert.Equal(System.Drawing.Color.FromArgb(255, y * 40 + x * 30 + 20, y * 40 + x * 30 + 10, y * 40 + x * 30), bitmap.GetPixel(x, y));

@@ -31,7 +31,7 @@ namespace App.Tests
 				for (int y = 0; y < 48; y++)
 					for (int x = 0; x < 64; x++)
 					{
-						byte* p = image.method_5() + y * image.method_4() + x * 3;
+						byte* p = image.GetPixels() + y * image.GetStride() + x * 3;
 						p[0] = (byte)(x < 32 ? 40 : 200);
 						p[1] = (byte)(y * 5);
 						p[2] = (byte)(x < 32 ? 210 : 30);

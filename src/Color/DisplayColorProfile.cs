@@ -42,7 +42,7 @@ internal partial class DisplayColorProfile : IDisposable
         return Wrap(instance, true);
     }
 
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -57,10 +57,10 @@ internal partial class DisplayColorProfile : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

@@ -151,7 +151,7 @@ internal partial class ExportSettings : IDisposable
     }
 
     /// <summary>Releases the native image if this wrapper owns it; safe to call twice.</summary>
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -166,10 +166,10 @@ internal partial class ExportSettings : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

@@ -20,7 +20,7 @@ internal partial class NativeColorSpace : IDisposable
     [DllImport("OLOENGINEDLL.dll", EntryPoint = "urobUaNoLX_lswTLPGtuT_cColorSpace_3")]
     private static extern unsafe void* urobUaNoLX_lswTLPGtuT_cColorSpace_3(void** error, void* instance);
 
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -35,10 +35,10 @@ internal partial class NativeColorSpace : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

@@ -16,7 +16,7 @@ internal partial class NativeCounter : IDisposable
     [DllImport("OLOENGINEDLL.dll", EntryPoint = "BsbkZoFqNE_LNcPmJdBxF_2")]
     private static extern unsafe int BsbkZoFqNE_LNcPmJdBxF_2(void** error);
 
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -31,10 +31,10 @@ internal partial class NativeCounter : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

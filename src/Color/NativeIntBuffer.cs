@@ -16,7 +16,7 @@ internal partial class NativeIntBuffer : IDisposable
     [DllImport("OLOENGINEDLL.dll", EntryPoint = "ZTBMtEpFAv_xCciyzsyPD_2")]
     private static extern unsafe void* ZTBMtEpFAv_xCciyzsyPD_2(void** error, void* instance, int count, int* values);
 
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -31,10 +31,10 @@ internal partial class NativeIntBuffer : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

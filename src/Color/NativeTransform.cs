@@ -224,7 +224,7 @@ internal partial class NativeTransform : IDisposable
         return result;
     }
 
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -239,10 +239,10 @@ internal partial class NativeTransform : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

@@ -81,7 +81,7 @@ internal partial class PreviewBitmapSource : IDisposable
     }
 
     /// <summary>Width in pixels.</summary>
-    public unsafe int method_2()
+    public unsafe int GetWidth()
     {
         void* error = null;
         int result = HwzzWnfxYQ_gvUuCazYwf_6(&error, nativeInstance);
@@ -90,7 +90,7 @@ internal partial class PreviewBitmapSource : IDisposable
     }
 
     /// <summary>Height in pixels.</summary>
-    public unsafe int method_3()
+    public unsafe int GetHeight()
     {
         void* error = null;
         int result = HwzzWnfxYQ_RkVKAJYkBV_7(&error, nativeInstance);
@@ -99,7 +99,7 @@ internal partial class PreviewBitmapSource : IDisposable
     }
 
     /// <summary>Bytes per row, a multiple of 4.</summary>
-    public unsafe int method_4()
+    public unsafe int GetStride()
     {
         void* error = null;
         int result = HwzzWnfxYQ_qUwnzcloTy_8(&error, nativeInstance);
@@ -108,7 +108,7 @@ internal partial class PreviewBitmapSource : IDisposable
     }
 
     /// <summary>The pixels, top row first, owned by the bitmap.</summary>
-    public unsafe byte* method_5()
+    public unsafe byte* GetPixels()
     {
         void* error = null;
         byte* result = HwzzWnfxYQ_XTaYQjXJqB_9(&error, nativeInstance);
@@ -116,7 +116,7 @@ internal partial class PreviewBitmapSource : IDisposable
         return result;
     }
 
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -131,10 +131,10 @@ internal partial class PreviewBitmapSource : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

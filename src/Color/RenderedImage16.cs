@@ -65,7 +65,7 @@ internal partial class RenderedImage16 : IDisposable
         return new ImageBuffer(instance, this, owned);
     }
 
-    private unsafe void method_0()
+    private unsafe void ReleaseNative()
     {
         void* instance = nativeInstance;
         nativeInstance = null;
@@ -80,10 +80,10 @@ internal partial class RenderedImage16 : IDisposable
     {
         if (disposing)
         {
-            method_0();
+            ReleaseNative();
             return;
         }
-        method_0();
+        ReleaseNative();
     }
 
     public void Dispose()

@@ -214,7 +214,7 @@ namespace App.Presets
 			}
 			else
 			{
-				if (image8 == null || image8.method_2() != width || image8.method_3() != height)
+				if (image8 == null || image8.GetWidth() != width || image8.GetHeight() != height)
 				{
 					ReleaseImage8();
 					image8 = new PreviewBitmapSource(width, height, DisplayProfile());
@@ -350,11 +350,11 @@ namespace App.Presets
 		{
 			lock (this)
 			{
-				if (state != QualityLevel.Value0 || image8 == null || x < 0 || y < 0 || x >= image8.method_2() || y >= image8.method_3())
+				if (state != QualityLevel.Value0 || image8 == null || x < 0 || y < 0 || x >= image8.GetWidth() || y >= image8.GetHeight())
 				{
 					return false;
 				}
-				byte* pixel = image8.method_5() + y * image8.method_4() + x * 3;
+				byte* pixel = image8.GetPixels() + y * image8.GetStride() + x * 3;
 				*blue = pixel[0];
 				*green = pixel[1];
 				*red = pixel[2];
