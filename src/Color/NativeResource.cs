@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeResource2 : IDisposable
+	internal unsafe partial class NativeResource : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -40,7 +40,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeResource2()
+		~NativeResource()
 		{
 			Dispose(false);
 		}
