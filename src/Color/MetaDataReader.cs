@@ -28,8 +28,7 @@ namespace App.Color
 				// Load reports errors through this reference. It is not examined afterwards.
 				FileErrorInfo errorInfo = null;
 				batchSource.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
-				// The "as" cast returns null if the loaded metadata is not a MetaData.
-				return batchSource.GetMetaData() as MetaData;
+				return batchSource.GetMetaData();
 			}
 			return new MetaData();
 		}
