@@ -32,8 +32,8 @@ namespace App.Color
 			// All ten slots are created up front and registered as children, so the child list
 			// stays fixed however many points are in use. Only the first pointCount slots are
 			// reachable through GetPoint.
-			this.points = new ControlPoint[10];
-			for (int index = 0; index < 10; index++)
+			this.points = new ControlPoint[MaxPointCount];
+			for (int index = 0; index < MaxPointCount; index++)
 			{
 				this.points[index] = new ControlPoint("CP" + index.ToString(), new ControlPointValues(0f, 0f, 0f, 0f, 0f, 0f), this.owner);
 				this.Append(this.points[index]);
@@ -80,12 +80,12 @@ namespace App.Color
 		/// </summary>
 		public int AddPoint(float x, float y)
 		{
-			int num = this.AddPointCore(x, y);
-			if (this.owner != null && num != -1)
+			int index = this.AddPointCore(x, y);
+			if (this.owner != null && index != -1)
 			{
 				this.NotifyOwner();
 			}
-			return num;
+			return index;
 		}
 		
 		/// <summary>
@@ -94,7 +94,7 @@ namespace App.Color
 		/// </summary>
 		public int AddPointCore(float x, float y)
 		{
-			if (this.pointCount.GetIntValue() >= 10)
+			if (this.pointCount.GetIntValue() >= MaxPointCount)
 			{
 				return -1;
 			}
