@@ -66,17 +66,17 @@ namespace App.Color
 			task.SetSupportsCancellation(false);
 			// The handler is combined with any handler the task already has, not put in its place.
 			task.SetDoWorkHandler((System.ComponentModel.DoWorkEventHandler)Delegate.Combine(worker.GetDoWorkHandler(), new System.ComponentModel.DoWorkEventHandler(ExportWork)));
-			System.ComponentModel.RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = worker.RunWithDialog(OloLocalize.Translations._("Saving OpenEXR file:"));
+			System.ComponentModel.RunWorkerCompletedEventArgs completed = worker.RunWithDialog(OloLocalize.Translations._("Saving OpenEXR file:"));
 			// Only an ExportCancelledError is handled quietly. Any other worker exception is
 			// wrapped and thrown again on the calling thread.
-			if (runWorkerCompletedEventArgs.Error != null)
+			if (completed.Error != null)
 			{
-				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				if (completed.Error is ExportCancelledError)
 				{
 					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
-				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in OpenEXR thread.", runWorkerCompletedEventArgs.Error);
+				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in OpenEXR thread.", completed.Error);
 			}
 			// This is reached only when the worker threw nothing. A writer that returns a failure
 			// code without throwing still gets the error message box below.

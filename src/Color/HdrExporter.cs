@@ -67,17 +67,17 @@ namespace App.Color
 			worker = (task = new DialogTask());
 			task.SetSupportsCancellation(false);
 			task.SetDoWorkHandler((System.ComponentModel.DoWorkEventHandler)Delegate.Combine(worker.GetDoWorkHandler(), new System.ComponentModel.DoWorkEventHandler(ExportWork)));
-			System.ComponentModel.RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = worker.RunWithDialog(OloLocalize.Translations._("Saving Radiance file:"));
+			System.ComponentModel.RunWorkerCompletedEventArgs completed = worker.RunWithDialog(OloLocalize.Translations._("Saving Radiance file:"));
 			// Cancellation is turned off above, so an ExportCancelledError can only come from the
 			// writer or the callback. It is shown as a dialog instead of being thrown.
-			if (runWorkerCompletedEventArgs.Error != null)
+			if (completed.Error != null)
 			{
-				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				if (completed.Error is ExportCancelledError)
 				{
 					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
-				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in Radiance thread.", runWorkerCompletedEventArgs.Error);
+				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in Radiance thread.", completed.Error);
 			}
 			// A write can fail without any exception. That failure only shows up here, through
 			// status.

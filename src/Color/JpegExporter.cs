@@ -23,7 +23,7 @@ namespace App.Color
 		
 		protected ImageExporterBase.RenderCallback renderCallback;
 		
-		protected string statusText;
+		protected string applicationName;
 		
 		private CompassDirection exportStatus;
 		
@@ -32,7 +32,7 @@ namespace App.Color
 		/// </summary>
 		public JpegExporter(string applicationName)
 		{
-			this.statusText = applicationName;
+			this.applicationName = applicationName;
 		}
 		
 		public static string GetFileExtension()
@@ -136,19 +136,19 @@ namespace App.Color
 			task.SetSupportsCancellation(true);
 			// Combines the existing DoWork handler with the export handler so both run.
 			this.backgroundTask.SetDoWorkHandler(Delegate.Combine(this.backgroundTask.GetDoWorkHandler(), new DoWorkEventHandler(this.DoExportWork)) as DoWorkEventHandler);
-			RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = this.backgroundTask.RunWithDialog(OloLocalize.Translations.@_("Saving Jpeg file:"));
-			if (runWorkerCompletedEventArgs.Error != null)
+			RunWorkerCompletedEventArgs completed = this.backgroundTask.RunWithDialog(OloLocalize.Translations.@_("Saving Jpeg file:"));
+			if (completed.Error != null)
 			{
 				// Cancellation is reported as an error of this type. The user sees a dialog, and
 				// the method returns false without throwing.
-				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				if (completed.Error is ExportCancelledError)
 				{
 					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
 				// Other worker exceptions are rethrown on the caller's thread, wrapped with the
 				// original as the inner exception.
-				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in JpegExporter thread.", runWorkerCompletedEventArgs.Error);
+				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in JpegExporter thread.", completed.Error);
 			}
 			else if (this.exportStatus != CompassDirection.North)
 			{
@@ -175,7 +175,7 @@ namespace App.Color
 				{
 					writer.SetColorSpace((int)this.settings.GetColorSpace());
 					writer.SetResolution(this.settings.GetResolution(), (int)this.settings.GetResolutionUnit());
-					WriteTags(this.statusText, this.artistInfo, this.metaDataReader.ReadMetaData(), writer.SetSoftware, writer.SetDateTime, writer.SetArtist, writer.SetCopyright, writer.SetCamera, writer.SetExposureTime, writer.SetFNumber, writer.SetIso, writer.SetExposureBias, writer.SetDateTimeOriginal);
+					WriteTags(this.applicationName, this.artistInfo, this.metaDataReader.ReadMetaData(), writer.SetSoftware, writer.SetDateTime, writer.SetArtist, writer.SetCopyright, writer.SetCamera, writer.SetExposureTime, writer.SetFNumber, writer.SetIso, writer.SetExposureBias, writer.SetDateTimeOriginal);
 					int result = writer.Save(this.backgroundTask.cancelQuery, this.backgroundTask.progressHandler, 50f, 100f);
 					if (result == 1)
 					{

@@ -106,9 +106,9 @@ namespace App.Color
 
 		public TiffExportSettings() : base("TiffExporterSettings", null)
 		{
-			// If building any property throws, flag stays false and the partly built object is
+			// If building any property throws, initialized stays false and the partly built object is
 			// disposed.
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				// The property names are persistence keys. Renaming one makes already saved values
@@ -128,11 +128,11 @@ namespace App.Color
 				IntProperty compression = new IntProperty("TiffCompression", 1, null);
 				compressionSetting = compression;
 				Append(compression);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					Dispose(true);
 				}
