@@ -80,11 +80,11 @@ namespace App.Color
 		{
 			if (label != null)
 			{
-				Label text = new Label();
-				text.Text = label;
-				text.AutoSize = true;
-				text.Anchor = AnchorStyles.Left;
-				table.Controls.Add(text, 0, table.RowCount);
+				Label caption = new Label();
+				caption.Text = label;
+				caption.AutoSize = true;
+				caption.Anchor = AnchorStyles.Left;
+				table.Controls.Add(caption, 0, table.RowCount);
 			}
 			control.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 			table.Controls.Add(control, 1, table.RowCount);

@@ -33,10 +33,10 @@ namespace App.Color
 		/// </summary>
 		public NativeNamedObject(string path)
 		{
-			using (App.Ui.NativeStringHolder text = new App.Ui.NativeStringHolder(path))
+			using (App.Ui.NativeStringHolder nativePath = new App.Ui.NativeStringHolder(path))
 			{
 				void* error = null;
-				nativeInstance = New_JSLejiSihI_2(&error, text.NativeBuffer);
+				nativeInstance = New_JSLejiSihI_2(&error, nativePath.NativeBuffer);
 				NativeError.Check(error);
 			}
 			ownsNativeInstance = true;
@@ -79,11 +79,11 @@ namespace App.Color
 		/// <summary>Reads only the image size; returns the status.</summary>
 		public static int GetImageSize(string path, ref int width, ref int height)
 		{
-			using (App.Ui.NativeStringHolder text = new App.Ui.NativeStringHolder(path))
+			using (App.Ui.NativeStringHolder nativePath = new App.Ui.NativeStringHolder(path))
 			{
 				void* error = null;
 				int w = 0, h = 0;
-				int status = JSLejiSihI_qjLyMbZBYN_6(&error, text.NativeBuffer, &w, &h);
+				int status = JSLejiSihI_qjLyMbZBYN_6(&error, nativePath.NativeBuffer, &w, &h);
 				NativeError.Check(error);
 				width = w;
 				height = h;

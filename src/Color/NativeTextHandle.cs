@@ -34,10 +34,10 @@ namespace App.Color
         /// </summary>
         public unsafe NativeTextHandle(string path)
         {
-            using (App.Ui.NativeStringHolder text = new App.Ui.NativeStringHolder(path))
+            using (App.Ui.NativeStringHolder nativePath = new App.Ui.NativeStringHolder(path))
             {
                 void* error = null;
-                this.nativeObject = NativeNew(&error, text.NativeBuffer);
+                this.nativeObject = NativeNew(&error, nativePath.NativeBuffer);
                 NativeError.Check(error);
             }
             this.released = true;
