@@ -8,7 +8,7 @@ using App.Ui;
 namespace App.Color
 {
 	/// <summary>
-	/// Runs one export of the settings to an OpenEXR file on a worker thread behind a progress
+	/// Runs one export of the image to an OpenEXR file on a worker thread behind a progress
 	/// dialog. Create one instance per file; the result of the last run is kept in status.
 	/// </summary>
 	internal class ExrExporter
@@ -19,7 +19,7 @@ namespace App.Color
 
 		private string path;
 
-		private ExportSettings settings;
+		private ExportSettings image;
 
 		private CompassDirection status;
 
@@ -35,7 +35,7 @@ namespace App.Color
 			return "OpenEXR (*.exr)|*.exr";
 		}
 
-		public ExrExporter(string applicationName, string path, ExportSettings settings)
+		public ExrExporter(string applicationName, string path, ExportSettings image)
 		{
 			if (applicationName == null)
 			{
@@ -45,13 +45,13 @@ namespace App.Color
 			{
 				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 24, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
 			}
-			if (settings == null)
+			if (image == null)
 			{
 				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 29, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
 			}
 			this.applicationName = applicationName;
 			this.path = path;
-			this.settings = settings;
+			this.image = image;
 			// West is the success state. Export treats any other value as a failed write.
 			status = CompassDirection.West;
 		}
@@ -95,7 +95,7 @@ namespace App.Color
 			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
 				NativeCallbackObject writer = new NativeCallbackObject();
-				writer.Write(nativePath.NativeBuffer, settings, worker.progressHandler);
+				writer.Write(nativePath.NativeBuffer, image, worker.progressHandler);
 				// Only Fourth counts as success. Third and any unexpected code become failure
 				// states, so new codes fall back to failure, never to success.
 				RankOrder result = (RankOrder)writer.GetError();

@@ -20,7 +20,7 @@ namespace App.Color
 
 		private string path;
 
-		private ExportSettings settings;
+		private ExportSettings image;
 
 		private CompassDirection status;
 
@@ -36,7 +36,7 @@ namespace App.Color
 			return "Radiance (*.hdr)|*.hdr";
 		}
 
-		public HdrExporter(string applicationName, string path, ExportSettings settings)
+		public HdrExporter(string applicationName, string path, ExportSettings image)
 		{
 			if (applicationName == null)
 			{
@@ -46,13 +46,13 @@ namespace App.Color
 			{
 				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 33, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
 			}
-			if (settings == null)
+			if (image == null)
 			{
 				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 38, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
 			}
 			this.applicationName = applicationName;
 			this.path = path;
-			this.settings = settings;
+			this.image = image;
 			// West is the only value that makes Export return true. A failed write must set status
 			// to something else.
 			status = CompassDirection.West;
@@ -98,7 +98,7 @@ namespace App.Color
 			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
 				NativeRecordObject writer = new NativeRecordObject();
-				writer.Write(nativePath.NativeBuffer, settings, worker.progressHandler);
+				writer.Write(nativePath.NativeBuffer, image, worker.progressHandler);
 				// Only Stage1 maps to success. Stage2 and any other code give the two failure
 				// states, so an unknown code counts as a failure.
 				StageLevel result = (StageLevel)writer.GetError();
