@@ -12,7 +12,7 @@ namespace App.Color
 	/// Drawn HSB picker on a 112 by 112 design grid, with a hue ring track and a one-pixel-high
 	/// saturation track.
 	/// </summary>
-	internal class Control12 : UserControl
+	internal class HsbColorPicker : UserControl
 	{
 		private ChecksumMode mode;
 
@@ -32,7 +32,7 @@ namespace App.Color
 
 		private EventHandler valueChanged;
 
-		public Control12()
+		public HsbColorPicker()
 		{
 			bool initialized = false;
 			try
@@ -45,27 +45,24 @@ namespace App.Color
 				saturation = 0f;
 				brightness = 1f;
 				mode = ChecksumMode.Value1;
-				ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(Control12));
+				ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(HsbColorPicker));
 				backImage = (Image)componentResourceManager.GetObject("HSBControlBack");
-				Size size = new Size(112, 112);
-				Size = size;
+				Size = new Size(112, 112);
 				hueTrack = new HueTrack(GainLevel.Value3);
 				// Ring bounds and the saturation bar below are in design units; OnPaint scales
 				// them to the actual size.
-				Rectangle value = new Rectangle(7, 7, 93, 93);
-				hueTrack.method_21(value);
-				hueTrack.method_23(0f);
-				hueTrack.method_25(360f);
-				hueTrack.vmethod_1(hue);
+				hueTrack.SetBounds(new Rectangle(7, 7, 93, 93));
+				hueTrack.SetMinimum(0f);
+				hueTrack.SetMaximum(360f);
+				hueTrack.SetValue(hue);
 				saturationTrack = new ValueTrack(GainLevel.Value1);
-				Rectangle value2 = new Rectangle(17, 53, 74, 1);
-				saturationTrack.method_21(value2);
-				saturationTrack.method_23(0f);
-				saturationTrack.method_25(1f);
-				saturationTrack.vmethod_1(saturation);
+				saturationTrack.SetBounds(new Rectangle(17, 53, 74, 1));
+				saturationTrack.SetMinimum(0f);
+				saturationTrack.SetMaximum(1f);
+				saturationTrack.SetValue(saturation);
 				// Thirteen matches the height of the saturation gradient rectangle drawn in
 				// OnPaint.
-				saturationTrack.method_33(13f);
+				saturationTrack.SetThumbHeight(13f);
 				initialized = true;
 			}
 			finally
@@ -80,12 +77,11 @@ namespace App.Color
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics graphics = e.Graphics;
-			System.Drawing.Color backColor = BackColor;
-			graphics.Clear(backColor);
+			graphics.Clear(BackColor);
 			// A square scale factor from the smaller side keeps the drawing round, e.g. a 224 by
 			// 168 control scales by 1.5.
-			float num = (float)((double)Math.Min(Width, Height) / 112.0);
-			graphics.ScaleTransform(num, num);
+			float scale = (float)(Math.Min(Width, Height) / 112.0);
+			graphics.ScaleTransform(scale, scale);
 			if (mode == ChecksumMode.Value1)
 			{
 				graphics.DrawImage(backImage, 0, 0, 112, 112);
@@ -94,10 +90,7 @@ namespace App.Color
 			// and preview are skipped.
 			if (!Enabled)
 			{
-				System.Drawing.Color backColor2 = BackColor;
-				System.Drawing.Color backColor3 = BackColor;
-				System.Drawing.Color backColor4 = BackColor;
-				SolidBrush solidBrush = new SolidBrush(System.Drawing.Color.FromArgb(128, (int)backColor4.R, (int)backColor3.G, (int)backColor2.B));
+				SolidBrush solidBrush = new SolidBrush(System.Drawing.Color.FromArgb(128, BackColor.R, BackColor.G, BackColor.B));
 				graphics.FillRectangle(solidBrush, 0, 0, 112, 112);
 				solidBrush.Dispose();
 				return;
@@ -108,24 +101,21 @@ namespace App.Color
 			{
 				graphics.SmoothingMode = SmoothingMode.None;
 				graphics.DrawImage(backImage, 0, 0, 112, 112);
-				Rectangle rectangle = new Rectangle(17, 47, 74, 13);
-				Rectangle rect = rectangle;
-				RectangleF rectangleF = rect;
-				System.Drawing.Color fullColor = HsbColor.smethod_1(hue, 1f, 1f);
-				System.Drawing.Color white = System.Drawing.Color.White;
+				RectangleF gradientBar = new Rectangle(17, 47, 74, 13);
+				System.Drawing.Color fullColor = HsbColor.HsbToColor(hue, 1f, 1f);
 				// Gradient runs from white to the hue at full saturation and brightness, showing
 				// what the saturation slider sets.
-				LinearGradientBrush brush = new LinearGradientBrush(rectangleF, white, fullColor, 0f);
-				graphics.FillRectangle(brush, rectangleF);
+				LinearGradientBrush brush = new LinearGradientBrush(gradientBar, System.Drawing.Color.White, fullColor, 0f);
+				graphics.FillRectangle(brush, gradientBar);
 				brush.Dispose();
-				SolidBrush obj = new SolidBrush(HsbColor.smethod_1(hue, saturation, brightness));
-				graphics.FillRectangle(obj, 90, 2, 16, 10);
-				obj.Dispose();
-				hueTrack.vmethod_13(graphics);
+				SolidBrush previewBrush = new SolidBrush(HsbColor.HsbToColor(hue, saturation, brightness));
+				graphics.FillRectangle(previewBrush, 90, 2, 16, 10);
+				previewBrush.Dispose();
+				hueTrack.Draw(graphics);
 				// Clips to the gradient bar so the saturation thumb cannot draw outside it; this
 				// must stay after the hue ring is drawn.
-				graphics.SetClip(rectangleF);
-				saturationTrack.vmethod_13(graphics);
+				graphics.SetClip(gradientBar);
+				saturationTrack.Draw(graphics);
 			}
 			pen.Dispose();
 			pen2.Dispose();
@@ -134,8 +124,8 @@ namespace App.Color
 		/// <summary>Mouse positions go to the tracks in design units, as OnPaint scales them.</summary>
 		private PointF ToDesign(Point point)
 		{
-			float num = (float)((double)Math.Min(Width, Height) / 112.0);
-			return new PointF(point.X / num, point.Y / num);
+			float scale = (float)(Math.Min(Width, Height) / 112.0);
+			return new PointF(point.X / scale, point.Y / scale);
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
@@ -169,10 +159,10 @@ namespace App.Color
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			hueTrack.vmethod_7();
-			saturationTrack.vmethod_7();
+			hueTrack.EndDrag();
+			saturationTrack.EndDrag();
 			// Non-short-circuit OR so both tracks are queried even when the first reports true.
-			if (hueTrack.method_5() | saturationTrack.method_5())
+			if (hueTrack.TakeChanged() | saturationTrack.TakeChanged())
 			{
 				RaiseValueChanged();
 			}
@@ -185,10 +175,10 @@ namespace App.Color
 			// the tracks.
 			if (MouseButtons != MouseButtons.Left)
 			{
-				hueTrack.vmethod_9(this);
-				saturationTrack.vmethod_10();
+				hueTrack.Focus(this);
+				saturationTrack.Unfocus();
 			}
-			if (hueTrack.method_2() | saturationTrack.method_2())
+			if (hueTrack.TakeRepaint() | saturationTrack.TakeRepaint())
 			{
 				Refresh();
 			}
@@ -197,9 +187,9 @@ namespace App.Color
 
 		protected override void OnLostFocus(EventArgs e)
 		{
-			hueTrack.vmethod_10();
-			saturationTrack.vmethod_10();
-			if (hueTrack.method_2() | saturationTrack.method_2())
+			hueTrack.Unfocus();
+			saturationTrack.Unfocus();
+			if (hueTrack.TakeRepaint() | saturationTrack.TakeRepaint())
 			{
 				Refresh();
 			}
@@ -234,8 +224,8 @@ namespace App.Color
 				hue = newHue;
 				saturation = newSaturation;
 				brightness = newBrightness;
-				hueTrack.vmethod_1(newHue);
-				saturationTrack.vmethod_1(saturation);
+				hueTrack.SetValue(newHue);
+				saturationTrack.SetValue(saturation);
 				Refresh();
 				RaiseColorChanged(notify);
 			}
