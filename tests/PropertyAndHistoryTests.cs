@@ -60,7 +60,7 @@ namespace App.Tests
 				{
 					form.StartPosition = FormStartPosition.Manual;
 					form.DesktopBounds = new Rectangle(40, 30, 500, 300);
-					prefs.class39_0.method_11(form);
+					prefs.class39_0.SaveWindow(form);
 				}
 				prefs.externalEditorPrefs.EditorPath = "/opt/My {Editor}/run \"x\"";
 				app.SavePreferences();
@@ -79,7 +79,7 @@ namespace App.Tests
 				{
 					form.StartPosition = FormStartPosition.Manual;
 					form.DesktopBounds = new Rectangle(-300, 20, 400, 200);
-					prefs.class39_0.method_11(form);
+					prefs.class39_0.SaveWindow(form);
 					Assert.True(prefs.class39_0.RestoreWindow(form));
 					Assert.Equal(Screen.GetWorkingArea(form.DesktopBounds).Left, form.DesktopBounds.Left);
 					Assert.Equal(400, form.DesktopBounds.Width);

@@ -42,7 +42,7 @@ namespace App.Presets
                 application.ClearHistory();
                 folders.Clear();
                 FoldersSignal.Raise();
-                browser.method_2(path);
+                browser.OpenFolder(path);
                 AddRecentFolder(path);
             }
         }

@@ -114,7 +114,7 @@ namespace App.Presets
                     // The histogram is 256 wide, one column per level, scaled through LayoutHelper
                     // for the current display.
                     Size newSize = new Size(256, 100);
-                    Size size = LayoutHelper.smethod_1(this, newSize);
+                    Size size = LayoutHelper.ScaleSize(this, newSize);
                     histogramPreview.Size = size;
                     Padding padding = new Padding(0);
                     histogramPreview.Margin = padding;

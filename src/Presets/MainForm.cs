@@ -552,7 +552,7 @@ namespace App.Presets {
 		private void MainForm_FormClosing( object sender, FormClosingEventArgs e)
 		{
 			try {
-				app.GetPreferences().class39_0.method_11( this);
+				app.GetPreferences().class39_0.SaveWindow( this);
 				app.SavePreferences();
 			}
 			catch( System.Exception) {

@@ -315,7 +315,7 @@ namespace App.Ui
         {
             cApplicationDialog dialog = new cApplicationDialog(string.Format("{0}: {1}", appName, caption), control, message, button, null, null, defaultButton, cancelButton);
             dialog.ShowDialog();
-            return dialog.method_5();
+            return dialog.GetPressedButton();
         }
 
         public static int ShowIconMessage(Icon icon, string caption, string text, string button)
@@ -323,7 +323,7 @@ namespace App.Ui
             string message = string.Format("{0}: {1}", appName, caption);
             cApplicationDialog dialog = new cApplicationDialog(icon, message, text, button, null, null, null, 0, 0);
             dialog.ShowDialog();
-            return dialog.method_5();
+            return dialog.GetPressedButton();
         }
 
         public static int ShowIconMessageWithExtra(Icon icon, string caption, string text, string button, string secondButton, int defaultButton, int cancelButton)
@@ -331,7 +331,7 @@ namespace App.Ui
             string message = string.Format("{0}: {1}", appName, caption);
             cApplicationDialog dialog = new cApplicationDialog(icon, message, text, button, secondButton, null, null, defaultButton, cancelButton);
             dialog.ShowDialog();
-            return dialog.method_5();
+            return dialog.GetPressedButton();
         }
 
         /// <summary>
@@ -353,8 +353,8 @@ namespace App.Ui
         public static cDebugDialog ShowDebugDialog(string caption, string text)
         {
             cDebugDialog dialog = new cDebugDialog();
-            dialog.method_2(string.Format("{0}: {1}", appName, caption));
-            dialog.method_1(text);
+            dialog.SetCaption(string.Format("{0}: {1}", appName, caption));
+            dialog.SetText(text);
             dialog.ShowDialog();
             return dialog;
         }
@@ -648,7 +648,7 @@ namespace App.Ui
         {
             cApplicationDialog dialog = new cApplicationDialog(SystemIcons.Exclamation, string.Format("{0}: {1}", appName, this.GetAppName()), string.Concat(new object[] { Translations.@_("Found an unknown parameter while reading the '{0}' file.", new object[] { fileName }), " ", Environment.NewLine }) + Environment.NewLine + Translations.@_("Do you wish to continue reading this file?"), Translations._p("Dialog button", "Continue"), Translations._p("Dialog button", "Cancel"), null, null, 0, 1);
             dialog.ShowDialog();
-            return (dialog.method_5() == 0);
+            return (dialog.GetPressedButton() == 0);
         }
 
         public abstract string GetAppId();

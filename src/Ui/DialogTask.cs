@@ -49,7 +49,7 @@ namespace App.Ui
         protected override void OnProgressChanged(ProgressChangedEventArgs e)
         {
             ProgressData userState = (ProgressData)e.UserState;
-            this.dialog.method_18(userState.Progress, userState.Status);
+            this.dialog.SetProgress(userState.Progress, userState.Status);
         }
     }
 }

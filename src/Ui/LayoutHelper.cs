@@ -14,7 +14,7 @@ namespace App.Ui
 			return (int)(designDistance * GetScale( form).Height + 0.5f);
 		}
 
-		public static Size smethod_1( Control control, Size designSize)
+		public static Size ScaleSize( Control control, Size designSize)
 		{
 			SizeF scale = GetScale( control);
 			return new Size( (int)(designSize.Width * scale.Width + 0.5f), (int)(designSize.Height * scale.Height + 0.5f));

@@ -51,7 +51,7 @@ namespace App.Ui
 
 		/// <summary>
 		/// Returns false and leaves the form untouched unless both saved width and height are
-		/// positive. Bounds go through method_13 before being applied, and the window state is set
+		/// positive. Bounds go through FitToWorkingArea before being applied, and the window state is set
 		/// after the bounds.
 		/// </summary>
 		public bool RestoreWindow(Form form)
@@ -63,7 +63,7 @@ namespace App.Ui
                 if (heightProperty.GetIntValue() > 0)
                 {
                     Rectangle bounds = new Rectangle(this.x.GetIntValue(), this.y.GetIntValue(), widthProperty.GetIntValue(), heightProperty.GetIntValue());
-                    form.DesktopBounds = this.method_13(bounds);
+                    form.DesktopBounds = this.FitToWorkingArea(bounds);
                     form.WindowState = (this.isMaximized.GetBoolValue() ? FormWindowState.Maximized : FormWindowState.Normal);
                     return true;
                 }
@@ -75,7 +75,7 @@ namespace App.Ui
 		/// Stores the placement of form. A maximized or minimized window keeps its last normal
 		/// bounds, so it comes back at that size when restored.
 		/// </summary>
-		public void method_11(Form form)
+		public void SaveWindow(Form form)
 		{
             Rectangle bounds = (form.WindowState == FormWindowState.Normal) ? form.DesktopBounds : form.RestoreBounds;
             this.x.SetIntValue(bounds.X);
@@ -89,7 +89,7 @@ namespace App.Ui
 		/// Keeps saved bounds on a screen: they are shrunk to the working area of the screen they
 		/// overlap most (or the nearest one) and moved inside it.
 		/// </summary>
-		private Rectangle method_13(Rectangle bounds)
+		private Rectangle FitToWorkingArea(Rectangle bounds)
 		{
             Rectangle area = Screen.GetWorkingArea(bounds);
             bounds.Width = System.Math.Min(bounds.Width, area.Width);

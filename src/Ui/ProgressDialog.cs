@@ -151,11 +151,11 @@ namespace App.Ui
         /// Shows the progress (in percent) on the bar and, when given, the status as the heading;
         /// callable from any thread.
         /// </summary>
-        public void method_18(float progress, string status)
+        public void SetProgress(float progress, string status)
         {
             if (base.InvokeRequired)
             {
-                base.BeginInvoke(new ProgressUpdateHandler(this.method_18), new object[] { progress, status });
+                base.BeginInvoke(new ProgressUpdateHandler(this.SetProgress), new object[] { progress, status });
                 return;
             }
             this.progressBar.Value = Math.Max(0, Math.Min(1000, (int)(progress * 10f)));

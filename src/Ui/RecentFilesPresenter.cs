@@ -350,7 +350,7 @@ namespace App.Ui
         /// and follows the files added, changed, removed or renamed there. LastError() then
         /// reports the folder.
         /// </summary>
-        public void method_2(string folder)
+        public void OpenFolder(string folder)
         {
             List<string> files = new List<string>();
             try

@@ -6,7 +6,7 @@ namespace App.Ui
 {
 	/// <summary>
 	/// Dialog with a caption, a content (a control or a text) and up to three buttons with their
-	/// own texts. method_5 gives the index of the button pressed; closing the window counts as the
+	/// own texts. GetPressedButton gives the index of the button pressed; closing the window counts as the
 	/// cancel button.
 	/// </summary>
 	internal class cApplicationDialog : cOloDialog
@@ -44,7 +44,7 @@ namespace App.Ui
 			pressed = cancelButton;
 		}
 
-		public int method_5()
+		public int GetPressedButton()
 		{
 			return pressed;
 		}

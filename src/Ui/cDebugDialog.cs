@@ -23,12 +23,12 @@ namespace App.Ui
 			SetResizable( true);
 		}
 
-		public void method_1( string text)
+		public void SetText( string text)
 		{
 			textBox.Text = text;
 		}
 
-		public void method_2( string caption)
+		public void SetCaption( string caption)
 		{
 			SetTitle( caption);
 		}

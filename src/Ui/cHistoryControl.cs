@@ -44,7 +44,7 @@ namespace App.Ui
 		/// <summary>
 		/// Binds the timeline to a history; null shows an empty timeline.
 		/// </summary>
-		public void method_2(HistoryManager history)
+		public void SetHistory(HistoryManager history)
 		{
 			if (timeline != null)
 			{
@@ -247,7 +247,7 @@ namespace App.Ui
 		{
 			if (disposing)
 			{
-				method_2(null);
+				SetHistory(null);
 				toolTip.Dispose();
 				levelMenu.Dispose();
 			}

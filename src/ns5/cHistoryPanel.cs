@@ -154,7 +154,7 @@ namespace ns5
         public void SetTimeline(App.Ui.HistoryManager historyManager)
         {
             this.timeline = historyManager;
-            this.historyControl.method_2(historyManager);
+            this.historyControl.SetHistory(historyManager);
             if (this.timeline != null)
             {
                 this.Play_button.Enabled = true;
