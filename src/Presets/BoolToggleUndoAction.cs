@@ -41,30 +41,30 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Undo applies newValue and Redo applies previousValue, so callers must pass the two
+		/// Execute applies newValue and Undo applies previousValue, so callers must pass the two
 		/// values in the matching order.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
 			this.setValue(this.newValue);
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
 			this.setValue(this.previousValue);
 			return true;
 		}
 
 		/// <summary>
-		/// Rollback behaves exactly like Undo.
+		/// Redo behaves exactly like Execute.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
-			return this.Undo();
+			return this.Execute();
 		}
 	}
 }

@@ -39,26 +39,25 @@ namespace App.Presets {
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
-			// Undo writes newValue and Redo writes previousValue, so the two fields are applied in
-			// the opposite roles to their names.
+			// Execute writes newValue and Undo writes previousValue.
 			session.Picker.SetColumn(newValue, rowIndex, columnIndex);
 			return true;
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
 			session.Picker.SetColumn(previousValue, rowIndex, columnIndex);
 			return true;
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
-			// Rollback restores the same state as Undo.
-			return Undo();
+			// Redo restores the same state as Execute.
+			return Execute();
 		}
 	}
 }

@@ -12,8 +12,8 @@ namespace App.Presets
         private List<string> currentSelection;
 
         /// <summary>
-        /// Copies the list, so later changes to the caller's list don't alter the state that undo
-        /// restores.
+        /// Copies the list, so later changes to the caller's list don't alter the state that Execute
+        /// applies.
         /// </summary>
         public FileSelectionUndoAction(RecentFoldersManager exifSession, List<string> selection)
         {
@@ -35,8 +35,8 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Takes a snapshot of the session's current selection as the redo state; it must run
-        /// before Redo has anything to apply.
+        /// Takes a snapshot of the session's current selection as the undo state; it must run
+        /// before Undo has anything to restore.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool CanExecute()
@@ -54,26 +54,26 @@ namespace App.Presets
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool Undo()
+        public override bool Execute()
         {
             this.session.ReplaceFolders(this.savedSelection);
             return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool Redo()
+        public override bool Undo()
         {
             this.session.ReplaceFolders(this.currentSelection);
             return true;
         }
 
         /// <summary>
-        /// Rolling back means restoring the selection as it was before the change.
+        /// Redoing applies the new selection again, as Execute does.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool Rollback()
+        public override bool Redo()
         {
-            return this.Undo();
+            return this.Execute();
         }
     }
 }

@@ -5,8 +5,8 @@ using OloLocalize;
 namespace App.Presets
 {
     /// <summary>
-    /// Undo and Redo are named the opposite way round here. Undo applies the addition, and Redo
-    /// restores the list saved in CanExecute. Rollback reapplies the addition.
+    /// Execute applies the addition, and Undo restores the list saved in CanExecute. Redo
+    /// reapplies the addition.
     /// </summary>
     class AddImagesCommand : UndoableAction
     {
@@ -24,14 +24,14 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Takes the snapshot that Redo restores, so this must run before the list changes.
+        /// Takes the snapshot that Undo restores, so this must run before the list changes.
         /// </summary>
         public override bool CanExecute( ) {
             m_vList = m_pFrom.Picker.CloneImages( );
             return true;
         }
 
-        public override bool Undo( ) {
+        public override bool Execute( ) {
             bool bDone = false;
             // With an empty list this returns false; otherwise it returns false when every image
             // was already present.
@@ -41,18 +41,18 @@ namespace App.Presets
             return bDone;
         }
 
-        public override bool Redo( ) {
+        public override bool Undo( ) {
             m_pFrom.Picker.RestoreImages( m_vList );
             return true;
         }
 
-        public override bool Rollback( ) {
-            return Undo( );
+        public override bool Redo( ) {
+            return Execute( );
         }
     }
 
     /// <summary>
-    /// Same inverted pairing as AddImagesCommand. Undo applies the removal, which throws if any
+    /// Same pairing as AddImagesCommand. Execute applies the removal, which throws if any
     /// image is no longer present.
     /// </summary>
     class RemoveImagesCommand : UndoableAction
@@ -75,7 +75,7 @@ namespace App.Presets
             return true;
         }
 
-        public override bool Undo( ) {
+        public override bool Execute( ) {
             bool bDone = false;
             if ( m_vRemoveItems.Count > 0 ) {
                 m_pFrom.Picker.RemoveImages( m_vRemoveItems );
@@ -84,18 +84,18 @@ namespace App.Presets
             return bDone;
         }
 
-        public override bool Redo( ) {
+        public override bool Undo( ) {
             m_pFrom.Picker.RestoreImages( m_vList );
             return true;
         }
 
-        public override bool Rollback( ) {
-            return Undo( );
+        public override bool Redo( ) {
+            return Execute( );
         }
     }
 
     /// <summary>
-    /// Undo clears the list, and Redo restores the snapshot taken in CanExecute.
+    /// Execute clears the list, and Undo restores the snapshot taken in CanExecute.
     /// </summary>
     class ClearImagesCommand : UndoableAction
     {
@@ -115,18 +115,18 @@ namespace App.Presets
             return true;
         }
 
-        public override bool Undo( ) {
+        public override bool Execute( ) {
             m_pFrom.Picker.ClearImages( );
             return true;
         }
 
-        public override bool Redo( ) {
+        public override bool Undo( ) {
             m_pFrom.Picker.RestoreImages( m_vList );
             return true;
         }
 
-        public override bool Rollback( ) {
-            return Undo( );
+        public override bool Redo( ) {
+            return Execute( );
         }
     }
 }

@@ -10,8 +10,8 @@ using OloLocalize;
 namespace App.Ui
 {
 	/// <summary>
-	/// Undo/redo history. Entries before cursor are the undo side (IsActive true, IsLocked false);
-	/// entries from cursor on are the redo side (IsActive false, IsLocked true). cursor stays
+	/// Undo/redo history. Entries before cursor are the undo side (IsUndoable true, IsRedoable false);
+	/// entries from cursor on are the redo side (IsUndoable false, IsRedoable true). cursor stays
 	/// within 0..actions.Count.
 	/// </summary>
 	internal class ActionQueue : IDisposable
@@ -53,15 +53,15 @@ namespace App.Ui
 		}
 		
 		/// <summary>
-		/// The action is kept only when both CanExecute and Undo return true; otherwise nothing
+		/// The action is kept only when both CanExecute and Execute return true; otherwise nothing
 		/// changes and no event fires.
 		/// </summary>
 		public void Record(UndoableAction action)
 		{
-			if (action.CanExecute() && action.Undo())
+			if (action.CanExecute() && action.Execute())
 			{
-				action.IsActive = true;
-				action.IsLocked = false;
+				action.IsUndoable = true;
+				action.IsRedoable = false;
 				// A new entry discards every redo entry first, so the history never branches.
 				this.TrimRedo();
 				this.actions.Add(action);
@@ -83,16 +83,16 @@ namespace App.Ui
 			// At cursor 0 this does nothing, but Changed is still raised.
 			if (num > 0)
 			{
-				if (!this.actions[num - 1].IsActive)
+				if (!this.actions[num - 1].IsUndoable)
 				{
 					throw new AppException2(Translations.InternalError, "Cannot undo an action that is not undoable.", 185, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzpCJDorHCnfCzOaAlbApZlkAFnJbsFSJpZRCTIKIdvwwabmAcxOLOXXX");
 				}
-				// If Redo returns false, the flags and cursor stay as they were, and the exception
+				// If Undo returns false, the flags and cursor stay as they were, and the exception
 				// skips OnChanged.
-				if (this.actions[this.cursor - 1].Redo())
+				if (this.actions[this.cursor - 1].Undo())
 				{
-					this.actions[this.cursor - 1].IsActive = false;
-					this.actions[this.cursor - 1].IsLocked = true;
+					this.actions[this.cursor - 1].IsUndoable = false;
+					this.actions[this.cursor - 1].IsRedoable = true;
 					this.cursor--;
 				}
 				else
@@ -109,14 +109,14 @@ namespace App.Ui
 			// At the end of the list this does nothing, but Changed is still raised.
 			if (num < this.actions.Count)
 			{
-				if (!this.actions[num].IsLocked)
+				if (!this.actions[num].IsRedoable)
 				{
 					throw new AppException2(Translations.InternalError, "Cannot redo an action that is not redoable.", 220, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnddnBloCIGBwVFpgYsDwbywIizuREHCUgFtHtallYjVWGBxGyCOLOXXX");
 				}
-				if (this.actions[this.cursor].Rollback())
+				if (this.actions[this.cursor].Redo())
 				{
-					this.actions[this.cursor].IsActive = true;
-					this.actions[this.cursor].IsLocked = false;
+					this.actions[this.cursor].IsUndoable = true;
+					this.actions[this.cursor].IsRedoable = false;
 					this.cursor++;
 				}
 				else
@@ -144,7 +144,7 @@ namespace App.Ui
 			{
 				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. No undo in list.", 311, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
 			}
-			if (!this.actions[num - 1].IsActive)
+			if (!this.actions[num - 1].IsUndoable)
 			{
 				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Undo.", 317, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
 			}
@@ -170,7 +170,7 @@ namespace App.Ui
 			{
 				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. No redo in list.", 333, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
 			}
-			if (!this.actions[num].IsLocked)
+			if (!this.actions[num].IsRedoable)
 			{
 				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Redo.", 339, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
 			}

@@ -34,7 +34,7 @@ namespace App.Ui
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 		public override bool CanExecute()
 		{
-			// The snapshots are taken here so that Redo and Rollback can restore the state as it
+			// The snapshots are taken here so that Undo and Redo can restore the state as it
 			// was just before the action executed.
 			description = OloLocalize.Translations.@_("Preset");
 			savedHistory = history.Clone();
@@ -43,29 +43,29 @@ namespace App.Ui
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
-			// Undo appends or replaces a preset level with the stored comment, going through
+			// Execute appends or replaces a preset level with the stored comment, going through
 			// ApplyComment.
 			history.ApplyComment(comment);
 			return true;
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
-			// Redo restores the whole history from the copy taken in CanExecute.
+			// Undo restores the whole history from the copy taken in CanExecute.
 			history.UpdateFrom(savedHistory);
 			return true;
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
-			// The target node is restored first, because the preset level that Undo then records
+			// The target node is restored first, because the preset level that Execute then records
 			// copies this node's current value.
 			node.UpdateFrom(nodeSnapshot);
-			return Undo();
+			return Execute();
 		}
 	}
 }

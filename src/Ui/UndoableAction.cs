@@ -3,45 +3,45 @@ namespace App.Ui
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Base for actions in the undo queue. Rollback defaults to Undo, and CanExecute defaults to
-    /// true. The IsActive and IsLocked flags start false and are only stored here.
+    /// Base for actions in the undo queue. Redo defaults to Execute, and CanExecute defaults to
+    /// true. The IsUndoable and IsRedoable flags start false and are only stored here.
     /// </summary>
     internal abstract class UndoableAction
     {
-        private bool isActive;
-        private bool isLocked;
+        private bool isUndoable;
+        private bool isRedoable;
 
         public UndoableAction()
         {
-            this.isActive = false;
-            this.isLocked = false;
+            this.isUndoable = false;
+            this.isRedoable = false;
         }
 
-        public bool IsActive
+        public bool IsUndoable
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return this.isActive;
+                return this.isUndoable;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
-                this.isActive = value;
+                this.isUndoable = value;
             }
         }
 
-        public bool IsLocked
+        public bool IsRedoable
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return this.isLocked;
+                return this.isRedoable;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
-                this.isLocked = value;
+                this.isRedoable = value;
             }
         }
 
@@ -55,15 +55,15 @@ namespace App.Ui
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public virtual bool Rollback()
+        public virtual bool Redo()
         {
-            return this.Undo();
+            return this.Execute();
         }
 
         public abstract string GetDescription();
         [return: MarshalAs(UnmanagedType.U1)]
-        public abstract bool Undo();
+        public abstract bool Execute();
         [return: MarshalAs(UnmanagedType.U1)]
-        public abstract bool Redo();
+        public abstract bool Undo();
     }
 }

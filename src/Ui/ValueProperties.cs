@@ -964,8 +964,8 @@ namespace App.Ui
 		public override bool CanExecute()
 		{
 			// The description, a snapshot of the history and a copy of the property's current
-			// value are all captured here, before anything changes. Rollback relies on the
-			// property copy and Redo relies on the history snapshot, so both must be taken at this
+			// value are all captured here, before anything changes. Redo relies on the
+			// property copy and Undo relies on the history snapshot, so both must be taken at this
 			// point.
 			mDescription = mMemento2.ToString();
 			mMemento = mHistory.Clone();
@@ -974,7 +974,7 @@ namespace App.Ui
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
 			// The live property itself is passed to the history, not the copy.
 			mHistory.AddChangedLevel(mMemento2);
@@ -982,7 +982,7 @@ namespace App.Ui
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
 			// The history is reset to the snapshot taken in CanExecute.
 			mHistory.UpdateFrom(mMemento);
@@ -990,12 +990,12 @@ namespace App.Ui
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
 			// The property's value is put back from the copy taken in CanExecute. Then the same
-			// step as Undo runs, which registers the property with the history.
+			// step as Execute runs, which registers the property with the history.
 			mMemento2.UpdateFrom(mMemento3);
-			return Undo();
+			return Execute();
 		}
 	}
 	/// <summary>
@@ -1024,30 +1024,30 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public override bool CanExecute()
 		{
-			// The snapshot must be taken before the level is changed, because Redo restores
+			// The snapshot must be taken before the level is changed, because Undo restores
 			// exactly this state.
 			mMemento = mHistory.Clone();
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
 			mHistory.CurrentLevel = mLevel;
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
 			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
-			return Undo();
+			return Execute();
 		}
 	}
 	/// <summary>
@@ -1081,23 +1081,23 @@ namespace App.Ui
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
 			mHistory.InsertVersionAfter(mLevel);
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
 			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
-			return Undo();
+			return Execute();
 		}
 	}
 	/// <summary>
@@ -1131,23 +1131,23 @@ namespace App.Ui
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
 			mHistory.RemoveLevel(mLevel);
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
 			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
-			return Undo();
+			return Execute();
 		}
 	}
 	/// <summary>
@@ -1187,7 +1187,7 @@ namespace App.Ui
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Undo()
+		public override bool Execute()
 		{
 			mHistory.ApplyLevelComment(mLevel, mComment);
 			// The flag is global to the history and is not tied to the level. It is set every
@@ -1197,16 +1197,16 @@ namespace App.Ui
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Redo()
+		public override bool Undo()
 		{
 			mHistory.UpdateFrom(mMemento);
 			return true;
 		}
 
 		[return: MarshalAs(UnmanagedType.I1)]
-		public override bool Rollback()
+		public override bool Redo()
 		{
-			return Undo();
+			return Execute();
 		}
 	}
 }
