@@ -60,7 +60,7 @@ namespace App.Presets
 			grid = new PageGridControl(session.GetBrowser(), SharpnessLevel.Value1);
 			grid.Dock = DockStyle.Fill;
 			grid.SetZoomLevel(session.GetInterval());
-			grid.changeNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));
+			grid.selectionNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));
 			grid.itemActivator.AddHandler(new CountCallback(OnGridItemActivated));
 
 			selectionList = new DataGridView();

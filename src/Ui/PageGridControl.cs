@@ -31,8 +31,7 @@ namespace App.Ui
 			{
 				this.presenter = filesPresenter;
 				this.pageType = null;
-				Size defaultCellSize = new Size(150, 150);
-				this.SetViewSize(defaultCellSize);
+				this.SetViewSize(new Size(150, 150));
 				this.SetShowSelection(true);
 				this.backgroundBrush = new SolidBrush(ThemeColors.ItemBackColor);
 				this.selectedBrush = new SolidBrush(ThemeColors.SelectedBackColor);
@@ -105,13 +104,13 @@ namespace App.Ui
 					if (index == -1)
 					{
 						this.SuspendUpdates();
-						this.SetItemsPerRow(this.presenter.PageCount());
+						this.SetItemCount(this.presenter.PageCount());
 						this.ResumeUpdates(false);
 						this.Invalidate();
 					}
 					else
 					{
-						this.ScrollToItem(index);
+						this.InvalidateItem(index);
 					}
 				}
 			}
@@ -132,12 +131,11 @@ namespace App.Ui
 		{
 			// Cell size is the resampler minimum plus the zoom offset, e.g. a minimum of 64 with
 			// zoom 36 gives 100x100 cells.
-			int num = ImageResampler.GetMinimumSize() + zoomLevel;
-			if (num != lastCellSize)
+			int side = ImageResampler.GetMinimumSize() + zoomLevel;
+			if (side != lastCellSize)
 			{
-				Size size = new Size(num, num);
-				this.SetViewSize(size);
-				lastCellSize = num;
+				this.SetViewSize(new Size(side, side));
+				lastCellSize = side;
 			}
 		}
 
@@ -165,31 +163,27 @@ namespace App.Ui
 					// their path and status text instead.
 					if (!(imageFile.IsInaccessible() || imageFile.IsCorrupted()) && imageFile.IsProcessed())
 					{
-						string text = imageFile.GetDisplayName();
-						if (text != null)
+						string description = imageFile.GetDisplayName();
+						if (description != null)
 						{
 							// Each part is wrapped in newlines; if description is null, details
 							// are appended to a null result, which concatenation treats as empty.
-							string str = "\n";
-							result = str + text + str;
+							result = "\n" + description + "\n";
 						}
 						else
 						{
 							result = null;
 						}
-						string text2 = imageFile.GetSourceKind();
-						if (text2 != null)
+						string details = imageFile.GetSourceKind();
+						if (details != null)
 						{
-							string str2 = "\n";
-							result = result + str2 + text2 + str2;
+							result = result + "\n" + details + "\n";
 						}
 					}
 					else
 					{
-						string str3 = "\n";
-						result = str3 + imageFile.GetSourcePath() + str3;
-						string str4 = "\n";
-						result = result + str4 + imageFile.GetLoadedPath() + str4;
+						result = "\n" + imageFile.GetSourcePath() + "\n";
+						result = result + "\n" + imageFile.GetLoadedPath() + "\n";
 					}
 				}
 				else

@@ -7,8 +7,7 @@ namespace App.Ui
 	internal abstract partial class PagedScrollBase : ScrollablePanel
 	{
 		/// <summary>
-		/// Number of items laid out; despite the accessor names GetItemsPerRow/SetItemsPerRow, it
-		/// bounds valid indices in ScrollToItem.
+		/// Number of items laid out; it bounds valid indices in InvalidateItem.
 		/// </summary>
 		private int itemCount;
 
@@ -34,9 +33,9 @@ namespace App.Ui
 
 		private Timer tooltipTimer;
 
-		public ChangeNotifier itemCache;
+		public ChangeNotifier notifier;
 
-		public IntNotifier changeNotifier;
+		public IntNotifier selectionNotifier;
 
 		public IntNotifier itemActivator;
 
@@ -58,19 +57,17 @@ namespace App.Ui
 					throw new ArgumentNullError(OloLocalize.Translations.InternalError, "The pDir argument must be equal to eScrollDirection::Horizontal or eScrollDirection::Vertical.", 26, "XXXOLOpNwKUbReNrUCmkCjtWuyvIbTTsQclZRseiCObITYwlxnRTHehaJorySSpUrohxJDODLwvOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLObYnUFrPeFgSJxIUyRBsnAPvAOunaSKWtVgpdsHRWcLHYvTdWMcUvlgYBUVSSazuFQBbQSQIEJoTsXxHOLOXXX");
 				}
 				this.direction = scrollDirection;
-				this.itemCache = new ChangeNotifier();
-				this.changeNotifier = new IntNotifier();
+				this.notifier = new ChangeNotifier();
+				this.selectionNotifier = new IntNotifier();
 				this.itemActivator = new IntNotifier();
 				this.toolTip = new ToolTip();
 				this.toolTip.InitialDelay = 500;
 				this.toolTip.ReshowDelay = 100;
-				Timer timer = new Timer();
-				this.tooltipTimer = timer;
+				this.tooltipTimer = new Timer();
 				this.tooltipTimer.Interval = 500;
 				this.tooltipTimer.Tick += new EventHandler(this.tooltipTimer_Tick);
 				this.itemCount = 0;
-				Size defaultViewSize = new Size(20, 20);
-				this.viewSize = defaultViewSize;
+				this.viewSize = new Size(20, 20);
 				// -1 means no anchor and no hovered item; the hover checks elsewhere compare
 				// against this value.
 				this.anchorIndex = -1;
@@ -90,16 +87,16 @@ namespace App.Ui
 
 		private void ReleaseResources()
 		{
-			if (this.itemCache != null)
+			if (this.notifier != null)
 			{
-				this.itemCache.Dispose();
+				this.notifier.Dispose();
 			}
-			this.itemCache = null;
-			if (this.changeNotifier != null)
+			this.notifier = null;
+			if (this.selectionNotifier != null)
 			{
-				this.changeNotifier.Dispose();
+				this.selectionNotifier.Dispose();
 			}
-			this.changeNotifier = null;
+			this.selectionNotifier = null;
 			if (this.itemActivator != null)
 			{
 				this.itemActivator.Dispose();
@@ -136,10 +133,10 @@ namespace App.Ui
 					// The title is set only when there is text, so an item with no text leaves
 					// whatever title was set before.
 					this.toolTip.SetToolTip(this, text);
-					string text2 = this.GetTooltipTitle(this.GetHoverIndex());
-					if (text2 != null)
+					string title = this.GetTooltipTitle(this.GetHoverIndex());
+					if (title != null)
 					{
-						this.toolTip.ToolTipTitle = text2;
+						this.toolTip.ToolTipTitle = title;
 					}
 				}
 			}
@@ -156,10 +153,9 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Out-of-range indices are ignored; for a valid index this repaints the cell's bounds
-		/// rather than changing the scroll position.
+		/// Out-of-range indices are ignored; for a valid index this repaints the cell's bounds.
 		/// </summary>
-		protected void ScrollToItem(int index)
+		protected void InvalidateItem(int index)
 		{
 			if (index >= 0 && index < this.itemCount)
 			{
@@ -203,12 +199,10 @@ namespace App.Ui
 
 		protected override void OnMouseDoubleClick(MouseEventArgs e)
 		{
-			Point location = e.Location;
-			Point point = this.ToScrolledPoint(location);
-			int num = this.GetIndexAt(point);
-			if (num != -1)
+			int index = this.GetIndexAt(this.ToScrolledPoint(e.Location));
+			if (index != -1)
 			{
-				this.itemActivator.Raise(num);
+				this.itemActivator.Raise(index);
 			}
 			base.OnMouseDoubleClick(e);
 		}
@@ -235,17 +229,13 @@ namespace App.Ui
 			this.anchorIndex = first;
 			if (first > last)
 			{
-				int num = first;
+				int swap = first;
 				first = last;
-				last = num;
+				last = swap;
 			}
-			int num2 = first;
-			int num3 = last;
-			for (int i = num2; i <= num3; i++)
+			for (int i = first; i <= last; i++)
 			{
-				List<int> list = this.selectedIndices;
-				int value = i;
-				list.Add(value);
+				this.selectedIndices.Add(i);
 				Point point = this.GetCellPosition(i);
 				Rectangle bounds = this.GetCellBounds(point);
 				this.InvalidateScrolledRectangle(bounds);
@@ -270,23 +260,21 @@ namespace App.Ui
 		/// </summary>
 		private Point GetCellPosition(int index)
 		{
-			int num = this.GetColumnCount();
-			Point point = new Point(index % num, index / num);
-			return point;
+			int columns = this.GetColumnCount();
+			return new Point(index % columns, index / columns);
 		}
 
 		private Rectangle GetCellBounds(Point cell)
 		{
-			Rectangle rectangle = new Rectangle(this.cellSize.Width * cell.X, this.cellSize.Height * cell.Y, this.cellSize.Width, this.cellSize.Height);
-			return rectangle;
+			return new Rectangle(this.cellSize.Width * cell.X, this.cellSize.Height * cell.Y, this.cellSize.Width, this.cellSize.Height);
 		}
 
-		public int GetItemsPerRow()
+		public int GetItemCount()
 		{
 			return this.itemCount;
 		}
 
-		public void SetItemsPerRow(int value)
+		public void SetItemCount(int value)
 		{
 			this.itemCount = value;
 			this.UpdateLayout();
@@ -309,33 +297,30 @@ namespace App.Ui
 				return;
 			}
 			this.SuspendUpdates();
-			int num;
+			int topIndex;
 			// The item at the top-left corner is captured under the old size so the view can be
 			// scrolled to keep it in place after resizing.
 			if (this.viewSize != new Size(0, 0))
 			{
 				this.UpdateLayout();
-				Point location = new Point(0, 0);
-				Point point = this.ToScrolledPoint(location);
-				num = this.GetIndexAt(point);
+				topIndex = this.GetIndexAt(this.ToScrolledPoint(new Point(0, 0)));
 			}
 			else
 			{
-				num = -1;
+				topIndex = -1;
 			}
 			this.viewSize = value;
 			this.UpdateLayout();
-			if (num != -1)
+			if (topIndex != -1)
 			{
-				Point point2 = this.GetCellPosition(num);
-				Point point3 = this.CellToClient(point2);
+				Point offset = this.CellToClient(this.GetCellPosition(topIndex));
 				if (this.direction == SharpnessLevel.Value1)
 				{
-					this.ScrollY = this.ScrollY + point3.Y;
+					this.ScrollY = this.ScrollY + offset.Y;
 				}
 				else
 				{
-					this.ScrollX = this.ScrollX + point3.X;
+					this.ScrollX = this.ScrollX + offset.X;
 				}
 			}
 			this.ResumeUpdates(true);
@@ -465,8 +450,8 @@ namespace App.Ui
 			}
 			int previous = this.hoverIndex;
 			this.hoverIndex = index;
-			this.ScrollToItem(previous);
-			this.ScrollToItem(index);
+			this.InvalidateItem(previous);
+			this.InvalidateItem(index);
 			return true;
 		}
 
@@ -482,7 +467,7 @@ namespace App.Ui
 
 		/// <summary>
 		/// A click selects the item under the mouse, Ctrl+click toggles it, Shift+click selects
-		/// the range from the anchor; changeNotifier then reports the clicked index (-1 when the
+		/// the range from the anchor; selectionNotifier then reports the clicked index (-1 when the
 		/// click hit no item).
 		/// </summary>
 		protected override void OnMouseDown(MouseEventArgs e)
@@ -501,7 +486,7 @@ namespace App.Ui
 						this.selectedIndices.Add(index);
 					}
 					this.anchorIndex = index;
-					this.ScrollToItem(index);
+					this.InvalidateItem(index);
 				}
 				else
 				{
@@ -510,10 +495,10 @@ namespace App.Ui
 					{
 						this.selectedIndices.Add(index);
 						this.anchorIndex = index;
-						this.ScrollToItem(index);
+						this.InvalidateItem(index);
 					}
 				}
-				this.changeNotifier.Raise(index);
+				this.selectionNotifier.Raise(index);
 			}
 			base.OnMouseDown(e);
 		}
