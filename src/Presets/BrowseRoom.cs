@@ -550,7 +550,7 @@ namespace App.Presets
 			using (OpenFileDialog dialog = new OpenFileDialog())
 			{
 				dialog.Filter = string.Format("{0} ({1})|{1}", Translations._("All supported files"), patterns) + filters;
-				dialog.InitialDirectory = session.GetBrowser().LastError();
+				dialog.InitialDirectory = session.GetBrowser().GetFolder();
 				if (dialog.ShowDialog() != DialogResult.OK)
 				{
 					return;

@@ -37,7 +37,7 @@ namespace App.Presets
 
         public void NavigateTo(string path)
         {
-            if (browser.LastError() != path)
+            if (browser.GetFolder() != path)
             {
                 application.ClearHistory();
                 folders.Clear();

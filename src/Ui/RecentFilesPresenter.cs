@@ -20,7 +20,7 @@ namespace App.Ui
         public IntNotifier changeTracker;
         public ChangeNotifier saveScheduler;
         bool modified;
-        string lastError;
+        string folder;
         EventHandler pagesChanged;
         FileSystemWatcher watcher;
         Control owner;
@@ -88,9 +88,9 @@ namespace App.Ui
             if (watcher != null)
             {
                 watcher.EnableRaisingEvents = false;
-                watcher.Changed -= new FileSystemEventHandler(watcher_Deleted);
-                watcher.Created -= new FileSystemEventHandler(watcher_Deleted);
-                watcher.Deleted -= new FileSystemEventHandler(watcher_Deleted);
+                watcher.Changed -= new FileSystemEventHandler(watcher_Changed);
+                watcher.Created -= new FileSystemEventHandler(watcher_Changed);
+                watcher.Deleted -= new FileSystemEventHandler(watcher_Changed);
                 watcher.Renamed -= new RenamedEventHandler(watcher_Renamed);
                 watcher = null;
             }
@@ -104,7 +104,7 @@ namespace App.Ui
                 Monitor.Exit(this);
             }
             StopWatching();
-            lastError = null;
+            folder = null;
             EventArgs eventArgs = new EventArgs();
             // Listeners hear the change before the new list loads, on the calling thread.
             if (pagesChanged != null)
@@ -131,8 +131,8 @@ namespace App.Ui
                 pages.RemoveAt(maxCount - 1);
             }
             // The path must be supported by one of the formats.
-            int num = FindFormatIndex(path);
-            pages.Insert(Math.Min(index, pages.Count), formats[num].CreateFile(path));
+            int formatIndex = FindFormatIndex(path);
+            pages.Insert(Math.Min(index, pages.Count), formats[formatIndex].CreateFile(path));
             changeTracker.Raise(-1);
             modified = true;
             saveScheduler.Raise();
@@ -159,18 +159,18 @@ namespace App.Ui
         /// </summary>
         int FindFormatIndex(string path)
         {
-            int num = 0;
+            int index = 0;
             while (true)
             {
-                if (num < formats.Count)
+                if (index < formats.Count)
                 {
-                    if (formats[num].Supports(path))
+                    if (formats[index].Supports(path))
                     {
                         break;
                     }
                     else
                     {
-                        num++;
+                        index++;
                         continue;
                     }
                 }
@@ -179,7 +179,7 @@ namespace App.Ui
                     return -1;
                 }
             }
-            return num;
+            return index;
         }
         public void MarkDirty()
         {
@@ -204,19 +204,19 @@ namespace App.Ui
         }
         public int IndexOfPage(string path)
         {
-            int num = 0;
+            int index = 0;
             while (true)
             {
-                if (num < pages.Count)
+                if (index < pages.Count)
                 {
                     // Exact comparison; the first match wins, and -1 means no page has that path.
-                    if (pages[num].GetSourcePath() == path)
+                    if (pages[index].GetSourcePath() == path)
                     {
                         break;
                     }
                     else
                     {
-                        num++;
+                        index++;
                         continue;
                     }
                 }
@@ -225,7 +225,7 @@ namespace App.Ui
                     return -1;
                 }
             }
-            return num;
+            return index;
         }
         public bool WasCancelled()
         {
@@ -298,20 +298,20 @@ namespace App.Ui
         }
         int IndexOfPageIgnoreCase(string path)
         {
-            int num = 0;
+            int index = 0;
             while (true)
             {
-                if (num < pages.Count)
+                if (index < pages.Count)
                 {
                     // ToLower uses the current culture, so matching follows that culture's casing
                     // rules.
-                    if (pages[num].GetSourcePath().ToLower() == path.ToLower())
+                    if (pages[index].GetSourcePath().ToLower() == path.ToLower())
                     {
                         break;
                     }
                     else
                     {
-                        num++;
+                        index++;
                         continue;
                     }
                 }
@@ -320,7 +320,7 @@ namespace App.Ui
                     return -1;
                 }
             }
-            return num;
+            return index;
         }
         void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -328,9 +328,9 @@ namespace App.Ui
             modified = false;
             cancelled = e.Cancelled;
         }
-        public string LastError()
+        public string GetFolder()
         {
-            return lastError;
+            return folder;
         }
         /// <summary>
         /// Synchronized locks on this instance, the same lock the waits above use.
@@ -347,7 +347,7 @@ namespace App.Ui
         }
         /// <summary>
         /// Shows the supported files of a folder in natural order, loads them in the background
-        /// and follows the files added, changed, removed or renamed there. LastError() then
+        /// and follows the files added, changed, removed or renamed there. GetFolder() then
         /// reports the folder.
         /// </summary>
         public void OpenFolder(string folder)
@@ -366,13 +366,13 @@ namespace App.Ui
             }
             NaturalStringComparer.SortNaturally(files);
             Reset(files);
-            lastError = folder;
+            this.folder = folder;
             try
             {
                 watcher = new FileSystemWatcher(folder);
-                watcher.Changed += new FileSystemEventHandler(watcher_Deleted);
-                watcher.Created += new FileSystemEventHandler(watcher_Deleted);
-                watcher.Deleted += new FileSystemEventHandler(watcher_Deleted);
+                watcher.Changed += new FileSystemEventHandler(watcher_Changed);
+                watcher.Created += new FileSystemEventHandler(watcher_Changed);
+                watcher.Deleted += new FileSystemEventHandler(watcher_Changed);
                 watcher.Renamed += new RenamedEventHandler(watcher_Renamed);
                 watcher.EnableRaisingEvents = true;
             }
@@ -396,9 +396,9 @@ namespace App.Ui
             pages = new List<ImageFile>();
             foreach (string path in paths)
             {
-                int num = FindFormatIndex(path);
-                if (num != -1)
-                    pages.Add(formats[num].CreateFile(path));
+                int formatIndex = FindFormatIndex(path);
+                if (formatIndex != -1)
+                    pages.Add(formats[formatIndex].CreateFile(path));
             }
             changeTracker.Raise(-1);
         }
@@ -431,12 +431,12 @@ namespace App.Ui
         /// Changed, Created and Deleted: the page of the file is dropped and, unless the file was
         /// deleted, made again so it shows the file as it is now.
         /// </summary>
-        void watcher_Deleted(object sender, FileSystemEventArgs e)
+        void watcher_Changed(object sender, FileSystemEventArgs e)
         {
             // The watcher reports on a pool thread; the pages change on the owner's thread.
             if (owner != null && owner.InvokeRequired)
             {
-                owner.BeginInvoke(new FileSystemEventDelegate(watcher_Deleted), new object[] { sender, e });
+                owner.BeginInvoke(new FileSystemEventDelegate(watcher_Changed), new object[] { sender, e });
                 return;
             }
             // An event still queued from a folder left since is dropped.
@@ -460,8 +460,8 @@ namespace App.Ui
         }
         void AddFile(string path)
         {
-            int num = FindFormatIndex(path);
-            if (num == -1 || IndexOfPageIgnoreCase(path) != -1 || !File.Exists(path))
+            int formatIndex = FindFormatIndex(path);
+            if (formatIndex == -1 || IndexOfPageIgnoreCase(path) != -1 || !File.Exists(path))
                 return;
             if (worker != null)
             {
@@ -474,7 +474,7 @@ namespace App.Ui
             int index = 0;
             while (index < pages.Count && comparer.Compare(pages[index].GetSourcePath(), path) < 0)
                 index++;
-            pages.Insert(index, formats[num].CreateFile(path));
+            pages.Insert(index, formats[formatIndex].CreateFile(path));
             changeTracker.Raise(-1);
             LoadAll();
         }
