@@ -133,7 +133,7 @@ namespace App.Ui
 				{
 					throw new CorruptedFileException(string.Format(OloLocalize.Translations.@_("The '{0}' file is corrupted."), serializer.GetFileName()), string.Format("An invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 177, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");
 				}
-				bool flag3 = !serializer.GetProductInfo().ConfirmContinueReading(serializer.GetFileName(), text);
+				bool flag3 = !serializer.GetApplication().ConfirmContinueReading(serializer.GetFileName(), text);
 				if (flag3)
 				{
 					throw new ReadCanceledException(string.Format(OloLocalize.Translations.@_("User canceled '{0}' file reading."), serializer.GetFileName()), string.Format("User cancel after the invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 186, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");

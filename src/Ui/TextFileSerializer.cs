@@ -30,7 +30,7 @@ namespace App.Ui
 		public int NestingDepth;
 		private StreamWriter SaveHandle;
 		private StreamReader LoadHandle;
-		private ApplicationBase iObject;
+		private ApplicationBase mApplication;
 		private string mPath;
 		private bool mSupportsFutureFileVersions;
 		private bool mSupportsOldFileVersions;
@@ -54,10 +54,10 @@ namespace App.Ui
 		/// <summary>
 		/// Opens the file for saving.
 		/// </summary>
-		public void Save(string pFileID, int pFileVersion, ApplicationBase parent, AbstractProperty modManager, string pPath, Bitmap pThumbnailBitmap)
+		public void Save(string pFileID, int pFileVersion, ApplicationBase pApplication, AbstractProperty pProperty, string pPath, Bitmap pThumbnailBitmap)
 		{
 			// Setup internals:
-			iObject = parent;
+			mApplication = pApplication;
 			mPath = pPath;
 
 			// Check function's parametters.
@@ -106,8 +106,8 @@ namespace App.Ui
 				FileSection lHeaderClass = new FileSection("Header");
 				lHeaderClass.FileId.SetStringValue(pFileID);
 				lHeaderClass.FileVersion.SetIntValue(pFileVersion);
-				lHeaderClass.AppId.SetStringValue(parent.GetAppId());
-				lHeaderClass.AppName.SetStringValue(parent.GetAppName());
+				lHeaderClass.AppId.SetStringValue(pApplication.GetAppId());
+				lHeaderClass.AppName.SetStringValue(pApplication.GetAppName());
 				lHeaderClass.ScreenSizeX.SetIntValue(ApplicationBase.GetScreenSizeX());
 				lHeaderClass.ScreenSizeY.SetIntValue(ApplicationBase.GetScreenSizeY());
 				lHeaderClass.Thumbnail.SetBitmapValue(lThumbnailBitmap);
@@ -123,7 +123,7 @@ namespace App.Ui
 				}
 
 				// Then save the base:
-				modManager.Visit(this);
+				pProperty.Visit(this);
 
 				// CloseElement...
 				WriteBlockEnd(lFileHeader);
@@ -141,12 +141,12 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Loads the mod data.
+		/// Loads the file into the property.
 		/// </summary>
-		public void Read(string pFileID, int pFileVersion, ApplicationBase parent, AbstractProperty modManager, string pPath, ref int pLoadedFileVersion)
+		public void Read(string pFileID, int pFileVersion, ApplicationBase pApplication, AbstractProperty pProperty, string pPath, ref int pLoadedFileVersion)
 		{			
 			// Setup internals:
-			iObject = parent;
+			mApplication = pApplication;
 			mPath = pPath;
 			
 			// Load strings:
@@ -218,15 +218,15 @@ namespace App.Ui
 
 			// With no property to load into, only the header is checked and read; the second entry
 			// is left unread.
-			if (modManager != null)
+			if (pProperty != null)
 			{
 				lID = ReadId(ldataPropertyList[1]);
-				if (lID != modManager.GetId())
+				if (lID != pProperty.GetId())
 				{
 					string lTemplate;
 					lTemplate = Translations._("The '{0}' file is corrupted.");
 
-					throw new CorruptedFileException(String.Format(lTemplate, mPath), String.Format("Found the '{1}' ID while expecting '{2}' in the '{0}' file.", mPath, lID, modManager.GetId()), 292, SourceFileTag, BuildTime, ReadTag);
+					throw new CorruptedFileException(String.Format(lTemplate, mPath), String.Format("Found the '{1}' ID while expecting '{2}' in the '{0}' file.", mPath, lID, pProperty.GetId()), 292, SourceFileTag, BuildTime, ReadTag);
 				}
 			}
 
@@ -282,17 +282,17 @@ namespace App.Ui
 				((IDisposable)lHeaderClass).Dispose();
 			
 			// Read the data:            
-			if (modManager != null)
-				modManager.ReadFrom(this, ldataPropertyList[1]);
+			if (pProperty != null)
+				pProperty.ReadFrom(this, ldataPropertyList[1]);
 		}
 
 		/// <summary>
 		/// Reads the file header.
 		/// </summary>
-		public FileSection ReadHeader(ApplicationBase parent, string pPath)
+		public FileSection ReadHeader(ApplicationBase pApplication, string pPath)
 		{
 			// Setup internals:
-			iObject = parent;
+			mApplication = pApplication;
 			mPath = pPath;
 
 			// Load strings:
@@ -373,9 +373,9 @@ namespace App.Ui
 		/// <summary>
 		/// Gets the application.
 		/// </summary>
-		public ApplicationBase GetProductInfo()
+		public ApplicationBase GetApplication()
 		{
-			return iObject;
+			return mApplication;
 		}
 
 		/// <summary>
@@ -574,7 +574,7 @@ namespace App.Ui
 			}
 			else
 			{
-				// A missing bitmap is written as an empty quoted string; ReadBitmap2 turns it back
+				// A missing bitmap is written as an empty quoted string; ReadBitmap turns it back
 				// into null.
 				lValue = "";
 			}
@@ -778,7 +778,7 @@ namespace App.Ui
 		/// <summary>
 		/// Gets the value.
 		/// </summary>
-		public Bitmap ReadBitmap2(PropertyElement pDataProperty)
+		public Bitmap ReadBitmap(PropertyElement pDataProperty)
 		{
 			// Get the class serialized as a string...
 			string lValueString = ReadValue(pDataProperty);

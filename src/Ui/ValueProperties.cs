@@ -761,7 +761,7 @@ namespace App.Ui
 			{
 				// A corrupted thumbnail does not abort loading the whole project. The thumbnail
 				// simply becomes null, so callers of GetBitmapValue must handle null.
-				mCurrent = pFile.ReadBitmap2(pPacket);
+				mCurrent = pFile.ReadBitmap(pPacket);
 			}
 			catch (CorruptedFileException)
 			{
