@@ -66,10 +66,7 @@ namespace App.Ui
 		public override AbstractProperty Clone()
 		{
 			// The copy gets no history manager, so it stands alone as a value snapshot.
-			string iD = GetId();
-			string uIName = GetLabel();
-			int mCurrent = this.mCurrent;
-			return new IntProperty(iD, uIName, mCurrent, null);
+			return new IntProperty(GetId(), GetLabel(), mCurrent, null);
 		}
 
 		public override void UpdateFrom(AbstractProperty pFrom)
@@ -82,17 +79,17 @@ namespace App.Ui
 				{
 					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
-				IntProperty NFrom = pFrom as IntProperty;
-				if (NFrom == null)
+				IntProperty source = pFrom as IntProperty;
+				if (source == null)
 				{
 					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cLongProperty^ type", 286, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
-				int nValue = NFrom.mCurrent;
+				int value = source.mCurrent;
 				// RaiseChanged runs only on a real change, so restoring an identical value leaves the
 				// property untouched.
-				if (mCurrent != nValue)
+				if (mCurrent != value)
 				{
-					mCurrent = nValue;
+					mCurrent = value;
 					RaiseChanged();
 				}
 			}
@@ -100,8 +97,7 @@ namespace App.Ui
 
 		public override string ToString()
 		{
-			int value = mCurrent;
-			return value.ToString();
+			return mCurrent.ToString();
 		}
 
 		public override void Visit(TextFileSerializer pFile)
@@ -120,10 +116,10 @@ namespace App.Ui
 		{
 			// The loaded value is compared first, so reading back the value the property already
 			// holds does not call RaiseChanged.
-			int mCurrent = pFile.ReadInt(pPacket);
-			if (this.mCurrent != mCurrent)
+			int value = pFile.ReadInt(pPacket);
+			if (this.mCurrent != value)
 			{
-				this.mCurrent = mCurrent;
+				this.mCurrent = value;
 				RaiseChanged();
 			}
 		}
@@ -209,12 +205,9 @@ namespace App.Ui
 
 		public override AbstractProperty Clone()
 		{
-			string iD = GetId();
-			string uIName = GetLabel();
 			// The copy gets no history manager and carries only the current value, so its initial
 			// value equals that value.
-			float mCurrent = this.mCurrent;
-			return new FloatProperty(iD, uIName, mCurrent, null);
+			return new FloatProperty(GetId(), GetLabel(), mCurrent, null);
 		}
 
 		public override void UpdateFrom(AbstractProperty pFrom)
@@ -225,12 +218,12 @@ namespace App.Ui
 				{
 					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
 				}
-				FloatProperty cFloatProperty2 = pFrom as FloatProperty;
-				if (cFloatProperty2 == null)
+				FloatProperty source = pFrom as FloatProperty;
+				if (source == null)
 				{
 					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cFloatProperty^ type", 513, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
 				}
-				float value = cFloatProperty2.mCurrent;
+				float value = source.mCurrent;
 				if (mCurrent != value)
 				{
 					mCurrent = value;
@@ -241,10 +234,9 @@ namespace App.Ui
 
 		public override string ToString()
 		{
-			float value = mCurrent;
 			// The value is shown with two decimals, for example 3.14159 becomes "3.14". Formatting
 			// follows the current culture.
-			return value.ToString("F2");
+			return mCurrent.ToString("F2");
 		}
 
 		public override void Visit(TextFileSerializer pFile)
@@ -259,10 +251,10 @@ namespace App.Ui
 
 		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
 		{
-			float mCurrent = pFile.ReadFloat(pPacket);
-			if (this.mCurrent != mCurrent)
+			float value = pFile.ReadFloat(pPacket);
+			if (this.mCurrent != value)
 			{
-				this.mCurrent = mCurrent;
+				this.mCurrent = value;
 				RaiseChanged();
 			}
 		}
@@ -270,11 +262,11 @@ namespace App.Ui
 		[return: MarshalAs(UnmanagedType.I1)]
 		public bool TrySetFloatValue(float pNewValue)
 		{
-			float num = mCurrent;
+			float current = mCurrent;
 			// The value changes only when the floats differ both as float and when widened to
 			// double. The return value reports whether the property is writeable, and it is
 			// returned whether or not the value changed.
-			if (num != pNewValue && (double)num != (double)pNewValue)
+			if (current != pNewValue && (double)current != (double)pNewValue)
 			{
 				mCurrent = pNewValue;
 				RaiseChanged();
@@ -367,10 +359,7 @@ namespace App.Ui
 
 		public override AbstractProperty Clone()
 		{
-			string iD = GetId();
-			string uIName = GetLabel();
-			bool mCurrent = this.mCurrent;
-			return new BoolProperty(iD, uIName, mCurrent, null);
+			return new BoolProperty(GetId(), GetLabel(), mCurrent, null);
 		}
 
 		public override void UpdateFrom(AbstractProperty pFrom)
@@ -381,12 +370,12 @@ namespace App.Ui
 				{
 					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
 				}
-				BoolProperty cBoolProperty2 = pFrom as BoolProperty;
-				if (cBoolProperty2 == null)
+				BoolProperty source = pFrom as BoolProperty;
+				if (source == null)
 				{
 					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cBoolProperty^ type", 749, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
 				}
-				bool value = cBoolProperty2.mCurrent;
+				bool value = source.mCurrent;
 				if (mCurrent != value)
 				{
 					mCurrent = value;
@@ -397,8 +386,7 @@ namespace App.Ui
 
 		public override string ToString()
 		{
-			bool value = mCurrent;
-			return value.ToString();
+			return mCurrent.ToString();
 		}
 
 		public override void Visit(TextFileSerializer pFile)
@@ -413,10 +401,10 @@ namespace App.Ui
 
 		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
 		{
-			bool mCurrent = pFile.ReadBool(pPacket);
-			if (this.mCurrent != mCurrent)
+			bool value = pFile.ReadBool(pPacket);
+			if (this.mCurrent != value)
 			{
-				this.mCurrent = mCurrent;
+				this.mCurrent = value;
 				RaiseChanged();
 			}
 		}
@@ -526,10 +514,7 @@ namespace App.Ui
 
 		public override AbstractProperty Clone()
 		{
-			string iD = GetId();
-			string uIName = GetLabel();
-			string mCurrent = this.mCurrent;
-			return new StringProperty(iD, uIName, mCurrent, null);
+			return new StringProperty(GetId(), GetLabel(), mCurrent, null);
 		}
 
 		public override void UpdateFrom(AbstractProperty pFrom)
@@ -538,22 +523,21 @@ namespace App.Ui
 			{
 				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
 			}
-			StringProperty cStringProperty2 = pFrom as StringProperty;
-			if (cStringProperty2 == null)
+			StringProperty source = pFrom as StringProperty;
+			if (source == null)
 			{
 				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cStringProperty^ type", 981, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
 			}
 			// The value is copied through the virtual setter, so subclasses that override
 			// SetStringValue see restores as well.
-			SetStringValue(cStringProperty2.mCurrent);
+			SetStringValue(source.mCurrent);
 		}
 
 		public override string ToString()
 		{
 			// The text is wrapped in double quotes, for example abc becomes "abc". A null value
 			// gives an empty pair of quotes.
-			string arg = "\"";
-			return arg + mCurrent + arg;
+			return "\"" + mCurrent + "\"";
 		}
 
 		public override void Visit(TextFileSerializer pFile)
@@ -630,7 +614,6 @@ namespace App.Ui
 		public override AbstractProperty Clone()
 		{
 			// The copy carries no UI name, because this class only has a constructor without one.
-			System.DateTime mCurrent = this.mCurrent;
 			return new DateTimeProperty(GetId(), mCurrent, null);
 		}
 
@@ -640,12 +623,12 @@ namespace App.Ui
 			{
 				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
 			}
-			DateTimeProperty cDateTimeProperty2 = pFrom as DateTimeProperty;
-			if (cDateTimeProperty2 == null)
+			DateTimeProperty source = pFrom as DateTimeProperty;
+			if (source == null)
 			{
 				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cDateTimeProperty^ type", 1171, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
 			}
-			SetDateTimeValue(cDateTimeProperty2.mCurrent);
+			SetDateTimeValue(source.mCurrent);
 		}
 
 		public override string ToString()
@@ -665,9 +648,9 @@ namespace App.Ui
 
 		public override void ReadFrom(TextFileSerializer pFile, PropertyElement pPacket)
 		{
-			System.DateTime mCurrent = pFile.ReadDate(pPacket);
+			System.DateTime value = pFile.ReadDate(pPacket);
 			// The loaded date replaces the value directly, without a comparison and without RaiseChanged.
-			this.mCurrent = mCurrent;
+			this.mCurrent = value;
 		}
 
 		[SpecialName]
@@ -844,10 +827,7 @@ namespace App.Ui
 
 		public override AbstractProperty Clone()
 		{
-			string iD = GetId();
-			string uIName = GetLabel();
-			string mCurrent = this.path;
-			return new PathProperty(iD, uIName, mCurrent, null);
+			return new PathProperty(GetId(), GetLabel(), path, null);
 		}
 
 		public override void UpdateFrom(AbstractProperty pFrom)
@@ -856,20 +836,19 @@ namespace App.Ui
 			{
 				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
 			}
-			PathProperty cPathProperty2 = pFrom as PathProperty;
-			if (cPathProperty2 == null)
+			PathProperty source = pFrom as PathProperty;
+			if (source == null)
 			{
 				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cPathProperty^ type", 1528, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
 			}
 			// The value is copied through the virtual setter, so overrides of SetPathValue also
 			// apply to restores.
-			SetPathValue(cPathProperty2.path);
+			SetPathValue(source.path);
 		}
 
 		public override string ToString()
 		{
-			string arg = "\"";
-			return arg + path + arg;
+			return "\"" + path + "\"";
 		}
 
 		public override void Visit(TextFileSerializer pFile)
@@ -882,8 +861,8 @@ namespace App.Ui
 				// The path is stored relative to the folder that holds the project file, so a
 				// project folder can be moved without breaking the link. ReadFrom resolves it back
 				// against the same folder.
-				string pPathStr = FileHelper.GetPathRelativeToStationDir(path, projectPath);
-				pFile.WriteString(GetId(), pPathStr);
+				string relativePath = FileHelper.GetPathRelativeToStationDir(path, projectPath);
+				pFile.WriteString(GetId(), relativePath);
 				pFile.NestingDepth--;
 			}
 		}
@@ -893,10 +872,10 @@ namespace App.Ui
 			// This mirrors Visit: the stored text is relative to the project file's folder and
 			// is turned back into a full path here. The full path is assigned directly, without
 			// RaiseChanged.
-			string pPathStr = pFile.ReadString(pPacket);
+			string relativePath = pFile.ReadString(pPacket);
 			string projectPath = pFile.GetFileName();
 			projectPath = System.IO.Path.GetDirectoryName(projectPath);
-			path = FileHelper.GetFullPathFromRelative(pPathStr, projectPath);
+			path = FileHelper.GetFullPathFromRelative(relativePath, projectPath);
 		}
 
 		[SpecialName]
@@ -943,16 +922,16 @@ namespace App.Ui
 
 		private AbstractProperty mMemento;
 
-		private AbstractProperty mMemento2;
+		private AbstractProperty mProperty;
 
-		private AbstractProperty mMemento3;
+		private AbstractProperty mPropertySnapshot;
 
 		private string mDescription;
 
 		public PropertyMoveCommand(HistoryManager pHistory, AbstractProperty pProperty)
 		{
 			mHistory = pHistory;
-			mMemento2 = pProperty;
+			mProperty = pProperty;
 		}
 
 		public override string GetDescription()
@@ -967,9 +946,9 @@ namespace App.Ui
 			// value are all captured here, before anything changes. Redo relies on the
 			// property copy and Undo relies on the history snapshot, so both must be taken at this
 			// point.
-			mDescription = mMemento2.ToString();
+			mDescription = mProperty.ToString();
 			mMemento = mHistory.Clone();
-			mMemento3 = mMemento2.Clone();
+			mPropertySnapshot = mProperty.Clone();
 			return true;
 		}
 
@@ -977,7 +956,7 @@ namespace App.Ui
 		public override bool Execute()
 		{
 			// The live property itself is passed to the history, not the copy.
-			mHistory.AddChangedLevel(mMemento2);
+			mHistory.AddChangedLevel(mProperty);
 			return true;
 		}
 
@@ -994,7 +973,7 @@ namespace App.Ui
 		{
 			// The property's value is put back from the copy taken in CanExecute. Then the same
 			// step as Execute runs, which registers the property with the history.
-			mMemento2.UpdateFrom(mMemento3);
+			mProperty.UpdateFrom(mPropertySnapshot);
 			return Execute();
 		}
 	}
