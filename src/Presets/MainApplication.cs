@@ -428,7 +428,7 @@ namespace App.Presets
                 string text = Translations._("Restart required:", strArray1);
                 object[] strArray2;
                 strArray2 = new object[] { this.GetAppName() };
-                MessageDialog.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", strArray2), text, title);
+                MessageDialog.ShowInformationWithCaption(Translations._("You must restart {0} for this change to take effect", strArray2), text, title);
             }
             return true;
         }

@@ -262,7 +262,7 @@ namespace App.Presets
                 throw new IndexOutOfRangeError(OloLocalize.Translations.InternalError, "pIndex is out of range", 0x111, "XXXOLOLZKygrxyjnjnRBaxopXgUJRWQgPOLOXXX", "Tue Oct 22 18:56:23 2019", "XXXOLOnoviwodrIDfwumHzRlCIYBGggYkbQdURuRGPKEpJpeBbtLUsxovmbRDdffeyfKqAztDSROLOXXX");
             }
             // Any answer other than Yes, including closing the dialog, cancels the deletion.
-            if (askUser && (MessageDialog.ShowError(string.Format(OloLocalize.Translations.@_("Are you sure you want to delete '{0}' preset?"), new object[] { this.presets[index].GetDisplayName() }), OloLocalize.Translations.@_("Delete Preset")) != DialogResult.Yes))
+            if (askUser && (MessageDialog.ShowYesNoQuestion(string.Format(OloLocalize.Translations.@_("Are you sure you want to delete '{0}' preset?"), new object[] { this.presets[index].GetDisplayName() }), OloLocalize.Translations.@_("Delete Preset")) != DialogResult.Yes))
             {
                 return false;
             }

@@ -11,7 +11,7 @@ namespace App.Ui
     {
         private cMessageControl messageControl;
 
-        protected MessageDialog(string message, string title, string detail, FocusMode focusMode) : base()
+        protected MessageDialog(string message, string heading, string caption, FocusMode icon) : base()
         {
             // The flag stays false if any setup call throws, so the finally block disposes the
             // half-built dialog instead of leaking it.
@@ -21,16 +21,16 @@ namespace App.Ui
                 cMessageControl control = new cMessageControl();
                 this.messageControl = control;
                 control.Message_Label.Text = message;
-                // Default noise level; the error and question entry points replace it after
+                // Default noise level; the question entry points replace it after
                 // construction.
                 base.SetButtons(NoiseLevel.Value0);
                 base.SetResizable(true);
                 base.SetContent(this.messageControl);
                 // The message control is kept out of the tab order.
                 base.GetContent().TabStop = false;
-                base.SetIcon(focusMode);
-                base.SetMessage(title);
-                base.SetTitle(detail);
+                base.SetIcon(icon);
+                base.SetMessage(heading);
+                base.SetTitle(caption);
                 flag = true;
             }
             finally
@@ -42,58 +42,58 @@ namespace App.Ui
             }
         }
 
-        protected static DialogResult ShowCore(string message, string title, string detail, FocusMode focusMode)
+        protected static DialogResult ShowCore(string message, string heading, string caption, FocusMode icon)
         {
-            using (MessageDialog dialog = new MessageDialog(message, title, detail, focusMode))
+            using (MessageDialog dialog = new MessageDialog(message, heading, caption, icon))
             {
                 return dialog.ShowDialog();
             }
         }
 
-        public static DialogResult ShowInformation(string message, string title)
+        public static DialogResult ShowInformation(string message, string heading)
         {
-            return ShowCore(message, title, null, FocusMode.Value2);
+            return ShowCore(message, heading, null, FocusMode.Value2);
         }
 
-        public static DialogResult ShowInformationWithDetail(string message, string title, string detail)
+        public static DialogResult ShowInformationWithCaption(string message, string heading, string caption)
         {
-            return ShowCore(message, title, detail, FocusMode.Value2);
+            return ShowCore(message, heading, caption, FocusMode.Value2);
         }
 
-        public static DialogResult ShowWarning(string message, string title)
+        public static DialogResult ShowWarning(string message, string heading)
         {
-            return ShowCore(message, title, null, FocusMode.Value4);
+            return ShowCore(message, heading, null, FocusMode.Value4);
         }
 
-        public static DialogResult ShowError(string message, string title)
+        public static DialogResult ShowYesNoQuestion(string message, string heading)
         {
-            return ShowErrorWithDetail(message, title, null);
+            return ShowYesNoQuestionWithCaption(message, heading, null);
         }
 
         /// <summary>
-        /// Errors use FocusMode.Value3 and NoiseLevel.Value4, set after the constructor has applied
-        /// Value0, so this call must follow construction.
+        /// Yes/no questions use FocusMode.Value3 and NoiseLevel.Value4, set after the constructor has
+        /// applied Value0, so this call must follow construction.
         /// </summary>
-        public static DialogResult ShowErrorWithDetail(string message, string title, string detail)
+        public static DialogResult ShowYesNoQuestionWithCaption(string message, string heading, string caption)
         {
-            using (MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3))
+            using (MessageDialog dialog = new MessageDialog(message, heading, caption, FocusMode.Value3))
             {
                 dialog.SetButtons(NoiseLevel.Value4);
                 return dialog.ShowDialog();
             }
         }
 
-        public static DialogResult ShowQuestion(string message, string title)
+        public static DialogResult ShowQuestion(string message, string heading)
         {
-            return ShowQuestionWithDetail(message, title, null);
+            return ShowQuestionWithCaption(message, heading, null);
         }
 
         /// <summary>
-        /// Questions share Value3 focus with errors but use NoiseLevel.Value3.
+        /// Questions share Value3 with yes/no questions but use NoiseLevel.Value3.
         /// </summary>
-        public static DialogResult ShowQuestionWithDetail(string message, string title, string detail)
+        public static DialogResult ShowQuestionWithCaption(string message, string heading, string caption)
         {
-            using (MessageDialog dialog = new MessageDialog(message, title, detail, FocusMode.Value3))
+            using (MessageDialog dialog = new MessageDialog(message, heading, caption, FocusMode.Value3))
             {
                 dialog.SetButtons(NoiseLevel.Value3);
                 return dialog.ShowDialog();
