@@ -66,10 +66,10 @@ namespace App.Ui
 				ExposureMath dateInfo = imageInfo;
 				if (dateInfo.HasDateTime())
 				{
-					string path = dateInfo.GetDateTimeText();
+					string dateText = dateInfo.GetDateTimeText();
 					// hasCaptureTime stays false when the date text cannot be parsed, so
 					// captureTime is only meaningful while the flag is set.
-					hasCaptureTime = ExposureMath.TryParseDateTime(path, ref captureTime);
+					hasCaptureTime = ExposureMath.TryParseDateTime(dateText, ref captureTime);
 				}
 				Bitmap bitmap = null;
 				if (reader.ReadPreview(ref bitmap) == ReadResult.Success && bitmap != null)

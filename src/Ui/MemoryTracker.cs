@@ -22,18 +22,13 @@ namespace App.Ui
         /// </summary>
         public static string Report(bool includeDeleted)
         {
-            string empty;
+            string report;
             AllocationRecord record;
-            bool flag = records != null;
-            Trace.Assert(flag, "cMemTracker is not initialized.");
-            empty = "";
-            string str = empty;
-            object[] objArray = new object[] { MemoryTracker.allocCount };
-            empty = str + string.Format("Alloc Count: {0}", objArray) + Environment.NewLine;
-            string str1 = empty;
-            object[] objArray1 = new object[] { MemoryTracker.deleteCount };
-            empty = str1 + string.Format("Delete Count: {0}", objArray1) + Environment.NewLine;
-            empty = empty + Environment.NewLine;
+            Trace.Assert(records != null, "cMemTracker is not initialized.");
+            report = "";
+            report = report + string.Format("Alloc Count: {0}", new object[] { MemoryTracker.allocCount }) + Environment.NewLine;
+            report = report + string.Format("Delete Count: {0}", new object[] { MemoryTracker.deleteCount }) + Environment.NewLine;
+            report = report + Environment.NewLine;
             if (records != null && records.Count != 0)
             {
                 List<AllocationRecord>.Enumerator enumerator = MemoryTracker.records.GetEnumerator();
@@ -42,7 +37,7 @@ namespace App.Ui
                     do
                     {
                         record = enumerator.Current;
-                        empty += record.DescribeDetailed(includeDeleted) + Environment.NewLine;
+                        report += record.DescribeDetailed(includeDeleted) + Environment.NewLine;
                     }
                     while (enumerator.MoveNext());
                 }
@@ -51,9 +46,9 @@ namespace App.Ui
             {
                 // With no records the counter lines are replaced, so only this message is
                 // returned.
-                empty = "No alloc found.";
+                report = "No alloc found.";
             }
-            return empty;
+            return report;
         }
     }
 }

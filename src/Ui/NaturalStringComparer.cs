@@ -19,12 +19,12 @@ namespace App.Ui
 			// Nulls sort first: two nulls are equal, ~0 is -1 when only x is null.
 			if (x == null)
 			{
-				int num = 0;
+				int order = 0;
 				if (y != null)
 				{
-					num = ~num;
+					order = ~order;
 				}
-				result = num;
+				result = order;
 			}
 			else if (y == null)
 			{
@@ -32,18 +32,18 @@ namespace App.Ui
 			}
 			else
 			{
-				string text = x as string;
-				string text2 = y as string;
+				string xText = x as string;
+				string yText = y as string;
 				// Non-null values that are not strings throw rather than being compared.
-				if (text == null)
+				if (xText == null)
 				{
 					throw new AppException2(OloLocalize.Translations.InternalError, "pX is not a String object.", 41, "XXXOLOnIblzoUtJbIqTegIVQtRgZJOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOsdURdbQaeVbYMwyyVqDgXLJhVQSAaPHYvQCRUyCxBQOFoTytdzlnMwMFGWqmysxgdmnjUyuBKVIJtyXHbbiejJMYaXBJOcdEOLOXXX");
 				}
-				if (text2 == null)
+				if (yText == null)
 				{
 					throw new AppException2(OloLocalize.Translations.InternalError, "pY is not a String object.", 46, "XXXOLOnIblzoUtJbIqTegIVQtRgZJOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOsdURdbQaeVbYMwyyVqDgXLJhVQSAaPHYvQCRUyCxBQOFoTytdzlnMwMFGWqmysxgdmnjUyuBKVIJtyXHbbiejJMYaXBJOcdEOLOXXX");
 				}
-				result = StrCmpLogicalW(text, text2);
+				result = StrCmpLogicalW(xText, yText);
 			}
 			return result;
 		}
@@ -52,14 +52,13 @@ namespace App.Ui
 		{
 			// Sorts a copy, then writes it back in place so callers holding the same list instance
 			// see the new order.
-			string[] array = list.ToArray();
-			Array.Sort(array, new NaturalStringComparer());
-			int num = 0;
-			int num2 = list.Count - 1;
-			int i = num;
-			while (i <= num2)
+			string[] sorted = list.ToArray();
+			Array.Sort(sorted, new NaturalStringComparer());
+			int last = list.Count - 1;
+			int i = 0;
+			while (i <= last)
 			{
-				list[i] = array[i];
+				list[i] = sorted[i];
 				i++;
 			}
 		}

@@ -47,8 +47,8 @@ namespace App.Ui {
                 throw new ExportCancelledError("Not enough memory to complete operation.", "Out of Memory while reading OpenEXR file.", 323, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
             }
             if (status != 0) {
-                string text1 = string.Format(OloLocalize.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());
-                throw new CorruptedFileException(text1, text1, 329, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
+                string message = string.Format(OloLocalize.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());
+                throw new CorruptedFileException(message, message, 329, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
             }
             return image;
         }

@@ -46,8 +46,8 @@ namespace App.Ui {
                 throw new ExportCancelledError("Not enough memory to complete operation.", "Out of Memory while reading Radiance file.", 191, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOvmnzZPiZNlgVRuOYyAsyhsseOMowwKizGQxOTqQaPsCzKpZEEMqKQTsfGjVGqezDbbHehqWtoeIaEeApKJUytaHCOLOXXX");
             }
             if (status != 0) {
-                string text1 = string.Format(OloLocalize.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());
-                throw new CorruptedFileException(text1, text1, 197, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOvmnzZPiZNlgVRuOYyAsyhsseOMowwKizGQxOTqQaPsCzKpZEEMqKQTsfGjVGqezDbbHehqWtoeIaEeApKJUytaHCOLOXXX");
+                string message = string.Format(OloLocalize.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());
+                throw new CorruptedFileException(message, message, 197, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOvmnzZPiZNlgVRuOYyAsyhsseOMowwKizGQxOTqQaPsCzKpZEEMqKQTsfGjVGqezDbbHehqWtoeIaEeApKJUytaHCOLOXXX");
             }
             return image;
         }

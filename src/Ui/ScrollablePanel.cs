@@ -31,9 +31,9 @@ namespace App.Ui {
 		{
 			// Value1 creates only the vertical bar, Value2 only the horizontal one, Value3 both;
 			// any other value throws.
-			bool createScrollBarsX = (pDir == SharpnessLevel.Value1);
-			bool createScrollBarsY = (pDir == SharpnessLevel.Value2);
-			bool createScrollBarsXY = (pDir == SharpnessLevel.Value3);
+			bool createVertical = (pDir == SharpnessLevel.Value1);
+			bool createHorizontal = (pDir == SharpnessLevel.Value2);
+			bool createBoth = (pDir == SharpnessLevel.Value3);
 
 			// With UserPaint and AllPaintingInWmPaint the control paints everything itself, which
 			// together with the empty OnPaintBackground prevents flicker from background erasing.
@@ -42,12 +42,12 @@ namespace App.Ui {
 			contentHeight = this.Height;
 			contentWidth = this.Width;
 
-			if (!createScrollBarsX && !createScrollBarsY && !createScrollBarsXY)
+			if (!createVertical && !createHorizontal && !createBoth)
 			{
 				throw new LocalizedException(OloLocalize.Translations.InternalError, "pDir has an invalide value in cScrollableControl().", 75, "XXXOLOONWjRxkKNvmytSIniQzOjBUxSJzujGmMrfFTpkQKzVPlMjAmmiCoIZwKXtPdlAvEYnGwJUWLsQOLOXXX", "Fri Oct 18 13:51:20 2019", "XXXOLOwsDAZxDDSfAcYffVvjIRFjQzyTzjnxEoOWtIuaaVklTYvdsyOHOhsXwTTRHJGRYKluFyrCLdhpgBnvmlLpLVCooaFOLOXXX");
 			}
 
-			if (createScrollBarsX || createScrollBarsXY)
+			if (createVertical || createBoth)
 			{
 				// create, initialize, and format our vertical scroll bar
 				verticalScrollBar = new VScrollBar();
@@ -77,9 +77,9 @@ namespace App.Ui {
 				viewportWidth = this.Width - verticalScrollBar.Width;
 
 				this.Controls.Add(verticalScrollBar);
-			}   // if (createScrollBarsX || createScrollBarsXY)
+			}   // if (createVertical || createBoth)
 
-			if (createScrollBarsY || createScrollBarsXY)
+			if (createHorizontal || createBoth)
 			{
 				// same as above, but with an horizontal scrollbar
 				horizontalScrollBar = new HScrollBar();
@@ -105,7 +105,7 @@ namespace App.Ui {
 				viewportHeight = this.Height - horizontalScrollBar.Height;
 
 				this.Controls.Add(horizontalScrollBar);
-			}   // if (createScrollBarsY || createScrollBarsXY)
+			}   // if (createHorizontal || createBoth)
 
 			// Handlers are attached only after both bars are fully set up, so changing their
 			// ranges above raises no scroll events.

@@ -29,8 +29,7 @@ namespace App.Ui
 
 		public static string FormatUInt(uint value)
 		{
-			uint num = value;
-			return num.ToString("G", CultureInfo.InvariantCulture);
+			return value.ToString("G", CultureInfo.InvariantCulture);
 		}
 	}
 }
