@@ -150,15 +150,15 @@ namespace App.Ui
 
 		public LowDynamicRawFile(string path, FileFormat format) : base(path, format)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				hasCaptureTime = false;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(true);
 				}

@@ -18,7 +18,7 @@ namespace App.Ui
 		/// </summary>
 		public MainFormState() : base("MainFormStatePrefs", (HistoryManager)null)
 		{
-            bool flag = false;
+            bool constructed = false;
 			try
 			{
 				IntProperty xProperty = new IntProperty("X", 0, (HistoryManager)null);
@@ -36,13 +36,13 @@ namespace App.Ui
 				BoolProperty maximizedProperty = new BoolProperty("IsMaximized", true, (HistoryManager)null);
 				this.isMaximized = maximizedProperty;
 				this.Append(maximizedProperty);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
 				// If creating or registering any property throws, the partly built object is
 				// disposed before the exception propagates.
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}

@@ -13,9 +13,9 @@ namespace App.Ui
 
         protected MessageDialog(string message, string heading, string caption, FocusMode icon) : base()
         {
-            // The flag stays false if any setup call throws, so the finally block disposes the
+            // constructed stays false if any setup call throws, so the finally block disposes the
             // half-built dialog instead of leaking it.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 cMessageControl control = new cMessageControl();
@@ -31,11 +31,11 @@ namespace App.Ui
                 base.SetIcon(icon);
                 base.SetMessage(heading);
                 base.SetTitle(caption);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }

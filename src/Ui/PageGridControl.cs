@@ -26,7 +26,7 @@ namespace App.Ui
 
 		public PageGridControl(RecentFilesPresenter filesPresenter, SharpnessLevel scrollDirection) : base(scrollDirection)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.presenter = filesPresenter;
@@ -41,11 +41,11 @@ namespace App.Ui
 				// same target and method compare equal, so removal works.
 				this.presenter.changeTracker.AddHandler(new CountCallback(this.OnPageChanged));
 				this.presenter.AddPagesChanged(new EventHandler(this.OnListChanged));
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}

@@ -47,7 +47,7 @@ namespace App.Ui
 		/// </summary>
 		public PagedScrollBase(SharpnessLevel scrollDirection) : base(scrollDirection)
 		{
-			bool flag = false;
+			bool constructed = false;
 			// If construction fails partway, the finally block disposes the base so a half-built
 			// control does not keep its window handle.
 			try
@@ -74,11 +74,11 @@ namespace App.Ui
 				this.selectedIndices = new List<int>();
 				this.hoverIndex = -1;
 				this.showHover = true;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}

@@ -23,7 +23,7 @@ namespace App.Ui
         /// </summary>
         public ProgressDialog()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 base.Button2.Visible = false;
@@ -52,11 +52,11 @@ namespace App.Ui
                 base.FormClosing += new FormClosingEventHandler(this.ProgressDialog_FormClosing);
                 this.canClose = false;
                 this.UpdateCloseState();
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }

@@ -12,7 +12,7 @@ namespace App.Ui
         /// </summary>
         public PropertyControlBase()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 base.SuspendLayout();
@@ -25,11 +25,11 @@ namespace App.Ui
                 control.ResumeLayout();
                 base.ResumeLayout(false);
                 base.PerformLayout();
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }

@@ -20,21 +20,21 @@ namespace App.Ui
 
 		public IntProperty(string pID, string pUIName, int pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
 		{
-			// The flag stays false only if an assignment throws. In that case the partly built
+			// constructed stays false only if an assignment throws. In that case the partly built
 			// object is disposed before the exception leaves the constructor. The same pattern is
 			// used in every constructor below.
 			checked
 			{
-				bool flag = false;
+				bool constructed = false;
 				try
 				{
 					mCurrent = pInitialValue;
 					mInitial = pInitialValue;
-					flag = true;
+					constructed = true;
 				}
 				finally
 				{
-					if (!flag)
+					if (!constructed)
 					{
 						Dispose(disposing: true);
 					}
@@ -46,16 +46,16 @@ namespace App.Ui
 		{
 			checked
 			{
-				bool flag = false;
+				bool constructed = false;
 				try
 				{
 					mCurrent = pInitialValue;
 					mInitial = pInitialValue;
-					flag = true;
+					constructed = true;
 				}
 				finally
 				{
-					if (!flag)
+					if (!constructed)
 					{
 						Dispose(disposing: true);
 					}
@@ -169,16 +169,16 @@ namespace App.Ui
 
 		public FloatProperty(string pID, string pUIName, float pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
 				mInitial = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -187,16 +187,16 @@ namespace App.Ui
 
 		public FloatProperty(string pID, float pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
 				mInitial = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -323,16 +323,16 @@ namespace App.Ui
 
 		public BoolProperty(string pID, string pUIName, bool pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
 				mInitial = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -341,16 +341,16 @@ namespace App.Ui
 
 		public BoolProperty(string pID, bool pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
 				mInitial = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -480,15 +480,15 @@ namespace App.Ui
 
 		public StringProperty(string pID, string pUIName, string pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -497,15 +497,15 @@ namespace App.Ui
 
 		public StringProperty(string pID, string pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -596,15 +596,15 @@ namespace App.Ui
 
 		public DateTimeProperty(string pID, System.DateTime pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -693,15 +693,15 @@ namespace App.Ui
 
 		public ThumbnailProperty(string pID, Bitmap pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				mCurrent = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -793,15 +793,15 @@ namespace App.Ui
 
 		public PathProperty(string pID, string pUIName, string pInitialValue, HistoryManager pHistory) : base(pID, pUIName, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				path = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -810,15 +810,15 @@ namespace App.Ui
 
 		public PathProperty(string pID, string pInitialValue, HistoryManager pHistory) : base(pID, pHistory)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				path = pInitialValue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}

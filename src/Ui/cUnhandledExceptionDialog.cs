@@ -29,20 +29,20 @@ namespace App.Ui
         private Container components;
 
         /// <summary>
-        /// If Setup throws, the flag stays false and the form is disposed rather than left
+        /// If Setup throws, constructed stays false and the form is disposed rather than left
         /// half-built.
         /// </summary>
         public cUnhandledExceptionDialog(string pAppName, string pMessage, [MarshalAs(UnmanagedType.U1)] bool pShowExitCheckBox) : base()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.Setup(pAppName, pMessage, pShowExitCheckBox);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
