@@ -93,7 +93,7 @@ namespace App.Ui
 			}
 			finally
 			{
-				IDisposable disposable = reader as IDisposable;
+				IDisposable disposable = reader;
 				if (disposable != null)
 				{
 					disposable.Dispose();

@@ -16,24 +16,24 @@ namespace App.Ui
 		/// Width and height default to -1 so that RestoreWindow reports nothing saved until real
 		/// bounds have been stored. Maximized defaults to true.
 		/// </summary>
-		public MainFormState() : base("MainFormStatePrefs", (HistoryManager)null)
+		public MainFormState() : base("MainFormStatePrefs", null)
 		{
             bool constructed = false;
 			try
 			{
-				IntProperty xProperty = new IntProperty("X", 0, (HistoryManager)null);
+				IntProperty xProperty = new IntProperty("X", 0, null);
 				this.x = xProperty;
 				this.Append(xProperty);
-				IntProperty yProperty = new IntProperty("Y", 0, (HistoryManager)null);
+				IntProperty yProperty = new IntProperty("Y", 0, null);
 				this.y = yProperty;
 				this.Append(yProperty);
-				IntProperty widthProperty = new IntProperty("Width", -1, (HistoryManager)null);
+				IntProperty widthProperty = new IntProperty("Width", -1, null);
 				this.width = widthProperty;
 				this.Append(widthProperty);
-				IntProperty heightProperty = new IntProperty("Height", -1, (HistoryManager)null);
+				IntProperty heightProperty = new IntProperty("Height", -1, null);
 				this.height = heightProperty;
 				this.Append(heightProperty);
-				BoolProperty maximizedProperty = new BoolProperty("IsMaximized", true, (HistoryManager)null);
+				BoolProperty maximizedProperty = new BoolProperty("IsMaximized", true, null);
 				this.isMaximized = maximizedProperty;
 				this.Append(maximizedProperty);
 				constructed = true;

@@ -37,7 +37,7 @@ namespace App.Ui
 		public virtual void SetStart(float value)
 		{
 			this.start = value;
-			if ((double)this.end == (double)value)
+			if (this.end == (double)value)
 			{
 				this.end = value + 1f;
 			}
@@ -52,7 +52,7 @@ namespace App.Ui
 		{
 			// Likewise, setting end equal to start moves start one below it.
 			this.end = value;
-			if ((double)value == (double)this.start)
+			if ((double)value == this.start)
 			{
 				this.start = value - 1f;
 			}

@@ -131,7 +131,7 @@ namespace App.Ui
 				case FocusMode.Value2: SetIcon( SystemIcons.Information); break;
 				case FocusMode.Value3: SetIcon( SystemIcons.Question); break;
 				case FocusMode.Value4: SetIcon( SystemIcons.Warning); break;
-				default: SetIcon( (Icon)null); break;
+				default: SetIcon( null); break;
 			}
 		}
 
