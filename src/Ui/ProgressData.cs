@@ -13,11 +13,11 @@ namespace App.Ui
 
 		public object Payload;
 
-		public ProgressData(float pProgress, string pTitle, object pProgressData)
+		public ProgressData(float pProgress, string pStatus, object pPayload)
 		{
 			this.Progress = pProgress;
-			this.Status = pTitle;
-			this.Payload = pProgressData;
+			this.Status = pStatus;
+			this.Payload = pPayload;
 		}
 	}
 }

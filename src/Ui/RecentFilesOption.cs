@@ -68,7 +68,7 @@ namespace App.Ui
         }
 
         // reoders the list of recently opened files
-        public void RegisterFile(String pString)
+        public void RegisterFile(String pPath)
         {
 	        int n;
             RecentFileEntry entry;
@@ -76,9 +76,9 @@ namespace App.Ui
 
             // Normalizing to a full path makes relative and absolute spellings of the same file
             // match in IndexOf instead of making duplicates.
-            pString = Path.GetFullPath(pString);    // convert from relative path to absolute path (if it's not one already)
+            pPath = Path.GetFullPath(pPath);    // convert from relative path to absolute path (if it's not one already)
 	
-	        n = recentFiles.IndexOf(pString);
+	        n = recentFiles.IndexOf(pPath);
             if (n != -1)
 	        {   // we already have this filename on the list
 		        entry = recentFiles.GetChild(n) as RecentFileEntry;  // get it
@@ -96,13 +96,13 @@ namespace App.Ui
 		        }
 		        else
 		        {   // menu item doesn't exist yet
-			        menuPresenter.InsertPage(0, pString, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
+			        menuPresenter.InsertPage(0, pPath, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
 		        }
 	        }
 	        else
 	        {
-                recentFiles.InsertChild(new RecentFileEntry(pString, owner), 0);    // insert this new filenmae at the start of the list
-                menuPresenter.InsertPage(0, pString, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
+                recentFiles.InsertChild(new RecentFileEntry(pPath, owner), 0);    // insert this new filenmae at the start of the list
+                menuPresenter.InsertPage(0, pPath, maxVisibleCount.GetIntValue()); // create a new menu item at index 0
             }
 
 	        // Runs after the insert, so the list peaks at 101 entries and is trimmed back; index

@@ -18,7 +18,7 @@ namespace App.Ui
         List<FileFormat> formats;
         List<ImageFile> pages;
         public IntNotifier changeTracker;
-        public ChangeNotifier saveScheduler;
+        public ChangeNotifier modifiedNotifier;
         bool modified;
         string folder;
         EventHandler pagesChanged;
@@ -29,7 +29,7 @@ namespace App.Ui
             pages = new List<ImageFile>();
             formats = fileFormats;
             changeTracker = new IntNotifier();
-            saveScheduler = new ChangeNotifier();
+            modifiedNotifier = new ChangeNotifier();
             owner = ownerControl;
             watcher = null;
         }
@@ -54,11 +54,11 @@ namespace App.Ui
                 changeTracker.Dispose();
             }
             changeTracker = null;
-            if (saveScheduler != null)
+            if (modifiedNotifier != null)
             {
-                saveScheduler.Dispose();
+                modifiedNotifier.Dispose();
             }
-            saveScheduler = null;
+            modifiedNotifier = null;
             owner = null;
             // The format list belongs to the caller, so it is dropped here rather than disposed.
             formats = null;
@@ -135,7 +135,7 @@ namespace App.Ui
             pages.Insert(Math.Min(index, pages.Count), formats[formatIndex].CreateFile(path));
             changeTracker.Raise(-1);
             modified = true;
-            saveScheduler.Raise();
+            modifiedNotifier.Raise();
         }
         public void MovePage(int fromIndex, int toIndex)
         {
@@ -151,7 +151,7 @@ namespace App.Ui
             pages.Insert(toIndex, item);
             changeTracker.Raise(-1);
             modified = true;
-            saveScheduler.Raise();
+            modifiedNotifier.Raise();
         }
         /// <summary>
         /// The first format that supports the path wins, so list order sets priority. Returns -1
@@ -184,7 +184,7 @@ namespace App.Ui
         public void MarkDirty()
         {
             modified = true;
-            saveScheduler.Raise();
+            modifiedNotifier.Raise();
         }
         public int PageCount()
         {

@@ -22,8 +22,8 @@ namespace App.Ui
 		public ValueRange()
 		{
 			// The parameterless form spans the whole finite float range.
-			this.minimum = -3.40282347E+38f;
-			this.maximum = 3.40282347E+38f;
+			this.minimum = float.MinValue;
+			this.maximum = float.MaxValue;
 		}
 
 		public virtual float GetMinimum()
