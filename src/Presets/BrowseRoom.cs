@@ -59,7 +59,7 @@ namespace App.Presets
 			grid = new PageGridControl(session.GetBrowser(), SharpnessLevel.Value1);
 			grid.Dock = DockStyle.Fill;
 			grid.SetZoomLevel(session.GetInterval());
-			grid.changeNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));
+			grid.selectionNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));
 			grid.itemActivator.AddHandler(new CountCallback(OnGridItemActivated));
 
 			selectionList = new DataGridView();
@@ -549,7 +549,7 @@ namespace App.Presets
 			using (OpenFileDialog dialog = new OpenFileDialog())
 			{
 				dialog.Filter = string.Format("{0} ({1})|{1}", Translations._("All supported files"), patterns) + filters;
-				dialog.InitialDirectory = session.GetBrowser().LastError();
+				dialog.InitialDirectory = session.GetBrowser().GetFolder();
 				if (dialog.ShowDialog() != DialogResult.OK)
 				{
 					return;

@@ -37,12 +37,12 @@ namespace App.Presets
 
         public void NavigateTo(string path)
         {
-            if (browser.LastError() != path)
+            if (browser.GetFolder() != path)
             {
                 application.ClearHistory();
                 folders.Clear();
                 FoldersSignal.Raise();
-                browser.method_2(path);
+                browser.OpenFolder(path);
                 AddRecentFolder(path);
             }
         }

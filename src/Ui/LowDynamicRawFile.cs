@@ -66,10 +66,10 @@ namespace App.Ui
 				ExposureMath dateInfo = imageInfo;
 				if (dateInfo.HasDateTime())
 				{
-					string path = dateInfo.GetDateTimeText();
+					string dateText = dateInfo.GetDateTimeText();
 					// hasCaptureTime stays false when the date text cannot be parsed, so
 					// captureTime is only meaningful while the flag is set.
-					hasCaptureTime = ExposureMath.TryParseDateTime(path, ref captureTime);
+					hasCaptureTime = ExposureMath.TryParseDateTime(dateText, ref captureTime);
 				}
 				Bitmap bitmap = null;
 				if (reader.ReadPreview(ref bitmap) == ReadResult.Success && bitmap != null)
@@ -93,7 +93,7 @@ namespace App.Ui
 			}
 			finally
 			{
-				IDisposable disposable = reader as IDisposable;
+				IDisposable disposable = reader;
 				if (disposable != null)
 				{
 					disposable.Dispose();
@@ -150,15 +150,15 @@ namespace App.Ui
 
 		public LowDynamicRawFile(string path, FileFormat format) : base(path, format)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				hasCaptureTime = false;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(true);
 				}

@@ -25,13 +25,12 @@ namespace App.Ui
 
 		public PageGridControl(RecentFilesPresenter filesPresenter, SharpnessLevel scrollDirection) : base(scrollDirection)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.presenter = filesPresenter;
 				this.pageType = null;
-				Size defaultCellSize = new Size(150, 150);
-				this.SetViewSize(defaultCellSize);
+				this.SetViewSize(new Size(150, 150));
 				this.SetShowSelection(true);
 				this.backgroundBrush = new SolidBrush(ThemeColors.ItemBackColor);
 				this.selectedBrush = new SolidBrush(ThemeColors.SelectedBackColor);
@@ -41,11 +40,11 @@ namespace App.Ui
 				// same target and method compare equal, so removal works.
 				this.presenter.changeTracker.AddHandler(new CountCallback(this.OnPageChanged));
 				this.presenter.AddPagesChanged(new EventHandler(this.OnListChanged));
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -104,13 +103,13 @@ namespace App.Ui
 					if (index == -1)
 					{
 						this.SuspendUpdates();
-						this.SetItemsPerRow(this.presenter.PageCount());
+						this.SetItemCount(this.presenter.PageCount());
 						this.ResumeUpdates(false);
 						this.Invalidate();
 					}
 					else
 					{
-						this.ScrollToItem(index);
+						this.InvalidateItem(index);
 					}
 				}
 			}
@@ -131,12 +130,11 @@ namespace App.Ui
 		{
 			// Cell size is the resampler minimum plus the zoom offset, e.g. a minimum of 64 with
 			// zoom 36 gives 100x100 cells.
-			int num = ImageResampler.GetMinimumSize() + zoomLevel;
-			if (num != lastCellSize)
+			int side = ImageResampler.GetMinimumSize() + zoomLevel;
+			if (side != lastCellSize)
 			{
-				Size size = new Size(num, num);
-				this.SetViewSize(size);
-				lastCellSize = num;
+				this.SetViewSize(new Size(side, side));
+				lastCellSize = side;
 			}
 		}
 
@@ -164,31 +162,27 @@ namespace App.Ui
 					// their path and status text instead.
 					if (!(imageFile.IsInaccessible() || imageFile.IsCorrupted()) && imageFile.IsProcessed())
 					{
-						string text = imageFile.GetDisplayName();
-						if (text != null)
+						string description = imageFile.GetDisplayName();
+						if (description != null)
 						{
 							// Each part is wrapped in newlines; if description is null, details
 							// are appended to a null result, which concatenation treats as empty.
-							string str = "\n";
-							result = str + text + str;
+							result = "\n" + description + "\n";
 						}
 						else
 						{
 							result = null;
 						}
-						string text2 = imageFile.GetSourceKind();
-						if (text2 != null)
+						string details = imageFile.GetSourceKind();
+						if (details != null)
 						{
-							string str2 = "\n";
-							result = result + str2 + text2 + str2;
+							result = result + "\n" + details + "\n";
 						}
 					}
 					else
 					{
-						string str3 = "\n";
-						result = str3 + imageFile.GetSourcePath() + str3;
-						string str4 = "\n";
-						result = result + str4 + imageFile.GetLoadedPath() + str4;
+						result = "\n" + imageFile.GetSourcePath() + "\n";
+						result = result + "\n" + imageFile.GetLoadedPath() + "\n";
 					}
 				}
 				else
