@@ -24,7 +24,7 @@ namespace App.Tests
 
 		private static RecentFoldersManager Session(MainApplication app)
 		{
-			return TestApp.Get<RecentFoldersManager>(app, "exifSession");
+			return TestApp.Get<RecentFoldersManager>(app, "recentFolders");
 		}
 
 		/// <summary>A fresh folder with plain JPEGs (no EXIF) of the given names.</summary>

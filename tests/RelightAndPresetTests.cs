@@ -78,7 +78,7 @@ namespace App.Tests
 			HdrProject source = HdrProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 120, 40)));
 			source.Engine.SaturationLevel.TrySetFloatValue(150f);
 			source.Engine.ContrastLevel.TrySetFloatValue(30f);
-			Assert.True(app.GetPluginHost().AddPreset(false, "Vivid", source.Engine));
+			Assert.True(app.GetPresetManager().AddPreset(false, "Vivid", source.Engine));
 			// A new manager reads the User folder as the next start does.
 			PresetManager manager = new PresetManager();
 			ProjectPreset preset = Find(manager, "Vivid");
@@ -113,7 +113,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			using (HdrRenderer renderer = new HdrRenderer(null, 0, null))
 			{
-				Assert.True(app.GetPluginHost().AddPreset(false, "Kept", renderer));
+				Assert.True(app.GetPresetManager().AddPreset(false, "Kept", renderer));
 			}
 			PresetManager manager = new PresetManager();
 			ProjectPreset preset = Find(manager, "Kept");
@@ -141,7 +141,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			using (HdrRenderer renderer = new HdrRenderer(null, 0, null))
 			{
-				Assert.True(app.GetPluginHost().AddPreset(false, "Odd", renderer));
+				Assert.True(app.GetPresetManager().AddPreset(false, "Odd", renderer));
 			}
 			string odd = Array.Find(UserFiles(), f => File.ReadAllText(f).Contains("\"Odd\""));
 			File.WriteAllText(odd, Regex.Replace(File.ReadAllText(odd), @"(Category\s*\{\s*)\d+", "${1}99"));

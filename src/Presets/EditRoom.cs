@@ -132,7 +132,7 @@ namespace App.Presets
                 presetPanel = a;
                 Preset_Panel.Controls.Add(a);
                 presetPanel.Dock = DockStyle.Fill;
-                presetPanel.cProjectPresetControl_0.SetPresets(application.GetPluginHost());
+                presetPanel.cProjectPresetControl_0.SetPresets(application.GetPresetManager());
                 presetPanel.cProjectPresetControl_0.SetCanEdit(true);
                 presetPanel.Enabled = false;
 
@@ -1213,7 +1213,7 @@ namespace App.Presets
 					// The flag stops OnHistoryChanged from clearing the preset that is being
 					// applied.
 					isApplyingPreset = true;
-                    currentModule.ApplyPreset2(application.GetPluginHost().GetPreset(index));
+                    currentModule.ApplyPreset2(application.GetPresetManager().GetPreset(index));
 					isApplyingPreset = false;
 				}
 			}
@@ -1241,7 +1241,7 @@ namespace App.Presets
 				index = presetPanel.cProjectPresetControl_0.GetContextIndex();
 				if (index != -1)
 				{
-                    currentModule.PreviewPreset2(application.GetPluginHost().GetPreset(index));
+                    currentModule.PreviewPreset2(application.GetPresetManager().GetPreset(index));
 				}
 				else
 				{

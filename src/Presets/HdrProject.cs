@@ -578,7 +578,7 @@ namespace App.Presets
 		{
 			// When there is no document name, the localized default name is used.
 			string name = string.IsNullOrEmpty(DocumentName) ? Translations._("Untilted") : FileHelper.GetFileNameWithoutExtension(DocumentName);
-			MainApplication.GetInstance().RunPlugin(name, Engine);
+			MainApplication.GetInstance().AddPreset(name, Engine);
 		}
 
 		public override void ApplyPreset2(ProjectPreset preset)

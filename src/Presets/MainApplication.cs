@@ -20,7 +20,7 @@ namespace App.Presets
         public ActionQueue commandHistory;
         public BrowseRoom browseRoomView;
         public EditRoom editRoomView;
-        private RecentFoldersManager exifSession;
+        private RecentFoldersManager recentFolders;
         private UserPreferences preferences;
         private DisplayColorProfileSettings displayColorProfileSettings;
         private PresetManager presetManager;
@@ -47,12 +47,12 @@ namespace App.Presets
 
         protected MainApplication()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.browseRoomView = null;
                 this.editRoomView = null;
-                this.exifSession = null;
+                this.recentFolders = null;
                 this.activeRoom = ScanMode.Value1;
                 this.pendingTasks = 0;
                 this.busyCount = 0;
@@ -67,11 +67,11 @@ namespace App.Presets
                 this.presetManager = null;
                 this.reservedFlag = false;
                 this.commandsEnabled = true;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     this.Dispose(true);
                 }
@@ -128,7 +128,7 @@ namespace App.Presets
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool ConfirmContinueReading(string string_5, string string_6)
+        public override bool ConfirmContinueReading(string fileName, string parameter)
         {
             return true;
         }
@@ -161,14 +161,14 @@ namespace App.Presets
                 case ScanMode.Value1:
                     if (this.browseRoomView == null)
                     {
-                        // The EXIF session is created once and shared by the browse room. It takes
-                        // mainWindow, so CreateMainForm should run before the browse room is first
-                        // requested.
-                        if (this.exifSession == null)
+                        // The recent-folder manager is created once and shared by the browse room. It
+                        // takes mainWindow, so CreateMainForm should run before the browse room is
+                        // first requested.
+                        if (this.recentFolders == null)
                         {
-                            this.exifSession = new RecentFoldersManager(this.mainWindow, this);
+                            this.recentFolders = new RecentFoldersManager(this.mainWindow, this);
                         }
-                        this.browseRoomView = new BrowseRoom(this, this.commandHistory, this.exifSession);
+                        this.browseRoomView = new BrowseRoom(this, this.commandHistory, this.recentFolders);
                     }
                     return this.browseRoomView;
             }
@@ -199,14 +199,14 @@ namespace App.Presets
             {
                 this.LoadPreferences();
             }
-            string text = ApplicationBase.GetDataDirectory();
-            text = Path.Combine(text, "Preferences.pref");
-            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(text) as PreferenceFile).SaveBitmapAtomically(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
+            string path = ApplicationBase.GetDataDirectory();
+            path = Path.Combine(path, "Preferences.pref");
+            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).SaveBitmapAtomically(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
             // Only Value0 counts as success. Any other status becomes a localized error that
             // names the data directory path.
             if (result.Category != ExposureMode.Value0)
             {
-                string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), text);
+                string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), path);
                 throw new AppException2(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
             }
         }
@@ -218,11 +218,11 @@ namespace App.Presets
         private void LoadPreferences()
         {
             this.preferences = new UserPreferences(null);
-            string str = ApplicationBase.GetDataDirectory();
-            str = Path.Combine(str, "Preferences.pref");
-            int num = 0;
+            string path = ApplicationBase.GetDataDirectory();
+            path = Path.Combine(path, "Preferences.pref");
+            int count = 0;
             FileErrorInfo result = null;
-            (new PreferenceFileFactory(this).CreateFile(str) as PreferenceFile).TrySave(this.preferences, this.preferences.GetFormatVersion(), 1, ref num, WhiteBalance.Value1, ref result);
+            (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).TrySave(this.preferences, this.preferences.GetFormatVersion(), 1, ref count, WhiteBalance.Value1, ref result);
             // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
             // defaults are written out at once. Value0 means it loaded. Any other status becomes
             // an access error.
@@ -230,7 +230,7 @@ namespace App.Presets
             {
                 case ExposureMode.Value9:
                     {
-                        string message = string.Format(Translations._("Configuration file 'Preferences.pref' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), str);
+                        string message = string.Format(Translations._("Configuration file 'Preferences.pref' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), path);
                         throw new AppException2(message, message, result.Error, 0x137, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
                     }
                 case ExposureMode.Value1:
@@ -243,8 +243,8 @@ namespace App.Presets
                     return;
             }
             {
-                string str2 = string.Format(Translations._("Unable to read configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), str);
-                throw new AppException2(str2, str2, result.Error, 0x13e, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
+                string message = string.Format(Translations._("Unable to read configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), path);
+                throw new AppException2(message, message, result.Error, 0x13e, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
             }
         }
 
@@ -255,40 +255,40 @@ namespace App.Presets
         public DisplayColorProfile GetDisplayColorProfile()
         {
             this.EnsureDisplayColorProfileSettings();
-            DisplayColorProfile local1 = this.displayColorProfileSettings.Profile;
-            if (this.displayColorProfileSettings.HasError || (local1 == null))
+            DisplayColorProfile profile = this.displayColorProfileSettings.Profile;
+            if (this.displayColorProfileSettings.HasError || (profile == null))
             {
-                local1 = DisplayColorProfile.CreateStandard(0);
+                profile = DisplayColorProfile.CreateStandard(0);
             }
-            return local1;
+            return profile;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool EditDisplayColorProfile()
         {
-            cOloDialog dialog2;
+            cOloDialog dialog;
             this.EnsureDisplayColorProfileSettings();
             cDisplayColorSpaceControl ctrl = new cDisplayColorSpaceControl(this.displayColorProfileSettings);
-            dialog2 = new cOloDialog();
-            dialog2.SetButtons(NoiseLevel.Value2);
-            dialog2.SetContent(ctrl);
-            dialog2.SetIcon(FocusMode.Value5);
-            dialog2.SetMessage(Translations._("Display color profile settings:"));
-            dialog2.SetTitle(Translations._("Display color profile"));
-            dialog2.SetResizable(true);
-            UserPreferences local1 = this.GetPreferences();
+            dialog = new cOloDialog();
+            dialog.SetButtons(NoiseLevel.Value2);
+            dialog.SetContent(ctrl);
+            dialog.SetIcon(FocusMode.Value5);
+            dialog.SetMessage(Translations._("Display color profile settings:"));
+            dialog.SetTitle(Translations._("Display color profile"));
+            dialog.SetResizable(true);
+            UserPreferences prefs = this.GetPreferences();
             // On Cancel, the dialog may already have changed the shared settings object, so the
             // values stored in preferences are copied back into it.
-            if (dialog2.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
             {
-                this.displayColorProfileSettings.IccFileName = local1.displayColorPrefs.IccFileName;
-                this.displayColorProfileSettings.ColorSpaceMode = local1.displayColorPrefs.ColorSpaceMode;
+                this.displayColorProfileSettings.IccFileName = prefs.displayColorPrefs.IccFileName;
+                this.displayColorProfileSettings.ColorSpaceMode = prefs.displayColorPrefs.ColorSpaceMode;
                 return false;
             }
             // On OK, the edited values are copied into preferences and written to disk.
             // SavePreferences can throw here.
-            local1.displayColorPrefs.IccFileName = this.displayColorProfileSettings.IccFileName;
-            local1.displayColorPrefs.ColorSpaceMode = this.displayColorProfileSettings.ColorSpaceMode;
+            prefs.displayColorPrefs.IccFileName = this.displayColorProfileSettings.IccFileName;
+            prefs.displayColorPrefs.ColorSpaceMode = this.displayColorProfileSettings.ColorSpaceMode;
             this.SavePreferences();
             return true;
         }
@@ -302,28 +302,28 @@ namespace App.Presets
             if (this.displayColorProfileSettings == null)
             {
                 this.displayColorProfileSettings = new DisplayColorProfileSettings();
-                UserPreferences local1 = this.GetPreferences();
-                this.displayColorProfileSettings.IccFileName = local1.displayColorPrefs.IccFileName;
-                this.displayColorProfileSettings.ColorSpaceMode = local1.displayColorPrefs.ColorSpaceMode;
+                UserPreferences prefs = this.GetPreferences();
+                this.displayColorProfileSettings.IccFileName = prefs.displayColorPrefs.IccFileName;
+                this.displayColorProfileSettings.ColorSpaceMode = prefs.displayColorPrefs.ColorSpaceMode;
             }
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool EditExternalEditorPreferences()
         {
-            cOloDialog dialog2;
+            cOloDialog dialog;
             UserPreferences settings = this.GetPreferences();
             cExternalEditorPrefsControl control = new cExternalEditorPrefsControl();
             control.LoadSettings(settings.externalEditorPrefs);
-            dialog2 = new cOloDialog();
-            dialog2.SetButtons(NoiseLevel.Value2);
-            dialog2.SetContent(control);
-            dialog2.SetIcon(FocusMode.Value5);
-            dialog2.SetMessage(Translations._("External Editor Preferences:"));
-            dialog2.SetTitle(Translations._("External Editor Preferences"));
-            dialog2.SetResizable(true);
+            dialog = new cOloDialog();
+            dialog.SetButtons(NoiseLevel.Value2);
+            dialog.SetContent(control);
+            dialog.SetIcon(FocusMode.Value5);
+            dialog.SetMessage(Translations._("External Editor Preferences:"));
+            dialog.SetTitle(Translations._("External Editor Preferences"));
+            dialog.SetResizable(true);
             // The control writes into the preferences only on OK, so Cancel leaves them unchanged.
-            if (dialog2.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 control.SaveSettings(settings.externalEditorPrefs);
                 this.SavePreferences();
@@ -359,8 +359,8 @@ namespace App.Presets
         [return: MarshalAs(UnmanagedType.U1)]
         public bool EditLanguagePreferences()
         {
-            cOloDialog dialog2;
-            string str;
+            cOloDialog dialog;
+            string language;
             cLanguagePrefsControl control = new cLanguagePrefsControl();
             System.Globalization.CultureInfo[] supportedCultures = Translations.GetSupportedCultures();
             List<System.Globalization.CultureInfo> list = new List<System.Globalization.CultureInfo>();
@@ -372,35 +372,35 @@ namespace App.Presets
                 list.Add(supportedCultures[i]);
             }
             control.SetCultures(list.ToArray());
-            UserPreferences local1 = this.GetPreferences();
+            UserPreferences prefs = this.GetPreferences();
             int index = 0;
             // The search starts at 1 to skip the null entry. When no culture matches the stored
             // language, index stays 0, which is Default.
             if (1 < list.Count)
             {
-                int num2 = 1;
+                int cultureIndex = 1;
                 do
                 {
                     // The comparison ignores case, so a stored "en-us" matches the culture
                     // "en-US".
-                    if (local1.GetLanguage().ToLowerInvariant() == list[num2].Name.ToLowerInvariant())
+                    if (prefs.GetLanguage().ToLowerInvariant() == list[cultureIndex].Name.ToLowerInvariant())
                     {
-                        index = num2;
+                        index = cultureIndex;
                         break;
                     }
-                    num2++;
+                    cultureIndex++;
                 }
-                while (num2 < list.Count);
+                while (cultureIndex < list.Count);
             }
             control.SetSelectedIndex(index);
-            dialog2 = new cOloDialog();
-            dialog2.SetButtons(NoiseLevel.Value2);
-            dialog2.SetContent(control);
-            dialog2.SetIcon(FocusMode.Value5);
-            dialog2.SetMessage(Translations._("Language Preferences:"));
-            dialog2.SetTitle(Translations._("Language Preferences"));
-            dialog2.SetResizable(true);
-            if (dialog2.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            dialog = new cOloDialog();
+            dialog.SetButtons(NoiseLevel.Value2);
+            dialog.SetContent(control);
+            dialog.SetIcon(FocusMode.Value5);
+            dialog.SetMessage(Translations._("Language Preferences:"));
+            dialog.SetTitle(Translations._("Language Preferences"));
+            dialog.SetResizable(true);
+            if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
             {
                 return false;
             }
@@ -408,32 +408,32 @@ namespace App.Presets
             // Choosing the null entry stores the literal "Default" rather than a culture name.
             if (index == 0)
             {
-                str = "Default";
+                language = "Default";
             }
             else
             {
-                str = list[index].Name;
+                language = list[index].Name;
             }
             // Nothing is saved and no restart prompt appears when the choice is the same as
             // before. The method still returns true because the user pressed OK.
-            if (local1.GetLanguage().ToLowerInvariant() != str.ToLowerInvariant())
+            if (prefs.GetLanguage().ToLowerInvariant() != language.ToLowerInvariant())
             {
-                local1.SetLanguage(str);
+                prefs.SetLanguage(language);
                 this.SavePreferences();
                 object[] textArgs;
                 textArgs = new object[] { this.GetAppName() };
                 string title = Translations._("Language changed", textArgs);
-                object[] strArray1;
-                strArray1 = new object[] { this.GetAppName() };
-                string text = Translations._("Restart required:", strArray1);
-                object[] strArray2;
-                strArray2 = new object[] { this.GetAppName() };
-                MessageDialog.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", strArray2), text, title);
+                object[] headingArgs;
+                headingArgs = new object[] { this.GetAppName() };
+                string text = Translations._("Restart required:", headingArgs);
+                object[] messageArgs;
+                messageArgs = new object[] { this.GetAppName() };
+                MessageDialog.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", messageArgs), text, title);
             }
             return true;
         }
 
-        public PresetManager GetPluginHost()
+        public PresetManager GetPresetManager()
         {
             if (this.presetManager == null)
             {
@@ -443,15 +443,15 @@ namespace App.Presets
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public bool RunPlugin(string string_5, AbstractProperty property)
+        public bool AddPreset(string name, AbstractProperty property)
         {
-            // GetPluginHost creates presetManager when it is null, so the AddPreset call below
+            // GetPresetManager creates presetManager when it is null, so the AddPreset call below
             // never runs on a null field.
             if (this.presetManager == null)
             {
-                this.GetPluginHost();
+                this.GetPresetManager();
             }
-            return this.presetManager.AddPreset(true, string_5, property);
+            return this.presetManager.AddPreset(true, name, property);
         }
 
         public void SetCommandsEnabled([MarshalAs(UnmanagedType.U1)] bool enabled)
@@ -465,18 +465,18 @@ namespace App.Presets
             return this.commandsEnabled;
         }
 
-        public static void LogEntry(string string_5, string string_6)
+        public static void LogEntry(string name, string value)
         {
         }
 
-        public static void SetCameraName(string string_5)
+        public static void SetCameraName(string cameraName)
         {
             // Rejects null and empty names before they are passed on to LogEntry.
-            if (string.IsNullOrEmpty(string_5))
+            if (string.IsNullOrEmpty(cameraName))
             {
                 throw new ArgumentNullError(Translations.InternalError, "pCameraName cannot be null nor empty.", 0x2b7, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOwBkfgyVpfeELIvnDmFpentTLwLBhdYfnpfrBVToTAJdqrGKeETUJeYtrXqQPQGeRBgpGNxmEzRHIlOtBARxMtOLOXXX");
             }
-            LogEntry("Camera", string_5);
+            LogEntry("Camera", cameraName);
         }
 
         public ScanMode ActiveRoom

@@ -128,7 +128,7 @@ namespace App.Presets
 		/// </summary>
 		public void RefreshControls()
 		{
-			PresetManager presets = MainApplication.GetInstance().GetPluginHost();
+			PresetManager presets = MainApplication.GetInstance().GetPresetManager();
 			if (preset.Items.Count != presets.Count)
 			{
 				int selected = preset.SelectedIndex;
@@ -214,7 +214,7 @@ namespace App.Presets
 
 		public ProjectPreset GetSelectedPreset()
 		{
-			return (preset.SelectedIndex >= 0) ? MainApplication.GetInstance().GetPluginHost().GetPreset(preset.SelectedIndex) : null;
+			return (preset.SelectedIndex >= 0) ? MainApplication.GetInstance().GetPresetManager().GetPreset(preset.SelectedIndex) : null;
 		}
 
 		public string GetDestinationDirectory()
