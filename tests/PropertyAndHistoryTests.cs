@@ -60,7 +60,7 @@ namespace App.Tests
 				{
 					form.StartPosition = FormStartPosition.Manual;
 					form.DesktopBounds = new Rectangle(40, 30, 500, 300);
-					prefs.class39_0.method_11(form);
+					prefs.mainFormState.method_11(form);
 				}
 				prefs.externalEditorPrefs.EditorPath = "/opt/My {Editor}/run \"x\"";
 				app.SavePreferences();
@@ -70,7 +70,7 @@ namespace App.Tests
 				Assert.Equal("/opt/My {Editor}/run \"x\"", prefs.externalEditorPrefs.EditorPath);
 				using (Form form = new Form())
 				{
-					Assert.True(prefs.class39_0.RestoreWindow(form));
+					Assert.True(prefs.mainFormState.RestoreWindow(form));
 					Assert.Equal(new Rectangle(40, 30, 500, 300), form.DesktopBounds);
 					Assert.Equal(FormWindowState.Normal, form.WindowState);
 				}
@@ -79,8 +79,8 @@ namespace App.Tests
 				{
 					form.StartPosition = FormStartPosition.Manual;
 					form.DesktopBounds = new Rectangle(-300, 20, 400, 200);
-					prefs.class39_0.method_11(form);
-					Assert.True(prefs.class39_0.RestoreWindow(form));
+					prefs.mainFormState.method_11(form);
+					Assert.True(prefs.mainFormState.RestoreWindow(form));
 					Assert.Equal(Screen.GetWorkingArea(form.DesktopBounds).Left, form.DesktopBounds.Left);
 					Assert.Equal(400, form.DesktopBounds.Width);
 				}

@@ -75,11 +75,11 @@ namespace App.Tests
 		public void FirstStartStoresTheInstallIdAndCountsTheLaunchInPreferencesPref()
 		{
 			MainApplication app = TestApp.Start();
-			string id = app.GetPreferences().method_12();
+			string id = app.GetPreferences().GetInstallId();
 			Assert.False(string.IsNullOrEmpty(id));
 			UserPreferences stored = Reload(app);
-			Assert.Equal(id, stored.method_12());
-			Assert.Equal(1, stored.method_14());
+			Assert.Equal(id, stored.GetInstallId());
+			Assert.Equal(1, stored.GetLaunchCount());
 		}
 
 		[Fact]
@@ -189,7 +189,7 @@ namespace App.Tests
 			UserPreferences prefs = Reload(app);
 			Assert.Equal(1, control.GetSelectedIndex());
 			Assert.Equal("en", prefs.GetLanguage());
-			Assert.Equal("en", prefs.method_11().Name);
+			Assert.Equal("en", prefs.GetUICulture().Name);
 			prefs.SetLanguage("Default");
 			app.SavePreferences();
 		}

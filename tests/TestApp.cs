@@ -33,7 +33,7 @@ namespace App.Tests
 				app = MainApplication.GetInstance();
 				app.Run(new string[0]);
 				// The getting-started dialog is modal; the tests tick its "do not show again" box.
-				app.GetPreferences().method_19(true);
+				app.GetPreferences().SetHideGettingStarted(true);
 				app.SavePreferences();
 				Form form = ApplicationBase.GetMainForm();
 				form.Show();

@@ -17,7 +17,7 @@ using AboutDialogs;
 namespace App.Presets {
 	internal class MainForm : Form0 {
 
-		public ActionQueue roomSession;
+		public ActionQueue commandHistory;
 		public MainApplication app;
 
 		private ns5.cHistoryPanel _HistoryPanel;
@@ -68,7 +68,7 @@ namespace App.Presets {
 		public System.Windows.Forms.Panel EditRoomToolsContainerPanel;
 		private IContainer components;
 		
-		public MainForm( MainApplication application, ActionQueue session)
+		public MainForm( MainApplication application, ActionQueue history)
 		{
 			// This flag stays false if anything below throws, so the finally block can tell a
 			// failed construction from a completed one.
@@ -84,7 +84,7 @@ namespace App.Presets {
 				EditRoomMenuItem.Font = ThemeColors.CreateUiFont( 14.25f);
 				BrowseRoomMenuItem.Font = ThemeColors.CreateUiFont( 14.25f);
 				app = application;
-				roomSession = session;
+				commandHistory = history;
 				initialized = true;
 			}
 			finally
@@ -411,8 +411,8 @@ namespace App.Presets {
 		}
 
 		/// <summary>
-		/// This runs from Shown, not from the constructor, because it needs app and roomSession to
-		/// be assigned and the window to exist for the splitter calculation.
+		/// This runs from Shown, not from the constructor, because it needs app and commandHistory
+		/// to be assigned and the window to exist for the splitter calculation.
 		/// </summary>
 		private void InitializeRoomLayout()
 		{
@@ -420,10 +420,10 @@ namespace App.Presets {
 			EditRoomMenuItem.Tag = "RoomButton";
 			menuStrip1.Renderer = new MenuRenderer( false);
 			menuStrip1.BackColor = ThemeColors.MenuBackColor;
-			// After subscribing, the handler is called once by hand so the session state is
+			// After subscribing, the handler is called once by hand so the history state is
 			// applied before the first real change arrives.
-			roomSession.AddChangedHandler( new System.EventHandler( OnSessionChanged));
-			OnSessionChanged( null, null);
+			commandHistory.AddChangedHandler( new System.EventHandler( OnHistoryChanged));
+			OnHistoryChanged( null, null);
 			app.roomChangeTracker.Subscribe( new VoidCallback( RefreshRoomPanels));
 			batchProgressControl = new cBatchProgressControl();
 			batchProgressControl.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -439,7 +439,7 @@ namespace App.Presets {
 		private void MainForm_Load( object sender, System.EventArgs e)
 		{
 			Text = app.GetDisplayName();
-			app.GetPreferences().class39_0.RestoreWindow( this);
+			app.GetPreferences().mainFormState.RestoreWindow( this);
 		}
 
 		/// <summary>
@@ -465,22 +465,21 @@ namespace App.Presets {
 			
 			// The identifier is generated only when none is stored, and it is saved before the
 			// counter is raised, so it survives even if later steps fail.
-			if( String.IsNullOrEmpty( userConfig.method_12())) {
-				userConfig.method_13( HashUtil.NewGuidText());
+			if( String.IsNullOrEmpty( userConfig.GetInstallId())) {
+				userConfig.SetInstallId( HashUtil.NewGuidText());
 				app.SavePreferences();
 			}
 			// The launch counter goes up by one on every Shown, for example from 4 to 5, and is
 			// saved at once.
-			userConfig.method_15( userConfig.method_14() + 1);
+			userConfig.SetLaunchCount( userConfig.GetLaunchCount() + 1);
 			app.SavePreferences();
 
-			var recentFolderTracker = new RecentFolderTracker( userConfig.method_12());
-			recentFolderTracker.method_0();
+			new RecentFolderTracker( userConfig.GetInstallId()).RecordStart();
 
 			// The UI culture is switched only for the support string and the license check. The
 			// finally block restores it even if the check throws.
 			var previousCulture = Thread.CurrentThread.CurrentUICulture;
-			var currentCultureInfo = userConfig.method_11();
+			var currentCultureInfo = userConfig.GetUICulture();
 			Thread.CurrentThread.CurrentUICulture = currentCultureInfo;
 
 			Serial.LicenseStatus check;
@@ -552,7 +551,7 @@ namespace App.Presets {
 		private void MainForm_FormClosing( object sender, FormClosingEventArgs e)
 		{
 			try {
-				app.GetPreferences().class39_0.method_11( this);
+				app.GetPreferences().mainFormState.method_11( this);
 				app.SavePreferences();
 			}
 			catch( System.Exception) {
@@ -699,7 +698,7 @@ namespace App.Presets {
 			}
 		}
 
-		private void OnSessionChanged( object sender, System.EventArgs e)
+		private void OnHistoryChanged( object sender, System.EventArgs e)
 		{
 			UpdateUndoRedoMenu();
 		}
@@ -721,7 +720,7 @@ namespace App.Presets {
 			}
 			if (previousRoom != null)
 			{
-				previousRoom.method_1(new System.EventHandler(this.OnRoomChanged));
+				previousRoom.RemoveRoomChangedHandler(new System.EventHandler(this.OnRoomChanged));
 				Room_SplitContainer.Panel2.Controls.Remove(previousRoom);
 			}
 
@@ -729,7 +728,7 @@ namespace App.Presets {
 			{
 				currentRoom.Dock = System.Windows.Forms.DockStyle.Fill;
 				Room_SplitContainer.Panel2.Controls.Add(currentRoom);
-				currentRoom.method_0(new System.EventHandler(this.OnRoomChanged));
+				currentRoom.AddRoomChangedHandler(new System.EventHandler(this.OnRoomChanged));
 				currentRoom.Focus();
 			}
 			SelectRoom(app.ActiveRoom);
@@ -879,7 +878,7 @@ namespace App.Presets {
 			UserPreferences userConfig = MainApplication.GetInstance().GetPreferences();
 			string language;
 			// Only French selects the French manual. Every other language opens the English one.
-			if (userConfig.method_11().TwoLetterISOLanguageName.ToLowerInvariant() == "fr")
+			if (userConfig.GetUICulture().TwoLetterISOLanguageName.ToLowerInvariant() == "fr")
 			{
 				language = "-fr";
 			}
@@ -988,10 +987,10 @@ namespace App.Presets {
 		private void UpdateUndoRedoMenu()
 		{
 			var currentRoom = app.GetCurrentRoom();
-			var flag = _HistoryPanel?.IsReplaying == true;
+			var isReplaying = _HistoryPanel?.IsReplaying == true;
 
-			undoToolStripMenuItem.Enabled = (!flag && currentRoom.CanUndo());
-			redoToolStripMenuItem.Enabled = (!flag && currentRoom.CanRedo());
+			undoToolStripMenuItem.Enabled = (!isReplaying && currentRoom.CanUndo());
+			redoToolStripMenuItem.Enabled = (!isReplaying && currentRoom.CanRedo());
 
 			if( undoToolStripMenuItem.Enabled) {
 				undoToolStripMenuItem.Text = OloLocalize.Translations._p("Main Menu|Edit", "&Undo") + " " + currentRoom.UndoDescription();
@@ -1123,7 +1122,7 @@ namespace App.Presets {
 		private void ShowGettingStarted()
 		{
 			UserPreferences userConfig = app.GetPreferences();
-			if (!userConfig.method_18())
+			if (!userConfig.GetHideGettingStarted())
 			{
 				var gettingStartedControl = new cBrowseGettingStartedControl();
 				var cOloDialog = new cOloDialog();
@@ -1135,9 +1134,9 @@ namespace App.Presets {
 				cOloDialog.SetResizable(false);
 				cOloDialog.ShowDialog();
 				// Preferences are written only when the "do not show again" choice changed.
-				if (userConfig.method_18() != gettingStartedControl._DoNotShowAgainCheckBox.Checked)
+				if (userConfig.GetHideGettingStarted() != gettingStartedControl._DoNotShowAgainCheckBox.Checked)
 				{
-					userConfig.method_19(gettingStartedControl._DoNotShowAgainCheckBox.Checked);
+					userConfig.SetHideGettingStarted(gettingStartedControl._DoNotShowAgainCheckBox.Checked);
 					app.SavePreferences();
 				}
 			}

@@ -21,7 +21,7 @@ namespace App.Presets
 		/// <summary>
 		/// A failure to read or write is ignored, as for the recent-folder list.
 		/// </summary>
-		public void method_0()
+		public void RecordStart()
 		{
 			try {
 				string directory = ApplicationBase.GetDataDirectory();

@@ -14,12 +14,12 @@ namespace App.Presets
         /// Adds a handler of the "room changed" notification, raised when the room's undo state
         /// or content changes.
         /// </summary>
-        public void method_0(System.EventHandler handler)
+        public void AddRoomChangedHandler(System.EventHandler handler)
         {
             roomChanged += handler;
         }
 
-        public void method_1(System.EventHandler handler)
+        public void RemoveRoomChangedHandler(System.EventHandler handler)
         {
             roomChanged -= handler;
         }

@@ -12,7 +12,7 @@ namespace App.Presets
 	/// </summary>
 	internal class UserPreferences : AbstractProperty
 	{
-		public MainFormState class39_0;
+		public MainFormState mainFormState;
 
 		public DisplayColorPreferences displayColorPrefs;
 
@@ -36,8 +36,8 @@ namespace App.Presets
 
 		public UserPreferences(HistoryManager history) : base("Preferences", history)
 		{
-			class39_0 = new MainFormState();
-			Append(class39_0);
+			mainFormState = new MainFormState();
+			Append(mainFormState);
 			language = new StringProperty("Language", "Default", null);
 			Append(language);
 			installId = new StringProperty("InstallID", "", null);
@@ -71,7 +71,7 @@ namespace App.Presets
 		/// <summary>
 		/// The UI culture of the chosen language; "Default" gives the system's UI culture.
 		/// </summary>
-		public CultureInfo method_11()
+		public CultureInfo GetUICulture()
 		{
 			if (GetLanguage() == "Default")
 			{
@@ -80,22 +80,22 @@ namespace App.Presets
 			return new CultureInfo(GetLanguage());
 		}
 
-		public string method_12()
+		public string GetInstallId()
 		{
 			return installId.GetStringValue();
 		}
 
-		public void method_13(string value)
+		public void SetInstallId(string value)
 		{
 			installId.SetStringValue(value);
 		}
 
-		public int method_14()
+		public int GetLaunchCount()
 		{
 			return launchCount.GetIntValue();
 		}
 
-		public void method_15(int value)
+		public void SetLaunchCount(int value)
 		{
 			launchCount.SetIntValue(value);
 		}
@@ -113,12 +113,12 @@ namespace App.Presets
 			language.SetStringValue(value);
 		}
 
-		public bool method_18()
+		public bool GetHideGettingStarted()
 		{
 			return hideGettingStarted.GetBoolValue();
 		}
 
-		public void method_19(bool value)
+		public void SetHideGettingStarted(bool value)
 		{
 			hideGettingStarted.SetBoolValue(value);
 		}
