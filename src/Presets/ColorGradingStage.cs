@@ -240,7 +240,7 @@ namespace App.Presets
 			// RaiseChanged (which re-initializes the levels), then map the current workflow state to a new one. Levels 0 and 1
 			// must exist, so these are only valid after the constructor has finished and before
 			// Dispose.
-			levels[0].Process();
+			levels[0].RotateRight();
 			RaiseChanged();
 			// The state goes through int for the mapping and is cast back, so the mapper must
 			// return a value WorkflowState can hold.
@@ -250,7 +250,7 @@ namespace App.Presets
 
 		public override void Stop()
 		{
-			levels[0].Refresh();
+			levels[0].RotateLeft();
 			RaiseChanged();
 			int state = ModeMapper.GetStoppedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
@@ -258,9 +258,9 @@ namespace App.Presets
 
 		public override void Pause()
 		{
-			levels[0].Flush();
+			levels[0].FlipHorizontal();
 			// Pause and Resume act on the first two levels; Start and Stop act only on level 0.
-			levels[1].Flush();
+			levels[1].FlipHorizontal();
 			RaiseChanged();
 			int state = ModeMapper.GetPausedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
@@ -268,8 +268,8 @@ namespace App.Presets
 
 		public override void Resume()
 		{
-			levels[0].Reset();
-			levels[1].Reset();
+			levels[0].FlipVertical();
+			levels[1].FlipVertical();
 			RaiseChanged();
 			int state = ModeMapper.GetResumedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);

@@ -19,7 +19,7 @@ namespace App.Presets
 		private ActionQueue actionQueue;
 		private cImageToolBarControl imageToolBar;
 		public PreviewPanel photoView;
-		private PreviewPanel2 histogramPreview;
+		private HistogramView histogramPreview;
 		private cProjectPresetPanel presetPanel;
 		private bool isApplyingPreset;
 		private cTMToolsControl tmTools;
@@ -110,7 +110,7 @@ namespace App.Presets
                 }
 
                 {
-                    histogramPreview = new PreviewPanel2();
+                    histogramPreview = new HistogramView();
                     // The histogram is 256 wide, one column per level, scaled through LayoutHelper
                     // for the current display.
                     Size newSize = new Size(256, 100);

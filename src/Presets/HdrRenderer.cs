@@ -354,7 +354,7 @@ namespace App.Presets
         {
             checked
             {
-                this.levels[0].Process();
+                this.levels[0].RotateRight();
                 this.RaiseChanged();
                 // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
                 int value = (int)Color.ModeMapper.GetStartedMode((int)this.project.GetPresetMode());
@@ -370,7 +370,7 @@ namespace App.Presets
         {
             checked
             {
-                this.levels[0].Refresh();
+                this.levels[0].RotateLeft();
                 this.RaiseChanged();
                 int value = (int)Color.ModeMapper.GetStoppedMode((int)this.project.GetPresetMode());
                 this.project.SetPresetMode((Color.WorkflowState)value);
@@ -385,8 +385,8 @@ namespace App.Presets
         {
             checked
             {
-                this.levels[0].Flush();
-                this.levels[1].Flush();
+                this.levels[0].FlipHorizontal();
+                this.levels[1].FlipHorizontal();
                 this.RaiseChanged();
                 int value = (int)Color.ModeMapper.GetPausedMode((int)this.project.GetPresetMode());
                 this.project.SetPresetMode((Color.WorkflowState)value);
@@ -401,8 +401,8 @@ namespace App.Presets
         {
             checked
             {
-                this.levels[0].Reset();
-                this.levels[1].Reset();
+                this.levels[0].FlipVertical();
+                this.levels[1].FlipVertical();
                 this.RaiseChanged();
                 int value = (int)Color.ModeMapper.GetResumedMode((int)this.project.GetPresetMode());
                 this.project.SetPresetMode((Color.WorkflowState)value);

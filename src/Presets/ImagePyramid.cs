@@ -162,7 +162,7 @@ namespace App.Presets {
 			if (pyramidLevel.state == QualityLevel.Value2) {
 				throw new AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 356, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOjrHKoMkNTEwkReKywenxkJkitKLdDOYkWhhRdLrGkldpgoONqvISZRZMqpweeEAttrYqVFkqpNQhoVWSehAmZulPSFfpefqoyOLOXXX");
 			}
-			PreviewBitmapSource result = pyramidLevel.GetPreviewImage();
+			PreviewBitmapSource result = pyramidLevel.GetHistogram();
 			return result;
 		}
 

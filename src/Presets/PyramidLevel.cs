@@ -57,15 +57,15 @@ namespace App.Presets {
 
 		public abstract void Unload();
 
-		public abstract void Process();
+		public abstract void RotateRight();
 
-		public abstract void Refresh();
+		public abstract void RotateLeft();
 
-		public abstract void Flush();
+		public abstract void FlipHorizontal();
 
-		public abstract void Reset();
+		public abstract void FlipVertical();
 
-		public abstract PreviewBitmapSource GetPreviewImage();
+		public abstract PreviewBitmapSource GetHistogram();
 
 		/// <summary>Reads the rendered pixel at the given coordinate.</summary>
 		///

@@ -287,25 +287,25 @@ namespace App.Presets
 		}
 
 		/// <summary>Rotates the source 90 degrees clockwise.</summary>
-		public override void Process()
+		public override void RotateRight()
 		{
 			Orient(0);
 		}
 
 		/// <summary>Rotates the source 90 degrees counter-clockwise.</summary>
-		public override void Refresh()
+		public override void RotateLeft()
 		{
 			Orient(1);
 		}
 
 		/// <summary>Mirrors the source horizontally.</summary>
-		public override void Flush()
+		public override void FlipHorizontal()
 		{
 			Orient(2);
 		}
 
 		/// <summary>Mirrors the source vertically.</summary>
-		public override void Reset()
+		public override void FlipVertical()
 		{
 			Orient(3);
 		}
@@ -332,7 +332,7 @@ namespace App.Presets
 		}
 
 		/// <summary>The histogram of the rendered image, made on demand.</summary>
-		public override PreviewBitmapSource GetPreviewImage()
+		public override PreviewBitmapSource GetHistogram()
 		{
 			lock (this)
 			{

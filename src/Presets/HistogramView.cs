@@ -6,13 +6,13 @@ using App.Color;
 namespace App.Presets
 {
 	/// <summary>
-	/// Double-buffered panel that draws the renderer's preview only when state 1 equals Value0.
+	/// Double-buffered panel that draws the renderer's histogram only when state 1 equals Value0.
 	/// </summary>
-	internal class PreviewPanel2 : Panel
+	internal class HistogramView : Panel
 	{
 		private ImagePyramid renderer;
 
-		public PreviewPanel2()
+		public HistogramView()
 		{
 			bool constructed = false;
 			try
@@ -69,7 +69,7 @@ namespace App.Presets
 			PreviewBitmapSource source = renderer.GetPreviewImage();
 			if (source != null)
 			{
-				// The preview is stretched to the whole panel, so a different aspect ratio
+				// The histogram is stretched to the whole panel, so a different aspect ratio
 				// distorts the image.
 				Bitmap bitmap = BitmapConverter.ToBitmap(source);
 				Rectangle sourceRectangle = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
