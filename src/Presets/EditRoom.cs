@@ -132,8 +132,8 @@ namespace App.Presets
                 presetPanel = a;
                 Preset_Panel.Controls.Add(a);
                 presetPanel.Dock = DockStyle.Fill;
-                presetPanel.cProjectPresetControl_0.SetPresets(application.GetPresetManager());
-                presetPanel.cProjectPresetControl_0.SetCanEdit(true);
+                presetPanel.fPresetControl.SetPresets(application.GetPresetManager());
+                presetPanel.fPresetControl.SetCanEdit(true);
                 presetPanel.Enabled = false;
 
 
@@ -500,7 +500,7 @@ namespace App.Presets
 			photoView.SetImageSource(denoiseProject.Engine);
 			histogramPreview.SetRenderer(denoiseProject.Engine);
 			fHistoryPanel.SetTimeline(denoiseProject.GetHistory());
-			ansTools.method_1(denoiseProject);
+			ansTools.Bind(denoiseProject);
 			denoiseProject.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
 			denoiseProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
 			denoiseProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
@@ -526,19 +526,19 @@ namespace App.Presets
 			photoView.SetImageSource(hdrProject.Engine);
 			histogramPreview.SetRenderer(hdrProject.Engine);
 			fHistoryPanel.SetTimeline(hdrProject.GetHistory());
-			tmTools.method_1(hdrProject);
+			tmTools.Bind(hdrProject);
 			hdrProject.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
 			hdrProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
 			// Presets exist only for this project type, so the preset panel is enabled, reset and
 			// expanded here and nowhere else.
 			presetPanel.Enabled = true;
-			presetPanel.cProjectPresetControl_0.ResetPresetView();
+			presetPanel.fPresetControl.ResetPresetView();
             HistoryPreset_SplitContainer.Panel1Collapsed = false;
             UpdateSplitter();
 			presetPanel.Add_Button.Click += new EventHandler(OnAddPresetClicked);
-			presetPanel.cProjectPresetControl_0.AddSelectionChanged(new EventHandler(OnPresetSelected));
-			presetPanel.cProjectPresetControl_0.AddContextChanged(new EventHandler(OnPresetContextChanged));
+			presetPanel.fPresetControl.AddSelectionChanged(new EventHandler(OnPresetSelected));
+			presetPanel.fPresetControl.AddContextChanged(new EventHandler(OnPresetContextChanged));
 
 			application.mainWindow.UpdateMenuState();
 			application.mainWindow.UpdateWindowTitle();
@@ -562,7 +562,7 @@ namespace App.Presets
 			photoView.SetImageSource(hdrProject2.Renderer);
 			histogramPreview.SetRenderer(hdrProject2.Renderer);
 			fHistoryPanel.SetTimeline(hdrProject2.GetHistory());
-			rlTools.method_1(hdrProject2);
+			rlTools.Bind(hdrProject2);
 			hdrProject2.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject2.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
 			hdrProject2.FileLoaded += new EventHandler(OnModuleFileLoaded);
@@ -644,7 +644,7 @@ namespace App.Presets
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
-			rlTools.method_2();
+			rlTools.Unbind();
 			hdrProject2.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject2.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
 			hdrProject2.FileLoaded -= new EventHandler(OnModuleFileLoaded);
@@ -665,13 +665,13 @@ namespace App.Presets
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
-			tmTools.method_2();
+			tmTools.Unbind();
 			hdrProject.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
 			hdrProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
 			hdrProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
 			presetPanel.Add_Button.Click -= new EventHandler(OnAddPresetClicked);
-			presetPanel.cProjectPresetControl_0.RemoveSelectionChanged(new EventHandler(OnPresetSelected));
-			presetPanel.cProjectPresetControl_0.RemoveContextChanged(new EventHandler(OnPresetContextChanged));
+			presetPanel.fPresetControl.RemoveSelectionChanged(new EventHandler(OnPresetSelected));
+			presetPanel.fPresetControl.RemoveContextChanged(new EventHandler(OnPresetContextChanged));
 			presetPanel.Enabled = false;
             HistoryPreset_SplitContainer.Panel1Collapsed = true;
             // Clearing the preset selection here keeps an old selection from showing against the
@@ -693,7 +693,7 @@ namespace App.Presets
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
-			ansTools.method_2();
+			ansTools.Unbind();
 			denoiseProject.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
 			denoiseProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
 			denoiseProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
@@ -849,7 +849,7 @@ namespace App.Presets
 					HdrProject2 hdrProject2 = currentModule as HdrProject2;
 					if (hdrProject2 != null)
 					{
-						rlTools.method_3(hdrProject2.Renderer.GetPipelineIndex(), hdrProject2.Renderer.GetAmbientLightIndex());
+						rlTools.SetLightGroups(hdrProject2.Renderer.GetPipelineIndex(), hdrProject2.Renderer.GetAmbientLightIndex());
 					}
 					this.Focus();
 				}
@@ -1200,14 +1200,14 @@ namespace App.Presets
 			if (module != null)
 			{
 				module.SavePreset2();
-				presetPanel.method_1();
+				presetPanel.RefreshPresets();
 			}
 		}
 		private void OnPresetSelected(object sender, EventArgs e)
 		{
 			if (currentModule != null)
 			{
-				int index = presetPanel.cProjectPresetControl_0.GetSelectedIndex();
+				int index = presetPanel.fPresetControl.GetSelectedIndex();
 				if (index != -1)
 				{
 					// The flag stops OnHistoryChanged from clearing the preset that is being
@@ -1222,7 +1222,7 @@ namespace App.Presets
 		{
 			if (!isApplyingPreset)
 			{
-                cProjectPresetControl presetControl = presetPanel.cProjectPresetControl_0;
+                cProjectPresetControl presetControl = presetPanel.fPresetControl;
                 if (presetControl.GetSelectedIndex() != -1)
 				{
 					presetControl.ResetPresetView();
@@ -1238,7 +1238,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				index = presetPanel.cProjectPresetControl_0.GetContextIndex();
+				index = presetPanel.fPresetControl.GetContextIndex();
 				if (index != -1)
 				{
                     currentModule.PreviewPreset2(application.GetPresetManager().GetPreset(index));

@@ -21,18 +21,18 @@ namespace App.Presets
             // usable with whatever presets were loaded before the failure, possibly none.
             try
             {
-                string str = null;
-                str = this.EnsureDocumentsFolder(this.FactoryPresetFolder);
-                if (!string.IsNullOrEmpty(str))
+                string folder = null;
+                folder = this.EnsureDocumentsFolder(this.FactoryPresetFolder);
+                if (!string.IsNullOrEmpty(folder))
                 {
-                    this.LoadPresets(str, true);
+                    this.LoadPresets(folder, true);
                 }
                 // User presets are appended after factory presets, so factory entries always come
                 // first in the list and indices count across both groups.
-                str = this.EnsureDocumentsFolder(this.UserPresetFolder);
-                if (!string.IsNullOrEmpty(str))
+                folder = this.EnsureDocumentsFolder(this.UserPresetFolder);
+                if (!string.IsNullOrEmpty(folder))
                 {
-                    this.LoadPresets(str, false);
+                    this.LoadPresets(folder, false);
                 }
             }
             catch (Exception)
@@ -48,7 +48,7 @@ namespace App.Presets
         /// </summary>
         private string EnsureDocumentsFolder(string subFolder)
         {
-            string str = null;
+            string folder = null;
             try
             {
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
@@ -59,11 +59,11 @@ namespace App.Presets
                 // Adds a backslash only when the documents path lacks one, e.g.
                 // "C:\Users\Me\Documents" plus "X\Presets\User" gives
                 // "C:\Users\Me\Documents\X\Presets\User".
-                str = string.Concat(string.Concat(path, !path.EndsWith("\\") ? "\\" : ""), subFolder);
-                if (!Directory.Exists(str))
+                folder = string.Concat(string.Concat(path, !path.EndsWith("\\") ? "\\" : ""), subFolder);
+                if (!Directory.Exists(folder))
                 {
-                    Directory.CreateDirectory(str);
-                    if (!Directory.Exists(str))
+                    Directory.CreateDirectory(folder);
+                    if (!Directory.Exists(folder))
                     {
                         return null;
                     }
@@ -72,7 +72,7 @@ namespace App.Presets
             catch (Exception)
             {
             }
-            return str;
+            return folder;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace App.Presets
         private void LoadPresets(string folder, bool isFactory)
         {
             MainApplication.GetInstance();
-            List<string> list = new List<string>();
+            List<string> fileNames = new List<string>();
             FileInfo[] files = new DirectoryInfo(folder).GetFiles();
             for (int index = 0; index < files.Length; index++)
             {
@@ -97,21 +97,21 @@ namespace App.Presets
                 }
                 if (!string.IsNullOrEmpty(fileName))
                 {
-                    list.Add(fileName);
+                    fileNames.Add(fileName);
                 }
             }
             // Sorting before loading fixes the order presets appear in, which is the order indices
             // refer to.
-            NaturalStringComparer.SortNaturally(list);
-            List<ProjectPreset> list2 = new List<ProjectPreset>();
-            foreach (string str in list)
+            NaturalStringComparer.SortNaturally(fileNames);
+            List<ProjectPreset> loaded = new List<ProjectPreset>();
+            foreach (string fileName in fileNames)
             {
                 try
                 {
-                    ProjectPreset item = ProjectPreset.LoadPreset(str);
+                    ProjectPreset item = ProjectPreset.LoadPreset(fileName);
                     if (item != null)
                     {
-                        list2.Add(item);
+                        loaded.Add(item);
                     }
                 }
                 catch (Exception)
@@ -122,9 +122,9 @@ namespace App.Presets
             {
                 // Translation runs before the presets join the shared list, so only this batch of
                 // factory presets is renamed.
-                this.LocalizeFactoryNames(list2);
+                this.LocalizeFactoryNames(loaded);
             }
-            this.presets.AddRange(list2);
+            this.presets.AddRange(loaded);
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace App.Presets
         /// </summary>
         private void LocalizeFactoryNames(List<ProjectPreset> factoryPresets)
         {
-            string str = null;
+            string translated = null;
             // Keys are the untranslated English names as stored in the preset files; a key must
             // match the stored display name exactly, including case and punctuation, or that
             // preset stays untranslated.
@@ -185,12 +185,12 @@ namespace App.Presets
                 {
                     continue;
                 }
-                // TryGetValue overwrites str in any case, so this reset has no effect on the
+                // TryGetValue overwrites translated in any case, so this reset has no effect on the
                 // result.
-                str = "";
-                if (dictionary.TryGetValue(factoryPresets[index].GetDisplayName(), out str))
+                translated = "";
+                if (dictionary.TryGetValue(factoryPresets[index].GetDisplayName(), out translated))
                 {
-                    factoryPresets[index].SetDisplayName(str);
+                    factoryPresets[index].SetDisplayName(translated);
                 }
             }
         }
@@ -290,7 +290,7 @@ namespace App.Presets
             if (showEditor)
             {
                 cProjectPresetEditControl control = new cProjectPresetEditControl();
-                control.method_3(preset);
+                control.LoadValues(preset);
                 cOloDialog dialog = new cOloDialog();
                 dialog.SetButtons(NoiseLevel.Value2);
                 dialog.SetContent(control);
@@ -312,7 +312,7 @@ namespace App.Presets
                 }
                 // Dialog values are copied into the preset only after OK, so cancelling leaves it
                 // as it was.
-                control.method_4(preset);
+                control.SaveValues(preset);
                 // An empty or whitespace-only name is replaced by a default so the preset still
                 // shows a label.
                 if (preset.GetDisplayName().Trim().Length == 0)
@@ -323,11 +323,11 @@ namespace App.Presets
             }
             if (!isEdit)
             {
-                string str2;
+                string path;
                 // New presets always go to the user folder, even when created while a factory
                 // preset is selected.
-                string str = this.EnsureDocumentsFolder(string.Format("{0}\\Presets\\User", MainApplication.GetInstance().GetDisplayName()));
-                if (string.IsNullOrEmpty(str))
+                string folder = this.EnsureDocumentsFolder(string.Format("{0}\\Presets\\User", MainApplication.GetInstance().GetDisplayName()));
+                if (string.IsNullOrEmpty(folder))
                 {
                     return false;
                 }
@@ -335,13 +335,13 @@ namespace App.Presets
                 {
                     // Asks for a path based on "Preset.ecx" that does not collide with an existing
                     // file, so saving never overwrites another preset.
-                    str2 = FileHelper.ComputeUniquePath(string.Concat(str, "\\Preset.ecx"), null, ".ecx", false);
+                    path = FileHelper.ComputeUniquePath(string.Concat(folder, "\\Preset.ecx"), null, ".ecx", false);
                 }
                 catch (Exception)
                 {
                     return false;
                 }
-                return preset.SaveToPath(str2);
+                return preset.SaveToPath(path);
             }
             return preset.Save();
         }

@@ -43,9 +43,9 @@ namespace App.Presets
 		}
 
 		/// <summary>Binds the panel to the project's renderer.</summary>
-		public void method_1(DenoiseProject project)
+		public void Bind(DenoiseProject project)
 		{
-			method_2();
+			Unbind();
 			renderer = project.Engine;
 			FloatProperty[] values = { renderer.BaseExposure, renderer.ContrastLevel, renderer.BrightnessLevel, renderer.SaturationLevel };
 			for (int i = 0; i < sliders.Length; i++)
@@ -56,7 +56,7 @@ namespace App.Presets
 		}
 
 		/// <summary>Unbinds the panel; it is disabled until bound again.</summary>
-		public void method_2()
+		public void Unbind()
 		{
 			if (renderer != null)
 			{

@@ -373,12 +373,12 @@ namespace App.Presets
     /// </summary>
     private void UpdateButtonStates()
     {
-      bool flag = !WBPicker_ToolStripButton.Checked;
-      Zoom_ToolStripButton.Enabled = flag;
-      Rotate90_ToolStripButton.Enabled = flag;
-      Rotate270_ToolStripButton.Enabled = flag;
-      FlipX_ToolStripButton.Enabled = flag;
-      FlipY_ToolStripButton.Enabled = flag;
+      bool enabled = !WBPicker_ToolStripButton.Checked;
+      Zoom_ToolStripButton.Enabled = enabled;
+      Rotate90_ToolStripButton.Enabled = enabled;
+      Rotate270_ToolStripButton.Enabled = enabled;
+      FlipX_ToolStripButton.Enabled = enabled;
+      FlipY_ToolStripButton.Enabled = enabled;
     }
 
     /// <summary>

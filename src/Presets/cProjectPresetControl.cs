@@ -101,12 +101,12 @@ namespace App.Presets
 				presetList.ContextMenuStrip = Preset_ContextMenuStrip;
 				presetList.AddSelectionChanged(OnListSelectionChanged);
 				presetList.AddContextChanged(OnListContextChanged);
-				string[] anArray = new[]
+				string[] filterNames = new[]
 				{
 					Translations._p("Preset Category", "All"), Translations._p("Preset Category", "Favorite"), Translations._p("Preset Category", "User Presets"), Translations._p("Preset Category", "Factory Presets"), Translations._p("Preset Category", "Default"), Translations._p("Preset Category", "Natural"), Translations._p("Preset Category", "Surrealistic"), Translations._p("Preset Category", "Artistic"), Translations._p("Preset Category", "Black & White"), Translations._p("Preset Category", "Special FX"), Translations._p("Preset Category", "Single RAW"), Translations._p("Preset Category", "Landscape"), Translations._p("Preset Category", "Architecture"), Translations._p("Preset Category", "Interior"), Translations._p("Preset Category", "Portrait"), Translations._p("Preset Category", "Sport"), Translations._p("Preset Category", "Night")
 				};
 				Filter_ComboBox.Items.Clear();
-				Filter_ComboBox.Items.AddRange(anArray);
+				Filter_ComboBox.Items.AddRange(filterNames);
 				// This raises SelectedIndexChanged, which calls RefreshPresetList; the list view
 				// is created above for that reason. With no presets yet, the list is cleared.
 				Filter_ComboBox.SelectedIndex = 0;
@@ -186,12 +186,12 @@ namespace App.Presets
 
 		private void OnListSelectionChanged(object sender, EventArgs e)
 		{
-			int num = IndexOfPreset((ProjectPreset)presetList.GetSelectedItem());
+			int index = IndexOfPreset((ProjectPreset)presetList.GetSelectedItem());
 			// Raises the event only on a real change, so refreshing the list with the same preset
 			// still selected stays silent.
-			if (selectedIndex != num)
+			if (selectedIndex != index)
 			{
-				selectedIndex = num;
+				selectedIndex = index;
 				RaiseSelectionChanged();
 			}
 		}
@@ -203,10 +203,10 @@ namespace App.Presets
 
 		private void OnListContextChanged(object sender, EventArgs e)
 		{
-			int num = IndexOfPreset((ProjectPreset)presetList.GetContextItem());
-			if (contextIndex != num)
+			int index = IndexOfPreset((ProjectPreset)presetList.GetContextItem());
+			if (contextIndex != index)
 			{
-				contextIndex = num;
+				contextIndex = index;
 				RaiseContextChanged();
 			}
 		}
@@ -227,14 +227,14 @@ namespace App.Presets
 				PresetManager manager = presets;
 				if (manager != null)
 				{
-					int num = 0;
-					while (num < manager.Count)
+					int index = 0;
+					while (index < manager.Count)
 					{
-						if (manager.GetPreset(num) == preset)
+						if (manager.GetPreset(index) == preset)
 						{
-							return num;
+							return index;
 						}
-						num++;
+						index++;
 					}
 				}
 			}
@@ -269,13 +269,13 @@ namespace App.Presets
 					if (selectedIndex >= 4 && selectedIndex <= 26)
 					{
 						filter = PresetFilter.Category;
-						int num = selectedIndex - 4;
+						int categoryIndex = selectedIndex - 4;
 						// Only 13 categories exist, numbered 0 to 12.
-						if (num > 12)
+						if (categoryIndex > 12)
 						{
 							throw new AppException2(Translations.InternalError, "fCategoryFilter has in unknown eProjectPresetCategory value.", 361, "XXXOLObKtorZyrRzsgDTsUuTiFjeTffpaGzPWWAWELkkflFGgZttwnhBNiOWEjhTBfjMbXlYNVDocsGFntmOLOXXX", "Wed Oct 23 10:50:20 2019", "XXXOLOxJWmhwEpDdyoXSmyqROmaRiOiSLenelzQntMPFazGMHdhMaYAaBrxyrCHFJsBsHAhjsRECgPccHjiYUgQZgrFCAluXAGsiiytRSmLwRtooUZAdnfZeCnLdGqfkkrwErErCRlOOLOXXX");
 						}
-						category = (ColorChannel)num;
+						category = (ColorChannel)categoryIndex;
 					}
 					break;
 			}
@@ -292,15 +292,15 @@ namespace App.Presets
 				return;
 			}
 			List<ProjectPreset> list = new List<ProjectPreset>();
-			int num = 0;
-			while (num < presets.Count)
+			int index = 0;
+			while (index < presets.Count)
 			{
-				ProjectPreset preset = presets.GetPreset(num);
+				ProjectPreset preset = presets.GetPreset(index);
 				if (MatchesFilter(preset))
 				{
 					list.Add(preset);
 				}
-				num++;
+				index++;
 			}
 			presetList.SetItems(list.ToArray());
 		}
@@ -333,13 +333,13 @@ namespace App.Presets
 			// otherwise it is cancelled below.
 			if (canEdit)
 			{
-				int num = contextIndex;
-				if (num != -1)
+				int index = contextIndex;
+				if (index != -1)
 				{
 					PresetManager manager = presets;
 					if (manager != null)
 					{
-						ProjectPreset preset = manager.GetPreset(num);
+						ProjectPreset preset = manager.GetPreset(index);
 						// Only user presets that allow deletion can be deleted; factory presets
 						// stay.
 						Delete_PresetToolStripMenuItem.Enabled = preset.GetCanDelete() && preset.GetIsUserPreset();
@@ -363,10 +363,10 @@ namespace App.Presets
 			// shortened since the menu opened.
 			if (manager != null && canEdit && menuIndex >= 0)
 			{
-				int num = menuIndex;
-				if (num < manager.Count)
+				int index = menuIndex;
+				if (index < manager.Count)
 				{
-					presets.EditPreset(num);
+					presets.EditPreset(index);
 					RefreshPresetList();
 				}
 			}
@@ -377,10 +377,10 @@ namespace App.Presets
 			PresetManager manager = presets;
 			if (manager != null && canEdit && menuIndex >= 0)
 			{
-				int num = menuIndex;
-				if (num < manager.Count)
+				int index = menuIndex;
+				if (index < manager.Count)
 				{
-					presets.RemovePreset(true, num);
+					presets.RemovePreset(true, index);
 					RefreshPresetList();
 				}
 			}
@@ -392,10 +392,10 @@ namespace App.Presets
 			// Skips changes made while the menu is being filled in.
 			if (manager != null && canEdit && !updatingMenu && menuIndex >= 0)
 			{
-				int num = menuIndex;
-				if (num < manager.Count)
+				int index = menuIndex;
+				if (index < manager.Count)
 				{
-					ProjectPreset preset = presets.GetPreset(num);
+					ProjectPreset preset = presets.GetPreset(index);
 					// Saves only when the state actually differs, avoiding a needless write and
 					// list rebuild.
 					if (preset.GetIsFavorite() != Favorite_ToolStripMenuItem.Checked)
@@ -453,10 +453,10 @@ namespace App.Presets
 			PresetManager manager = presets;
 			if (manager != null)
 			{
-				int num = selectedIndex;
-				if (num != -1)
+				int index = selectedIndex;
+				if (index != -1)
 				{
-					return manager.GetPreset(num);
+					return manager.GetPreset(index);
 				}
 			}
 			return null;

@@ -53,14 +53,14 @@ namespace App.Presets
 		}
 
 		/// <summary>Shows the preset's values.</summary>
-		public void method_3(ProjectPreset preset)
+		public void LoadValues(ProjectPreset preset)
 		{
 			Name_TextBox.Text = preset.GetDisplayName();
 			Category_ComboBox.SelectedIndex = (int)preset.GetCategory();
 		}
 
 		/// <summary>Stores the edited values into the preset.</summary>
-		public void method_4(ProjectPreset preset)
+		public void SaveValues(ProjectPreset preset)
 		{
 			preset.SetName(Name_TextBox.Text);
 			// The stored name is shown from now on, not a translated factory name.

@@ -13,23 +13,23 @@ namespace App.Presets
     /// </summary>
     internal class cProjectPresetPanel : UserControl
     {
-        public cProjectPresetControl cProjectPresetControl_0;
+        public cProjectPresetControl fPresetControl;
         public Control2 fToolPanel;
         public ActionButton Add_Button;
 
         public cProjectPresetPanel()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 this.fToolPanel.method_6(Translations.@_("Presets"));
                 this.Add_Button.Text = Translations.@_("Add Preset");
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -39,7 +39,7 @@ namespace App.Presets
         private void InitializeComponent()
         {
             this.fToolPanel = new Control2();
-            this.cProjectPresetControl_0 = new cProjectPresetControl();
+            this.fPresetControl = new cProjectPresetControl();
             this.Add_Button = new ActionButton();
             this.fToolPanel.method_3().SuspendLayout();
             this.fToolPanel.SuspendLayout();
@@ -47,7 +47,7 @@ namespace App.Presets
             this.fToolPanel.Dock = DockStyle.Fill;
             this.fToolPanel.method_5(false);
             this.fToolPanel.method_3().method_3(0x10);
-            this.fToolPanel.method_3().Controls.Add(this.cProjectPresetControl_0);
+            this.fToolPanel.method_3().Controls.Add(this.fPresetControl);
             this.fToolPanel.method_3().Controls.Add(this.Add_Button);
             this.fToolPanel.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.fToolPanel.method_3().method_0(0x10);
@@ -64,11 +64,11 @@ namespace App.Presets
             this.fToolPanel.Name = "fToolPanel";
             this.fToolPanel.vmethod_2(new Size(200, 200));
             this.fToolPanel.TabIndex = 0;
-            this.cProjectPresetControl_0.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.cProjectPresetControl_0.Location = new Point(0, 0);
-            this.cProjectPresetControl_0.Name = "cProjectPresetControl_0";
-            this.cProjectPresetControl_0.Size = new Size(200, 0x7a);
-            this.cProjectPresetControl_0.TabIndex = 0;
+            this.fPresetControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.fPresetControl.Location = new Point(0, 0);
+            this.fPresetControl.Name = "cProjectPresetControl_0";
+            this.fPresetControl.Size = new Size(200, 0x7a);
+            this.fPresetControl.TabIndex = 0;
             this.Add_Button.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.Add_Button.AutoSize = true;
             this.Add_Button.AutoSizeMode = AutoSizeMode.GrowAndShrink;
@@ -91,9 +91,9 @@ namespace App.Presets
         }
 
         /// <summary>Rebuilds the list, e.g. after a preset was saved.</summary>
-        public void method_1()
+        public void RefreshPresets()
         {
-            this.cProjectPresetControl_0.RefreshPresetList();
+            this.fPresetControl.RefreshPresetList();
         }
     }
 }

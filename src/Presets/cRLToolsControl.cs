@@ -69,7 +69,7 @@ namespace App.Presets
 			AddRow(colorChooser, colorChooser.Height);
 			Size = new Size(289, top);
 			ResumeLayout(false);
-			method_2();
+			Unbind();
 		}
 
 		private static Label NewLabel(string text)
@@ -87,10 +87,10 @@ namespace App.Presets
 			top += height + 2;
 		}
 
-		/// <summary>Binds the panel to the project's stage; the light groups follow with method_3.</summary>
-		public void method_1(HdrProject2 project)
+		/// <summary>Binds the panel to the project's stage; the light groups follow with SetLightGroups.</summary>
+		public void Bind(HdrProject2 project)
 		{
-			method_2();
+			Unbind();
 			stage = project.Renderer;
 			FloatProperty[] values = { stage.exposure, stage.brightness, stage.contrast, stage.saturation };
 			for (int i = 0; i < sliders.Length; i++)
@@ -105,7 +105,7 @@ namespace App.Presets
 		}
 
 		/// <summary>Unbinds the panel; it is empty and disabled until bound again.</summary>
-		public void method_2()
+		public void Unbind()
 		{
 			if (stage != null)
 			{
@@ -131,13 +131,13 @@ namespace App.Presets
 		/// Offers one light group per stack image (at most six) and shows the ambient light
 		/// (-1 for none).
 		/// </summary>
-		public void method_3(int pipelineIndex, int ambientLightIndex)
+		public void SetLightGroups(int lightCount, int ambientLightIndex)
 		{
 			if (stage == null)
 			{
 				return;
 			}
-			int count = Math.Min(pipelineIndex, ColorGradingStage.StageCount);
+			int count = Math.Min(lightCount, ColorGradingStage.StageCount);
 			lightBox.Items.Clear();
 			ambientBox.Items.Clear();
 			ambientBox.Items.Add(Translations._("None"));

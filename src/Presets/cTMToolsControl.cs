@@ -85,7 +85,7 @@ namespace App.Presets
 			AddRow(curveEditor, curveEditor.Height);
 			Size = new Size(289, top);
 			ResumeLayout(false);
-			method_2();
+			Unbind();
 		}
 
 		private void AddRow(Control control, int height)
@@ -107,9 +107,9 @@ namespace App.Presets
 		}
 
 		/// <summary>Binds the panel to the project's renderer.</summary>
-		public void method_1(HdrProject project)
+		public void Bind(HdrProject project)
 		{
-			method_2();
+			Unbind();
 			renderer = project.Engine;
 			FloatProperty[] values = { renderer.BasicStrength, renderer.HdrExposure, renderer.BaseExposure, renderer.ContrastLevel, renderer.BrightnessLevel, renderer.SaturationLevel, renderer.HdrContrast, renderer.DuoToneMix };
 			for (int i = 0; i < sliders.Length; i++)
@@ -136,7 +136,7 @@ namespace App.Presets
 		}
 
 		/// <summary>Unbinds the panel; it is empty and disabled until bound again.</summary>
-		public void method_2()
+		public void Unbind()
 		{
 			if (renderer != null)
 			{
