@@ -20,10 +20,10 @@ namespace App.Presets
 		private System.Drawing.Size m_size_integral;
 		private ImagePyramid m_renderer;
 		private bool m_Drawn_bar;
-		private System.Drawing.SolidBrush solidBrush1;
-		private System.Drawing.SolidBrush solidBrush2;
-		private System.Drawing.Font f_Verdana16B;
-		private System.Drawing.SolidBrush solidBrush_blue2;
+		private System.Drawing.SolidBrush m_pixelBrush;
+		private System.Drawing.SolidBrush m_magnifierBackBrush;
+		private System.Drawing.Font m_textFont;
+		private System.Drawing.SolidBrush m_textBrush;
 		private System.Drawing.Image m_img_watermark;
 		public bool hasBackgroundTexture;
 		private System.EventHandler m_fViewMoved;
@@ -41,7 +41,7 @@ namespace App.Presets
 			// This flag is set only once the last step has succeeded. If anything throws before
 			// that, the finally block disposes the half-built panel before the exception leaves
 			// the constructor.
-			bool f = false;
+			bool constructed = false;
 			try
 			{
 				//the panel is initialized
@@ -61,17 +61,17 @@ namespace App.Presets
 
 				m_size_orig = Size;
 
-				solidBrush1 = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
-				solidBrush2 = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(192, 0,0,0));
-				f_Verdana16B = new System.Drawing.Font("Microsoft Sans Serif", 25.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-				solidBrush_blue2 = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(190,190,190));
+				m_pixelBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
+				m_magnifierBackBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(192, 0,0,0));
+				m_textFont = new System.Drawing.Font("Microsoft Sans Serif", 25.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+				m_textBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(190,190,190));
 				m_img_watermark = (System.Drawing.Image)(resources.GetObject("Lw"));
 				hasBackgroundTexture = MainApplication.GetInstance().AreCommandsEnabled();
-				f = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (! f)
+				if (! constructed)
 				{
 					this.Dispose(true);
 				}
@@ -343,9 +343,9 @@ namespace App.Presets
 								// or height becomes zero or negative and nothing is drawn.
 								if (int_Dst_X < bmp_temp.Width && int_Dst_Y < bmp_temp.Height && int_Width > 0 && int_Heigth > 0)
 								{
-									System.Drawing.Rectangle rec1 = new System.Drawing.Rectangle(int_Dst_X, int_Dst_Y, int_Width, int_Heigth);
+									System.Drawing.Rectangle sourceRect = new System.Drawing.Rectangle(int_Dst_X, int_Dst_Y, int_Width, int_Heigth);
 
-									e.Graphics.DrawImage(bmp_temp, int_Source_X, int_Source_Y, rec1, System.Drawing.GraphicsUnit.Pixel);
+									e.Graphics.DrawImage(bmp_temp, int_Source_X, int_Source_Y, sourceRect, System.Drawing.GraphicsUnit.Pixel);
 									DrawTexture(e,int_Source_X, int_Source_Y, int_Width, int_Heigth);
 								}
 
@@ -657,8 +657,8 @@ namespace App.Presets
 			System.Drawing.StringFormat string_format = new System.Drawing.StringFormat();
 			string_format.Alignment = System.Drawing.StringAlignment.Center;
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
-			System.Drawing.RectangleF rectangleF1 = new System.Drawing.RectangleF(0f, 0f, (float)this.Width, (float)this.Height);
-			e.Graphics.DrawString(display_string, f_Verdana16B, solidBrush_blue2, rectangleF1, string_format);
+			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, 0f, (float)this.Width, (float)this.Height);
+			e.Graphics.DrawString(display_string, m_textFont, m_textBrush, textArea, string_format);
 			string_format.Dispose();
 		}
 
@@ -672,8 +672,8 @@ namespace App.Presets
 			System.Drawing.StringFormat string_format = new System.Drawing.StringFormat();
 			string_format.Alignment = System.Drawing.StringAlignment.Center;
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
-			System.Drawing.RectangleF rectangleF1 = new System.Drawing.RectangleF(0f, (float)this.Height - 100f, (float)this.Width, 100f);
-			e.Graphics.DrawString(display_string, f_Verdana16B, solidBrush_blue2, rectangleF1, string_format);
+			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, (float)this.Height - 100f, (float)this.Width, 100f);
+			e.Graphics.DrawString(display_string, m_textFont, m_textBrush, textArea, string_format);
 			string_format.Dispose();
 		}
 
@@ -738,7 +738,7 @@ namespace App.Presets
 						}
 
 
-						g.FillRectangle(solidBrush2, oudasascreen_rec_x, oudasascreen_rec_y, 80, 80);
+						g.FillRectangle(m_magnifierBackBrush, oudasascreen_rec_x, oudasascreen_rec_y, 80, 80);
 						int index_y;
 						int index_saved_ox;
 						int indey_save;
@@ -753,8 +753,8 @@ namespace App.Presets
 								if (index_x >= 0 && index_y >= 0 && index_x < bitmap.Width && index_y < bitmap.Height)
 								{
 									System.Drawing.Color color_temp = bitmap.GetPixel(index_x, index_y);
-									solidBrush1.Color = color_temp;
-									g.FillRectangle(solidBrush1, oudasascreen_rec_x + 33 + ((index_x - int_Index_X) * 16), oudasascreen_rec_y + 33 + (index_y - int_Index_Y) * 16,14,14);
+									m_pixelBrush.Color = color_temp;
+									g.FillRectangle(m_pixelBrush, oudasascreen_rec_x + 33 + ((index_x - int_Index_X) * 16), oudasascreen_rec_y + 33 + (index_y - int_Index_Y) * 16,14,14);
 								}
 							}
 						}
@@ -987,11 +987,11 @@ namespace App.Presets
 				System.Drawing.Size size = m_renderer.GetSize(0);
 				int int_ZoomFactor_height = size.Height;
 
-				double double_1 = (double)(float)int_X - (double)(float)(int_ZoomFactor_width * int_X_Translation) / (double)(float)m_size_integral.Width;
-				m_Panning_X = (int)(double_1 - (float)((Width - int_ZoomFactor_width) / 2));
+				double imageLeft = (double)(float)int_X - (double)(float)(int_ZoomFactor_width * int_X_Translation) / (double)(float)m_size_integral.Width;
+				m_Panning_X = (int)(imageLeft - (float)((Width - int_ZoomFactor_width) / 2));
 
-				double double_2 = (double)(float)int_Y - (double)(float)(int_ZoomFactor_height * int_Y_Translation) / (double)(float)m_size_integral.Height;
-				m_Panning_Y = (int)(double_2 - (float)((Height - int_ZoomFactor_height) / 2));
+				double imageTop = (double)(float)int_Y - (double)(float)(int_ZoomFactor_height * int_Y_Translation) / (double)(float)m_size_integral.Height;
+				m_Panning_Y = (int)(imageTop - (float)((Height - int_ZoomFactor_height) / 2));
 
 			}
 			//updates
