@@ -76,16 +76,16 @@ namespace App.Presets
             Iso                  = new ValueColumn( 0.0f, (pExifInfo.HasIso()) );
             ExposureCompensation = new ValueColumn( 0.0f, (pExifInfo.HasExposureBias()) );
             if ( true == ShutterSpeed.HasValue ) {
-                ShutterSpeed.Value = ( float )( pExifInfo.ExposureTime( ) );
+                ShutterSpeed.Value = pExifInfo.ExposureTime( );
             }
             if ( true == FNumber.HasValue ) {
-                FNumber.Value = ( float )( pExifInfo.FNumber( ) );
+                FNumber.Value = pExifInfo.FNumber( );
             }
             if ( true == Iso.HasValue ) {
-                Iso.Value = ( float )( pExifInfo.Iso() );
+                Iso.Value = pExifInfo.Iso();
             }
             if ( true == ExposureCompensation.HasValue ) {
-                ExposureCompensation.Value = ( float )( pExifInfo.ExposureBias( ) );
+                ExposureCompensation.Value = pExifInfo.ExposureBias( );
             }
 
             if ( pExifInfo.HasOrientation() ) {

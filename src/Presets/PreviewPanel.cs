@@ -63,7 +63,7 @@ namespace App.Presets
 
 				m_pixelBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 				m_magnifierBackBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(192, 0,0,0));
-				m_textFont = new System.Drawing.Font("Microsoft Sans Serif", 25.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+				m_textFont = new System.Drawing.Font("Microsoft Sans Serif", 25.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 				m_textBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(190,190,190));
 				m_img_watermark = (System.Drawing.Image)(resources.GetObject("Lw"));
 				hasBackgroundTexture = MainApplication.GetInstance().AreCommandsEnabled();
@@ -657,7 +657,7 @@ namespace App.Presets
 			System.Drawing.StringFormat string_format = new System.Drawing.StringFormat();
 			string_format.Alignment = System.Drawing.StringAlignment.Center;
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
-			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, 0f, (float)this.Width, (float)this.Height);
+			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, 0f, this.Width, this.Height);
 			e.Graphics.DrawString(display_string, m_textFont, m_textBrush, textArea, string_format);
 			string_format.Dispose();
 		}
@@ -672,7 +672,7 @@ namespace App.Presets
 			System.Drawing.StringFormat string_format = new System.Drawing.StringFormat();
 			string_format.Alignment = System.Drawing.StringAlignment.Center;
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
-			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, (float)this.Height - 100f, (float)this.Width, 100f);
+			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, this.Height - 100f, this.Width, 100f);
 			e.Graphics.DrawString(display_string, m_textFont, m_textBrush, textArea, string_format);
 			string_format.Dispose();
 		}
@@ -988,10 +988,10 @@ namespace App.Presets
 				int int_ZoomFactor_height = size.Height;
 
 				double imageLeft = (double)(float)int_X - (double)(float)(int_ZoomFactor_width * int_X_Translation) / (double)(float)m_size_integral.Width;
-				m_Panning_X = (int)(imageLeft - (float)((Width - int_ZoomFactor_width) / 2));
+				m_Panning_X = (int)(imageLeft - ((Width - int_ZoomFactor_width) / 2));
 
 				double imageTop = (double)(float)int_Y - (double)(float)(int_ZoomFactor_height * int_Y_Translation) / (double)(float)m_size_integral.Height;
-				m_Panning_Y = (int)(imageTop - (float)((Height - int_ZoomFactor_height) / 2));
+				m_Panning_Y = (int)(imageTop - ((Height - int_ZoomFactor_height) / 2));
 
 			}
 			//updates

@@ -133,7 +133,7 @@ namespace App.Presets
 
 		private IntProperty colorSpaceMode;
 
-		public DisplayColorPreferences() : base("DisplayColorPrefs", (HistoryManager)null)
+		public DisplayColorPreferences() : base("DisplayColorPrefs", null)
 		{
 			iccFileName = new StringProperty("IccFileName", "", null);
 			Append(iccFileName);
@@ -165,7 +165,7 @@ namespace App.Presets
 
 		private StringProperty destinationDirectory;
 
-		public BatchPreferences() : base("BatchPrefs", (HistoryManager)null)
+		public BatchPreferences() : base("BatchPrefs", null)
 		{
 			sourceDirectory = new StringProperty("SourceDirectory", "", null);
 			Append(sourceDirectory);
