@@ -420,15 +420,9 @@ namespace App.Presets
             {
                 prefs.SetLanguage(language);
                 this.SavePreferences();
-                object[] textArgs;
-                textArgs = new object[] { this.GetAppName() };
-                string title = Translations._("Language changed", textArgs);
-                object[] headingArgs;
-                headingArgs = new object[] { this.GetAppName() };
-                string text = Translations._("Restart required:", headingArgs);
-                object[] messageArgs;
-                messageArgs = new object[] { this.GetAppName() };
-                MessageDialog.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", messageArgs), text, title);
+                string title = Translations._("Language changed", new object[] { this.GetAppName() });
+                string text = Translations._("Restart required:", new object[] { this.GetAppName() });
+                MessageDialog.ShowInformationWithDetail(Translations._("You must restart {0} for this change to take effect", new object[] { this.GetAppName() }), text, title);
             }
             return true;
         }

@@ -934,11 +934,10 @@ namespace App.Presets {
 				default:
 					throw new AppException2( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1334, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOQArplaiFGSxMKAlRMPadOfHYVkocRtaQLtZzEldCFRcEOubvkeqUJCzwEslVDnwieeOOOLOXXX");
 			}
-			MainApplication application = app;
 			// ActiveRoom is assigned only when it differs, so reselecting the current room does
 			// not trigger another room change.
-			if (application.ActiveRoom != room) {
-				application.ActiveRoom = room;
+			if (app.ActiveRoom != room) {
+				app.ActiveRoom = room;
 			}
 			// The edit tool strip in the top bar is visible only in the edit room.
 			EditRoomToolsContainerPanel.Visible = room == ScanMode.Value2;
@@ -1062,12 +1061,10 @@ namespace App.Presets {
 
 		private void closeToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			bool argument = true;
-			
 			var editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
 			// Only a confirmed close returns to the browse room. A refused close leaves the edit
 			// room active.
-			if( editRoom.TryCloseModule() == argument)
+			if( editRoom.TryCloseModule())
 			{
 				SelectRoom( ScanMode.Value1);
 			}
@@ -1125,14 +1122,14 @@ namespace App.Presets {
 			if (!userConfig.GetHideGettingStarted())
 			{
 				var gettingStartedControl = new cBrowseGettingStartedControl();
-				var cOloDialog = new cOloDialog();
-				cOloDialog.SetButtons(NoiseLevel.Value0);
-				cOloDialog.SetContent(gettingStartedControl);
-				cOloDialog.SetIcon(FocusMode.Value2);
-				cOloDialog.SetMessage(OloLocalize.Translations.@_("How to create a new project:"));
-				cOloDialog.SetTitle(OloLocalize.Translations.@_("Getting started"));
-				cOloDialog.SetResizable(false);
-				cOloDialog.ShowDialog();
+				var dialog = new cOloDialog();
+				dialog.SetButtons(NoiseLevel.Value0);
+				dialog.SetContent(gettingStartedControl);
+				dialog.SetIcon(FocusMode.Value2);
+				dialog.SetMessage(OloLocalize.Translations.@_("How to create a new project:"));
+				dialog.SetTitle(OloLocalize.Translations.@_("Getting started"));
+				dialog.SetResizable(false);
+				dialog.ShowDialog();
 				// Preferences are written only when the "do not show again" choice changed.
 				if (userConfig.GetHideGettingStarted() != gettingStartedControl._DoNotShowAgainCheckBox.Checked)
 				{

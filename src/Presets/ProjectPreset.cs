@@ -48,8 +48,7 @@ internal class ProjectPreset : AbstractProperty
         this.Append(isFavoriteProperty);
         // The creation time is taken in UTC when the object is built, so a loaded preset gets a
         // fresh stamp here before the stored values replace it.
-        DateTime createdDate = DateTime.UtcNow;
-        DateTimeProperty createdDateProperty = new DateTimeProperty("CreatedUTCDate", createdDate, null);
+        DateTimeProperty createdDateProperty = new DateTimeProperty("CreatedUTCDate", DateTime.UtcNow, null);
         this.createdDateProperty = createdDateProperty;
         this.Append(createdDateProperty);
         // A temporary renderer supplies the default settings; only its copy is kept, and the
@@ -174,10 +173,7 @@ internal class ProjectPreset : AbstractProperty
         {
             throw new AppException2(Translations.InternalError, "f_Path cannot be null.", 0x79, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOTcFDuwVJVVblVgDoSbkwzLmQcQsoCSoAElEmJZtizbSxvbMITdOLOXXX");
         }
-        string text = this.path;
-        MainApplication application = MainApplication.GetInstance();
-        ProjectFileType fileType = new ProjectFileType(application);
-        ProjectFile file = fileType.CreateFile(text) as ProjectFile;
+        ProjectFile file = new ProjectFileType(MainApplication.GetInstance()).CreateFile(this.path) as ProjectFile;
         try
         {
             file.SaveBitmapAtomically(this, ProjectPreset.PresetTypeId(), 1, null, WhiteBalance.Value0);

@@ -41,14 +41,12 @@ namespace App.Presets {
 		{
 			// Copying is allowed only between properties with the same ID; a mismatch is an
 			// internal error, not a silent no-op.
-			bool flag = GetId() != source.GetId();
-			if (flag)
+			if (GetId() != source.GetId())
 			{
 				throw new ArgumentNullError(Translations.InternalError, string.Format("The ID '{0}' of the parameter pFrom should be equal to '{1}'", source.GetId(), GetId()), 60, "XXXOLOqdunCaCaMSegAuCigsICRUsrEGtOtohiKnylNaCdIIxsHBBKmSLyIQIePETmqScaiQXqVFqlVGLOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhBHbAdUCzNnMRJvuocOjeeIoMPxENmIJIvUQpILzeBNcitZmlVzClmGGGPzJuskTFhqkwpHxAoEJtmmMoxoVjIkzaaxBnRgFcdueoekycCJPOLOXXX");
 			}
 			ToneMappingOperatorProperty other = source as ToneMappingOperatorProperty;
-			flag = (other == null);
-			if (flag)
+			if (other == null)
 			{
 				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cToneMappingOperatorProperty^ type", 68, "XXXOLOqdunCaCaMSegAuCigsICRUsrEGtOtohiKnylNaCdIIxsHBBKmSLyIQIePETmqScaiQXqVFqlVGLOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhBHbAdUCzNnMRJvuocOjeeIoMPxENmIJIvUQpILzeBNcitZmlVzClmGGGPzJuskTFhqkwpHxAoEJtmmMoxoVjIkzaaxBnRgFcdueoekycCJPOLOXXX");
 			}
@@ -68,8 +66,7 @@ namespace App.Presets {
 				// GetTag maps the numeric value back to its enum name; comparing names rather than
 				// numbers keeps selectedTag as the single stored state.
 				string tag = GetTag((int)value);
-				bool flag = selectedTag != tag;
-				if (flag)
+				if (selectedTag != tag)
 				{
 					selectedTag = tag;
 					RaiseChanged();

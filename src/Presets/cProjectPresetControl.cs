@@ -121,8 +121,7 @@ namespace App.Presets
 
 		private void DisposeComponents()
 		{
-			System.ComponentModel.IContainer container = components;
-			container?.Dispose();
+			components?.Dispose();
 		}
 
 		private void InitializeComponent()
