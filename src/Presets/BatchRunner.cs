@@ -179,7 +179,7 @@ namespace App.Presets
 				this.batchControl.SetSourceDirectory(this.sourceDirectory);
 				this.batchControl.SetSourceFileType((int)this.sourceFileType);
 				this.batchControl.SetImagesPerSet(this.imagesPerSet);
-				this.batchControl.SetReadOnlySelection(this.readOnlySelection);
+				this.batchControl.SetAutoAlign(this.readOnlySelection);
 				this.batchControl.SetDeghostMode(this.deghostMode);
 				this.batchControl.SetUsePreset(this.usePreset);
 				this.batchControl.SetDestinationDirectory(this.destinationDirectory);
@@ -196,7 +196,7 @@ namespace App.Presets
 					this.sourceDirectory = control.GetSourceDirectory();
 					this.sourceFileType = (SourceFileType)control.GetSourceFileType();
 					this.imagesPerSet = control.GetImagesPerSet();
-					this.readOnlySelection = control.GetReadOnlySelection();
+					this.readOnlySelection = control.GetAutoAlign();
 					this.deghostMode = control.GetDeghostMode();
 					this.usePreset = control.GetUsePreset();
 					this.destinationDirectory = control.GetDestinationDirectory();

@@ -25,7 +25,7 @@ namespace App.Presets
 
 		private NumericUpDown imagesPerSet;
 
-		private CheckBox readOnlySelection;
+		private CheckBox autoAlign;
 
 		private ComboBox deghostMode;
 
@@ -50,7 +50,7 @@ namespace App.Presets
 			imagesPerSet.Maximum = 99;
 			imagesPerSet.ValueChanged += OnChanged;
 			AddRow(Translations._("Images per set:"), imagesPerSet);
-			readOnlySelection = AddCheckBox(Translations._("Align images"));
+			autoAlign = AddCheckBox(Translations._("Align images"));
 			deghostMode = AddComboBox(Translations._("Deghosting:"), Translations._("None"), Translations._("Normal"), Translations._("Strong"));
 			usePreset = AddCheckBox(Translations._("Apply preset"));
 			preset = AddComboBox(Translations._("Preset:"));
@@ -141,7 +141,7 @@ namespace App.Presets
 			}
 			bool hdrFiles = sourceFileType.SelectedIndex == 4 || sourceFileType.SelectedIndex == 5;
 			imagesPerSet.Enabled = !hdrFiles;
-			readOnlySelection.Enabled = deghostMode.Enabled = !hdrFiles && imagesPerSet.Value > 1;
+			autoAlign.Enabled = deghostMode.Enabled = !hdrFiles && imagesPerSet.Value > 1;
 			usePreset.Enabled = preset.Items.Count > 0;
 			if (!usePreset.Enabled)
 			{
@@ -182,14 +182,14 @@ namespace App.Presets
 			imagesPerSet.Value = value;
 		}
 
-		public bool GetReadOnlySelection()
+		public bool GetAutoAlign()
 		{
-			return readOnlySelection.Checked;
+			return autoAlign.Checked;
 		}
 
-		public void SetReadOnlySelection(bool value)
+		public void SetAutoAlign(bool value)
 		{
-			readOnlySelection.Checked = value;
+			autoAlign.Checked = value;
 		}
 
 		public int GetDeghostMode()
