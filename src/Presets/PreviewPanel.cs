@@ -293,60 +293,59 @@ namespace App.Presets
 								// = 0 - (800 - 2000) / 2 = 600.
 								int int_X = -m_Panning_X - (this.Width - bmp_temp.Size.Width) / 2;
 								int int_Y = -m_Panning_Y - (this.Height - bmp_temp.Size.Height) / 2;
-								int int_Source_X;
-								int int_Source_Y;
+								int int_Panel_X;
+								int int_Panel_Y;
 								if (int_X > 0)
 								{
-									int_Source_X = 0;
+									int_Panel_X = 0;
 								}
 								else
 								{
-									int_Source_X = -int_X;
+									int_Panel_X = -int_X;
 								}
 								if (int_Y > 0)
 								{
-									int_Source_Y = 0;
+									int_Panel_Y = 0;
 								}
 								else
 								{
-									int_Source_Y = -int_Y;
+									int_Panel_Y = -int_Y;
 								}
-								// The names are crossed. int_Dst_* is the offset into the bitmap,
-								// and int_Source_* is the position on the panel where the drawing
-								// starts. Each pair is clamped at 0 from opposite sides of the
-								// sign of int_X.
-								int int_Dst_X = int_X < 0 ? 0 : int_X;
-								int int_Dst_Y = int_Y < 0 ? 0 : int_Y;
+								// int_Bitmap_* is the offset into the bitmap, and int_Panel_* is the
+								// position on the panel where the drawing starts. Each pair is
+								// clamped at 0 from opposite sides of the sign of int_X.
+								int int_Bitmap_X = int_X < 0 ? 0 : int_X;
+								int int_Bitmap_Y = int_Y < 0 ? 0 : int_Y;
 								int int_Width;
 								// The drawn width is the smaller of what remains in the bitmap and
 								// what remains on the panel. In the example above it is min(2000 -
 								// 600, 800 - 0) = 800.
-								if (bmp_temp.Width - int_Dst_X > this.Width - int_Source_X)
+								if (bmp_temp.Width - int_Bitmap_X > this.Width - int_Panel_X)
 								{
-									int_Width = this.Width - int_Source_X;
+									int_Width = this.Width - int_Panel_X;
 								}
 								else
 								{
-									int_Width = bmp_temp.Width - int_Dst_X;
+									int_Width = bmp_temp.Width - int_Bitmap_X;
 								}
 								int int_Heigth;
-								if (bmp_temp.Height - int_Dst_Y > this.Height - int_Source_Y)
+								if (bmp_temp.Height - int_Bitmap_Y > this.Height - int_Panel_Y)
 								{
-									int_Heigth = this.Height - int_Source_Y;
+									int_Heigth = this.Height - int_Panel_Y;
 								}
 								else
 								{
-									int_Heigth = bmp_temp.Height - int_Dst_Y;
+									int_Heigth = bmp_temp.Height - int_Bitmap_Y;
 								}
 
 								// When the image has been panned entirely out of view, the width
 								// or height becomes zero or negative and nothing is drawn.
-								if (int_Dst_X < bmp_temp.Width && int_Dst_Y < bmp_temp.Height && int_Width > 0 && int_Heigth > 0)
+								if (int_Bitmap_X < bmp_temp.Width && int_Bitmap_Y < bmp_temp.Height && int_Width > 0 && int_Heigth > 0)
 								{
-									System.Drawing.Rectangle sourceRect = new System.Drawing.Rectangle(int_Dst_X, int_Dst_Y, int_Width, int_Heigth);
+									System.Drawing.Rectangle sourceRect = new System.Drawing.Rectangle(int_Bitmap_X, int_Bitmap_Y, int_Width, int_Heigth);
 
-									e.Graphics.DrawImage(bmp_temp, int_Source_X, int_Source_Y, sourceRect, System.Drawing.GraphicsUnit.Pixel);
-									DrawTexture(e,int_Source_X, int_Source_Y, int_Width, int_Heigth);
+									e.Graphics.DrawImage(bmp_temp, int_Panel_X, int_Panel_Y, sourceRect, System.Drawing.GraphicsUnit.Pixel);
+									DrawTexture(e,int_Panel_X, int_Panel_Y, int_Width, int_Heigth);
 								}
 
 								DrawMagnifier(e,bmp_temp);
@@ -715,33 +714,33 @@ namespace App.Presets
 					if (int_Index_X >= 0 && int_Index_Y >= 0 && int_Index_X < bitmap.Width && int_Index_Y < bitmap.Height)
 					{
 						System.Drawing.Graphics g = e.Graphics;
-						int oudasascreen_rec_x;
-						int oudasascreen_rec_y;
+						int box_x;
+						int box_y;
 						// The 80 px box goes 9 px to the right of the cursor when 9 + 80 px fit,
 						// otherwise 82 px to the left. Vertically it goes 21 px below the cursor
 						// when 21 + 80 px fit, otherwise 82 px above.
 						if (smallscale_position.X + 89 <= this.Width)
 						{
-							oudasascreen_rec_x = smallscale_position.X + 9;
+							box_x = smallscale_position.X + 9;
 						}
 						else
 						{
-							oudasascreen_rec_x = smallscale_position.X - 82;
+							box_x = smallscale_position.X - 82;
 						}
 						if (smallscale_position.Y + 101 <= this.Height)
 						{
-							oudasascreen_rec_y = smallscale_position.Y + 21;
+							box_y = smallscale_position.Y + 21;
 						}
 						else
 						{
-							oudasascreen_rec_y = smallscale_position.Y - 82;
+							box_y = smallscale_position.Y - 82;
 						}
 
 
-						g.FillRectangle(m_magnifierBackBrush, oudasascreen_rec_x, oudasascreen_rec_y, 80, 80);
+						g.FillRectangle(m_magnifierBackBrush, box_x, box_y, 80, 80);
 						int index_y;
-						int index_saved_ox;
-						int indey_save;
+						int center_x;
+						int center_y;
 						// The box shows a 5×5 neighbourhood. Each pixel is a 14 px cell on a 16 px
 						// pitch, and the centre cell starts 33 px into the box, so the outer cells
 						// span 1 to 79 px. Neighbours outside the bitmap are left dark.
@@ -754,17 +753,17 @@ namespace App.Presets
 								{
 									System.Drawing.Color color_temp = bitmap.GetPixel(index_x, index_y);
 									m_pixelBrush.Color = color_temp;
-									g.FillRectangle(m_pixelBrush, oudasascreen_rec_x + 33 + ((index_x - int_Index_X) * 16), oudasascreen_rec_y + 33 + (index_y - int_Index_Y) * 16,14,14);
+									g.FillRectangle(m_pixelBrush, box_x + 33 + ((index_x - int_Index_X) * 16), box_y + 33 + (index_y - int_Index_Y) * 16,14,14);
 								}
 							}
 						}
 						System.Drawing.Pen pencolor = System.Drawing.Pens.Black;
-						index_saved_ox = oudasascreen_rec_x + 33;
-						indey_save = oudasascreen_rec_y + 33;
+						center_x = box_x + 33;
+						center_y = box_y + 33;
 						// The small cross marks the centre of the 14 px cell, which is the pixel
 						// under the cursor.
-						g.DrawLine(pencolor, index_saved_ox + 7, indey_save + 6, index_saved_ox + 7, indey_save + 8);
-						g.DrawLine(pencolor, index_saved_ox + 6, indey_save + 7, index_saved_ox + 8, indey_save + 7);
+						g.DrawLine(pencolor, center_x + 7, center_y + 6, center_x + 7, center_y + 8);
+						g.DrawLine(pencolor, center_x + 6, center_y + 7, center_x + 8, center_y + 7);
 					}
 				}
 			}
