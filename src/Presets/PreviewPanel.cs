@@ -739,8 +739,8 @@ namespace App.Presets
 
 						g.FillRectangle(m_magnifierBackBrush, box_x, box_y, 80, 80);
 						int index_y;
-						int center_x;
-						int center_y;
+						int center_cell_x;
+						int center_cell_y;
 						// The box shows a 5×5 neighbourhood. Each pixel is a 14 px cell on a 16 px
 						// pitch, and the centre cell starts 33 px into the box, so the outer cells
 						// span 1 to 79 px. Neighbours outside the bitmap are left dark.
@@ -758,12 +758,12 @@ namespace App.Presets
 							}
 						}
 						System.Drawing.Pen pencolor = System.Drawing.Pens.Black;
-						center_x = box_x + 33;
-						center_y = box_y + 33;
+						center_cell_x = box_x + 33;
+						center_cell_y = box_y + 33;
 						// The small cross marks the centre of the 14 px cell, which is the pixel
 						// under the cursor.
-						g.DrawLine(pencolor, center_x + 7, center_y + 6, center_x + 7, center_y + 8);
-						g.DrawLine(pencolor, center_x + 6, center_y + 7, center_x + 8, center_y + 7);
+						g.DrawLine(pencolor, center_cell_x + 7, center_cell_y + 6, center_cell_x + 7, center_cell_y + 8);
+						g.DrawLine(pencolor, center_cell_x + 6, center_cell_y + 7, center_cell_x + 8, center_cell_y + 7);
 					}
 				}
 			}
