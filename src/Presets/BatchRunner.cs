@@ -375,7 +375,7 @@ namespace App.Presets
 				this.progressControl.Continue_Button.Click += this.OnContinueClick;
 				this.progressControl.Skip_Button.Click += this.OnSkipClick;
 				this.progressControl.Cancel_Button.Click += this.OnCancelClick;
-				this.mainForm.SetRoomPanelVisible(true);
+				this.mainForm.SetBatchProgressVisible(true);
 				this.currentSetIndex = 0;
 				this.cancelRequested = false;
 				this.hasError = false;
@@ -515,7 +515,7 @@ namespace App.Presets
 			this.progressControl.Continue_Button.Click -= this.OnContinueClick;
 			this.progressControl.Skip_Button.Click -= this.OnSkipClick;
 			this.progressControl.Cancel_Button.Click -= this.OnCancelClick;
-			this.mainForm.SetRoomPanelVisible(false);
+			this.mainForm.SetBatchProgressVisible(false);
 			foreach (List<ImageFile> imageSet in this.imageSets)
 			{
 				for (int i = 0; i < imageSet.Count; i++)

@@ -23,7 +23,7 @@ namespace App.Presets {
 		private ns5.cHistoryPanel _HistoryPanel;
 		private BatchRunner batchRunner;
 		private cBatchProgressControl batchProgressControl;
-		private bool showRoomSelection;
+		private bool showBatchProgress;
 		private System.Windows.Forms.SplitContainer Room_SplitContainer;
 		public System.Windows.Forms.ImageList ShadowImages;
 		private System.Windows.Forms.MenuStrip menuStrip1;
@@ -428,9 +428,9 @@ namespace App.Presets {
 			batchProgressControl = new cBatchProgressControl();
 			batchProgressControl.Dock = System.Windows.Forms.DockStyle.Fill;
 			// The batch progress view lives in Panel1. Panel1 stays collapsed until
-			// SetRoomPanelVisible(true) is called.
+			// SetBatchProgressVisible(true) is called.
 			Room_SplitContainer.Panel1.Controls.Add( batchProgressControl);
-			showRoomSelection = false;
+			showBatchProgress = false;
 			// The splitter distance is recomputed from 75 against this form rather than taken from
 			// the designer value.
 			Room_SplitContainer.SplitterDistance = LayoutHelper.CalculateSplitterDistance( this, 75);
@@ -709,7 +709,7 @@ namespace App.Presets {
 		/// </summary>
 		public void RefreshRoomPanels()
 		{
-			Room_SplitContainer.Panel1Collapsed = !showRoomSelection;
+			Room_SplitContainer.Panel1Collapsed = !showBatchProgress;
 			
 			RoomControl currentRoom = app.GetCurrentRoom();
 			RoomControl previousRoom = null;
@@ -1107,11 +1107,11 @@ namespace App.Presets {
 		/// <summary>
 		/// The panels are rebuilt only when visibility actually changes.
 		/// </summary>
-		public void SetRoomPanelVisible(bool visible)
+		public void SetBatchProgressVisible(bool visible)
 		{
-			if (this.showRoomSelection != visible)
+			if (this.showBatchProgress != visible)
 			{
-				this.showRoomSelection = visible;
+				this.showBatchProgress = visible;
 				this.RefreshRoomPanels();
 			}
 		}
