@@ -71,7 +71,7 @@ namespace App.Presets {
 		/// <param name="handler">The handler.</param>
 		public virtual void AddScaleHandler(int level, VoidCallback handler)
 		{
-			levels[level].scaleChanged.Subscribe(handler);
+			levels[level].loadProgressChanged.Subscribe(handler);
 		}
 
 		/// <summary>Removes a scale handler from the given level.</summary>
@@ -80,7 +80,7 @@ namespace App.Presets {
 		/// <param name="handler">The handler.</param>
 		public virtual void RemoveScaleHandler(int level, VoidCallback handler)
 		{
-			levels[level].scaleChanged.Unsubscribe(handler);
+			levels[level].loadProgressChanged.Unsubscribe(handler);
 		}
 
 		/// <summary>Gets the scale of the given level.</summary>
@@ -88,7 +88,7 @@ namespace App.Presets {
 		/// <param name="level">The level.</param>
 		public virtual float GetScale(int level)
 		{
-			return levels[level].GetScale();
+			return levels[level].GetLoadProgress();
 		}
 
 		/// <summary>Gets the state of the given level.</summary>
@@ -265,7 +265,7 @@ namespace App.Presets {
 		/// <param name="handler">The handler.</param>
 		public virtual void AddOffsetHandler(int level, VoidCallback handler)
 		{
-			levels[level].offsetChanged.Subscribe(handler);
+			levels[level].renderProgressChanged.Subscribe(handler);
 		}
 
 		/// <summary>Removes an offset handler from the given level.</summary>
@@ -274,7 +274,7 @@ namespace App.Presets {
 		/// <param name="handler">The handler.</param>
 		public virtual void RemoveOffsetHandler(int level, VoidCallback handler)
 		{
-			levels[level].offsetChanged.Unsubscribe(handler);
+			levels[level].renderProgressChanged.Unsubscribe(handler);
 		}
 
 		/// <summary>Gets the render size of the given level.</summary>

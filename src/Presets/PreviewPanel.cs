@@ -128,8 +128,8 @@ namespace App.Presets
 			// image that is no longer shown.
 			if (m_renderer != null)
 			{
-				m_renderer.RemoveScaleHandler(0,new App.Ui.VoidCallback(this.OnRendererScaleChanged));
-				m_renderer.RemoveOffsetHandler(0, new App.Ui.VoidCallback(this.OnRendererOffsetChanged));
+				m_renderer.RemoveScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
+				m_renderer.RemoveOffsetHandler(0, new App.Ui.VoidCallback(this.OnRenderProgressChanged));
 
 				m_renderer.SetSizeProvider(1, null);
 				m_renderer.RemoveChangedListener(new System.EventHandler(this.OnRendererChanged));
@@ -146,8 +146,8 @@ namespace App.Presets
 				OutputDevice.SetSuspended(0, true);
 				m_renderer.SetSuspended(1, false);
 
-				OutputDevice.AddScaleHandler(0,new App.Ui.VoidCallback(this.OnRendererScaleChanged));
-				OutputDevice.AddOffsetHandler(0,new App.Ui.VoidCallback(this.OnRendererOffsetChanged));
+				OutputDevice.AddScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
+				OutputDevice.AddOffsetHandler(0,new App.Ui.VoidCallback(this.OnRenderProgressChanged));
 				// Level 1 asks this panel for its target size through GetImageSize, so the scaled
 				// level always follows the current fitted size.
 				OutputDevice.SetSizeProvider(1, new PyramidLevel.SizeProvider(GetImageSize));
@@ -172,9 +172,9 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Function that is called by the image source when the scale changes
+		/// Function that is called by the image source when the load progress changes
 		/// </summary>
-		private void OnRendererScaleChanged()
+		private void OnLoadProgressChanged()
 		{
 			if (m_enable)
 			{
@@ -193,16 +193,16 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Function that is called by the image source when the offset changes
+		/// Function that is called by the image source when the render progress changes
 		/// </summary>
-		private void OnRendererOffsetChanged()
+		private void OnRenderProgressChanged()
 		{
 			if (m_enable)
 			{
 				ImagePyramid renderer = m_renderer;
 				if (renderer != null)
 				{
-					// A change of offset alone needs a repaint only in these two states, which are
+					// A change of render progress needs a repaint only in these two states, which are
 					// the ones the zoom branch of OnPaint draws or reports.
 					if (renderer.GetState(0) == default(QualityLevel) || m_renderer.GetState(0) == QualityLevel.Value4)
 					{

@@ -13,11 +13,11 @@ namespace App.Presets {
 		/// <summary>The index of this level.</summary>
 		protected int levelIndex;
 
-		/// <summary>Fires when the scale was updated.</summary>
-		public ChangeNotifier scaleChanged;
+		/// <summary>Fires when the load progress was updated.</summary>
+		public ChangeNotifier loadProgressChanged;
 
-		/// <summary>The last reported scale.</summary>
-		public float scale;
+		/// <summary>The last reported load progress (0 to 1).</summary>
+		public float loadProgress;
 
 		/// <summary>
 		/// The handler list is changed only under the instance lock; RaiseChanged copies it to a
@@ -25,11 +25,11 @@ namespace App.Presets {
 		/// </summary>
 		private EventHandler changed;
 
-		/// <summary>Fires when the offset was updated.</summary>
-		public ChangeNotifier offsetChanged;
+		/// <summary>Fires when the render progress was updated.</summary>
+		public ChangeNotifier renderProgressChanged;
 
-		/// <summary>The last reported offset.</summary>
-		public float offset;
+		/// <summary>The last reported render progress.</summary>
+		public float renderProgress;
 
 		/// <summary>Indicates the current state of the level.</summary>
 		public QualityLevel state;
@@ -104,8 +104,8 @@ namespace App.Presets {
 			state = QualityLevel.Value2;
 			isSuspended = false;
 			sizeProvider = null;
-			scaleChanged = new ChangeNotifier();
-			offsetChanged = new ChangeNotifier();
+			loadProgressChanged = new ChangeNotifier();
+			renderProgressChanged = new ChangeNotifier();
 		}
 
 		public virtual void Initialize()
@@ -117,23 +117,23 @@ namespace App.Presets {
 			}
 		}
 
-		public virtual float GetScale()
+		public virtual float GetLoadProgress()
 		{
-			return scale;
+			return loadProgress;
 		}
 
-		/// <summary>Stores the scale and notifies the scale listeners.</summary>
-		protected void SetScale(float value)
+		/// <summary>Stores the load progress and notifies its listeners.</summary>
+		protected void SetLoadProgress(float value)
 		{
-			scale = value;
-			scaleChanged.Raise();
+			loadProgress = value;
+			loadProgressChanged.Raise();
 		}
 
-		/// <summary>Stores the offset and notifies the offset listeners.</summary>
-		protected void SetOffset(float value)
+		/// <summary>Stores the render progress and notifies its listeners.</summary>
+		protected void SetRenderProgress(float value)
 		{
-			offset = value;
-			offsetChanged.Raise();
+			renderProgress = value;
+			renderProgressChanged.Raise();
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]

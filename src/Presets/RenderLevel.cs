@@ -71,7 +71,7 @@ namespace App.Presets
 					{
 						loader = new DelayedWorker();
 						loader.WorkHandler = LoadSource;
-						loader.ProgressHandler = SetScale;
+						loader.ProgressHandler = SetLoadProgress;
 						loader.Start(null, 0);
 					}
 					return;
@@ -152,7 +152,7 @@ namespace App.Presets
 			}
 			if (rendered)
 			{
-				SetOffset(1f);
+				SetRenderProgress(1f);
 			}
 		}
 
