@@ -126,7 +126,7 @@ namespace App.Tests
 			selection.AddImages(files.Select(f => new ImageItem(f)).ToList());
 			Assert.True(selection.IsReady() && selection.IsExposureComputed());
 			Assert.Equal(new[] { -1f, 1f, 0f }, Enumerable.Range(0, 3).Select(i => (float)Math.Round(selection.GetImage(i).ExposureOffset, 3)));
-			Assert.Equal(WorkflowState.TimedOut, selection.GetImage(2).State);
+			Assert.Equal(WorkflowState.TimedOut, selection.GetImage(2).Orientation);
 			selection.SetUseExposureCompensation(true);
 			Assert.Equal(new[] { -2f, 2f, 0f }, Enumerable.Range(0, 3).Select(i => selection.GetImage(i).ExposureOffset));
 		}

@@ -54,7 +54,7 @@ namespace App.Presets
 			{
 				MainApplication.SetCameraName(cameraName);
 			}
-			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
+			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
 			int value = autoAlign ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
 			string basePath;

@@ -205,7 +205,7 @@ namespace App.Presets
 			{
 				MainApplication.SetCameraName(cameraName);
 			}
-			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
+			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
 			// A read-only selection turns auto-align on (1). Otherwise it stays off (0).
 			int value = selection.IsReadOnly() ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);

@@ -187,7 +187,7 @@ namespace App.Presets
 			{
 				MainApplication.SetCameraName(text);
 			}
-			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
+			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
 			// A read-only selection gives auto-align mode 1, otherwise 0.
 			int autoAlignMode = selection.IsReadOnly() ? 1 : 0;
 			project.AutoAlignMode.SetIntValue(autoAlignMode);

@@ -150,7 +150,7 @@ namespace App.Presets {
          Stack.ClearChildren();
          for( int i = 0; i < count; i++ ) {
             ImageItem image = sorted[i];
-            Stack.Append( new StackImageItem( "HDRImageStackItem", owner, image.SourcePath, image.State, image.ExposureOffset, 0f, 0f ) );
+            Stack.Append( new StackImageItem( "HDRImageStackItem", owner, image.SourcePath, image.Orientation, image.ExposureOffset, 0f, 0f ) );
          }
       }
    }

@@ -40,7 +40,7 @@ namespace App.Presets
         public ValueColumn FNumber;
         public ValueColumn Iso;
         public ValueColumn ExposureCompensation;
-        public WorkflowState State;
+        public WorkflowState Orientation;
         public string  DisplayName;
         public float   ExposureValue, ExposureOffset;
 
@@ -89,9 +89,9 @@ namespace App.Presets
             }
 
             if ( pExifInfo.HasOrientation() ) {
-                State = pExifInfo.GetOrientation();
+                Orientation = pExifInfo.GetOrientation();
             } else {
-                State = WorkflowState.Started;
+                Orientation = WorkflowState.Started;
             }
 
             DisplayName = pExifInfo.GetCameraName( );
@@ -112,7 +112,7 @@ namespace App.Presets
             pDuplicate.FNumber = new ValueColumn( FNumber );
             pDuplicate.Iso = new ValueColumn( Iso );
             pDuplicate.ExposureCompensation = new ValueColumn( ExposureCompensation );
-            pDuplicate.State = State;
+            pDuplicate.Orientation = Orientation;
             pBitmap = Thumbnail;
             if ( null != pBitmap ) {
                 pDuplicate.Thumbnail = new Bitmap( pBitmap );
