@@ -617,8 +617,8 @@ namespace App.Presets {
 							files.Add( new ImageItem( image));
 						}
 
-						ImageSelection documentInfo = new ImageSelection( new ChangeNotifier());
-						documentInfo.AddImages( files);
+						ImageSelection selection = new ImageSelection( new ChangeNotifier());
+						selection.AddImages( files);
 
 						// Each project kind runs its own readiness check and copies its own subset
 						// of request fields. The relight case does not apply the read-only flag or
@@ -626,19 +626,19 @@ namespace App.Presets {
 						switch( request.enum9_0) {
 							case DisplayMode.Value0:
 							{
-								if( !documentInfo.IsReady()) {
-									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", documentInfo.GetDescription()), OloLocalize.Translations.@_("Import error"));
+								if( !selection.IsReady()) {
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", selection.GetDescription()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								// A request value of exactly 1 means read-only. Any other number
 								// leaves the selection editable.
-								documentInfo.SetReadOnly( request.int_0 == 1);
-								documentInfo.SetSelectedIndex( request.int_1);
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								selection.SetReadOnly( request.int_0 == 1);
+								selection.SetSelectedIndex( request.int_1);
+								selection.IsDirty = request.bool_0;
+								selection.Title = request.string_1;
 								HdrProject hdrProject = null;
 								try {
-									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, documentInfo);
+									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, selection);
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create HDR Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
@@ -652,15 +652,15 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value1:
 							{
-								if( !documentInfo.IsSelectionConsistent()) {
-									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", documentInfo.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
+								if( !selection.IsSelectionConsistent()) {
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", selection.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								selection.IsDirty = request.bool_0;
+								selection.Title = request.string_1;
 								HdrProject2 relightProject = null;
 								try {
-									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, documentInfo);
+									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, selection);
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
@@ -672,16 +672,16 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value2:
 							{
-								if( !documentInfo.IsSelectionConsistentStrict()) {
-									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", documentInfo.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
+								if( !selection.IsSelectionConsistentStrict()) {
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", selection.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.SetReadOnly( request.int_0 == 1);
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								selection.SetReadOnly( request.int_0 == 1);
+								selection.IsDirty = request.bool_0;
+								selection.Title = request.string_1;
 								DenoiseProject denoiseProject = null;
 								try {
-									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, documentInfo, documentInfo.IsReadOnly());
+									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, selection, selection.IsReadOnly());
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));

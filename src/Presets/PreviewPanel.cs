@@ -7,7 +7,7 @@ namespace App.Presets
 	internal partial class PreviewPanel : System.Windows.Forms.Panel
 	{
 		private System.Windows.Forms.Form m_Form;
-		private readonly App.Ui.AutoSaveTimer m_performance;
+		private readonly App.Ui.AutoSaveTimer m_clickTimer;
 		private int m_Panning_X;
 		private int m_Panning_Y;
 		private bool m_FastRendering;
@@ -37,7 +37,7 @@ namespace App.Presets
 		/// <param name="parentForm">Reference to the parent form that contains the panel</param>
 		public PreviewPanel(System.Windows.Forms.Form parentForm)
 		{
-			m_performance = new App.Ui.AutoSaveTimer();
+			m_clickTimer = new App.Ui.AutoSaveTimer();
 			// This flag is set only once the last step has succeeded. If anything throws before
 			// that, the finally block disposes the half-built panel before the exception leaves
 			// the constructor.
@@ -114,8 +114,8 @@ namespace App.Presets
 		/// Stores the class that computes the images to display. <br/>
 		/// This function also notifies the panel to start and update itself.
 		/// </summary>
-		/// <param name="OutputDevice">The image source to display</param>
-		public void SetImageSource(ImagePyramid OutputDevice)
+		/// <param name="source">The image source to display</param>
+		public void SetImageSource(ImagePyramid source)
 		{
 			//reinitializes
 			ResetView();
@@ -136,23 +136,23 @@ namespace App.Presets
 			}
 
 			//stores the image source
-			m_renderer = OutputDevice;
+			m_renderer = source;
 
-			if (OutputDevice != null)
+			if (source != null)
 			{
 				// Level 0 is suspended and level 1 is resumed before the handlers are attached and
 				// the base level is invalidated, so the first notifications arrive with the new
 				// levels already in place.
-				OutputDevice.SetSuspended(0, true);
+				source.SetSuspended(0, true);
 				m_renderer.SetSuspended(1, false);
 
-				OutputDevice.AddScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
-				OutputDevice.AddOffsetHandler(0,new App.Ui.VoidCallback(this.OnRenderProgressChanged));
+				source.AddScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
+				source.AddOffsetHandler(0,new App.Ui.VoidCallback(this.OnRenderProgressChanged));
 				// Level 1 asks this panel for its target size through GetImageSize, so the scaled
 				// level always follows the current fitted size.
-				OutputDevice.SetSizeProvider(1, new PyramidLevel.SizeProvider(GetImageSize));
+				source.SetSizeProvider(1, new PyramidLevel.SizeProvider(GetImageSize));
 				m_renderer.AddChangedListener(new System.EventHandler(this.OnRendererChanged));
-				OutputDevice.InvalidateBaseLevel();
+				source.InvalidateBaseLevel();
 			}
 
 
@@ -470,7 +470,7 @@ namespace App.Presets
 						{
 
 							//it is stored to check if it a single or a mouse double click
-							m_performance.Reset();
+							m_clickTimer.Reset();
 
 							//if the full image is displayed
 							if (m_FitMode)
@@ -486,7 +486,7 @@ namespace App.Presets
 							}
 							else
 							{
-								m_performance.Start();
+								m_clickTimer.Start();
 							}
 						}
 					}
@@ -508,7 +508,7 @@ namespace App.Presets
 					if (renderer.GetState(0) != QualityLevel.Value2)
 					{
 						//if the double click time has not elapsed
-						long elapsed = m_performance.GetElapsedMilliseconds();
+						long elapsed = m_clickTimer.GetElapsedMilliseconds();
 						// A press and release between 1 and 299 ms apart is taken as the double
 						// click that returns to the fitted view. This does not happen while the
 						// magnifier is on.
@@ -544,8 +544,8 @@ namespace App.Presets
 						{
 							//such operation are avaible only if zoom is activated
 							m_dragged = true;
-							m_performance.GetElapsedMilliseconds();
-							m_performance.Reset();
+							m_clickTimer.GetElapsedMilliseconds();
+							m_clickTimer.Reset();
 							//the panning is moved by the mouse offset since the last move
 							m_Panning_X = mea.X + (m_Panning_X - m_old_mouse_pos_X);
 							m_Panning_Y = mea.Y + (m_Panning_Y - m_old_mouse_pos_Y);
