@@ -179,7 +179,7 @@ namespace App.Presets
 				this.batchControl.SetSourceDirectory(this.sourceDirectory);
 				this.batchControl.SetSourceFileType((int)this.sourceFileType);
 				this.batchControl.SetImagesPerSet(this.imagesPerSet);
-				this.batchControl.SetReadOnlySelection(this.readOnlySelection);
+				this.batchControl.SetAutoAlign(this.readOnlySelection);
 				this.batchControl.SetDeghostMode(this.deghostMode);
 				this.batchControl.SetUsePreset(this.usePreset);
 				this.batchControl.SetDestinationDirectory(this.destinationDirectory);
@@ -196,7 +196,7 @@ namespace App.Presets
 					this.sourceDirectory = control.GetSourceDirectory();
 					this.sourceFileType = (SourceFileType)control.GetSourceFileType();
 					this.imagesPerSet = control.GetImagesPerSet();
-					this.readOnlySelection = control.GetReadOnlySelection();
+					this.readOnlySelection = control.GetAutoAlign();
 					this.deghostMode = control.GetDeghostMode();
 					this.usePreset = control.GetUsePreset();
 					this.destinationDirectory = control.GetDestinationDirectory();
@@ -375,7 +375,7 @@ namespace App.Presets
 				this.progressControl.Continue_Button.Click += this.OnContinueClick;
 				this.progressControl.Skip_Button.Click += this.OnSkipClick;
 				this.progressControl.Cancel_Button.Click += this.OnCancelClick;
-				this.mainForm.SetRoomPanelVisible(true);
+				this.mainForm.SetBatchProgressVisible(true);
 				this.currentSetIndex = 0;
 				this.cancelRequested = false;
 				this.hasError = false;
@@ -515,7 +515,7 @@ namespace App.Presets
 			this.progressControl.Continue_Button.Click -= this.OnContinueClick;
 			this.progressControl.Skip_Button.Click -= this.OnSkipClick;
 			this.progressControl.Cancel_Button.Click -= this.OnCancelClick;
-			this.mainForm.SetRoomPanelVisible(false);
+			this.mainForm.SetBatchProgressVisible(false);
 			foreach (List<ImageFile> imageSet in this.imageSets)
 			{
 				for (int i = 0; i < imageSet.Count; i++)

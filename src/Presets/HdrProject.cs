@@ -205,7 +205,7 @@ namespace App.Presets
 			{
 				MainApplication.SetCameraName(cameraName);
 			}
-			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
+			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
 			// A read-only selection turns auto-align on (1). Otherwise it stays off (0).
 			int value = selection.IsReadOnly() ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
@@ -578,7 +578,7 @@ namespace App.Presets
 		{
 			// When there is no document name, the localized default name is used.
 			string name = string.IsNullOrEmpty(DocumentName) ? Translations._("Untilted") : FileHelper.GetFileNameWithoutExtension(DocumentName);
-			MainApplication.GetInstance().RunPlugin(name, Engine);
+			MainApplication.GetInstance().AddPreset(name, Engine);
 		}
 
 		public override void ApplyPreset2(ProjectPreset preset)

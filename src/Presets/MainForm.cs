@@ -15,13 +15,13 @@ using AboutDialogs;
 namespace App.Presets {
 	internal class MainForm : Form0 {
 
-		public ActionQueue roomSession;
+		public ActionQueue commandHistory;
 		public MainApplication app;
 
 		private cHistoryPanel _HistoryPanel;
 		private BatchRunner batchRunner;
 		private cBatchProgressControl batchProgressControl;
-		private bool showRoomSelection;
+		private bool showBatchProgress;
 		private System.Windows.Forms.SplitContainer Room_SplitContainer;
 		public System.Windows.Forms.ImageList ShadowImages;
 		private System.Windows.Forms.MenuStrip menuStrip1;
@@ -66,7 +66,7 @@ namespace App.Presets {
 		public System.Windows.Forms.Panel EditRoomToolsContainerPanel;
 		private IContainer components;
 		
-		public MainForm( MainApplication application, ActionQueue session)
+		public MainForm( MainApplication application, ActionQueue history)
 		{
 			// This flag stays false if anything below throws, so the finally block can tell a
 			// failed construction from a completed one.
@@ -82,7 +82,7 @@ namespace App.Presets {
 				EditRoomMenuItem.Font = ThemeColors.CreateUiFont( 14.25f);
 				BrowseRoomMenuItem.Font = ThemeColors.CreateUiFont( 14.25f);
 				app = application;
-				roomSession = session;
+				commandHistory = history;
 				initialized = true;
 			}
 			finally
@@ -409,8 +409,8 @@ namespace App.Presets {
 		}
 
 		/// <summary>
-		/// This runs from Shown, not from the constructor, because it needs app and roomSession to
-		/// be assigned and the window to exist for the splitter calculation.
+		/// This runs from Shown, not from the constructor, because it needs app and commandHistory
+		/// to be assigned and the window to exist for the splitter calculation.
 		/// </summary>
 		private void InitializeRoomLayout()
 		{
@@ -418,17 +418,17 @@ namespace App.Presets {
 			EditRoomMenuItem.Tag = "RoomButton";
 			menuStrip1.Renderer = new MenuRenderer( false);
 			menuStrip1.BackColor = ThemeColors.MenuBackColor;
-			// After subscribing, the handler is called once by hand so the session state is
+			// After subscribing, the handler is called once by hand so the history state is
 			// applied before the first real change arrives.
-			roomSession.AddChangedHandler( new System.EventHandler( OnSessionChanged));
-			OnSessionChanged( null, null);
+			commandHistory.AddChangedHandler( new System.EventHandler( OnHistoryChanged));
+			OnHistoryChanged( null, null);
 			app.roomChangeTracker.Subscribe( new VoidCallback( RefreshRoomPanels));
 			batchProgressControl = new cBatchProgressControl();
 			batchProgressControl.Dock = System.Windows.Forms.DockStyle.Fill;
 			// The batch progress view lives in Panel1. Panel1 stays collapsed until
-			// SetRoomPanelVisible(true) is called.
+			// SetBatchProgressVisible(true) is called.
 			Room_SplitContainer.Panel1.Controls.Add( batchProgressControl);
-			showRoomSelection = false;
+			showBatchProgress = false;
 			// The splitter distance is recomputed from 75 against this form rather than taken from
 			// the designer value.
 			Room_SplitContainer.SplitterDistance = LayoutHelper.CalculateSplitterDistance( this, 75);
@@ -437,7 +437,7 @@ namespace App.Presets {
 		private void MainForm_Load( object sender, System.EventArgs e)
 		{
 			Text = app.GetDisplayName();
-			app.GetPreferences().class39_0.RestoreWindow( this);
+			app.GetPreferences().mainFormState.RestoreWindow( this);
 		}
 
 		/// <summary>
@@ -463,22 +463,21 @@ namespace App.Presets {
 			
 			// The identifier is generated only when none is stored, and it is saved before the
 			// counter is raised, so it survives even if later steps fail.
-			if( String.IsNullOrEmpty( userConfig.method_12())) {
-				userConfig.method_13( HashUtil.NewGuidText());
+			if( String.IsNullOrEmpty( userConfig.GetInstallId())) {
+				userConfig.SetInstallId( HashUtil.NewGuidText());
 				app.SavePreferences();
 			}
 			// The launch counter goes up by one on every Shown, for example from 4 to 5, and is
 			// saved at once.
-			userConfig.method_15( userConfig.method_14() + 1);
+			userConfig.SetLaunchCount( userConfig.GetLaunchCount() + 1);
 			app.SavePreferences();
 
-			var recentFolderTracker = new RecentFolderTracker( userConfig.method_12());
-			recentFolderTracker.method_0();
+			new RecentFolderTracker( userConfig.GetInstallId()).RecordStart();
 
 			// The UI culture is switched only for the support string and the license check. The
 			// finally block restores it even if the check throws.
 			var previousCulture = Thread.CurrentThread.CurrentUICulture;
-			var currentCultureInfo = userConfig.method_11();
+			var currentCultureInfo = userConfig.GetUICulture();
 			Thread.CurrentThread.CurrentUICulture = currentCultureInfo;
 
 			Serial.LicenseStatus check;
@@ -550,7 +549,7 @@ namespace App.Presets {
 		private void MainForm_FormClosing( object sender, FormClosingEventArgs e)
 		{
 			try {
-				app.GetPreferences().class39_0.SaveWindow( this);
+				app.GetPreferences().mainFormState.SaveWindow( this);
 				app.SavePreferences();
 			}
 			catch( System.Exception) {
@@ -616,8 +615,8 @@ namespace App.Presets {
 							files.Add( new ImageItem( image));
 						}
 
-						ImageSelection documentInfo = new ImageSelection( new ChangeNotifier());
-						documentInfo.AddImages( files);
+						ImageSelection selection = new ImageSelection( new ChangeNotifier());
+						selection.AddImages( files);
 
 						// Each project kind runs its own readiness check and copies its own subset
 						// of request fields. The relight case does not apply the read-only flag or
@@ -625,19 +624,19 @@ namespace App.Presets {
 						switch( request.enum9_0) {
 							case DisplayMode.Value0:
 							{
-								if( !documentInfo.IsReady()) {
-									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", documentInfo.GetDescription()), OloLocalize.Translations.@_("Import error"));
+								if( !selection.IsReady()) {
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", selection.GetDescription()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
 								// A request value of exactly 1 means read-only. Any other number
 								// leaves the selection editable.
-								documentInfo.SetReadOnly( request.int_0 == 1);
-								documentInfo.SetSelectedIndex( request.int_1);
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								selection.SetReadOnly( request.int_0 == 1);
+								selection.SetSelectedIndex( request.int_1);
+								selection.IsDirty = request.bool_0;
+								selection.Title = request.string_1;
 								HdrProject hdrProject = null;
 								try {
-									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, documentInfo);
+									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, selection);
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create HDR Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
@@ -651,15 +650,15 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value1:
 							{
-								if( !documentInfo.IsSelectionConsistent()) {
-									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", documentInfo.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
+								if( !selection.IsSelectionConsistent()) {
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", selection.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								selection.IsDirty = request.bool_0;
+								selection.Title = request.string_1;
 								HdrProject2 relightProject = null;
 								try {
-									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, documentInfo);
+									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, selection);
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
@@ -671,16 +670,16 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value2:
 							{
-								if( !documentInfo.IsSelectionConsistentStrict()) {
-									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", documentInfo.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
+								if( !selection.IsSelectionConsistentStrict()) {
+									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", selection.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.SetReadOnly( request.int_0 == 1);
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								selection.SetReadOnly( request.int_0 == 1);
+								selection.IsDirty = request.bool_0;
+								selection.Title = request.string_1;
 								DenoiseProject denoiseProject = null;
 								try {
-									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, documentInfo, documentInfo.IsReadOnly());
+									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, selection, selection.IsReadOnly());
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
@@ -697,7 +696,7 @@ namespace App.Presets {
 			}
 		}
 
-		private void OnSessionChanged( object sender, System.EventArgs e)
+		private void OnHistoryChanged( object sender, System.EventArgs e)
 		{
 			UpdateUndoRedoMenu();
 		}
@@ -708,7 +707,7 @@ namespace App.Presets {
 		/// </summary>
 		public void RefreshRoomPanels()
 		{
-			Room_SplitContainer.Panel1Collapsed = !showRoomSelection;
+			Room_SplitContainer.Panel1Collapsed = !showBatchProgress;
 			
 			RoomControl currentRoom = app.GetCurrentRoom();
 			RoomControl previousRoom = null;
@@ -719,7 +718,7 @@ namespace App.Presets {
 			}
 			if (previousRoom != null)
 			{
-				previousRoom.method_1(new System.EventHandler(this.OnRoomChanged));
+				previousRoom.RemoveRoomChangedHandler(new System.EventHandler(this.OnRoomChanged));
 				Room_SplitContainer.Panel2.Controls.Remove(previousRoom);
 			}
 
@@ -727,7 +726,7 @@ namespace App.Presets {
 			{
 				currentRoom.Dock = System.Windows.Forms.DockStyle.Fill;
 				Room_SplitContainer.Panel2.Controls.Add(currentRoom);
-				currentRoom.method_0(new System.EventHandler(this.OnRoomChanged));
+				currentRoom.AddRoomChangedHandler(new System.EventHandler(this.OnRoomChanged));
 				currentRoom.Focus();
 			}
 			SelectRoom(app.ActiveRoom);
@@ -877,7 +876,7 @@ namespace App.Presets {
 			UserPreferences userConfig = MainApplication.GetInstance().GetPreferences();
 			string language;
 			// Only French selects the French manual. Every other language opens the English one.
-			if (userConfig.method_11().TwoLetterISOLanguageName.ToLowerInvariant() == "fr")
+			if (userConfig.GetUICulture().TwoLetterISOLanguageName.ToLowerInvariant() == "fr")
 			{
 				language = "-fr";
 			}
@@ -933,11 +932,10 @@ namespace App.Presets {
 				default:
 					throw new AppException2( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1334, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOQArplaiFGSxMKAlRMPadOfHYVkocRtaQLtZzEldCFRcEOubvkeqUJCzwEslVDnwieeOOOLOXXX");
 			}
-			MainApplication application = app;
 			// ActiveRoom is assigned only when it differs, so reselecting the current room does
 			// not trigger another room change.
-			if (application.ActiveRoom != room) {
-				application.ActiveRoom = room;
+			if (app.ActiveRoom != room) {
+				app.ActiveRoom = room;
 			}
 			// The edit tool strip in the top bar is visible only in the edit room.
 			EditRoomToolsContainerPanel.Visible = room == ScanMode.Value2;
@@ -986,10 +984,10 @@ namespace App.Presets {
 		private void UpdateUndoRedoMenu()
 		{
 			var currentRoom = app.GetCurrentRoom();
-			var flag = _HistoryPanel?.IsReplaying == true;
+			var isReplaying = _HistoryPanel?.IsReplaying == true;
 
-			undoToolStripMenuItem.Enabled = (!flag && currentRoom.CanUndo());
-			redoToolStripMenuItem.Enabled = (!flag && currentRoom.CanRedo());
+			undoToolStripMenuItem.Enabled = (!isReplaying && currentRoom.CanUndo());
+			redoToolStripMenuItem.Enabled = (!isReplaying && currentRoom.CanRedo());
 
 			if( undoToolStripMenuItem.Enabled) {
 				undoToolStripMenuItem.Text = OloLocalize.Translations._p("Main Menu|Edit", "&Undo") + " " + currentRoom.UndoDescription();
@@ -1061,12 +1059,10 @@ namespace App.Presets {
 
 		private void closeToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			bool argument = true;
-			
 			var editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
 			// Only a confirmed close returns to the browse room. A refused close leaves the edit
 			// room active.
-			if( editRoom.TryCloseModule() == argument)
+			if( editRoom.TryCloseModule())
 			{
 				SelectRoom( ScanMode.Value1);
 			}
@@ -1109,11 +1105,11 @@ namespace App.Presets {
 		/// <summary>
 		/// The panels are rebuilt only when visibility actually changes.
 		/// </summary>
-		public void SetRoomPanelVisible(bool visible)
+		public void SetBatchProgressVisible(bool visible)
 		{
-			if (this.showRoomSelection != visible)
+			if (this.showBatchProgress != visible)
 			{
-				this.showRoomSelection = visible;
+				this.showBatchProgress = visible;
 				this.RefreshRoomPanels();
 			}
 		}
@@ -1121,21 +1117,21 @@ namespace App.Presets {
 		private void ShowGettingStarted()
 		{
 			UserPreferences userConfig = app.GetPreferences();
-			if (!userConfig.method_18())
+			if (!userConfig.GetHideGettingStarted())
 			{
 				var gettingStartedControl = new cBrowseGettingStartedControl();
-				var cOloDialog = new cOloDialog();
-				cOloDialog.SetButtons(NoiseLevel.Value0);
-				cOloDialog.SetContent(gettingStartedControl);
-				cOloDialog.SetIcon(FocusMode.Value2);
-				cOloDialog.SetMessage(OloLocalize.Translations.@_("How to create a new project:"));
-				cOloDialog.SetTitle(OloLocalize.Translations.@_("Getting started"));
-				cOloDialog.SetResizable(false);
-				cOloDialog.ShowDialog();
+				var dialog = new cOloDialog();
+				dialog.SetButtons(NoiseLevel.Value0);
+				dialog.SetContent(gettingStartedControl);
+				dialog.SetIcon(FocusMode.Value2);
+				dialog.SetMessage(OloLocalize.Translations.@_("How to create a new project:"));
+				dialog.SetTitle(OloLocalize.Translations.@_("Getting started"));
+				dialog.SetResizable(false);
+				dialog.ShowDialog();
 				// Preferences are written only when the "do not show again" choice changed.
-				if (userConfig.method_18() != gettingStartedControl._DoNotShowAgainCheckBox.Checked)
+				if (userConfig.GetHideGettingStarted() != gettingStartedControl._DoNotShowAgainCheckBox.Checked)
 				{
-					userConfig.method_19(gettingStartedControl._DoNotShowAgainCheckBox.Checked);
+					userConfig.SetHideGettingStarted(gettingStartedControl._DoNotShowAgainCheckBox.Checked);
 					app.SavePreferences();
 				}
 			}

@@ -7,7 +7,7 @@ namespace App.Presets
 	internal partial class PreviewPanel : System.Windows.Forms.Panel
 	{
 		private System.Windows.Forms.Form m_Form;
-		private readonly App.Ui.AutoSaveTimer m_performance;
+		private readonly App.Ui.AutoSaveTimer m_clickTimer;
 		private int m_Panning_X;
 		private int m_Panning_Y;
 		private bool m_FastRendering;
@@ -20,10 +20,10 @@ namespace App.Presets
 		private System.Drawing.Size m_size_integral;
 		private ImagePyramid m_renderer;
 		private bool m_Drawn_bar;
-		private System.Drawing.SolidBrush solidBrush1;
-		private System.Drawing.SolidBrush solidBrush2;
-		private System.Drawing.Font f_Verdana16B;
-		private System.Drawing.SolidBrush solidBrush_blue2;
+		private System.Drawing.SolidBrush m_pixelBrush;
+		private System.Drawing.SolidBrush m_magnifierBackBrush;
+		private System.Drawing.Font m_textFont;
+		private System.Drawing.SolidBrush m_textBrush;
 		private System.Drawing.Image m_img_watermark;
 		public bool hasBackgroundTexture;
 		private System.EventHandler m_fViewMoved;
@@ -37,11 +37,11 @@ namespace App.Presets
 		/// <param name="parentForm">Reference to the parent form that contains the panel</param>
 		public PreviewPanel(System.Windows.Forms.Form parentForm)
 		{
-			m_performance = new App.Ui.AutoSaveTimer();
+			m_clickTimer = new App.Ui.AutoSaveTimer();
 			// This flag is set only once the last step has succeeded. If anything throws before
 			// that, the finally block disposes the half-built panel before the exception leaves
 			// the constructor.
-			bool f = false;
+			bool constructed = false;
 			try
 			{
 				//the panel is initialized
@@ -61,17 +61,17 @@ namespace App.Presets
 
 				m_size_orig = Size;
 
-				solidBrush1 = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
-				solidBrush2 = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(192, 0,0,0));
-				f_Verdana16B = new System.Drawing.Font("Microsoft Sans Serif", 25.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-				solidBrush_blue2 = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(190,190,190));
+				m_pixelBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
+				m_magnifierBackBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(192, 0,0,0));
+				m_textFont = new System.Drawing.Font("Microsoft Sans Serif", 25.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+				m_textBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(190,190,190));
 				m_img_watermark = (System.Drawing.Image)(resources.GetObject("Lw"));
 				hasBackgroundTexture = MainApplication.GetInstance().AreCommandsEnabled();
-				f = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (! f)
+				if (! constructed)
 				{
 					this.Dispose(true);
 				}
@@ -114,8 +114,8 @@ namespace App.Presets
 		/// Stores the class that computes the images to display. <br/>
 		/// This function also notifies the panel to start and update itself.
 		/// </summary>
-		/// <param name="OutputDevice">The image source to display</param>
-		public void SetImageSource(ImagePyramid OutputDevice)
+		/// <param name="source">The image source to display</param>
+		public void SetImageSource(ImagePyramid source)
 		{
 			//reinitializes
 			ResetView();
@@ -128,31 +128,31 @@ namespace App.Presets
 			// image that is no longer shown.
 			if (m_renderer != null)
 			{
-				m_renderer.RemoveScaleHandler(0,new App.Ui.VoidCallback(this.OnRendererScaleChanged));
-				m_renderer.RemoveOffsetHandler(0, new App.Ui.VoidCallback(this.OnRendererOffsetChanged));
+				m_renderer.RemoveScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
+				m_renderer.RemoveOffsetHandler(0, new App.Ui.VoidCallback(this.OnRenderProgressChanged));
 
 				m_renderer.SetSizeProvider(1, null);
 				m_renderer.RemoveChangedListener(new System.EventHandler(this.OnRendererChanged));
 			}
 
 			//stores the image source
-			m_renderer = OutputDevice;
+			m_renderer = source;
 
-			if (OutputDevice != null)
+			if (source != null)
 			{
 				// Level 0 is suspended and level 1 is resumed before the handlers are attached and
 				// the base level is invalidated, so the first notifications arrive with the new
 				// levels already in place.
-				OutputDevice.SetSuspended(0, true);
+				source.SetSuspended(0, true);
 				m_renderer.SetSuspended(1, false);
 
-				OutputDevice.AddScaleHandler(0,new App.Ui.VoidCallback(this.OnRendererScaleChanged));
-				OutputDevice.AddOffsetHandler(0,new App.Ui.VoidCallback(this.OnRendererOffsetChanged));
+				source.AddScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
+				source.AddOffsetHandler(0,new App.Ui.VoidCallback(this.OnRenderProgressChanged));
 				// Level 1 asks this panel for its target size through GetImageSize, so the scaled
 				// level always follows the current fitted size.
-				OutputDevice.SetSizeProvider(1, new PyramidLevel.SizeProvider(GetImageSize));
+				source.SetSizeProvider(1, new PyramidLevel.SizeProvider(GetImageSize));
 				m_renderer.AddChangedListener(new System.EventHandler(this.OnRendererChanged));
-				OutputDevice.InvalidateBaseLevel();
+				source.InvalidateBaseLevel();
 			}
 
 
@@ -172,9 +172,9 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Function that is called by the image source when the scale changes
+		/// Function that is called by the image source when the load progress changes
 		/// </summary>
-		private void OnRendererScaleChanged()
+		private void OnLoadProgressChanged()
 		{
 			if (m_enable)
 			{
@@ -193,16 +193,16 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Function that is called by the image source when the offset changes
+		/// Function that is called by the image source when the render progress changes
 		/// </summary>
-		private void OnRendererOffsetChanged()
+		private void OnRenderProgressChanged()
 		{
 			if (m_enable)
 			{
 				ImagePyramid renderer = m_renderer;
 				if (renderer != null)
 				{
-					// A change of offset alone needs a repaint only in these two states, which are
+					// A change of render progress needs a repaint only in these two states, which are
 					// the ones the zoom branch of OnPaint draws or reports.
 					if (renderer.GetState(0) == default(QualityLevel) || m_renderer.GetState(0) == QualityLevel.Value4)
 					{
@@ -293,60 +293,59 @@ namespace App.Presets
 								// = 0 - (800 - 2000) / 2 = 600.
 								int int_X = -m_Panning_X - (this.Width - bmp_temp.Size.Width) / 2;
 								int int_Y = -m_Panning_Y - (this.Height - bmp_temp.Size.Height) / 2;
-								int int_Source_X;
-								int int_Source_Y;
+								int int_Panel_X;
+								int int_Panel_Y;
 								if (int_X > 0)
 								{
-									int_Source_X = 0;
+									int_Panel_X = 0;
 								}
 								else
 								{
-									int_Source_X = -int_X;
+									int_Panel_X = -int_X;
 								}
 								if (int_Y > 0)
 								{
-									int_Source_Y = 0;
+									int_Panel_Y = 0;
 								}
 								else
 								{
-									int_Source_Y = -int_Y;
+									int_Panel_Y = -int_Y;
 								}
-								// The names are crossed. int_Dst_* is the offset into the bitmap,
-								// and int_Source_* is the position on the panel where the drawing
-								// starts. Each pair is clamped at 0 from opposite sides of the
-								// sign of int_X.
-								int int_Dst_X = int_X < 0 ? 0 : int_X;
-								int int_Dst_Y = int_Y < 0 ? 0 : int_Y;
+								// int_Bitmap_* is the offset into the bitmap, and int_Panel_* is the
+								// position on the panel where the drawing starts. Each pair is
+								// clamped at 0 from opposite sides of the sign of int_X.
+								int int_Bitmap_X = int_X < 0 ? 0 : int_X;
+								int int_Bitmap_Y = int_Y < 0 ? 0 : int_Y;
 								int int_Width;
 								// The drawn width is the smaller of what remains in the bitmap and
 								// what remains on the panel. In the example above it is min(2000 -
 								// 600, 800 - 0) = 800.
-								if (bmp_temp.Width - int_Dst_X > this.Width - int_Source_X)
+								if (bmp_temp.Width - int_Bitmap_X > this.Width - int_Panel_X)
 								{
-									int_Width = this.Width - int_Source_X;
+									int_Width = this.Width - int_Panel_X;
 								}
 								else
 								{
-									int_Width = bmp_temp.Width - int_Dst_X;
+									int_Width = bmp_temp.Width - int_Bitmap_X;
 								}
 								int int_Heigth;
-								if (bmp_temp.Height - int_Dst_Y > this.Height - int_Source_Y)
+								if (bmp_temp.Height - int_Bitmap_Y > this.Height - int_Panel_Y)
 								{
-									int_Heigth = this.Height - int_Source_Y;
+									int_Heigth = this.Height - int_Panel_Y;
 								}
 								else
 								{
-									int_Heigth = bmp_temp.Height - int_Dst_Y;
+									int_Heigth = bmp_temp.Height - int_Bitmap_Y;
 								}
 
 								// When the image has been panned entirely out of view, the width
 								// or height becomes zero or negative and nothing is drawn.
-								if (int_Dst_X < bmp_temp.Width && int_Dst_Y < bmp_temp.Height && int_Width > 0 && int_Heigth > 0)
+								if (int_Bitmap_X < bmp_temp.Width && int_Bitmap_Y < bmp_temp.Height && int_Width > 0 && int_Heigth > 0)
 								{
-									System.Drawing.Rectangle rec1 = new System.Drawing.Rectangle(int_Dst_X, int_Dst_Y, int_Width, int_Heigth);
+									System.Drawing.Rectangle sourceRect = new System.Drawing.Rectangle(int_Bitmap_X, int_Bitmap_Y, int_Width, int_Heigth);
 
-									e.Graphics.DrawImage(bmp_temp, int_Source_X, int_Source_Y, rec1, System.Drawing.GraphicsUnit.Pixel);
-									DrawTexture(e,int_Source_X, int_Source_Y, int_Width, int_Heigth);
+									e.Graphics.DrawImage(bmp_temp, int_Panel_X, int_Panel_Y, sourceRect, System.Drawing.GraphicsUnit.Pixel);
+									DrawTexture(e,int_Panel_X, int_Panel_Y, int_Width, int_Heigth);
 								}
 
 								DrawMagnifier(e,bmp_temp);
@@ -471,7 +470,7 @@ namespace App.Presets
 						{
 
 							//it is stored to check if it a single or a mouse double click
-							m_performance.Reset();
+							m_clickTimer.Reset();
 
 							//if the full image is displayed
 							if (m_FitMode)
@@ -487,7 +486,7 @@ namespace App.Presets
 							}
 							else
 							{
-								m_performance.Start();
+								m_clickTimer.Start();
 							}
 						}
 					}
@@ -509,7 +508,7 @@ namespace App.Presets
 					if (renderer.GetState(0) != QualityLevel.Value2)
 					{
 						//if the double click time has not elapsed
-						long elapsed = m_performance.GetElapsedMilliseconds();
+						long elapsed = m_clickTimer.GetElapsedMilliseconds();
 						// A press and release between 1 and 299 ms apart is taken as the double
 						// click that returns to the fitted view. This does not happen while the
 						// magnifier is on.
@@ -545,8 +544,8 @@ namespace App.Presets
 						{
 							//such operation are avaible only if zoom is activated
 							m_dragged = true;
-							m_performance.GetElapsedMilliseconds();
-							m_performance.Reset();
+							m_clickTimer.GetElapsedMilliseconds();
+							m_clickTimer.Reset();
 							//the panning is moved by the mouse offset since the last move
 							m_Panning_X = mea.X + (m_Panning_X - m_old_mouse_pos_X);
 							m_Panning_Y = mea.Y + (m_Panning_Y - m_old_mouse_pos_Y);
@@ -657,8 +656,8 @@ namespace App.Presets
 			System.Drawing.StringFormat string_format = new System.Drawing.StringFormat();
 			string_format.Alignment = System.Drawing.StringAlignment.Center;
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
-			System.Drawing.RectangleF rectangleF1 = new System.Drawing.RectangleF(0f, 0f, (float)this.Width, (float)this.Height);
-			e.Graphics.DrawString(display_string, f_Verdana16B, solidBrush_blue2, rectangleF1, string_format);
+			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, 0f, this.Width, this.Height);
+			e.Graphics.DrawString(display_string, m_textFont, m_textBrush, textArea, string_format);
 			string_format.Dispose();
 		}
 
@@ -672,8 +671,8 @@ namespace App.Presets
 			System.Drawing.StringFormat string_format = new System.Drawing.StringFormat();
 			string_format.Alignment = System.Drawing.StringAlignment.Center;
 			string_format.LineAlignment = System.Drawing.StringAlignment.Center;
-			System.Drawing.RectangleF rectangleF1 = new System.Drawing.RectangleF(0f, (float)this.Height - 100f, (float)this.Width, 100f);
-			e.Graphics.DrawString(display_string, f_Verdana16B, solidBrush_blue2, rectangleF1, string_format);
+			System.Drawing.RectangleF textArea = new System.Drawing.RectangleF(0f, this.Height - 100f, this.Width, 100f);
+			e.Graphics.DrawString(display_string, m_textFont, m_textBrush, textArea, string_format);
 			string_format.Dispose();
 		}
 
@@ -715,33 +714,33 @@ namespace App.Presets
 					if (int_Index_X >= 0 && int_Index_Y >= 0 && int_Index_X < bitmap.Width && int_Index_Y < bitmap.Height)
 					{
 						System.Drawing.Graphics g = e.Graphics;
-						int oudasascreen_rec_x;
-						int oudasascreen_rec_y;
+						int box_x;
+						int box_y;
 						// The 80 px box goes 9 px to the right of the cursor when 9 + 80 px fit,
 						// otherwise 82 px to the left. Vertically it goes 21 px below the cursor
 						// when 21 + 80 px fit, otherwise 82 px above.
 						if (smallscale_position.X + 89 <= this.Width)
 						{
-							oudasascreen_rec_x = smallscale_position.X + 9;
+							box_x = smallscale_position.X + 9;
 						}
 						else
 						{
-							oudasascreen_rec_x = smallscale_position.X - 82;
+							box_x = smallscale_position.X - 82;
 						}
 						if (smallscale_position.Y + 101 <= this.Height)
 						{
-							oudasascreen_rec_y = smallscale_position.Y + 21;
+							box_y = smallscale_position.Y + 21;
 						}
 						else
 						{
-							oudasascreen_rec_y = smallscale_position.Y - 82;
+							box_y = smallscale_position.Y - 82;
 						}
 
 
-						g.FillRectangle(solidBrush2, oudasascreen_rec_x, oudasascreen_rec_y, 80, 80);
+						g.FillRectangle(m_magnifierBackBrush, box_x, box_y, 80, 80);
 						int index_y;
-						int index_saved_ox;
-						int indey_save;
+						int center_cell_x;
+						int center_cell_y;
 						// The box shows a 5×5 neighbourhood. Each pixel is a 14 px cell on a 16 px
 						// pitch, and the centre cell starts 33 px into the box, so the outer cells
 						// span 1 to 79 px. Neighbours outside the bitmap are left dark.
@@ -753,18 +752,18 @@ namespace App.Presets
 								if (index_x >= 0 && index_y >= 0 && index_x < bitmap.Width && index_y < bitmap.Height)
 								{
 									System.Drawing.Color color_temp = bitmap.GetPixel(index_x, index_y);
-									solidBrush1.Color = color_temp;
-									g.FillRectangle(solidBrush1, oudasascreen_rec_x + 33 + ((index_x - int_Index_X) * 16), oudasascreen_rec_y + 33 + (index_y - int_Index_Y) * 16,14,14);
+									m_pixelBrush.Color = color_temp;
+									g.FillRectangle(m_pixelBrush, box_x + 33 + ((index_x - int_Index_X) * 16), box_y + 33 + (index_y - int_Index_Y) * 16,14,14);
 								}
 							}
 						}
 						System.Drawing.Pen pencolor = System.Drawing.Pens.Black;
-						index_saved_ox = oudasascreen_rec_x + 33;
-						indey_save = oudasascreen_rec_y + 33;
+						center_cell_x = box_x + 33;
+						center_cell_y = box_y + 33;
 						// The small cross marks the centre of the 14 px cell, which is the pixel
 						// under the cursor.
-						g.DrawLine(pencolor, index_saved_ox + 7, indey_save + 6, index_saved_ox + 7, indey_save + 8);
-						g.DrawLine(pencolor, index_saved_ox + 6, indey_save + 7, index_saved_ox + 8, indey_save + 7);
+						g.DrawLine(pencolor, center_cell_x + 7, center_cell_y + 6, center_cell_x + 7, center_cell_y + 8);
+						g.DrawLine(pencolor, center_cell_x + 6, center_cell_y + 7, center_cell_x + 8, center_cell_y + 7);
 					}
 				}
 			}
@@ -987,11 +986,11 @@ namespace App.Presets
 				System.Drawing.Size size = m_renderer.GetSize(0);
 				int int_ZoomFactor_height = size.Height;
 
-				double double_1 = (double)(float)int_X - (double)(float)(int_ZoomFactor_width * int_X_Translation) / (double)(float)m_size_integral.Width;
-				m_Panning_X = (int)(double_1 - (float)((Width - int_ZoomFactor_width) / 2));
+				double imageLeft = (double)(float)int_X - (double)(float)(int_ZoomFactor_width * int_X_Translation) / (double)(float)m_size_integral.Width;
+				m_Panning_X = (int)(imageLeft - ((Width - int_ZoomFactor_width) / 2));
 
-				double double_2 = (double)(float)int_Y - (double)(float)(int_ZoomFactor_height * int_Y_Translation) / (double)(float)m_size_integral.Height;
-				m_Panning_Y = (int)(double_2 - (float)((Height - int_ZoomFactor_height) / 2));
+				double imageTop = (double)(float)int_Y - (double)(float)(int_ZoomFactor_height * int_Y_Translation) / (double)(float)m_size_integral.Height;
+				m_Panning_Y = (int)(imageTop - ((Height - int_ZoomFactor_height) / 2));
 
 			}
 			//updates

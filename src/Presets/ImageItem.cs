@@ -40,7 +40,7 @@ namespace App.Presets
         public ValueColumn FNumber;
         public ValueColumn Iso;
         public ValueColumn ExposureCompensation;
-        public WorkflowState State;
+        public WorkflowState Orientation;
         public string  DisplayName;
         public float   ExposureValue, ExposureOffset;
 
@@ -76,22 +76,22 @@ namespace App.Presets
             Iso                  = new ValueColumn( 0.0f, (pExifInfo.HasIso()) );
             ExposureCompensation = new ValueColumn( 0.0f, (pExifInfo.HasExposureBias()) );
             if ( true == ShutterSpeed.HasValue ) {
-                ShutterSpeed.Value = ( float )( pExifInfo.ExposureTime( ) );
+                ShutterSpeed.Value = pExifInfo.ExposureTime( );
             }
             if ( true == FNumber.HasValue ) {
-                FNumber.Value = ( float )( pExifInfo.FNumber( ) );
+                FNumber.Value = pExifInfo.FNumber( );
             }
             if ( true == Iso.HasValue ) {
-                Iso.Value = ( float )( pExifInfo.Iso() );
+                Iso.Value = pExifInfo.Iso();
             }
             if ( true == ExposureCompensation.HasValue ) {
-                ExposureCompensation.Value = ( float )( pExifInfo.ExposureBias( ) );
+                ExposureCompensation.Value = pExifInfo.ExposureBias( );
             }
 
             if ( pExifInfo.HasOrientation() ) {
-                State = pExifInfo.GetOrientation();
+                Orientation = pExifInfo.GetOrientation();
             } else {
-                State = WorkflowState.Started;
+                Orientation = WorkflowState.Started;
             }
 
             DisplayName = pExifInfo.GetCameraName( );
@@ -112,7 +112,7 @@ namespace App.Presets
             pDuplicate.FNumber = new ValueColumn( FNumber );
             pDuplicate.Iso = new ValueColumn( Iso );
             pDuplicate.ExposureCompensation = new ValueColumn( ExposureCompensation );
-            pDuplicate.State = State;
+            pDuplicate.Orientation = Orientation;
             pBitmap = Thumbnail;
             if ( null != pBitmap ) {
                 pDuplicate.Thumbnail = new Bitmap( pBitmap );
