@@ -86,25 +86,25 @@ namespace App.Tests
 		public void HandOffRequestFollowsItsOptionsAndRejectsBadOnes()
 		{
 			ImportRequest request = new ImportRequest();
-			request.method_0(new[] { "-Denoise", "-align", "1", "-export", "-out", "/tmp/x", "a.tif", "b.tif", "c.tif" });
-			Assert.Equal(PriorityLevel.Value0, request.enum7_0);
-			Assert.Equal(AlignmentMode.Value3, request.enum8_0);
-			Assert.Equal(DisplayMode.Value2, request.enum9_0);
-			Assert.Equal(new[] { "a.tif", "b.tif", "c.tif" }, request.list_0);
-			Assert.Equal(1, request.int_0);
-			Assert.True(request.bool_0);
-			Assert.Equal("/tmp/x", request.string_1);
+			request.Parse(new[] { "-Denoise", "-align", "1", "-export", "-out", "/tmp/x", "a.tif", "b.tif", "c.tif" });
+			Assert.Equal(PriorityLevel.Value0, request.status);
+			Assert.Equal(AlignmentMode.Value3, request.action);
+			Assert.Equal(DisplayMode.Value2, request.projectKind);
+			Assert.Equal(new[] { "a.tif", "b.tif", "c.tif" }, request.files);
+			Assert.Equal(1, request.align);
+			Assert.True(request.isExport);
+			Assert.Equal("/tmp/x", request.outputFolder);
 
 			request = new ImportRequest();
-			request.method_0(new[] { "/photos" });
-			Assert.Equal(PriorityLevel.Value0, request.enum7_0);
-			Assert.Equal(AlignmentMode.Value1, request.enum8_0);
+			request.Parse(new[] { "/photos" });
+			Assert.Equal(PriorityLevel.Value0, request.status);
+			Assert.Equal(AlignmentMode.Value1, request.action);
 
 			foreach (var bad in new[] { new[] { "-hdr", "-fast", "a.tif" }, new[] { "-hdr", "a.tif", "-deghost", "3" }, new[] { "-hdr", "a.tif", "-out" }, new[] { "-relight" } })
 			{
 				request = new ImportRequest();
-				request.method_0(bad);
-				Assert.NotEqual(PriorityLevel.Value0, request.enum7_0);
+				request.Parse(bad);
+				Assert.NotEqual(PriorityLevel.Value0, request.status);
 			}
 		}
 

@@ -566,17 +566,17 @@ namespace App.Presets {
 		public void ImportFiles( string[] filenames)
 		{
 			ImportRequest request = new ImportRequest();
-			request.method_0( filenames);
+			request.Parse( filenames);
 			// Any parse status other than PriorityLevel.Value0 stops the import with one generic warning.
-			if( request.enum7_0 != PriorityLevel.Value0) {
+			if( request.status != PriorityLevel.Value0) {
 				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
 			}
 			else {
-				switch( request.enum8_0) {
+				switch( request.action) {
 				
 					case AlignmentMode.Value1:
 					{
-						List<string> paths = request.list_0;
+						List<string> paths = request.files;
 						// Only the first path is used. An empty list or an empty first path does
 						// nothing.
 						if( paths.Count > 0 && !String.IsNullOrEmpty( paths[0])) {
@@ -594,7 +594,7 @@ namespace App.Presets {
 						var files = new List<ImageItem>();
 						// Loading stops at the first bad file with a warning. No project is built
 						// from a partial set.
-						foreach( var filename in request.list_0) {
+						foreach( var filename in request.files) {
 							ImageFile image = app.LoadResource( filename);
 							if( image == null) {
 								MessageDialog.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
@@ -624,7 +624,7 @@ namespace App.Presets {
 						// Each project kind runs its own readiness check and copies its own subset
 						// of request fields. The relight case does not apply the read-only flag or
 						// the selected index.
-						switch( request.enum9_0) {
+						switch( request.projectKind) {
 							case DisplayMode.Value0:
 							{
 								if( !documentInfo.IsReady()) {
@@ -633,10 +633,10 @@ namespace App.Presets {
 								}
 								// A request value of exactly 1 means read-only. Any other number
 								// leaves the selection editable.
-								documentInfo.SetReadOnly( request.int_0 == 1);
-								documentInfo.SetSelectedIndex( request.int_1);
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								documentInfo.SetReadOnly( request.align == 1);
+								documentInfo.SetSelectedIndex( request.deghost);
+								documentInfo.IsDirty = request.isExport;
+								documentInfo.Title = request.outputFolder;
 								HdrProject hdrProject = null;
 								try {
 									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, documentInfo);
@@ -657,8 +657,8 @@ namespace App.Presets {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", documentInfo.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								documentInfo.IsDirty = request.isExport;
+								documentInfo.Title = request.outputFolder;
 								HdrProject2 relightProject = null;
 								try {
 									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, documentInfo);
@@ -677,9 +677,9 @@ namespace App.Presets {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", documentInfo.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.SetReadOnly( request.int_0 == 1);
-								documentInfo.IsDirty = request.bool_0;
-								documentInfo.Title = request.string_1;
+								documentInfo.SetReadOnly( request.align == 1);
+								documentInfo.IsDirty = request.isExport;
+								documentInfo.Title = request.outputFolder;
 								DenoiseProject denoiseProject = null;
 								try {
 									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, documentInfo, documentInfo.IsReadOnly());
