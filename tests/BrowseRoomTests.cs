@@ -11,7 +11,7 @@ namespace App.Tests
 {
 	/// <summary>
 	/// The Browse room's jobs through the program's own joins: the session MainApplication hands to
-	/// the room, the room's ActionQueue and its undo/redo overrides, its buttons and method_13.
+	/// the room, the room's ActionQueue and its undo/redo overrides, its buttons and ShowPath.
 	/// </summary>
 	public class BrowseRoomTests
 	{
@@ -126,7 +126,7 @@ namespace App.Tests
 			File.WriteAllText(Path.Combine(dir, "p2.jpg"), "not a jpeg");
 			app.commandHistory.Record(new FileSelectionUndoAction(Session(app), new List<string> { Path.Combine(dir, "p1.jpg") }));
 			Assert.True(app.commandHistory.CanUndo());
-			app.browseRoomView.method_13(dir);
+			app.browseRoomView.ShowPath(dir);
 			// Choosing a folder empties the room's undo history.
 			Assert.False(app.commandHistory.CanUndo());
 			RecentFilesPresenter browser = Session(app).GetBrowser();

@@ -38,7 +38,7 @@ namespace App.Tests
 		private static HdrProject Open(MainApplication app, string path)
 		{
 			TestApp.CloseProject();
-			app.browseRoomView.method_14(TestApp.Open(path));
+			app.browseRoomView.OpenImageFile(TestApp.Open(path));
 			Assert.True(TestApp.Pump(() => app.editRoomView.IsModuleReady()));
 			return TestApp.Get<HdrProject>(app.editRoomView, "currentModule");
 		}

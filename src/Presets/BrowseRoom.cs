@@ -147,7 +147,7 @@ namespace App.Presets
 		/// Shows the folder of a path (the path itself when it is a folder) with the file
 		/// selected, in the Browse room.
 		/// </summary>
-		public void method_13(string path)
+		public void ShowPath(string path)
 		{
 			application.ActiveRoom = ScanMode.Value1;
 			bool isFolder = Directory.Exists(path);
@@ -163,7 +163,7 @@ namespace App.Presets
 		/// a low dynamic image (JPEG, TIFF, raw) or an HDR image (OpenEXR, Radiance) as a new
 		/// project of that one image.
 		/// </summary>
-		public void method_14(ImageFile imageFile)
+		public void OpenImageFile(ImageFile imageFile)
 		{
 			ImageDocument project = null;
 			try
@@ -206,7 +206,7 @@ namespace App.Presets
 		/// After start-up: fills the recent folders and shows the most recent folder that still
 		/// exists, else the documents folder.
 		/// </summary>
-		public void method_23()
+		public void ShowStartFolder()
 		{
 			List<string> recentFolders = session.GetRecentFolders();
 			folderPicker.SetRecentFolders(recentFolders);
@@ -338,7 +338,7 @@ namespace App.Presets
 			ImageFile page = GetLoadedPage(index);
 			if (page != null)
 			{
-				method_14(page);
+				OpenImageFile(page);
 			}
 		}
 
@@ -569,7 +569,7 @@ namespace App.Presets
 				MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 				return;
 			}
-			method_14(imageFile);
+			OpenImageFile(imageFile);
 		}
 
 		public override bool CanUndo()

@@ -8,7 +8,7 @@ namespace App.Presets
 	/// </summary>
 	internal class CrashSimulator
 	{
-		public void method_16()
+		public void Crash()
 		{
 			throw new AppException2( Translations.InternalError, "Crash requested from the debug tool bar.", 0, null, null, null);
 		}

@@ -1012,23 +1012,23 @@ namespace App.Presets
 		{
             Point point = e.Location;
 			lastMousePosition = point;
-			method_33();
+			UpdatePixelInfo();
 		}
 
 		private void OnRenderUpdated()
 		{
-			method_33();
+			UpdatePixelInfo();
 		}
 
 		/// <summary>
 		/// Shows the displayed red, green and blue under the last mouse position; the values stay
 		/// empty off the image. A render can finish on another thread, so this re-posts itself.
 		/// </summary>
-		private unsafe void method_33()
+		private unsafe void UpdatePixelInfo()
 		{
 			if (base.InvokeRequired)
 			{
-				base.BeginInvoke(new MethodInvoker(method_33));
+				base.BeginInvoke(new MethodInvoker(UpdatePixelInfo));
 				return;
 			}
 			float red = 0f, green = 0f, blue = 0f;
@@ -1062,7 +1062,7 @@ namespace App.Presets
         }
         private void OnCrashClicked(object sender, EventArgs e)
 		{
-            new CrashSimulator().method_16();
+            new CrashSimulator().Crash();
 		}
         private void OnMemTrackerClicked(object sender, EventArgs e)
 		{
@@ -1326,7 +1326,7 @@ namespace App.Presets
 					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'.") + " ", imageFile.GetSourceName()), Translations._("File Error:"));
 					return;
 				}
-				application.browseRoomView.method_14(imageFile);
+				application.browseRoomView.OpenImageFile(imageFile);
 			}
 		}
 		private void EditRoom_Layout(object sender, LayoutEventArgs e)

@@ -529,7 +529,7 @@ namespace App.Presets {
 				Close();
 				return;
 			}
-			app.browseRoomView.method_23();
+			app.browseRoomView.ShowStartFolder();
 			if( isFirstRun) {
 				try {
 					// On a first run the working directory moves to the user's documents folder. A
@@ -580,7 +580,7 @@ namespace App.Presets {
 						// Only the first path is used. An empty list or an empty first path does
 						// nothing.
 						if( paths.Count > 0 && !String.IsNullOrEmpty( paths[0])) {
-							app.browseRoomView.method_13( paths[0]);
+							app.browseRoomView.ShowPath( paths[0]);
 						}
 						break;
 					}
