@@ -43,7 +43,7 @@ namespace App.Tests
 		{
 			string folder = TestApp.NewFolder();
 			// Light 1 lights the left half only; light 2 lights the whole scene dimly.
-			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), Jpeg(folder, "b.jpg", 60, 60)));
+			RelightProject project = RelightProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), Jpeg(folder, "b.jpg", 60, 60)));
 			Assert.Equal("a-RL.ecx", project.DocumentName);
 			ColorGradingStage stage = project.Renderer;
 			TestApp.Load(stage);
@@ -62,7 +62,7 @@ namespace App.Tests
 		{
 			string folder = TestApp.NewFolder();
 			string second = Jpeg(folder, "b.jpg", 60, 60);
-			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), second));
+			RelightProject project = RelightProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), second));
 			File.WriteAllText(second, "not an image");
 			TestApp.Load(project.Renderer);
 			Assert.Equal(QualityLevel.Value3, project.Renderer.GetState(0));

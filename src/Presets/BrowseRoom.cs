@@ -176,9 +176,9 @@ namespace App.Presets
 					{
 						project = DenoiseProject.CreateDenoiseFromProjectFile(true, true, 100, projectFile);
 					}
-					else if (kind == HdrProject2.GetDefaultProjectName())
+					else if (kind == RelightProject.GetRelightProjectName())
 					{
-						project = HdrProject2.CreateFromSession(true, true, 100, projectFile);
+						project = RelightProject.CreateFromProjectFile(true, true, 100, projectFile);
 					}
 					else
 					{
@@ -499,7 +499,7 @@ namespace App.Presets
 						MessageDialog.ShowWarning(Translations._("Cannot create Relight project.") + " " + picker.GetRelightStatus(), Translations._("Image Selection"));
 						return;
 					}
-					project = HdrProject2.CreateFromLightroom(true, true, 100, picker);
+					project = RelightProject.CreateFromLightroom(true, true, 100, picker);
 					break;
 				default:
 					if (!picker.IsSelectionConsistentStrict())

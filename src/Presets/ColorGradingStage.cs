@@ -7,7 +7,7 @@ namespace App.Presets
 {
 	internal class ColorGradingStage : ImagePyramid
 	{
-		private HdrProject2 project;
+		private RelightProject project;
 
 		public static int StageCount = 6;
 
@@ -87,7 +87,7 @@ namespace App.Presets
 			}
 		}
 
-		public ColorGradingStage(string name, HistoryManager history, int index, HdrProject2 hdrProject) : base(name, history, index)
+		public ColorGradingStage(string name, HistoryManager history, int index, RelightProject hdrProject) : base(name, history, index)
 		{
 			float defaultX = 0f;
 			float defaultY = 0f;

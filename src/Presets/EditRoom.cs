@@ -547,25 +547,25 @@ namespace App.Presets
 		}
 
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool BindHdr2(HdrProject2 hdrProject2)
+        private bool BindRelight(RelightProject relightProject)
 		{
 			if (isModuleBound)
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
 			}
-			currentModule = hdrProject2;
-			hdrProject2.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
-			hdrProject2.Renderer.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			hdrProject2.Renderer.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			currentModule = relightProject;
+			relightProject.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
+			relightProject.Renderer.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(rlTools);
-			hdrProject2.RenderGate = photoView;
-			photoView.SetImageSource(hdrProject2.Renderer);
-			histogramPreview.SetRenderer(hdrProject2.Renderer);
-			fHistoryPanel.SetTimeline(hdrProject2.GetHistory());
-			rlTools.method_1(hdrProject2);
-			hdrProject2.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
-			hdrProject2.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
-			hdrProject2.FileLoaded += new EventHandler(OnModuleFileLoaded);
+			relightProject.RenderGate = photoView;
+			photoView.SetImageSource(relightProject.Renderer);
+			histogramPreview.SetRenderer(relightProject.Renderer);
+			fHistoryPanel.SetTimeline(relightProject.GetHistory());
+			rlTools.method_1(relightProject);
+			relightProject.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
+			relightProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
+			relightProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
 
 			application.mainWindow.UpdateMenuState();
 			application.mainWindow.UpdateWindowTitle();
@@ -580,7 +580,7 @@ namespace App.Presets
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool BindModule(ImageDocument document)
 		{
-			HdrProject2 hdrProject2;
+			RelightProject relightProject;
 			HdrProject hdrProject;
 			DenoiseProject denoiseProject;
 			ImageDocument current = currentModule;
@@ -615,7 +615,7 @@ namespace App.Presets
 			// as a denoise project.
 			denoiseProject = (document as DenoiseProject);
 			hdrProject = (document as HdrProject);
-			hdrProject2 = (document as HdrProject2);
+			relightProject = (document as RelightProject);
 			if (denoiseProject != null)
 			{
 				return BindDenoise(denoiseProject);
@@ -624,30 +624,30 @@ namespace App.Presets
 			{
 				return BindHdr(hdrProject);
 			}
-			return hdrProject2 != null && BindHdr2(hdrProject2);
+			return relightProject != null && BindRelight(relightProject);
 		}
 		/// <summary>
-		/// Mirrors BindHdr2 step for step: detaches callbacks, preview, histogram, history and
+		/// Mirrors BindRelight step for step: detaches callbacks, preview, histogram, history and
 		/// tools, then clears the bound flag.
 		/// </summary>
-		private void UnbindHdr2(HdrProject2 hdrProject2)
+		private void UnbindRelight(RelightProject relightProject)
 		{
 			if (!isModuleBound)
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
 			}
-			hdrProject2.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
-			hdrProject2.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			hdrProject2.Renderer.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
+			relightProject.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 
-			hdrProject2.RenderGate = null;
+			relightProject.RenderGate = null;
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
 			rlTools.method_2();
-			hdrProject2.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
-			hdrProject2.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
-			hdrProject2.FileLoaded -= new EventHandler(OnModuleFileLoaded);
+			relightProject.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
+			relightProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
+			relightProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
 
 			isModuleBound = false;
 		}
@@ -706,12 +706,12 @@ namespace App.Presets
 		private void UnbindModule()
 		{
             ImageDocument module = currentModule;
-			HdrProject2 hdrProject2;
+			RelightProject relightProject;
 			HdrProject hdrProject;
 			DenoiseProject denoiseProject;
 			denoiseProject = (module as DenoiseProject);
 			hdrProject = (module as HdrProject);
-			hdrProject2 = (module as HdrProject2);
+			relightProject = (module as RelightProject);
 			if (denoiseProject != null)
 			{
 				UnbindDenoise(denoiseProject);
@@ -722,9 +722,9 @@ namespace App.Presets
 				UnbindHdr(hdrProject);
 				return;
 			}
-			if (hdrProject2 != null)
+			if (relightProject != null)
 			{
-				UnbindHdr2(hdrProject2);
+				UnbindRelight(relightProject);
 				return;
 			}
 			throw new AppException2(Translations.InternalError, "Cannot Unbind an unknown module type.", 854, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOOIoGvBwxuqcVqtoTEOoLETDjeceIORLkDBfghyHKGXhkGqOLOXXX");
@@ -846,10 +846,10 @@ namespace App.Presets
 				else
 				{
 					EnableControls();
-					HdrProject2 hdrProject2 = currentModule as HdrProject2;
-					if (hdrProject2 != null)
+					RelightProject relightProject = currentModule as RelightProject;
+					if (relightProject != null)
 					{
-						rlTools.method_3(hdrProject2.Renderer.GetPipelineIndex(), hdrProject2.Renderer.GetAmbientLightIndex());
+						rlTools.method_3(relightProject.Renderer.GetPipelineIndex(), relightProject.Renderer.GetAmbientLightIndex());
 					}
 					this.Focus();
 				}

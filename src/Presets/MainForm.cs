@@ -659,9 +659,9 @@ namespace App.Presets {
 								}
 								documentInfo.IsDirty = request.isExport;
 								documentInfo.Title = request.outputFolder;
-								HdrProject2 relightProject = null;
+								RelightProject relightProject = null;
 								try {
-									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, documentInfo);
+									relightProject = RelightProject.CreateFromLightroom( true, true, 100, documentInfo);
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));

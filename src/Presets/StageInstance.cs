@@ -15,13 +15,13 @@ namespace App.Presets
 	/// </summary>
 	internal class StageInstance : RenderLevel
 	{
-		private HdrProject2 project;
+		private RelightProject project;
 
 		private ExportSettings[] lights;
 
 		private NativeBufferHandle engine;
 
-		public StageInstance(HdrProject2 project, int levelIndex) : base(levelIndex)
+		public StageInstance(RelightProject project, int levelIndex) : base(levelIndex)
 		{
 			this.project = project;
 		}

@@ -88,7 +88,7 @@ namespace App.Presets
 		}
 
 		/// <summary>Binds the panel to the project's stage; the light groups follow with method_3.</summary>
-		public void method_1(HdrProject2 project)
+		public void method_1(RelightProject project)
 		{
 			method_2();
 			stage = project.Renderer;

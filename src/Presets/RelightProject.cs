@@ -11,7 +11,7 @@ namespace App.Presets
 	/// Relighting project over a bracketed stack, tracking orientation, auto-align mode and unsaved
 	/// changes through its history manager.
 	/// </summary>
-	internal class HdrProject2 : ImageDocument
+	internal class RelightProject : ImageDocument
 	{
 		public HdrStackDocument Params;
 		public IntProperty Orientation;
@@ -19,7 +19,7 @@ namespace App.Presets
 		public ColorGradingStage Renderer;
 		private bool isLoading;
 		private bool isHdrActive;
-		protected HdrProject2([MarshalAs(UnmanagedType.U1)] bool pHistorySupport, [MarshalAs(UnmanagedType.U1)] bool pUndoSupport, int pMaxUndoLevel) : base("HDRModule", pHistorySupport, pUndoSupport, pMaxUndoLevel)
+		protected RelightProject([MarshalAs(UnmanagedType.U1)] bool pHistorySupport, [MarshalAs(UnmanagedType.U1)] bool pUndoSupport, int pMaxUndoLevel) : base("HDRModule", pHistorySupport, pUndoSupport, pMaxUndoLevel)
 		{
 			// Set only after every child is built; if any step throws, the finally block disposes
 			// the half-built base.
@@ -77,13 +77,13 @@ namespace App.Presets
 		{
 			return "-RL";
 		}
-		public static string GetDefaultProjectName()
+		public static string GetRelightProjectName()
 		{
 			return "RLProject";
 		}
 		protected override string GetDocumentKind()
 		{
-			return HdrProject2.GetDefaultProjectName();
+			return RelightProject.GetRelightProjectName();
 		}
 		public override ImagePyramid CreateImageRenderer()
 		{
@@ -116,7 +116,7 @@ namespace App.Presets
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool IsEquivalentTo(ImageDocument other)
 		{
-			HdrProject2 project = other as HdrProject2;
+			RelightProject project = other as RelightProject;
 			bool result;
 			if (project == null)
 			{
@@ -169,11 +169,11 @@ namespace App.Presets
 		/// <summary>
 		/// Returns null, after disposing the project, when the first save fails.
 		/// </summary>
-		public static HdrProject2 CreateFromLightroom([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ImageSelection selection)
+		public static RelightProject CreateFromLightroom([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ImageSelection selection)
 		{
 			bool flag = true;
 			MainApplication.LogEntry("Project", "ReLight");
-			HdrProject2 project = new HdrProject2(historySupport, undoSupport, maxUndoLevel);
+			RelightProject project = new RelightProject(historySupport, undoSupport, maxUndoLevel);
 			// The stack is filled before the first image is read, so the selection must hold at
 			// least one image.
 			project.Params.AddSorted(selection);
@@ -232,10 +232,10 @@ namespace App.Presets
 		/// <summary>
 		/// Returns null, after disposing the project, when loading the session fails.
 		/// </summary>
-		public static HdrProject2 CreateFromSession([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile exportFile)
+		public static RelightProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile exportFile)
 		{
 			MainApplication.LogEntry("Project", "ReLight");
-			HdrProject2 project = new HdrProject2(historySupport, undoSupport, maxUndoLevel);
+			RelightProject project = new RelightProject(historySupport, undoSupport, maxUndoLevel);
 			project.LoadFile(exportFile.GetSourcePath());
 			int num = 0;
 			// Suppresses the dirty flag and auto-save while the session replays into the history.
