@@ -45,7 +45,7 @@ namespace App.Tests
 			// Light 1 lights the left half only; light 2 lights the whole scene dimly.
 			RelightProject project = RelightProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), Jpeg(folder, "b.jpg", 60, 60)));
 			Assert.Equal("a-RL.ecx", project.DocumentName);
-			ColorGradingStage stage = project.Renderer;
+			RelightRenderer stage = project.Renderer;
 			TestApp.Load(stage);
 			float left = Red(stage, 8, 24), right = Red(stage, 56, 24);
 			stage.intensityLevels[0].TrySetFloatValue(2f);

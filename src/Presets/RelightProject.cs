@@ -16,7 +16,7 @@ namespace App.Presets
 		public HdrStackDocument Params;
 		public IntProperty Orientation;
 		public IntProperty AutoAlignMode;
-		public ColorGradingStage Renderer;
+		public RelightRenderer Renderer;
 		private bool isLoading;
 		private bool isHdrActive;
 		protected RelightProject([MarshalAs(UnmanagedType.U1)] bool pHistorySupport, [MarshalAs(UnmanagedType.U1)] bool pUndoSupport, int pMaxUndoLevel) : base("HDRModule", pHistorySupport, pUndoSupport, pMaxUndoLevel)
@@ -27,7 +27,7 @@ namespace App.Presets
 			try
 			{
 				this.isLoading = false;
-				ColorGradingStage renderer = new ColorGradingStage("HDRRenderer", this.owner, 2, this);
+				RelightRenderer renderer = new RelightRenderer("HDRRenderer", this.owner, 2, this);
 				this.Renderer = renderer;
 				this.Append(renderer);
 				HdrStackDocument parameters = new HdrStackDocument("HDRParams", null);
@@ -61,7 +61,7 @@ namespace App.Presets
 		/// </summary>
 		private void DisposeRenderer()
 		{
-			ColorGradingStage renderer = this.Renderer;
+			RelightRenderer renderer = this.Renderer;
 			if (renderer != null)
 			{
 				this.RemoveChild(renderer);

@@ -7,7 +7,7 @@ using OloLocalize;
 namespace App.Presets
 {
 	/// <summary>
-	/// One level of the ReLight renderer (ColorGradingStage). Each image of the project's stack is
+	/// One level of the ReLight renderer (RelightRenderer). Each image of the project's stack is
 	/// one light group (at most six). Level 0 reads them on a worker thread, at full size and in the
 	/// project's orientation, and renders the export images; level 1 renders copies resampled to
 	/// the size its provider asks for (the screen preview) and the histogram. Rendering goes through
@@ -44,7 +44,7 @@ namespace App.Presets
 		protected override void LoadSource(DelayedWorker worker, object workState)
 		{
 			HdrImageStack stack = project.Params.Stack;
-			ExportSettings[] read = new ExportSettings[Math.Min(stack.GetChildCount(), ColorGradingStage.StageCount)];
+			ExportSettings[] read = new ExportSettings[Math.Min(stack.GetChildCount(), RelightRenderer.StageCount)];
 			string error = null;
 			try
 			{
@@ -150,7 +150,7 @@ namespace App.Presets
 		/// <summary>Mixes and grades the lights into the bitmap with the stage's settings.</summary>
 		protected override void Draw(bool deep)
 		{
-			ColorGradingStage stage = project.Renderer;
+			RelightRenderer stage = project.Renderer;
 			float whiteX = 0f, whiteY = 0f;
 			WhitePoint.GetWhitePoint(ref whiteX, ref whiteY);
 			for (int i = 0; i < lights.Length; i++)

@@ -10,7 +10,7 @@ namespace App.Presets
 	/// <summary>
 	/// The Edit room's ReLight panel: exposure, brightness, contrast, saturation, white balance and
 	/// the raw-linear curve of the mix, the ambient light, and the intensity and colour of the light
-	/// group chosen in the list, each bound to the ColorGradingStage property it edits.
+	/// group chosen in the list, each bound to the RelightRenderer property it edits.
 	/// </summary>
 	internal class cRLToolsControl : UserControl
 	{
@@ -30,7 +30,7 @@ namespace App.Presets
 
 		private cWhiteBalanceChooser colorChooser;
 
-		private ColorGradingStage stage;
+		private RelightRenderer stage;
 
 		private int top;
 
@@ -137,7 +137,7 @@ namespace App.Presets
 			{
 				return;
 			}
-			int count = Math.Min(pipelineIndex, ColorGradingStage.StageCount);
+			int count = Math.Min(pipelineIndex, RelightRenderer.StageCount);
 			lightBox.Items.Clear();
 			ambientBox.Items.Clear();
 			ambientBox.Items.Add(Translations._("None"));

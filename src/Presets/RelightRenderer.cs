@@ -5,7 +5,7 @@ using App.Color;
 
 namespace App.Presets
 {
-	internal class ColorGradingStage : ImagePyramid
+	internal class RelightRenderer : ImagePyramid
 	{
 		private RelightProject project;
 
@@ -87,7 +87,7 @@ namespace App.Presets
 			}
 		}
 
-		public ColorGradingStage(string name, HistoryManager history, int index, RelightProject hdrProject) : base(name, history, index)
+		public RelightRenderer(string name, HistoryManager history, int index, RelightProject hdrProject) : base(name, history, index)
 		{
 			float defaultX = 0f;
 			float defaultY = 0f;
