@@ -101,16 +101,16 @@ namespace App.Tests
 			using (HdrProject project = Open(WriteScene()))
 			{
 				int[] red = Pixel(project, 0, 30, 2);
-				project.Engine.Start();
-				Assert.Equal(WorkflowState.TimedOut, project.GetPresetMode());
+				project.Engine.RotateClockwise();
+				Assert.Equal(WorkflowState.TimedOut, project.GetOrientation());
 				Assert.Equal(new Size(16, 32), project.Engine.GetSize(0));
 				Assert.Equal(red, Pixel(project, 0, 13, 30));
 				for (int i = 0; i < 3; i++)
-					project.Engine.Start();
-				Assert.Equal(WorkflowState.Started, project.GetPresetMode());
+					project.Engine.RotateClockwise();
+				Assert.Equal(WorkflowState.Started, project.GetOrientation());
 				Assert.Equal(red, Pixel(project, 0, 30, 2));
-				project.Engine.Pause();
-				Assert.Equal(WorkflowState.Pending, project.GetPresetMode());
+				project.Engine.FlipHorizontal();
+				Assert.Equal(WorkflowState.Pending, project.GetOrientation());
 				Assert.Equal(red, Pixel(project, 0, 1, 2));
 			}
 		}
@@ -124,12 +124,12 @@ namespace App.Tests
 			float x = 0, y = 0;
 			int[] grey = Pixel(project, 1, 10, 6);
 			Assert.True(project.Engine.TryReadStats(1, 14, 1, ref x, ref y));
-			project.Engine.SetViewport(x, y);
+			project.Engine.SetWhiteBalancePoint(x, y);
 			Assert.True(Pixel(project, 1, 10, 6)[2] > grey[2] + 20, "a red white makes grey blue");
 			Assert.True(project.Engine.TryReadStats(1, 10, 6, ref x, ref y));
 			Assert.Equal(0.3127, x, 3);
 			Assert.Equal(0.3290, y, 3);
-			project.Engine.SetViewport(x, y);
+			project.Engine.SetWhiteBalancePoint(x, y);
 			grey = Pixel(project, 1, 10, 6);
 			Assert.InRange(grey[0] - grey[2], -1, 1);
 			Assert.InRange(grey[1] - grey[2], -1, 1);

@@ -80,7 +80,7 @@ namespace App.Tests
 				project = Open(app, path);
 				project.Engine.ContrastLevel.TrySetFloatValue(25f);
 				project.Engine.SaturationLevel.TrySetFloatValue(80f);
-				project.CreateImageRenderer().Start();
+				project.CreateImageRenderer().RotateClockwise();
 				Assert.True(project.IsDirty);
 				List<string> levels = Levels(project);
 				Assert.Equal(3, levels.Count);
@@ -93,7 +93,7 @@ namespace App.Tests
 				Assert.True(File.Exists(project.HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue()));
 				Assert.Equal(25f, project.Engine.ContrastLevel.GetFloatValue());
 				Assert.Equal(80f, project.Engine.SaturationLevel.GetFloatValue());
-				Assert.Equal(6, (int)project.GetPresetMode());
+				Assert.Equal(6, (int)project.GetOrientation());
 				Assert.Equal(levels, Levels(project));
 				Assert.False(project.IsDirty);
 				Assert.Contains(path, File.ReadAllText(Path.Combine(ApplicationBase.GetDataDirectory(), "RecentFiles.cfg")));

@@ -1052,7 +1052,7 @@ namespace App.Presets
 				{
                     if (photoView.TryGetSourcePoint(e.X, e.Y, ref sourceX, ref sourceY))
 					{
-                        currentModule.CreateImageRenderer().SetViewport(sourceX, sourceY);
+                        currentModule.CreateImageRenderer().SetWhiteBalancePoint(sourceX, sourceY);
 					}
 				}
 			}
@@ -1114,7 +1114,7 @@ namespace App.Presets
 				bool flag = false;
 				try
 				{
-					currentModule.CreateImageRenderer().Start();
+					currentModule.CreateImageRenderer().RotateClockwise();
 				}
 				catch(ExportCancelledError)
 				{
@@ -1137,7 +1137,7 @@ namespace App.Presets
 				bool flag = false;
 				try
 				{
-					currentModule.CreateImageRenderer().Stop();
+					currentModule.CreateImageRenderer().RotateCounterClockwise();
 				}
 				catch (ExportCancelledError)
 				{
@@ -1158,7 +1158,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().Pause();
+				module.CreateImageRenderer().FlipHorizontal();
 				photoView.RefreshView();
 			}
 		}
@@ -1168,7 +1168,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().Resume();
+				module.CreateImageRenderer().FlipVertical();
 				photoView.RefreshView();
 			}
 		}

@@ -48,8 +48,7 @@ namespace App.Presets
 				Append(Engine);
 				HdrParams = new HdrStackDocument("HDRParams", null);
 				Append(HdrParams);
-				// Orientation starts at 1. The same property also stores the preset mode (see
-				// SetPresetMode), so the two share one value.
+				// Orientation starts at 1.
 				Orientation = new IntProperty("Orientation", 1, (HistoryManager)null);
 				Append(Orientation);
 				AutoAlign = new IntProperty("AutoAlignMode", 0, (HistoryManager)null);
@@ -437,14 +436,14 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// The mode is stored in Orientation. The document is marked dirty and autosaved only when
+		/// The orientation is stored in Orientation. The document is marked dirty and autosaved only when
 		/// the value actually changes.
 		/// </summary>
-		public void SetPresetMode(WorkflowState mode)
+		public void SetOrientation(WorkflowState orientation)
 		{
-			if (Orientation.GetIntValue() != (int)mode)
+			if (Orientation.GetIntValue() != (int)orientation)
 			{
-				Orientation.SetIntValue((int)mode);
+				Orientation.SetIntValue((int)orientation);
 				if (!DirtyFlag)
 				{
 					DirtyFlag = true;
@@ -454,7 +453,7 @@ namespace App.Presets
 			}
 		}
 
-		public WorkflowState GetPresetMode()
+		public WorkflowState GetOrientation()
 		{
 			return (WorkflowState)Orientation.GetIntValue();
 		}

@@ -347,65 +347,65 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Level 0 is processed before the levels are re-initialized. The project's preset mode
-        /// then moves to the started mode mapped from its current mode.
+        /// Level 0 is processed before the levels are re-initialized. The project's orientation
+        /// then turns 90 degrees clockwise.
         /// </summary>
-        public override void Start()
+        public override void RotateClockwise()
         {
             checked
             {
                 this.levels[0].Process();
                 this.RaiseChanged();
                 // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
-                int value = (int)Color.ModeMapper.GetStartedMode((int)this.project.GetPresetMode());
-                this.project.SetPresetMode((Color.WorkflowState)value);
+                int value = (int)Color.ModeMapper.GetStartedMode((int)this.project.GetOrientation());
+                this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
 
         /// <summary>
-        /// Refreshes level 0, re-initializes the levels and moves the project to the stopped mode
-        /// mapped from its current mode.
+        /// Refreshes level 0, re-initializes the levels and turns the project's orientation 90
+        /// degrees counter-clockwise.
         /// </summary>
-        public override void Stop()
+        public override void RotateCounterClockwise()
         {
             checked
             {
                 this.levels[0].Refresh();
                 this.RaiseChanged();
-                int value = (int)Color.ModeMapper.GetStoppedMode((int)this.project.GetPresetMode());
-                this.project.SetPresetMode((Color.WorkflowState)value);
+                int value = (int)Color.ModeMapper.GetStoppedMode((int)this.project.GetOrientation());
+                this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
 
         /// <summary>
         /// Flushes levels 0 and 1, so at least two levels must exist or this throws
-        /// IndexOutOfRangeException. The project then moves to the paused mode.
+        /// IndexOutOfRangeException. The project's orientation is then mirrored left-right.
         /// </summary>
-        public override void Pause()
+        public override void FlipHorizontal()
         {
             checked
             {
                 this.levels[0].Flush();
                 this.levels[1].Flush();
                 this.RaiseChanged();
-                int value = (int)Color.ModeMapper.GetPausedMode((int)this.project.GetPresetMode());
-                this.project.SetPresetMode((Color.WorkflowState)value);
+                int value = (int)Color.ModeMapper.GetPausedMode((int)this.project.GetOrientation());
+                this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
 
         /// <summary>
-        /// Resets levels 0 and 1, which also needs at least two levels, and then moves the project
-        /// to the resumed mode.
+        /// Resets levels 0 and 1, which also needs at least two levels, and then mirrors the
+        /// project's orientation top-bottom.
         /// </summary>
-        public override void Resume()
+        public override void FlipVertical()
         {
             checked
             {
                 this.levels[0].Reset();
                 this.levels[1].Reset();
                 this.RaiseChanged();
-                int value = (int)Color.ModeMapper.GetResumedMode((int)this.project.GetPresetMode());
-                this.project.SetPresetMode((Color.WorkflowState)value);
+                int value = (int)Color.ModeMapper.GetResumedMode((int)this.project.GetOrientation());
+                this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
 
@@ -435,10 +435,10 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Here the viewport coordinates are written to the white balance point. The value goes
+        /// Here the picked image coordinates are written to the white balance point. The value goes
         /// through the property, so the history manager records it.
         /// </summary>
-        public override void SetViewport(float x, float y)
+        public override void SetWhiteBalancePoint(float x, float y)
         {
             this.WhiteBalance.SetValue(x, y);
         }

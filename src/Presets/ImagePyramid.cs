@@ -14,15 +14,15 @@ namespace App.Presets {
 		/// <summary>The level array.</summary>
 		protected PyramidLevel[] levels;
 
-		public abstract void SetViewport(float x, float y);
+		public abstract void SetWhiteBalancePoint(float x, float y);
 
-		public abstract void Start();
+		public abstract void RotateClockwise();
 
-		public abstract void Stop();
+		public abstract void RotateCounterClockwise();
 
-		public abstract void Pause();
+		public abstract void FlipHorizontal();
 
-		public abstract void Resume();
+		public abstract void FlipVertical();
 
 		/// <summary>Constructor for derived classes.</summary>
 		///

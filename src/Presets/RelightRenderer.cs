@@ -234,10 +234,10 @@ namespace App.Presets
 			}
 		}
 
-		public override void Start()
+		public override void RotateClockwise()
 		{
-			// Start, Stop, Pause and Resume all touch the levels first, then call
-			// RaiseChanged (which re-initializes the levels), then map the current workflow state to a new one. Levels 0 and 1
+			// RotateClockwise, RotateCounterClockwise, FlipHorizontal and FlipVertical all touch the levels first, then call
+			// RaiseChanged (which re-initializes the levels), then map the current orientation to a new one. Levels 0 and 1
 			// must exist, so these are only valid after the constructor has finished and before
 			// Dispose.
 			levels[0].Process();
@@ -248,7 +248,7 @@ namespace App.Presets
 			project.SetOrientation((WorkflowState)state);
 		}
 
-		public override void Stop()
+		public override void RotateCounterClockwise()
 		{
 			levels[0].Refresh();
 			RaiseChanged();
@@ -256,17 +256,17 @@ namespace App.Presets
 			project.SetOrientation((WorkflowState)state);
 		}
 
-		public override void Pause()
+		public override void FlipHorizontal()
 		{
 			levels[0].Flush();
-			// Pause and Resume act on the first two levels; Start and Stop act only on level 0.
+			// The flips act on the first two levels; the rotations act only on level 0.
 			levels[1].Flush();
 			RaiseChanged();
 			int state = ModeMapper.GetPausedMode((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
-		public override void Resume()
+		public override void FlipVertical()
 		{
 			levels[0].Reset();
 			levels[1].Reset();
@@ -281,10 +281,9 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// The viewport position is passed on to the white balance parameter instead of moving a
-		/// view.
+		/// The picked image position is passed on to the white balance parameter.
 		/// </summary>
-		public override void SetViewport(float x, float y)
+		public override void SetWhiteBalancePoint(float x, float y)
 		{
 			whiteBalance.SetValue(x, y);
 		}

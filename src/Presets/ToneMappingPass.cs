@@ -50,7 +50,7 @@ namespace App.Presets
 				loaded = ReadStack(ref error);
 				if (loaded != null)
 				{
-					loaded.ApplyOrientation((int)project.GetPresetMode());
+					loaded.ApplyOrientation((int)project.GetOrientation());
 					logAverage = ToneMapper.LogAverage(loaded);
 				}
 			}
