@@ -938,7 +938,7 @@ namespace App.Presets
 		{
 			return CloseModule(false);
 		}
-		public void RunModule()
+		public void SaveModuleAs()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -947,7 +947,7 @@ namespace App.Presets
 			}
 			module.SaveAs();
 		}
-		public void ResetModule()
+		public void ExportToTiff()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -956,7 +956,7 @@ namespace App.Presets
 			}
 			module.ExportImageDialog();
 		}
-		public void SaveModule()
+		public void ExportToJpeg()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -976,7 +976,7 @@ namespace App.Presets
 			// The DenoiseProject test excludes a type that is also an HdrProject.
 			return module is HdrProject && !(module is DenoiseProject);
 		}
-		public void ExecuteHdrAction()
+		public void ExportToHdr()
 		{
 			HdrProject hdrProject;
             ImageDocument module = currentModule;
@@ -990,7 +990,7 @@ namespace App.Presets
 			}
 			hdrProject.ShowSaveDialog();
 		}
-		public void StopModule()
+		public void ExportToExternalEditor()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -999,7 +999,7 @@ namespace App.Presets
 			}
 			module.OpenInExternalEditor();
 		}
-		public void ApplyModule()
+		public void SaveModule()
 		{
             ImageDocument module = currentModule;
 			if (module == null)

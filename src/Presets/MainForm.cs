@@ -948,32 +948,32 @@ namespace App.Presets {
 		private void saveAsToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.RunModule();
+			room.SaveModuleAs();
 		}
 
 		private void ExportToTiffToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.ResetModule();
+			room.ExportToTiff();
 		}
 		
 		private void ExportToJpegToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.SaveModule();
+			room.ExportToJpeg();
 		}
 		
 		private void ExportToHDRToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.ExecuteHdrAction();
+			room.ExportToHdr();
 		}
 
 		private void ExportToApp_ToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			MainApplication.LogEntry( "Export To", "External App");
 			EditRoom editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
-			editRoom.StopModule();
+			editRoom.ExportToExternalEditor();
 		}
 
 		private void OnRoomChanged( object sender, System.EventArgs e)
@@ -1077,7 +1077,7 @@ namespace App.Presets {
 		private void saveToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
-			editRoom.ApplyModule();
+			editRoom.SaveModule();
 		}
 
 		private void aboutToolStripMenuItem_Click( object sender, System.EventArgs e)
