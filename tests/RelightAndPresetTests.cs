@@ -83,7 +83,7 @@ namespace App.Tests
 			PresetManager manager = new PresetManager();
 			ProjectPreset preset = Find(manager, "Vivid");
 			HdrProject target = HdrProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "b.jpg", 90, 90)));
-			target.ApplyPreset2(preset);
+			target.ApplyPreset(preset);
 			Assert.Equal(150f, target.Engine.SaturationLevel.GetFloatValue());
 			Assert.Equal(30f, target.Engine.ContrastLevel.GetFloatValue());
 			target.UndoStack.Undo();

@@ -577,7 +577,7 @@ namespace App.Presets
 			}
 			if (this.usePreset)
 			{
-				this.currentProject.ApplyPreset2(this.selectedPreset);
+				this.currentProject.ApplyPreset(this.selectedPreset);
 			}
 			if (!this.pauseAfterEach)
 			{

@@ -1199,7 +1199,7 @@ namespace App.Presets
 			ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.SavePreset2();
+				module.SavePreset();
 				presetPanel.method_1();
 			}
 		}
@@ -1213,7 +1213,7 @@ namespace App.Presets
 					// The flag stops OnHistoryChanged from clearing the preset that is being
 					// applied.
 					isApplyingPreset = true;
-                    currentModule.ApplyPreset2(application.GetPluginHost().GetPreset(index));
+                    currentModule.ApplyPreset(application.GetPluginHost().GetPreset(index));
 					isApplyingPreset = false;
 				}
 			}
@@ -1241,11 +1241,11 @@ namespace App.Presets
 				index = presetPanel.cProjectPresetControl_0.GetContextIndex();
 				if (index != -1)
 				{
-                    currentModule.PreviewPreset2(application.GetPluginHost().GetPreset(index));
+                    currentModule.PreviewPreset(application.GetPluginHost().GetPreset(index));
 				}
 				else
 				{
-					module.PreviewPreset2(null);
+					module.PreviewPreset(null);
 				}
 			}
 		}

@@ -573,20 +573,20 @@ namespace App.Presets
 			}
 		}
 
-		public override void SavePreset2()
+		public override void SavePreset()
 		{
 			// When there is no document name, the localized default name is used.
 			string name = string.IsNullOrEmpty(DocumentName) ? Translations._("Untilted") : FileHelper.GetFileNameWithoutExtension(DocumentName);
 			MainApplication.GetInstance().RunPlugin(name, Engine);
 		}
 
-		public override void ApplyPreset2(ProjectPreset preset)
+		public override void ApplyPreset(ProjectPreset preset)
 		{
 			ApplyPresetKeepingWhiteBalance(preset);
 			owner.SetComment(preset.GetDisplayName());
 		}
 
-		public override void PreviewPreset2(ProjectPreset preset)
+		public override void PreviewPreset(ProjectPreset preset)
 		{
 			if (preset != null)
 			{

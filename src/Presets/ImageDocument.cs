@@ -563,17 +563,17 @@ abstract internal class ImageDocument : HistoryDocument {
    }
 
    //=====================================================================================
-   public virtual void SavePreset2() {
+   public virtual void SavePreset() {
       throw new NotImplementedError( Translations.InternalError, "cDrabeVexModule::SavePreset() is not implemented.", 785, "XXXOLOJsEYcgUHxssjAIiQlnfAOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSjSliirPRSmNhRsKhlmnyekIdKkoIKzucLbjRfnYvGUnqELpNwwpNofLOLOXXX" );
    }
 
    //=====================================================================================
-   public virtual void ApplyPreset2( ProjectPreset values ) {
+   public virtual void ApplyPreset( ProjectPreset values ) {
       throw new NotImplementedError( Translations.InternalError, "cDrabeVexModule::ApplyPreset() is not implemented.", 791, "XXXOLOJsEYcgUHxssjAIiQlnfAOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOpxlHUuDomsxfstkIRFNtKCKGYARCFQAXkArLHSbrnMdzmSBfSTofOrVEjavrixHtZqlEcdoekzoXGDnkOZDoOLOXXX" );
    }
 
    //=====================================================================================
-   public virtual void PreviewPreset2( ProjectPreset values ) {
+   public virtual void PreviewPreset( ProjectPreset values ) {
       throw new NotImplementedError( Translations.InternalError, "cDrabeVexModule::PreviewPreset() is not implemented.", 797, "XXXOLOJsEYcgUHxssjAIiQlnfAOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOIvheRGkQjVIcQFxkPmhENQpnzclrvnkNlDtrEwFERPzXWiGWRgSMnIzyyRqEIovxXHcycoLeoedrQyYzzasaGdOLOXXX" );
    }
 
