@@ -178,7 +178,7 @@ namespace App.Tests
 			SetShutter(app, 0, 1f / 60f);
 			// One image with a value and one without: still not ready, nothing computed.
 			Assert.False(picker.IsReady());
-			Assert.False(picker.IsSelectionConsistent());
+			Assert.False(picker.IsReadyForRelight());
 			// Compensation mode needs the compensation values instead.
 			picker.SetUseExposureCompensation(true);
 			Assert.Contains("Exposure Compensation", picker.GetDescription());

@@ -118,8 +118,8 @@ namespace App.Tests
 			for (int i = 0; i < 3; i++)
 				paths[i] = TestApp.Jpeg(Path.Combine(import, "__photoengine_temp" + i + ".jpg"), System.Drawing.Color.FromArgb(40 + 70 * i, 90, 200 - 60 * i), new uint[] { 200, 50, 12 }[i]);
 			ImageSelection selection = TestApp.Selection(paths);
-			selection.IsDirty = true;
-			selection.Title = Folder();
+			selection.IsExport = true;
+			selection.OutputFolder = Folder();
 			try
 			{
 				app.SetCommandsEnabled(false);

@@ -31,7 +31,7 @@ namespace App.Presets
 
 		private int imagesPerSet;
 
-		private bool readOnlySelection;
+		private bool autoAlign;
 
 		private int deghostMode;
 
@@ -99,7 +99,7 @@ namespace App.Presets
 			// One image per set is the default, so every file becomes its own project unless the
 			// dialog changes it.
 			imagesPerSet = 1;
-			readOnlySelection = false;
+			autoAlign = false;
 			deghostMode = 0;
 			usePreset = false;
 			saveFormat = 0;
@@ -179,7 +179,7 @@ namespace App.Presets
 				this.batchControl.SetSourceDirectory(this.sourceDirectory);
 				this.batchControl.SetSourceFileType((int)this.sourceFileType);
 				this.batchControl.SetImagesPerSet(this.imagesPerSet);
-				this.batchControl.SetReadOnlySelection(this.readOnlySelection);
+				this.batchControl.SetReadOnlySelection(this.autoAlign);
 				this.batchControl.SetDeghostMode(this.deghostMode);
 				this.batchControl.SetUsePreset(this.usePreset);
 				this.batchControl.SetDestinationDirectory(this.destinationDirectory);
@@ -196,7 +196,7 @@ namespace App.Presets
 					this.sourceDirectory = control.GetSourceDirectory();
 					this.sourceFileType = (SourceFileType)control.GetSourceFileType();
 					this.imagesPerSet = control.GetImagesPerSet();
-					this.readOnlySelection = control.GetReadOnlySelection();
+					this.autoAlign = control.GetReadOnlySelection();
 					this.deghostMode = control.GetDeghostMode();
 					this.usePreset = control.GetUsePreset();
 					this.destinationDirectory = control.GetDestinationDirectory();
@@ -465,10 +465,9 @@ namespace App.Presets
 						}
 						ImageSelection selection = new ImageSelection(new ChangeNotifier());
 						selection.AddImages(items);
-						selection.SetReadOnly(this.readOnlySelection);
-						// The deghost mode, checked earlier to be 0 to 2, is passed as the
-						// selected index of the selection.
-						selection.SetSelectedIndex(this.deghostMode);
+						selection.SetAutoAlign(this.autoAlign);
+						// The deghost mode was checked earlier to be 0 to 2.
+						selection.SetDeghostMode(this.deghostMode);
 						if (!selection.IsReady())
 						{
 							this.Fail(Translations.@_("Cannot create project.") + " " + selection.GetDescription());

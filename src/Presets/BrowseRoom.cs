@@ -494,7 +494,7 @@ namespace App.Presets
 					project = HdrProject.CreateFromLightroom(true, true, 100, picker);
 					break;
 				case 1:
-					if (!picker.IsSelectionConsistent())
+					if (!picker.IsReadyForRelight())
 					{
 						MessageDialog.ShowWarning(Translations._("Cannot create Relight project.") + " " + picker.GetRelightStatus(), Translations._("Image Selection"));
 						return;
@@ -502,12 +502,12 @@ namespace App.Presets
 					project = RelightProject.CreateFromLightroom(true, true, 100, picker);
 					break;
 				default:
-					if (!picker.IsSelectionConsistentStrict())
+					if (!picker.IsReadyForDenoise())
 					{
 						MessageDialog.ShowWarning(Translations._("Cannot create Denoise Project.") + " " + picker.GetDenoiseStatus(), Translations._("Image Selection"));
 						return;
 					}
-					project = DenoiseProject.CreateDenoiseFromLightroom(true, true, 100, picker, picker.IsReadOnly());
+					project = DenoiseProject.CreateDenoiseFromLightroom(true, true, 100, picker, picker.GetAutoAlign());
 					break;
 				}
 			}

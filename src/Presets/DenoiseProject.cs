@@ -34,7 +34,7 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Auto-align comes from the caller instead of the selection's read-only state. De-ghost
+		/// Auto-align comes from the caller instead of the selection's auto-align setting. De-ghost
 		/// stays at 0. This path logs only the DeNoise entry. The base path rules and the
 		/// null-on-failure result match the HDR version.
 		/// </summary>
@@ -58,9 +58,9 @@ namespace App.Presets
 			int value = autoAlign ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
 			string basePath;
-			if (selection.IsDirty && !string.IsNullOrEmpty(selection.Title))
+			if (selection.IsExport && !string.IsNullOrEmpty(selection.OutputFolder))
 			{
-				string folder = selection.Title.Trim();
+				string folder = selection.OutputFolder.Trim();
 				if (folder.EndsWith("\\"))
 				{
 					basePath = folder + "FromLightroom";
@@ -82,7 +82,7 @@ namespace App.Presets
 				return null;
 			}
 			project.UpdateDerivedFlag();
-			if (selection.IsDirty)
+			if (selection.IsExport)
 			{
 				project.IsExport = true;
 				project.NeedsTempCleanup = true;

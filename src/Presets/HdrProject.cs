@@ -205,11 +205,11 @@ namespace App.Presets
 				MainApplication.SetCameraName(cameraName);
 			}
 			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
-			// A read-only selection turns auto-align on (1). Otherwise it stays off (0).
-			int value = selection.IsReadOnly() ? 1 : 0;
+			// The selection's auto-align setting turns auto-align on (1). Otherwise it stays off (0).
+			int value = selection.GetAutoAlign() ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
-			// Selected index 1 or 2 maps straight to the de-ghost mode. Any other index gives 0.
-			switch (selection.GetSelectedIndex())
+			// De-ghost mode 1 or 2 is taken over as it is. Any other value gives 0.
+			switch (selection.GetDeghostMode())
 			{
 			case 2:
 				project.DeGhost.SetIntValue(2);
@@ -222,12 +222,12 @@ namespace App.Presets
 				break;
 			}
 			string basePath;
-			// A dirty, titled selection saves into its title folder under the name FromLightroom.
+			// An export selection with an output folder saves into that folder under the name FromLightroom.
 			// For example, "C:\Out" and "C:\Out\" both give "C:\Out\FromLightroom". Otherwise the
 			// project is saved beside the first stack image.
-			if (selection.IsDirty && !string.IsNullOrEmpty(selection.Title))
+			if (selection.IsExport && !string.IsNullOrEmpty(selection.OutputFolder))
 			{
-				string folder = selection.Title.Trim();
+				string folder = selection.OutputFolder.Trim();
 				basePath = (folder.EndsWith("\\") ? (folder + "FromLightroom") : (folder + "\\FromLightroom"));
 			}
 			else
@@ -242,9 +242,9 @@ namespace App.Presets
 				return null;
 			}
 			project.UpdateDerivedFlag();
-			// A dirty selection marks the project as an export with temporary files to clean up.
+			// An export selection marks the project as an export with temporary files to clean up.
 			// GetTempFiles supplies those paths.
-			if (selection.IsDirty)
+			if (selection.IsExport)
 			{
 				project.IsExport = true;
 				project.NeedsTempCleanup = true;

@@ -20,8 +20,8 @@ namespace App.Presets
         /// shutter speed, F-number and ISO.
         /// </summary>
         private bool m_bUseExposureCompensation;
-        private bool m_bReadOnly;
-        private int m_iSelectedIndex;
+        private bool m_bAutoAlign;
+        private int m_iDeghostMode;
         private bool m_bExposureComputed;
         private bool m_bReady;
         /// <summary>
@@ -34,17 +34,17 @@ namespace App.Presets
         /// status lazily.
         /// </summary>
         private ChangeNotifier m_pNotifier;
-        private bool m_bDirty;
-        private string m_szTitle;
+        private bool m_bExport;
+        private string m_szOutputFolder;
 
         // Constructor/destructor
         public ImageSelection( ChangeNotifier pNotifier ) {
             m_vItems        = new List<ImageItem>();
             m_szStatus = null;
-            m_bReadOnly = false;
-            m_iSelectedIndex = 0;
-            m_bDirty = false;
-            m_szTitle = null;
+            m_bAutoAlign = false;
+            m_iDeghostMode = 0;
+            m_bExport = false;
+            m_szOutputFolder = null;
             m_pNotifier      = pNotifier;
         }
 
@@ -224,7 +224,7 @@ namespace App.Presets
         /// on the mode: exposure compensation; shutter speed alone when every F-number is missing;
         /// or shutter speed plus F-number.
         /// </summary>
-        public bool IsSelectionConsistent() {
+        public bool IsReadyForRelight() {
             int                 i;
             bool                bShutterSpeedMissing;
             bool                bFNumberMissing, bFNumberPresent, bFNumberAllMissing;
@@ -292,10 +292,10 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Same rule as IsSelectionConsistent, but with no upper limit: any count of two or more
+        /// Same rule as IsReadyForRelight, but with no upper limit: any count of two or more
         /// images qualifies.
         /// </summary>
-        public bool IsSelectionConsistentStrict() {
+        public bool IsReadyForDenoise() {
             int                 i;
             bool                bShutterSpeedMissing;
             bool                bFNumberMissing, bFNumberPresent, bFNumberAllMissing;
@@ -366,22 +366,22 @@ namespace App.Presets
             return m_bUseExposureCompensation;
         }
 
-        public void SetReadOnly( bool bReadOnly ) {
-            m_bReadOnly = bReadOnly;
+        public void SetAutoAlign( bool bAutoAlign ) {
+            m_bAutoAlign = bAutoAlign;
             UpdateStatus( false );
         }
 
-        public bool IsReadOnly() {
-            return m_bReadOnly;
+        public bool GetAutoAlign() {
+            return m_bAutoAlign;
         }
 
-        public void SetSelectedIndex( int iIndex ) {
-            m_iSelectedIndex = iIndex;
+        public void SetDeghostMode( int iMode ) {
+            m_iDeghostMode = iMode;
             UpdateStatus( false );
         }
 
-        public int GetSelectedIndex() {
-            return m_iSelectedIndex;
+        public int GetDeghostMode() {
+            return m_iDeghostMode;
         }
 
         /// <summary>
@@ -410,7 +410,7 @@ namespace App.Presets
         /// <summary>
         /// Starts from the general status and replaces it with a count message outside 2..6 images,
         /// or with a mismatch message when the exposure settings differ between images. Uses the
-        /// same mode rules as IsSelectionConsistent.
+        /// same mode rules as IsReadyForRelight.
         /// </summary>
         public string GetRelightStatus() {
             int                     i;
@@ -700,14 +700,14 @@ namespace App.Presets
             m_pNotifier.Raise( );
         }
 
-        public bool IsDirty {
-            get { return m_bDirty; }
-            set { m_bDirty = value; }
+        public bool IsExport {
+            get { return m_bExport; }
+            set { m_bExport = value; }
         }
 
-        public string Title {
-            get { return m_szTitle; }
-            set { m_szTitle = value; }
+        public string OutputFolder {
+            get { return m_szOutputFolder; }
+            set { m_szOutputFolder = value; }
         }
     }
 }

@@ -633,10 +633,10 @@ namespace App.Presets {
 								}
 								// A request value of exactly 1 means read-only. Any other number
 								// leaves the selection editable.
-								documentInfo.SetReadOnly( request.align == 1);
-								documentInfo.SetSelectedIndex( request.deghost);
-								documentInfo.IsDirty = request.isExport;
-								documentInfo.Title = request.outputFolder;
+								documentInfo.SetAutoAlign( request.align == 1);
+								documentInfo.SetDeghostMode( request.deghost);
+								documentInfo.IsExport = request.isExport;
+								documentInfo.OutputFolder = request.outputFolder;
 								HdrProject hdrProject = null;
 								try {
 									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, documentInfo);
@@ -653,12 +653,12 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value1:
 							{
-								if( !documentInfo.IsSelectionConsistent()) {
+								if( !documentInfo.IsReadyForRelight()) {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", documentInfo.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.IsDirty = request.isExport;
-								documentInfo.Title = request.outputFolder;
+								documentInfo.IsExport = request.isExport;
+								documentInfo.OutputFolder = request.outputFolder;
 								RelightProject relightProject = null;
 								try {
 									relightProject = RelightProject.CreateFromLightroom( true, true, 100, documentInfo);
@@ -673,16 +673,16 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value2:
 							{
-								if( !documentInfo.IsSelectionConsistentStrict()) {
+								if( !documentInfo.IsReadyForDenoise()) {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", documentInfo.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								documentInfo.SetReadOnly( request.align == 1);
-								documentInfo.IsDirty = request.isExport;
-								documentInfo.Title = request.outputFolder;
+								documentInfo.SetAutoAlign( request.align == 1);
+								documentInfo.IsExport = request.isExport;
+								documentInfo.OutputFolder = request.outputFolder;
 								DenoiseProject denoiseProject = null;
 								try {
-									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, documentInfo, documentInfo.IsReadOnly());
+									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, documentInfo, documentInfo.GetAutoAlign());
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));

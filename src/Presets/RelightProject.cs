@@ -188,16 +188,16 @@ namespace App.Presets
 				MainApplication.SetCameraName(text);
 			}
 			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
-			// A read-only selection gives auto-align mode 1, otherwise 0.
-			int autoAlignMode = selection.IsReadOnly() ? 1 : 0;
+			// The selection's auto-align setting gives auto-align mode 1, otherwise 0.
+			int autoAlignMode = selection.GetAutoAlign() ? 1 : 0;
 			project.AutoAlignMode.SetIntValue(autoAlignMode);
 			string text2;
-			// A dirty selection with a title saves under that folder as "FromLightroom", with a
-			// separator added only when the title lacks one; otherwise the project saves next to
+			// An export selection with an output folder saves under that folder as "FromLightroom",
+			// with a separator added only when the folder lacks one; otherwise the project saves next to
 			// the first stack image.
-			if (selection.IsDirty && !string.IsNullOrEmpty(selection.Title))
+			if (selection.IsExport && !string.IsNullOrEmpty(selection.OutputFolder))
 			{
-				string text3 = selection.Title.Trim();
+				string text3 = selection.OutputFolder.Trim();
 				if (text3.EndsWith("\\"))
 				{
 					text2 = text3 + "FromLightroom";
@@ -221,8 +221,8 @@ namespace App.Presets
 				return null;
 			}
 			project.RefreshHdrState();
-			// Dirty selections mark the project as an export whose temp files need cleanup.
-			if (selection.IsDirty)
+			// Export selections mark the project as an export whose temp files need cleanup.
+			if (selection.IsExport)
 			{
 				project.IsExport = true;
 				project.NeedsTempCleanup = true;
