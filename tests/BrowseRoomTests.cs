@@ -142,15 +142,15 @@ namespace App.Tests
 			PagedScrollBase grid = TestApp.Get<PagedScrollBase>(app.browseRoomView, "grid");
 			Application.DoEvents();
 			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
-			Assert.Equal(new[] { Path.Combine(dir, "p1.jpg") }, Session(app).GetFolders());
+			Assert.Equal(new[] { Path.Combine(dir, "p1.jpg") }, Session(app).GetSelectedFiles());
 			Assert.Equal(0, grid.GetAnchorIndex());
 			app.browseRoomView.Undo();
-			Assert.Empty(Session(app).GetFolders());
+			Assert.Empty(Session(app).GetSelectedFiles());
 			Assert.Empty(grid.GetSelectedIndices());
 			// Another grid zoomed to the level the room's grid shows gets that cell size too.
 			using (PageGridControl other = new PageGridControl(browser, SharpnessLevel.Value1))
 			{
-				other.SetZoomLevel(Session(app).GetInterval());
+				other.SetZoomLevel(Session(app).GetZoomLevel());
 				Assert.Equal(grid.GetViewSize(), other.GetViewSize());
 			}
 

@@ -48,7 +48,7 @@ namespace App.Presets
 			zoomTrackBar.Width = 160;
 			zoomTrackBar.TickStyle = TickStyle.None;
 			zoomTrackBar.Maximum = 300;
-			zoomTrackBar.Value = session.GetInterval();
+			zoomTrackBar.Value = session.GetZoomLevel();
 			zoomTrackBar.ValueChanged += new EventHandler(OnZoomChanged);
 			Panel topPanel = new Panel();
 			topPanel.Dock = DockStyle.Top;
@@ -59,7 +59,7 @@ namespace App.Presets
 
 			grid = new PageGridControl(session.GetBrowser(), SharpnessLevel.Value1);
 			grid.Dock = DockStyle.Fill;
-			grid.SetZoomLevel(session.GetInterval());
+			grid.SetZoomLevel(session.GetZoomLevel());
 			grid.changeNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));
 			grid.itemActivator.AddHandler(new CountCallback(OnGridItemActivated));
 
@@ -126,8 +126,8 @@ namespace App.Presets
 			Controls.Add(topPanel);
 
 			session.PickerSignal.Subscribe(new VoidCallback(OnPickerChanged));
-			session.FoldersSignal.Subscribe(new VoidCallback(OnFoldersChanged));
-			session.IntervalSignal.Subscribe(new VoidCallback(OnIntervalChanged));
+			session.FileSelectionSignal.Subscribe(new VoidCallback(OnFileSelectionChanged));
+			session.ZoomSignal.Subscribe(new VoidCallback(OnZoomLevelChanged));
 			session.GetBrowser().changeTracker.AddHandler(new CountCallback(OnPagesChanged));
 			// File › Open has no handler of its own in the main window; the Browse room answers it.
 			application.mainWindow.openToolStripMenuItem.Click += new EventHandler(OnOpenClicked);
@@ -154,7 +154,7 @@ namespace App.Presets
 			folderPicker.SetCurrentPath(isFolder ? path : Path.GetDirectoryName(path));
 			if (!isFolder)
 			{
-				session.ReplaceFolders(new List<string> { path });
+				session.SetSelectedFiles(new List<string> { path });
 			}
 		}
 
@@ -241,12 +241,12 @@ namespace App.Presets
 
 		private void OnZoomChanged(object sender, EventArgs e)
 		{
-			session.SetInterval(zoomTrackBar.Value);
+			session.SetZoomLevel(zoomTrackBar.Value);
 		}
 
-		private void OnIntervalChanged()
+		private void OnZoomLevelChanged()
 		{
-			grid.SetZoomLevel(session.GetInterval());
+			grid.SetZoomLevel(session.GetZoomLevel());
 		}
 
 		/// <summary>
@@ -265,7 +265,7 @@ namespace App.Presets
 					paths.Add(page.GetSourcePath());
 				}
 			}
-			List<string> current = session.GetFolders();
+			List<string> current = session.GetSelectedFiles();
 			bool same = paths.Count == current.Count;
 			for (int i = 0; same && i < paths.Count; i++)
 			{
@@ -280,13 +280,13 @@ namespace App.Presets
 		/// <summary>
 		/// Shows the session's selected files as the grid selection.
 		/// </summary>
-		private void OnFoldersChanged()
+		private void OnFileSelectionChanged()
 		{
 			RecentFilesPresenter browser = session.GetBrowser();
 			// The grid's live list is refilled; ClearSelection would also drop the Shift+click anchor.
 			List<int> indices = grid.GetSelectedIndices();
 			indices.Clear();
-			foreach (string path in session.GetFolders())
+			foreach (string path in session.GetSelectedFiles())
 			{
 				int index = browser.IndexOfPage(path);
 				if (index != -1)
@@ -303,7 +303,7 @@ namespace App.Presets
 			// Other indices come from the loading thread and change no selection.
 			if (index == -1)
 			{
-				OnFoldersChanged();
+				OnFileSelectionChanged();
 			}
 		}
 
@@ -346,7 +346,7 @@ namespace App.Presets
 		{
 			RecentFilesPresenter browser = session.GetBrowser();
 			List<ImageItem> items = new List<ImageItem>();
-			foreach (string path in session.GetFolders())
+			foreach (string path in session.GetSelectedFiles())
 			{
 				ImageFile page = GetLoadedPage(browser.IndexOfPage(path));
 				if (page is BatchSource)
@@ -607,8 +607,8 @@ namespace App.Presets
 			if (disposing)
 			{
 				session.PickerSignal.Unsubscribe(new VoidCallback(OnPickerChanged));
-				session.FoldersSignal.Unsubscribe(new VoidCallback(OnFoldersChanged));
-				session.IntervalSignal.Unsubscribe(new VoidCallback(OnIntervalChanged));
+				session.FileSelectionSignal.Unsubscribe(new VoidCallback(OnFileSelectionChanged));
+				session.ZoomSignal.Unsubscribe(new VoidCallback(OnZoomLevelChanged));
 				session.GetBrowser().changeTracker.RemoveHandler(new CountCallback(OnPagesChanged));
 				application.mainWindow.openToolStripMenuItem.Click -= new EventHandler(OnOpenClicked);
 			}

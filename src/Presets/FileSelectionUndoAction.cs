@@ -42,7 +42,7 @@ namespace App.Presets
         public override bool CanExecute()
         {
             this.currentSelection = new List<string>();
-            using (List<string>.Enumerator enumerator = this.session.GetFolders().GetEnumerator())
+            using (List<string>.Enumerator enumerator = this.session.GetSelectedFiles().GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
@@ -56,14 +56,14 @@ namespace App.Presets
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Undo()
         {
-            this.session.ReplaceFolders(this.savedSelection);
+            this.session.SetSelectedFiles(this.savedSelection);
             return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Redo()
         {
-            this.session.ReplaceFolders(this.currentSelection);
+            this.session.SetSelectedFiles(this.currentSelection);
             return true;
         }
 

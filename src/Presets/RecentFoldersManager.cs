@@ -7,30 +7,30 @@ using App.Ui;
 namespace App.Presets
 {
     /// <summary>
-    /// Owns the folder list, the interval and their change signals, plus the saved recent-folder
-    /// list.
+    /// Owns the file selection, the zoom level, the Image Selection and their change signals, plus
+    /// the saved recent-folder list.
     /// </summary>
     internal class RecentFoldersManager : IDisposable
     {
-        private int interval;
-        public ChangeNotifier IntervalSignal;
+        private int zoomLevel;
+        public ChangeNotifier ZoomSignal;
         public ChangeNotifier PickerSignal;
-        public ChangeNotifier FoldersSignal;
+        public ChangeNotifier FileSelectionSignal;
         public ImageSelection Picker;
         private RecentFilesPresenter browser;
-        private List<string> folders;
+        private List<string> selectedFiles;
         private MainApplication application;
         private List<string> recentFolders;
 
         public RecentFoldersManager(Control owner, MainApplication application)
         {
             this.application = application;
-            interval = 100;
+            zoomLevel = 100;
             browser = new RecentFilesPresenter(owner, application.GetFileProviders());
-            folders = new List<string>();
-            IntervalSignal = new ChangeNotifier();
+            selectedFiles = new List<string>();
+            ZoomSignal = new ChangeNotifier();
             PickerSignal = new ChangeNotifier();
-            FoldersSignal = new ChangeNotifier();
+            FileSelectionSignal = new ChangeNotifier();
             Picker = new ImageSelection(PickerSignal);
             recentFolders = null;
         }
@@ -40,20 +40,20 @@ namespace App.Presets
             if (browser.LastError() != path)
             {
                 application.ClearHistory();
-                folders.Clear();
-                FoldersSignal.Raise();
+                selectedFiles.Clear();
+                FileSelectionSignal.Raise();
                 browser.method_2(path);
                 AddRecentFolder(path);
             }
         }
 
-        public void ReplaceFolders(List<string> newFolders)
+        public void SetSelectedFiles(List<string> newSelection)
         {
-            folders.Clear();
-            // Copies the entries, so later changes to newFolders do not alter this list.
-            foreach (string folder in newFolders)
-                folders.Add(folder);
-            FoldersSignal.Raise();
+            selectedFiles.Clear();
+            // Copies the entries, so later changes to newSelection do not alter this list.
+            foreach (string file in newSelection)
+                selectedFiles.Add(file);
+            FileSelectionSignal.Raise();
         }
 
         private void LoadRecentFolders()
@@ -147,9 +147,9 @@ namespace App.Presets
             return browser;
         }
 
-        public List<string> GetFolders()
+        public List<string> GetSelectedFiles()
         {
-            return folders;
+            return selectedFiles;
         }
 
         public List<string> GetRecentFolders()
@@ -160,15 +160,15 @@ namespace App.Presets
             return recentFolders;
         }
 
-        public int GetInterval()
+        public int GetZoomLevel()
         {
-            return interval;
+            return zoomLevel;
         }
 
-        public void SetInterval(int value)
+        public void SetZoomLevel(int value)
         {
-            interval = value;
-            IntervalSignal.Raise();
+            zoomLevel = value;
+            ZoomSignal.Raise();
         }
 
         protected virtual void Dispose(bool disposing)
