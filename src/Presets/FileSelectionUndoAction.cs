@@ -8,23 +8,23 @@ namespace App.Presets
     internal class FileSelectionUndoAction : UndoableAction
     {
         private RecentFoldersManager session;
-        private List<string> savedSelection;
-        private List<string> currentSelection;
+        private List<string> newSelection;
+        private List<string> previousSelection;
 
         /// <summary>
         /// Copies the list, so later changes to the caller's list don't alter the state that undo
         /// restores.
         /// </summary>
-        public FileSelectionUndoAction(RecentFoldersManager exifSession, List<string> selection)
+        public FileSelectionUndoAction(RecentFoldersManager session, List<string> selection)
         {
-            this.session = exifSession;
-            this.savedSelection = new List<string>();
+            this.session = session;
+            this.newSelection = new List<string>();
             using (List<string>.Enumerator enumerator = selection.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     string item = enumerator.Current;
-                    this.savedSelection.Add(item);
+                    this.newSelection.Add(item);
                 }
             }
         }
@@ -41,13 +41,13 @@ namespace App.Presets
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool CanExecute()
         {
-            this.currentSelection = new List<string>();
+            this.previousSelection = new List<string>();
             using (List<string>.Enumerator enumerator = this.session.GetSelectedFiles().GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     string item = enumerator.Current;
-                    this.currentSelection.Add(item);
+                    this.previousSelection.Add(item);
                 }
             }
             return true;
@@ -56,19 +56,19 @@ namespace App.Presets
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Undo()
         {
-            this.session.SetSelectedFiles(this.savedSelection);
+            this.session.SetSelectedFiles(this.newSelection);
             return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Redo()
         {
-            this.session.SetSelectedFiles(this.currentSelection);
+            this.session.SetSelectedFiles(this.previousSelection);
             return true;
         }
 
         /// <summary>
-        /// Rolling back means restoring the selection as it was before the change.
+        /// Rollback applies the new selection again, as Undo does.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Rollback()
