@@ -81,7 +81,7 @@ namespace App.Presets
 				((System.IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			if (selection.IsExport)
 			{
 				project.IsExport = true;
@@ -112,7 +112,7 @@ namespace App.Presets
 				return null;
 			}
 			project.IsNew = false;
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			project.ApplyAutoAdjust(version);
 			return project;
 		}

@@ -29,7 +29,7 @@ namespace App.Presets
 
 		protected bool SuppressRefresh;
 
-		private bool isDerivedSource;
+		private bool isRawSource;
 
 		/// <summary>
 		/// If any step throws, the finally block disposes the base document, so a half-built
@@ -60,7 +60,7 @@ namespace App.Presets
 				// The handler is attached after every property is registered, so building the
 				// defaults does not mark the document dirty.
 				owner.AddChangedListener(OnHistoryChanged);
-				isDerivedSource = false;
+				isRawSource = false;
 				constructed = true;
 			}
 			finally
@@ -241,7 +241,7 @@ namespace App.Presets
 				((IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			// An export selection marks the project as an export with temporary files to clean up.
 			// GetTempFiles supplies those paths.
 			if (selection.IsExport)
@@ -288,7 +288,7 @@ namespace App.Presets
 				((IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "LDRI File");
 			int imageCount = project.HdrParams.Stack.GetChildCount();
@@ -317,8 +317,8 @@ namespace App.Presets
 				return null;
 			}
 			project.IsNew = false;
-			project.UpdateDerivedFlag();
-			// Runs after UpdateDerivedFlag, because the adjustment depends on that flag.
+			project.UpdateRawSourceFlag();
+			// Runs after UpdateRawSourceFlag, because the adjustment depends on that flag.
 			project.ApplyAutoAdjust(version);
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "Project File");
@@ -351,7 +351,7 @@ namespace App.Presets
 				((IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "HDRI File");
 			int imageCount = project.HdrParams.Stack.GetChildCount();
@@ -363,31 +363,31 @@ namespace App.Presets
 		/// Checks only the first stack image. If that resource cannot be loaded, the flag is false.
 		/// The stack must not be empty.
 		/// </summary>
-		protected void UpdateDerivedFlag()
+		protected void UpdateRawSourceFlag()
 		{
 			string path = HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue();
 			WorkingPath = path;
 			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
 			if (imageFile != null)
 			{
-				int derived = (imageFile is LowDynamicRawFile) ? 1 : 0;
-				isDerivedSource = ((uint)derived != 0);
+				int raw = (imageFile is LowDynamicRawFile) ? 1 : 0;
+				isRawSource = ((uint)raw != 0);
 			}
 			else
 			{
-				isDerivedSource = false;
+				isRawSource = false;
 			}
 		}
 
 		/// <summary>
-		/// Applies only to version 1 files built from derived sources. Brightness drops by 50 and
+		/// Applies only to version 1 files built from raw sources. Brightness drops by 50 and
 		/// contrast by 30, clamped at -200 and -100. For example, brightness -120 becomes -170, and
 		/// -160 jumps straight to -200. Every history level and the live engine are shifted the
 		/// same way.
 		/// </summary>
 		protected void ApplyAutoAdjust(int version)
 		{
-			if (version != 1 || !isDerivedSource)
+			if (version != 1 || !isRawSource)
 			{
 				return;
 			}
@@ -620,9 +620,9 @@ namespace App.Presets
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool IsDerivedSource()
+		public bool IsRawSource()
 		{
-			return isDerivedSource;
+			return isRawSource;
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace App.Presets
 		public IntProperty AutoAlignMode;
 		public RelightRenderer Renderer;
 		private bool isLoading;
-		private bool isHdrActive;
+		private bool isRawSource;
 		protected RelightProject([MarshalAs(UnmanagedType.U1)] bool pHistorySupport, [MarshalAs(UnmanagedType.U1)] bool pUndoSupport, int pMaxUndoLevel) : base("HDRModule", pHistorySupport, pUndoSupport, pMaxUndoLevel)
 		{
 			// Set only after every child is built; if any step throws, the finally block disposes
@@ -44,7 +44,7 @@ namespace App.Presets
 				// OnHistoryChanged.
 				this.owner.Start(this.Renderer);
 				this.owner.AddChangedListener(new EventHandler(this.OnHistoryChanged));
-				this.isHdrActive = false;
+				this.isRawSource = false;
 				flag = true;
 			}
 			finally
@@ -220,7 +220,7 @@ namespace App.Presets
 				}
 				return null;
 			}
-			project.RefreshHdrState();
+			project.UpdateRawSourceFlag();
 			// Export selections mark the project as an export whose temp files need cleanup.
 			if (selection.IsExport)
 			{
@@ -253,32 +253,33 @@ namespace App.Presets
 				return null;
 			}
 			project.IsNew = false;
-			project.RefreshHdrState();
+			project.UpdateRawSourceFlag();
 			project.ApplyAutoCorrection(num);
 			return project;
 		}
 		/// <summary>
-		/// Active only when the first stack image loads as a LowDynamicRawFile; a failed load
+		/// Set only when the first stack image loads as a LowDynamicRawFile; a failed load
 		/// clears it.
 		/// </summary>
-		protected void RefreshHdrState()
+		protected void UpdateRawSourceFlag()
 		{
 			string path = this.Params.Stack.GetItem(0).ImageProperty.GetPathValue();
 			this.WorkingPath = path;
 			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
 			if (imageFile != null)
 			{
-				this.isHdrActive = (imageFile as LowDynamicRawFile != null);
+				this.isRawSource = (imageFile as LowDynamicRawFile != null);
 				return;
 			}
-			this.isHdrActive = false;
+			this.isRawSource = false;
 		}
 		/// <summary>
-		/// Runs only for mode 1 on active sources, on every history level and on the live renderer.
+		/// Runs only for version 1 files from raw sources, on every history level and on the live
+		/// renderer.
 		/// </summary>
-		protected void ApplyAutoCorrection(int mode)
+		protected void ApplyAutoCorrection(int version)
 		{
-			if (mode == 1 && this.isHdrActive)
+			if (version == 1 && this.isRawSource)
 			{
 				for (int num = 0; num < this.owner.LevelCount; num++)
 				{
@@ -368,9 +369,9 @@ namespace App.Presets
 			}
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool IsHdrActive()
+		public bool IsRawSource()
 		{
-			return this.isHdrActive;
+			return this.isRawSource;
 		}
 		/// <summary>
 		/// The base is disposed even if renderer disposal throws.

@@ -164,7 +164,7 @@ namespace App.Presets
 			stage.whiteBalance.GetRgbGains(gains);
 			// Raw sources get the global compression unless the raw-linear curve is chosen.
 			float[] settings = {
-				gains[0], gains[1], gains[2], (float)Math.Pow(2.0, stage.exposure.GetFloatValue()), project.IsHdrActive() ? 0.5f : 0f,
+				gains[0], gains[1], gains[2], (float)Math.Pow(2.0, stage.exposure.GetFloatValue()), project.IsRawSource() ? 0.5f : 0f,
 				stage.contrast.GetFloatValue() / 100f, stage.brightness.GetFloatValue() / 100f, stage.saturation.GetFloatValue() / 100f
 			};
 			float[] tables = CurveTables(stage.brightnessCurve, stage.saturationCurve, stage.hueToHueCurve, stage.hueToSaturationCurve, stage.hueToIntensityCurve);
