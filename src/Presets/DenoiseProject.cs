@@ -76,7 +76,7 @@ namespace App.Presets
 				basePath = firstItem.ImageProperty.GetPathValue();
 			}
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();
 				return null;
@@ -92,7 +92,7 @@ namespace App.Presets
 
 		/// <summary>
 		/// Loads under SuppressRefresh, so loading does not dirty the document. Returns null when
-		/// the load status is neither 0 nor Value7. The version 1 adjustment is then applied the
+		/// the load status is neither Value0 nor Value7. The version 1 adjustment is then applied the
 		/// same way as for HDR.
 		/// </summary>
 		public static DenoiseProject CreateDenoiseFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
@@ -106,7 +106,7 @@ namespace App.Presets
 			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.SuppressRefresh = false;
 			ExposureMode status = error.Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();
 				return null;

@@ -49,11 +49,11 @@ namespace App.Presets
 				HdrParams = new HdrStackDocument("HDRParams", null);
 				Append(HdrParams);
 				// Orientation starts at 1.
-				Orientation = new IntProperty("Orientation", 1, (HistoryManager)null);
+				Orientation = new IntProperty("Orientation", 1, null);
 				Append(Orientation);
-				AutoAlign = new IntProperty("AutoAlignMode", 0, (HistoryManager)null);
+				AutoAlign = new IntProperty("AutoAlignMode", 0, null);
 				Append(AutoAlign);
-				DeGhost = new IntProperty("DeGhostMode", 0, (HistoryManager)null);
+				DeGhost = new IntProperty("DeGhostMode", 0, null);
 				Append(DeGhost);
 				Append(owner);
 				owner.Start(Engine);
@@ -164,7 +164,7 @@ namespace App.Presets
 
 		/// <summary>
 		/// Saves the project file beside basePath with this type's suffix and the first extension
-		/// of the project file type. Status 0 and Value7 both count as success. Only then does the
+		/// of the project file type. Status Value0 and Value7 both count as success. Only then does the
 		/// document take the saved path and raise the loaded event.
 		/// </summary>
 		protected FileErrorInfo CreateProjectFile(string basePath, WhiteBalance errorMode)
@@ -175,7 +175,7 @@ namespace App.Presets
 			string savedPath = null;
 			FileErrorInfo result = FileHelper.SaveFile(basePath, suffix, extension, errorMode, fileType, ref savedPath);
 			ExposureMode status = result.Category;
-			if ((int)status == 0 || status == ExposureMode.Value7)
+			if (status == ExposureMode.Value0 || status == ExposureMode.Value7)
 			{
 				DocumentFile = fileType.CreateFile(savedPath) as ProjectFile;
 				RaiseFileLoaded();
@@ -236,7 +236,7 @@ namespace App.Presets
 				basePath = firstItem.ImageProperty.GetPathValue();
 			}
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
@@ -283,7 +283,7 @@ namespace App.Presets
 			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 			string basePath = firstItem.ImageProperty.GetPathValue();
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
@@ -311,7 +311,7 @@ namespace App.Presets
 			project.SuppressRefresh = false;
 			// The error info is read without a null check. SaveAndCommit must set it.
 			ExposureMode status = error.Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
@@ -346,7 +346,7 @@ namespace App.Presets
 			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 			string basePath = firstItem.ImageProperty.GetPathValue();
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;

@@ -357,7 +357,7 @@ namespace App.Presets
                 this.levels[0].Process();
                 this.RaiseChanged();
                 // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
-                int value = (int)Color.ModeMapper.GetStartedMode((int)this.project.GetOrientation());
+                int value = Color.ModeMapper.GetStartedMode((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
@@ -372,7 +372,7 @@ namespace App.Presets
             {
                 this.levels[0].Refresh();
                 this.RaiseChanged();
-                int value = (int)Color.ModeMapper.GetStoppedMode((int)this.project.GetOrientation());
+                int value = Color.ModeMapper.GetStoppedMode((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
@@ -388,7 +388,7 @@ namespace App.Presets
                 this.levels[0].Flush();
                 this.levels[1].Flush();
                 this.RaiseChanged();
-                int value = (int)Color.ModeMapper.GetPausedMode((int)this.project.GetOrientation());
+                int value = Color.ModeMapper.GetPausedMode((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
@@ -404,7 +404,7 @@ namespace App.Presets
                 this.levels[0].Reset();
                 this.levels[1].Reset();
                 this.RaiseChanged();
-                int value = (int)Color.ModeMapper.GetResumedMode((int)this.project.GetOrientation());
+                int value = Color.ModeMapper.GetResumedMode((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }

@@ -685,7 +685,7 @@ namespace App.Presets
                         pItem = m_vItems[i];
                         // The reference image gets offset 0, and the others are signed EV
                         // differences from it.
-                        pItem.ExposureOffset = ( float )( pItem.ExposureValue - m_vItems[bestMedianIdx].ExposureValue );
+                        pItem.ExposureOffset = pItem.ExposureValue - m_vItems[bestMedianIdx].ExposureValue;
                     }
                     m_bExposureComputed = true;
                 }
@@ -693,7 +693,7 @@ namespace App.Presets
                 for ( i = 0; ( i < m_vItems.Count ); ++i ) {
                     pItem = m_vItems[i];
                     // Negated, so a +1 compensation gives offset -1.
-                    pItem.ExposureOffset = ( float )( -( pItem.ExposureCompensation.Value ) );
+                    pItem.ExposureOffset = -pItem.ExposureCompensation.Value;
                 }
             }
 

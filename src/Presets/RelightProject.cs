@@ -23,7 +23,7 @@ namespace App.Presets
 		{
 			// Set only after every child is built; if any step throws, the finally block disposes
 			// the half-built base.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.isLoading = false;
@@ -33,10 +33,10 @@ namespace App.Presets
 				HdrStackDocument parameters = new HdrStackDocument("HDRParams", null);
 				this.Params = parameters;
 				this.Append(parameters);
-				IntProperty orientation = new IntProperty("Orientation", 1, (HistoryManager)null);
+				IntProperty orientation = new IntProperty("Orientation", 1, null);
 				this.Orientation = orientation;
 				this.Append(orientation);
-				IntProperty autoAlignMode = new IntProperty("AutoAlignMode", 0, (HistoryManager)null);
+				IntProperty autoAlignMode = new IntProperty("AutoAlignMode", 0, null);
 				this.AutoAlignMode = autoAlignMode;
 				this.Append(autoAlignMode);
 				this.Append(this.owner);
@@ -45,11 +45,11 @@ namespace App.Presets
 				this.owner.Start(this.Renderer);
 				this.owner.AddChangedListener(new EventHandler(this.OnHistoryChanged));
 				this.isRawSource = false;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -95,17 +95,17 @@ namespace App.Presets
 		protected override List<string> GetTempFiles()
 		{
 			List<string> list = new List<string>();
-			int num = this.Params.Stack.GetChildCount();
-			int num2 = 0;
-			if (num2 < num)
+			int count = this.Params.Stack.GetChildCount();
+			int index = 0;
+			if (index < count)
 			{
 				do
 				{
-					string text = this.Params.Stack.GetItem(num2).ImageProperty.GetPathValue();
-					list.Add(text);
-					num2++;
+					string path = this.Params.Stack.GetItem(index).ImageProperty.GetPathValue();
+					list.Add(path);
+					index++;
 				}
-				while (num2 < num);
+				while (index < count);
 			}
 			return list;
 		}
@@ -154,14 +154,14 @@ namespace App.Presets
 		private FileErrorInfo SaveNewProject(string sourcePath, WhiteBalance mode)
 		{
 			ProjectFileType fileType = new ProjectFileType(MainApplication.GetInstance());
-			string text = fileType.GetExtensions()[0];
+			string extension = fileType.GetExtensions()[0];
 			string suffix = this.GetSuffix();
-			string text2 = null;
-			FileErrorInfo error = FileHelper.SaveFile(sourcePath, suffix, text, mode, fileType, ref text2);
+			string savedPath = null;
+			FileErrorInfo error = FileHelper.SaveFile(sourcePath, suffix, extension, mode, fileType, ref savedPath);
 			ExposureMode status = error.Category;
 			if (status == default(ExposureMode) || status == ExposureMode.Value7)
 			{
-				this.DocumentFile = (fileType.CreateFile(text2) as ProjectFile);
+				this.DocumentFile = (fileType.CreateFile(savedPath) as ProjectFile);
 				this.RaiseFileLoaded();
 			}
 			return error;
@@ -171,47 +171,47 @@ namespace App.Presets
 		/// </summary>
 		public static RelightProject CreateFromLightroom([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ImageSelection selection)
 		{
-			bool flag = true;
+			bool dirty = true;
 			MainApplication.LogEntry("Project", "ReLight");
 			RelightProject project = new RelightProject(historySupport, undoSupport, maxUndoLevel);
 			// The stack is filled before the first image is read, so the selection must hold at
 			// least one image.
 			project.Params.AddSorted(selection);
-			if (project.DirtyFlag != flag)
+			if (project.DirtyFlag != dirty)
 			{
 				project.DirtyFlag = true;
 				project.RaiseDirtyChanged();
 			}
-			string text = selection.GetImage(0).DisplayName;
-			if (!string.IsNullOrEmpty(text))
+			string cameraName = selection.GetImage(0).DisplayName;
+			if (!string.IsNullOrEmpty(cameraName))
 			{
-				MainApplication.SetCameraName(text);
+				MainApplication.SetCameraName(cameraName);
 			}
 			project.Orientation.SetIntValue((int)selection.GetImage(0).State);
 			// The selection's auto-align setting gives auto-align mode 1, otherwise 0.
 			int autoAlignMode = selection.GetAutoAlign() ? 1 : 0;
 			project.AutoAlignMode.SetIntValue(autoAlignMode);
-			string text2;
+			string basePath;
 			// An export selection with an output folder saves under that folder as "FromLightroom",
 			// with a separator added only when the folder lacks one; otherwise the project saves next to
 			// the first stack image.
 			if (selection.IsExport && !string.IsNullOrEmpty(selection.OutputFolder))
 			{
-				string text3 = selection.OutputFolder.Trim();
-				if (text3.EndsWith("\\"))
+				string folder = selection.OutputFolder.Trim();
+				if (folder.EndsWith("\\"))
 				{
-					text2 = text3 + "FromLightroom";
+					basePath = folder + "FromLightroom";
 				}
 				else
 				{
-					text2 = text3 + "\\" + "FromLightroom";
+					basePath = folder + "\\" + "FromLightroom";
 				}
 			}
 			else
 			{
-				text2 = (project.Params.Stack.GetChild(0) as StackImageItem).ImageProperty.GetPathValue();
+				basePath = (project.Params.Stack.GetChild(0) as StackImageItem).ImageProperty.GetPathValue();
 			}
-			ExposureMode status = project.SaveNewProject(text2, WhiteBalance.Value2).Category;
+			ExposureMode status = project.SaveNewProject(basePath, WhiteBalance.Value2).Category;
 			if (status != default(ExposureMode) && status != ExposureMode.Value7)
 			{
 				if (project != null)
@@ -237,11 +237,11 @@ namespace App.Presets
 			MainApplication.LogEntry("Project", "ReLight");
 			RelightProject project = new RelightProject(historySupport, undoSupport, maxUndoLevel);
 			project.LoadFile(exportFile.GetSourcePath());
-			int num = 0;
+			int version = 0;
 			// Suppresses the dirty flag and auto-save while the session replays into the history.
 			project.isLoading = true;
 			FileErrorInfo error = null;
-			exportFile.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref num, WhiteBalance.Value2, ref error);
+			exportFile.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.isLoading = false;
 			ExposureMode status = error.Category;
 			if (status != default(ExposureMode) && status != ExposureMode.Value7)
@@ -254,7 +254,7 @@ namespace App.Presets
 			}
 			project.IsNew = false;
 			project.UpdateRawSourceFlag();
-			project.ApplyAutoCorrection(num);
+			project.ApplyAutoCorrection(version);
 			return project;
 		}
 		/// <summary>
@@ -281,35 +281,35 @@ namespace App.Presets
 		{
 			if (version == 1 && this.isRawSource)
 			{
-				for (int num = 0; num < this.owner.LevelCount; num++)
+				for (int i = 0; i < this.owner.LevelCount; i++)
 				{
-					HistoryLevel level = this.owner.GetLevel(num);
+					HistoryLevel level = this.owner.GetLevel(i);
 					FloatProperty levelBrightness = (FloatProperty)level.Node.FindByFullId("Brightness");
-					float num3;
+					float newLevelBrightness;
 					// Brightness drops by 50 with a floor of -200; e.g. -120 becomes -170, and
 					// -160 becomes -200 rather than -210.
 					if (levelBrightness.GetFloatValue() < -150f)
 					{
-						num3 = -200f;
+						newLevelBrightness = -200f;
 					}
 					else
 					{
-						num3 = levelBrightness.GetFloatValue() - 50f;
+						newLevelBrightness = levelBrightness.GetFloatValue() - 50f;
 					}
-					levelBrightness.SetFloatValue(num3);
+					levelBrightness.SetFloatValue(newLevelBrightness);
 					FloatProperty levelContrast = (FloatProperty)level.Node.FindByFullId("Contrast");
-					float num4;
+					float newLevelContrast;
 					// Contrast drops by 30 with a floor of -100; e.g. -50 becomes -80, and -80
 					// becomes -100.
 					if (levelContrast.GetFloatValue() < -70f)
 					{
-						num4 = -100f;
+						newLevelContrast = -100f;
 					}
 					else
 					{
-						num4 = levelContrast.GetFloatValue() - 30f;
+						newLevelContrast = levelContrast.GetFloatValue() - 30f;
 					}
-					levelContrast.SetFloatValue(num4);
+					levelContrast.SetFloatValue(newLevelContrast);
 				}
 				FloatProperty brightness = this.Renderer.brightness;
 				float newBrightness;
@@ -337,13 +337,13 @@ namespace App.Presets
 		}
 		public void SetOrientation(WorkflowState orientation)
 		{
-			bool flag = true;
+			bool dirty = true;
 			// Setting the current value again changes nothing, so no dirty flag or auto-save is
 			// triggered.
 			if (this.Orientation.GetIntValue() != (int)orientation)
 			{
 				this.Orientation.SetIntValue((int)orientation);
-				if (this.DirtyFlag != flag)
+				if (this.DirtyFlag != dirty)
 				{
 					this.DirtyFlag = true;
 					this.RaiseDirtyChanged();
@@ -357,10 +357,10 @@ namespace App.Presets
 		}
 		private void OnHistoryChanged(object sender, EventArgs e)
 		{
-			bool flag = true;
+			bool dirty = true;
 			if (!this.isLoading)
 			{
-				if (this.DirtyFlag != flag)
+				if (this.DirtyFlag != dirty)
 				{
 					this.DirtyFlag = true;
 					this.RaiseDirtyChanged();
