@@ -48,9 +48,9 @@ namespace App.Presets
 
                     case ReadMode.Value0:
                         {
-                            string str = this.FindMonitorIccPath();
-                            this.monitorIccPath = str;
-                            if (!string.IsNullOrEmpty(str))
+                            string path = this.FindMonitorIccPath();
+                            this.monitorIccPath = path;
+                            if (!string.IsNullOrEmpty(path))
                             {
                                 // LoadProfile sets hasError and errorMessage through its ref
                                 // arguments, so on this path those fields come from the loader.

@@ -48,12 +48,12 @@ namespace App.Presets
 		private int savedSplitterDistance;
 
 		/// <summary>
-		/// The flag is set only as the last step; if any earlier step throws, the finally block
-		/// disposes the partly built control before the exception propagates.
+		/// The constructed flag is set only as the last step; if any earlier step throws, the
+		/// finally block disposes the partly built control before the exception propagates.
 		/// </summary>
 		public EditRoom(MainApplication app)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
                 InitializeComponent();
@@ -94,10 +94,8 @@ namespace App.Presets
                     PreviewPanel c = new PreviewPanel(application.mainWindow);
                     photoView = c;
                     c.Dock = DockStyle.Fill;
-                    Point point = new Point(0, 38);
-                    photoView.Location = point;
-                    Padding padding = new Padding(0);
-                    photoView.Margin = padding;
+                    photoView.Location = new Point(0, 38);
+                    photoView.Margin = new Padding(0);
                     photoView.MouseMove += new MouseEventHandler(photoView_MouseMove);
                     photoView.MouseClick += new MouseEventHandler(photoView_MouseClick);
                     photoView.ViewMoved += new EventHandler(OnViewMoved);
@@ -113,11 +111,8 @@ namespace App.Presets
                     histogramPreview = new PreviewPanel2();
                     // The histogram is 256 wide, one column per level, scaled through LayoutHelper
                     // for the current display.
-                    Size newSize = new Size(256, 100);
-                    Size size = LayoutHelper.smethod_1(this, newSize);
-                    histogramPreview.Size = size;
-                    Padding padding = new Padding(0);
-                    histogramPreview.Margin = padding;
+                    histogramPreview.Size = LayoutHelper.smethod_1(this, new Size(256, 100));
+                    histogramPreview.Margin = new Padding(0);
                     histogramPreview.Dock = DockStyle.Fill;
                     HistogramPanel.Controls.Add(histogramPreview);
                     histogramPreview.PerformLayout();
@@ -155,11 +150,11 @@ namespace App.Presets
 				// without error.
 				DisableControls();
 				isPickingWhiteBalance = false;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(true);
 				}
@@ -1010,8 +1005,7 @@ namespace App.Presets
 		}
 		private void photoView_MouseMove(object sender, MouseEventArgs e)
 		{
-            Point point = e.Location;
-			lastMousePosition = point;
+            lastMousePosition = e.Location;
 			UpdatePixelInfo();
 		}
 
@@ -1111,16 +1105,16 @@ namespace App.Presets
 		{
 			if (currentModule != null)
 			{
-				bool flag = false;
+				bool cancelled = false;
 				try
 				{
 					currentModule.CreateImageRenderer().RotateClockwise();
 				}
 				catch(ExportCancelledError)
 				{
-					flag = true;
+					cancelled = true;
 				}
-				if (flag)
+				if (cancelled)
 				{
 					new ExportCancelledDialog().ShowDialog();
 				}
@@ -1134,16 +1128,16 @@ namespace App.Presets
 		{
 			if (currentModule != null)
 			{
-				bool flag = false;
+				bool cancelled = false;
 				try
 				{
 					currentModule.CreateImageRenderer().RotateCounterClockwise();
 				}
 				catch (ExportCancelledError)
 				{
-					flag = true;
+					cancelled = true;
 				}
-				if (flag)
+				if (cancelled)
 				{
 					new ExportCancelledDialog().ShowDialog();
 				}
@@ -1284,10 +1278,10 @@ namespace App.Presets
 			{
 				if (e.Data != null && e.Data.GetDataPresent(DataFormats.FileDrop))
 				{
-					string[] array = (string[])e.Data.GetData(DataFormats.FileDrop, false);
-					if (array.Length == 1)
+					string[] files = (string[])e.Data.GetData(DataFormats.FileDrop, false);
+					if (files.Length == 1)
 					{
-                        if (System.IO.File.Exists(array[0]))
+                        if (System.IO.File.Exists(files[0]))
 						{
 							e.Effect = DragDropEffects.Copy;
 							return;
@@ -1300,14 +1294,14 @@ namespace App.Presets
 		private void photoView_DragDrop(object sender, DragEventArgs e)
 		{
 			ImageFile imageFile = null;
-            string[] array = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
-			if (array.Length == 1)
+            string[] files = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
+			if (files.Length == 1)
 			{
-                if (!System.IO.File.Exists(array[0]))
+                if (!System.IO.File.Exists(files[0]))
 				{
 					return;
 				}
-				imageFile = application.LoadResource(array[0]);
+				imageFile = application.LoadResource(files[0]);
 				if (imageFile == null)
 				{
 					return;
@@ -1316,7 +1310,7 @@ namespace App.Presets
 				imageFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
 				// A nonzero error code or either rejection check on the loaded file shows a
 				// warning and stops before the file is handed on.
-				if (errorInfo.Category != 0)
+				if (errorInfo.Category != ExposureMode.Value0)
 				{
 					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 					return;

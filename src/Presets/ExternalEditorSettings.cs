@@ -19,7 +19,7 @@ namespace App.Presets
         {
             // If creating or adding a child property throws, the finally block disposes the partly
             // built object before the exception propagates.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 StringProperty pathProperty = new StringProperty("EditorPath", "Photoshop.exe", null);
@@ -28,11 +28,11 @@ namespace App.Presets
                 IntProperty typeProperty = new IntProperty("ExportFileType", 0, null);
                 this.exportFileType = typeProperty;
                 this.Append(typeProperty);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     this.Dispose(true);
                 }

@@ -32,10 +32,10 @@ namespace App.Presets
 			{
 				return false;
 			}
-			for (int num = 0; num < base.GetChildCount(); num++)
+			for (int i = 0; i < base.GetChildCount(); i++)
 			{
 				// Entries are compared by position, so the same entries in another order differ.
-				if (!this.GetItem(num).IsSameAs(other.GetItem(num)))
+				if (!this.GetItem(i).IsSameAs(other.GetItem(i)))
 				{
 					return false;
 				}

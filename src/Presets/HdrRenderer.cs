@@ -93,7 +93,7 @@ namespace App.Presets
             float whiteY = 0f;
             // Set to true only after every property and every pass has been built; the finally
             // block below disposes the base when construction stops early.
-            bool flag = false;
+            bool constructed = false;
             checked
             {
                 try
@@ -272,11 +272,11 @@ namespace App.Presets
                         }
                         index++;
                     }
-                    flag = true;
+                    constructed = true;
                 }
                 finally
                 {
-                    if (!flag)
+                    if (!constructed)
                     {
                         base.Dispose(true);
                     }
@@ -291,17 +291,16 @@ namespace App.Presets
         /// </summary>
         private void ReleaseResources()
         {
-            PyramidLevel[] array = this.levels;
-            if (array != null)
+            if (this.levels != null)
             {
                 checked
                 {
                     for (int i = 0; i < this.levels.Length; i++)
                     {
-                        object obj = this.levels[i];
-                        if (obj != null)
+                        object level = this.levels[i];
+                        if (level != null)
                         {
-                            IDisposable disposable = obj as IDisposable;
+                            IDisposable disposable = level as IDisposable;
                             if (disposable != null)
                             {
                                 disposable.Dispose();

@@ -119,8 +119,7 @@ namespace App.Presets {
 			if (pyramidLevel.state == QualityLevel.Value2) {
 				throw new AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 261, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOxWDZWXyUyPQKfUOAraokJdneYCnzGzKrEpyuvxgnIdjgjhpKxPzrryKpwqvdQTqhYhzhOVnkkJHKflTGJZmmJwVHvOkcpwCOLOXXX");
 			}
-			PreviewBitmapSource image = pyramidLevel.GetImage8();
-			return image;
+			return pyramidLevel.GetImage8();
 		}
 
 		/// <summary>Gets a thumbnail of the image rendered at level 1.</summary>
@@ -162,8 +161,7 @@ namespace App.Presets {
 			if (pyramidLevel.state == QualityLevel.Value2) {
 				throw new AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 356, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOjrHKoMkNTEwkReKywenxkJkitKLdDOYkWhhRdLrGkldpgoONqvISZRZMqpweeEAttrYqVFkqpNQhoVWSehAmZulPSFfpefqoyOLOXXX");
 			}
-			PreviewBitmapSource result = pyramidLevel.GetPreviewImage();
-			return result;
+			return pyramidLevel.GetPreviewImage();
 		}
 
 		/// <summary>Reads the pixel at the given coordinate on the given level.</summary>
@@ -171,8 +169,7 @@ namespace App.Presets {
 		/// <returns>If the function was successful</returns>
 		public virtual unsafe bool TryReadPixels(int level, int x, int y, float* red, float* green, float* blue)
 		{
-			bool result = levels[level].TryReadPixels(x, y, red, green, blue);
-			return result;
+			return levels[level].TryReadPixels(x, y, red, green, blue);
 		}
 
 		/// <summary>Reads values at the given coordinate on the given level.</summary>
@@ -180,8 +177,7 @@ namespace App.Presets {
 		/// <returns>If the function was successful</returns>
 		public virtual bool TryReadStats(int level, int x, int y, ref float first, ref float second)
 		{
-			bool result = levels[level].TryReadStats(x, y, ref first, ref second);
-			return result;
+			return levels[level].TryReadStats(x, y, ref first, ref second);
 		}
 
 		/// <summary>Releases all levels.</summary>
@@ -231,19 +227,15 @@ namespace App.Presets {
 			try {
 				levels[0].EnsureLoaded();
 				PyramidLevel level = levels[0];
-				RenderedImage16 image16;
-				PreviewBitmapSource image8;
 				QualityLevel state = level.state;
 				// The default state means rendering finished; any other state after loading is a
 				// failure.
 				if (state == default(QualityLevel)) {
 					// Depths other than 8 and 16 return a null buffer without throwing.
 					if (bitsPerChannel == 8) {
-						image8 = level.GetImage8();
-						buffer = image8.ToImageBuffer(false);
+						buffer = level.GetImage8().ToImageBuffer(false);
 					} else if (bitsPerChannel == 16) {
-						image16 = level.GetImage16();
-						buffer = image16.ToImageBuffer(false);
+						buffer = level.GetImage16().ToImageBuffer(false);
 					}
 				} else {
 					// Value4 is reported as running out of memory and raised as a cancellation, so
