@@ -72,9 +72,9 @@ namespace App.Tests
 				app.SetCommandsEnabled(false);
 				HdrProject project = Bind(app, Create(dir, "r_1.jpg", "r_2.jpg", "r_3.jpg"));
 				string path = Path.Combine(dir, project.DocumentName);
-				// File›Save of a new project commits through RunOperation once its dialog has
+				// File›Save of a new project commits through WriteProjectFile once its dialog has
 				// confirmed the proposed name beside the first image.
-				typeof(ImageDocument).GetMethod("RunOperation", Hidden).Invoke(project, new object[] { WhiteBalance.Value3 });
+				typeof(ImageDocument).GetMethod("WriteProjectFile", Hidden).Invoke(project, new object[] { WhiteBalance.Value3 });
 				Assert.True(app.editRoomView.CloseModule(true));
 
 				project = Open(app, path);

@@ -100,7 +100,7 @@ abstract internal class ImageDocument : HistoryDocument {
       // Documents with history first try a silent save in mode Value1. The user is asked only when
       // that save returns a status other than default or Value7.
       if( HasHistory ) {
-         ExposureMode status = RunOperation( WhiteBalance.Value1 ).Category;
+         ExposureMode status = WriteProjectFile( WhiteBalance.Value1 ).Category;
          askUser = status != default( ExposureMode ) && status != ExposureMode.Value7;
       }
 
@@ -156,7 +156,7 @@ abstract internal class ImageDocument : HistoryDocument {
    }
 
    //=====================================================================================
-   protected FileErrorInfo RunOperation( WhiteBalance mode ) {
+   protected FileErrorInfo WriteProjectFile( WhiteBalance mode ) {
       FileErrorInfo result = null;
       // The thumbnail is disposed as soon as the commit returns.
       using( Bitmap thumbnail = CreateImageRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
@@ -217,7 +217,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // Projects commit in mode Value3. Exports go through the save-as dialog instead.
       if( !IsExport ) {
-         ExposureMode status = RunOperation( WhiteBalance.Value3 ).Category;
+         ExposureMode status = WriteProjectFile( WhiteBalance.Value3 ).Category;
          if( status != default( ExposureMode ) && status != ExposureMode.Value7 )
             retVal = false;
       }
@@ -243,7 +243,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // The save result is ignored here. The timer restarts even if the save failed, so the next
       // attempt comes 30 s later.
-      RunOperation( WhiteBalance.Value3 );
+      WriteProjectFile( WhiteBalance.Value3 );
       AutoSaveTimer.Stop();
       AutoSaveTimer.Reset();
       AutoSaveTimer.Start();
@@ -316,8 +316,8 @@ abstract internal class ImageDocument : HistoryDocument {
                   // The project file is switched to the chosen path before committing.
                   LoadFile( saveFileDialog1.FileName );
                   // Only Value0 counts as success here, which is stricter than the success test in
-                  // RunOperation.
-                  res = ( RunOperation( WhiteBalance.Value3 ).Category == ExposureMode.Value0 );
+                  // WriteProjectFile.
+                  res = ( WriteProjectFile( WhiteBalance.Value3 ).Category == ExposureMode.Value0 );
                }
                else {
                   res = false;
