@@ -80,7 +80,7 @@ namespace App.Tests
 				project = Open(app, path);
 				project.Engine.ContrastLevel.TrySetFloatValue(25f);
 				project.Engine.SaturationLevel.TrySetFloatValue(80f);
-				project.CreateImageRenderer().RotateClockwise();
+				project.GetRenderer().RotateClockwise();
 				Assert.True(project.IsDirty);
 				List<string> levels = Levels(project);
 				Assert.Equal(3, levels.Count);

@@ -557,12 +557,12 @@ namespace App.Presets
 			// Half a step marks a processed but unsaved set. For example, with 4 sets, set 2
 			// processed gives (4000-1000)/8 = 375 of 1000.
 			this.progressControl.Batch_ProgressBar.Value = (this.currentSetIndex * 2000 - 1000) / (this.imageSets.Count * 2);
-			if (this.currentProject.CreateImageRenderer().GetState(0) == QualityLevel.Value3)
+			if (this.currentProject.GetRenderer().GetState(0) == QualityLevel.Value3)
 			{
 				string text = Translations.@_("Cannot create project.") + " ";
-				if (!string.IsNullOrEmpty(this.currentProject.CreateImageRenderer().GetLabel(0)))
+				if (!string.IsNullOrEmpty(this.currentProject.GetRenderer().GetLabel(0)))
 				{
-					text += this.currentProject.CreateImageRenderer().GetLabel(0);
+					text += this.currentProject.GetRenderer().GetLabel(0);
 				}
 				this.hasError = true;
 				this.errorMessage = text;

@@ -829,9 +829,9 @@ namespace App.Presets
 			{
 				// A Value3 quality level is treated as a failed preprocessing run: the error text,
 				// if any, is shown and the project is unbound.
-				if (module.CreateImageRenderer().GetState(0) == QualityLevel.Value3)
+				if (module.GetRenderer().GetState(0) == QualityLevel.Value3)
 				{
-					string text = currentModule.CreateImageRenderer().GetLabel(0);
+					string text = currentModule.GetRenderer().GetLabel(0);
 					if (!string.IsNullOrEmpty(text))
 					{
 						MessageDialog.ShowWarning(text, Translations._("Error during preprocessing:"));
@@ -856,7 +856,7 @@ namespace App.Presets
 		{
             ImageDocument module = currentModule;
 			// Ready means progress has reached 1 and processing did not end in the Value3 state.
-			return module != null && module.CreateImageRenderer().GetScale(0) >= 1f && currentModule.CreateImageRenderer().GetState(0) != QualityLevel.Value3;
+			return module != null && module.GetRenderer().GetScale(0) >= 1f && currentModule.GetRenderer().GetState(0) != QualityLevel.Value3;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool HasUnsavedChanges()
@@ -1046,7 +1046,7 @@ namespace App.Presets
 				{
                     if (photoView.TryGetSourcePoint(e.X, e.Y, ref sourceX, ref sourceY))
 					{
-                        currentModule.CreateImageRenderer().SetWhiteBalancePoint(sourceX, sourceY);
+                        currentModule.GetRenderer().SetWhiteBalancePoint(sourceX, sourceY);
 					}
 				}
 			}
@@ -1108,7 +1108,7 @@ namespace App.Presets
 				bool cancelled = false;
 				try
 				{
-					currentModule.CreateImageRenderer().RotateClockwise();
+					currentModule.GetRenderer().RotateClockwise();
 				}
 				catch(ExportCancelledError)
 				{
@@ -1131,7 +1131,7 @@ namespace App.Presets
 				bool cancelled = false;
 				try
 				{
-					currentModule.CreateImageRenderer().RotateCounterClockwise();
+					currentModule.GetRenderer().RotateCounterClockwise();
 				}
 				catch (ExportCancelledError)
 				{
@@ -1152,7 +1152,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().FlipHorizontal();
+				module.GetRenderer().FlipHorizontal();
 				photoView.RefreshView();
 			}
 		}
@@ -1162,7 +1162,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().FlipVertical();
+				module.GetRenderer().FlipVertical();
 				photoView.RefreshView();
 			}
 		}
@@ -1258,7 +1258,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().ReleaseAll();
+				module.GetRenderer().ReleaseAll();
 				photoView.Invalidate();
 			}
 		}

@@ -102,7 +102,7 @@ namespace App.Presets
 			return GetHdrProjectName();
 		}
 
-		public override ImagePyramid CreateImageRenderer()
+		public override ImagePyramid GetRenderer()
 		{
 			return Engine;
 		}

@@ -37,7 +37,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
 //=========================================================================================
 
-   abstract public ImagePyramid CreateImageRenderer();
+   abstract public ImagePyramid GetRenderer();
    abstract public bool IsEquivalentTo( ImageDocument otherDocument );
    abstract protected List<string> GetTempFiles();
 
@@ -159,7 +159,7 @@ abstract internal class ImageDocument : HistoryDocument {
    protected FileErrorInfo WriteProjectFile( WhiteBalance mode ) {
       FileErrorInfo result = null;
       // The thumbnail is disposed as soon as the commit returns.
-      using( Bitmap thumbnail = CreateImageRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
+      using( Bitmap thumbnail = GetRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
          result = DocumentFile.SaveBitmapAndCommit( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
       }
 
@@ -369,7 +369,7 @@ abstract internal class ImageDocument : HistoryDocument {
       metaData.SetMetaDataSource( MainApplication.GetInstance().LoadResource( WorkingPath ) );
       exporter.SetMetaDataReader( metaData );
 
-      ImagePyramid pyramid = CreateImageRenderer();
+      ImagePyramid pyramid = GetRenderer();
       Bitmap thumbnail = pyramid.GetThumbnail( ImageFile.DefaultSize );
 
       // Preview rendering is paused before level 0 is unloaded, so the panel does not draw from a
@@ -457,7 +457,7 @@ abstract internal class ImageDocument : HistoryDocument {
       if( panel != null )
          panel.RenderingEnabled = false;
 
-      ImagePyramid pyramid = CreateImageRenderer();
+      ImagePyramid pyramid = GetRenderer();
       pyramid.UnloadLevel( 0 );
 
       bool res = false;

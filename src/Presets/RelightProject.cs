@@ -85,7 +85,7 @@ namespace App.Presets
 		{
 			return RelightProject.GetRelightProjectName();
 		}
-		public override ImagePyramid CreateImageRenderer()
+		public override ImagePyramid GetRenderer()
 		{
 			return this.Renderer;
 		}
