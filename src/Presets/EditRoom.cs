@@ -296,9 +296,7 @@ namespace App.Presets
             // 
             // Tools_TableLayoutPanel
             // 
-            this.Tools_TableLayoutPanel.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
-            					| AnchorStyles.Left)
-            					| AnchorStyles.Right)));
+            this.Tools_TableLayoutPanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.Tools_TableLayoutPanel.BackColor = System.Drawing.Color.FromArgb(53, 53, 53);
             this.Tools_TableLayoutPanel.ColumnCount = 1;
             this.Tools_TableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
@@ -344,7 +342,7 @@ namespace App.Presets
             this.cToolPanel1.method_3().Controls.Add(this.BInfoLabel);
             this.cToolPanel1.method_3().Controls.Add(this.GInfoLabel);
             this.cToolPanel1.method_3().Controls.Add(this.RInfoLabel);
-            this.cToolPanel1.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.cToolPanel1.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.cToolPanel1.method_3().method_0(16);
             this.cToolPanel1.method_3().Margin = new Padding(0);
             this.cToolPanel1.method_3().Name = "fPanel1";
