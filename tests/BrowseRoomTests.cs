@@ -11,7 +11,7 @@ namespace App.Tests
 {
 	/// <summary>
 	/// The Browse room's jobs through the program's own joins: the session MainApplication hands to
-	/// the room, the room's ActionQueue and its undo/redo overrides, its buttons and method_13.
+	/// the room, the room's ActionQueue and its undo/redo overrides, its buttons and ShowPath.
 	/// </summary>
 	public class BrowseRoomTests
 	{
@@ -126,7 +126,7 @@ namespace App.Tests
 			File.WriteAllText(Path.Combine(dir, "p2.jpg"), "not a jpeg");
 			app.commandHistory.Record(new FileSelectionUndoAction(Session(app), new List<string> { Path.Combine(dir, "p1.jpg") }));
 			Assert.True(app.commandHistory.CanUndo());
-			app.browseRoomView.method_13(dir);
+			app.browseRoomView.ShowPath(dir);
 			// Choosing a folder empties the room's undo history.
 			Assert.False(app.commandHistory.CanUndo());
 			RecentFilesPresenter browser = Session(app).GetBrowser();
@@ -142,15 +142,15 @@ namespace App.Tests
 			PagedScrollBase grid = TestApp.Get<PagedScrollBase>(app.browseRoomView, "grid");
 			Application.DoEvents();
 			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
-			Assert.Equal(new[] { Path.Combine(dir, "p1.jpg") }, Session(app).GetFolders());
+			Assert.Equal(new[] { Path.Combine(dir, "p1.jpg") }, Session(app).GetSelectedFiles());
 			Assert.Equal(0, grid.GetAnchorIndex());
 			app.browseRoomView.Undo();
-			Assert.Empty(Session(app).GetFolders());
+			Assert.Empty(Session(app).GetSelectedFiles());
 			Assert.Empty(grid.GetSelectedIndices());
 			// Another grid zoomed to the level the room's grid shows gets that cell size too.
 			using (PageGridControl other = new PageGridControl(browser, SharpnessLevel.Value1))
 			{
-				other.SetZoomLevel(Session(app).GetInterval());
+				other.SetZoomLevel(Session(app).GetZoomLevel());
 				Assert.Equal(grid.GetViewSize(), other.GetViewSize());
 			}
 
@@ -178,7 +178,7 @@ namespace App.Tests
 			SetShutter(app, 0, 1f / 60f);
 			// One image with a value and one without: still not ready, nothing computed.
 			Assert.False(picker.IsReady());
-			Assert.False(picker.IsSelectionConsistent());
+			Assert.False(picker.IsReadyForRelight());
 			// Compensation mode needs the compensation values instead.
 			picker.SetUseExposureCompensation(true);
 			Assert.Contains("Exposure Compensation", picker.GetDescription());

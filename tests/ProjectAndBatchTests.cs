@@ -38,7 +38,7 @@ namespace App.Tests
 		private static HdrProject Open(MainApplication app, string path)
 		{
 			TestApp.CloseProject();
-			app.browseRoomView.method_14(TestApp.Open(path));
+			app.browseRoomView.OpenImageFile(TestApp.Open(path));
 			Assert.True(TestApp.Pump(() => app.editRoomView.IsModuleReady()));
 			return TestApp.Get<HdrProject>(app.editRoomView, "currentModule");
 		}
@@ -72,15 +72,15 @@ namespace App.Tests
 				app.SetCommandsEnabled(false);
 				HdrProject project = Bind(app, Create(dir, "r_1.jpg", "r_2.jpg", "r_3.jpg"));
 				string path = Path.Combine(dir, project.DocumentName);
-				// File›Save of a new project commits through RunOperation once its dialog has
+				// File›Save of a new project commits through WriteProjectFile once its dialog has
 				// confirmed the proposed name beside the first image.
-				typeof(ImageDocument).GetMethod("RunOperation", Hidden).Invoke(project, new object[] { WhiteBalance.Value3 });
+				typeof(ImageDocument).GetMethod("WriteProjectFile", Hidden).Invoke(project, new object[] { WhiteBalance.Value3 });
 				Assert.True(app.editRoomView.CloseModule(true));
 
 				project = Open(app, path);
 				project.Engine.ContrastLevel.TrySetFloatValue(25f);
 				project.Engine.SaturationLevel.TrySetFloatValue(80f);
-				project.CreateImageRenderer().Start();
+				project.GetRenderer().RotateClockwise();
 				Assert.True(project.IsDirty);
 				List<string> levels = Levels(project);
 				Assert.Equal(3, levels.Count);
@@ -93,7 +93,7 @@ namespace App.Tests
 				Assert.True(File.Exists(project.HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue()));
 				Assert.Equal(25f, project.Engine.ContrastLevel.GetFloatValue());
 				Assert.Equal(80f, project.Engine.SaturationLevel.GetFloatValue());
-				Assert.Equal(6, (int)project.GetPresetMode());
+				Assert.Equal(6, (int)project.GetOrientation());
 				Assert.Equal(levels, Levels(project));
 				Assert.False(project.IsDirty);
 				Assert.Contains(path, File.ReadAllText(Path.Combine(ApplicationBase.GetDataDirectory(), "RecentFiles.cfg")));
@@ -118,8 +118,8 @@ namespace App.Tests
 			for (int i = 0; i < 3; i++)
 				paths[i] = TestApp.Jpeg(Path.Combine(import, "__photoengine_temp" + i + ".jpg"), System.Drawing.Color.FromArgb(40 + 70 * i, 90, 200 - 60 * i), new uint[] { 200, 50, 12 }[i]);
 			ImageSelection selection = TestApp.Selection(paths);
-			selection.IsDirty = true;
-			selection.Title = Folder();
+			selection.IsExport = true;
+			selection.OutputFolder = Folder();
 			try
 			{
 				app.SetCommandsEnabled(false);

@@ -43,9 +43,9 @@ namespace App.Tests
 		{
 			string folder = TestApp.NewFolder();
 			// Light 1 lights the left half only; light 2 lights the whole scene dimly.
-			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), Jpeg(folder, "b.jpg", 60, 60)));
+			RelightProject project = RelightProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), Jpeg(folder, "b.jpg", 60, 60)));
 			Assert.Equal("a-RL.ecx", project.DocumentName);
-			ColorGradingStage stage = project.Renderer;
+			RelightRenderer stage = project.Renderer;
 			TestApp.Load(stage);
 			float left = Red(stage, 8, 24), right = Red(stage, 56, 24);
 			stage.intensityLevels[0].TrySetFloatValue(2f);
@@ -62,7 +62,7 @@ namespace App.Tests
 		{
 			string folder = TestApp.NewFolder();
 			string second = Jpeg(folder, "b.jpg", 60, 60);
-			HdrProject2 project = HdrProject2.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), second));
+			RelightProject project = RelightProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), second));
 			File.WriteAllText(second, "not an image");
 			TestApp.Load(project.Renderer);
 			Assert.Equal(QualityLevel.Value3, project.Renderer.GetState(0));
@@ -83,7 +83,7 @@ namespace App.Tests
 			PresetManager manager = new PresetManager();
 			ProjectPreset preset = Find(manager, "Vivid");
 			HdrProject target = HdrProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "b.jpg", 90, 90)));
-			target.ApplyPreset2(preset);
+			target.ApplyPreset(preset);
 			Assert.Equal(150f, target.Engine.SaturationLevel.GetFloatValue());
 			Assert.Equal(30f, target.Engine.ContrastLevel.GetFloatValue());
 			target.UndoStack.Undo();

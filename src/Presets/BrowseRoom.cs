@@ -47,7 +47,7 @@ namespace App.Presets
 			zoomTrackBar.Width = 160;
 			zoomTrackBar.TickStyle = TickStyle.None;
 			zoomTrackBar.Maximum = 300;
-			zoomTrackBar.Value = session.GetInterval();
+			zoomTrackBar.Value = session.GetZoomLevel();
 			zoomTrackBar.ValueChanged += new EventHandler(OnZoomChanged);
 			Panel topPanel = new Panel();
 			topPanel.Dock = DockStyle.Top;
@@ -58,7 +58,7 @@ namespace App.Presets
 
 			grid = new PageGridControl(session.GetBrowser(), SharpnessLevel.Value1);
 			grid.Dock = DockStyle.Fill;
-			grid.SetZoomLevel(session.GetInterval());
+			grid.SetZoomLevel(session.GetZoomLevel());
 			grid.selectionNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));
 			grid.itemActivator.AddHandler(new CountCallback(OnGridItemActivated));
 
@@ -125,8 +125,8 @@ namespace App.Presets
 			Controls.Add(topPanel);
 
 			session.PickerSignal.Subscribe(new VoidCallback(OnPickerChanged));
-			session.FoldersSignal.Subscribe(new VoidCallback(OnFoldersChanged));
-			session.IntervalSignal.Subscribe(new VoidCallback(OnIntervalChanged));
+			session.FileSelectionSignal.Subscribe(new VoidCallback(OnFileSelectionChanged));
+			session.ZoomSignal.Subscribe(new VoidCallback(OnZoomLevelChanged));
 			session.GetBrowser().changeTracker.AddHandler(new CountCallback(OnPagesChanged));
 			// File › Open has no handler of its own in the main window; the Browse room answers it.
 			application.mainWindow.openToolStripMenuItem.Click += new EventHandler(OnOpenClicked);
@@ -146,14 +146,14 @@ namespace App.Presets
 		/// Shows the folder of a path (the path itself when it is a folder) with the file
 		/// selected, in the Browse room.
 		/// </summary>
-		public void method_13(string path)
+		public void ShowPath(string path)
 		{
 			application.ActiveRoom = ScanMode.Value1;
 			bool isFolder = Directory.Exists(path);
 			folderPicker.SetCurrentPath(isFolder ? path : Path.GetDirectoryName(path));
 			if (!isFolder)
 			{
-				session.ReplaceFolders(new List<string> { path });
+				session.SetSelectedFiles(new List<string> { path });
 			}
 		}
 
@@ -162,7 +162,7 @@ namespace App.Presets
 		/// a low dynamic image (JPEG, TIFF, raw) or an HDR image (OpenEXR, Radiance) as a new
 		/// project of that one image.
 		/// </summary>
-		public void method_14(ImageFile imageFile)
+		public void OpenImageFile(ImageFile imageFile)
 		{
 			ImageDocument project = null;
 			try
@@ -175,9 +175,9 @@ namespace App.Presets
 					{
 						project = DenoiseProject.CreateDenoiseFromProjectFile(true, true, 100, projectFile);
 					}
-					else if (kind == HdrProject2.GetDefaultProjectName())
+					else if (kind == RelightProject.GetRelightProjectName())
 					{
-						project = HdrProject2.CreateFromSession(true, true, 100, projectFile);
+						project = RelightProject.CreateFromProjectFile(true, true, 100, projectFile);
 					}
 					else
 					{
@@ -205,7 +205,7 @@ namespace App.Presets
 		/// After start-up: fills the recent folders and shows the most recent folder that still
 		/// exists, else the documents folder.
 		/// </summary>
-		public void method_23()
+		public void ShowStartFolder()
 		{
 			List<string> recentFolders = session.GetRecentFolders();
 			folderPicker.SetRecentFolders(recentFolders);
@@ -240,12 +240,12 @@ namespace App.Presets
 
 		private void OnZoomChanged(object sender, EventArgs e)
 		{
-			session.SetInterval(zoomTrackBar.Value);
+			session.SetZoomLevel(zoomTrackBar.Value);
 		}
 
-		private void OnIntervalChanged()
+		private void OnZoomLevelChanged()
 		{
-			grid.SetZoomLevel(session.GetInterval());
+			grid.SetZoomLevel(session.GetZoomLevel());
 		}
 
 		/// <summary>
@@ -264,7 +264,7 @@ namespace App.Presets
 					paths.Add(page.GetSourcePath());
 				}
 			}
-			List<string> current = session.GetFolders();
+			List<string> current = session.GetSelectedFiles();
 			bool same = paths.Count == current.Count;
 			for (int i = 0; same && i < paths.Count; i++)
 			{
@@ -279,13 +279,13 @@ namespace App.Presets
 		/// <summary>
 		/// Shows the session's selected files as the grid selection.
 		/// </summary>
-		private void OnFoldersChanged()
+		private void OnFileSelectionChanged()
 		{
 			RecentFilesPresenter browser = session.GetBrowser();
 			// The grid's live list is refilled; ClearSelection would also drop the Shift+click anchor.
 			List<int> indices = grid.GetSelectedIndices();
 			indices.Clear();
-			foreach (string path in session.GetFolders())
+			foreach (string path in session.GetSelectedFiles())
 			{
 				int index = browser.IndexOfPage(path);
 				if (index != -1)
@@ -302,7 +302,7 @@ namespace App.Presets
 			// Other indices come from the loading thread and change no selection.
 			if (index == -1)
 			{
-				OnFoldersChanged();
+				OnFileSelectionChanged();
 			}
 		}
 
@@ -337,7 +337,7 @@ namespace App.Presets
 			ImageFile page = GetLoadedPage(index);
 			if (page != null)
 			{
-				method_14(page);
+				OpenImageFile(page);
 			}
 		}
 
@@ -345,7 +345,7 @@ namespace App.Presets
 		{
 			RecentFilesPresenter browser = session.GetBrowser();
 			List<ImageItem> items = new List<ImageItem>();
-			foreach (string path in session.GetFolders())
+			foreach (string path in session.GetSelectedFiles())
 			{
 				ImageFile page = GetLoadedPage(browser.IndexOfPage(path));
 				if (page is BatchSource)
@@ -493,20 +493,20 @@ namespace App.Presets
 					project = HdrProject.CreateFromLightroom(true, true, 100, picker);
 					break;
 				case 1:
-					if (!picker.IsSelectionConsistent())
+					if (!picker.IsReadyForRelight())
 					{
 						MessageDialog.ShowWarning(Translations._("Cannot create Relight project.") + " " + picker.GetRelightStatus(), Translations._("Image Selection"));
 						return;
 					}
-					project = HdrProject2.CreateFromLightroom(true, true, 100, picker);
+					project = RelightProject.CreateFromLightroom(true, true, 100, picker);
 					break;
 				default:
-					if (!picker.IsSelectionConsistentStrict())
+					if (!picker.IsReadyForDenoise())
 					{
 						MessageDialog.ShowWarning(Translations._("Cannot create Denoise Project.") + " " + picker.GetDenoiseStatus(), Translations._("Image Selection"));
 						return;
 					}
-					project = DenoiseProject.CreateDenoiseFromLightroom(true, true, 100, picker, picker.IsReadOnly());
+					project = DenoiseProject.CreateDenoiseFromLightroom(true, true, 100, picker, picker.GetAutoAlign());
 					break;
 				}
 			}
@@ -568,7 +568,7 @@ namespace App.Presets
 				MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 				return;
 			}
-			method_14(imageFile);
+			OpenImageFile(imageFile);
 		}
 
 		public override bool CanUndo()
@@ -606,8 +606,8 @@ namespace App.Presets
 			if (disposing)
 			{
 				session.PickerSignal.Unsubscribe(new VoidCallback(OnPickerChanged));
-				session.FoldersSignal.Unsubscribe(new VoidCallback(OnFoldersChanged));
-				session.IntervalSignal.Unsubscribe(new VoidCallback(OnIntervalChanged));
+				session.FileSelectionSignal.Unsubscribe(new VoidCallback(OnFileSelectionChanged));
+				session.ZoomSignal.Unsubscribe(new VoidCallback(OnZoomLevelChanged));
 				session.GetBrowser().changeTracker.RemoveHandler(new CountCallback(OnPagesChanged));
 				application.mainWindow.openToolStripMenuItem.Click -= new EventHandler(OnOpenClicked);
 			}

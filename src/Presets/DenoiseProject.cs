@@ -34,7 +34,7 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Auto-align comes from the caller instead of the selection's read-only state. De-ghost
+		/// Auto-align comes from the caller instead of the selection's auto-align setting. De-ghost
 		/// stays at 0. This path logs only the DeNoise entry. The base path rules and the
 		/// null-on-failure result match the HDR version.
 		/// </summary>
@@ -58,9 +58,9 @@ namespace App.Presets
 			int value = autoAlign ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
 			string basePath;
-			if (selection.IsDirty && !string.IsNullOrEmpty(selection.Title))
+			if (selection.IsExport && !string.IsNullOrEmpty(selection.OutputFolder))
 			{
-				string folder = selection.Title.Trim();
+				string folder = selection.OutputFolder.Trim();
 				if (folder.EndsWith("\\"))
 				{
 					basePath = folder + "FromLightroom";
@@ -76,13 +76,13 @@ namespace App.Presets
 				basePath = firstItem.ImageProperty.GetPathValue();
 			}
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
-			if (selection.IsDirty)
+			project.UpdateRawSourceFlag();
+			if (selection.IsExport)
 			{
 				project.IsExport = true;
 				project.NeedsTempCleanup = true;
@@ -92,7 +92,7 @@ namespace App.Presets
 
 		/// <summary>
 		/// Loads under SuppressRefresh, so loading does not dirty the document. Returns null when
-		/// the load status is neither 0 nor Value7. The version 1 adjustment is then applied the
+		/// the load status is neither Value0 nor Value7. The version 1 adjustment is then applied the
 		/// same way as for HDR.
 		/// </summary>
 		public static DenoiseProject CreateDenoiseFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
@@ -106,13 +106,13 @@ namespace App.Presets
 			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.SuppressRefresh = false;
 			ExposureMode status = error.Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();
 				return null;
 			}
 			project.IsNew = false;
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			project.ApplyAutoAdjust(version);
 			return project;
 		}

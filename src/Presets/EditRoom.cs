@@ -46,12 +46,12 @@ namespace App.Presets
 		private int savedSplitterDistance;
 
 		/// <summary>
-		/// The flag is set only as the last step; if any earlier step throws, the finally block
-		/// disposes the partly built control before the exception propagates.
+		/// The constructed flag is set only as the last step; if any earlier step throws, the
+		/// finally block disposes the partly built control before the exception propagates.
 		/// </summary>
 		public EditRoom(MainApplication app)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
                 InitializeComponent();
@@ -92,10 +92,8 @@ namespace App.Presets
                     PreviewPanel c = new PreviewPanel(application.mainWindow);
                     photoView = c;
                     c.Dock = DockStyle.Fill;
-                    Point point = new Point(0, 38);
-                    photoView.Location = point;
-                    Padding padding = new Padding(0);
-                    photoView.Margin = padding;
+                    photoView.Location = new Point(0, 38);
+                    photoView.Margin = new Padding(0);
                     photoView.MouseMove += new MouseEventHandler(photoView_MouseMove);
                     photoView.MouseClick += new MouseEventHandler(photoView_MouseClick);
                     photoView.ViewMoved += new EventHandler(OnViewMoved);
@@ -111,11 +109,8 @@ namespace App.Presets
                     histogramPreview = new HistogramView();
                     // The histogram is 256 wide, one column per level, scaled through LayoutHelper
                     // for the current display.
-                    Size newSize = new Size(256, 100);
-                    Size size = LayoutHelper.ScaleSize(this, newSize);
-                    histogramPreview.Size = size;
-                    Padding padding = new Padding(0);
-                    histogramPreview.Margin = padding;
+                    histogramPreview.Size = LayoutHelper.ScaleSize(this, new Size(256, 100));
+                    histogramPreview.Margin = new Padding(0);
                     histogramPreview.Dock = DockStyle.Fill;
                     HistogramPanel.Controls.Add(histogramPreview);
                     histogramPreview.PerformLayout();
@@ -153,11 +148,11 @@ namespace App.Presets
 				// without error.
 				DisableControls();
 				isPickingWhiteBalance = false;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(true);
 				}
@@ -299,9 +294,7 @@ namespace App.Presets
             // 
             // Tools_TableLayoutPanel
             // 
-            this.Tools_TableLayoutPanel.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
-            					| AnchorStyles.Left)
-            					| AnchorStyles.Right)));
+            this.Tools_TableLayoutPanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.Tools_TableLayoutPanel.BackColor = System.Drawing.Color.FromArgb(53, 53, 53);
             this.Tools_TableLayoutPanel.ColumnCount = 1;
             this.Tools_TableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
@@ -347,7 +340,7 @@ namespace App.Presets
             this.cToolPanel1.method_3().Controls.Add(this.BInfoLabel);
             this.cToolPanel1.method_3().Controls.Add(this.GInfoLabel);
             this.cToolPanel1.method_3().Controls.Add(this.RInfoLabel);
-            this.cToolPanel1.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.cToolPanel1.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.cToolPanel1.method_3().method_0(16);
             this.cToolPanel1.method_3().Margin = new Padding(0);
             this.cToolPanel1.method_3().Name = "fPanel1";
@@ -545,25 +538,25 @@ namespace App.Presets
 		}
 
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool BindHdr2(HdrProject2 hdrProject2)
+        private bool BindRelight(RelightProject relightProject)
 		{
 			if (isModuleBound)
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
 			}
-			currentModule = hdrProject2;
-			hdrProject2.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
-			hdrProject2.Renderer.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			hdrProject2.Renderer.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			currentModule = relightProject;
+			relightProject.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
+			relightProject.Renderer.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(rlTools);
-			hdrProject2.RenderGate = photoView;
-			photoView.SetImageSource(hdrProject2.Renderer);
-			histogramPreview.SetRenderer(hdrProject2.Renderer);
-			fHistoryPanel.SetTimeline(hdrProject2.GetHistory());
-			rlTools.Bind(hdrProject2);
-			hdrProject2.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
-			hdrProject2.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
-			hdrProject2.FileLoaded += new EventHandler(OnModuleFileLoaded);
+			relightProject.RenderGate = photoView;
+			photoView.SetImageSource(relightProject.Renderer);
+			histogramPreview.SetRenderer(relightProject.Renderer);
+			fHistoryPanel.SetTimeline(relightProject.GetHistory());
+			rlTools.Bind(relightProject);
+			relightProject.UndoStack.AddChangedHandler(new EventHandler(OnHistoryChanged));
+			relightProject.DirtyChanged += new EventHandler(OnModuleDirtyChanged);
+			relightProject.FileLoaded += new EventHandler(OnModuleFileLoaded);
 
 			application.mainWindow.UpdateMenuState();
 			application.mainWindow.UpdateWindowTitle();
@@ -578,7 +571,7 @@ namespace App.Presets
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool BindModule(ImageDocument document)
 		{
-			HdrProject2 hdrProject2;
+			RelightProject relightProject;
 			HdrProject hdrProject;
 			DenoiseProject denoiseProject;
 			ImageDocument current = currentModule;
@@ -613,7 +606,7 @@ namespace App.Presets
 			// as a denoise project.
 			denoiseProject = (document as DenoiseProject);
 			hdrProject = (document as HdrProject);
-			hdrProject2 = (document as HdrProject2);
+			relightProject = (document as RelightProject);
 			if (denoiseProject != null)
 			{
 				return BindDenoise(denoiseProject);
@@ -622,30 +615,30 @@ namespace App.Presets
 			{
 				return BindHdr(hdrProject);
 			}
-			return hdrProject2 != null && BindHdr2(hdrProject2);
+			return relightProject != null && BindRelight(relightProject);
 		}
 		/// <summary>
-		/// Mirrors BindHdr2 step for step: detaches callbacks, preview, histogram, history and
+		/// Mirrors BindRelight step for step: detaches callbacks, preview, histogram, history and
 		/// tools, then clears the bound flag.
 		/// </summary>
-		private void UnbindHdr2(HdrProject2 hdrProject2)
+		private void UnbindRelight(RelightProject relightProject)
 		{
 			if (!isModuleBound)
 			{
 				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
 			}
-			hdrProject2.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
-			hdrProject2.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			hdrProject2.Renderer.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
+			relightProject.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
 
-			hdrProject2.RenderGate = null;
+			relightProject.RenderGate = null;
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
 			fHistoryPanel.SetTimeline(null);
 			rlTools.Unbind();
-			hdrProject2.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
-			hdrProject2.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
-			hdrProject2.FileLoaded -= new EventHandler(OnModuleFileLoaded);
+			relightProject.UndoStack.RemoveChangedHandler(new EventHandler(OnHistoryChanged));
+			relightProject.DirtyChanged -= new EventHandler(OnModuleDirtyChanged);
+			relightProject.FileLoaded -= new EventHandler(OnModuleFileLoaded);
 
 			isModuleBound = false;
 		}
@@ -704,12 +697,12 @@ namespace App.Presets
 		private void UnbindModule()
 		{
             ImageDocument module = currentModule;
-			HdrProject2 hdrProject2;
+			RelightProject relightProject;
 			HdrProject hdrProject;
 			DenoiseProject denoiseProject;
 			denoiseProject = (module as DenoiseProject);
 			hdrProject = (module as HdrProject);
-			hdrProject2 = (module as HdrProject2);
+			relightProject = (module as RelightProject);
 			if (denoiseProject != null)
 			{
 				UnbindDenoise(denoiseProject);
@@ -720,9 +713,9 @@ namespace App.Presets
 				UnbindHdr(hdrProject);
 				return;
 			}
-			if (hdrProject2 != null)
+			if (relightProject != null)
 			{
-				UnbindHdr2(hdrProject2);
+				UnbindRelight(relightProject);
 				return;
 			}
 			throw new AppException2(Translations.InternalError, "Cannot Unbind an unknown module type.", 854, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOOIoGvBwxuqcVqtoTEOoLETDjeceIORLkDBfghyHKGXhkGqOLOXXX");
@@ -832,9 +825,9 @@ namespace App.Presets
 			{
 				// A Value3 quality level is treated as a failed preprocessing run: the error text,
 				// if any, is shown and the project is unbound.
-				if (module.CreateImageRenderer().GetState(0) == QualityLevel.Value3)
+				if (module.GetRenderer().GetState(0) == QualityLevel.Value3)
 				{
-					string text = currentModule.CreateImageRenderer().GetLabel(0);
+					string text = currentModule.GetRenderer().GetLabel(0);
 					if (!string.IsNullOrEmpty(text))
 					{
 						MessageDialog.ShowWarning(text, Translations._("Error during preprocessing:"));
@@ -844,10 +837,10 @@ namespace App.Presets
 				else
 				{
 					EnableControls();
-					HdrProject2 hdrProject2 = currentModule as HdrProject2;
-					if (hdrProject2 != null)
+					RelightProject relightProject = currentModule as RelightProject;
+					if (relightProject != null)
 					{
-						rlTools.SetLightGroups(hdrProject2.Renderer.GetPipelineIndex(), hdrProject2.Renderer.GetAmbientLightIndex());
+						rlTools.SetLightGroups(relightProject.Renderer.GetPipelineIndex(), relightProject.Renderer.GetAmbientLightIndex());
 					}
 					this.Focus();
 				}
@@ -859,7 +852,7 @@ namespace App.Presets
 		{
             ImageDocument module = currentModule;
 			// Ready means progress has reached 1 and processing did not end in the Value3 state.
-			return module != null && module.CreateImageRenderer().GetScale(0) >= 1f && currentModule.CreateImageRenderer().GetState(0) != QualityLevel.Value3;
+			return module != null && module.GetRenderer().GetScale(0) >= 1f && currentModule.GetRenderer().GetState(0) != QualityLevel.Value3;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool HasUnsavedChanges()
@@ -936,7 +929,7 @@ namespace App.Presets
 		{
 			return CloseModule(false);
 		}
-		public void RunModule()
+		public void SaveModuleAs()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -945,7 +938,7 @@ namespace App.Presets
 			}
 			module.SaveAs();
 		}
-		public void ResetModule()
+		public void ExportToTiff()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -954,7 +947,7 @@ namespace App.Presets
 			}
 			module.ExportImageDialog();
 		}
-		public void SaveModule()
+		public void ExportToJpeg()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -974,7 +967,7 @@ namespace App.Presets
 			// The DenoiseProject test excludes a type that is also an HdrProject.
 			return module is HdrProject && !(module is DenoiseProject);
 		}
-		public void ExecuteHdrAction()
+		public void ExportToHdr()
 		{
 			HdrProject hdrProject;
             ImageDocument module = currentModule;
@@ -988,7 +981,7 @@ namespace App.Presets
 			}
 			hdrProject.ShowSaveDialog();
 		}
-		public void StopModule()
+		public void ExportToExternalEditor()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -997,7 +990,7 @@ namespace App.Presets
 			}
 			module.OpenInExternalEditor();
 		}
-		public void ApplyModule()
+		public void SaveModule()
 		{
             ImageDocument module = currentModule;
 			if (module == null)
@@ -1008,25 +1001,24 @@ namespace App.Presets
 		}
 		private void photoView_MouseMove(object sender, MouseEventArgs e)
 		{
-            Point point = e.Location;
-			lastMousePosition = point;
-			method_33();
+            lastMousePosition = e.Location;
+			UpdatePixelInfo();
 		}
 
 		private void OnRenderUpdated()
 		{
-			method_33();
+			UpdatePixelInfo();
 		}
 
 		/// <summary>
 		/// Shows the displayed red, green and blue under the last mouse position; the values stay
 		/// empty off the image. A render can finish on another thread, so this re-posts itself.
 		/// </summary>
-		private unsafe void method_33()
+		private unsafe void UpdatePixelInfo()
 		{
 			if (base.InvokeRequired)
 			{
-				base.BeginInvoke(new MethodInvoker(method_33));
+				base.BeginInvoke(new MethodInvoker(UpdatePixelInfo));
 				return;
 			}
 			float red = 0f, green = 0f, blue = 0f;
@@ -1050,7 +1042,7 @@ namespace App.Presets
 				{
                     if (photoView.TryGetSourcePoint(e.X, e.Y, ref sourceX, ref sourceY))
 					{
-                        currentModule.CreateImageRenderer().SetViewport(sourceX, sourceY);
+                        currentModule.GetRenderer().SetWhiteBalancePoint(sourceX, sourceY);
 					}
 				}
 			}
@@ -1060,7 +1052,7 @@ namespace App.Presets
         }
         private void OnCrashClicked(object sender, EventArgs e)
 		{
-            new CrashSimulator().method_16();
+            new CrashSimulator().Crash();
 		}
         private void OnMemTrackerClicked(object sender, EventArgs e)
 		{
@@ -1109,16 +1101,16 @@ namespace App.Presets
 		{
 			if (currentModule != null)
 			{
-				bool flag = false;
+				bool cancelled = false;
 				try
 				{
-					currentModule.CreateImageRenderer().Start();
+					currentModule.GetRenderer().RotateClockwise();
 				}
 				catch(ExportCancelledError)
 				{
-					flag = true;
+					cancelled = true;
 				}
-				if (flag)
+				if (cancelled)
 				{
 					new ExportCancelledDialog().ShowDialog();
 				}
@@ -1132,16 +1124,16 @@ namespace App.Presets
 		{
 			if (currentModule != null)
 			{
-				bool flag = false;
+				bool cancelled = false;
 				try
 				{
-					currentModule.CreateImageRenderer().Stop();
+					currentModule.GetRenderer().RotateCounterClockwise();
 				}
 				catch (ExportCancelledError)
 				{
-					flag = true;
+					cancelled = true;
 				}
-				if (flag)
+				if (cancelled)
 				{
 					new ExportCancelledDialog().ShowDialog();
 				}
@@ -1156,7 +1148,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().Pause();
+				module.GetRenderer().FlipHorizontal();
 				photoView.RefreshView();
 			}
 		}
@@ -1166,7 +1158,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().Resume();
+				module.GetRenderer().FlipVertical();
 				photoView.RefreshView();
 			}
 		}
@@ -1197,7 +1189,7 @@ namespace App.Presets
 			ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.SavePreset2();
+				module.SavePreset();
 				presetPanel.RefreshPresets();
 			}
 		}
@@ -1211,7 +1203,7 @@ namespace App.Presets
 					// The flag stops OnHistoryChanged from clearing the preset that is being
 					// applied.
 					isApplyingPreset = true;
-                    currentModule.ApplyPreset2(application.GetPresetManager().GetPreset(index));
+                    currentModule.ApplyPreset(application.GetPresetManager().GetPreset(index));
 					isApplyingPreset = false;
 				}
 			}
@@ -1239,11 +1231,11 @@ namespace App.Presets
 				index = presetPanel.fPresetControl.GetContextIndex();
 				if (index != -1)
 				{
-                    currentModule.PreviewPreset2(application.GetPresetManager().GetPreset(index));
+                    currentModule.PreviewPreset(application.GetPresetManager().GetPreset(index));
 				}
 				else
 				{
-					module.PreviewPreset2(null);
+					module.PreviewPreset(null);
 				}
 			}
 		}
@@ -1262,7 +1254,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				module.CreateImageRenderer().ReleaseAll();
+				module.GetRenderer().ReleaseAll();
 				photoView.Invalidate();
 			}
 		}
@@ -1282,10 +1274,10 @@ namespace App.Presets
 			{
 				if (e.Data != null && e.Data.GetDataPresent(DataFormats.FileDrop))
 				{
-					string[] array = (string[])e.Data.GetData(DataFormats.FileDrop, false);
-					if (array.Length == 1)
+					string[] files = (string[])e.Data.GetData(DataFormats.FileDrop, false);
+					if (files.Length == 1)
 					{
-                        if (System.IO.File.Exists(array[0]))
+                        if (System.IO.File.Exists(files[0]))
 						{
 							e.Effect = DragDropEffects.Copy;
 							return;
@@ -1298,14 +1290,14 @@ namespace App.Presets
 		private void photoView_DragDrop(object sender, DragEventArgs e)
 		{
 			ImageFile imageFile = null;
-            string[] array = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
-			if (array.Length == 1)
+            string[] files = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
+			if (files.Length == 1)
 			{
-                if (!System.IO.File.Exists(array[0]))
+                if (!System.IO.File.Exists(files[0]))
 				{
 					return;
 				}
-				imageFile = application.LoadResource(array[0]);
+				imageFile = application.LoadResource(files[0]);
 				if (imageFile == null)
 				{
 					return;
@@ -1314,7 +1306,7 @@ namespace App.Presets
 				imageFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
 				// A nonzero error code or either rejection check on the loaded file shows a
 				// warning and stops before the file is handed on.
-				if (errorInfo.Category != 0)
+				if (errorInfo.Category != ExposureMode.Value0)
 				{
 					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 					return;
@@ -1324,7 +1316,7 @@ namespace App.Presets
 					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'.") + " ", imageFile.GetSourceName()), Translations._("File Error:"));
 					return;
 				}
-				application.browseRoomView.method_14(imageFile);
+				application.browseRoomView.OpenImageFile(imageFile);
 			}
 		}
 		private void EditRoom_Layout(object sender, LayoutEventArgs e)

@@ -29,7 +29,7 @@ namespace App.Presets
 
 		protected bool SuppressRefresh;
 
-		private bool isDerivedSource;
+		private bool isRawSource;
 
 		/// <summary>
 		/// If any step throws, the finally block disposes the base document, so a half-built
@@ -48,20 +48,19 @@ namespace App.Presets
 				Append(Engine);
 				HdrParams = new HdrStackDocument("HDRParams", null);
 				Append(HdrParams);
-				// Orientation starts at 1. The same property also stores the preset mode (see
-				// SetPresetMode), so the two share one value.
-				Orientation = new IntProperty("Orientation", 1, (HistoryManager)null);
+				// Orientation starts at 1.
+				Orientation = new IntProperty("Orientation", 1, null);
 				Append(Orientation);
-				AutoAlign = new IntProperty("AutoAlignMode", 0, (HistoryManager)null);
+				AutoAlign = new IntProperty("AutoAlignMode", 0, null);
 				Append(AutoAlign);
-				DeGhost = new IntProperty("DeGhostMode", 0, (HistoryManager)null);
+				DeGhost = new IntProperty("DeGhostMode", 0, null);
 				Append(DeGhost);
 				Append(owner);
 				owner.Start(Engine);
 				// The handler is attached after every property is registered, so building the
 				// defaults does not mark the document dirty.
 				owner.AddChangedListener(OnHistoryChanged);
-				isDerivedSource = false;
+				isRawSource = false;
 				constructed = true;
 			}
 			finally
@@ -103,7 +102,7 @@ namespace App.Presets
 			return GetHdrProjectName();
 		}
 
-		public override ImagePyramid CreateImageRenderer()
+		public override ImagePyramid GetRenderer()
 		{
 			return Engine;
 		}
@@ -165,7 +164,7 @@ namespace App.Presets
 
 		/// <summary>
 		/// Saves the project file beside basePath with this type's suffix and the first extension
-		/// of the project file type. Status 0 and Value7 both count as success. Only then does the
+		/// of the project file type. Status Value0 and Value7 both count as success. Only then does the
 		/// document take the saved path and raise the loaded event.
 		/// </summary>
 		protected FileErrorInfo CreateProjectFile(string basePath, WhiteBalance errorMode)
@@ -176,7 +175,7 @@ namespace App.Presets
 			string savedPath = null;
 			FileErrorInfo result = FileHelper.SaveFile(basePath, suffix, extension, errorMode, fileType, ref savedPath);
 			ExposureMode status = result.Category;
-			if ((int)status == 0 || status == ExposureMode.Value7)
+			if (status == ExposureMode.Value0 || status == ExposureMode.Value7)
 			{
 				DocumentFile = fileType.CreateFile(savedPath) as ProjectFile;
 				RaiseFileLoaded();
@@ -206,11 +205,11 @@ namespace App.Presets
 				MainApplication.SetCameraName(cameraName);
 			}
 			project.Orientation.SetIntValue((int)selection.GetImage(0).Orientation);
-			// A read-only selection turns auto-align on (1). Otherwise it stays off (0).
-			int value = selection.IsReadOnly() ? 1 : 0;
+			// The selection's auto-align setting turns auto-align on (1). Otherwise it stays off (0).
+			int value = selection.GetAutoAlign() ? 1 : 0;
 			project.AutoAlign.SetIntValue(value);
-			// Selected index 1 or 2 maps straight to the de-ghost mode. Any other index gives 0.
-			switch (selection.GetSelectedIndex())
+			// De-ghost mode 1 or 2 is taken over as it is. Any other value gives 0.
+			switch (selection.GetDeghostMode())
 			{
 			case 2:
 				project.DeGhost.SetIntValue(2);
@@ -223,12 +222,12 @@ namespace App.Presets
 				break;
 			}
 			string basePath;
-			// A dirty, titled selection saves into its title folder under the name FromLightroom.
+			// An export selection with an output folder saves into that folder under the name FromLightroom.
 			// For example, "C:\Out" and "C:\Out\" both give "C:\Out\FromLightroom". Otherwise the
 			// project is saved beside the first stack image.
-			if (selection.IsDirty && !string.IsNullOrEmpty(selection.Title))
+			if (selection.IsExport && !string.IsNullOrEmpty(selection.OutputFolder))
 			{
-				string folder = selection.Title.Trim();
+				string folder = selection.OutputFolder.Trim();
 				basePath = (folder.EndsWith("\\") ? (folder + "FromLightroom") : (folder + "\\FromLightroom"));
 			}
 			else
@@ -237,15 +236,15 @@ namespace App.Presets
 				basePath = firstItem.ImageProperty.GetPathValue();
 			}
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
-			// A dirty selection marks the project as an export with temporary files to clean up.
+			project.UpdateRawSourceFlag();
+			// An export selection marks the project as an export with temporary files to clean up.
 			// GetTempFiles supplies those paths.
-			if (selection.IsDirty)
+			if (selection.IsExport)
 			{
 				project.IsExport = true;
 				project.NeedsTempCleanup = true;
@@ -284,12 +283,12 @@ namespace App.Presets
 			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 			string basePath = firstItem.ImageProperty.GetPathValue();
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "LDRI File");
 			int imageCount = project.HdrParams.Stack.GetChildCount();
@@ -312,14 +311,14 @@ namespace App.Presets
 			project.SuppressRefresh = false;
 			// The error info is read without a null check. SaveAndCommit must set it.
 			ExposureMode status = error.Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
 			}
 			project.IsNew = false;
-			project.UpdateDerivedFlag();
-			// Runs after UpdateDerivedFlag, because the adjustment depends on that flag.
+			project.UpdateRawSourceFlag();
+			// Runs after UpdateRawSourceFlag, because the adjustment depends on that flag.
 			project.ApplyAutoAdjust(version);
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "Project File");
@@ -347,12 +346,12 @@ namespace App.Presets
 			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 			string basePath = firstItem.ImageProperty.GetPathValue();
 			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if ((int)status != 0 && status != ExposureMode.Value7)
+			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
 			}
-			project.UpdateDerivedFlag();
+			project.UpdateRawSourceFlag();
 			MainApplication.LogEntry("Project", "ToneMap");
 			MainApplication.LogEntry("Project ToneMap From", "HDRI File");
 			int imageCount = project.HdrParams.Stack.GetChildCount();
@@ -364,31 +363,31 @@ namespace App.Presets
 		/// Checks only the first stack image. If that resource cannot be loaded, the flag is false.
 		/// The stack must not be empty.
 		/// </summary>
-		protected void UpdateDerivedFlag()
+		protected void UpdateRawSourceFlag()
 		{
 			string path = HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue();
 			WorkingPath = path;
 			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
 			if (imageFile != null)
 			{
-				int derived = (imageFile is LowDynamicRawFile) ? 1 : 0;
-				isDerivedSource = ((uint)derived != 0);
+				int raw = (imageFile is LowDynamicRawFile) ? 1 : 0;
+				isRawSource = ((uint)raw != 0);
 			}
 			else
 			{
-				isDerivedSource = false;
+				isRawSource = false;
 			}
 		}
 
 		/// <summary>
-		/// Applies only to version 1 files built from derived sources. Brightness drops by 50 and
+		/// Applies only to version 1 files built from raw sources. Brightness drops by 50 and
 		/// contrast by 30, clamped at -200 and -100. For example, brightness -120 becomes -170, and
 		/// -160 jumps straight to -200. Every history level and the live engine are shifted the
 		/// same way.
 		/// </summary>
 		protected void ApplyAutoAdjust(int version)
 		{
-			if (version != 1 || !isDerivedSource)
+			if (version != 1 || !isRawSource)
 			{
 				return;
 			}
@@ -437,14 +436,14 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// The mode is stored in Orientation. The document is marked dirty and autosaved only when
+		/// The orientation is stored in Orientation. The document is marked dirty and autosaved only when
 		/// the value actually changes.
 		/// </summary>
-		public void SetPresetMode(WorkflowState mode)
+		public void SetOrientation(WorkflowState orientation)
 		{
-			if (Orientation.GetIntValue() != (int)mode)
+			if (Orientation.GetIntValue() != (int)orientation)
 			{
-				Orientation.SetIntValue((int)mode);
+				Orientation.SetIntValue((int)orientation);
 				if (!DirtyFlag)
 				{
 					DirtyFlag = true;
@@ -454,7 +453,7 @@ namespace App.Presets
 			}
 		}
 
-		public WorkflowState GetPresetMode()
+		public WorkflowState GetOrientation()
 		{
 			return (WorkflowState)Orientation.GetIntValue();
 		}
@@ -574,20 +573,20 @@ namespace App.Presets
 			}
 		}
 
-		public override void SavePreset2()
+		public override void SavePreset()
 		{
 			// When there is no document name, the localized default name is used.
 			string name = string.IsNullOrEmpty(DocumentName) ? Translations._("Untilted") : FileHelper.GetFileNameWithoutExtension(DocumentName);
 			MainApplication.GetInstance().AddPreset(name, Engine);
 		}
 
-		public override void ApplyPreset2(ProjectPreset preset)
+		public override void ApplyPreset(ProjectPreset preset)
 		{
 			ApplyPresetKeepingWhiteBalance(preset);
 			owner.SetComment(preset.GetDisplayName());
 		}
 
-		public override void PreviewPreset2(ProjectPreset preset)
+		public override void PreviewPreset(ProjectPreset preset)
 		{
 			if (preset != null)
 			{
@@ -621,9 +620,9 @@ namespace App.Presets
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool IsDerivedSource()
+		public bool IsRawSource()
 		{
-			return isDerivedSource;
+			return isRawSource;
 		}
 
 		/// <summary>

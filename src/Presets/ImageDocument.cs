@@ -37,7 +37,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
 //=========================================================================================
 
-   abstract public ImagePyramid CreateImageRenderer();
+   abstract public ImagePyramid GetRenderer();
    abstract public bool IsEquivalentTo( ImageDocument otherDocument );
    abstract protected List<string> GetTempFiles();
 
@@ -100,7 +100,7 @@ abstract internal class ImageDocument : HistoryDocument {
       // Documents with history first try a silent save in mode Value1. The user is asked only when
       // that save returns a status other than default or Value7.
       if( HasHistory ) {
-         ExposureMode status = RunOperation( WhiteBalance.Value1 ).Category;
+         ExposureMode status = WriteProjectFile( WhiteBalance.Value1 ).Category;
          askUser = status != default( ExposureMode ) && status != ExposureMode.Value7;
       }
 
@@ -156,10 +156,10 @@ abstract internal class ImageDocument : HistoryDocument {
    }
 
    //=====================================================================================
-   protected FileErrorInfo RunOperation( WhiteBalance mode ) {
+   protected FileErrorInfo WriteProjectFile( WhiteBalance mode ) {
       FileErrorInfo result = null;
       // The thumbnail is disposed as soon as the commit returns.
-      using( Bitmap thumbnail = CreateImageRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
+      using( Bitmap thumbnail = GetRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
          result = DocumentFile.SaveBitmapAndCommit( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
       }
 
@@ -217,7 +217,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // Projects commit in mode Value3. Exports go through the save-as dialog instead.
       if( !IsExport ) {
-         ExposureMode status = RunOperation( WhiteBalance.Value3 ).Category;
+         ExposureMode status = WriteProjectFile( WhiteBalance.Value3 ).Category;
          if( status != default( ExposureMode ) && status != ExposureMode.Value7 )
             retVal = false;
       }
@@ -243,7 +243,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // The save result is ignored here. The timer restarts even if the save failed, so the next
       // attempt comes 30 s later.
-      RunOperation( WhiteBalance.Value3 );
+      WriteProjectFile( WhiteBalance.Value3 );
       AutoSaveTimer.Stop();
       AutoSaveTimer.Reset();
       AutoSaveTimer.Start();
@@ -316,8 +316,8 @@ abstract internal class ImageDocument : HistoryDocument {
                   // The project file is switched to the chosen path before committing.
                   LoadFile( saveFileDialog1.FileName );
                   // Only Value0 counts as success here, which is stricter than the success test in
-                  // RunOperation.
-                  res = ( RunOperation( WhiteBalance.Value3 ).Category == ExposureMode.Value0 );
+                  // WriteProjectFile.
+                  res = ( WriteProjectFile( WhiteBalance.Value3 ).Category == ExposureMode.Value0 );
                }
                else {
                   res = false;
@@ -369,7 +369,7 @@ abstract internal class ImageDocument : HistoryDocument {
       metaData.SetMetaDataSource( MainApplication.GetInstance().LoadResource( WorkingPath ) );
       exporter.SetMetaDataReader( metaData );
 
-      ImagePyramid pyramid = CreateImageRenderer();
+      ImagePyramid pyramid = GetRenderer();
       Bitmap thumbnail = pyramid.GetThumbnail( ImageFile.DefaultSize );
 
       // Preview rendering is paused before level 0 is unloaded, so the panel does not draw from a
@@ -457,7 +457,7 @@ abstract internal class ImageDocument : HistoryDocument {
       if( panel != null )
          panel.RenderingEnabled = false;
 
-      ImagePyramid pyramid = CreateImageRenderer();
+      ImagePyramid pyramid = GetRenderer();
       pyramid.UnloadLevel( 0 );
 
       bool res = false;
@@ -563,17 +563,17 @@ abstract internal class ImageDocument : HistoryDocument {
    }
 
    //=====================================================================================
-   public virtual void SavePreset2() {
+   public virtual void SavePreset() {
       throw new NotImplementedError( Translations.InternalError, "cDrabeVexModule::SavePreset() is not implemented.", 785, "XXXOLOJsEYcgUHxssjAIiQlnfAOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSjSliirPRSmNhRsKhlmnyekIdKkoIKzucLbjRfnYvGUnqELpNwwpNofLOLOXXX" );
    }
 
    //=====================================================================================
-   public virtual void ApplyPreset2( ProjectPreset values ) {
+   public virtual void ApplyPreset( ProjectPreset values ) {
       throw new NotImplementedError( Translations.InternalError, "cDrabeVexModule::ApplyPreset() is not implemented.", 791, "XXXOLOJsEYcgUHxssjAIiQlnfAOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOpxlHUuDomsxfstkIRFNtKCKGYARCFQAXkArLHSbrnMdzmSBfSTofOrVEjavrixHtZqlEcdoekzoXGDnkOZDoOLOXXX" );
    }
 
    //=====================================================================================
-   public virtual void PreviewPreset2( ProjectPreset values ) {
+   public virtual void PreviewPreset( ProjectPreset values ) {
       throw new NotImplementedError( Translations.InternalError, "cDrabeVexModule::PreviewPreset() is not implemented.", 797, "XXXOLOJsEYcgUHxssjAIiQlnfAOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOIvheRGkQjVIcQFxkPmhENQpnzclrvnkNlDtrEwFERPzXWiGWRgSMnIzyyRqEIovxXHcycoLeoedrQyYzzasaGdOLOXXX" );
    }
 

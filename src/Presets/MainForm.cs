@@ -526,7 +526,7 @@ namespace App.Presets {
 				Close();
 				return;
 			}
-			app.browseRoomView.method_23();
+			app.browseRoomView.ShowStartFolder();
 			if( isFirstRun) {
 				try {
 					// On a first run the working directory moves to the user's documents folder. A
@@ -563,21 +563,21 @@ namespace App.Presets {
 		public void ImportFiles( string[] filenames)
 		{
 			ImportRequest request = new ImportRequest();
-			request.method_0( filenames);
+			request.Parse( filenames);
 			// Any parse status other than PriorityLevel.Value0 stops the import with one generic warning.
-			if( request.enum7_0 != PriorityLevel.Value0) {
+			if( request.status != PriorityLevel.Value0) {
 				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
 			}
 			else {
-				switch( request.enum8_0) {
+				switch( request.action) {
 				
 					case AlignmentMode.Value1:
 					{
-						List<string> paths = request.list_0;
+						List<string> paths = request.files;
 						// Only the first path is used. An empty list or an empty first path does
 						// nothing.
 						if( paths.Count > 0 && !String.IsNullOrEmpty( paths[0])) {
-							app.browseRoomView.method_13( paths[0]);
+							app.browseRoomView.ShowPath( paths[0]);
 						}
 						break;
 					}
@@ -591,7 +591,7 @@ namespace App.Presets {
 						var files = new List<ImageItem>();
 						// Loading stops at the first bad file with a warning. No project is built
 						// from a partial set.
-						foreach( var filename in request.list_0) {
+						foreach( var filename in request.files) {
 							ImageFile image = app.LoadResource( filename);
 							if( image == null) {
 								MessageDialog.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
@@ -621,7 +621,7 @@ namespace App.Presets {
 						// Each project kind runs its own readiness check and copies its own subset
 						// of request fields. The relight case does not apply the read-only flag or
 						// the selected index.
-						switch( request.enum9_0) {
+						switch( request.projectKind) {
 							case DisplayMode.Value0:
 							{
 								if( !selection.IsReady()) {
@@ -630,10 +630,10 @@ namespace App.Presets {
 								}
 								// A request value of exactly 1 means read-only. Any other number
 								// leaves the selection editable.
-								selection.SetReadOnly( request.int_0 == 1);
-								selection.SetSelectedIndex( request.int_1);
-								selection.IsDirty = request.bool_0;
-								selection.Title = request.string_1;
+								selection.SetAutoAlign( request.align == 1);
+								selection.SetDeghostMode( request.deghost);
+								selection.IsExport = request.isExport;
+								selection.OutputFolder = request.outputFolder;
 								HdrProject hdrProject = null;
 								try {
 									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, selection);
@@ -650,15 +650,15 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value1:
 							{
-								if( !selection.IsSelectionConsistent()) {
+								if( !selection.IsReadyForRelight()) {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", selection.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								selection.IsDirty = request.bool_0;
-								selection.Title = request.string_1;
-								HdrProject2 relightProject = null;
+								selection.IsExport = request.isExport;
+								selection.OutputFolder = request.outputFolder;
+								RelightProject relightProject = null;
 								try {
-									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, selection);
+									relightProject = RelightProject.CreateFromLightroom( true, true, 100, selection);
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
@@ -670,16 +670,16 @@ namespace App.Presets {
 							}
 							case DisplayMode.Value2:
 							{
-								if( !selection.IsSelectionConsistentStrict()) {
+								if( !selection.IsReadyForDenoise()) {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", selection.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								selection.SetReadOnly( request.int_0 == 1);
-								selection.IsDirty = request.bool_0;
-								selection.Title = request.string_1;
+								selection.SetAutoAlign( request.align == 1);
+								selection.IsExport = request.isExport;
+								selection.OutputFolder = request.outputFolder;
 								DenoiseProject denoiseProject = null;
 								try {
-									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, selection, selection.IsReadOnly());
+									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, selection, selection.GetAutoAlign());
 								}
 								catch( ExportCancelledError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
@@ -944,32 +944,32 @@ namespace App.Presets {
 		private void saveAsToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.RunModule();
+			room.SaveModuleAs();
 		}
 
 		private void ExportToTiffToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.ResetModule();
+			room.ExportToTiff();
 		}
 		
 		private void ExportToJpegToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.SaveModule();
+			room.ExportToJpeg();
 		}
 		
 		private void ExportToHDRToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
-			room.ExecuteHdrAction();
+			room.ExportToHdr();
 		}
 
 		private void ExportToApp_ToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			MainApplication.LogEntry( "Export To", "External App");
 			EditRoom editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
-			editRoom.StopModule();
+			editRoom.ExportToExternalEditor();
 		}
 
 		private void OnRoomChanged( object sender, System.EventArgs e)
@@ -1071,7 +1071,7 @@ namespace App.Presets {
 		private void saveToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			EditRoom editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
-			editRoom.ApplyModule();
+			editRoom.SaveModule();
 		}
 
 		private void aboutToolStripMenuItem_Click( object sender, System.EventArgs e)

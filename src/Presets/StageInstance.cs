@@ -7,7 +7,7 @@ using OloLocalize;
 namespace App.Presets
 {
 	/// <summary>
-	/// One level of the ReLight renderer (ColorGradingStage). Each image of the project's stack is
+	/// One level of the ReLight renderer (RelightRenderer). Each image of the project's stack is
 	/// one light group (at most six). Level 0 reads them on a worker thread, at full size and in the
 	/// project's orientation, and renders the export images; level 1 renders copies resampled to
 	/// the size its provider asks for (the screen preview) and the histogram. Rendering goes through
@@ -15,13 +15,13 @@ namespace App.Presets
 	/// </summary>
 	internal class StageInstance : RenderLevel
 	{
-		private HdrProject2 project;
+		private RelightProject project;
 
 		private ExportSettings[] lights;
 
 		private NativeBufferHandle engine;
 
-		public StageInstance(HdrProject2 project, int levelIndex) : base(levelIndex)
+		public StageInstance(RelightProject project, int levelIndex) : base(levelIndex)
 		{
 			this.project = project;
 		}
@@ -44,7 +44,7 @@ namespace App.Presets
 		protected override void LoadSource(DelayedWorker worker, object workState)
 		{
 			HdrImageStack stack = project.Params.Stack;
-			ExportSettings[] read = new ExportSettings[Math.Min(stack.GetChildCount(), ColorGradingStage.StageCount)];
+			ExportSettings[] read = new ExportSettings[Math.Min(stack.GetChildCount(), RelightRenderer.StageCount)];
 			string error = null;
 			try
 			{
@@ -150,7 +150,7 @@ namespace App.Presets
 		/// <summary>Mixes and grades the lights into the bitmap with the stage's settings.</summary>
 		protected override void Draw(bool deep)
 		{
-			ColorGradingStage stage = project.Renderer;
+			RelightRenderer stage = project.Renderer;
 			float whiteX = 0f, whiteY = 0f;
 			WhitePoint.GetWhitePoint(ref whiteX, ref whiteY);
 			for (int i = 0; i < lights.Length; i++)
@@ -164,7 +164,7 @@ namespace App.Presets
 			stage.whiteBalance.GetRgbGains(gains);
 			// Raw sources get the global compression unless the raw-linear curve is chosen.
 			float[] settings = {
-				gains[0], gains[1], gains[2], (float)Math.Pow(2.0, stage.exposure.GetFloatValue()), project.IsHdrActive() ? 0.5f : 0f,
+				gains[0], gains[1], gains[2], (float)Math.Pow(2.0, stage.exposure.GetFloatValue()), project.IsRawSource() ? 0.5f : 0f,
 				stage.contrast.GetFloatValue() / 100f, stage.brightness.GetFloatValue() / 100f, stage.saturation.GetFloatValue() / 100f
 			};
 			float[] tables = CurveTables(stage.brightnessCurve, stage.saturationCurve, stage.hueToHueCurve, stage.hueToSaturationCurve, stage.hueToIntensityCurve);
