@@ -65,62 +65,62 @@ namespace App.Ui
 			return message;
 		}
 
-		public Exception method_1()
+		public Exception GetInner()
 		{
 			return inner;
 		}
 
-		public int method_2()
+		public int GetLine()
 		{
 			return line;
 		}
 
-		public string method_3()
+		public string GetFile()
 		{
 			return file;
 		}
 
-		public string method_4()
+		public string GetTimestamp()
 		{
 			return timestamp;
 		}
 
-		public string method_5()
+		public string GetFunction()
 		{
 			return function;
 		}
 
-		public bool method_6()
+		public bool IsNative()
 		{
 			return isNative;
 		}
 
-		public string method_7()
+		public string GetNativeMessage()
 		{
 			return nativeMessage;
 		}
 
-		public string method_8()
+		public string GetNativeType()
 		{
 			return nativeType;
 		}
 
-		public int method_9()
+		public int GetNativeLine()
 		{
 			return nativeLine;
 		}
 
-		public string method_10()
+		public string GetNativeFile()
 		{
 			return nativeFile;
 		}
 
-		public string method_11()
+		public string GetNativeTimestamp()
 		{
 			return nativeTimestamp;
 		}
 
-		public string method_12()
+		public string GetNativeFunction()
 		{
 			return nativeFunction;
 		}

@@ -411,12 +411,12 @@ namespace App.Ui
             Exception current = exception;
             Exception inner = null;
             // At most 10 inner levels are followed, which guards against very deep or cyclic
-            // chains. AppException exposes its inner exception through method_1 instead of
+            // chains. AppException exposes its inner exception through GetInner instead of
             // InnerException.
             for (int num = 0; num < 10; num++)
             {
                 AppException wrapped = current as AppException;
-                inner = (wrapped != null) ? wrapped.method_1() : current.InnerException;
+                inner = (wrapped != null) ? wrapped.GetInner() : current.InnerException;
                 if (inner == null)
                 {
                     return str;
@@ -504,45 +504,45 @@ namespace App.Ui
             }
             // For exceptions raised in native code, the native details come first, then the
             // managed rethrow that follows.
-            if (exception.method_6())
+            if (exception.IsNative())
             {
                 str = str + "** Exception in native code:" + Environment.NewLine + Environment.NewLine;
                 str = str + "Native Type:" + Environment.NewLine + "  ";
-                if (string.IsNullOrEmpty(exception.method_8()))
+                if (string.IsNullOrEmpty(exception.GetNativeType()))
                 {
                     str = str + "Exception report failure. Unable to retrieve exception native type.";
                 }
                 else
                 {
-                    str = str + exception.method_8();
+                    str = str + exception.GetNativeType();
                 }
                 str = str + Environment.NewLine + Environment.NewLine;
                 str = str + "Message:" + Environment.NewLine + "  ";
-                if (string.IsNullOrEmpty(exception.method_7()))
+                if (string.IsNullOrEmpty(exception.GetNativeMessage()))
                 {
                     str = str + "Exception report failure. Exception message is null or empty.";
                 }
                 else
                 {
-                    str = str + exception.method_7();
+                    str = str + exception.GetNativeMessage();
                 }
                 str = str + Environment.NewLine + Environment.NewLine;
                 str = str + "At:" + Environment.NewLine + "  ";
-                if (string.IsNullOrEmpty(exception.method_12()))
+                if (string.IsNullOrEmpty(exception.GetNativeFunction()))
                 {
                     str = str + "Exception report failure. Exception Function Signature is null or empty";
                 }
                 else
                 {
-                    str = str + exception.method_12();
+                    str = str + exception.GetNativeFunction();
                 }
                 str = str + Environment.NewLine + Environment.NewLine;
                 str = str + "In:" + Environment.NewLine + "  ";
                 // File and timestamp must both be present; the middle value is shown in
                 // parentheses, for example "file(12), stamp".
-                if (!string.IsNullOrEmpty(exception.method_10()) && !string.IsNullOrEmpty(exception.method_11()))
+                if (!string.IsNullOrEmpty(exception.GetNativeFile()) && !string.IsNullOrEmpty(exception.GetNativeTimestamp()))
                 {
-                    str = str + string.Format("{0}({1}), {2}", exception.method_10(), exception.method_9(), exception.method_11());
+                    str = str + string.Format("{0}({1}), {2}", exception.GetNativeFile(), exception.GetNativeLine(), exception.GetNativeTimestamp());
                 }
                 else
                 {
@@ -572,19 +572,19 @@ namespace App.Ui
             }
             str = str + Environment.NewLine + Environment.NewLine;
             str = str + "At:" + Environment.NewLine + "  ";
-            if (string.IsNullOrEmpty(exception.method_5()))
+            if (string.IsNullOrEmpty(exception.GetFunction()))
             {
                 str = str + "Exception report failure. Exception Function Signature is null or empty";
             }
             else
             {
-                str = str + exception.method_5();
+                str = str + exception.GetFunction();
             }
             str = str + Environment.NewLine + Environment.NewLine;
             str = str + "In:" + Environment.NewLine + "  ";
-            if (!string.IsNullOrEmpty(exception.method_3()) && !string.IsNullOrEmpty(exception.method_4()))
+            if (!string.IsNullOrEmpty(exception.GetFile()) && !string.IsNullOrEmpty(exception.GetTimestamp()))
             {
-                str = str + string.Format("{0}({1}), {2}", exception.method_3(), exception.method_2(), exception.method_4());
+                str = str + string.Format("{0}({1}), {2}", exception.GetFile(), exception.GetLine(), exception.GetTimestamp());
             }
             else
             {
