@@ -186,7 +186,7 @@ namespace App.Tests
 			// A removal of an image that is not in the list is refused.
 			ImageItem stranger = picker.GetImage(0).Clone();
 			stranger.SourcePath = Path.Combine(dir, "none.jpg");
-			Assert.Throws<AppException2>(() => app.commandHistory.Record(new RemoveImagesCommand(Session(app), new List<ImageItem> { stranger })));
+			Assert.Throws<InvalidOperationError>(() => app.commandHistory.Record(new RemoveImagesCommand(Session(app), new List<ImageItem> { stranger })));
 			Assert.Equal(2, picker.GetCount());
 		}
 	}

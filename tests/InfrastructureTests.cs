@@ -10,7 +10,7 @@ namespace App.Tests
 		public void ReportOfAnAppExceptionNamesItsSiteAndInnerError()
 		{
 			var inner = new CorruptedFileException("Bad file", "The header is too short.", 12, "XXXOLOfileOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOfuncOLOXXX");
-			var error = new AppException2(OloLocalize.Translations.InternalError, "Reading failed.", inner, 34, "XXXOLOouterOLOXXX", "Thu Jul 25 10:00:00 2019", "XXXOLOouterfuncOLOXXX");
+			var error = new InvalidOperationError(OloLocalize.Translations.InternalError, "Reading failed.", inner, 34, "XXXOLOouterOLOXXX", "Thu Jul 25 10:00:00 2019", "XXXOLOouterfuncOLOXXX");
 			string report = error.GetDetails();
 			Assert.Contains("Reading failed.", report);
 			Assert.Contains("XXXOLOouterOLOXXX(34), Thu Jul 25 10:00:00 2019", report);

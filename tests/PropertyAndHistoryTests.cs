@@ -100,13 +100,13 @@ namespace App.Tests
 				{
 					File.WriteAllText(path, bad);
 					TestApp.Forget();
-					AppException2 error = Assert.Throws<AppException2>(() => app.GetPreferences());
+					InvalidOperationError error = Assert.Throws<InvalidOperationError>(() => app.GetPreferences());
 					Assert.Contains("Configuration file 'Preferences.pref' is corrupted.", error.GetMessage());
 				}
 				File.Delete(path);
 				Directory.CreateDirectory(path);
 				TestApp.Forget();
-				AppException2 unreadable = Assert.Throws<AppException2>(() => app.GetPreferences());
+				InvalidOperationError unreadable = Assert.Throws<InvalidOperationError>(() => app.GetPreferences());
 				Assert.Contains("Unable to read configuration file 'Preferences.pref'", unreadable.GetMessage());
 			});
 		}
@@ -144,7 +144,7 @@ namespace App.Tests
 
 				File.WriteAllText(Path.Combine(dir, "RecentFiles.cfg"), "oLoNfIlE0001 { Header { } ");
 				TestApp.Forget();
-				AppException2 error = Assert.Throws<AppException2>(() => app.AddRecentFile(b));
+				InvalidOperationError error = Assert.Throws<InvalidOperationError>(() => app.AddRecentFile(b));
 				Assert.Contains("Configuration file 'RecentFiles.cfg' is corrupted.", error.GetMessage());
 			});
 		}
@@ -192,7 +192,7 @@ namespace App.Tests
 			Assert.Equal(100f, saturation.GetFloatValue());
 			Assert.False(queue.CanUndo());
 			Assert.Equal(1, history.LevelCount);
-			Assert.Throws<AppException2>(() => queue.GetUndoText());
+			Assert.Throws<InvalidOperationError>(() => queue.GetUndoText());
 
 			queue.Redo();
 			Assert.Equal(40f, saturation.GetFloatValue());
@@ -209,7 +209,7 @@ namespace App.Tests
 			// A source with a child this node lacks is refused, and the node still reports its changes.
 			AbstractProperty other = new AbstractProperty("Engine", null);
 			other.Append(new FloatProperty("Exposure", "Exposure", 1f, null));
-			Assert.Throws<ArgumentNullError>(() => node.UpdateFrom(other));
+			Assert.Throws<ArgumentError>(() => node.UpdateFrom(other));
 			int nodeChanges = 0;
 			node.AddChangedListener((s, e) => nodeChanges++);
 			saturation.TrySetFloatValue(70f);
@@ -242,7 +242,7 @@ namespace App.Tests
 			Assert.Equal(4, history.CurrentLevel);
 			Assert.Equal(10f, Get(node, "Contrast").GetFloatValue());
 			// Only a version level can be removed.
-			Assert.Throws<AppException2>(() => history.RemoveVersion(1));
+			Assert.Throws<InvalidOperationError>(() => history.RemoveVersion(1));
 			// Presets applied one after another share one level, which undo takes back.
 			history.SetComment("Vivid");
 			history.SetComment("Soft");

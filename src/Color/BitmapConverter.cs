@@ -8,7 +8,7 @@ namespace App.Color {
 	class BitmapConverter {
 		unsafe public static Bitmap ToBitmap(PreviewBitmapSource image) {
 			if (image == null)
-				throw new ErrorReportException(OloLocalize.Translations.InternalError, "The argument pBGR8 cannot be null.", 192, "XXXOLOSNoimmCmkfoUzicNhUIeOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOocfyFSNDMLLgAFJcIUoobqeGpBlmeqEJQqUShtrLgkoncTysZtRmnjdevvTCqGboiOcEoKbKIsjhZTyuEMQBPCqKYxEMgtEjBMuryjERsQIwpNMBOLOXXX");
+				throw new NullArgumentError(OloLocalize.Translations.InternalError, "The argument pBGR8 cannot be null.", 192, "XXXOLOSNoimmCmkfoUzicNhUIeOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOocfyFSNDMLLgAFJcIUoobqeGpBlmeqEJQqUShtrLgkoncTysZtRmnjdevvTCqGboiOcEoKbKIsjhZTyuEMQBPCqKYxEMgtEjBMuryjERsQIwpNMBOLOXXX");
 
 			IntPtr pint = new IntPtr((void*)image.method_5());
 			// Format24bppRgb stores bytes blue-green-red, matching the buffer. The rows are copied:

@@ -121,7 +121,7 @@ internal partial class ExportSettings : IDisposable
         NativeError.Check(error);
     }
 
-    /// <summary>The four turns below work in place; out of memory raises ExportCancelledError.</summary>
+    /// <summary>The four turns below work in place; out of memory raises OutOfMemoryError.</summary>
     public unsafe void RotateRight()
     {
         void* error = null;

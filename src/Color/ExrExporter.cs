@@ -39,15 +39,15 @@ namespace App.Color
 		{
 			if (applicationName == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pApplicationName is null.", 19, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pApplicationName is null.", 19, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
 			}
 			if (path == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 24, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 24, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
 			}
 			if (settings == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 29, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 29, "XXXOLOuJhohHRGgHFVqSLoDGRifqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzTkAEaHpxlsVCphKzOaIzHiRRkKwBpqCNXzZsRnxulrxsxYZrSTRxBUiKVThUwrGNZkAsiRNDqfKfnaNcVRzZcWbGIaVDsuLHFhUIdGbilUJSyRsyPNFIIFsaETCzEiHZvgQiksVfXOLOXXX");
 			}
 			this.applicationName = applicationName;
 			this.path = path;
@@ -67,16 +67,16 @@ namespace App.Color
 			// The handler is combined with any handler the task already has, not put in its place.
 			task.SetDoWorkHandler((System.ComponentModel.DoWorkEventHandler)Delegate.Combine(worker.GetDoWorkHandler(), new System.ComponentModel.DoWorkEventHandler(ExportWork)));
 			System.ComponentModel.RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = worker.RunWithDialog(OloLocalize.Translations._("Saving OpenEXR file:"));
-			// Only an ExportCancelledError is handled quietly. Any other worker exception is
+			// Only an OutOfMemoryError is handled quietly. Any other worker exception is
 			// wrapped and thrown again on the calling thread.
 			if (runWorkerCompletedEventArgs.Error != null)
 			{
-				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				if (runWorkerCompletedEventArgs.Error is OutOfMemoryError)
 				{
 					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
-				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in OpenEXR thread.", runWorkerCompletedEventArgs.Error);
+				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in OpenEXR thread.", runWorkerCompletedEventArgs.Error);
 			}
 			// This is reached only when the worker threw nothing. A writer that returns a failure
 			// code without throwing still gets the error message box below.

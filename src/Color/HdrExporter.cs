@@ -40,15 +40,15 @@ namespace App.Color
 		{
 			if (applicationName == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pApplicationName is null.", 28, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pApplicationName is null.", 28, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
 			}
 			if (path == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 33, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 33, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
 			}
 			if (settings == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 38, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pXYZ is null.", 38, "XXXOLOygkzCsYgkBYCKxxSrCGOoOZOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOrTNIZIWAMXkMQvqypzIjszLdzTIjMOezWSXJkhusJFkLIRadyHZIQROxVeoAHhcaXdSNbukBtiFcCqMMsTcvXuuKjRUkFPfxiYpUDJbYfcSJIaWCgvZusBLArsmLClYFvsqEwMsCCAQeOLOXXX");
 			}
 			this.applicationName = applicationName;
 			this.path = path;
@@ -68,16 +68,16 @@ namespace App.Color
 			task.SetSupportsCancellation(false);
 			task.SetDoWorkHandler((System.ComponentModel.DoWorkEventHandler)Delegate.Combine(worker.GetDoWorkHandler(), new System.ComponentModel.DoWorkEventHandler(ExportWork)));
 			System.ComponentModel.RunWorkerCompletedEventArgs runWorkerCompletedEventArgs = worker.RunWithDialog(OloLocalize.Translations._("Saving Radiance file:"));
-			// Cancellation is turned off above, so an ExportCancelledError can only come from the
-			// writer or the callback. It is shown as a dialog instead of being thrown.
+			// An OutOfMemoryError (it can only come from the writer or the callback) is shown as a
+			// dialog instead of being thrown.
 			if (runWorkerCompletedEventArgs.Error != null)
 			{
-				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				if (runWorkerCompletedEventArgs.Error is OutOfMemoryError)
 				{
 					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
-				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in Radiance thread.", runWorkerCompletedEventArgs.Error);
+				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in Radiance thread.", runWorkerCompletedEventArgs.Error);
 			}
 			// A write can fail without any exception. That failure only shows up here, through
 			// status.

@@ -102,12 +102,12 @@ namespace App.Color
 			RunWorkerCompletedEventArgs completed = this.backgroundTask.RunWithDialog(OloLocalize.Translations.@_("Saving Tiff file:"));
 			if (completed.Error != null)
 			{
-				if (completed.Error is ExportCancelledError)
+				if (completed.Error is OutOfMemoryError)
 				{
 					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
-				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in TiffExporter thread.", completed.Error);
+				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in TiffExporter thread.", completed.Error);
 			}
 			if (this.exportStatus != CompassDirection.North)
 			{
@@ -121,11 +121,11 @@ namespace App.Color
 		{
 			if (path == null || callback == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath or pRendererDelegate is null.", 0, null, null, null);
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pPath or pRendererDelegate is null.", 0, null, null, null);
 			}
 			if (this.settings == null || this.artistInfo == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Property fSettings or fArtistInfo cannot be null.", 0, null, null, null);
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Property fSettings or fArtistInfo cannot be null.", 0, null, null, null);
 			}
 		}
 
@@ -154,7 +154,7 @@ namespace App.Color
 					int result = writer.Save(this.backgroundTask.cancelQuery, this.backgroundTask.progressHandler, 50f, 100f);
 					if (result == 1)
 					{
-						throw new ExportCancelledError(OloLocalize.Translations.@_("Not enough memory to complete operation."), "Out of memory while writing the Tiff file.", 0, null, null, null);
+						throw new OutOfMemoryError(OloLocalize.Translations.@_("Not enough memory to complete operation."), "Out of memory while writing the Tiff file.", 0, null, null, null);
 					}
 					this.exportStatus = (result == 0) ? CompassDirection.North : CompassDirection.South;
 				}

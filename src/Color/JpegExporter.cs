@@ -69,19 +69,19 @@ namespace App.Color
 		{
 			if (path == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 18, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 18, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
 			}
 			if (callback == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pRendererDelegate is null.", 23, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pRendererDelegate is null.", 23, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
 			}
 			if (this.settings == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Property fSettings cannot be null.", 28, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Property fSettings cannot be null.", 28, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
 			}
 			if (this.artistInfo == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Property fArtistInfo cannot be null.", 33, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Property fArtistInfo cannot be null.", 33, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFqLRUwVslxtErGTkhVGToluBgCbWQkoDvREdWrLfcgtIHtveiihaElxcdWQiRqcwawGHUFiqalZsdqqAfeWWiryrOHjDhnubiqIgznZtCJTkaASTKccJzNwjJrEwRZRnggUZXkODszkTPsxhsKcvLURfSMUcaUZGAdaOLOXXX");
 			}
 			// The control is loaded from the current settings, so the dialog opens with the values
 			// last stored.
@@ -113,19 +113,19 @@ namespace App.Color
 		{
 			if (path == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 77, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pPath is null.", 77, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
 			}
 			if (callback == null)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pRendererDelegate is null.", 82, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pRendererDelegate is null.", 82, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
 			}
 			if (this.settings == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Property fSettings cannot be null.", 87, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Property fSettings cannot be null.", 87, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
 			}
 			if (this.artistInfo == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Property fArtistInfo cannot be null.", 92, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Property fArtistInfo cannot be null.", 92, "XXXOLOyLcwvujgUhKcbXrApEjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKnXsQynbQjvCRqTDtzrdGNhPbhyliTMWDBilqGElppjACebQlqvfLZVDmCRqGobOqyXTGmjdPTaNSBktSGbjBSmBDoxkslZyfQQXwyXggyhdkfBbqyZEWBEqLvUjmBLltCVxeKnFuHVCuEPeGlgAOLOXXX");
 			}
 			// The path and callback are kept in fields because the worker reads them, not the
 			// arguments.
@@ -141,14 +141,14 @@ namespace App.Color
 			{
 				// Cancellation is reported as an error of this type. The user sees a dialog, and
 				// the method returns false without throwing.
-				if (runWorkerCompletedEventArgs.Error is ExportCancelledError)
+				if (runWorkerCompletedEventArgs.Error is OutOfMemoryError)
 				{
 					new ExportCancelledDialog().ShowDialog();
 					return false;
 				}
 				// Other worker exceptions are rethrown on the caller's thread, wrapped with the
 				// original as the inner exception.
-				throw new ExportError(OloLocalize.Translations.InternalError, "An error occurred in JpegExporter thread.", runWorkerCompletedEventArgs.Error);
+				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in JpegExporter thread.", runWorkerCompletedEventArgs.Error);
 			}
 			else if (this.exportStatus != CompassDirection.North)
 			{
@@ -179,7 +179,7 @@ namespace App.Color
 					int result = writer.Save(this.backgroundTask.cancelQuery, this.backgroundTask.progressHandler, 50f, 100f);
 					if (result == 1)
 					{
-						throw new ExportCancelledError(OloLocalize.Translations.@_("Not enough memory to complete operation."), "Out of memory while writing the Jpeg file.", 0, null, null, null);
+						throw new OutOfMemoryError(OloLocalize.Translations.@_("Not enough memory to complete operation."), "Out of memory while writing the Jpeg file.", 0, null, null, null);
 					}
 					this.exportStatus = (result == 0) ? CompassDirection.North : CompassDirection.South;
 				}

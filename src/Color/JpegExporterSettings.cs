@@ -53,7 +53,7 @@ namespace App.Color
 		{
 			if ((int)value < 0 || (int)value > 2)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "fColorSpace.set() unknown eExportColorSpace value", 56, "XXXOLOVrdYasdUSMUuUxdSMnjoBFNRpDFBntvpolhbfMkaTvgxOkSIfkIEKymxQdAqbjbVviOmpdEJSLbMwoOQjSDOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKVIxPxqUWeUhZmzvzzAbFPehQGCqxPqvurgMmqnIcnczlhWbpfshziAVEiJJUzystwJIqIRENToROEqhbbVKXSZnxIrzYBqFZzkLqfOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "fColorSpace.set() unknown eExportColorSpace value", 56, "XXXOLOVrdYasdUSMUuUxdSMnjoBFNRpDFBntvpolhbfMkaTvgxOkSIfkIEKymxQdAqbjbVviOmpdEJSLbMwoOQjSDOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOKVIxPxqUWeUhZmzvzzAbFPehQGCqxPqvurgMmqnIcnczlhWbpfshziAVEiJJUzystwJIqIRENToROEqhbbVKXSZnxIrzYBqFZzkLqfOLOXXX");
 			}
 			this.colorSpace.SetIntValue((int)value);
 		}
@@ -89,7 +89,7 @@ namespace App.Color
 		{
 			if ((int)value < 2 || (int)value > 3)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "fResolutionUnit.set() unknown eExportResolutionUnit value", 104, "XXXOLOVrdYasdUSMUuUxdSMnjoBFNRpDFBntvpolhbfMkaTvgxOkSIfkIEKymxQdAqbjbVviOmpdEJSLbMwoOQjSDOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOvLSdzkDmplrVQAxtkALHpdbmuLaRfPbqEdmhzpfuLGkdGzfUbZOPqGAgoSLTmKehVgwLspwaHolLcVxqocufPjQeDrXzqgVgJhRxnCnSFiYdqmOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "fResolutionUnit.set() unknown eExportResolutionUnit value", 104, "XXXOLOVrdYasdUSMUuUxdSMnjoBFNRpDFBntvpolhbfMkaTvgxOkSIfkIEKymxQdAqbjbVviOmpdEJSLbMwoOQjSDOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOvLSdzkDmplrVQAxtkALHpdbmuLaRfPbqEdmhzpfuLGkdGzfUbZOPqGAgoSLTmKehVgwLspwaHolLcVxqocufPjQeDrXzqgVgJhRxnCnSFiYdqmOLOXXX");
 			}
 			this.resolutionUnit.SetIntValue((int)value);
 		}

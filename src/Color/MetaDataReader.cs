@@ -21,7 +21,7 @@ namespace App.Color
 		{
 			ImageFile source = this.metaDataSource;
 			if (source == null) {
-				throw new AppException2(OloLocalize.Translations.InternalError, "f_MetaDataSourceFile is null", 19, "XXXOLOgkWALdCfpcnHIeETwlNNDjtOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOVjIpbVBPooCNcJNLAOOOEWHXSFYFRAAUTCtnMzFWFqqyVUenJwmOjoxoepyBwVMPPFZxCcwRBZLcmbxsHLJVBTMzQOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "f_MetaDataSourceFile is null", 19, "XXXOLOgkWALdCfpcnHIeETwlNNDjtOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOVjIpbVBPooCNcJNLAOOOEWHXSFYFRAAUTCtnMzFWFqqyVUenJwmOjoxoepyBwVMPPFZxCcwRBZLcmbxsHLJVBTMzQOLOXXX");
 			}
 			BatchSource batchSource = source as BatchSource;
 			if (batchSource != null) {

@@ -36,7 +36,7 @@ namespace App.Color
 			// an invalid value.
 			if ((int)colorSpace < 0 || (int)colorSpace > 2)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "fColorSpace.set() unknown eExportColorSpace value", 61, "XXXOLOVkcGJzQDLafdWfavGgxXxqiVrbleOKFLhzvgKotUVoefLvJLvEODXsQoqOGGOgQrBbRriWyGddnkjXVJazwOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzNcjiOfNnFyMcKNmqmKnGWAreRwJgduIDUzzqWrLAsTLKvRHJKALqZoHieDGxPLHuaLEOsyaiGdsMjAzQPhLWaZMCSFhIBdKbkuoPFOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "fColorSpace.set() unknown eExportColorSpace value", 61, "XXXOLOVkcGJzQDLafdWfavGgxXxqiVrbleOKFLhzvgKotUVoefLvJLvEODXsQoqOGGOgQrBbRriWyGddnkjXVJazwOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzNcjiOfNnFyMcKNmqmKnGWAreRwJgduIDUzzqWrLAsTLKvRHJKALqZoHieDGxPLHuaLEOsyaiGdsMjAzQPhLWaZMCSFhIBdKbkuoPFOLOXXX");
 			}
 			colorSpaceSetting.SetIntValue((int)colorSpace);
 		}
@@ -80,7 +80,7 @@ namespace App.Color
 		{
 			if ((int)resolutionUnit < 2 || (int)resolutionUnit > 3)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "fResolutionUnit.set() unknown eExportResolutionUnit value", 124, "XXXOLOVkcGJzQDLafdWfavGgxXxqiVrbleOKFLhzvgKotUVoefLvJLvEODXsQoqOGGOgQrBbRriWyGddnkjXVJazwOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOVJwzxZhzfkzYdFjfkHFglxQJkcfAHoGfyDcPSNvFjysBnUcVEwnAUphbbPgYBHLjckJMoGiLRzPoESLKOTbWKFwBLulJuITJBOGVVKMDmZyrySOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "fResolutionUnit.set() unknown eExportResolutionUnit value", 124, "XXXOLOVkcGJzQDLafdWfavGgxXxqiVrbleOKFLhzvgKotUVoefLvJLvEODXsQoqOGGOgQrBbRriWyGddnkjXVJazwOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOVJwzxZhzfkzYdFjfkHFglxQJkcfAHoGfyDcPSNvFjysBnUcVEwnAUphbbPgYBHLjckJMoGiLRzPoESLKOTbWKFwBLulJuITJBOGVVKMDmZyrySOLOXXX");
 			}
 			resolutionUnitSetting.SetIntValue((int)resolutionUnit);
 		}
@@ -99,7 +99,7 @@ namespace App.Color
 		{
 			if ((int)compression < 0 || (int)compression > 1)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "fTiffCompression.set() unknown eExportTiffCompression value", 157, "XXXOLOVkcGJzQDLafdWfavGgxXxqiVrbleOKFLhzvgKotUVoefLvJLvEODXsQoqOGGOgQrBbRriWyGddnkjXVJazwOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOhhKxghDUWFblNyfRxucKCEdvyzhKqaFRphmvGQxiXVmAibmtGhgBaLPxbVlhNxvqGTAKQzvfDuqefzevPPiIJuHRUmGRyYmDuOXPQtXRMzQfltwyOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "fTiffCompression.set() unknown eExportTiffCompression value", 157, "XXXOLOVkcGJzQDLafdWfavGgxXxqiVrbleOKFLhzvgKotUVoefLvJLvEODXsQoqOGGOgQrBbRriWyGddnkjXVJazwOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOhhKxghDUWFblNyfRxucKCEdvyzhKqaFRphmvGQxiXVmAibmtGhgBaLPxbVlhNxvqGTAKQzvfDuqefzevPPiIJuHRUmGRyYmDuOXPQtXRMzQfltwyOLOXXX");
 			}
 			compressionSetting.SetIntValue((int)compression);
 		}

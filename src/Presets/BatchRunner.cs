@@ -218,7 +218,7 @@ namespace App.Presets
 							{
 								if (this.usePreset && preset == null)
 								{
-									throw new AppException2(Translations.InternalError, "fSelectedPreset cannot be null when fUsePreset is true.", 206, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+									throw new InvalidOperationError(Translations.InternalError, "fSelectedPreset cannot be null when fUsePreset is true.", 206, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 								}
 								// Folders are saved to preferences only after every check passes,
 								// so a rejected run leaves stored preferences unchanged.
@@ -229,16 +229,16 @@ namespace App.Presets
 								MainApplication.LogEntry("Batch", "Run");
 								return;
 							}
-							throw new AppException2(Translations.InternalError, "fSaveFormat has an invalid value.", 201, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+							throw new InvalidOperationError(Translations.InternalError, "fSaveFormat has an invalid value.", 201, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 						}
 						else
 						{
-							throw new AppException2(Translations.InternalError, "fDeGhostMode has an invalid value.", 196, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+							throw new InvalidOperationError(Translations.InternalError, "fDeGhostMode has an invalid value.", 196, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 						}
 					}
 					else
 					{
-						throw new AppException2(Translations.InternalError, "fSrcFileTypeFilter has an invalid value.", 191, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+						throw new InvalidOperationError(Translations.InternalError, "fSrcFileTypeFilter has an invalid value.", 191, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 					}
 				}
 			}
@@ -432,10 +432,10 @@ namespace App.Presets
 							}
 							else
 							{
-								throw new AppException2(Translations.InternalError, "Cannot create module from unsupported file type.", 470, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLODAueVXxTgqzlVtjvCSziAlHIxPKwgSkFGMnLClgTBYEugLkrcOLOXXX");
+								throw new InvalidOperationError(Translations.InternalError, "Cannot create module from unsupported file type.", 470, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLODAueVXxTgqzlVtjvCSziAlHIxPKwgSkFGMnLClgTBYEugLkrcOLOXXX");
 							}
 						}
-						catch (ExportCancelledError)
+						catch (OutOfMemoryError)
 						{
 							this.Fail(Translations.@_("Cannot create project. Not enough memory to complete operation."));
 							return;
@@ -479,7 +479,7 @@ namespace App.Presets
 						{
 							this.currentProject = HdrProject.CreateFromLightroom(true, true, 100, selection);
 						}
-						catch (ExportCancelledError)
+						catch (OutOfMemoryError)
 						{
 							this.Fail(Translations.@_("Cannot create project. Not enough memory to complete operation."));
 							return;

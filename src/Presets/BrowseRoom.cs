@@ -194,7 +194,7 @@ namespace App.Presets
 					project = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)imageFile);
 				}
 			}
-			catch (ExportCancelledError)
+			catch (OutOfMemoryError)
 			{
 				MessageDialog.ShowWarning(Translations._("Cannot open file. Not enough memory to complete operation."), Translations._("File Error:"));
 				return;
@@ -511,7 +511,7 @@ namespace App.Presets
 					break;
 				}
 			}
-			catch (ExportCancelledError)
+			catch (OutOfMemoryError)
 			{
 				MessageDialog.ShowWarning(Translations._("Cannot create project. Not enough memory to complete operation."), Translations._("Image Selection"));
 				return;

@@ -10,7 +10,7 @@ namespace App.Presets
 	{
 		public void method_16()
 		{
-			throw new AppException2( Translations.InternalError, "Crash requested from the debug tool bar.", 0, null, null, null);
+			throw new InvalidOperationError( Translations.InternalError, "Crash requested from the debug tool bar.", 0, null, null, null);
 		}
 	}
 }

@@ -77,7 +77,7 @@ namespace App.Presets
                 }
                 // Reached only when colorSpaceMode holds a value that none of the cases above
                 // cover.
-                throw new AppException2(Translations.InternalError, "f_Mode use an unknown eDisplayColorSpaceMode.", 0x5b, "XXXOLOMFadvahkaTFaXPBUBjDRBSZUOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOqRXNduTldTrFHopeikSdUtdTLkGoEjwoZbNWaoLcNfICrveFyKDJSGeGOLOXXX");
+                throw new InvalidOperationError(Translations.InternalError, "f_Mode use an unknown eDisplayColorSpaceMode.", 0x5b, "XXXOLOMFadvahkaTFaXPBUBjDRBSZUOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOqRXNduTldTrFHopeikSdUtdTLkGoEjwoZbNWaoLcNfICrveFyKDJSGeGOLOXXX");
             }
         }
 

@@ -489,7 +489,7 @@ namespace App.Presets
 		{
 			if (isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 786, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOSzVRCFchHJMSJZCXEXzFGNujmICDUvrTuoBxNDpUoGtIzDvvHScykkmUtgNvOHULCTtQbshRtnFOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Bind, a module is already bound.", 786, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOSzVRCFchHJMSJZCXEXzFGNujmICDUvrTuoBxNDpUoGtIzDvvHScykkmUtgNvOHULCTtQbshRtnFOLOXXX");
 			}
 			currentModule = denoiseProject;
 			denoiseProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
@@ -515,7 +515,7 @@ namespace App.Presets
 		{
 			if (isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 713, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOCcgTNWKgQmnBdhkBkVFrVuIzaFJrygEuRsCpDpbjcMQvFxebBNicaoWHSnXQvwTLwNxweQgGaeaOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Bind, a module is already bound.", 713, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOCcgTNWKgQmnBdhkBkVFrVuIzaFJrygEuRsCpDpbjcMQvFxebBNicaoWHSnXQvwTLwNxweQgGaeaOLOXXX");
 			}
 			currentModule = hdrProject;
 			hdrProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
@@ -551,7 +551,7 @@ namespace App.Presets
 		{
 			if (isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
 			}
 			currentModule = hdrProject2;
 			hdrProject2.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
@@ -634,7 +634,7 @@ namespace App.Presets
 		{
 			if (!isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
 			}
 			hdrProject2.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			hdrProject2.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
@@ -655,7 +655,7 @@ namespace App.Presets
 		{
 			if (!isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
 			}
 			hdrProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			hdrProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
@@ -684,7 +684,7 @@ namespace App.Presets
 		{
 			if (!isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
 			}
 			denoiseProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			denoiseProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
@@ -727,7 +727,7 @@ namespace App.Presets
 				UnbindHdr2(hdrProject2);
 				return;
 			}
-			throw new AppException2(Translations.InternalError, "Cannot Unbind an unknown module type.", 854, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOOIoGvBwxuqcVqtoTEOoLETDjeceIORLkDBfghyHKGXhkGqOLOXXX");
+			throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind an unknown module type.", 854, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOOIoGvBwxuqcVqtoTEOoLETDjeceIORLkDBfghyHKGXhkGqOLOXXX");
 		}
 		/// <summary>
 		/// Tool_Panel holds at most one tool control; the current one is swapped out only when a
@@ -912,7 +912,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1249, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOTNUSqRtucaZefydjRVDOaahigOKwRBOcKFPGDfFTLATAAnAIAGLspOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1249, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOTNUSqRtucaZefydjRVDOaahigOKwRBOcKFPGDfFTLATAAnAIAGLspOLOXXX");
 			}
 			if (!force && !module.ConfirmClose())
 			{
@@ -943,7 +943,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1285, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOlPuTmFfVjQMzjzBVcaCcinoUoEroKabUnhTmJYZvhDZufkOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1285, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOlPuTmFfVjQMzjzBVcaCcinoUoEroKabUnhTmJYZvhDZufkOLOXXX");
 			}
 			module.SaveAs();
 		}
@@ -952,7 +952,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1296, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOgFQOiGuzHCBpSpzyxPaXIQbkmAIWSzwpEkmjLIDFxIRQpKvjRLOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1296, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOgFQOiGuzHCBpSpzyxPaXIQbkmAIWSzwpEkmjLIDFxIRQpKvjRLOLOXXX");
 			}
 			module.ExportImageDialog();
 		}
@@ -961,7 +961,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1307, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOBYtSAwlYCHBbiLxwgCwyuQWCHzhWRbpCjBXRJecNRCPBgbBmJXOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1307, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOBYtSAwlYCHBbiLxwgCwyuQWCHzhWRbpCjBXRJecNRCPBgbBmJXOLOXXX");
 			}
 			module.ExportProjectDialog();
 		}
@@ -982,11 +982,11 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1333, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1333, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
 			}
 			if ((hdrProject = (module as HdrProject)) == null)
 			{
-				throw new AppException2(Translations.InternalError, "Current module is not an HDRModule.", 1339, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Current module is not an HDRModule.", 1339, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
 			}
 			hdrProject.ShowSaveDialog();
 		}
@@ -995,7 +995,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1351, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOVfVxoNKlPguPRtdAhEKhPaYwjzWpsUmBSnknKhAjhWbyArIBdDIyomVNMKQOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1351, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOVfVxoNKlPguPRtdAhEKhPaYwjzWpsUmBSnknKhAjhWbyArIBdDIyomVNMKQOLOXXX");
 			}
 			module.OpenInExternalEditor();
 		}
@@ -1004,7 +1004,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1363, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOGYCFBbtJhIqkqadHqnJkLBrdXNezHXdSnHzucYkhnANwOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1363, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOGYCFBbtJhIqkqadHqnJkLBrdXNezHXdSnHzucYkhnANwOLOXXX");
 			}
 			module.SaveDocument();
 		}
@@ -1104,7 +1104,7 @@ namespace App.Presets
 			imageToolBar.Zoom_ToolStripButton.Enabled = photoView.ZoomEnabled;
 		}
 		/// <summary>
-		/// An ExportCancelledError from the rotation is caught and reported through a dialog; the
+		/// An OutOfMemoryError from the rotation is caught and reported through a dialog; the
 		/// view is refreshed only when rotation succeeds.
 		/// </summary>
 		private void OnRotate90Clicked(object sender, EventArgs e)
@@ -1116,7 +1116,7 @@ namespace App.Presets
 				{
 					currentModule.CreateImageRenderer().Start();
 				}
-				catch(ExportCancelledError)
+				catch(OutOfMemoryError)
 				{
 					flag = true;
 				}
@@ -1139,7 +1139,7 @@ namespace App.Presets
 				{
 					currentModule.CreateImageRenderer().Stop();
 				}
-				catch (ExportCancelledError)
+				catch (OutOfMemoryError)
 				{
 					flag = true;
 				}

@@ -58,7 +58,7 @@ namespace App.Presets
                 // 0 or 1 is ever written.
                 if ((value < ToggleState.Value0) || (value > ToggleState.Value1))
                 {
-                    throw new AppException2(Translations.InternalError, "fExportFileType.set() unknown eExternalEditorExportFileType value", 0x42, "XXXOLOLgpQIXYKodpwaGnpFgmgXalIekIQVmhtUxchddySKkDdnhgXnITBHTqiJWTFwFxLrjPxEFDXfjLFOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOHrbZLrDilGdlBuIzGzxDRaPeBbRFndKAHVLeNStQNuSWHuktOEenLwsdShHMHlzPCcikmKhTKyABDeSupVsntuMXKxKJothZfnljKdkCwSTZfhdOLOXXX");
+                    throw new InvalidOperationError(Translations.InternalError, "fExportFileType.set() unknown eExternalEditorExportFileType value", 0x42, "XXXOLOLgpQIXYKodpwaGnpFgmgXalIekIQVmhtUxchddySKkDdnhgXnITBHTqiJWTFwFxLrjPxEFDXfjLFOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOHrbZLrDilGdlBuIzGzxDRaPeBbRFndKAHVLeNStQNuSWHuktOEenLwsdShHMHlzPCcikmKhTKyABDeSupVsntuMXKxKJothZfnljKdkCwSTZfhdOLOXXX");
                 }
                 this.exportFileType.SetIntValue((int) value);
             }

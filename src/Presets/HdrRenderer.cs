@@ -428,7 +428,7 @@ namespace App.Presets
                 PyramidLevel level = this.levels[0];
                 if (level.state == QualityLevel.Value2)
                 {
-                    throw new Ui.AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 277, "XXXOLOFQAbIwIcRIBXCJsFZiOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOKBqJwtERcqfCEMubxuHwUSQqkQNdEIaINdLylUoZsuJkjXIrxvCflHGdKKLAdAveTDFanGcSvBslYLiBKJMuzvVNplHhOLOXXX");
+                    throw new Ui.InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 277, "XXXOLOFQAbIwIcRIBXCJsFZiOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOKBqJwtERcqfCEMubxuHwUSQqkQNdEIaINdLylUoZsuJkjXIrxvCflHGdKKLAdAveTDFanGcSvBslYLiBKJMuzvVNplHhOLOXXX");
                 }
                 return ((ToneMappingPass)level).GetOutput();
             }

@@ -117,7 +117,7 @@ namespace App.Presets {
 			PyramidLevel pyramidLevel = levels[level];
 			// Value2 marks a level with no size provider, so rendering is refused.
 			if (pyramidLevel.state == QualityLevel.Value2) {
-				throw new AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 261, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOxWDZWXyUyPQKfUOAraokJdneYCnzGzKrEpyuvxgnIdjgjhpKxPzrryKpwqvdQTqhYhzhOVnkkJHKflTGJZmmJwVHvOkcpwCOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 261, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOxWDZWXyUyPQKfUOAraokJdneYCnzGzKrEpyuvxgnIdjgjhpKxPzrryKpwqvdQTqhYhzhOVnkkJHKflTGJZmmJwVHvOkcpwCOLOXXX");
 			}
 			PreviewBitmapSource image = pyramidLevel.GetImage8();
 			return image;
@@ -160,7 +160,7 @@ namespace App.Presets {
 		{
 			PyramidLevel pyramidLevel = levels[1];
 			if (pyramidLevel.state == QualityLevel.Value2) {
-				throw new AppException2(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 356, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOjrHKoMkNTEwkReKywenxkJkitKLdDOYkWhhRdLrGkldpgoONqvISZRZMqpweeEAttrYqVFkqpNQhoVWSehAmZulPSFfpefqoyOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 356, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOjrHKoMkNTEwkReKywenxkJkitKLdDOYkWhhRdLrGkldpgoONqvISZRZMqpweeEAttrYqVFkqpNQhoVWSehAmZulPSFfpefqoyOLOXXX");
 			}
 			PreviewBitmapSource result = pyramidLevel.GetPreviewImage();
 			return result;
@@ -249,7 +249,7 @@ namespace App.Presets {
 					// Value4 is reported as running out of memory and raised as a cancellation, so
 					// it can be told apart from other failures.
 					if (state == QualityLevel.Value4) {
-						throw new ExportCancelledError(OloLocalize.Translations.InternalError, "Out of memory during export rendering.", 518, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOonFRHrJqVohSYWPBwNXLjZicCTPhJsQgyrpQTWrJauGOMeDEljeDDGWkGltILUeqDDcZdvuKYxmvIckBtUDHsgZVFHMJTaposWKdGoetdRvoGaYWxcuRGJIMTngOvIKOLOXXX");
+						throw new OutOfMemoryError(OloLocalize.Translations.InternalError, "Out of memory during export rendering.", 518, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOonFRHrJqVohSYWPBwNXLjZicCTPhJsQgyrpQTWrJauGOMeDEljeDDGWkGltILUeqDDcZdvuKYxmvIckBtUDHsgZVFHMJTaposWKdGoetdRvoGaYWxcuRGJIMTngOvIKOLOXXX");
 					}
 					throw new AppException(OloLocalize.Translations.InternalError, "Failure during export rendering.", 522, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOonFRHrJqVohSYWPBwNXLjZicCTPhJsQgyrpQTWrJauGOMeDEljeDDGWkGltILUeqDDcZdvuKYxmvIckBtUDHsgZVFHMJTaposWKdGoetdRvoGaYWxcuRGJIMTngOvIKOLOXXX");
 				}
@@ -294,7 +294,7 @@ namespace App.Presets {
 			// Level 0 is the export level, so its size provider cannot be replaced through this
 			// method.
 			if (level <= 0) {
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "The pLevel argument must be greater than zero", 637, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOVWoHlMpxeebkXbFophVWilzqJFNmGlfYdaHQSdVRqUVvIiRjDBrsmgzYLZaHsvfSMKmBgDCRYXHIVkdhTSVVLrmWDveRQqJpQzrMyauGxiGMwqkDvTnJnyrNajWwkJxIRIQeOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "The pLevel argument must be greater than zero", 637, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOVWoHlMpxeebkXbFophVWilzqJFNmGlfYdaHQSdVRqUVvIiRjDBrsmgzYLZaHsvfSMKmBgDCRYXHIVkdhTSVVLrmWDveRQqJpQzrMyauGxiGMwqkDvTnJnyrNajWwkJxIRIQeOLOXXX");
 			}
 			levels[level].SetSizeProvider(provider);
 		}

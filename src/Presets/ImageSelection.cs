@@ -108,7 +108,7 @@ namespace App.Presets
                     }
                 }
                 if ( !bFound ) {
-                    throw new AppException2( Translations.InternalError, "Image to remove not found.", 195, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOUtKgBYgPRBIGKyzUzJngevJghKAQsCTrZRDFMtaVJzoXbLxySMHsTowpdtCatURkbnsVlJmwJImBwRXsTralUbscyrssNhMamTGRjyAZMLCTBMpEUuVPSBPewaBdirCOLOXXX" );
+                    throw new InvalidOperationError( Translations.InternalError, "Image to remove not found.", 195, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOUtKgBYgPRBIGKyzUzJngevJghKAQsCTrZRDFMtaVJzoXbLxySMHsTowpdtCatURkbnsVlJmwJImBwRXsTralUbscyrssNhMamTGRjyAZMLCTBMpEUuVPSBPewaBdirCOLOXXX" );
                 }
             }
             UpdateStatus( false );
@@ -178,7 +178,7 @@ namespace App.Presets
                     pTheColumn = m_vItems[iItem].ShutterSpeed;
                     break;
                 default:
-                    throw new ArgumentNullError( Translations.InternalError, "'pColumn' argument has an invalid value.", 539, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLORASTlohzcVGBjkOrqymHtQwHMUtHOoKPyKUvQTJqsDDGBlMNjJMivkPrdCETQhMzBLjeszrfPWSnGBSKcqgOLOXXX" );
+                    throw new ArgumentError( Translations.InternalError, "'pColumn' argument has an invalid value.", 539, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLORASTlohzcVGBjkOrqymHtQwHMUtHOoKPyKUvQTJqsDDGBlMNjJMivkPrdCETQhMzBLjeszrfPWSnGBSKcqgOLOXXX" );
             }
 
             return pTheColumn;
@@ -203,7 +203,7 @@ namespace App.Presets
                     m_vItems[iItem].ShutterSpeed = new ValueColumn( pTheColumn );
                     break;
                 default:
-                    throw new ArgumentNullError( Translations.InternalError, "'pColumn' argument has an invalid value.", 576, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOcIugIKYfTekhgEfOFQwUyGdZIqMuRNsVBIxzujbJxmmMCFdRBlNWyFHWLBmaWehjSixhLVqNRLnVemTYdYnHGEKqrOLOXXX" );
+                    throw new ArgumentError( Translations.InternalError, "'pColumn' argument has an invalid value.", 576, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOcIugIKYfTekhgEfOFQwUyGdZIqMuRNsVBIxzujbJxmmMCFdRBlNWyFHWLBmaWehjSixhLVqNRLnVemTYdYnHGEKqrOLOXXX" );
             }
 
             // Update project info

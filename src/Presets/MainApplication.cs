@@ -172,7 +172,7 @@ namespace App.Presets
                     }
                     return this.browseRoomView;
             }
-            throw new AppException2(Translations.InternalError, "Invalid room ID", 0xde, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOCNwvoYtqDrklQoSWpFgAkrSVeOsmKPOsybsAAzyijwNaLihJGCZwIhwZOWKDauVlumDmKSylqtglHsTUWUaabGzLnqmcaiKOOLOXXX");
+            throw new InvalidOperationError(Translations.InternalError, "Invalid room ID", 0xde, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOCNwvoYtqDrklQoSWpFgAkrSVeOsmKPOsybsAAzyijwNaLihJGCZwIhwZOWKDauVlumDmKSylqtglHsTUWUaabGzLnqmcaiKOOLOXXX");
         }
 
         public void ClearHistory()
@@ -207,7 +207,7 @@ namespace App.Presets
             if (result.Category != ExposureMode.Value0)
             {
                 string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), text);
-                throw new AppException2(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
+                throw new InvalidOperationError(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
             }
         }
 
@@ -231,7 +231,7 @@ namespace App.Presets
                 case ExposureMode.Value9:
                     {
                         string message = string.Format(Translations._("Configuration file 'Preferences.pref' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), str);
-                        throw new AppException2(message, message, result.Error, 0x137, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
+                        throw new InvalidOperationError(message, message, result.Error, 0x137, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
                     }
                 case ExposureMode.Value1:
                     // preferences is already set at this point, so SavePreferences does not call
@@ -244,7 +244,7 @@ namespace App.Presets
             }
             {
                 string str2 = string.Format(Translations._("Unable to read configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), str);
-                throw new AppException2(str2, str2, result.Error, 0x13e, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
+                throw new InvalidOperationError(str2, str2, result.Error, 0x13e, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
             }
         }
 
@@ -474,7 +474,7 @@ namespace App.Presets
             // Rejects null and empty names before they are passed on to LogEntry.
             if (string.IsNullOrEmpty(string_5))
             {
-                throw new ArgumentNullError(Translations.InternalError, "pCameraName cannot be null nor empty.", 0x2b7, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOwBkfgyVpfeELIvnDmFpentTLwLBhdYfnpfrBVToTAJdqrGKeETUJeYtrXqQPQGeRBgpGNxmEzRHIlOtBARxMtOLOXXX");
+                throw new ArgumentError(Translations.InternalError, "pCameraName cannot be null nor empty.", 0x2b7, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOwBkfgyVpfeELIvnDmFpentTLwLBhdYfnpfrBVToTAJdqrGKeETUJeYtrXqQPQGeRBgpGNxmEzRHIlOtBARxMtOLOXXX");
             }
             LogEntry("Camera", string_5);
         }

@@ -641,7 +641,7 @@ namespace App.Presets {
 								try {
 									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, documentInfo);
 								}
-								catch( ExportCancelledError) {
+								catch( OutOfMemoryError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create HDR Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
@@ -663,7 +663,7 @@ namespace App.Presets {
 								try {
 									relightProject = HdrProject2.CreateFromLightroom( true, true, 100, documentInfo);
 								}
-								catch( ExportCancelledError) {
+								catch( OutOfMemoryError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
@@ -684,7 +684,7 @@ namespace App.Presets {
 								try {
 									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, documentInfo, documentInfo.IsReadOnly());
 								}
-								catch( ExportCancelledError) {
+								catch( OutOfMemoryError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
@@ -849,7 +849,7 @@ namespace App.Presets {
 				break;
 				
 				default:
-					throw new AppException2( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1046, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOfRqFcSdFapIbfiDXzWLrUyXusFeUBoEJxyDpLxzlrvSoVzEfKKiRGgmOLOXXX");
+					throw new InvalidOperationError( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1046, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOfRqFcSdFapIbfiDXzWLrUyXusFeUBoEJxyDpLxzlrvSoVzEfKKiRGgmOLOXXX");
 			}
 			Text = text;
 		}
@@ -933,7 +933,7 @@ namespace App.Presets {
 				break;
 
 				default:
-					throw new AppException2( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1334, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOQArplaiFGSxMKAlRMPadOfHYVkocRtaQLtZzEldCFRcEOubvkeqUJCzwEslVDnwieeOOOLOXXX");
+					throw new InvalidOperationError( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1334, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOQArplaiFGSxMKAlRMPadOfHYVkocRtaQLtZzEldCFRcEOubvkeqUJCzwEslVDnwieeOOOLOXXX");
 			}
 			MainApplication application = app;
 			// ActiveRoom is assigned only when it differs, so reselecting the current room does

@@ -121,7 +121,7 @@ namespace App.Presets
 			ResetView();
 			if (!(this.m_enable))
 			{
-				throw new App.Ui.AppException2(OloLocalize.Translations.InternalError,"Cannot set renderer when fRenderingEnabled is false.", 109, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOvsHzLWPNcuiccIdAivxhUhDSazXdrSoiUycFShLTflGWYYKWmreqCuAzukJeLfAgihJEchQetqUOJBhYfoVCRSekOLOXXX");
+				throw new App.Ui.InvalidOperationError(OloLocalize.Translations.InternalError,"Cannot set renderer when fRenderingEnabled is false.", 109, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOvsHzLWPNcuiccIdAivxhUhDSazXdrSoiUycFShLTflGWYYKWmreqCuAzukJeLfAgihJEchQetqUOJBhYfoVCRSekOLOXXX");
 			}
 			// The handlers are detached from the previous source before the field is replaced.
 			// Otherwise the old source would keep calling into this panel and repainting it for an
@@ -975,7 +975,7 @@ namespace App.Presets
 			{
 				if (!(this.m_fZoomEnabled))
 				{
-					throw new App.Ui.AppException2(OloLocalize.Translations.InternalError,"Cannot set fFullViewMode to false when Zooming is disabled", 925, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOzQgngIvSBtacAxRlFattpQTdhMsxQowiACaaJnpEzgpjpEwEdadfXKHisWKsDbzPYpPuiOLOXXX");
+					throw new App.Ui.InvalidOperationError(OloLocalize.Translations.InternalError,"Cannot set fFullViewMode to false when Zooming is disabled", 925, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOzQgngIvSBtacAxRlFattpQTdhMsxQowiACaaJnpEzgpjpEwEdadfXKHisWKsDbzPYpPuiOLOXXX");
 				}
 
 				//Translation and offset computing

@@ -25,7 +25,7 @@ internal class ProjectPreset : AbstractProperty
     {
         if (string.IsNullOrEmpty(name))
         {
-            throw new ErrorReportException(Translations.InternalError, "Argument pName is null or empty", 0x25, "XXXOLOhQUkpPSqHNnaCLFbvWTZpsHaWMejbFJEFjRVLFEERpyMpitXZeFrDWixQxPffRraoPNvBjOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOAwIqTXSisNEGPdNumecMhSzSfiALSXCcmpJtAgsOoTPDWSPQuEVtlgigcRPETNzHlMYhSymyUOLOXXX");
+            throw new NullArgumentError(Translations.InternalError, "Argument pName is null or empty", 0x25, "XXXOLOhQUkpPSqHNnaCLFbvWTZpsHaWMejbFJEFjRVLFEERpyMpitXZeFrDWixQxPffRraoPNvBjOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOAwIqTXSisNEGPdNumecMhSzSfiALSXCcmpJtAgsOoTPDWSPQuEVtlgigcRPETNzHlMYhSymyUOLOXXX");
         }
         StringProperty typeProperty = new StringProperty("Type", "Type", "HDRPreset", null);
         this.typeProperty = typeProperty;
@@ -78,11 +78,11 @@ internal class ProjectPreset : AbstractProperty
     {
         if (property == null)
         {
-            throw new ErrorReportException(Translations.InternalError, "Argument pProperty is null", 0x11, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhkmdourUXLogRbLQpTcoyAFlyWjnBfxEautppWLdafOnnzILPcBNljqHbgRDKkIThCVxbytLTeCpVUOLOXXX");
+            throw new NullArgumentError(Translations.InternalError, "Argument pProperty is null", 0x11, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhkmdourUXLogRbLQpTcoyAFlyWjnBfxEautppWLdafOnnzILPcBNljqHbgRDKkIThCVxbytLTeCpVUOLOXXX");
         }
         if (property.GetId() != "HDRRenderer")
         {
-            throw new ArgumentNullError(Translations.InternalError, "Argument pProperty has an invalid ID", 0x16, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhkmdourUXLogRbLQpTcoyAFlyWjnBfxEautppWLdafOnnzILPcBNljqHbgRDKkIThCVxbytLTeCpVUOLOXXX");
+            throw new ArgumentError(Translations.InternalError, "Argument pProperty has an invalid ID", 0x16, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhkmdourUXLogRbLQpTcoyAFlyWjnBfxEautppWLdafOnnzILPcBNljqHbgRDKkIThCVxbytLTeCpVUOLOXXX");
         }
         this.rendererProperty.UpdateFrom(property);
     }
@@ -95,11 +95,11 @@ internal class ProjectPreset : AbstractProperty
     {
         if (property == null)
         {
-            throw new ErrorReportException(Translations.InternalError, "Argument pProperty is null", 0x23, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPoWOsZMMkJKyRIKEpPfrSZnITCBlrMcdtbgQDtxtWKqqckKYhqVqkBEMiKIFpTlEzyAiMmmOarzcGOLOXXX");
+            throw new NullArgumentError(Translations.InternalError, "Argument pProperty is null", 0x23, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPoWOsZMMkJKyRIKEpPfrSZnITCBlrMcdtbgQDtxtWKqqckKYhqVqkBEMiKIFpTlEzyAiMmmOarzcGOLOXXX");
         }
         if (property.GetId() != "HDRRenderer")
         {
-            throw new ArgumentNullError(Translations.InternalError, "Argument pProperty has an invalid ID", 0x28, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPoWOsZMMkJKyRIKEpPfrSZnITCBlrMcdtbgQDtxtWKqqckKYhqVqkBEMiKIFpTlEzyAiMmmOarzcGOLOXXX");
+            throw new ArgumentError(Translations.InternalError, "Argument pProperty has an invalid ID", 0x28, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPoWOsZMMkJKyRIKEpPfrSZnITCBlrMcdtbgQDtxtWKqqckKYhqVqkBEMiKIFpTlEzyAiMmmOarzcGOLOXXX");
         }
         property.UpdateFrom(this.rendererProperty);
     }
@@ -172,7 +172,7 @@ internal class ProjectPreset : AbstractProperty
     {
         if (this.path == null)
         {
-            throw new AppException2(Translations.InternalError, "f_Path cannot be null.", 0x79, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOTcFDuwVJVVblVgDoSbkwzLmQcQsoCSoAElEmJZtizbSxvbMITdOLOXXX");
+            throw new InvalidOperationError(Translations.InternalError, "f_Path cannot be null.", 0x79, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOTcFDuwVJVVblVgDoSbkwzLmQcQsoCSoAElEmJZtizbSxvbMITdOLOXXX");
         }
         string text = this.path;
         MainApplication application = MainApplication.GetInstance();
@@ -202,15 +202,15 @@ internal class ProjectPreset : AbstractProperty
     {
         if (this.path == null)
         {
-            throw new AppException2(Translations.InternalError, "f_Path cannot be null.", 0x92, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOWjRTumAVbqFeAbiEGIRbOCzGziKItLNBozvcuhwjboezMgwBamKHOLOXXX");
+            throw new InvalidOperationError(Translations.InternalError, "f_Path cannot be null.", 0x92, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOWjRTumAVbqFeAbiEGIRbOCzGziKItLNBozvcuhwjboezMgwBamKHOLOXXX");
         }
         if (!this.GetCanDelete())
         {
-            throw new AppException2(Translations.InternalError, "Cannot delete. Preset fCanDelete is false.", 0x98, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOWjRTumAVbqFeAbiEGIRbOCzGziKItLNBozvcuhwjboezMgwBamKHOLOXXX");
+            throw new InvalidOperationError(Translations.InternalError, "Cannot delete. Preset fCanDelete is false.", 0x98, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOWjRTumAVbqFeAbiEGIRbOCzGziKItLNBozvcuhwjboezMgwBamKHOLOXXX");
         }
         if (!this.GetIsUserPreset())
         {
-            throw new AppException2(Translations.InternalError, "Cannot delete. Preset fIsUserPreset is false.", 0x9D, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOWjRTumAVbqFeAbiEGIRbOCzGziKItLNBozvcuhwjboezMgwBamKHOLOXXX");
+            throw new InvalidOperationError(Translations.InternalError, "Cannot delete. Preset fIsUserPreset is false.", 0x9D, "XXXOLOYtGqrbnGzRcEIsLwNzeHOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOWjRTumAVbqFeAbiEGIRbOCzGziKItLNBozvcuhwjboezMgwBamKHOLOXXX");
         }
         try
         {
@@ -294,7 +294,7 @@ internal class ProjectPreset : AbstractProperty
     {
         if (category < 0 || category > ColorChannel.Value12)
         {
-            throw new AppException2(Translations.InternalError, "fCategory.set() unknown eProjectPresetCategory value", 0xB0, "XXXOLOhQUkpPSqHNnaCLFbvWTZpsHaWMejbFJEFjRVLFEERpyMpitXZeFrDWixQxPffRraoPNvBjOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPZuboMTuIxVAhzAyOpvgLsQMZOqXbeOiPeraTBwlmHQUTGVYeSFLEbNCwcTUSjyFZhEEhQrdespObEuzJiZJstlUfmmvOLOXXX");
+            throw new InvalidOperationError(Translations.InternalError, "fCategory.set() unknown eProjectPresetCategory value", 0xB0, "XXXOLOhQUkpPSqHNnaCLFbvWTZpsHaWMejbFJEFjRVLFEERpyMpitXZeFrDWixQxPffRraoPNvBjOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPZuboMTuIxVAhzAyOpvgLsQMZOqXbeOiPeraTBwlmHQUTGVYeSFLEbNCwcTUSjyFZhEEhQrdespObEuzJiZJstlUfmmvOLOXXX");
         }
         this.categoryProperty.SetIntValue((int)category);
     }

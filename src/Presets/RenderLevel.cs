@@ -143,7 +143,7 @@ namespace App.Presets
 				{
 					rendered = levelIndex == 0 ? RenderTop() : RenderPreview();
 				}
-				catch (ExportCancelledError)
+				catch (OutOfMemoryError)
 				{
 					Unload();
 					state = QualityLevel.Value4;

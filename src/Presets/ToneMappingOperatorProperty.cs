@@ -44,13 +44,13 @@ namespace App.Presets {
 			bool flag = GetId() != source.GetId();
 			if (flag)
 			{
-				throw new ArgumentNullError(Translations.InternalError, string.Format("The ID '{0}' of the parameter pFrom should be equal to '{1}'", source.GetId(), GetId()), 60, "XXXOLOqdunCaCaMSegAuCigsICRUsrEGtOtohiKnylNaCdIIxsHBBKmSLyIQIePETmqScaiQXqVFqlVGLOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhBHbAdUCzNnMRJvuocOjeeIoMPxENmIJIvUQpILzeBNcitZmlVzClmGGGPzJuskTFhqkwpHxAoEJtmmMoxoVjIkzaaxBnRgFcdueoekycCJPOLOXXX");
+				throw new ArgumentError(Translations.InternalError, string.Format("The ID '{0}' of the parameter pFrom should be equal to '{1}'", source.GetId(), GetId()), 60, "XXXOLOqdunCaCaMSegAuCigsICRUsrEGtOtohiKnylNaCdIIxsHBBKmSLyIQIePETmqScaiQXqVFqlVGLOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhBHbAdUCzNnMRJvuocOjeeIoMPxENmIJIvUQpILzeBNcitZmlVzClmGGGPzJuskTFhqkwpHxAoEJtmmMoxoVjIkzaaxBnRgFcdueoekycCJPOLOXXX");
 			}
 			ToneMappingOperatorProperty other = source as ToneMappingOperatorProperty;
 			flag = (other == null);
 			if (flag)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cToneMappingOperatorProperty^ type", 68, "XXXOLOqdunCaCaMSegAuCigsICRUsrEGtOtohiKnylNaCdIIxsHBBKmSLyIQIePETmqScaiQXqVFqlVGLOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhBHbAdUCzNnMRJvuocOjeeIoMPxENmIJIvUQpILzeBNcitZmlVzClmGGGPzJuskTFhqkwpHxAoEJtmmMoxoVjIkzaaxBnRgFcdueoekycCJPOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cToneMappingOperatorProperty^ type", 68, "XXXOLOqdunCaCaMSegAuCigsICRUsrEGtOtohiKnylNaCdIIxsHBBKmSLyIQIePETmqScaiQXqVFqlVGLOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOhBHbAdUCzNnMRJvuocOjeeIoMPxENmIJIvUQpILzeBNcitZmlVzClmGGGPzJuskTFhqkwpHxAoEJtmmMoxoVjIkzaaxBnRgFcdueoekycCJPOLOXXX");
 			}
 			// Going through the setter means a change notification fires only when the value
 			// actually differs.

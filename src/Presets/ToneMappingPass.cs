@@ -57,7 +57,7 @@ namespace App.Presets
 			catch (Exception ex)
 			{
 				error = (ex is AppException) ? ((AppException)ex).GetMessage() : ex.Message;
-				outOfMemory = ex is ExportCancelledError;
+				outOfMemory = ex is OutOfMemoryError;
 				if (loaded != null)
 				{
 					loaded.Dispose();

@@ -59,7 +59,7 @@ namespace App.Presets
 
             pImageInfo = pInfo as BatchSource;
             if ( null == pImageInfo ) {
-                throw new ArgumentNullError( Translations.InternalError, "The pImageFileInfo argument in cHDRBuilderItem::cHDRBuilderItem() has an invalid type.", 1181, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOqwyGNiFxNMWNWEJeCqMCdMSyiePnGGVdIoViQUUAIVpYCCYOfBNsmesCjQCyovfIGyNiDlaGKJOxcmqOLOXXX" );
+                throw new ArgumentError( Translations.InternalError, "The pImageFileInfo argument in cHDRBuilderItem::cHDRBuilderItem() has an invalid type.", 1181, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOqwyGNiFxNMWNWEJeCqMCdMSyiePnGGVdIoViQUUAIVpYCCYOfBNsmesCjQCyovfIGyNiDlaGKJOxcmqOLOXXX" );
             }
 
             SourcePath = pInfo.GetSourcePath();

@@ -273,7 +273,7 @@ namespace App.Presets
 						// Only 13 categories exist, numbered 0 to 12.
 						if (num > 12)
 						{
-							throw new AppException2(Translations.InternalError, "fCategoryFilter has in unknown eProjectPresetCategory value.", 361, "XXXOLObKtorZyrRzsgDTsUuTiFjeTffpaGzPWWAWELkkflFGgZttwnhBNiOWEjhTBfjMbXlYNVDocsGFntmOLOXXX", "Wed Oct 23 10:50:20 2019", "XXXOLOxJWmhwEpDdyoXSmyqROmaRiOiSLenelzQntMPFazGMHdhMaYAaBrxyrCHFJsBsHAhjsRECgPccHjiYUgQZgrFCAluXAGsiiytRSmLwRtooUZAdnfZeCnLdGqfkkrwErErCRlOOLOXXX");
+							throw new InvalidOperationError(Translations.InternalError, "fCategoryFilter has in unknown eProjectPresetCategory value.", 361, "XXXOLObKtorZyrRzsgDTsUuTiFjeTffpaGzPWWAWELkkflFGgZttwnhBNiOWEjhTBfjMbXlYNVDocsGFntmOLOXXX", "Wed Oct 23 10:50:20 2019", "XXXOLOxJWmhwEpDdyoXSmyqROmaRiOiSLenelzQntMPFazGMHdhMaYAaBrxyrCHFJsBsHAhjsRECgPccHjiYUgQZgrFCAluXAGsiiytRSmLwRtooUZAdnfZeCnLdGqfkkrwErErCRlOOLOXXX");
 						}
 						category = (ColorChannel)num;
 					}
@@ -322,7 +322,7 @@ namespace App.Presets
 					// Falls through to the category comparison after the switch.
 					break;
 				default:
-					throw new AppException2(Translations.InternalError, "fFilter has un unknown ePresetFilter value", 453, "XXXOLObKtorZyrRzsgDTsUuTiFjeTffpaGzPWWAWELkkflFGgZttwnhBNiOWEjhTBfjMbXlYNVDocsGFntmOLOXXX", "Wed Oct 23 10:50:20 2019", "XXXOLOVQEOaiaLzzhbQjnvGOgNeTufTCscUsJhElwofzGGXtYIIYPNTSDaDsqcDtXIJLWQFJiCzCmwmWBhnbGpDRogftFNwXZfZyOLOXXX");
+					throw new InvalidOperationError(Translations.InternalError, "fFilter has un unknown ePresetFilter value", 453, "XXXOLObKtorZyrRzsgDTsUuTiFjeTffpaGzPWWAWELkkflFGgZttwnhBNiOWEjhTBfjMbXlYNVDocsGFntmOLOXXX", "Wed Oct 23 10:50:20 2019", "XXXOLOVQEOaiaLzzhbQjnvGOgNeTufTCscUsJhElwofzGGXtYIIYPNTSDaDsqcDtXIJLWQFJiCzCmwmWBhnbGpDRogftFNwXZfZyOLOXXX");
 			}
 			return category == preset.GetCategory();
 		}

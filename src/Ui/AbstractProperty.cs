@@ -26,7 +26,7 @@ namespace App.Ui
 		{
 			if (string.IsNullOrEmpty(pID))
 			{
-				throw new ArgumentNullError(Translations.InternalError, "The pID argument cannot be null or empty.", 54,
+				throw new ArgumentError(Translations.InternalError, "The pID argument cannot be null or empty.", 54,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLONgFhZnkonhaDbcGKcmyBdiwRHoTIAKcHecAglBNzqNKbTTAGBntfwIDZcBAtqxWCLVQzrIGHLMFbJhqmMPYqiKHnDYgIeYQVMWapFMzHaAqTneuiOLOXXX");
 			}
@@ -37,7 +37,7 @@ namespace App.Ui
 				char c = pID[num];
 				if ("0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ".IndexOf(c) == -1)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID argument must only contains alphanumerical chars.", 62,
+					throw new ArgumentError(Translations.InternalError, "The pID argument must only contains alphanumerical chars.", 62,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLONgFhZnkonhaDbcGKcmyBdiwRHoTIAKcHecAglBNzqNKbTTAGBntfwIDZcBAtqxWCLVQzrIGHLMFbJhqmMPYqiKHnDYgIeYQVMWapFMzHaAqTneuiOLOXXX");
 				}
@@ -52,7 +52,7 @@ namespace App.Ui
 		{
 			if (string.IsNullOrEmpty(pID))
 			{
-				throw new ArgumentNullError(Translations.InternalError, "The pID argument cannot be null or empty.", 27,
+				throw new ArgumentError(Translations.InternalError, "The pID argument cannot be null or empty.", 27,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOPRNxVApERemZfKDBdrARyPYwEgblvkmEMiQMJiDVlFffooeiyadEytLrDpEFSGsziypkcMNjQnnHUtGWIbwFvxdLuOLOXXX");
 			}
@@ -61,7 +61,7 @@ namespace App.Ui
 				char c = pID[num];
 				if ("0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ".IndexOf(c) == -1)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID argument must only contains alphanumerical chars.", 35,
+					throw new ArgumentError(Translations.InternalError, "The pID argument must only contains alphanumerical chars.", 35,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLOPRNxVApERemZfKDBdrARyPYwEgblvkmEMiQMJiDVlFffooeiyadEytLrDpEFSGsziypkcMNjQnnHUtGWIbwFvxdLuOLOXXX");
 				}
@@ -106,7 +106,7 @@ namespace App.Ui
 		{
 			if (pFrom == null)
 			{
-				throw new ErrorReportException(Translations.InternalError, "The argument pFrom cannot be null.", 452,
+				throw new NullArgumentError(Translations.InternalError, "The argument pFrom cannot be null.", 452,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 			}
@@ -115,7 +115,7 @@ namespace App.Ui
 			{
 				string text2 = id;
 				string text3 = pFrom.id;
-				throw new ArgumentNullError(Translations.InternalError, string.Format("The ID of the parameter pFrom is '{0}' while expecting '{1}'", text3, text2), 459,
+				throw new ArgumentError(Translations.InternalError, string.Format("The ID of the parameter pFrom is '{0}' while expecting '{1}'", text3, text2), 459,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 			}
@@ -143,7 +143,7 @@ namespace App.Ui
 					if (!found)
 					{
 						string text4 = @class.id;
-						throw new ArgumentNullError(Translations.InternalError, string.Format("The child property ID '{0}' of the parameter pFrom was not found", text4), 489,
+						throw new ArgumentError(Translations.InternalError, string.Format("The child property ID '{0}' of the parameter pFrom was not found", text4), 489,
 							"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 							"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 					}
@@ -164,7 +164,7 @@ namespace App.Ui
 		{
 			if (pChild == null)
 			{
-				throw new ErrorReportException(Translations.InternalError, "The pChild argument cannot be null.", 136,
+				throw new NullArgumentError(Translations.InternalError, "The pChild argument cannot be null.", 136,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 			}
@@ -181,37 +181,37 @@ namespace App.Ui
 			{
 				if (pChild.id.Equals("HyChgedID"))
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyChgedID'.", 149,
+					throw new ArgumentError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyChgedID'.", 149,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 				}
 				if (pChild.id.Equals("HyCat"))
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyCat'.", 153,
+					throw new ArgumentError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyCat'.", 153,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 				}
 				if (pChild.id.Equals("HyUser"))
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyUser'.", 157,
+					throw new ArgumentError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyUser'.", 157,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 				}
 				if (pChild.id.Equals("HyDT"))
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyDT'.", 161,
+					throw new ArgumentError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyDT'.", 161,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 				}
 				if (pChild.id.Equals("HyCom"))
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyCom'.", 165,
+					throw new ArgumentError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyCom'.", 165,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 				}
 				if (pChild.id.Equals("HyMInf"))
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyMInf'.", 169,
+					throw new ArgumentError(Translations.InternalError, "The pID cannot be equal to the reserved ID: 'HyMInf'.", 169,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 				}
@@ -223,7 +223,7 @@ namespace App.Ui
 					AbstractProperty @class = enumerator.Current;
 					if (pChild == @class)
 					{
-						throw new ArgumentNullError(Translations.InternalError, "The pChild property is already in the child list.", 179,
+						throw new ArgumentError(Translations.InternalError, "The pChild property is already in the child list.", 179,
 							"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 							"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 					}
@@ -234,7 +234,7 @@ namespace App.Ui
 						string text = @class.id;
 						if (pChild.id == text)
 						{
-							throw new ArgumentNullError(Translations.InternalError, "A child property with the same ID than argument pChild already exists.", 206,
+							throw new ArgumentError(Translations.InternalError, "A child property with the same ID than argument pChild already exists.", 206,
 								"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 								"XXXOLOgckrkymgGvaDRMNdVlVjCevuTvsIEnnXCdfFoRhKUvvtvdqgkItTSvExeUCRVZWwyXReiefTjcfuqAqJWOGcGsOLOXXX");
 						}
@@ -265,7 +265,7 @@ namespace App.Ui
 		{
 			if (pChild == null)
 			{
-				throw new ErrorReportException(Translations.InternalError, "The pChild argument cannot be null.", 227,
+				throw new NullArgumentError(Translations.InternalError, "The pChild argument cannot be null.", 227,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOIZjyvBuGPhsDXJuZgZGRQiZmZAxGKqdNlISTxULNCyrOPxllUneKEswRkrapiCsrDgueIlTFeYCrooLcQDOLOXXX");
 			}
@@ -280,7 +280,7 @@ namespace App.Ui
 					return;
 				}
 			}
-			throw new ArgumentNullError(Translations.InternalError, "The pChild argument was not found in the child property list.", 247,
+			throw new ArgumentError(Translations.InternalError, "The pChild argument was not found in the child property list.", 247,
 				"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 				"XXXOLOIZjyvBuGPhsDXJuZgZGRQiZmZAxGKqdNlISTxULNCyrOPxllUneKEswRkrapiCsrDgueIlTFeYCrooLcQDOLOXXX");
 		}
@@ -346,7 +346,7 @@ namespace App.Ui
 		{
 			if (pChild == null)
 			{
-				throw new ErrorReportException(Translations.InternalError, "The argument pChild cannot be null.", 313,
+				throw new NullArgumentError(Translations.InternalError, "The argument pChild cannot be null.", 313,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOSlDNMLUydzFhOYEBaIqeZnFyJfvclNnsdxmKZAHDoFCesfyKLFBqNPnYBfHSVffSNgjoucQNUgbuGGLJPjJvihfXGnozhAOLOXXX");
 			}
@@ -367,7 +367,7 @@ namespace App.Ui
 			}
 			if (text == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "The argument pChild was not found in property tree.", 336,
+				throw new ArgumentError(Translations.InternalError, "The argument pChild was not found in property tree.", 336,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOSlDNMLUydzFhOYEBaIqeZnFyJfvclNnsdxmKZAHDoFCesfyKLFBqNPnYBfHSVffSNgjoucQNUgbuGGLJPjJvihfXGnozhAOLOXXX");
 			}
@@ -378,7 +378,7 @@ namespace App.Ui
 		{
 			if (string.IsNullOrEmpty(pFullID))
 			{
-				throw new ArgumentNullError(Translations.InternalError, "The pFullID argument cannot be null or empty.", 379,
+				throw new ArgumentError(Translations.InternalError, "The pFullID argument cannot be null or empty.", 379,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLONHUdLIkqwFhkGyOdvJYjPdTiLxKcVLElmPCRMTaMIFYTRjMTkyubpVSrKWzLvQeKbSoVJIcHxEfvPHzLBlVJmJWkpcqUmWvOPdLSsKYAOLOXXX");
 			}
@@ -392,7 +392,7 @@ namespace App.Ui
 			{
 				if (num == pFullID.Length - 1)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "The pFullID argument is badly formed.", 391,
+					throw new ArgumentError(Translations.InternalError, "The pFullID argument is badly formed.", 391,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLONHUdLIkqwFhkGyOdvJYjPdTiLxKcVLElmPCRMTaMIFYTRjMTkyubpVSrKWzLvQeKbSoVJIcHxEfvPHzLBlVJmJWkpcqUmWvOPdLSsKYAOLOXXX");
 				}
@@ -423,7 +423,7 @@ namespace App.Ui
 			}
 			if (foundChild == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "The parameter pFullID was not found in the property tree.", 422,
+				throw new ArgumentError(Translations.InternalError, "The parameter pFullID was not found in the property tree.", 422,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLONHUdLIkqwFhkGyOdvJYjPdTiLxKcVLElmPCRMTaMIFYTRjMTkyubpVSrKWzLvQeKbSoVJIcHxEfvPHzLBlVJmJWkpcqUmWvOPdLSsKYAOLOXXX");
 			}

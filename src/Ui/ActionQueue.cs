@@ -85,7 +85,7 @@ namespace App.Ui
 			{
 				if (!this.actions[num - 1].IsActive)
 				{
-					throw new AppException2(Translations.InternalError, "Cannot undo an action that is not undoable.", 185, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzpCJDorHCnfCzOaAlbApZlkAFnJbsFSJpZRCTIKIdvwwabmAcxOLOXXX");
+					throw new InvalidOperationError(Translations.InternalError, "Cannot undo an action that is not undoable.", 185, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzpCJDorHCnfCzOaAlbApZlkAFnJbsFSJpZRCTIKIdvwwabmAcxOLOXXX");
 				}
 				// If Redo returns false, the flags and cursor stay as they were, and the exception
 				// skips OnChanged.
@@ -97,7 +97,7 @@ namespace App.Ui
 				}
 				else
 				{
-					throw new AppException2(Translations.InternalError, "Undo has failed.", 197, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzpCJDorHCnfCzOaAlbApZlkAFnJbsFSJpZRCTIKIdvwwabmAcxOLOXXX");
+					throw new InvalidOperationError(Translations.InternalError, "Undo has failed.", 197, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzpCJDorHCnfCzOaAlbApZlkAFnJbsFSJpZRCTIKIdvwwabmAcxOLOXXX");
 				}
 			}
 			this.OnChanged();
@@ -111,7 +111,7 @@ namespace App.Ui
 			{
 				if (!this.actions[num].IsLocked)
 				{
-					throw new AppException2(Translations.InternalError, "Cannot redo an action that is not redoable.", 220, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnddnBloCIGBwVFpgYsDwbywIizuREHCUgFtHtallYjVWGBxGyCOLOXXX");
+					throw new InvalidOperationError(Translations.InternalError, "Cannot redo an action that is not redoable.", 220, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnddnBloCIGBwVFpgYsDwbywIizuREHCUgFtHtallYjVWGBxGyCOLOXXX");
 				}
 				if (this.actions[this.cursor].Rollback())
 				{
@@ -121,7 +121,7 @@ namespace App.Ui
 				}
 				else
 				{
-					throw new AppException2(Translations.InternalError, "Redo has failed.", 232, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnddnBloCIGBwVFpgYsDwbywIizuREHCUgFtHtallYjVWGBxGyCOLOXXX");
+					throw new InvalidOperationError(Translations.InternalError, "Redo has failed.", 232, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnddnBloCIGBwVFpgYsDwbywIizuREHCUgFtHtallYjVWGBxGyCOLOXXX");
 				}
 			}
 			this.OnChanged();
@@ -142,11 +142,11 @@ namespace App.Ui
 			int num = this.cursor;
 			if (num <= 0)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. No undo in list.", 311, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. No undo in list.", 311, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
 			}
 			if (!this.actions[num - 1].IsActive)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Undo.", 317, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Undo.", 317, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
 			}
 			string text = this.actions[this.cursor - 1].GetDescription();
 			string result;
@@ -168,11 +168,11 @@ namespace App.Ui
 			int num = this.cursor;
 			if (num >= this.actions.Count)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. No redo in list.", 333, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. No redo in list.", 333, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
 			}
 			if (!this.actions[num].IsLocked)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Redo.", 339, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Redo.", 339, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
 			}
 			string text = this.actions[this.cursor].GetDescription();
 			string result;

@@ -126,14 +126,14 @@ namespace App.Ui
 		}
 	}
 
-	internal class AppException2 : AppException
+	internal class InvalidOperationError : AppException
 	{
-		public AppException2(string title, string message, int line, string file, string timestamp, string function)
+		public InvalidOperationError(string title, string message, int line, string file, string timestamp, string function)
 			: base(title, message, line, file, timestamp, function)
 		{
 		}
 
-		public AppException2(string title, string message, Exception inner, int line, string file, string timestamp, string function)
+		public InvalidOperationError(string title, string message, Exception inner, int line, string file, string timestamp, string function)
 			: base(title, message, inner, line, file, timestamp, function)
 		{
 		}
@@ -142,17 +142,17 @@ namespace App.Ui
 	/// <summary>
 	/// An argument that is null, out of range or of the wrong identity.
 	/// </summary>
-	internal class ArgumentNullError : AppException
+	internal class ArgumentError : AppException
 	{
-		public ArgumentNullError(string title, string message, int line, string file, string timestamp, string function)
+		public ArgumentError(string title, string message, int line, string file, string timestamp, string function)
 			: base(title, message, line, file, timestamp, function)
 		{
 		}
 	}
 
-	internal class ErrorReportException : AppException
+	internal class NullArgumentError : AppException
 	{
-		public ErrorReportException(string title, string message, int line, string file, string timestamp, string function)
+		public NullArgumentError(string title, string message, int line, string file, string timestamp, string function)
 			: base(title, message, line, file, timestamp, function)
 		{
 		}
@@ -174,9 +174,9 @@ namespace App.Ui
 		}
 	}
 
-	internal class LocalizedException : AppException
+	internal class ArgumentOutOfRangeError : AppException
 	{
-		public LocalizedException(string title, string message, int line, string file, string timestamp, string function)
+		public ArgumentOutOfRangeError(string title, string message, int line, string file, string timestamp, string function)
 			: base(title, message, line, file, timestamp, function)
 		{
 		}
@@ -209,9 +209,9 @@ namespace App.Ui
 	/// <summary>
 	/// Not enough memory to complete an operation (reading, rendering or exporting an image).
 	/// </summary>
-	internal class ExportCancelledError : AppException
+	internal class OutOfMemoryError : AppException
 	{
-		public ExportCancelledError(string title, string message, int line, string file, string timestamp, string function)
+		public OutOfMemoryError(string title, string message, int line, string file, string timestamp, string function)
 			: base(title, message, line, file, timestamp, function)
 		{
 		}
@@ -220,14 +220,14 @@ namespace App.Ui
 	/// <summary>
 	/// An error of a worker thread, carried over to the thread that waits for it.
 	/// </summary>
-	internal class ExportError : AppException
+	internal class WorkerThreadError : AppException
 	{
-		public ExportError(string title, string message, Exception inner)
+		public WorkerThreadError(string title, string message, Exception inner)
 			: base(title, message, inner, 0, null, null, null)
 		{
 		}
 
-		public ExportError(Exception inner)
+		public WorkerThreadError(Exception inner)
 			: base(OloLocalize.Translations.InternalError, inner.Message, inner, 0, null, null, null)
 		{
 		}

@@ -37,7 +37,7 @@ namespace App.Ui
                 instanceCount++;
                 if (instanceCount > 1)
                 {
-                    throw new AppException2(Translations.InternalError, "Cannot instanciate cApplication more than once.", 215, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOtnYiLZdCWOxOxSSMmqsjmqDyXFnUBZKjLVkEKOafIMqDkTrXHCIOLOXXX");
+                    throw new InvalidOperationError(Translations.InternalError, "Cannot instanciate cApplication more than once.", 215, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOtnYiLZdCWOxOxSSMmqsjmqDyXFnUBZKjLVkEKOafIMqDkTrXHCIOLOXXX");
                 }
                 // Cached in a static so the static dialog helpers can prefix captions with the app
                 // name without an instance.
@@ -99,13 +99,13 @@ namespace App.Ui
                 if (result == ExposureMode.Value9)
                 {
                     string message = string.Format(Translations.@_("Configuration file 'RecentFiles.cfg' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), str);
-                    throw new AppException2(message, message, error.Error, 0x1d7, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
+                    throw new InvalidOperationError(message, message, error.Error, 0x1d7, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
                 }
                 // Any other non-default error kind is treated as an access problem.
                 if (result != default(ExposureMode))
                 {
                     string str3 = string.Format(Translations.@_("Unable to read configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
-                    throw new AppException2(str3, str3, error.Error, 0x1de, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
+                    throw new InvalidOperationError(str3, str3, error.Error, 0x1de, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
                 }
             }
             // Time taken by the load, measured from the timer started before the read.
@@ -129,7 +129,7 @@ namespace App.Ui
             if (error.Category != default(ExposureMode))
             {
                 string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
-                throw new AppException2(message, message, error.Error, 0x1fb, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOPCBXwssfQwMvTdkThrUMTroSsDQXyqpECVrdyUcQVJKVzjtjBLijNnPwRfSOLOXXX");
+                throw new InvalidOperationError(message, message, error.Error, 0x1fb, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOPCBXwssfQwMvTdkThrUMTroSsDQXyqpECVrdyUcQVJKVzjtjBLijNnPwRfSOLOXXX");
             }
         }
 
@@ -293,7 +293,7 @@ namespace App.Ui
             string productVersion = Application.ProductVersion;
             if (!ApplicationBase.TryParseVersion(productVersion, ",", ref major, ref minor, ref build, ref revision) && !ApplicationBase.TryParseVersion(productVersion, ".", ref major, ref minor, ref build, ref revision))
             {
-                throw new AppException2(Translations.InternalError, "Unable to parse application version.", 0x282, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOkTYrEYMCfrKCiuvcPViDCLmgaQxMfvgNuWQbmTZdvkPoPETLxiQokAvNRGEehMlEKjcsKwwxlBfyMXjrwIIyOPOLOXXX");
+                throw new InvalidOperationError(Translations.InternalError, "Unable to parse application version.", 0x282, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOkTYrEYMCfrKCiuvcPViDCLmgaQxMfvgNuWQbmTZdvkPoPETLxiQokAvNRGEehMlEKjcsKwwxlBfyMXjrwIIyOPOLOXXX");
             }
         }
 

@@ -153,7 +153,7 @@ namespace App.Ui
 		{
 			if (status == 1)
 			{
-				throw new ExportCancelledError(Translations._("Not enough memory to complete operation."), "Out of memory while reading an image file.", 0, null, null, null);
+				throw new OutOfMemoryError(Translations._("Not enough memory to complete operation."), "Out of memory while reading an image file.", 0, null, null, null);
 			}
 			if (status != 0)
 			{

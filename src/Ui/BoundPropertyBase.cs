@@ -65,11 +65,11 @@ namespace App.Ui
 		{
 			if (property == null)
 			{
-				throw new ErrorReportException(Translations.InternalError, "The pProperty argument cannot be null.", 72, "XXXOLObtaLLIHludScrwldlqKXVRgyrRrQGJjOZOcAdGvFrSlKxULtSiyPLkasdrjuVasVmetusDNOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLONDwHeKWwjBdCPFcGcuUcFdsFXWjskpAAkwrhnPNjAuRyiydbQVtyzxiALNYSRtbIJeaDxnLHDOLOXXX");
+				throw new NullArgumentError(Translations.InternalError, "The pProperty argument cannot be null.", 72, "XXXOLObtaLLIHludScrwldlqKXVRgyrRrQGJjOZOcAdGvFrSlKxULtSiyPLkasdrjuVasVmetusDNOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLONDwHeKWwjBdCPFcGcuUcFdsFXWjskpAAkwrhnPNjAuRyiydbQVtyzxiALNYSRtbIJeaDxnLHDOLOXXX");
 			}
 			if (boundProperty != null)
 			{
-				throw new AppException2(Translations.InternalError, "The Property is already bound.", 78, "XXXOLObtaLLIHludScrwldlqKXVRgyrRrQGJjOZOcAdGvFrSlKxULtSiyPLkasdrjuVasVmetusDNOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLONDwHeKWwjBdCPFcGcuUcFdsFXWjskpAAkwrhnPNjAuRyiydbQVtyzxiALNYSRtbIJeaDxnLHDOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "The Property is already bound.", 78, "XXXOLObtaLLIHludScrwldlqKXVRgyrRrQGJjOZOcAdGvFrSlKxULtSiyPLkasdrjuVasVmetusDNOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLONDwHeKWwjBdCPFcGcuUcFdsFXWjskpAAkwrhnPNjAuRyiydbQVtyzxiALNYSRtbIJeaDxnLHDOLOXXX");
 			}
 			boundProperty = property;
 			// Subscribing before raising the events means a value change made by a bound-changed
@@ -84,7 +84,7 @@ namespace App.Ui
 		{
 			if (boundProperty == null)
 			{
-				throw new AppException2(Translations.InternalError, "The Property is already unbound.", 101, "XXXOLObtaLLIHludScrwldlqKXVRgyrRrQGJjOZOcAdGvFrSlKxULtSiyPLkasdrjuVasVmetusDNOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOTUxFibndDlmArGOTQfYnXcpwgGROnnFekIjHjRhKlOMFMSCOFiEILOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "The Property is already unbound.", 101, "XXXOLObtaLLIHludScrwldlqKXVRgyrRrQGJjOZOcAdGvFrSlKxULtSiyPLkasdrjuVasVmetusDNOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOTUxFibndDlmArGOTQfYnXcpwgGROnnFekIjHjRhKlOMFMSCOFiEILOLOXXX");
 			}
 			// A new delegate with the same target and method still matches the one added in Bind,
 			// so removal works.

@@ -23,7 +23,7 @@ namespace App.Ui
             Size size1 = focused.Size;
             if (size != size1 || size != disabled.Size)
             {
-                throw new LocalizedException(OloLocalize.Translations.InternalError, "pNormal, pFocused and pDisabled must have the same size.", 1031, "XXXOLORwZMNSvMORfbEdwdzWLahkKbRwAAFSbuSzwgFpgggAvYCdeZyucnRIMgoIwbpxFOLOXXX", "Mon Oct 21 20:31:08 2019", "XXXOLOjfayxIcCpbSTwJamkZAHdgroWBGpAlnBzqfUFERejjECiBskSpYZPYwvnSloaYgfAxEfTOVUxGWgZTMaVOYnIxXrTOqPIOrRxInzvMiwuSYtoJdFJPsXnlpQqstMhagwJZFHYGXnpxTDMNOLOXXX");
+                throw new ArgumentOutOfRangeError(OloLocalize.Translations.InternalError, "pNormal, pFocused and pDisabled must have the same size.", 1031, "XXXOLORwZMNSvMORfbEdwdzWLahkKbRwAAFSbuSzwgFpgggAvYCdeZyucnRIMgoIwbpxFOLOXXX", "Mon Oct 21 20:31:08 2019", "XXXOLOjfayxIcCpbSTwJamkZAHdgroWBGpAlnBzqfUFERejjECiBskSpYZPYwvnSloaYgfAxEfTOVUxGWgZTMaVOYnIxXrTOqPIOrRxInzvMiwuSYtoJdFJPsXnlpQqstMhagwJZFHYGXnpxTDMNOLOXXX");
             }
             this.normalImage = normal;
             this.focusedImage = focused;

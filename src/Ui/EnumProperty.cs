@@ -67,12 +67,12 @@ namespace App.Ui
 				bool flag2 = string.IsNullOrEmpty(result);
 				if (flag2)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "An enum field Description Attribute is null or empty.", 116, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIAJPqxwHbZkOnlPkyqsHOlUPlhDmsqFXDwtjQKtaAEyYuIQPZYUPfSMxClaKMFsVxYIOxHAeQhQhqiWJSQyabPfUcHCJOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "An enum field Description Attribute is null or empty.", 116, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIAJPqxwHbZkOnlPkyqsHOlUPlhDmsqFXDwtjQKtaAEyYuIQPZYUPfSMxClaKMFsVxYIOxHAeQhQhqiWJSQyabPfUcHCJOLOXXX");
 				}
 			}
 			else
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "An enum field is missing a Description Attribute.", 109, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIAJPqxwHbZkOnlPkyqsHOlUPlhDmsqFXDwtjQKtaAEyYuIQPZYUPfSMxClaKMFsVxYIOxHAeQhQhqiWJSQyabPfUcHCJOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "An enum field is missing a Description Attribute.", 109, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIAJPqxwHbZkOnlPkyqsHOlUPlhDmsqFXDwtjQKtaAEyYuIQPZYUPfSMxClaKMFsVxYIOxHAeQhQhqiWJSQyabPfUcHCJOLOXXX");
 			}
 			return result;
 		}
@@ -187,7 +187,7 @@ namespace App.Ui
 					return tags[index];
 				}
 			}
-			throw new AppException2(OloLocalize.Translations.InternalError, "Invalid enum field value.", 0, null, null, null);
+			throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid enum field value.", 0, null, null, null);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -203,7 +203,7 @@ namespace App.Ui
 			bool flag3 = !quiet;
 			if (flag3)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Invalid enum field Tag.", 282, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOLzwQNhfBQhnURiAsoBtNoEDAuRLPsgnBCdgJrqIEbwbvsdaXrFFnwJiRAljZpeIOyqiRegIEvgMXNOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid enum field Tag.", 282, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOLzwQNhfBQhnURiAsoBtNoEDAuRLPsgnBCdgJrqIEbwbvsdaXrFFnwJiRAljZpeIOyqiRegIEvgMXNOLOXXX");
 			}
 			return false;
 		}

@@ -158,13 +158,13 @@ namespace App.Ui {
 			// The three checks run in this order, so an unprocessed file reports that state even
 			// if it is also corrupted.
 			if (!Processed) {
-				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not yet processed.", 554, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not yet processed.", 554, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
 			}
 			if (Inaccessible) {
-				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not accessible.", 559, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is not accessible.", 559, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
 			}
 			if (Corrupted) {
-				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is corrupted.", 564, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is corrupted.", 564, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
 			}
 			return projectInfo.GetStringValue();
 		}

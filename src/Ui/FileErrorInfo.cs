@@ -74,7 +74,7 @@ namespace App.Ui
 			{
 				Initialize(ExposureMode.Value8, ex10, filePath, fileFormat);
 			}
-			catch (ExportCancelledError ex11)
+			catch (OutOfMemoryError ex11)
 			{
 				Initialize(ExposureMode.Value10, ex11, filePath, fileFormat);
 			}
@@ -158,7 +158,7 @@ namespace App.Ui
 					Title = Translations.@_("File error");
 					break;
 				default:
-					throw new ArgumentNullError(Translations.InternalError, "The argument pCategory is invalid in cIOError::Initialize().", 195, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOaSZwOmYUqmmhGmDcDfJjJrQIaJCqMQXNCKyUkkbhxiddlKvDPDkClrZmsAlrAgBxzsjJIlSyjRPlFKpNmUyFQawmoVgAYsdynjENYCkudsSnXIArniEjddhLtynsxiplzqBdaURyUgmZywubmNJEaMIdlUqjZDOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "The argument pCategory is invalid in cIOError::Initialize().", 195, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOaSZwOmYUqmmhGmDcDfJjJrQIaJCqMQXNCKyUkkbhxiddlKvDPDkClrZmsAlrAgBxzsjJIlSyjRPlFKpNmUyFQawmoVgAYsdynjENYCkudsSnXIArniEjddhLtynsxiplzqBdaURyUgmZywubmNJEaMIdlUqjZDOLOXXX");
 			}
 		}
 		public void HandleError2(WhiteBalance errorHandling, eIOMessageCategory messageCategory)
@@ -202,7 +202,7 @@ namespace App.Ui
 					}
 					else
 					{
-						throw new ArgumentNullError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::HandleError().", 263, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
+						throw new ArgumentError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::HandleError().", 263, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
 					}
 					break;
 				case WhiteBalance.Value2:
@@ -216,7 +216,7 @@ namespace App.Ui
 					// this way resets its stack trace.
 					throw Error;
 				default:
-					throw new ArgumentNullError(Translations.InternalError, "The argument pErrorHandling is invalid in cIOError::HandleError().", 268, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "The argument pErrorHandling is invalid in cIOError::HandleError().", 268, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
 			}
 		}
 		public void ShowDialog2(eIOMessageCategory messageCategory)
@@ -264,7 +264,7 @@ namespace App.Ui
 					message = message + Details;
 					break;
 				default:
-					throw new ArgumentNullError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::ShowDialog().", 315, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOQmnRflsRKOAfgkPoHVsVTroExLAKBztfLiMEQVTNvoEMwMwxqjTEoKizzFhwOGhshwCgLcgRmiMYcdOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::ShowDialog().", 315, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOQmnRflsRKOAfgkPoHVsVTroExLAKBztfLiMEQVTNvoEMwMwxqjTEoKizzFhwOGhshwCgLcgRmiMYcdOLOXXX");
 			}
 			ApplicationBase.ShowIconMessage(SystemIcons.Exclamation, Title + ":", message, Translations._p("Dialog button", "OK"));
 		}
@@ -352,7 +352,7 @@ namespace App.Ui
 					break;
 				}
 				default:
-					throw new ArgumentNullError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::ShowDialogAskNewPath().", 419, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOUvGPRDdRwWaFzMcYPDhBSAUTqVMjFVXjrEtVqHQfJIneLqDwpvaDQvluHuWkclvKZbzHDKsAdIxhojcQLZqzraotUPIjxYVMJnhTTZdTNOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::ShowDialogAskNewPath().", 419, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOUvGPRDdRwWaFzMcYPDhBSAUTqVMjFVXjrEtVqHQfJIneLqDwpvaDQvluHuWkclvKZbzHDKsAdIxhojcQLZqzraotUPIjxYVMJnhTTZdTNOLOXXX");
 			}
 			return NewPath;
 		}

@@ -32,7 +32,7 @@ namespace App.Ui
 
         public void WrapAndThrow(Exception exception)
         {
-            throw new ExportError(exception);
+            throw new WorkerThreadError(exception);
         }
 
         private void Form0_FormClosing(object sender, FormClosingEventArgs e)

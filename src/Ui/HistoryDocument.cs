@@ -24,7 +24,7 @@ namespace App.Ui {
             {
                if( pHistorySupport == false )
                {
-                  throw new ArgumentNullError
+                  throw new ArgumentError
                   (
                      Translations.InternalError,
                      "The pUndoSupport argument cannot be true when pHistorySupport is false. Undo support requires history support.",
@@ -39,7 +39,7 @@ namespace App.Ui {
                // pMaxUndoLevel.
                if( pMaxUndoLevel < 2 )
                {
-                  throw new ArgumentNullError
+                  throw new ArgumentError
                   (
                      Translations.InternalError,
                      "The pMaxUndoLevel argument must be greater or equal to two.",

@@ -142,7 +142,7 @@ namespace App.Ui
 					}
 					else
 					{
-						throw new AppException2(OloLocalize.Translations.InternalError, "Unknown eHistoryLevelCategory in fCategory .", 360, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyBLfcqKnnwdugorwmLNRcdLCOwAFiLaNDRfUqazbdCvGDThbwNLUqWEhUtNqHTMypwwHuqTAZswVeAdhhAXlCesyLUDIjnqBsiKVuwiiOCGumeeMUtzhKiSBQzSgBxoGxOLOXXX");
+						throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Unknown eHistoryLevelCategory in fCategory .", 360, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyBLfcqKnnwdugorwmLNRcdLCOwAFiLaNDRfUqazbdCvGDThbwNLUqWEhUtNqHTMypwwHuqTAZswVeAdhhAXlCesyLUDIjnqBsiKVuwiiOCGumeeMUtzhKiSBQzSgBxoGxOLOXXX");
 					}
 				}
 			}

@@ -61,7 +61,7 @@ namespace App.Ui
 		{
 			if (levels.GetChildCount() != 1)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot overwite History first level.", 87, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOOKIWIlbeUCEnWpXbbMnUmNGoDhbRWDlEoTtnEwSiPHvMMclVEanuwJRqaqWEgsLCjmtSFIsTuoghXsyzNOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot overwite History first level.", 87, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOOKIWIlbeUCEnWpXbbMnUmNGoDhbRWDlEoTtnEwSiPHvMMclVEanuwJRqaqWEgsLCjmtSFIsTuoghXsyzNOLOXXX");
 			}
 			levels.RemoveChildAt(0);
 			levels.Append(new HistoryLevel(node, null, FlashMode.Value1));
@@ -72,11 +72,11 @@ namespace App.Ui
 			// Valid indices are 0 to count minus 1; both bounds throw.
 			if (index >= levels.GetChildCount())
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "pIndex is out of range.", 107, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtQPvfEHqqCupRomZSgdEtsOZQETeUpuDrviOsTqnoHZFdSuzzMjUPkqrkLReMiYLtuHuKglyOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "pIndex is out of range.", 107, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtQPvfEHqqCupRomZSgdEtsOZQETeUpuDrviOsTqnoHZFdSuzzMjUPkqrkLReMiYLtuHuKglyOLOXXX");
 			}
 			if (index < 0)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "pIndex cannot be less than zero.", 112, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtQPvfEHqqCupRomZSgdEtsOZQETeUpuDrviOsTqnoHZFdSuzzMjUPkqrkLReMiYLtuHuKglyOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "pIndex cannot be less than zero.", 112, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtQPvfEHqqCupRomZSgdEtsOZQETeUpuDrviOsTqnoHZFdSuzzMjUPkqrkLReMiYLtuHuKglyOLOXXX");
 			}
 			return levels.GetChild(index) as HistoryLevel;
 		}
@@ -86,7 +86,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 127, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOrVRszHHRsNrVbrREhPoeJhwxscvPDRjvDwcKfukXEpmGdFhPaxIorMrAYkVfcbMEiGQbKKEcUxgRreOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 127, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOrVRszHHRsNrVbrREhPoeJhwxscvPDRjvDwcKfukXEpmGdFhPaxIorMrAYkVfcbMEiGQbKKEcUxgRreOLOXXX");
 			}
 			if (actionQueue != null)
 			{
@@ -106,7 +106,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 209, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOnGzgEYzsvHiYnbJSPmyYnUWeNcsOJDcnmBzxfSIGdlqagIwnaaoOyJIJWKhrbKKyuNgpMioricOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 209, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOnGzgEYzsvHiYnbJSPmyYnUWeNcsOJDcnmBzxfSIGdlqagIwnaaoOyJIJWKhrbKKyuNgpMioricOLOXXX");
 			}
 			int num = levels.GetChildCount() - 1;
 			if (num > CurrentLevel)
@@ -127,7 +127,7 @@ namespace App.Ui
 			AbstractProperty node = savedNode;
 			if (node == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 150, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOKQQUwMgcgICOPefmuzvoiCoDmfacdYgwlyuiRJpQqCbcRoXDbbewrINhPfsvsxrsSumHglOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 150, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOKQQUwMgcgICOPefmuzvoiCoDmfacdYgwlyuiRJpQqCbcRoXDbbewrINhPfsvsxrsSumHglOLOXXX");
 			}
 			AppendLevel(new HistoryLevel(node, changed, FlashMode.Value2));
 		}
@@ -141,7 +141,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 233, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtcHVpdQBVOBFiDnIqMTXuXcGPTYNqxZLZVLnJSyRPXUmwGztQMFacSeglIjwswzASLlaaWGFewydwooCOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 233, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtcHVpdQBVOBFiDnIqMTXuXcGPTYNqxZLZVLnJSyRPXUmwGztQMFacSeglIjwswzASLlaaWGFewydwooCOLOXXX");
 			}
 			int num = levels.GetChildCount() - 1;
 			if (num >= CurrentLevel)
@@ -164,7 +164,7 @@ namespace App.Ui
 			AbstractProperty node = savedNode;
 			if (node == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 262, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLONSpJfuHygbgzLTwhFCIpTwQuplTGhQjSAkrwhAVGiJCkpjnYTCkizSxdcAVqFtJhiJkTkwKpNOuOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 262, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLONSpJfuHygbgzLTwhFCIpTwQuplTGhQjSAkrwhAVGiJCkpjnYTCkizSxdcAVqFtJhiJkTkwKpNOuOLOXXX");
 			}
 			if (actionQueue != null)
 			{
@@ -183,7 +183,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 295, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBTbMTDapWhqQUgnwJLhZTkRHeLDmbMrgqIoAamHMgFjHUhesTgjFMaiYQDSikLuDGFGOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 295, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBTbMTDapWhqQUgnwJLhZTkRHeLDmbMrgqIoAamHMgFjHUhesTgjFMaiYQDSikLuDGFGOLOXXX");
 			}
 			if ((levels.GetChild(currentLevel.GetIntValue()) as HistoryLevel).GetKind() == FlashMode.Value5)
 			{
@@ -198,7 +198,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 337, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLODeZGtZotKJeHbctgFCfClJeFHOJsUIsjUbCSWNKrpvFfoyedPXVsraDRbOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 337, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLODeZGtZotKJeHbctgFCfClJeFHOJsUIsjUbCSWNKrpvFfoyedPXVsraDRbOLOXXX");
 			}
 			if (actionQueue != null)
 			{
@@ -214,7 +214,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 324, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOqPTaburolgiEDhmQDpRSFyVGqRusVvtUjvDgIMqLnorfFaJjlacVPiaygCOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 324, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOqPTaburolgiEDhmQDpRSFyVGqRusVvtUjvDgIMqLnorfFaJjlacVPiaygCOLOXXX");
 			}
 			return InsertVersion(currentLevel.GetIntValue());
 		}
@@ -227,7 +227,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 359, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBWstnbKsYOTNufuaryqRwjfHqXlorECUnMlDKEnLLhBfVtKomOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 359, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBWstnbKsYOTNufuaryqRwjfHqXlorECUnMlDKEnLLhBfVtKomOLOXXX");
 			}
 			HistoryLevel version = new HistoryLevel((levels.GetChild(index) as HistoryLevel).Node, null, FlashMode.Value4);
 			levels.InsertChild(version, index + 1);
@@ -245,12 +245,12 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 388, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOhztnPHxddrzKBuQofXCDINtAiuRPAIsXbBJHGdfeRxVUpXXyyFysYDmofVlNOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 388, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOhztnPHxddrzKBuQofXCDINtAiuRPAIsXbBJHGdfeRxVUpXXyyFysYDmofVlNOLOXXX");
 			}
 			// Only version levels may be removed; the check runs before any command is queued.
 			if (GetLevelKind(index) != FlashMode.Value4)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "Cannot delete an History level that is not a Version level.", 394, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOhztnPHxddrzKBuQofXCDINtAiuRPAIsXbBJHGdfeRxVUpXXyyFysYDmofVlNOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot delete an History level that is not a Version level.", 394, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOhztnPHxddrzKBuQofXCDINtAiuRPAIsXbBJHGdfeRxVUpXXyyFysYDmofVlNOLOXXX");
 			}
 			if (actionQueue != null)
 			{
@@ -268,7 +268,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 417, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOAYcYdGwCdNKtfmDqRlBEOAgDTpvKyoGOvGAUPfHjGdgtXEYvoCKoOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 417, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOAYcYdGwCdNKtfmDqRlBEOAgDTpvKyoGOvGAUPfHjGdgtXEYvoCKoOLOXXX");
 			}
 			levels.RemoveChildAt(index);
 			IntProperty level = currentLevel;
@@ -283,7 +283,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 439, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOCcCCKJiRqpRhmIqhArjePWJOItFyrfnmEKbUavBgeyZUmosAnLwDGGHfowZDdHqPxqMStEElBSaunEoFdxdkjOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 439, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOCcCCKJiRqpRhmIqhArjePWJOItFyrfnmEKbUavBgeyZUmosAnLwDGGHfowZDdHqPxqMStEElBSaunEoFdxdkjOLOXXX");
 			}
 			if (actionQueue != null)
 			{
@@ -300,7 +300,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 463, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLObhXetdbhvYEEYuhKotaqvvdhPDxgigywXLdRfFXZsFvQHVKxJtLtFPKJNexKQBllBRgIFxrnOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 463, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLObhXetdbhvYEEYuhKotaqvvdhPDxgigywXLdRfFXZsFvQHVKxJtLtFPKJNexKQBllBRgIFxrnOLOXXX");
 			}
 			(levels.GetChild(index) as HistoryLevel).SetComment(text);
 		}
@@ -309,7 +309,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 482, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOjbiCLavMCdACHQmxzqvXfpArCWkRlunGkmoEqqiyOrPqyFgRqAQFrbxiddSMvYjtRoOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 482, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOjbiCLavMCdACHQmxzqvXfpArCWkRlunGkmoEqqiyOrPqyFgRqAQFrbxiddSMvYjtRoOLOXXX");
 			}
 			return (levels.GetChild(index) as HistoryLevel).GetComment();
 		}
@@ -322,7 +322,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 502, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOQQTeKtPyPqaLGhfpUarMjyyVNvcsrnnaDnNFkGiLfsnjjCSTDjiDNDyoTyqVKZbAZugKhWAKZDRshmPxOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 502, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOQQTeKtPyPqaLGhfpUarMjyyVNvcsrnnaDnNFkGiLfsnjjCSTDjiDNDyoTyqVKZbAZugKhWAKZDRshmPxOLOXXX");
 			}
 			int num;
 			HistoryLevel previous = null;
@@ -352,7 +352,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 546, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOZUVsUIQqVTmQwiiPdcsisMsVgusJQCisNNPMRHNLjPGAZxklBFejUhQTMRpDXNpxDtaOlNRQeALYGTABjbdqIKOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 546, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOZUVsUIQqVTmQwiiPdcsisMsVgusJQCisNNPMRHNLjPGAZxklBFejUhQTMRpDXNpxDtaOlNRQeALYGTABjbdqIKOLOXXX");
 			}
 			return (levels.GetChild(index) as HistoryLevel).GetKind();
 		}
@@ -381,7 +381,7 @@ namespace App.Ui
 		{
 			if (savedNode == null)
 			{
-				throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 607, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOjLnHeepJCOwQJcwZoSqZiNKPKwPIjEtbYCYjHslDouLCEtOkkShLkBvQeKhCNPOLOXXX");
+				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 607, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOjLnHeepJCOwQJcwZoSqZiNKPKwPIjEtbYCYjHslDouLCEtOkkShLkBvQeKhCNPOLOXXX");
 			}
 			if (actionQueue != null)
 			{
@@ -414,7 +414,7 @@ namespace App.Ui
 			{
 				if (this.savedNode == null)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1229, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOUcEsBUHrCduHgvwceONObNlkaHJhDmLoliklAWDDRIHbyJhiKBEQmpXgrWOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1229, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOUcEsBUHrCduHgvwceONObNlkaHJhDmLoliklAWDDRIHbyJhiKBEQmpXgrWOLOXXX");
 				}
 				return currentLevel.GetIntValue();
 			}
@@ -422,7 +422,7 @@ namespace App.Ui
 			{
 				if (this.savedNode == null)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1240, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIBNVbbPSoZsOVdqaMuETDAwuoNifkGNyjWztbirnaIdCwKdtZVlaQCSLlFOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1240, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIBNVbbPSoZsOVdqaMuETDAwuoNifkGNyjWztbirnaIdCwKdtZVlaQCSLlFOLOXXX");
 				}
 				// The index is stored first, because SyncNodeToCurrent reads it to pick the
 				// snapshot.
@@ -437,7 +437,7 @@ namespace App.Ui
 			{
 				if (savedNode == null)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1263, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOqSPqTcuYkrYmYUaJwpsUlxNsfknydpuNewAQJznJVkObjQdKOLVWrovaOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1263, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOqSPqTcuYkrYmYUaJwpsUlxNsfknydpuNewAQJznJVkObjQdKOLVWrovaOLOXXX");
 				}
 				return levels.GetChildCount();
 			}
@@ -449,7 +449,7 @@ namespace App.Ui
 			{
 				if (savedNode == null)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1281, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOTFqgvOCDRowESJSaPYWuytOVnTRcliCLAhxdEjKtsTBUzkOrRHLQuBJkObYOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1281, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOTFqgvOCDRowESJSaPYWuytOVnTRcliCLAhxdEjKtsTBUzkOrRHLQuBJkObYOLOXXX");
 				}
 				return stopOnComment.GetBoolValue();
 			}
@@ -457,7 +457,7 @@ namespace App.Ui
 			{
 				if (savedNode == null)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1292, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOfdMwLFPxrFBVyRSEldgjxzPmxSaQAWEJhmLeWwphtifEqnbgQzvKihrWjunOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 1292, "XXXOLOqgizBcKyMaPwOIYFlhaEDwZLQLIjbJvygeAYTDneTBmjKNVikDOBZZutXfpIMPFMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOfdMwLFPxrFBVyRSEldgjxzPmxSaQAWEJhmLeWwphtifEqnbgQzvKihrWjunOLOXXX");
 				}
 				stopOnComment.SetBoolValue(value);
 			}

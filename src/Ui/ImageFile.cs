@@ -25,7 +25,7 @@ namespace App.Ui
 		{
 			if (path == null)
 			{
-				throw new ErrorReportException(Translations.InternalError, "The argument pPath cannot be null.", 0x54, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLONDsqHirnyzOuaymnzFGWSeoTAQvviZhsssStuknYBOqymCGBBbFxRlCtSlXolOWBsBxGakmqNjlFFGahDSiCObRScfooSYMmOLOXXX");
+				throw new NullArgumentError(Translations.InternalError, "The argument pPath cannot be null.", 0x54, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLONDsqHirnyzOuaymnzFGWSeoTAQvviZhsssStuknYBOqymCGBBbFxRlCtSlXolOWBsBxGakmqNjlFFGahDSiCObRScfooSYMmOLOXXX");
 			}
 			// Registry must be set before SetPath, because SetPath checks the path against it.
 			this.Registry = format;
@@ -54,7 +54,7 @@ namespace App.Ui
 			// stay intact.
 			if (!this.Registry.Supports(path))
 			{
-				throw new ArgumentNullError(Translations.InternalError, "The argument pPath has an unsupported extension.", 0x6f, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOpErjcUwUhTikdgiLMIVQIMJGPgzJVoBRIEtbierFtELxxKoOigEQPCQmqnYuFoTPPEOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "The argument pPath has an unsupported extension.", 0x6f, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOpErjcUwUhTikdgiLMIVQIMJGPgzJVoBRIEtbierFtELxxKoOigEQPCQmqnYuFoTPPEOLOXXX");
 			}
 			this.SourcePath = path;
 			this.SourceDirectory = Path.GetDirectoryName(path);
@@ -195,7 +195,7 @@ namespace App.Ui
 			// thumbnail can still be null if LoadImage never set it.
 			if (!this.Processed)
 			{
-				throw new AppException2(
+				throw new InvalidOperationError(
 					Translations.InternalError,
 					"Cannot return fThumbnail, file is not yet processed.",
 					0xc4,
@@ -205,11 +205,11 @@ namespace App.Ui
 			}
 			if (this.Inaccessible)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot return fThumbnail, file is not accessible.", 201, "XXXOLOIAVHCuFyOVIuxcwheQfOIXpfgxjIinSeiUhmdMZRfUtEjSEsRZeotNLbisdbhROOqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOQbBnelSJjgKgGsaeUcLUbkmoZJcqamtvjUDHEjMndYwiqfgyxIQwdnQYlJymSWxwzQrepUUwMkHnXZSTOuOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot return fThumbnail, file is not accessible.", 201, "XXXOLOIAVHCuFyOVIuxcwheQfOIXpfgxjIinSeiUhmdMZRfUtEjSEsRZeotNLbisdbhROOqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOQbBnelSJjgKgGsaeUcLUbkmoZJcqamtvjUDHEjMndYwiqfgyxIQwdnQYlJymSWxwzQrepUUwMkHnXZSTOuOLOXXX");
 			}
 			if (this.Corrupted)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot return fThumbnail, file is corrupted.", 206, "XXXOLOIAVHCuFyOVIuxcwheQfOIXpfgxjIinSeiUhmdMZRfUtEjSEsRZeotNLbisdbhROOqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOQbBnelSJjgKgGsaeUcLUbkmoZJcqamtvjUDHEjMndYwiqfgyxIQwdnQYlJymSWxwzQrepUUwMkHnXZSTOuOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot return fThumbnail, file is corrupted.", 206, "XXXOLOIAVHCuFyOVIuxcwheQfOIXpfgxjIinSeiUhmdMZRfUtEjSEsRZeotNLbisdbhROOqOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOQbBnelSJjgKgGsaeUcLUbkmoZJcqamtvjUDHEjMndYwiqfgyxIQwdnQYlJymSWxwzQrepUUwMkHnXZSTOuOLOXXX");
 			}
 			return this.Thumbnail;
 		}

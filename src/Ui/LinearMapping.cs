@@ -28,15 +28,15 @@ namespace App.Ui
 			// contains or touches zero.
 			if (y0 == 0f)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pY0 cannot be null.", 347, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFdLWHycScLVGJCfgvsDbULggNQYtdKCyEfKfiGfeWZkquoxmVbLSNDMJyPGddDAGPzuQFlpGxIkHlfmSxqLTtrfzMFjPwkGzxbdKfpBcuHRcGjOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pY0 cannot be null.", 347, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFdLWHycScLVGJCfgvsDbULggNQYtdKCyEfKfiGfeWZkquoxmVbLSNDMJyPGddDAGPzuQFlpGxIkHlfmSxqLTtrfzMFjPwkGzxbdKfpBcuHRcGjOLOXXX");
 			}
 			if (y1 == 0f)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pY1 cannot be null.", 352, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFdLWHycScLVGJCfgvsDbULggNQYtdKCyEfKfiGfeWZkquoxmVbLSNDMJyPGddDAGPzuQFlpGxIkHlfmSxqLTtrfzMFjPwkGzxbdKfpBcuHRcGjOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pY1 cannot be null.", 352, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFdLWHycScLVGJCfgvsDbULggNQYtdKCyEfKfiGfeWZkquoxmVbLSNDMJyPGddDAGPzuQFlpGxIkHlfmSxqLTtrfzMFjPwkGzxbdKfpBcuHRcGjOLOXXX");
 			}
 			if (Math.Sign(y0) != Math.Sign(y1))
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pY0 and pY1 must have the same sign.", 357, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFdLWHycScLVGJCfgvsDbULggNQYtdKCyEfKfiGfeWZkquoxmVbLSNDMJyPGddDAGPzuQFlpGxIkHlfmSxqLTtrfzMFjPwkGzxbdKfpBcuHRcGjOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pY0 and pY1 must have the same sign.", 357, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFdLWHycScLVGJCfgvsDbULggNQYtdKCyEfKfiGfeWZkquoxmVbLSNDMJyPGddDAGPzuQFlpGxIkHlfmSxqLTtrfzMFjPwkGzxbdKfpBcuHRcGjOLOXXX");
 			}
 		}
 

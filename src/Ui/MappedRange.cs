@@ -16,11 +16,11 @@ namespace App.Ui
 		{
 			if ((double)x0 == (double)x1)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pX0 must be different from pX1.", 181, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOqDKahJNLNsTRymOBQbxSMItGJbuaWErdOxMMaOmwjyGaWSnISnFkOqPUOoLRTLhQMSLDSCcwpGUHAmugTJbwtPOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pX0 must be different from pX1.", 181, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOqDKahJNLNsTRymOBQbxSMItGJbuaWErdOxMMaOmwjyGaWSnISnFkOqPUOoLRTLhQMSLDSCcwpGUHAmugTJbwtPOLOXXX");
 			}
 			if ((double)y0 == (double)y1)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pY0 must be different from pY1.", 186, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOqDKahJNLNsTRymOBQbxSMItGJbuaWErdOxMMaOmwjyGaWSnISnFkOqPUOoLRTLhQMSLDSCcwpGUHAmugTJbwtPOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pY0 must be different from pY1.", 186, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOqDKahJNLNsTRymOBQbxSMItGJbuaWErdOxMMaOmwjyGaWSnISnFkOqPUOoLRTLhQMSLDSCcwpGUHAmugTJbwtPOLOXXX");
 			}
 			this.start = y0;
 			this.end = y1;

@@ -37,11 +37,11 @@ namespace App.Ui
 				// Non-null values that are not strings throw rather than being compared.
 				if (text == null)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "pX is not a String object.", 41, "XXXOLOnIblzoUtJbIqTegIVQtRgZJOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOsdURdbQaeVbYMwyyVqDgXLJhVQSAaPHYvQCRUyCxBQOFoTytdzlnMwMFGWqmysxgdmnjUyuBKVIJtyXHbbiejJMYaXBJOcdEOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "pX is not a String object.", 41, "XXXOLOnIblzoUtJbIqTegIVQtRgZJOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOsdURdbQaeVbYMwyyVqDgXLJhVQSAaPHYvQCRUyCxBQOFoTytdzlnMwMFGWqmysxgdmnjUyuBKVIJtyXHbbiejJMYaXBJOcdEOLOXXX");
 				}
 				if (text2 == null)
 				{
-					throw new AppException2(OloLocalize.Translations.InternalError, "pY is not a String object.", 46, "XXXOLOnIblzoUtJbIqTegIVQtRgZJOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOsdURdbQaeVbYMwyyVqDgXLJhVQSAaPHYvQCRUyCxBQOFoTytdzlnMwMFGWqmysxgdmnjUyuBKVIJtyXHbbiejJMYaXBJOcdEOLOXXX");
+					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "pY is not a String object.", 46, "XXXOLOnIblzoUtJbIqTegIVQtRgZJOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOsdURdbQaeVbYMwyyVqDgXLJhVQSAaPHYvQCRUyCxBQOFoTytdzlnMwMFGWqmysxgdmnjUyuBKVIJtyXHbbiejJMYaXBJOcdEOLOXXX");
 				}
 				result = StrCmpLogicalW(text, text2);
 			}

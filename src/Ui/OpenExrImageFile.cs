@@ -44,7 +44,7 @@ namespace App.Ui {
             // Value1 is tested before the general nonzero check so that memory exhaustion raises
             // its own error. Every other nonzero code is treated as corruption.
             if (status == InputFormat.Value1) {
-                throw new ExportCancelledError("Not enough memory to complete operation.", "Out of Memory while reading OpenEXR file.", 323, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
+                throw new OutOfMemoryError("Not enough memory to complete operation.", "Out of Memory while reading OpenEXR file.", 323, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
             }
             if (status != 0) {
                 string text1 = string.Format(OloLocalize.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());

@@ -55,7 +55,7 @@ namespace App.Ui
 			{
 				if (scrollDirection != SharpnessLevel.Value2 && scrollDirection != SharpnessLevel.Value1)
 				{
-					throw new ArgumentNullError(OloLocalize.Translations.InternalError, "The pDir argument must be equal to eScrollDirection::Horizontal or eScrollDirection::Vertical.", 26, "XXXOLOpNwKUbReNrUCmkCjtWuyvIbTTsQclZRseiCObITYwlxnRTHehaJorySSpUrohxJDODLwvOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLObYnUFrPeFgSJxIUyRBsnAPvAOunaSKWtVgpdsHRWcLHYvTdWMcUvlgYBUVSSazuFQBbQSQIEJoTsXxHOLOXXX");
+					throw new ArgumentError(OloLocalize.Translations.InternalError, "The pDir argument must be equal to eScrollDirection::Horizontal or eScrollDirection::Vertical.", 26, "XXXOLOpNwKUbReNrUCmkCjtWuyvIbTTsQclZRseiCObITYwlxnRTHehaJorySSpUrohxJDODLwvOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLObYnUFrPeFgSJxIUyRBsnAPvAOunaSKWtVgpdsHRWcLHYvTdWMcUvlgYBUVSSazuFQBbQSQIEJoTsXxHOLOXXX");
 				}
 				this.direction = scrollDirection;
 				this.itemCache = new ChangeNotifier();

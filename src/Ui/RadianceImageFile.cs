@@ -43,7 +43,7 @@ namespace App.Ui {
             // Value1 is checked before the general nonzero test so that running out of memory gets
             // its own error. Any other nonzero code is reported as a corrupted file.
             if (status == OutputFormat.Value1) {
-                throw new ExportCancelledError("Not enough memory to complete operation.", "Out of Memory while reading Radiance file.", 191, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOvmnzZPiZNlgVRuOYyAsyhsseOMowwKizGQxOTqQaPsCzKpZEEMqKQTsfGjVGqezDbbHehqWtoeIaEeApKJUytaHCOLOXXX");
+                throw new OutOfMemoryError("Not enough memory to complete operation.", "Out of Memory while reading Radiance file.", 191, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOvmnzZPiZNlgVRuOYyAsyhsseOMowwKizGQxOTqQaPsCzKpZEEMqKQTsfGjVGqezDbbHehqWtoeIaEeApKJUytaHCOLOXXX");
             }
             if (status != 0) {
                 string text1 = string.Format(OloLocalize.Translations._("The file '{0}' is corrupted or cannot be read."), this.GetSourcePath());

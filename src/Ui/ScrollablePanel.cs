@@ -44,7 +44,7 @@ namespace App.Ui {
 
 			if (!createScrollBarsX && !createScrollBarsY && !createScrollBarsXY)
 			{
-				throw new LocalizedException(OloLocalize.Translations.InternalError, "pDir has an invalide value in cScrollableControl().", 75, "XXXOLOONWjRxkKNvmytSIniQzOjBUxSJzujGmMrfFTpkQKzVPlMjAmmiCoIZwKXtPdlAvEYnGwJUWLsQOLOXXX", "Fri Oct 18 13:51:20 2019", "XXXOLOwsDAZxDDSfAcYffVvjIRFjQzyTzjnxEoOWtIuaaVklTYvdsyOHOhsXwTTRHJGRYKluFyrCLdhpgBnvmlLpLVCooaFOLOXXX");
+				throw new ArgumentOutOfRangeError(OloLocalize.Translations.InternalError, "pDir has an invalide value in cScrollableControl().", 75, "XXXOLOONWjRxkKNvmytSIniQzOjBUxSJzujGmMrfFTpkQKzVPlMjAmmiCoIZwKXtPdlAvEYnGwJUWLsQOLOXXX", "Fri Oct 18 13:51:20 2019", "XXXOLOwsDAZxDDSfAcYffVvjIRFjQzyTzjnxEoOWtIuaaVklTYvdsyOHOhsXwTTRHJGRYKluFyrCLdhpgBnvmlLpLVCooaFOLOXXX");
 			}
 
 			if (createScrollBarsX || createScrollBarsXY)
@@ -283,7 +283,7 @@ namespace App.Ui {
 			// must repaint everything in that case.
 			if (Math.Abs(pDelta) >= pBitmap.Height)
 			{
-				throw new LocalizedException(OloLocalize.Translations.InternalError, "The absolute value of the pDelta argument must be less than pBitmap->Height.", 60, "XXXOLOANDivgrZEjisqZOHWRZtbMUiOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOldwkFQMvlKNpowbUDDHyHcZlUYwrOutNgAHhBtCNGJeYTsAAkEjiirtLZvQmCPBYDdDxJGKdBoDGSqyjnyCNHNYKHqiFtfOLOXXX");
+				throw new ArgumentOutOfRangeError(OloLocalize.Translations.InternalError, "The absolute value of the pDelta argument must be less than pBitmap->Height.", 60, "XXXOLOANDivgrZEjisqZOHWRZtbMUiOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOldwkFQMvlKNpowbUDDHyHcZlUYwrOutNgAHhBtCNGJeYTsAAkEjiirtLZvQmCPBYDdDxJGKdBoDGSqyjnyCNHNYKHqiFtfOLOXXX");
 			}
 
 			if (pDelta != 0)
@@ -309,7 +309,7 @@ namespace App.Ui {
 		{
 			if (Math.Abs(pDelta) >= pBitmap.Width)
 			{
-				throw new LocalizedException(OloLocalize.Translations.InternalError, "The absolute value of the pDelta argument must be less than pBitmap->Width.", 86, "XXXOLOANDivgrZEjisqZOHWRZtbMUiOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOfqWrlgZHpOJSdjvzkwmSfjWryHSFbxGvSJPoOSNVBEoIRebrmohlvMKJOrjUuaipHsXHmvtZmHPAiSipejwtsNvLFMczTbOLOXXX");
+				throw new ArgumentOutOfRangeError(OloLocalize.Translations.InternalError, "The absolute value of the pDelta argument must be less than pBitmap->Width.", 86, "XXXOLOANDivgrZEjisqZOHWRZtbMUiOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOfqWrlgZHpOJSdjvzkwmSfjWryHSFbxGvSJPoOSNVBEoIRebrmohlvMKJOrjUuaipHsXHmvtZmHPAiSipejwtsNvLFMczTbOLOXXX");
 			}
 
 			if (pDelta != 0)

@@ -65,7 +65,7 @@ namespace App.Ui
 			{
 				string lTemplate;
 				lTemplate = Translations._("Unable to save the '{0}' file."); 
-				throw new ArgumentNullError(String.Format(lTemplate, mPath), String.Format("Error while serializing '{0}' file. The pFileID parameter cannot be empty.", mPath), 98, SourceFileTag, BuildTime, SaveTag);
+				throw new ArgumentError(String.Format(lTemplate, mPath), String.Format("Error while serializing '{0}' file. The pFileID parameter cannot be empty.", mPath), 98, SourceFileTag, BuildTime, SaveTag);
 			}
 
 			// Setup Version Number:
@@ -73,7 +73,7 @@ namespace App.Ui
 			{
 				string lTemplate;
 				lTemplate = Translations._("Unable to save the '{0}' file.");
-				throw new ArgumentNullError(String.Format(lTemplate, mPath), String.Format("Error while serializing '{0}' file. The pFileVersion must be greater than zero (pFileVersion = {1}).", mPath, pFileVersion), 104, SourceFileTag, BuildTime, SaveTag);
+				throw new ArgumentError(String.Format(lTemplate, mPath), String.Format("Error while serializing '{0}' file. The pFileVersion must be greater than zero (pFileVersion = {1}).", mPath, pFileVersion), 104, SourceFileTag, BuildTime, SaveTag);
 			}
 
 			// Shrink the picture...
@@ -552,7 +552,7 @@ namespace App.Ui
 				// Exception time :
 				if (lCodec == null)
 				{
-					throw new AppException2(Translations.InternalError, "The 'image/jpeg' codec is not installed.", 910, SourceFileTag, BuildTime, WriteBitmapTag);
+					throw new InvalidOperationError(Translations.InternalError, "The 'image/jpeg' codec is not installed.", 910, SourceFileTag, BuildTime, WriteBitmapTag);
 				}
 
 				// Quality parameter:

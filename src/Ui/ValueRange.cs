@@ -13,7 +13,7 @@ namespace App.Ui
 			// Equal bounds are allowed; only min greater than max is rejected.
 			if ((double)min > (double)max)
 			{
-				throw new ArgumentNullError(OloLocalize.Translations.InternalError, "Argument pXMin must be less or equal to pXMax.", 51, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFCvnJuJBTCzUxiXVxRFwPpbROniEKCkBHFnPfrgTakidzfvoqMYmOLOXXX");
+				throw new ArgumentError(OloLocalize.Translations.InternalError, "Argument pXMin must be less or equal to pXMax.", 51, "XXXOLOGEvPZkYVMBcUmYsBKxGWQXfnXimpNNJZuPvlyFlmXdGrvANqOqwYppDqWDHdSULluOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOFCvnJuJBTCzUxiXVxRFwPpbROniEKCkBHFnPfrgTakidzfvoqMYmOLOXXX");
 			}
 			this.minimum = min;
 			this.maximum = max;

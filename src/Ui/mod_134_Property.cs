@@ -80,12 +80,12 @@ namespace App.Ui
 				// throws before the type is checked.
 				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
+					throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
 				IntProperty NFrom = pFrom as IntProperty;
 				if (NFrom == null)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cLongProperty^ type", 286, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cLongProperty^ type", 286, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
 				int nValue = NFrom.mCurrent;
 				// RaiseChanged runs only on a real change, so restoring an identical value leaves the
@@ -223,12 +223,12 @@ namespace App.Ui
 			{
 				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
+					throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
 				}
 				FloatProperty cFloatProperty2 = pFrom as FloatProperty;
 				if (cFloatProperty2 == null)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cFloatProperty^ type", 513, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cFloatProperty^ type", 513, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
 				}
 				float value = cFloatProperty2.mCurrent;
 				if (mCurrent != value)
@@ -379,12 +379,12 @@ namespace App.Ui
 			{
 				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
+					throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
 				}
 				BoolProperty cBoolProperty2 = pFrom as BoolProperty;
 				if (cBoolProperty2 == null)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cBoolProperty^ type", 749, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cBoolProperty^ type", 749, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
 				}
 				bool value = cBoolProperty2.mCurrent;
 				if (mCurrent != value)
@@ -536,12 +536,12 @@ namespace App.Ui
 		{
 			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
+				throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
 			}
 			StringProperty cStringProperty2 = pFrom as StringProperty;
 			if (cStringProperty2 == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cStringProperty^ type", 981, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cStringProperty^ type", 981, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
 			}
 			// The value is copied through the virtual setter, so subclasses that override
 			// SetStringValue see restores as well.
@@ -638,12 +638,12 @@ namespace App.Ui
 		{
 			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
+				throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
 			}
 			DateTimeProperty cDateTimeProperty2 = pFrom as DateTimeProperty;
 			if (cDateTimeProperty2 == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cDateTimeProperty^ type", 1171, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cDateTimeProperty^ type", 1171, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
 			}
 			SetDateTimeValue(cDateTimeProperty2.mCurrent);
 		}
@@ -854,12 +854,12 @@ namespace App.Ui
 		{
 			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
+				throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
 			}
 			PathProperty cPathProperty2 = pFrom as PathProperty;
 			if (cPathProperty2 == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cPathProperty^ type", 1528, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cPathProperty^ type", 1528, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
 			}
 			// The value is copied through the virtual setter, so overrides of SetPathValue also
 			// apply to restores.
