@@ -73,7 +73,7 @@ namespace App.Color
 			{
 				if (runWorkerCompletedEventArgs.Error is OutOfMemoryError)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 					return false;
 				}
 				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in OpenEXR thread.", runWorkerCompletedEventArgs.Error);

@@ -74,7 +74,7 @@ namespace App.Color
 			{
 				if (runWorkerCompletedEventArgs.Error is OutOfMemoryError)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 					return false;
 				}
 				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in Radiance thread.", runWorkerCompletedEventArgs.Error);

@@ -104,7 +104,7 @@ namespace App.Color
 			{
 				if (completed.Error is OutOfMemoryError)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 					return false;
 				}
 				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in TiffExporter thread.", completed.Error);

@@ -143,7 +143,7 @@ namespace App.Color
 				// the method returns false without throwing.
 				if (runWorkerCompletedEventArgs.Error is OutOfMemoryError)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 					return false;
 				}
 				// Other worker exceptions are rethrown on the caller's thread, wrapped with the

@@ -1122,7 +1122,7 @@ namespace App.Presets
 				}
 				if (flag)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 				}
 				else
 				{
@@ -1145,7 +1145,7 @@ namespace App.Presets
 				}
 				if (flag)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 				}
 				else
 				{

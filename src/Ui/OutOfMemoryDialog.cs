@@ -3,9 +3,9 @@ namespace App.Ui
 	/// <summary>
 	/// Tells that an operation stopped because there was not enough memory.
 	/// </summary>
-	internal class ExportCancelledDialog : cOloDialog
+	internal class OutOfMemoryDialog : cOloDialog
 	{
-		public ExportCancelledDialog()
+		public OutOfMemoryDialog()
 		{
 			cMessageControl messageControl = new cMessageControl();
 			messageControl.Message_Label.Text = OloLocalize.Translations._( "Not enough memory to complete operation.");
