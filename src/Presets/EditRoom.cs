@@ -40,7 +40,7 @@ namespace App.Presets
 		private Panel Tool_Panel;
 		private SplitContainer HistoryPreset_SplitContainer;
 		private Panel Preset_Panel;
-		private Control2 cToolPanel1;
+		private cToolPanel cToolPanel1;
 		private Label BInfoLabel;
 		private Label GInfoLabel;
 		private Label RInfoLabel;
@@ -141,13 +141,13 @@ namespace App.Presets
                 // expands it.
                 HistoryPreset_SplitContainer.Panel1Collapsed = true;
                 Tools_TableLayoutPanel.BackColor = ThemeColors.color_7;
-                HistoryPreset_SplitContainer.Panel1MinSize = presetPanel.fToolPanel.method_13();
-                HistoryPreset_SplitContainer.Panel2MinSize = fHistoryPanel.fToolPanel.method_13();
+                HistoryPreset_SplitContainer.Panel1MinSize = presetPanel.fToolPanel.GetHeaderHeight();
+                HistoryPreset_SplitContainer.Panel2MinSize = fHistoryPanel.fToolPanel.GetHeaderHeight();
                 // -1 means no splitter distance is saved; UpdateSplitter restores a saved value
                 // only when it is not -1.
                 savedSplitterDistance = -1;
-                presetPanel.fToolPanel.method_10(new EventHandler(OnToolPanelToggled));
-                fHistoryPanel.fToolPanel.method_10(new EventHandler(OnToolPanelToggled));
+                presetPanel.fToolPanel.AddToggled(new EventHandler(OnToolPanelToggled));
+                fHistoryPanel.fToolPanel.AddToggled(new EventHandler(OnToolPanelToggled));
 
 
 
@@ -187,7 +187,7 @@ namespace App.Presets
 			this.Tools_TableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
 			this.Tool_Scroll_panel = new System.Windows.Forms.Panel();
 			this.Tool_Panel = new System.Windows.Forms.Panel();
-			this.cToolPanel1 = new App.Ui.Control2();
+			this.cToolPanel1 = new App.Ui.cToolPanel();
 			this.HistogramPanel = new System.Windows.Forms.Panel();
 			this.BInfoLabel = new System.Windows.Forms.Label();
 			this.GInfoLabel = new System.Windows.Forms.Label();
@@ -202,7 +202,7 @@ namespace App.Presets
             this.Left_panel.SuspendLayout();
 			this.Tools_TableLayoutPanel.SuspendLayout();
             this.Tool_Scroll_panel.SuspendLayout();
-			this.cToolPanel1.method_3().SuspendLayout();
+			this.cToolPanel1.GetContent().SuspendLayout();
             this.cToolPanel1.SuspendLayout();
 			this.SuspendLayout();
 
@@ -343,27 +343,27 @@ namespace App.Presets
             // 
             // cToolPanel1
             // 
-            this.cToolPanel1.method_5(false);
-            this.cToolPanel1.method_3().method_3(16);
-            this.cToolPanel1.method_3().Controls.Add(this.HistogramPanel);
-            this.cToolPanel1.method_3().Controls.Add(this.BInfoLabel);
-            this.cToolPanel1.method_3().Controls.Add(this.GInfoLabel);
-            this.cToolPanel1.method_3().Controls.Add(this.RInfoLabel);
-            this.cToolPanel1.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.cToolPanel1.method_3().method_0(16);
-            this.cToolPanel1.method_3().Margin = new Padding(0);
-            this.cToolPanel1.method_3().Name = "fPanel1";
-            this.cToolPanel1.method_3().method_1(16);
-            this.cToolPanel1.method_3().TabIndex = 1;
-            this.cToolPanel1.method_3().method_2(16);
-            this.cToolPanel1.method_6("Info");
-            this.cToolPanel1.method_7(false);
-            this.cToolPanel1.method_8(null);
-            this.cToolPanel1.method_9(null);
+            this.cToolPanel1.SetCollapsed(false);
+            this.cToolPanel1.GetContent().SetBottomPadding(16);
+            this.cToolPanel1.GetContent().Controls.Add(this.HistogramPanel);
+            this.cToolPanel1.GetContent().Controls.Add(this.BInfoLabel);
+            this.cToolPanel1.GetContent().Controls.Add(this.GInfoLabel);
+            this.cToolPanel1.GetContent().Controls.Add(this.RInfoLabel);
+            this.cToolPanel1.GetContent().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.cToolPanel1.GetContent().SetLeftPadding(16);
+            this.cToolPanel1.GetContent().Margin = new Padding(0);
+            this.cToolPanel1.GetContent().Name = "fPanel1";
+            this.cToolPanel1.GetContent().SetRightPadding(16);
+            this.cToolPanel1.GetContent().TabIndex = 1;
+            this.cToolPanel1.GetContent().SetTopPadding(16);
+            this.cToolPanel1.SetTitle("Info");
+            this.cToolPanel1.SetShowImage(false);
+            this.cToolPanel1.SetExpandedImage(null);
+            this.cToolPanel1.SetCollapsedImage(null);
             this.cToolPanel1.Location = new Point(0, 0);
             this.cToolPanel1.Margin = new Padding(0);
             this.cToolPanel1.Name = "cToolPanel1";
-            this.cToolPanel1.vmethod_2(new Size(306, 169));
+            this.cToolPanel1.SetExpandedSize(new Size(306, 169));
             this.cToolPanel1.TabIndex = 4;
             this.cToolPanel1.Text = "cToolPanel21";
             // 
@@ -418,7 +418,7 @@ namespace App.Presets
             this.Tools_TableLayoutPanel.ResumeLayout(false);
             this.Tool_Scroll_panel.ResumeLayout(false);
             this.Tool_Scroll_panel.PerformLayout();
-            this.cToolPanel1.method_3().ResumeLayout(false);
+            this.cToolPanel1.GetContent().ResumeLayout(false);
             this.cToolPanel1.ResumeLayout(false);
             this.ResumeLayout(false);
 		}
@@ -1364,7 +1364,7 @@ namespace App.Presets
         {
             if (HistoryPreset_SplitContainer.Panel1Collapsed)
                 return;
-            if (!presetPanel.fToolPanel.method_4() && !fHistoryPanel.fToolPanel.method_4())
+            if (!presetPanel.fToolPanel.IsCollapsed() && !fHistoryPanel.fToolPanel.IsCollapsed())
             {
                 if (savedSplitterDistance != -1)
                 {
@@ -1372,29 +1372,29 @@ namespace App.Presets
                     savedSplitterDistance = -1;
                 }
             }
-            if (presetPanel.fToolPanel.method_4())
+            if (presetPanel.fToolPanel.IsCollapsed())
             {
                 if (savedSplitterDistance == -1)
                 {
                     savedSplitterDistance = HistoryPreset_SplitContainer.SplitterDistance;
                 }
-                HistoryPreset_SplitContainer.SplitterDistance = presetPanel.fToolPanel.method_13() + HistoryPreset_SplitContainer.SplitterWidth;
+                HistoryPreset_SplitContainer.SplitterDistance = presetPanel.fToolPanel.GetHeaderHeight() + HistoryPreset_SplitContainer.SplitterWidth;
             }
-            else if (fHistoryPanel.fToolPanel.method_4())
+            else if (fHistoryPanel.fToolPanel.IsCollapsed())
             {
                 if (savedSplitterDistance == -1)
                 {
                     savedSplitterDistance = HistoryPreset_SplitContainer.SplitterDistance;
                 }
-                int splitterDistance = HistoryPreset_SplitContainer.Height - fHistoryPanel.fToolPanel.method_13();
+                int splitterDistance = HistoryPreset_SplitContainer.Height - fHistoryPanel.fToolPanel.GetHeaderHeight();
                 HistoryPreset_SplitContainer.SplitterDistance = splitterDistance - HistoryPreset_SplitContainer.SplitterWidth;
             }
-            HistoryPreset_SplitContainer.IsSplitterFixed = presetPanel.fToolPanel.method_4() || fHistoryPanel.fToolPanel.method_4();
+            HistoryPreset_SplitContainer.IsSplitterFixed = presetPanel.fToolPanel.IsCollapsed() || fHistoryPanel.fToolPanel.IsCollapsed();
         }
 
 		private void LocalizeLabels()
 		{
-            cToolPanel1.method_6(Translations._("Info"));
+            cToolPanel1.SetTitle(Translations._("Info"));
             BInfoLabel.Text = Translations._("B:") + " ";
             GInfoLabel.Text = Translations._("G:") + " ";
             RInfoLabel.Text = Translations._("R:") + " ";

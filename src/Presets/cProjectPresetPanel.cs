@@ -14,7 +14,7 @@ namespace App.Presets
     internal class cProjectPresetPanel : UserControl
     {
         public cProjectPresetControl cProjectPresetControl_0;
-        public Control2 fToolPanel;
+        public cToolPanel fToolPanel;
         public ActionButton Add_Button;
 
         public cProjectPresetPanel()
@@ -23,7 +23,7 @@ namespace App.Presets
             try
             {
                 this.InitializeComponent();
-                this.fToolPanel.method_6(Translations.@_("Presets"));
+                this.fToolPanel.SetTitle(Translations.@_("Presets"));
                 this.Add_Button.Text = Translations.@_("Add Preset");
                 flag = true;
             }
@@ -38,31 +38,31 @@ namespace App.Presets
 
         private void InitializeComponent()
         {
-            this.fToolPanel = new Control2();
+            this.fToolPanel = new cToolPanel();
             this.cProjectPresetControl_0 = new cProjectPresetControl();
             this.Add_Button = new ActionButton();
-            this.fToolPanel.method_3().SuspendLayout();
+            this.fToolPanel.GetContent().SuspendLayout();
             this.fToolPanel.SuspendLayout();
             base.SuspendLayout();
             this.fToolPanel.Dock = DockStyle.Fill;
-            this.fToolPanel.method_5(false);
-            this.fToolPanel.method_3().method_3(0x10);
-            this.fToolPanel.method_3().Controls.Add(this.cProjectPresetControl_0);
-            this.fToolPanel.method_3().Controls.Add(this.Add_Button);
-            this.fToolPanel.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.fToolPanel.method_3().method_0(0x10);
-            this.fToolPanel.method_3().Margin = new Padding(0);
-            this.fToolPanel.method_3().Name = "fPanel1";
-            this.fToolPanel.method_3().method_1(0x10);
-            this.fToolPanel.method_3().TabIndex = 1;
-            this.fToolPanel.method_3().method_2(0x10);
-            this.fToolPanel.method_7(false);
-            this.fToolPanel.method_8(null);
-            this.fToolPanel.method_9(null);
+            this.fToolPanel.SetCollapsed(false);
+            this.fToolPanel.GetContent().SetBottomPadding(0x10);
+            this.fToolPanel.GetContent().Controls.Add(this.cProjectPresetControl_0);
+            this.fToolPanel.GetContent().Controls.Add(this.Add_Button);
+            this.fToolPanel.GetContent().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.fToolPanel.GetContent().SetLeftPadding(0x10);
+            this.fToolPanel.GetContent().Margin = new Padding(0);
+            this.fToolPanel.GetContent().Name = "fPanel1";
+            this.fToolPanel.GetContent().SetRightPadding(0x10);
+            this.fToolPanel.GetContent().TabIndex = 1;
+            this.fToolPanel.GetContent().SetTopPadding(0x10);
+            this.fToolPanel.SetShowImage(false);
+            this.fToolPanel.SetExpandedImage(null);
+            this.fToolPanel.SetCollapsedImage(null);
             this.fToolPanel.Location = new Point(0, 0);
             this.fToolPanel.Margin = new Padding(0);
             this.fToolPanel.Name = "fToolPanel";
-            this.fToolPanel.vmethod_2(new Size(200, 200));
+            this.fToolPanel.SetExpandedSize(new Size(200, 200));
             this.fToolPanel.TabIndex = 0;
             this.cProjectPresetControl_0.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.cProjectPresetControl_0.Location = new Point(0, 0);
@@ -84,8 +84,8 @@ namespace App.Presets
             this.Controls.Add(this.fToolPanel);
             this.Name = "cProjectPresetPanel";
             this.Size = new Size(200, 200);
-            this.fToolPanel.method_3().ResumeLayout(false);
-            this.fToolPanel.method_3().PerformLayout();
+            this.fToolPanel.GetContent().ResumeLayout(false);
+            this.fToolPanel.GetContent().PerformLayout();
             this.fToolPanel.ResumeLayout(false);
             base.ResumeLayout(false);
         }

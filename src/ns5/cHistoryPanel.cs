@@ -21,7 +21,7 @@ namespace ns5
         private int replayIndex;
         private int savedLevel;
         private Timer replayTimer;
-        public App.Ui.Control2 fToolPanel;
+        public App.Ui.cToolPanel fToolPanel;
         private ns3.ActionButton AddVersion_button;
         private ns3.ActionButton Play_button;
         private Panel History_Panel;
@@ -76,35 +76,35 @@ namespace ns5
         {
             this.components = new Container();
             this.replayTimer = new Timer(this.components);
-            this.fToolPanel = new Control2();
+            this.fToolPanel = new cToolPanel();
             this.History_Panel = new Panel();
             this.AddVersion_button = new ActionButton();
             this.Play_button = new ActionButton();
-            this.fToolPanel.method_3().SuspendLayout();
+            this.fToolPanel.GetContent().SuspendLayout();
             this.fToolPanel.SuspendLayout();
             base.SuspendLayout();
             this.replayTimer.Tick += new EventHandler(this.ReplayTimer_Tick);
             this.fToolPanel.Dock = DockStyle.Fill;
-            this.fToolPanel.method_5(false);
-            this.fToolPanel.method_3().method_3(0x10);
-            this.fToolPanel.method_3().Controls.Add(this.History_Panel);
-            this.fToolPanel.method_3().Controls.Add(this.AddVersion_button);
-            this.fToolPanel.method_3().Controls.Add(this.Play_button);
-            this.fToolPanel.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.fToolPanel.method_3().method_0(0x10);
-            this.fToolPanel.method_3().Margin = new Padding(0);
-            this.fToolPanel.method_3().Name = "fPanel1";
-            this.fToolPanel.method_3().method_1(0x10);
-            this.fToolPanel.method_3().TabIndex = 1;
-            this.fToolPanel.method_3().method_2(0x10);
-            this.fToolPanel.method_6("Timeline");
-            this.fToolPanel.method_7(false);
-            this.fToolPanel.method_8(null);
-            this.fToolPanel.method_9(null);
+            this.fToolPanel.SetCollapsed(false);
+            this.fToolPanel.GetContent().SetBottomPadding(0x10);
+            this.fToolPanel.GetContent().Controls.Add(this.History_Panel);
+            this.fToolPanel.GetContent().Controls.Add(this.AddVersion_button);
+            this.fToolPanel.GetContent().Controls.Add(this.Play_button);
+            this.fToolPanel.GetContent().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.fToolPanel.GetContent().SetLeftPadding(0x10);
+            this.fToolPanel.GetContent().Margin = new Padding(0);
+            this.fToolPanel.GetContent().Name = "fPanel1";
+            this.fToolPanel.GetContent().SetRightPadding(0x10);
+            this.fToolPanel.GetContent().TabIndex = 1;
+            this.fToolPanel.GetContent().SetTopPadding(0x10);
+            this.fToolPanel.SetTitle("Timeline");
+            this.fToolPanel.SetShowImage(false);
+            this.fToolPanel.SetExpandedImage(null);
+            this.fToolPanel.SetCollapsedImage(null);
             this.fToolPanel.Location = new Point(0, 0);
             this.fToolPanel.Margin = new Padding(0);
             this.fToolPanel.Name = "fToolPanel";
-            this.fToolPanel.vmethod_2(new Size(200, 110));
+            this.fToolPanel.SetExpandedSize(new Size(200, 110));
             this.fToolPanel.TabIndex = 3;
             this.fToolPanel.Text = "cToolPanel21";
             this.History_Panel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
@@ -142,8 +142,8 @@ namespace ns5
             this.Controls.Add(this.fToolPanel);
             this.Name = "cHistoryPanel";
             this.Size = new Size(200, 110);
-            this.fToolPanel.method_3().ResumeLayout(false);
-            this.fToolPanel.method_3().PerformLayout();
+            this.fToolPanel.GetContent().ResumeLayout(false);
+            this.fToolPanel.GetContent().PerformLayout();
             this.fToolPanel.ResumeLayout(false);
             base.ResumeLayout(false);
         }
@@ -290,7 +290,7 @@ namespace ns5
 
         private void Localize()
         {
-            this.fToolPanel.method_6(Translations.@_("Timeline"));
+            this.fToolPanel.SetTitle(Translations.@_("Timeline"));
             this.AddVersion_button.Text = Translations.@_("Add Version");
             this.Play_button.Text = Translations.@_("Play!");
         }

@@ -9,7 +9,7 @@ namespace App.Ui
 	/// Tool panel of the edit room (Info, Timeline, Presets): a header with a title that
 	/// collapses or expands the body panel below it when clicked.
 	/// </summary>
-	internal class Control2 : UserControl
+	internal class cToolPanel : UserControl
 	{
 		private ContentPanel content;
 
@@ -29,7 +29,7 @@ namespace App.Ui
 
 		private EventHandler toggled;
 
-		public Control2()
+		public cToolPanel()
 		{
 			content = new ContentPanel();
 			content.Dock = DockStyle.Fill;
@@ -50,12 +50,12 @@ namespace App.Ui
 		/// <summary>
 		/// The body panel that holds the panel's controls.
 		/// </summary>
-		public ContentPanel method_3()
+		public ContentPanel GetContent()
 		{
 			return content;
 		}
 
-		public bool method_4()
+		public bool IsCollapsed()
 		{
 			return collapsed;
 		}
@@ -64,7 +64,7 @@ namespace App.Ui
 		/// Collapses (hides the body) or expands the panel and tells the toggled handlers. A panel
 		/// that is not docked to fill its parent also shrinks to its header.
 		/// </summary>
-		public void method_5(bool value)
+		public void SetCollapsed(bool value)
 		{
 			if (collapsed == value)
 			{
@@ -74,7 +74,7 @@ namespace App.Ui
 			content.Visible = !value;
 			if (Dock != DockStyle.Fill)
 			{
-				Height = value ? method_13() : expandedSize.Height;
+				Height = value ? GetHeaderHeight() : expandedSize.Height;
 			}
 			UpdateHeader();
 			if (toggled != null)
@@ -83,34 +83,34 @@ namespace App.Ui
 			}
 		}
 
-		public void method_6(string text)
+		public void SetTitle(string text)
 		{
 			title = text;
 			UpdateHeader();
 		}
 
 		/// <summary>
-		/// Whether the header shows its image (method_8 while expanded, method_9 while collapsed).
+		/// Whether the header shows its image (the expanded or the collapsed one, by state).
 		/// </summary>
-		public void method_7(bool value)
+		public void SetShowImage(bool value)
 		{
 			showImage = value;
 			UpdateHeader();
 		}
 
-		public void method_8(Image image)
+		public void SetExpandedImage(Image image)
 		{
 			expandedImage = image;
 			UpdateHeader();
 		}
 
-		public void method_9(Image image)
+		public void SetCollapsedImage(Image image)
 		{
 			collapsedImage = image;
 			UpdateHeader();
 		}
 
-		public void method_10(EventHandler handler)
+		public void AddToggled(EventHandler handler)
 		{
 			toggled += handler;
 		}
@@ -118,7 +118,7 @@ namespace App.Ui
 		/// <summary>
 		/// The height of the collapsed panel: its header.
 		/// </summary>
-		public int method_13()
+		public int GetHeaderHeight()
 		{
 			return header.Height;
 		}
@@ -127,7 +127,7 @@ namespace App.Ui
 		/// The size of the expanded panel. The designers place the body's anchored controls for
 		/// this size, so the body takes it before their anchors are taken again.
 		/// </summary>
-		public virtual void vmethod_2(Size size)
+		public virtual void SetExpandedSize(Size size)
 		{
 			expandedSize = size;
 			if (!collapsed)
@@ -145,7 +145,7 @@ namespace App.Ui
 
 		private void Header_Click(object sender, EventArgs e)
 		{
-			method_5(!collapsed);
+			SetCollapsed(!collapsed);
 		}
 
 		private void UpdateHeader()
@@ -156,26 +156,26 @@ namespace App.Ui
 	}
 
 	/// <summary>
-	/// Body panel of a Control2; method_0 to method_3 set its left, right, top and bottom padding.
+	/// Body panel of a cToolPanel.
 	/// </summary>
 	internal class ContentPanel : Panel
 	{
-		public void method_0(int value)
+		public void SetLeftPadding(int value)
 		{
 			Padding = new Padding(value, Padding.Top, Padding.Right, Padding.Bottom);
 		}
 
-		public void method_1(int value)
+		public void SetRightPadding(int value)
 		{
 			Padding = new Padding(Padding.Left, Padding.Top, value, Padding.Bottom);
 		}
 
-		public void method_2(int value)
+		public void SetTopPadding(int value)
 		{
 			Padding = new Padding(Padding.Left, value, Padding.Right, Padding.Bottom);
 		}
 
-		public void method_3(int value)
+		public void SetBottomPadding(int value)
 		{
 			Padding = new Padding(Padding.Left, Padding.Top, Padding.Right, value);
 		}
