@@ -66,7 +66,7 @@ namespace App.Presets
                 isModuleBound = false;
                 // Registers the exit handler so a dirty project gets a chance to be confirmed and
                 // closed before the application quits.
-                application.Options.Subscribe(new VoidCallback(OnApplicationExit));
+                application.ExitHandlers.Subscribe(new VoidCallback(OnApplicationExit));
 
 
                 {
@@ -425,7 +425,7 @@ namespace App.Presets
 
 		/// <summary>
 		/// On exit a dirty project switches the active room first so the user sees what the close
-		/// prompt is about. If the user refuses to close, the main form is shown again and the
+		/// prompt is about. If the user refuses to close, the exit is cancelled and the
 		/// project stays bound.
 		/// </summary>
 		private void OnApplicationExit()
@@ -440,7 +440,7 @@ namespace App.Presets
 					}
 					if (!currentModule.ConfirmClose())
 					{
-						application.ShowMainForm();
+						application.CancelExit();
 					}
 					else
 					{

@@ -98,7 +98,7 @@ namespace App.Presets
             return "pe";
         }
 
-        public override Form0 CreateMainForm()
+        public override MainFormBase CreateMainForm()
         {
             MainForm form = new MainForm(this, this.commandHistory);
             this.mainWindow = form;

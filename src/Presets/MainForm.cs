@@ -15,7 +15,7 @@ using ns5;
 using AboutDialogs;
 
 namespace App.Presets {
-	internal class MainForm : Form0 {
+	internal class MainForm : MainFormBase {
 
 		public ActionQueue roomSession;
 		public MainApplication app;

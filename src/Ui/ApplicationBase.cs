@@ -15,7 +15,7 @@ namespace App.Ui
     {
         private RecentFilesOption recentFiles;
         private PreferenceFile recentFilesConfig;
-        private static Form0 mainForm;
+        private static MainFormBase mainForm;
         private static int instanceCount = 0;
         private static string appName;
         private long recentFilesLoadTime;
@@ -181,16 +181,16 @@ namespace App.Ui
         {
             if (this.recentFiles == null)
             {
-                Form0 owner = mainForm;
+                MainFormBase owner = mainForm;
                 this.LoadRecentFiles(owner);
             }
             this.recentFiles.RegisterFile(fileName);
             this.SaveRecentFiles();
         }
 
-        public void ShowMainForm()
+        public void CancelExit()
         {
-            mainForm.AllowClose();
+            mainForm.CancelClose();
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace App.Ui
             return Screen.PrimaryScreen.Bounds.Height;
         }
 
-        public static Form0 GetMainForm()
+        public static MainFormBase GetMainForm()
         {
             return mainForm;
         }
@@ -250,7 +250,7 @@ namespace App.Ui
         /// </summary>
         public static void ReportException(Exception exception)
         {
-            Form0 form = mainForm;
+            MainFormBase form = mainForm;
             if (mainForm.InvokeRequired)
             {
                 form.BeginInvoke(new ExceptionInvokeDelegate(ApplicationBase.ReportException), new object[] { exception });
@@ -615,11 +615,11 @@ namespace App.Ui
             }
         }
 
-        public ChangeNotifier Options
+        public ChangeNotifier ExitHandlers
         {
             get
             {
-                return mainForm.session;
+                return mainForm.exitHandlers;
             }
         }
 
@@ -658,7 +658,7 @@ namespace App.Ui
         {
             return false;
         }
-        public abstract Form0 CreateMainForm();
+        public abstract MainFormBase CreateMainForm();
         public abstract List<FileFormat> GetFileProviders();
 
         private delegate void ExceptionInvokeDelegate(Exception exception);

@@ -7,18 +7,18 @@ namespace App.Ui
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
 
-    internal class Form0 : Form
+    internal class MainFormBase : Form
     {
         private bool cancelClose;
-        public ChangeNotifier session;
+        public ChangeNotifier exitHandlers;
 
-        public Form0()
+        public MainFormBase()
         {
             bool flag = false;
             try
             {
-                this.session = new ChangeNotifier();
-                base.FormClosing += new FormClosingEventHandler(this.Form0_FormClosing);
+                this.exitHandlers = new ChangeNotifier();
+                base.FormClosing += new FormClosingEventHandler(this.MainFormBase_FormClosing);
                 flag = true;
             }
             finally
@@ -35,13 +35,13 @@ namespace App.Ui
             throw new WorkerThreadError(exception);
         }
 
-        private void Form0_FormClosing(object sender, FormClosingEventArgs e)
+        private void MainFormBase_FormClosing(object sender, FormClosingEventArgs e)
         {
             e.Cancel = false;
             try
             {
                 this.cancelClose = false;
-                this.session.Raise();
+                this.exitHandlers.Raise();
                 e.Cancel = this.cancelClose;
             }
             catch (Exception)
@@ -51,7 +51,7 @@ namespace App.Ui
             }
         }
 
-        public void AllowClose()
+        public void CancelClose()
         {
             this.cancelClose = true;
         }
