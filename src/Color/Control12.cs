@@ -28,7 +28,7 @@ namespace App.Color
 
 		private float brightness;
 
-		private SenderEventHandlerAlt colorChanged;
+		private ColorChangedEventHandler colorChanged;
 
 		private EventHandler valueChanged;
 
@@ -271,16 +271,16 @@ namespace App.Color
 		/// delegates.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public void AddColorChanged(SenderEventHandlerAlt handler)
+		public void AddColorChanged(ColorChangedEventHandler handler)
 		{
-			colorChanged = (SenderEventHandlerAlt)Delegate.Combine(colorChanged, handler);
+			colorChanged = (ColorChangedEventHandler)Delegate.Combine(colorChanged, handler);
 		}
 
 		protected void OnColorChanged(object sender, ColorChangedEventArgs e)
 		{
 			// Copied to a local so a concurrent change to the field cannot swap it between the
 			// null check and the call.
-			SenderEventHandlerAlt @delegate = colorChanged;
+			ColorChangedEventHandler @delegate = colorChanged;
 			if (@delegate != null)
 			{
 				@delegate(sender, e);

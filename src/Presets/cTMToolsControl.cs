@@ -67,7 +67,7 @@ namespace App.Presets
 					{
 						duoTonePickers[p] = new Control12();
 						duoTonePickers[p].Location = new Point(30 + p * 130, top);
-						duoTonePickers[p].AddColorChanged(new SenderEventHandlerAlt(OnDuoToneColorChanged));
+						duoTonePickers[p].AddColorChanged(new ColorChangedEventHandler(OnDuoToneColorChanged));
 						duoTonePickers[p].AddValueChanged(new EventHandler(OnDuoToneColorApplied));
 						Controls.Add(duoTonePickers[p]);
 					}

@@ -18,7 +18,7 @@ namespace App.Ui
 
 		protected DoWorkEventHandler doWork;
 
-		protected SenderEventHandler progressChanged;
+		protected ProgressEventHandler progressChanged;
 
 		private BackgroundWorker worker;
 

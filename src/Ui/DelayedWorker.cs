@@ -6,7 +6,7 @@ namespace App.Ui
 {
     internal class DelayedWorker
     {
-        public ObjectCallback WorkHandler;
+        public WorkCallback WorkHandler;
 
         public ProgressCallback ProgressHandler;
 

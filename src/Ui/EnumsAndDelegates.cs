@@ -157,11 +157,11 @@ namespace App.Ui
 
 		internal delegate void CountCallback(int count);
 
-		internal delegate void SenderEventHandler(object sender, ProgressData e);
+		internal delegate void ProgressEventHandler(object sender, ProgressData e);
 
 		internal delegate void IntCallback(int value);
 
-		internal delegate void ObjectCallback(DelayedWorker worker, object state);
+		internal delegate void WorkCallback(DelayedWorker worker, object state);
 
 		internal delegate void ProgressCallback(float progress);
 
@@ -170,6 +170,6 @@ namespace App.Ui
 		/// </summary>
 		internal delegate void CanceledCallback([MarshalAs(UnmanagedType.U1)] bool pWasCanceled);
 
-		internal delegate void SenderEventHandlerAlt(object sender, ColorChangedEventArgs e);
+		internal delegate void ColorChangedEventHandler(object sender, ColorChangedEventArgs e);
 
 }
