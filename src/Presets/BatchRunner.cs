@@ -623,7 +623,7 @@ namespace App.Presets
 			switch (this.saveFormat)
 			{
 			case 0:
-				format = new ContrastFeature();
+				format = new JpegFileFormat();
 				break;
 			case 1:
 				format = new TiffSaveFormat();

@@ -113,10 +113,10 @@ namespace App.Presets
         {
             List<FileFormat> list = new List<FileFormat>();
             list.Add(new RawFileFormat());
-            list.Add(new ContrastFeature());
+            list.Add(new JpegFileFormat());
             list.Add(new TiffSaveFormat());
-            list.Add(new ClipboardFeature());
-            list.Add(new ExportFeature());
+            list.Add(new OpenExrFileFormat());
+            list.Add(new RadianceFileFormat());
             list.Add(new ProjectFileType(this));
             return list;
         }

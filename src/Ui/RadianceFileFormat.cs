@@ -1,18 +1,18 @@
 namespace App.Ui
 {
 	/// <summary>
-	/// Format for OpenEXR (high dynamic range) files. Every file opens as OpenExrImageFile.
+	/// Format for Radiance (high dynamic range) files. Every file opens as RadianceImageFile.
 	/// </summary>
-	internal class ClipboardFeature : FileFormat
+	internal class RadianceFileFormat : FileFormat
 	{
 		public override ImageFile CreateFile(string path)
 		{
-			return new OpenExrImageFile(path, this);
+			return new RadianceImageFile(path, this);
 		}
 
 		public override string GetDescription()
 		{
-			return OloLocalize.Translations._("OpenEXR File");
+			return OloLocalize.Translations._("Radiance File");
 		}
 
 		/// <summary>
@@ -21,7 +21,7 @@ namespace App.Ui
 		/// </summary>
 		public override string[] GetExtensions()
 		{
-			return new string[] { ".exr" };
+			return new string[] { ".hdr" };
 		}
 	}
 }

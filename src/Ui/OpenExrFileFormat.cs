@@ -1,18 +1,18 @@
 namespace App.Ui
 {
 	/// <summary>
-	/// Format for JPEG files. Every file opens as JpegImageFile.
+	/// Format for OpenEXR (high dynamic range) files. Every file opens as OpenExrImageFile.
 	/// </summary>
-	internal class ContrastFeature : FileFormat
+	internal class OpenExrFileFormat : FileFormat
 	{
 		public override ImageFile CreateFile(string path)
 		{
-			return new JpegImageFile(path, this);
+			return new OpenExrImageFile(path, this);
 		}
 
 		public override string GetDescription()
 		{
-			return OloLocalize.Translations._("JPEG File");
+			return OloLocalize.Translations._("OpenEXR File");
 		}
 
 		/// <summary>
@@ -21,7 +21,7 @@ namespace App.Ui
 		/// </summary>
 		public override string[] GetExtensions()
 		{
-			return new string[] { ".jpg", ".jpeg" };
+			return new string[] { ".exr" };
 		}
 	}
 }

@@ -1,18 +1,18 @@
 namespace App.Ui
 {
 	/// <summary>
-	/// Format for Radiance (high dynamic range) files. Every file opens as RadianceImageFile.
+	/// Format for JPEG files. Every file opens as JpegImageFile.
 	/// </summary>
-	internal class ExportFeature : FileFormat
+	internal class JpegFileFormat : FileFormat
 	{
 		public override ImageFile CreateFile(string path)
 		{
-			return new RadianceImageFile(path, this);
+			return new JpegImageFile(path, this);
 		}
 
 		public override string GetDescription()
 		{
-			return OloLocalize.Translations._("Radiance File");
+			return OloLocalize.Translations._("JPEG File");
 		}
 
 		/// <summary>
@@ -21,7 +21,7 @@ namespace App.Ui
 		/// </summary>
 		public override string[] GetExtensions()
 		{
-			return new string[] { ".hdr" };
+			return new string[] { ".jpg", ".jpeg" };
 		}
 	}
 }
