@@ -259,13 +259,13 @@ namespace App.Tests
 			history.MoveToLevel(2);
 			string path = Path.Combine(Path.GetTempPath(), "history-" + Guid.NewGuid().ToString("N") + ".pref");
 			PreferenceFile file = (PreferenceFile)new PreferenceFileFactory(app).CreateFile(path);
-			Assert.Equal(ExposureMode.Value0, file.SaveBitmapAtomically(history, "Test", 1, new Bitmap(8, 8), WhiteBalance.Value1).Category);
+			Assert.Equal(ExposureMode.Value0, file.Save(history, "Test", 1, new Bitmap(8, 8), WhiteBalance.Value1).Category);
 			HistoryManager read;
 			ActionQueue readQueue;
 			AbstractProperty readNode = Tracked(out read, out readQueue);
 			int version = 0;
 			FileErrorInfo error = null;
-			file.TrySave(read, "Test", 1, ref version, WhiteBalance.Value1, ref error);
+			file.Load(read, "Test", 1, ref version, WhiteBalance.Value1, ref error);
 			Assert.Equal(ExposureMode.Value0, error.Category);
 			Assert.Equal(5, read.LevelCount);
 			Assert.Equal(2, read.CurrentLevel);

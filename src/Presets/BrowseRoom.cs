@@ -168,7 +168,7 @@ namespace App.Presets
 			ImageDocument project = null;
 			try
 			{
-				ExportFile projectFile = imageFile as ExportFile;
+				SerializedFile projectFile = imageFile as SerializedFile;
 				if (projectFile != null)
 				{
 					string kind = projectFile.GetSubFamily();

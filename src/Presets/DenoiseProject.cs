@@ -95,7 +95,7 @@ namespace App.Presets
 		/// the load status is neither 0 nor Value7. The version 1 adjustment is then applied the
 		/// same way as for HDR.
 		/// </summary>
-		public static DenoiseProject CreateDenoiseFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
+		public static DenoiseProject CreateDenoiseFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, SerializedFile file)
 		{
 			MainApplication.LogEntry("Project", "DeNoise");
 			DenoiseProject project = new DenoiseProject(historySupport, undoSupport, maxUndoLevel);
@@ -103,7 +103,7 @@ namespace App.Presets
 			int version = 0;
 			project.SuppressRefresh = true;
 			FileErrorInfo error = null;
-			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.SuppressRefresh = false;
 			ExposureMode status = error.Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)

@@ -301,16 +301,16 @@ namespace App.Presets
 		/// Loads an existing project. SuppressRefresh stays on while the file writes into the
 		/// history, so loading does not mark the document dirty or trigger an autosave.
 		/// </summary>
-		public static HdrProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
+		public static HdrProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, SerializedFile file)
 		{
 			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
 			project.LoadFile(file.GetSourcePath());
 			int version = 0;
 			project.SuppressRefresh = true;
 			FileErrorInfo error = null;
-			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.SuppressRefresh = false;
-			// The error info is read without a null check. SaveAndCommit must set it.
+			// The error info is read without a null check. LoadAndAddToRecent must set it.
 			ExposureMode status = error.Category;
 			if ((int)status != 0 && status != ExposureMode.Value7)
 			{

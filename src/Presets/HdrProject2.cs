@@ -232,7 +232,7 @@ namespace App.Presets
 		/// <summary>
 		/// Returns null, after disposing the project, when loading the session fails.
 		/// </summary>
-		public static HdrProject2 CreateFromSession([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile exportFile)
+		public static HdrProject2 CreateFromSession([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, SerializedFile exportFile)
 		{
 			MainApplication.LogEntry("Project", "ReLight");
 			HdrProject2 project = new HdrProject2(historySupport, undoSupport, maxUndoLevel);
@@ -241,7 +241,7 @@ namespace App.Presets
 			// Suppresses the dirty flag and auto-save while the session replays into the history.
 			project.isLoading = true;
 			FileErrorInfo error = null;
-			exportFile.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref num, WhiteBalance.Value2, ref error);
+			exportFile.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref num, WhiteBalance.Value2, ref error);
 			project.isLoading = false;
 			ExposureMode status = error.Category;
 			if (status != default(ExposureMode) && status != ExposureMode.Value7)

@@ -160,7 +160,7 @@ abstract internal class ImageDocument : HistoryDocument {
       FileErrorInfo result = null;
       // The thumbnail is disposed as soon as the commit returns.
       using( Bitmap thumbnail = CreateImageRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
-         result = DocumentFile.SaveBitmapAndCommit( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
+         result = DocumentFile.SaveAndAddToRecent( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
       }
 
       ExposureMode status = result.Category;

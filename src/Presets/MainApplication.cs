@@ -201,7 +201,7 @@ namespace App.Presets
             }
             string text = ApplicationBase.GetDataDirectory();
             text = Path.Combine(text, "Preferences.pref");
-            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(text) as PreferenceFile).SaveBitmapAtomically(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
+            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(text) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
             // Only Value0 counts as success. Any other status becomes a localized error that
             // names the data directory path.
             if (result.Category != ExposureMode.Value0)
@@ -222,7 +222,7 @@ namespace App.Presets
             str = Path.Combine(str, "Preferences.pref");
             int num = 0;
             FileErrorInfo result = null;
-            (new PreferenceFileFactory(this).CreateFile(str) as PreferenceFile).TrySave(this.preferences, this.preferences.GetFormatVersion(), 1, ref num, WhiteBalance.Value1, ref result);
+            (new PreferenceFileFactory(this).CreateFile(str) as PreferenceFile).Load(this.preferences, this.preferences.GetFormatVersion(), 1, ref num, WhiteBalance.Value1, ref result);
             // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
             // defaults are written out at once. Value0 means it loaded. Any other status becomes
             // an access error.

@@ -1,5 +1,5 @@
 namespace App.Presets {
-	internal class ProjectFile : App.Ui.ExportFile {
+	internal class ProjectFile : App.Ui.SerializedFile {
 		public ProjectFile(App.Ui.ApplicationBase catalog, string path, App.Ui.ExtensionFormat format)
 			: base(path, format)
 		{
@@ -27,7 +27,7 @@ namespace App.Presets {
 			// The project information must be present and non-null, but its text is not shown; the
 			// name is always built from the application name.
 			if (!Corrupted) {
-				App.Ui.StringProperty info = projectInfo;
+				App.Ui.StringProperty info = fileId;
 				if (info != null) {
 					if (info.GetStringValue() != null) {
 						return string.Format(OloLocalize.Translations.@_("{0} Project"), MainApplication.GetInstance().GetAppName());
@@ -46,12 +46,12 @@ namespace App.Presets {
 		protected override void LoadImage([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool preview)
 		{
 			App.Ui.FileSection header = new App.Ui.TextFileSerializer().ReadHeader(catalog, SourcePath);
-			projectInfo = header.FileId;
-			primaryIndex = header.FileVersion;
-			previousInfo = header.AppId;
-			backupInfo = header.AppName;
-			previousIndex = header.ScreenSizeX;
-			backupIndex = header.ScreenSizeY;
+			fileId = header.FileId;
+			fileVersion = header.FileVersion;
+			appId = header.AppId;
+			appName = header.AppName;
+			screenSizeX = header.ScreenSizeX;
+			screenSizeY = header.ScreenSizeY;
 			Thumbnail = header.Thumbnail.GetBitmapValue();
 		}
 	}

@@ -105,7 +105,7 @@ internal class ProjectPreset : AbstractProperty
     }
 
     /// <summary>
-    /// Returns null instead of throwing when the resource is missing, is not an ExportFile, fails
+    /// Returns null instead of throwing when the resource is missing, is not a SerializedFile, fails
     /// to open, or belongs to another preset type.
     /// </summary>
     public static ProjectPreset LoadPreset(string path)
@@ -115,7 +115,7 @@ internal class ProjectPreset : AbstractProperty
         {
             return null;
         }
-        ExportFile exportFile = imageFile as ExportFile;
+        SerializedFile exportFile = imageFile as SerializedFile;
         if (exportFile == null)
         {
             return null;
@@ -134,7 +134,7 @@ internal class ProjectPreset : AbstractProperty
         ProjectPreset preset = new ProjectPreset(Translations._("Name"));
         errorInfo = null;
         int count = 0;
-        exportFile.TrySave(preset, ProjectPreset.PresetTypeId(), 1, ref count, WhiteBalance.Value1, ref errorInfo);
+        exportFile.Load(preset, ProjectPreset.PresetTypeId(), 1, ref count, WhiteBalance.Value1, ref errorInfo);
         if (errorInfo.Category != ExposureMode.Value0)
         {
             return null;
@@ -180,7 +180,7 @@ internal class ProjectPreset : AbstractProperty
         ProjectFile file = fileType.CreateFile(text) as ProjectFile;
         try
         {
-            file.SaveBitmapAtomically(this, ProjectPreset.PresetTypeId(), 1, null, WhiteBalance.Value0);
+            file.Save(this, ProjectPreset.PresetTypeId(), 1, null, WhiteBalance.Value0);
         }
         catch (Exception)
         {

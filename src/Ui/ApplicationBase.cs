@@ -83,7 +83,7 @@ namespace App.Ui
             int version = 0;
             // Reads section "RecentFiles" at version 1 into the list; failure is reported through
             // error rather than thrown.
-            this.recentFilesConfig.TrySave(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
+            this.recentFilesConfig.Load(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
             ExposureMode result = error.Category;
             // This error kind is handled by writing a fresh file from the new, empty list and
             // flagging the reset, so later runs find a valid file.
@@ -125,7 +125,7 @@ namespace App.Ui
                 PreferenceFileFactory factory = new PreferenceFileFactory(this);
                 this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
             }
-            FileErrorInfo error = this.recentFilesConfig.SaveBitmapAtomically(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
+            FileErrorInfo error = this.recentFilesConfig.Save(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
             if (error.Category != default(ExposureMode))
             {
                 string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);

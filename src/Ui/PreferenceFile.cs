@@ -2,9 +2,9 @@ namespace App.Ui
 {
 	/// <summary>
 	/// A configuration file of the data directory (Preferences.pref, RecentFiles.cfg), read with
-	/// TrySave and written with SaveBitmapAtomically. It never enters the recent-files list.
+	/// Load and written with Save. It never enters the recent-files list.
 	/// </summary>
-	internal class PreferenceFile : ExportFile
+	internal class PreferenceFile : SerializedFile
 	{
 		public PreferenceFile(string path, ExtensionFormat format)
 			: base(path, format)

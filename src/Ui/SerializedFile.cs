@@ -1,21 +1,21 @@
 namespace App.Ui {
 	/// <summary>Document file stored through the text serializer.</summary>
-	internal abstract class ExportFile : ImageFile {
+	internal abstract class SerializedFile : ImageFile {
 		protected ApplicationBase catalog;
 
-		protected StringProperty projectInfo;
+		protected StringProperty fileId;
 
-		protected IntProperty primaryIndex;
+		protected IntProperty fileVersion;
 
-		protected StringProperty previousInfo;
+		protected StringProperty appId;
 
-		protected StringProperty backupInfo;
+		protected StringProperty appName;
 
-		protected IntProperty previousIndex;
+		protected IntProperty screenSizeX;
 
-		protected IntProperty backupIndex;
+		protected IntProperty screenSizeY;
 
-		public ExportFile(string path, ExtensionFormat format)
+		public SerializedFile(string path, ExtensionFormat format)
 			: base(path, format)
 		{
 			// If assigning the catalog throws, the base part is disposed so a half-built object
@@ -31,14 +31,13 @@ namespace App.Ui {
 			}
 		}
 
-		protected virtual void WriteTo(AbstractProperty property, string blockName, int version, ref int position)
+		protected virtual void ReadProperty(AbstractProperty property, string blockName, int version, ref int loadedVersion)
 		{
-			// Despite its name, this calls the serializer's Read, which advances position through
-			// the file.
-			new TextFileSerializer().Read(blockName, version, catalog, property, SourcePath, ref position);
+			// The serializer reads the block into property and sets loadedVersion.
+			new TextFileSerializer().Read(blockName, version, catalog, property, SourcePath, ref loadedVersion);
 		}
 
-		public void TrySave(AbstractProperty property, string blockName, int version, ref int position, WhiteBalance mode, ref FileErrorInfo errorInfo)
+		public void Load(AbstractProperty property, string blockName, int version, ref int loadedVersion, WhiteBalance mode, ref FileErrorInfo errorInfo)
 		{
 			FileErrorInfo handled;
 			FileErrorInfo created;
@@ -46,7 +45,7 @@ namespace App.Ui {
 			System.Exception error = null;
 			retried = null;
 			try {
-				WriteTo(property, blockName, version, ref position);
+				ReadProperty(property, blockName, version, ref loadedVersion);
 			} catch (System.Exception ex) {
 				error = ex;
 			}
@@ -60,7 +59,7 @@ namespace App.Ui {
 			// fresh error record.
 			if (handled.Category == ExposureMode.Value7) {
 				SetPath(handled.NewPath);
-				TrySave(property, blockName, version, ref position, mode, ref retried);
+				Load(property, blockName, version, ref loadedVersion, mode, ref retried);
 				// The retry result replaces the first one only when the retry itself reported a
 				// problem or a relocation.
 				if (retried.Category != default(ExposureMode)) {
@@ -69,9 +68,9 @@ namespace App.Ui {
 			}
 		}
 
-		public void SaveAndCommit(AbstractProperty property, string blockName, int version, ref int position, WhiteBalance mode, ref FileErrorInfo errorInfo)
+		public void LoadAndAddToRecent(AbstractProperty property, string blockName, int version, ref int loadedVersion, WhiteBalance mode, ref FileErrorInfo errorInfo)
 		{
-			TrySave(property, blockName, version, ref position, mode, ref errorInfo);
+			Load(property, blockName, version, ref loadedVersion, mode, ref errorInfo);
 			ExposureMode status = errorInfo.Category;
 			// The file enters the recent list on success or after relocation, but not on any other
 			// error status.
@@ -80,12 +79,12 @@ namespace App.Ui {
 			}
 		}
 
-		protected virtual void WriteBitmap(string path, AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap)
+		protected virtual void WriteFile(string path, AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap)
 		{
 			new TextFileSerializer().Save(blockName, version, catalog, property, path, bitmap);
 		}
 
-		public FileErrorInfo SaveBitmapAtomically(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
+		public FileErrorInfo Save(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
 		{
 			FileErrorInfo result;
 			string tempPath = null;
@@ -99,7 +98,7 @@ namespace App.Ui {
 			}
 			if (error == null) {
 				try {
-					WriteBitmap(tempPath, property, blockName, version, bitmap);
+					WriteFile(tempPath, property, blockName, version, bitmap);
 					// Writing to a temporary file first and then replacing keeps the existing file
 					// intact if the write fails.
 					FileHelper.ReplaceFile(tempPath, SourcePath);
@@ -116,12 +115,12 @@ namespace App.Ui {
 				}
 			}
 			result = new FileErrorInfo(SourcePath, error, Registry);
-			// Error handling runs only on failure here, unlike TrySave.
+			// Error handling runs only on failure here, unlike Load.
 			if (result.Category != default(ExposureMode)) {
 				result.HandleError2(mode, DradaTor.eIOMessageCategory.SavingFile);
 				if (result.Category == ExposureMode.Value7) {
 					SetPath(result.NewPath);
-					result = SaveBitmapAtomically(property, blockName, version, bitmap, mode);
+					result = Save(property, blockName, version, bitmap, mode);
 					if (result.Category == default(ExposureMode)) {
 						// A successful save after relocation is reported as Value7 with the new
 						// path, so callers still see that the location changed.
@@ -133,9 +132,9 @@ namespace App.Ui {
 			return result;
 		}
 
-		public FileErrorInfo SaveBitmapAndCommit(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
+		public FileErrorInfo SaveAndAddToRecent(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
 		{
-			FileErrorInfo result = SaveBitmapAtomically(property, blockName, version, bitmap, mode);
+			FileErrorInfo result = Save(property, blockName, version, bitmap, mode);
 			ExposureMode status = result.Category;
 			if (status == default(ExposureMode) || status == ExposureMode.Value7) {
 				catalog.AddRecentFile(SourcePath);
@@ -166,7 +165,7 @@ namespace App.Ui {
 			if (Corrupted) {
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot return SubFamily, file is corrupted.", 564, "XXXOLOoWXdQQttXNXGeswWGjOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjfJDjKBMhyBgrKZRpoSDwTOLYHqLUcLTCdzmfqKfuhZTxminJiZROSDKEbmyFYCQyJAcTWhESOLOXXX");
 			}
-			return projectInfo.GetStringValue();
+			return fileId.GetStringValue();
 		}
 	}
 }
