@@ -100,9 +100,9 @@ namespace App.Tests
 			File.WriteAllText(Path.Combine(Dir, "text.nef"), "not an image at all");
 			BatchSource bad = Open<BatchSource>(Path.Combine(Dir, "text.nef")), missing = Open<BatchSource>(Path.Combine(Dir, "missing.tif"));
 			Assert.True(bad.IsCorrupted() && !bad.IsInaccessible());
-			Assert.Equal("Invalid file format", bad.GetLoadedPath());
+			Assert.Equal("Invalid file format", bad.GetResultTitle());
 			Assert.True(missing.IsInaccessible() && missing.IsProcessed());
-			Assert.Equal("File not found", missing.GetLoadedPath());
+			Assert.Equal("File not found", missing.GetResultTitle());
 			Assert.Null(missing.ReadFloatImage(ref info));
 			Assert.NotEqual(ExposureMode.Value0, info.Category);
 		}

@@ -617,7 +617,7 @@ namespace App.Presets
 			FileErrorInfo errorInfo = null;
 			// Output takes its name from the first file of the current set. currentSetIndex - 1 is
 			// the 0-based index of the active set.
-			string fileTitle = this.imageSets[this.currentSetIndex - 1][0].GetSourceExtension();
+			string fileTitle = this.imageSets[this.currentSetIndex - 1][0].GetSourceBaseName();
 			string basePath = this.destinationDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? (this.destinationDirectory + fileTitle) : (this.destinationDirectory + Path.DirectorySeparatorChar + fileTitle);
 			FileFormat format = null;
 			switch (this.saveFormat)

@@ -256,7 +256,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // show file save dialog
       saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
 
       // Filter indices are 1-based. For exports, 1 is TIFF and 2 is JPEG.
@@ -413,7 +413,7 @@ abstract internal class ImageDocument : HistoryDocument {
    //--------------------------------------------------------------------------------------
    public bool ExportImageDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
       saveFileDialog1.Filter = ImageExporter.GetFileFilter();
@@ -488,7 +488,7 @@ abstract internal class ImageDocument : HistoryDocument {
    //--------------------------------------------------------------------------------------
    public bool ExportProjectDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = JpegExporter.GetFileExtension();
       saveFileDialog1.Filter = JpegExporter.GetFileFilter();
@@ -512,7 +512,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.Title = Translations._( "Export to External Editor" );
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       // The default ToggleState selects TIFF. Any other value selects JPEG.
       if( fileType == default( ToggleState ) ) {

@@ -144,7 +144,7 @@ namespace App.Ui
 			{
 				exception = caught;
 			}
-			info = new FileErrorInfo(SourcePath, exception, Registry);
+			info = new FileErrorInfo(SourcePath, exception, Format);
 			return image;
 		}
 

@@ -27,7 +27,7 @@ namespace App.Ui {
             } catch (System.Exception caught) {
                 exception = caught;
             }
-            info = new FileErrorInfo(this.SourcePath, exception, Registry);
+            info = new FileErrorInfo(this.SourcePath, exception, Format);
             errorInfo = info;
             info.HandleError2(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
             current = errorInfo;

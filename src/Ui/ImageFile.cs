@@ -27,8 +27,8 @@ namespace App.Ui
 			{
 				throw new NullArgumentError(Translations.InternalError, "The argument pPath cannot be null.", 0x54, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLONDsqHirnyzOuaymnzFGWSeoTAQvviZhsssStuknYBOqymCGBBbFxRlCtSlXolOWBsBxGakmqNjlFFGahDSiCObRScfooSYMmOLOXXX");
 			}
-			// Registry must be set before SetPath, because SetPath checks the path against it.
-			this.Registry = format;
+			// Format must be set before SetPath, because SetPath checks the path against it.
+			this.Format = format;
 			this.SetPath(path);
 		}
 
@@ -36,7 +36,7 @@ namespace App.Ui
 		{
 			this.SourcePath = null;
 			this.SourceName = null;
-			this.SourceExtension = null;
+			this.SourceBaseName = null;
 			this.SourceDirectory = null;
 			Bitmap bitmap = this.Thumbnail;
 			if (bitmap != null)
@@ -52,18 +52,18 @@ namespace App.Ui
 		{
 			// An unsupported path throws before any field changes, so the previous path and state
 			// stay intact.
-			if (!this.Registry.Supports(path))
+			if (!this.Format.Supports(path))
 			{
 				throw new ArgumentError(Translations.InternalError, "The argument pPath has an unsupported extension.", 0x6f, "XXXOLOVWwFveUyAaQdPMaOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOpErjcUwUhTikdgiLMIVQIMJGPgzJVoBRIEtbierFtELxxKoOigEQPCQmqnYuFoTPPEOLOXXX");
 			}
 			this.SourcePath = path;
 			this.SourceDirectory = Path.GetDirectoryName(path);
 			this.SourceName = FileHelper.GetFileName(path);
-			this.SourceExtension = FileHelper.GetFileNameWithoutExtension(path);
+			this.SourceBaseName = FileHelper.GetFileNameWithoutExtension(path);
 			this.Processed = false;
 			// This starts a fresh result with no exception, so lastResult is never null once the
 			// constructor has run.
-			this.lastResult = new FileErrorInfo(this.SourcePath, (Exception)null, this.Registry);
+			this.lastResult = new FileErrorInfo(this.SourcePath, (Exception)null, this.Format);
 		}
 
 		public virtual void OpenFile([MarshalAs(UnmanagedType.U1)] bool preview, WhiteBalance mode, ref FileErrorInfo result)
@@ -78,7 +78,7 @@ namespace App.Ui
 					this.Processed = true;
 					// A missing file returns here without calling LoadImage or HandleError2, and
 					// the not-found info becomes the result.
-					lastResult = (result = FileErrorInfo.CreateFileNotFound(this.SourcePath, this.Registry));
+					lastResult = (result = FileErrorInfo.CreateFileNotFound(this.SourcePath, this.Format));
 					return;
 				}
 			}
@@ -95,7 +95,7 @@ namespace App.Ui
 				exception = captured;
 			}
 			// When LoadImage succeeded, exception is null and this info records no error.
-			FileErrorInfo errorInfo = new FileErrorInfo(this.SourcePath, exception, this.Registry);
+			FileErrorInfo errorInfo = new FileErrorInfo(this.SourcePath, exception, this.Format);
 			result = errorInfo;
 			errorInfo.HandleError2(mode, eIOMessageCategory.OpeningFile);
 			FileErrorInfo current = result;
@@ -134,7 +134,7 @@ namespace App.Ui
 			lastResult = result;
 		}
 
-		public string GetLoadedPath()
+		public string GetResultTitle()
 		{
 			return lastResult.Title;
 		}
@@ -154,9 +154,9 @@ namespace App.Ui
 			return this.SourceName;
 		}
 
-		public string GetSourceExtension()
+		public string GetSourceBaseName()
 		{
-			return this.SourceExtension;
+			return this.SourceBaseName;
 		}
 
 		public string GetSourceDirectory()
@@ -235,7 +235,7 @@ namespace App.Ui
 
 		protected string SourceName;
 
-		protected string SourceExtension;
+		protected string SourceBaseName;
 
 		protected string SourceDirectory;
 
@@ -253,6 +253,6 @@ namespace App.Ui
 
 		protected Bitmap Thumbnail;
 
-		protected FileFormat Registry;
+		protected FileFormat Format;
 	}
 }

@@ -189,7 +189,7 @@ namespace App.Ui
 						string str3 = "\n";
 						result = str3 + imageFile.GetSourcePath() + str3;
 						string str4 = "\n";
-						result = result + str4 + imageFile.GetLoadedPath() + str4;
+						result = result + str4 + imageFile.GetResultTitle() + str4;
 					}
 				}
 				else
@@ -234,7 +234,7 @@ namespace App.Ui
 			}
 			else if (imageFile.IsProcessed())
 			{
-				System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetLoadedPath(), this.Font, imageArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.WordBreak);
+				System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetResultTitle(), this.Font, imageArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.WordBreak);
 			}
 			Rectangle textArea = new Rectangle(cell.X + 2, cell.Bottom - textHeight, cell.Width - 4, textHeight);
 			System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetSourceName(), this.Font, textArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.EndEllipsis);

@@ -51,7 +51,7 @@ namespace App.Ui {
 			}
 			// A FileErrorInfo is built even when no exception occurred, and error handling runs on
 			// it in both cases.
-			created = new FileErrorInfo(SourcePath, error, Registry);
+			created = new FileErrorInfo(SourcePath, error, Format);
 			errorInfo = created;
 			created.HandleError2(mode, DradaTor.eIOMessageCategory.OpeningFile);
 			handled = errorInfo;
@@ -114,7 +114,7 @@ namespace App.Ui {
 					error = ex;
 				}
 			}
-			result = new FileErrorInfo(SourcePath, error, Registry);
+			result = new FileErrorInfo(SourcePath, error, Format);
 			// Error handling runs only on failure here, unlike Load.
 			if (result.Category != default(ExposureMode)) {
 				result.HandleError2(mode, DradaTor.eIOMessageCategory.SavingFile);
