@@ -94,11 +94,11 @@ namespace App.Tests
 		{
 			FileErrorInfo info = null;
 			File.WriteAllText(Path.Combine(Dir, "text.exr"), "not an image at all");
-			Assert.Null(((FileSource)TestApp.Start().LoadResource(Path.Combine(Dir, "text.exr"))).LoadImage(WhiteBalance.Value1, ref info));
+			Assert.Null(((HighDynamicImageFile)TestApp.Start().LoadResource(Path.Combine(Dir, "text.exr"))).LoadImage(WhiteBalance.Value1, ref info));
 			Assert.Equal(ExposureMode.Value9, info.Category);
 			Assert.Contains("corrupted", info.Details);
 			File.WriteAllText(Path.Combine(Dir, "text.nef"), "not an image at all");
-			BatchSource bad = Open<BatchSource>(Path.Combine(Dir, "text.nef")), missing = Open<BatchSource>(Path.Combine(Dir, "missing.tif"));
+			LowDynamicImageFile bad = Open<LowDynamicImageFile>(Path.Combine(Dir, "text.nef")), missing = Open<LowDynamicImageFile>(Path.Combine(Dir, "missing.tif"));
 			Assert.True(bad.IsCorrupted() && !bad.IsInaccessible());
 			Assert.Equal("Invalid file format", bad.GetResultTitle());
 			Assert.True(missing.IsInaccessible() && missing.IsProcessed());

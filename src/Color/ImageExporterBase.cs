@@ -48,7 +48,7 @@ namespace App.Color
 				setExposureBias(metaData.ExposureBias());
 			}
 			DateTime taken = DateTime.MinValue;
-			if (metaData.HasDateTime() && App.Ui.ExposureMath.TryParseDateTime(metaData.GetDateTimeText(), ref taken))
+			if (metaData.HasDateTime() && App.Ui.ExifRecord.TryParseDateTime(metaData.GetDateTimeText(), ref taken))
 			{
 				setDateTimeOriginal(taken);
 			}

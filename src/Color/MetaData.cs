@@ -4,9 +4,9 @@ namespace App.Color
 {
 	/// <summary>
 	/// The metadata of an image file as the exporters and projects read it (MetaDataReader,
-	/// BatchSource.GetMetaData): its EXIF record.
+	/// LowDynamicImageFile.GetMetaData): its EXIF record.
 	/// </summary>
-	internal class MetaData : ExposureMath
+	internal class MetaData : ExifRecord
 	{
 	}
 }

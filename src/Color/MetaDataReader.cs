@@ -14,7 +14,7 @@ namespace App.Color
 		}
 		
 		/// <summary>
-		/// Throws if no source has been set. A BatchSource is loaded before its metadata is read,
+		/// Throws if no source has been set. A LowDynamicImageFile is loaded before its metadata is read,
 		/// and any other source yields an empty MetaData.
 		/// </summary>
 		public MetaData ReadMetaData()
@@ -23,7 +23,7 @@ namespace App.Color
 			if (source == null) {
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "f_MetaDataSourceFile is null", 19, "XXXOLOgkWALdCfpcnHIeETwlNNDjtOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOVjIpbVBPooCNcJNLAOOOEWHXSFYFRAAUTCtnMzFWFqqyVUenJwmOjoxoepyBwVMPPFZxCcwRBZLcmbxsHLJVBTMzQOLOXXX");
 			}
-			BatchSource batchSource = source as BatchSource;
+			LowDynamicImageFile batchSource = source as LowDynamicImageFile;
 			if (batchSource != null) {
 				// Load reports errors through this reference. It is not examined afterwards.
 				FileErrorInfo errorInfo = null;

@@ -422,13 +422,13 @@ namespace App.Presets
 					{
 						try
 						{
-							if (imageSet[0] is BatchSource)
+							if (imageSet[0] is LowDynamicImageFile)
 							{
-								this.currentProject = HdrProject.CreateFromBatch(true, true, 100, (BatchSource)imageSet[0]);
+								this.currentProject = HdrProject.CreateFromBatch(true, true, 100, (LowDynamicImageFile)imageSet[0]);
 							}
-							else if (imageSet[0] is FileSource)
+							else if (imageSet[0] is HighDynamicImageFile)
 							{
-								this.currentProject = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)imageSet[0]);
+								this.currentProject = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)imageSet[0]);
 							}
 							else
 							{

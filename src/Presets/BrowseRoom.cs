@@ -185,13 +185,13 @@ namespace App.Presets
 						project = HdrProject.CreateFromProjectFile(true, true, 100, projectFile);
 					}
 				}
-				else if (imageFile is BatchSource)
+				else if (imageFile is LowDynamicImageFile)
 				{
-					project = HdrProject.CreateFromBatch(true, true, 100, (BatchSource)imageFile);
+					project = HdrProject.CreateFromBatch(true, true, 100, (LowDynamicImageFile)imageFile);
 				}
-				else if (imageFile is FileSource)
+				else if (imageFile is HighDynamicImageFile)
 				{
-					project = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)imageFile);
+					project = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)imageFile);
 				}
 			}
 			catch (OutOfMemoryError)
@@ -349,7 +349,7 @@ namespace App.Presets
 			foreach (string path in session.GetFolders())
 			{
 				ImageFile page = GetLoadedPage(browser.IndexOfPage(path));
-				if (page is BatchSource)
+				if (page is LowDynamicImageFile)
 				{
 					items.Add(new ImageItem(page));
 				}

@@ -265,7 +265,7 @@ namespace App.Presets
 		/// Same flow as the selection path, but align and de-ghost keep their defaults of 0. The
 		/// batch must yield a first image.
 		/// </summary>
-		public static HdrProject CreateFromBatch([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, BatchSource source)
+		public static HdrProject CreateFromBatch([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, LowDynamicImageFile source)
 		{
 			bool dirty = true;
 			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
@@ -332,7 +332,7 @@ namespace App.Presets
 			return project;
 		}
 
-		public static HdrProject CreateFromHdriFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, FileSource source)
+		public static HdrProject CreateFromHdriFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, HighDynamicImageFile source)
 		{
 			bool dirty = true;
 			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);

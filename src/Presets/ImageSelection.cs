@@ -650,9 +650,9 @@ namespace App.Presets
                         fNumber = pItem.FNumber.Value;
                     }
                     if ( bIsoMissing ) {
-                        pItem.ExposureValue = (float)ExposureMath.RatioTv( pItem.ShutterSpeed.Value, fNumber );
+                        pItem.ExposureValue = (float)ExifRecord.RatioTv( pItem.ShutterSpeed.Value, fNumber );
                     } else {
-                        pItem.ExposureValue = (float)ExposureMath.RatioDv( pItem.ShutterSpeed.Value, fNumber, pItem.Iso.Value );
+                        pItem.ExposureValue = (float)ExifRecord.RatioDv( pItem.ShutterSpeed.Value, fNumber, pItem.Iso.Value );
                     }
 
                     if ( pItem.ExposureValue < minEv ) {

@@ -80,13 +80,13 @@ namespace App.Presets
 			string path = item.ImageProperty.GetPathValue();
 			using (ImageFile file = MainApplication.GetInstance().LoadResource(path))
 			{
-				if (file is FileSource)
+				if (file is HighDynamicImageFile)
 				{
-					image = ((FileSource)file).LoadImage(WhiteBalance.Value1, ref info);
+					image = ((HighDynamicImageFile)file).LoadImage(WhiteBalance.Value1, ref info);
 				}
-				else if (file is BatchSource)
+				else if (file is LowDynamicImageFile)
 				{
-					image = ((BatchSource)file).ReadFloatImage(ref info);
+					image = ((LowDynamicImageFile)file).ReadFloatImage(ref info);
 				}
 			}
 			if (image == null)

@@ -90,17 +90,17 @@ namespace App.Presets
 					ExportSettings read = null;
 					using (ImageFile file = MainApplication.GetInstance().LoadResource(item.ImageProperty.GetPathValue()))
 					{
-						if (file is FileSource && count == 1)
+						if (file is HighDynamicImageFile && count == 1)
 						{
-							read = ((FileSource)file).LoadImage(WhiteBalance.Value1, ref info);
+							read = ((HighDynamicImageFile)file).LoadImage(WhiteBalance.Value1, ref info);
 							if (read != null)
 							{
 								return read;
 							}
 						}
-						else if (file is BatchSource)
+						else if (file is LowDynamicImageFile)
 						{
-							read = ((BatchSource)file).ReadFloatImage(ref info);
+							read = ((LowDynamicImageFile)file).ReadFloatImage(ref info);
 						}
 					}
 					if (read == null)

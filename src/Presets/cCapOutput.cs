@@ -102,7 +102,7 @@ namespace App.Presets {
          return Stack.SameAs( other.Stack );
       }
 
-      public void AddFromFile( FileSource source ) {
+      public void AddFromFile( HighDynamicImageFile source ) {
          // Each Add method replaces the whole stack rather than appending to it.
          Stack.ClearChildren();
          string path = source.GetSourcePath();
@@ -110,7 +110,7 @@ namespace App.Presets {
          Stack.Append( new StackImageItem( "HDRImageStackItem", owner, path, WorkflowState.Started, 0f, 0f, 0f ) );
       }
 
-      public void AddFromItemSource( BatchSource source ) {
+      public void AddFromItemSource( LowDynamicImageFile source ) {
          Stack.ClearChildren();
          string path = source.GetSourcePath();
          WorkflowState orientation = source.GetMetaData().GetOrientation();

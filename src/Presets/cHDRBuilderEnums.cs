@@ -50,14 +50,14 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Accepts only BatchSource inputs and throws for any other ImageFile. EXIF fields that are
+        /// Accepts only LowDynamicImageFile inputs and throws for any other ImageFile. EXIF fields that are
         /// absent stay at 0 with HasValue false, so the user can enter them later.
         /// </summary>
         public ImageItem( ImageFile pInfo ) {
-            BatchSource pImageInfo;
-            ExposureMath pExifInfo;
+            LowDynamicImageFile pImageInfo;
+            ExifRecord pExifInfo;
 
-            pImageInfo = pInfo as BatchSource;
+            pImageInfo = pInfo as LowDynamicImageFile;
             if ( null == pImageInfo ) {
                 throw new ArgumentError( Translations.InternalError, "The pImageFileInfo argument in cHDRBuilderItem::cHDRBuilderItem() has an invalid type.", 1181, "XXXOLOPLcHvIFPfNsLkFBUtOLOXXX", "Fri Oct 18 19:43:30 2019", "XXXOLOqwyGNiFxNMWNWEJeCqMCdMSyiePnGGVdIoViQUUAIVpYCCYOfBNsmesCjQCyovfIGyNiDlaGKJOxcmqOLOXXX" );
             }

@@ -1,7 +1,7 @@
 namespace App.Ui
 {
 	/// <summary>A JPEG file, one shot of a bracketed set or a single image.</summary>
-	internal class JpegImageFile : BatchSource
+	internal class JpegImageFile : LowDynamicImageFile
 	{
 		public JpegImageFile(string path, FileFormat format) : base(path, format)
 		{

@@ -12,7 +12,7 @@ namespace App.Ui
 	/// Image source for camera raw files. It reads size, capture date and an embedded preview, not
 	/// full pixel data.
 	/// </summary>
-	internal class LowDynamicRawFile : BatchSource
+	internal class LowDynamicRawFile : LowDynamicImageFile
 	{
 		private bool hasCaptureTime;
 
@@ -33,7 +33,7 @@ namespace App.Ui
 				reader = new RawReader(GetSourcePath());
 				reader.ReadInfo(ref imageInfo);
 				RotateFlipType rotateFlipType = RotateFlipType.RotateNoneFlipNone;
-				ExposureMath info;
+				ExifRecord info;
 				// Maps the raw orientation code to the GDI+ rotate/flip needed to show the preview
 				// upright. Any other code leaves the preview as it is.
 				switch ((info = imageInfo).GetOrientation())
@@ -63,13 +63,13 @@ namespace App.Ui
 				// The orientation stored in imageInfo is reset after it has been read, so later
 				// code will not apply the rotation again.
 				info.SetOrientation(WorkflowState.Started);
-				ExposureMath dateInfo = imageInfo;
+				ExifRecord dateInfo = imageInfo;
 				if (dateInfo.HasDateTime())
 				{
 					string path = dateInfo.GetDateTimeText();
 					// hasCaptureTime stays false when the date text cannot be parsed, so
 					// captureTime is only meaningful while the flag is set.
-					hasCaptureTime = ExposureMath.TryParseDateTime(path, ref captureTime);
+					hasCaptureTime = ExifRecord.TryParseDateTime(path, ref captureTime);
 				}
 				Bitmap bitmap = null;
 				if (reader.ReadPreview(ref bitmap) == ReadResult.Success && bitmap != null)
@@ -132,7 +132,7 @@ namespace App.Ui
 				{
 					if (reader.ReadInfo(ref imageInfo) == ReadResult.Success)
 					{
-						ExposureMath info = imageInfo;
+						ExifRecord info = imageInfo;
 						if (info.HasWidth() && info.HasHeight())
 						{
 							width = info.GetWidth();

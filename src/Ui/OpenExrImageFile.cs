@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 
 namespace App.Ui {
-    internal class OpenExrImageFile : FileSource {
+    internal class OpenExrImageFile : HighDynamicImageFile {
         public OpenExrImageFile(string path, FileFormat format) : base(path, format) {
         }
         

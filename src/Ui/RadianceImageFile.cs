@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 
 namespace App.Ui {
-    internal class RadianceImageFile : FileSource {
+    internal class RadianceImageFile : HighDynamicImageFile {
         public RadianceImageFile(string path, FileFormat format) : base(path, format) {
         }
         

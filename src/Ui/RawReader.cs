@@ -21,12 +21,12 @@ namespace App.Ui
 		/// Replaces info with the file's EXIF record (a MetaData). A file that is not a readable raw
 		/// file throws CorruptedFileException.
 		/// </summary>
-		public ReadResult ReadInfo(ref ExposureMath info)
+		public ReadResult ReadInfo(ref ExifRecord info)
 		{
 			using (NativeHandleWrapper list = reader.GetMetaData())
 			{
-				BatchSource.ThrowOnStatus(list == null ? (int)ReadResult.Unreadable : 0, path);
-				info = ExposureMath.FromNative(list);
+				LowDynamicImageFile.ThrowOnStatus(list == null ? (int)ReadResult.Unreadable : 0, path);
+				info = ExifRecord.FromNative(list);
 			}
 			return ReadResult.Success;
 		}

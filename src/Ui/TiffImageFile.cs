@@ -1,7 +1,7 @@
 namespace App.Ui
 {
 	/// <summary>A TIFF file (8 or 16 bits), one shot of a bracketed set or a single image.</summary>
-	internal class TiffImageFile : BatchSource
+	internal class TiffImageFile : LowDynamicImageFile
 	{
 		public TiffImageFile(string path, FileFormat format) : base(path, format)
 		{

@@ -9,7 +9,7 @@ namespace App.Ui
 	/// The EXIF record of an image file (each value may be missing) and the exposure maths of a
 	/// bracketed set.
 	/// </summary>
-	internal class ExposureMath
+	internal class ExifRecord
 	{
 		private float? exposureTime;
 
@@ -149,7 +149,7 @@ namespace App.Ui
 		/// </summary>
 		public static unsafe MetaData FromNative(NativeHandleWrapper list)
 		{
-			ExposureMath info = new MetaData();
+			ExifRecord info = new MetaData();
 			for (NativeDataReader entry = list.GetFirst(); entry != null; entry = entry.GetNext())
 			{
 				int ifd, type, count;

@@ -3,8 +3,8 @@ using System;
 using System.Windows.Forms;
 
 namespace App.Ui {
-    internal abstract class FileSource : ImageFile {
-        public FileSource(string path, FileFormat format) : base(path, format) {
+    internal abstract class HighDynamicImageFile : ImageFile {
+        public HighDynamicImageFile(string path, FileFormat format) : base(path, format) {
         }
         
         /// <summary>
@@ -50,7 +50,7 @@ namespace App.Ui {
         protected abstract App.Color.ExportSettings ReadImage();
 
         public override string GetDisplayName() {
-            return FileSource.DefaultFormatName();
+            return HighDynamicImageFile.DefaultFormatName();
         }
     }
 }

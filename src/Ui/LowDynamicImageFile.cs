@@ -13,13 +13,13 @@ namespace App.Ui
 	/// set: loading reads its EXIF record and makes its thumbnail; ReadFloatImage decodes its pixels.
 	/// This class reads TIFF and JPEG files; LowDynamicRawFile reads raw files.
 	/// </summary>
-	internal abstract class BatchSource : ImageFile
+	internal abstract class LowDynamicImageFile : ImageFile
 	{
 		/// <summary>The GDI+ turn that shows an image with EXIF orientation code i upright.</summary>
 		private static readonly RotateFlipType[] uprightTurns = { RotateFlipType.RotateNoneFlipNone, RotateFlipType.RotateNoneFlipNone, RotateFlipType.RotateNoneFlipX, RotateFlipType.Rotate180FlipNone, RotateFlipType.Rotate180FlipX, RotateFlipType.Rotate90FlipX, RotateFlipType.Rotate90FlipNone, RotateFlipType.Rotate270FlipX, RotateFlipType.Rotate270FlipNone };
 
 		/// <summary>The EXIF record (a MetaData), null until the file is loaded.</summary>
-		protected ExposureMath imageInfo;
+		protected ExifRecord imageInfo;
 
 		protected bool hasPreview;
 
@@ -28,7 +28,7 @@ namespace App.Ui
 		/// <summary>Keeps the thumbnail at the preview's own size and orientation.</summary>
 		protected bool skipResampling;
 
-		public BatchSource(string path, FileFormat format) : base(path, format)
+		public LowDynamicImageFile(string path, FileFormat format) : base(path, format)
 		{
 		}
 
@@ -46,7 +46,7 @@ namespace App.Ui
 				using (NativeNamedObject reader = new NativeNamedObject(SourcePath))
 				using (NativeHandleWrapper list = reader.GetMetaData())
 				{
-					imageInfo = ExposureMath.FromNative(list);
+					imageInfo = ExifRecord.FromNative(list);
 				}
 				using (Bitmap bitmap = new Bitmap(stream))
 				{
