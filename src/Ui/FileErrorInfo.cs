@@ -37,51 +37,51 @@ namespace App.Ui
 			{
 				Initialize(ExposureMode.Value1, ex, filePath, fileFormat);
 			}
-			catch (DirectoryNotFoundException ex2)
+			catch (DirectoryNotFoundException ex)
 			{
-				Initialize(ExposureMode.Value2, ex2, filePath, fileFormat);
+				Initialize(ExposureMode.Value2, ex, filePath, fileFormat);
 			}
-			catch (UnauthorizedAccessException ex3)
+			catch (UnauthorizedAccessException ex)
 			{
-				Initialize(ExposureMode.Value3, ex3, filePath, fileFormat);
+				Initialize(ExposureMode.Value3, ex, filePath, fileFormat);
 			}
-			catch (PathTooLongException ex4)
+			catch (PathTooLongException ex)
 			{
-				Initialize(ExposureMode.Value4, ex4, filePath, fileFormat);
+				Initialize(ExposureMode.Value4, ex, filePath, fileFormat);
 			}
-			catch (IOException ex5)
+			catch (IOException ex)
 			{
 				// Any other IOException ends up here, after its more specific subclasses above.
-				Initialize(ExposureMode.Value5, ex5, filePath, fileFormat);
+				Initialize(ExposureMode.Value5, ex, filePath, fileFormat);
 			}
-			catch (ArgumentNullException ex6)
+			catch (ArgumentNullException ex)
 			{
-				Initialize(ExposureMode.Value6, ex6, filePath, fileFormat);
+				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
 			}
-			catch (NotSupportedException ex7)
+			catch (NotSupportedException ex)
 			{
-				Initialize(ExposureMode.Value6, ex7, filePath, fileFormat);
+				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
 			}
-			catch (ArgumentException ex8)
+			catch (ArgumentException ex)
 			{
-				Initialize(ExposureMode.Value6, ex8, filePath, fileFormat);
+				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
 			}
-			catch (CorruptedFileException ex9)
+			catch (CorruptedFileException ex)
 			{
-				Initialize(ExposureMode.Value9, ex9, filePath, fileFormat);
+				Initialize(ExposureMode.Value9, ex, filePath, fileFormat);
 			}
-			catch (ReadCanceledException ex10)
+			catch (ReadCanceledException ex)
 			{
-				Initialize(ExposureMode.Value8, ex10, filePath, fileFormat);
+				Initialize(ExposureMode.Value8, ex, filePath, fileFormat);
 			}
-			catch (OutOfMemoryError ex11)
+			catch (OutOfMemoryError ex)
 			{
-				Initialize(ExposureMode.Value10, ex11, filePath, fileFormat);
+				Initialize(ExposureMode.Value10, ex, filePath, fileFormat);
 			}
-			catch (Exception ex12)
+			catch (Exception ex)
 			{
 				// Anything not matched above is reported as an internal error.
-				Initialize(ExposureMode.Value6, ex12, filePath, fileFormat);
+				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
 			}
 		}
 		public static FileErrorInfo CreateFileNotFound(string filePath, FileFormat fileFormat)
@@ -161,7 +161,7 @@ namespace App.Ui
 					throw new ArgumentError(Translations.InternalError, "The argument pCategory is invalid in cIOError::Initialize().", 195, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOaSZwOmYUqmmhGmDcDfJjJrQIaJCqMQXNCKyUkkbhxiddlKvDPDkClrZmsAlrAgBxzsjJIlSyjRPlFKpNmUyFQawmoVgAYsdynjENYCkudsSnXIArniEjddhLtynsxiplzqBdaURyUgmZywubmNJEaMIdlUqjZDOLOXXX");
 			}
 		}
-		public void HandleError2(WhiteBalance errorHandling, eIOMessageCategory messageCategory)
+		public void HandleError(WhiteBalance errorHandling, eIOMessageCategory messageCategory)
 		{
 			// Value0 means no error; nothing is shown and nothing is thrown.
 			ExposureMode category = Category;
@@ -180,11 +180,11 @@ namespace App.Ui
 					{
 						if (category == ExposureMode.Value1 || category == ExposureMode.Value2)
 						{
-							ShowDialogAskNewPath2(eIOMessageCategory.OpeningFile);
+							ShowDialogAskNewPath(eIOMessageCategory.OpeningFile);
 						}
 						else if (category != ExposureMode.Value8)
 						{
-							ShowDialog2(eIOMessageCategory.OpeningFile);
+							ShowDialog(eIOMessageCategory.OpeningFile);
 						}
 					}
 					else if (messageCategory == eIOMessageCategory.SavingFile)
@@ -193,11 +193,11 @@ namespace App.Ui
 						// errors, not just missing files or folders.
 						if (category == ExposureMode.Value1 || category == ExposureMode.Value2 || category == ExposureMode.Value3 || category == ExposureMode.Value5 || category == ExposureMode.Value4)
 						{
-							ShowDialogAskNewPath2(eIOMessageCategory.SavingFile);
+							ShowDialogAskNewPath(eIOMessageCategory.SavingFile);
 						}
 						else if (category != ExposureMode.Value8)
 						{
-							ShowDialog2(eIOMessageCategory.SavingFile);
+							ShowDialog(eIOMessageCategory.SavingFile);
 						}
 					}
 					else
@@ -208,7 +208,7 @@ namespace App.Ui
 				case WhiteBalance.Value2:
 					if (category != ExposureMode.Value8)
 					{
-						ShowDialog2(messageCategory);
+						ShowDialog(messageCategory);
 					}
 					break;
 				case WhiteBalance.Value0:
@@ -219,7 +219,7 @@ namespace App.Ui
 					throw new ArgumentError(Translations.InternalError, "The argument pErrorHandling is invalid in cIOError::HandleError().", 268, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
 			}
 		}
-		public void ShowDialog2(eIOMessageCategory messageCategory)
+		public void ShowDialog(eIOMessageCategory messageCategory)
 		{
 			string message,
 				fileName = null;
@@ -232,7 +232,7 @@ namespace App.Ui
 				Form mainForm = ApplicationBase.GetMainForm();
 				object[] invokeArgs = new object[1];
 				invokeArgs[0] = messageCategory;
-				mainForm.Invoke(new ShowDialogDelegate(ShowDialog2), invokeArgs);
+				mainForm.Invoke(new ShowDialogDelegate(ShowDialog), invokeArgs);
 				return;
 			}
 			try
@@ -272,7 +272,7 @@ namespace App.Ui
 		/// Returns the chosen path and sets Category to Value7, or returns null and sets Category
 		/// to Value8 when either dialog is cancelled.
 		/// </summary>
-		public string ShowDialogAskNewPath2(eIOMessageCategory messageCategory)
+		public string ShowDialogAskNewPath(eIOMessageCategory messageCategory)
 		{
 			string fileName = null;
 			OpenFileDialog openFileDialog;
@@ -286,7 +286,7 @@ namespace App.Ui
 				invokeArgs[0] = messageCategory;
 				// Invoke returns the path chosen on the UI thread, so it is passed back to the
 				// caller.
-				return (string)mainForm.Invoke(new AskNewPathDelegate(ShowDialogAskNewPath2), invokeArgs);
+				return (string)mainForm.Invoke(new AskNewPathDelegate(ShowDialogAskNewPath), invokeArgs);
 			}
 			try
 			{

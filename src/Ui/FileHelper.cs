@@ -44,7 +44,7 @@ namespace App.Ui
 			FileErrorInfo errorInfo;
 			errorInfo = new FileErrorInfo(path, openError, fileFormat);
 			error = errorInfo;
-			errorInfo.HandleError2(errorHandling, eIOMessageCategory.OpeningFile);
+			errorInfo.HandleError(errorHandling, eIOMessageCategory.OpeningFile);
 			FileErrorInfo current;
 			current = error;
 			if (current.Category == ExposureMode.Value7)
@@ -111,7 +111,7 @@ namespace App.Ui
 			FileErrorInfo errorInfo = new FileErrorInfo(path, saveError, fileFormat);
 			if (errorInfo.Category != ExposureMode.Value0)
 			{
-				errorInfo.HandleError2(errorHandling, eIOMessageCategory.SavingFile);
+				errorInfo.HandleError(errorHandling, eIOMessageCategory.SavingFile);
 				if (errorInfo.Category == ExposureMode.Value7)
 				{
 					string str = errorInfo.NewPath;

@@ -29,7 +29,7 @@ namespace App.Ui {
             }
             info = new FileErrorInfo(this.SourcePath, exception, Format);
             errorInfo = info;
-            info.HandleError2(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
+            info.HandleError(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
             current = errorInfo;
             if (current.Category == ExposureMode.Value7) {
                 SetPath(current.NewPath);

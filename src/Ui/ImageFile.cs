@@ -76,7 +76,7 @@ namespace App.Ui
 					this.Inaccessible = true;
 					this.Corrupted = false;
 					this.Processed = true;
-					// A missing file returns here without calling LoadImage or HandleError2, and
+					// A missing file returns here without calling LoadImage or HandleError, and
 					// the not-found info becomes the result.
 					lastResult = (result = FileErrorInfo.CreateFileNotFound(this.SourcePath, this.Format));
 					return;
@@ -97,7 +97,7 @@ namespace App.Ui
 			// When LoadImage succeeded, exception is null and this info records no error.
 			FileErrorInfo errorInfo = new FileErrorInfo(this.SourcePath, exception, this.Format);
 			result = errorInfo;
-			errorInfo.HandleError2(mode, eIOMessageCategory.OpeningFile);
+			errorInfo.HandleError(mode, eIOMessageCategory.OpeningFile);
 			FileErrorInfo current = result;
 			ExposureMode chosenOption = current.Category;
 			// The default option counts as a successful load and clears both flags.

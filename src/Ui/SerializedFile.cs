@@ -53,7 +53,7 @@ namespace App.Ui {
 			// it in both cases.
 			created = new FileErrorInfo(SourcePath, error, Format);
 			errorInfo = created;
-			created.HandleError2(mode, DradaTor.eIOMessageCategory.OpeningFile);
+			created.HandleError(mode, DradaTor.eIOMessageCategory.OpeningFile);
 			handled = errorInfo;
 			// Value7 means the user picked a new location; the operation is retried there with a
 			// fresh error record.
@@ -117,7 +117,7 @@ namespace App.Ui {
 			result = new FileErrorInfo(SourcePath, error, Format);
 			// Error handling runs only on failure here, unlike Load.
 			if (result.Category != default(ExposureMode)) {
-				result.HandleError2(mode, DradaTor.eIOMessageCategory.SavingFile);
+				result.HandleError(mode, DradaTor.eIOMessageCategory.SavingFile);
 				if (result.Category == ExposureMode.Value7) {
 					SetPath(result.NewPath);
 					result = Save(property, blockName, version, bitmap, mode);
