@@ -635,7 +635,7 @@ namespace App.Presets
 			savedPath = null;
 			// The file is reserved with the chosen extension first. The actual export then writes
 			// to the path that comes back, which may differ from basePath.
-			errorInfo = FileHelper.SaveFile(basePath, suffix, extension, WhiteBalance.Value1, format, ref savedPath);
+			errorInfo = FileHelper.ChooseSavePath(basePath, suffix, extension, WhiteBalance.Value1, format, ref savedPath);
 			if (errorInfo.Category != ExposureMode.Value0)
 			{
 				string text = Translations.@_("Error saving file.") + " " + errorInfo.Details;

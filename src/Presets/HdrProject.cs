@@ -174,7 +174,7 @@ namespace App.Presets
 			string extension = fileType.GetExtensions()[0];
 			string suffix = GetFileSuffix();
 			string savedPath = null;
-			FileErrorInfo result = FileHelper.SaveFile(basePath, suffix, extension, errorMode, fileType, ref savedPath);
+			FileErrorInfo result = FileHelper.ChooseSavePath(basePath, suffix, extension, errorMode, fileType, ref savedPath);
 			ExposureMode status = result.Category;
 			if ((int)status == 0 || status == ExposureMode.Value7)
 			{

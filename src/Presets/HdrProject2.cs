@@ -157,7 +157,7 @@ namespace App.Presets
 			string text = fileType.GetExtensions()[0];
 			string suffix = this.GetSuffix();
 			string text2 = null;
-			FileErrorInfo error = FileHelper.SaveFile(sourcePath, suffix, text, mode, fileType, ref text2);
+			FileErrorInfo error = FileHelper.ChooseSavePath(sourcePath, suffix, text, mode, fileType, ref text2);
 			ExposureMode status = error.Category;
 			if (status == default(ExposureMode) || status == ExposureMode.Value7)
 			{

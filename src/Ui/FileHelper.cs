@@ -80,23 +80,22 @@ namespace App.Ui
 			{
 				do
 				{
-					FileInfo fileInfo = files[index];
-					list.Add(fileInfo.Name);
+					list.Add(files[index].Name);
 					index++;
 				}
 				while (index < files.Length);
 			}
 			return list;
 		}
-		public static FileErrorInfo SaveFile(string path, string suffix, string extension, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
+		public static FileErrorInfo ChooseSavePath(string path, string suffix, string extension, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
 		{
-			return TrySaveFile(path, suffix, extension, true, errorHandling, fileFormat, ref savePath);
+			return ChooseUniquePath(path, suffix, extension, true, errorHandling, fileFormat, ref savePath);
 		}
 		/// <summary>
 		/// On a user-chosen new path the call recurses until it succeeds or is cancelled; savePath
 		/// holds the last result.
 		/// </summary>
-		public static FileErrorInfo TrySaveFile(string path, string suffix, string extension, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool checkExisting, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
+		public static FileErrorInfo ChooseUniquePath(string path, string suffix, string extension, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool checkExisting, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
 		{
 			savePath = null;
 			Exception saveError = null;
@@ -114,14 +113,14 @@ namespace App.Ui
 				errorInfo.HandleError(errorHandling, eIOMessageCategory.SavingFile);
 				if (errorInfo.Category == ExposureMode.Value7)
 				{
-					string str = errorInfo.NewPath;
-					errorInfo = TrySaveFile(str, suffix, extension, checkExisting, errorHandling, fileFormat, ref savePath);
+					string newPath = errorInfo.NewPath;
+					errorInfo = ChooseUniquePath(newPath, suffix, extension, checkExisting, errorHandling, fileFormat, ref savePath);
 					// A failed or cancelled retry is returned as it is; a successful one is reported
 					// as Value7 with the new path.
 					if (errorInfo.Category == ExposureMode.Value0)
 					{
 						errorInfo.Category = ExposureMode.Value7;
-						errorInfo.NewPath = str;
+						errorInfo.NewPath = newPath;
 					}
 				}
 			}
@@ -146,8 +145,7 @@ namespace App.Ui
 			// directory.
 			string directoryName = Path.GetDirectoryName(Path.GetFullPath(path));
 			List<string> fileList = ListFileNames(directoryName);
-			path = MakeUniqueFileName(fileList, path, suffix, extension, checkExisting);
-			return path;
+			return MakeUniqueFileName(fileList, path, suffix, extension, checkExisting);
 		}
 		/// <summary>
 		/// Builds name + suffix + extension beside path, where name is path's file name without
@@ -170,7 +168,7 @@ namespace App.Ui
 		/// the files beside it. A path on another root, a relative one or an empty one is returned
 		/// unchanged.
 		/// </summary>
-		public static string GetPathRelativeToStationDir(string path, string baseDir)
+		public static string GetRelativePath(string path, string baseDir)
 		{
 			if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(baseDir) || !Path.IsPathRooted(path))
 			{
@@ -200,7 +198,7 @@ namespace App.Ui
 			return string.Join(Path.DirectorySeparatorChar.ToString(), parts.ToArray());
 		}
 		/// <summary>
-		/// The inverse of GetPathRelativeToStationDir: a relative path is resolved against baseDir;
+		/// The inverse of GetRelativePath: a relative path is resolved against baseDir;
 		/// a rooted or empty one is returned unchanged.
 		/// </summary>
 		public static string GetFullPathFromRelative(string relative, string baseDir)
@@ -218,12 +216,10 @@ namespace App.Ui
 		public static void ReplaceFile(string sourcePath, string targetPath)
 		{
 			string backupPath = null;
-			bool flag;
-			if (flag = File.Exists(targetPath))
+			bool targetExists;
+			if (targetExists = File.Exists(targetPath))
 			{
-				string extension = ".bak";
-				string anID = "";
-				backupPath = ComputeUniquePath(targetPath, anID, extension, true);
+				backupPath = ComputeUniquePath(targetPath, "", ".bak", true);
 				// Checked before renaming so a read-only target is never moved away and left as
 				// the backup.
 				if ((File.GetAttributes(targetPath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
@@ -238,7 +234,7 @@ namespace App.Ui
 			}
 			catch (Exception ex)
 			{
-				if (flag)
+				if (targetExists)
 				{
 					// Puts the original file back before rethrowing; if the restore itself fails,
 					// that error is thrown in place of the first.
@@ -246,7 +242,7 @@ namespace App.Ui
 				}
 				throw ex;
 			}
-			if (flag)
+			if (targetExists)
 			{
 				File.Delete(backupPath);
 			}

@@ -882,7 +882,7 @@ namespace App.Ui
 				// The path is stored relative to the folder that holds the project file, so a
 				// project folder can be moved without breaking the link. ReadFrom resolves it back
 				// against the same folder.
-				string pPathStr = FileHelper.GetPathRelativeToStationDir(path, projectPath);
+				string pPathStr = FileHelper.GetRelativePath(path, projectPath);
 				pFile.WriteString(GetId(), pPathStr);
 				pFile.NestingDepth--;
 			}
