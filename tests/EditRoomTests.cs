@@ -39,7 +39,7 @@ namespace App.Tests
 		private static HdrProject Open(string path)
 		{
 			MainApplication app = TestApp.Start();
-			HdrProject project = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.LoadResource(path));
+			HdrProject project = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.CreateImageFile(path));
 			project.Engine.SetSizeProvider(1, () => new Size(16, 8));
 			TestApp.Load(project.Engine);
 			return project;
@@ -174,7 +174,7 @@ namespace App.Tests
 			// Opened in the Edit room, the failed project is unbound with its message, and closing it still closes it.
 			MainApplication app = TestApp.Start();
 			TestApp.CloseProject();
-			HdrProject failed = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.LoadResource(garbage));
+			HdrProject failed = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.CreateImageFile(garbage));
 			app.ActiveRoom = ScanMode.Value2;
 			Assert.True(app.editRoomView.BindModule(failed));
 			TestApp.Load(failed.Engine);

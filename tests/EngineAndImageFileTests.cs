@@ -94,7 +94,7 @@ namespace App.Tests
 		{
 			FileErrorInfo info = null;
 			File.WriteAllText(Path.Combine(Dir, "text.exr"), "not an image at all");
-			Assert.Null(((HighDynamicImageFile)TestApp.Start().LoadResource(Path.Combine(Dir, "text.exr"))).LoadImage(WhiteBalance.Value1, ref info));
+			Assert.Null(((HighDynamicImageFile)TestApp.Start().CreateImageFile(Path.Combine(Dir, "text.exr"))).LoadImage(WhiteBalance.Value1, ref info));
 			Assert.Equal(ExposureMode.Value9, info.Category);
 			Assert.Contains("corrupted", info.Details);
 			File.WriteAllText(Path.Combine(Dir, "text.nef"), "not an image at all");

@@ -103,7 +103,7 @@ namespace App.Tests
 		{
 			Assert.Equal("Ann Artist", Tag(path, 0x013B));
 			Assert.Equal("(c) Ann", Tag(path, 0x8298));
-			MetaData exif = ((LowDynamicImageFile)TestApp.Start().LoadResource(path)).GetMetaData();
+			MetaData exif = ((LowDynamicImageFile)TestApp.Start().CreateImageFile(path)).GetMetaData();
 			Assert.Equal("Cam 1", exif.GetCameraName());
 			Assert.Equal(1 / 60.0, exif.ExposureTime(), 4);
 			Assert.Equal(8.0, exif.FNumber(), 3);
@@ -187,7 +187,7 @@ namespace App.Tests
 				hdr.ExportSecondFormat(radiance);
 				foreach (string path in new[] { exr, radiance })
 				{
-					HdrProject reopened = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.LoadResource(path));
+					HdrProject reopened = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.CreateImageFile(path));
 					TestApp.Load(reopened.Engine);
 					using (Bitmap written = Rendered(reopened))
 					using (Bitmap rendered = Rendered(hdr))

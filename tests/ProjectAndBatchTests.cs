@@ -144,7 +144,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			string path = Path.Combine(Folder(), "bad.ecx");
 			File.WriteAllText(path, "not a project file");
-			ImageFile file = app.LoadResource(path);
+			ImageFile file = app.CreateImageFile(path);
 			FileErrorInfo info = null;
 			file.OpenFile(true, WhiteBalance.Value1, ref info);
 			Assert.True(file.IsCorrupted());

@@ -131,7 +131,7 @@ namespace App.Tests
 		/// <summary>The file opened as the Browse room opens it.</summary>
 		public static ImageFile Open(string path)
 		{
-			ImageFile file = Start().LoadResource(path);
+			ImageFile file = Start().CreateImageFile(path);
 			FileErrorInfo info = null;
 			file.OpenFile(true, WhiteBalance.Value1, ref info);
 			return file;

@@ -218,12 +218,12 @@ namespace App.Color
 
 		public void SetValues(float newHue, float newSaturation, float newBrightness, bool notify)
 		{
-			// Zeroes the value whenever FloatValidator.IsFinite returns true for it.
-			if (FloatValidator.IsFinite(newHue))
+			// Zeroes the value whenever FloatValidator.IsNaNOrInfinity returns true for it.
+			if (FloatValidator.IsNaNOrInfinity(newHue))
 			{
 				newHue = 0f;
 			}
-			if (FloatValidator.IsFinite(newSaturation))
+			if (FloatValidator.IsNaNOrInfinity(newSaturation))
 			{
 				newSaturation = 0f;
 			}

@@ -272,7 +272,7 @@ namespace App.Presets
 				List<ImageFile> files = new List<ImageFile>();
 				foreach (string current in list)
 				{
-					ImageFile imageFile = this.app.LoadResource(current);
+					ImageFile imageFile = this.app.CreateImageFile(current);
 					// Unspecified accepts JPEG, TIFF and RAW. Radiance and OpenEXR files are only
 					// taken when that type is chosen explicitly.
 					if (imageFile != null && imageFile is JpegImageFile && (this.sourceFileType == SourceFileType.Unspecified || this.sourceFileType == SourceFileType.Jpeg))

@@ -557,7 +557,7 @@ namespace App.Presets
 				}
 				path = dialog.FileName;
 			}
-			ImageFile imageFile = application.LoadResource(path);
+			ImageFile imageFile = application.CreateImageFile(path);
 			if (imageFile == null)
 			{
 				return;

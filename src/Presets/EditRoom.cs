@@ -1307,7 +1307,7 @@ namespace App.Presets
 				{
 					return;
 				}
-				imageFile = application.LoadResource(array[0]);
+				imageFile = application.CreateImageFile(array[0]);
 				if (imageFile == null)
 				{
 					return;

@@ -368,7 +368,7 @@ namespace App.Presets
 		{
 			string path = HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue();
 			WorkingPath = path;
-			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
+			ImageFile imageFile = MainApplication.GetInstance().CreateImageFile(path);
 			if (imageFile != null)
 			{
 				int derived = (imageFile is LowDynamicRawFile) ? 1 : 0;

@@ -265,7 +265,7 @@ namespace App.Presets
 		{
 			string path = this.Params.Stack.GetItem(0).ImageProperty.GetPathValue();
 			this.WorkingPath = path;
-			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
+			ImageFile imageFile = MainApplication.GetInstance().CreateImageFile(path);
 			if (imageFile != null)
 			{
 				this.isHdrActive = (imageFile as LowDynamicRawFile != null);

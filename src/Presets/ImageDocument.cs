@@ -18,7 +18,7 @@ abstract internal class ImageDocument : HistoryDocument {
    /// <summary>
    /// Created lazily on the first autosave, so it stays null for documents that never autosave.
    /// </summary>
-   protected AutoSaveTimer AutoSaveTimer;
+   protected ElapsedTimer AutoSaveTimer;
    protected bool HasHistory;
    protected bool IsNew;
    protected ProjectFile DocumentFile;
@@ -235,7 +235,7 @@ abstract internal class ImageDocument : HistoryDocument {
       // The first call creates the timer and saves at once. Later calls save only after at least
       // 30000 ms, which is 30 seconds.
       if( AutoSaveTimer == null ) {
-         AutoSaveTimer = new AutoSaveTimer();
+         AutoSaveTimer = new ElapsedTimer();
       }
       else if( AutoSaveTimer.GetElapsedMilliseconds() < 30000L ) {
          return;
@@ -366,7 +366,7 @@ abstract internal class ImageDocument : HistoryDocument {
       exporter.SetArtistInfo( pArtistInfo );
 
       MetaDataReader metaData = new MetaDataReader();
-      metaData.SetMetaDataSource( MainApplication.GetInstance().LoadResource( WorkingPath ) );
+      metaData.SetMetaDataSource( MainApplication.GetInstance().CreateImageFile( WorkingPath ) );
       exporter.SetMetaDataReader( metaData );
 
       ImagePyramid pyramid = CreateImageRenderer();
@@ -448,7 +448,7 @@ abstract internal class ImageDocument : HistoryDocument {
       exporter.SetArtistInfo( pArtistInfo );
 
       MetaDataReader metaData = new MetaDataReader();
-      metaData.SetMetaDataSource( MainApplication.GetInstance().LoadResource( WorkingPath ) );
+      metaData.SetMetaDataSource( MainApplication.GetInstance().CreateImageFile( WorkingPath ) );
       exporter.SetMetaDataReader( metaData );
 
       // The order here differs from ExportImage: the panel is paused before the pyramid is

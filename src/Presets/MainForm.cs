@@ -595,7 +595,7 @@ namespace App.Presets {
 						// Loading stops at the first bad file with a warning. No project is built
 						// from a partial set.
 						foreach( var filename in request.list_0) {
-							ImageFile image = app.LoadResource( filename);
+							ImageFile image = app.CreateImageFile( filename);
 							if( image == null) {
 								MessageDialog.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
 								return;

@@ -7,7 +7,7 @@ namespace App.Presets
 	internal partial class PreviewPanel : System.Windows.Forms.Panel
 	{
 		private System.Windows.Forms.Form m_Form;
-		private readonly App.Ui.AutoSaveTimer m_performance;
+		private readonly App.Ui.ElapsedTimer m_performance;
 		private int m_Panning_X;
 		private int m_Panning_Y;
 		private bool m_FastRendering;
@@ -37,7 +37,7 @@ namespace App.Presets
 		/// <param name="parentForm">Reference to the parent form that contains the panel</param>
 		public PreviewPanel(System.Windows.Forms.Form parentForm)
 		{
-			m_performance = new App.Ui.AutoSaveTimer();
+			m_performance = new App.Ui.ElapsedTimer();
 			// This flag is set only once the last step has succeeded. If anything throws before
 			// that, the finally block disposes the half-built panel before the exception leaves
 			// the constructor.

@@ -110,7 +110,7 @@ internal class ProjectPreset : AbstractProperty
     /// </summary>
     public static ProjectPreset LoadPreset(string path)
     {
-        ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
+        ImageFile imageFile = MainApplication.GetInstance().CreateImageFile(path);
         if (imageFile == null)
         {
             return null;

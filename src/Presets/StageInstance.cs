@@ -78,7 +78,7 @@ namespace App.Presets
 			FileErrorInfo info = null;
 			ExportSettings image = null;
 			string path = item.ImageProperty.GetPathValue();
-			using (ImageFile file = MainApplication.GetInstance().LoadResource(path))
+			using (ImageFile file = MainApplication.GetInstance().CreateImageFile(path))
 			{
 				if (file is HighDynamicImageFile)
 				{

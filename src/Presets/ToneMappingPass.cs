@@ -88,7 +88,7 @@ namespace App.Presets
 					StackImageItem item = stack.GetItem(i);
 					FileErrorInfo info = null;
 					ExportSettings read = null;
-					using (ImageFile file = MainApplication.GetInstance().LoadResource(item.ImageProperty.GetPathValue()))
+					using (ImageFile file = MainApplication.GetInstance().CreateImageFile(item.ImageProperty.GetPathValue()))
 					{
 						if (file is HighDynamicImageFile && count == 1)
 						{

@@ -16,7 +16,7 @@ namespace App.Presets
 	{
 		private ComboBox operatorBox;
 
-		private ControlHost operatorHost;
+		private EnumPropertyHost operatorHost;
 
 		private FloatSlider[] sliders;
 
@@ -47,7 +47,7 @@ namespace App.Presets
 			operatorBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			operatorBox.SelectionChangeCommitted += new EventHandler(OnOperatorCommitted);
 			AddRow(operatorBox, 24);
-			operatorHost = new ControlHost(operatorBox);
+			operatorHost = new EnumPropertyHost(operatorBox);
 			operatorHost.AddValueChanged(new EventHandler(OnOperatorChanged));
 			sliders = new FloatSlider[8];
 			float[] ranges = { -100f, 100f, -5f, 5f, -5f, 5f, -100f, 100f, -100f, 100f, 0f, 200f, -100f, 100f, 0f, 100f };

@@ -78,7 +78,7 @@ namespace App.Ui
             str = Path.Combine(str, "RecentFiles.cfg");
             PreferenceFileFactory factory = new PreferenceFileFactory(this);
             this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
-            AutoSaveTimer timer = new AutoSaveTimer();
+            ElapsedTimer timer = new ElapsedTimer();
             timer.Start();
             int version = 0;
             // Reads section "RecentFiles" at version 1 into the list; failure is reported through
@@ -274,7 +274,7 @@ namespace App.Ui
             return null;
         }
 
-        public virtual ImageFile LoadResource(string fileName)
+        public virtual ImageFile CreateImageFile(string fileName)
         {
             ImageFile file = null;
             FileFormat format = this.FindProvider(fileName);

@@ -20,16 +20,14 @@ namespace App.Ui
         public void SetImages(Image normal, Image focused, Image disabled)
         {
             Size size = normal.Size;
-            Size size1 = focused.Size;
-            if (size != size1 || size != disabled.Size)
+            if (size != focused.Size || size != disabled.Size)
             {
                 throw new ArgumentOutOfRangeError(OloLocalize.Translations.InternalError, "pNormal, pFocused and pDisabled must have the same size.", 1031, "XXXOLORwZMNSvMORfbEdwdzWLahkKbRwAAFSbuSzwgFpgggAvYCdeZyucnRIMgoIwbpxFOLOXXX", "Mon Oct 21 20:31:08 2019", "XXXOLOjfayxIcCpbSTwJamkZAHdgroWBGpAlnBzqfUFERejjECiBskSpYZPYwvnSloaYgfAxEfTOVUxGWgZTMaVOYnIxXrTOqPIOrRxInzvMiwuSYtoJdFJPsXnlpQqstMhagwJZFHYGXnpxTDMNOLOXXX");
             }
             this.normalImage = normal;
             this.focusedImage = focused;
             this.disabledImage = disabled;
-            Size size3 = normal.Size;
-            this.size_0 = size3;
+            this.size = normal.Size;
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace App.Ui
 	internal class ButtonStateBase
 	{
 		protected GainLevel gainLevel;
-		protected Size size_0;
+		protected Size size;
 
 		public ButtonStateBase( GainLevel level)
 		{

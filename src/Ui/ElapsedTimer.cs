@@ -5,7 +5,7 @@ namespace App.Ui
 	/// <summary>
 	/// Measures elapsed time in milliseconds (autosave interval, double clicks, load times).
 	/// </summary>
-	internal class AutoSaveTimer
+	internal class ElapsedTimer
 	{
 		private Stopwatch stopwatch = new Stopwatch();
 

@@ -5,9 +5,9 @@ namespace App.Ui
 	/// Thin wrapper that narrows the bound property to EnumProperty; GetBoundItem casts and throws
 	/// if something else was bound.
 	/// </summary>
-	internal class ControlHost : BoundPropertyBase
+	internal class EnumPropertyHost : BoundPropertyBase
 	{
-		public ControlHost(Control control) : base(control)
+		public EnumPropertyHost(Control control) : base(control)
 		{
 		}
 
