@@ -22,7 +22,7 @@ namespace App.Ui
 
 		protected HistoryManager owner;
 
-		public AbstractProperty(string pID, string pTime, HistoryManager pParent)
+		public AbstractProperty(string pID, string pLabel, HistoryManager pOwner)
 		{
 			if (string.IsNullOrEmpty(pID))
 			{
@@ -32,9 +32,9 @@ namespace App.Ui
 			}
 			// Only ASCII letters and digits are accepted, so an ID can never contain ':'. This
 			// keeps the colon-joined paths of GetIdPath and FindByFullId unambiguous.
-			for (int num = 0; num < pID.Length; num++)
+			for (int i = 0; i < pID.Length; i++)
 			{
-				char c = pID[num];
+				char c = pID[i];
 				if ("0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ".IndexOf(c) == -1)
 				{
 					throw new ArgumentError(Translations.InternalError, "The pID argument must only contains alphanumerical chars.", 62,
@@ -42,13 +42,13 @@ namespace App.Ui
 						"XXXOLONgFhZnkonhaDbcGKcmyBdiwRHoTIAKcHecAglBNzqNKbTTAGBntfwIDZcBAtqxWCLVQzrIGHLMFbJhqmMPYqiKHnDYgIeYQVMWapFMzHaAqTneuiOLOXXX");
 				}
 			}
-			owner = pParent;
+			owner = pOwner;
 			id = pID;
-			label = pTime;
+			label = pLabel;
 			children = new List<AbstractProperty>();
 		}
 
-		public AbstractProperty(string pID, HistoryManager pParent)
+		public AbstractProperty(string pID, HistoryManager pOwner)
 		{
 			if (string.IsNullOrEmpty(pID))
 			{
@@ -56,9 +56,9 @@ namespace App.Ui
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOPRNxVApERemZfKDBdrARyPYwEgblvkmEMiQMJiDVlFffooeiyadEytLrDpEFSGsziypkcMNjQnnHUtGWIbwFvxdLuOLOXXX");
 			}
-			for (int num = 0; num < pID.Length; num++)
+			for (int i = 0; i < pID.Length; i++)
 			{
-				char c = pID[num];
+				char c = pID[i];
 				if ("0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ".IndexOf(c) == -1)
 				{
 					throw new ArgumentError(Translations.InternalError, "The pID argument must only contains alphanumerical chars.", 35,
@@ -66,7 +66,7 @@ namespace App.Ui
 						"XXXOLOPRNxVApERemZfKDBdrARyPYwEgblvkmEMiQMJiDVlFffooeiyadEytLrDpEFSGsziypkcMNjQnnHUtGWIbwFvxdLuOLOXXX");
 				}
 			}
-			owner = pParent;
+			owner = pOwner;
 			id = pID;
 			children = new List<AbstractProperty>();
 		}
@@ -75,31 +75,29 @@ namespace App.Ui
 		{
 			// Always builds a base AbstractProperty with no owner. Subclasses need their own
 			// override to keep their type.
-			AbstractProperty @class = new AbstractProperty(id, null);
+			AbstractProperty clone = new AbstractProperty(id, null);
 			if (label != null)
 			{
-				@class.label = label;
+				clone.label = label;
 			}
-			@class.owner = null;
+			clone.owner = null;
 			if (children != null)
 			{
-				List<AbstractProperty> enumerator = children;
-				using (List<AbstractProperty>.Enumerator enumerator2 = enumerator.GetEnumerator())
+				using (List<AbstractProperty>.Enumerator enumerator = children.GetEnumerator())
 				{
-					if (enumerator2.MoveNext())
+					if (enumerator.MoveNext())
 					{
-						List<AbstractProperty> list_ = @class.children;
+						List<AbstractProperty> cloneChildren = clone.children;
 						do
 						{
 							// Cloned children go straight into the list, bypassing InsertChild's
 							// checks and its change subscription.
-							AbstractProperty item = enumerator2.Current.Clone();
-							list_.Add(item);
-						} while (enumerator2.MoveNext());
+							cloneChildren.Add(enumerator.Current.Clone());
+						} while (enumerator.MoveNext());
 					}
 				}
 			}
-			return @class;
+			return clone;
 		}
 
 		public virtual void UpdateFrom(AbstractProperty pFrom)
@@ -110,12 +108,9 @@ namespace App.Ui
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 			}
-			string text = pFrom.id;
-			if (id != text)
+			if (id != pFrom.id)
 			{
-				string text2 = id;
-				string text3 = pFrom.id;
-				throw new ArgumentError(Translations.InternalError, string.Format("The ID of the parameter pFrom is '{0}' while expecting '{1}'", text3, text2), 459,
+				throw new ArgumentError(Translations.InternalError, string.Format("The ID of the parameter pFrom is '{0}' while expecting '{1}'", pFrom.id, id), 459,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 			}
@@ -127,23 +122,21 @@ namespace App.Ui
 			// Children here that pFrom lacks are left untouched, and the label is not copied.
 			try
 			{
-				foreach (AbstractProperty @class in pFrom.children)
+				foreach (AbstractProperty fromChild in pFrom.children)
 				{
 					bool found = false;
-					foreach (AbstractProperty class2 in children)
+					foreach (AbstractProperty child in children)
 					{
-						string a = class2.id;
-						if (@class.id == a)
+						if (fromChild.id == child.id)
 						{
-							class2.UpdateFrom(@class);
+							child.UpdateFrom(fromChild);
 							found = true;
 							break;
 						}
 					}
 					if (!found)
 					{
-						string text4 = @class.id;
-						throw new ArgumentError(Translations.InternalError, string.Format("The child property ID '{0}' of the parameter pFrom was not found", text4), 489,
+						throw new ArgumentError(Translations.InternalError, string.Format("The child property ID '{0}' of the parameter pFrom was not found", fromChild.id), 489,
 							"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 							"XXXOLOlugzdtphEWliXeCWplvFwJwBrgMxBeRYzSsSdjaDMAlvyVzZbJYDqjTFUthoHUKAGdUktpsgCeGeubupteZbJVCVKOLOXXX");
 					}
@@ -220,8 +213,8 @@ namespace App.Ui
 			{
 				while (enumerator.MoveNext())
 				{
-					AbstractProperty @class = enumerator.Current;
-					if (pChild == @class)
+					AbstractProperty child = enumerator.Current;
+					if (pChild == child)
 					{
 						throw new ArgumentError(Translations.InternalError, "The pChild property is already in the child list.", 179,
 							"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
@@ -231,8 +224,7 @@ namespace App.Ui
 					// instance twice is refused.
 					if (!(this is NodeList))
 					{
-						string text = @class.id;
-						if (pChild.id == text)
+						if (pChild.id == child.id)
 						{
 							throw new ArgumentError(Translations.InternalError, "A child property with the same ID than argument pChild already exists.", 206,
 								"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
@@ -329,13 +321,13 @@ namespace App.Ui
 			}
 			if (!(this is PropertyBase))
 			{
-				int pDepth2 = pDepth + 1;
+				int childDepth = pDepth + 1;
 				foreach (AbstractProperty child in children)
 				{
-					string text = child.BuildIdPath(pChild, pDepth2);
-					if (text != null)
+					string childPath = child.BuildIdPath(pChild, childDepth);
+					if (childPath != null)
 					{
-						return id + ":" + text;
+						return id + ":" + childPath;
 					}
 				}
 			}
@@ -353,25 +345,25 @@ namespace App.Ui
 			// The path starts below this node, so its own ID is left out. With this node R holding
 			// A, which holds B, GetIdPath(B) returns "A:B". Passing this node itself finds nothing
 			// and throws.
-			string text = null;
+			string path = null;
 			if (!(this is PropertyBase))
 			{
 				foreach (AbstractProperty child in children)
 				{
-					string str = child.BuildIdPath(pChild, 0);
-					if (str != null)
+					string childPath = child.BuildIdPath(pChild, 0);
+					if (childPath != null)
 					{
-						text = str;
+						path = childPath;
 					}
 				}
 			}
-			if (text == null)
+			if (path == null)
 			{
 				throw new ArgumentError(Translations.InternalError, "The argument pChild was not found in property tree.", 336,
 					"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 					"XXXOLOSlDNMLUydzFhOYEBaIqeZnFyJfvclNnsdxmKZAHDoFCesfyKLFBqNPnYBfHSVffSNgjoucQNUgbuGGLJPjJvihfXGnozhAOLOXXX");
 			}
-			return text;
+			return path;
 		}
 
 		public virtual AbstractProperty FindByFullId(string pFullID)
@@ -385,23 +377,23 @@ namespace App.Ui
 			// Splits at the first colon. For "A:B:C", "A" is matched among the children and "B:C"
 			// is resolved inside it. A trailing colon is rejected here, and a leading one leaves
 			// an empty first segment that no ID can match.
-			int num = pFullID.IndexOf(":");
+			int colon = pFullID.IndexOf(":");
 			string childFullID;
-			string text;
-			if (num != -1)
+			string childId;
+			if (colon != -1)
 			{
-				if (num == pFullID.Length - 1)
+				if (colon == pFullID.Length - 1)
 				{
 					throw new ArgumentError(Translations.InternalError, "The pFullID argument is badly formed.", 391,
 						"XXXOLOTAkycLfHMxWgsfQOLOXXX", "Wed Jul 24 15:14:38 2019",
 						"XXXOLONHUdLIkqwFhkGyOdvJYjPdTiLxKcVLElmPCRMTaMIFYTRjMTkyubpVSrKWzLvQeKbSoVJIcHxEfvPHzLBlVJmJWkpcqUmWvOPdLSsKYAOLOXXX");
 				}
-				text = pFullID.Substring(0, num);
-				childFullID = pFullID.Substring(num + 1);
+				childId = pFullID.Substring(0, colon);
+				childFullID = pFullID.Substring(colon + 1);
 			}
 			else
 			{
-				text = pFullID;
+				childId = pFullID;
 				childFullID = null;
 			}
 			AbstractProperty foundChild = null;
@@ -412,7 +404,7 @@ namespace App.Ui
 					while (enumerator.MoveNext())
 					{
 						AbstractProperty item = enumerator.Current;
-						if (!(item.id == text))
+						if (!(item.id == childId))
 						{
 							continue;
 						}
@@ -487,7 +479,6 @@ namespace App.Ui
 			notificationsSuppressed = false;
 			if (pEmitEvent && changePending)
 			{
-				EventArgs e = new EventArgs();
 				if (!notificationsSuppressed)
 				{
 					RaiseChanged();
@@ -503,24 +494,24 @@ namespace App.Ui
 			return "";
 		}
 
-		public virtual void Visit(TextFileSerializer pStack)
+		public virtual void Visit(TextFileSerializer pFile)
 		{
 			// Depth is raised before the block start and lowered after the block end, so every
 			// child is written one level deeper than its parent.
-			pStack.NestingDepth++;
-			pStack.WriteBlockStart(id);
+			pFile.NestingDepth++;
+			pFile.WriteBlockStart(id);
 			using (List<AbstractProperty>.Enumerator enumerator = GetVisitableChildren().GetEnumerator())
 			{
 				if (enumerator.MoveNext())
 				{
 					do
 					{
-						enumerator.Current.Visit(pStack);
+						enumerator.Current.Visit(pFile);
 					} while (enumerator.MoveNext());
 				}
 			}
-			pStack.WriteBlockEnd(id);
-			pStack.NestingDepth--;
+			pFile.WriteBlockEnd(id);
+			pFile.NestingDepth--;
 		}
 
 		/// <summary>
@@ -533,11 +524,11 @@ namespace App.Ui
 			notificationsSuppressed = true;
 			foreach (PropertyElement element in pFile.ReadDataContent(pElement, false))
 			{
-				string text = pFile.ReadId(element);
-				AbstractProperty found = children.Find(c => c.id == text);
+				string childId = pFile.ReadId(element);
+				AbstractProperty found = children.Find(c => c.id == childId);
 				if (found == null)
 				{
-					found = GetVisitableChildren().Find(c => c.id == text);
+					found = GetVisitableChildren().Find(c => c.id == childId);
 				}
 				if (found != null)
 				{
@@ -558,10 +549,10 @@ namespace App.Ui
 		public virtual bool NotifyOwner()
 		{
 			// Returns false when there is no owner, which is always the case for clones.
-			HistoryManager @class = owner;
-			if (@class != null)
+			HistoryManager history = owner;
+			if (history != null)
 			{
-				@class.SaveProperty(this);
+				history.SaveProperty(this);
 				return true;
 			}
 			return false;
