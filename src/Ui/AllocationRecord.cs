@@ -39,8 +39,7 @@ namespace App.Ui
                 if (includeDeleted)
                 {
                     str = this.Describe();
-                    object[] objArray = new object[] { this.Label, this.StartAddress, this.AllocTime, this.DeleteTime };
-                    str = str + string.Format("Alloc Time: {2} - Delete Time: {3}", objArray) + Environment.NewLine;
+                    str = str + string.Format("Alloc Time: {2} - Delete Time: {3}", new object[] { this.Label, this.StartAddress, this.AllocTime, this.DeleteTime }) + Environment.NewLine;
                 }
             }
             else

@@ -25,7 +25,7 @@ namespace App.Ui
 
         protected ApplicationBase() : base("Application", (HistoryManager)null)
         {
-            bool flag = false;
+            bool constructed = false;
             int major = 0;
             int minor = 0;
             int build = 0;
@@ -53,11 +53,11 @@ namespace App.Ui
                 this.Append(new IntProperty("MinorV", minor, null));
                 // Set only after every step has succeeded, so the finally block disposes the base
                 // object just when an exception escaped.
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -71,23 +71,23 @@ namespace App.Ui
         /// </summary>
         private void LoadRecentFiles(Control owner)
         {
-            string str;
+            string path;
             FileErrorInfo error = null;
             this.recentFiles = new RecentFilesOption(owner, this.GetFileProviders(), null);
-            str = GetDataDirectory();
-            str = Path.Combine(str, "RecentFiles.cfg");
+            path = GetDataDirectory();
+            path = Path.Combine(path, "RecentFiles.cfg");
             PreferenceFileFactory factory = new PreferenceFileFactory(this);
-            this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
+            this.recentFilesConfig = factory.CreateFile(path) as PreferenceFile;
             ElapsedTimer timer = new ElapsedTimer();
             timer.Start();
             int version = 0;
             // Reads section "RecentFiles" at version 1 into the list; failure is reported through
             // error rather than thrown.
             this.recentFilesConfig.Load(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
-            ExposureMode result = error.Category;
+            ExposureMode category = error.Category;
             // This error kind is handled by writing a fresh file from the new, empty list and
             // flagging the reset, so later runs find a valid file.
-            if (result == ExposureMode.Value1)
+            if (category == ExposureMode.Value1)
             {
                 this.recentFilesReset = true;
                 this.SaveRecentFiles();
@@ -96,16 +96,16 @@ namespace App.Ui
             {
                 // A corrupted file gets its own message that points the user at the file path, and
                 // it is checked before the generic case.
-                if (result == ExposureMode.Value9)
+                if (category == ExposureMode.Value9)
                 {
-                    string message = string.Format(Translations.@_("Configuration file 'RecentFiles.cfg' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), str);
+                    string message = string.Format(Translations.@_("Configuration file 'RecentFiles.cfg' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), path);
                     throw new InvalidOperationError(message, message, error.Error, 0x1d7, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
                 }
                 // Any other non-default error kind is treated as an access problem.
-                if (result != default(ExposureMode))
+                if (category != default(ExposureMode))
                 {
-                    string str3 = string.Format(Translations.@_("Unable to read configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
-                    throw new InvalidOperationError(str3, str3, error.Error, 0x1de, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
+                    string message = string.Format(Translations.@_("Unable to read configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), path);
+                    throw new InvalidOperationError(message, message, error.Error, 0x1de, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
                 }
             }
             // Time taken by the load, measured from the timer started before the read.
@@ -118,17 +118,17 @@ namespace App.Ui
         /// </summary>
         private void SaveRecentFiles()
         {
-            string str = GetDataDirectory();
-            str = Path.Combine(str, "RecentFiles.cfg");
+            string path = GetDataDirectory();
+            path = Path.Combine(path, "RecentFiles.cfg");
             if (this.recentFilesConfig == null)
             {
                 PreferenceFileFactory factory = new PreferenceFileFactory(this);
-                this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
+                this.recentFilesConfig = factory.CreateFile(path) as PreferenceFile;
             }
             FileErrorInfo error = this.recentFilesConfig.Save(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
             if (error.Category != default(ExposureMode))
             {
-                string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
+                string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), path);
                 throw new InvalidOperationError(message, message, error.Error, 0x1fb, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOPCBXwssfQwMvTdkThrUMTroSsDQXyqpECVrdyUcQVJKVzjtjBLijNnPwRfSOLOXXX");
             }
         }
@@ -181,8 +181,7 @@ namespace App.Ui
         {
             if (this.recentFiles == null)
             {
-                MainFormBase owner = mainForm;
-                this.LoadRecentFiles(owner);
+                this.LoadRecentFiles(mainForm);
             }
             this.recentFiles.RegisterFile(fileName);
             this.SaveRecentFiles();
@@ -413,7 +412,7 @@ namespace App.Ui
             // At most 10 inner levels are followed, which guards against very deep or cyclic
             // chains. AppException exposes its inner exception through GetInner instead of
             // InnerException.
-            for (int num = 0; num < 10; num++)
+            for (int level = 0; level < 10; level++)
             {
                 AppException wrapped = current as AppException;
                 inner = (wrapped != null) ? wrapped.GetInner() : current.InnerException;

@@ -52,13 +52,13 @@ namespace App.Ui
         {
             // Callbacks run from a snapshot, so one that adds or removes handlers does not break
             // the loop; the copy is taken even when disabled.
-            System.Collections.Generic.List<VoidCallback> list2 = new System.Collections.Generic.List<VoidCallback>();
+            System.Collections.Generic.List<VoidCallback> snapshot = new System.Collections.Generic.List<VoidCallback>();
 
-            list2.AddRange(handlers);
+            snapshot.AddRange(handlers);
 
             if (enabled)
             {
-                System.Collections.Generic.List<VoidCallback>.Enumerator enumerator = list2.GetEnumerator();
+                System.Collections.Generic.List<VoidCallback>.Enumerator enumerator = snapshot.GetEnumerator();
 
                 if (enumerator.MoveNext())
                 {

@@ -75,8 +75,7 @@ namespace App.Ui
                 }
                 else
                 {
-                    object[] item = new object[] { progress };
-                    ApplicationBase.GetMainForm().BeginInvoke(this.ProgressHandler, item);
+                    ApplicationBase.GetMainForm().BeginInvoke(this.ProgressHandler, new object[] { progress });
                 }
             }
         }
@@ -95,18 +94,16 @@ namespace App.Ui
                 this.state = workState;
                 if (delayMilliseconds <= 0)
                 {
-                    Thread newThread = new Thread(new ParameterizedThreadStart(this.RunThread));
-                    this.thread = newThread;
+                    this.thread = new Thread(new ParameterizedThreadStart(this.RunThread));
                     this.thread.Start(this);
                 }
                 else
                 {
-                    System.Timers.Timer newTimer = new System.Timers.Timer()
+                    this.timer = new System.Timers.Timer()
                     {
                         AutoReset = false,
                         Interval = (double)this.delay
                     };
-                    this.timer = newTimer;
                     this.timer.Elapsed += new ElapsedEventHandler(this.timer_Elapsed);
                     this.timer.Enabled = true;
                 }
@@ -136,8 +133,7 @@ namespace App.Ui
         {
             if (!this.StopRequested)
             {
-                Thread newThread = new Thread(new ParameterizedThreadStart(this.RunThread));
-                this.thread = newThread;
+                this.thread = new Thread(new ParameterizedThreadStart(this.RunThread));
                 this.thread.Start(this);
             }
             else
@@ -167,9 +163,8 @@ namespace App.Ui
         /// </summary>
         private void Execute(object worker)
         {
-            bool flag = true;
             DelayedWorker delayedWorker = worker as DelayedWorker;
-            if (delayedWorker.RerunPending != flag)
+            if (!delayedWorker.RerunPending)
             {
                 this.WorkHandler(delayedWorker, delayedWorker.state);
             }

@@ -30,13 +30,13 @@ namespace App.Ui
 		private void Initialize(Type type, int value)
 		{
 			enumType = type;
-			string[] array = Enum.GetNames(type);
-			tags = array;
-			descriptions = new string[array.Length];
-			values = new int[array.Length];
+			string[] names = Enum.GetNames(type);
+			tags = names;
+			descriptions = new string[names.Length];
+			values = new int[names.Length];
 			int index = 0;
 			// The guard keeps the do-while from reading tags[0] when the enum has no members.
-			if (0 < array.Length)
+			if (0 < names.Length)
 			{
 				do
 				{
@@ -59,13 +59,11 @@ namespace App.Ui
 		private static string GetDescription(Enum field)
 		{
 			object[] customAttributes = field.GetType().GetField(field.ToString()).GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);
-			bool flag = customAttributes != null && customAttributes.Length > 0;
 			string result;
-			if (flag)
+			if (customAttributes != null && customAttributes.Length > 0)
 			{
 				result = ((System.ComponentModel.DescriptionAttribute)customAttributes[0]).Description;
-				bool flag2 = string.IsNullOrEmpty(result);
-				if (flag2)
+				if (string.IsNullOrEmpty(result))
 				{
 					throw new InvalidOperationError(OloLocalize.Translations.InternalError, "An enum field Description Attribute is null or empty.", 116, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOIAJPqxwHbZkOnlPkyqsHOlUPlhDmsqFXDwtjQKtaAEyYuIQPZYUPfSMxClaKMFsVxYIOxHAeQhQhqiWJSQyabPfUcHCJOLOXXX");
 				}
@@ -102,8 +100,7 @@ namespace App.Ui
 			{
 				// Throws on an unknown tag before any state changes, so selectedTag stays valid.
 				ValidateTag(value, false);
-				bool flag = selectedTag != value;
-				if (flag)
+				if (selectedTag != value)
 				{
 					selectedTag = value;
 					RaiseChanged();
@@ -125,16 +122,13 @@ namespace App.Ui
 		public override void ReadFrom(TextFileSerializer serializer, PropertyElement element)
 		{
 			string text = serializer.ReadString(element);
-			bool flag = !ValidateTag(text, true);
-			if (flag)
+			if (!ValidateTag(text, true))
 			{
-				bool flag2 = !serializer.Writable;
-				if (flag2)
+				if (!serializer.Writable)
 				{
 					throw new CorruptedFileException(string.Format(OloLocalize.Translations.@_("The '{0}' file is corrupted."), serializer.GetFileName()), string.Format("An invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 177, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");
 				}
-				bool flag3 = !serializer.GetProductInfo().ConfirmContinueReading(serializer.GetFileName(), text);
-				if (flag3)
+				if (!serializer.GetProductInfo().ConfirmContinueReading(serializer.GetFileName(), text))
 				{
 					throw new ReadCanceledException(string.Format(OloLocalize.Translations.@_("User canceled '{0}' file reading."), serializer.GetFileName()), string.Format("User cancel after the invalid '{0}' property was found in '{1}' file.", text, serializer.GetFileName()), 186, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOgOiiALpIByLQdxgciOVFvBreQUSAjwPKtjNogQHUeWefgLAtwQxfNsQtnFgzgNeRiRCyyqerNnNtfljJXZJjwRfkQJnFDbuvYPTmCrJtYSjKKYeOQgOLOXXX");
 				}
@@ -148,8 +142,7 @@ namespace App.Ui
 		public virtual bool TrySelectTag(string tag)
 		{
 			ValidateTag(tag, false);
-			bool flag = selectedTag != tag;
-			if (flag)
+			if (selectedTag != tag)
 			{
 				SelectedTag = tag;
 			}
@@ -200,8 +193,7 @@ namespace App.Ui
 					return true;
 				}
 			}
-			bool flag3 = !quiet;
-			if (flag3)
+			if (!quiet)
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid enum field Tag.", 282, "XXXOLOaIJwLwOCvvkSDAFDdoeGbqPcdGlsBzJnCHvupMaChqKNvWeimvyYbHQAhitdxqJYVUqqmOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOLzwQNhfBQhnURiAsoBtNoEDAuRLPsgnBCdgJrqIEbwbvsdaXrFFnwJiRAljZpeIOyqiRegIEvgMXNOLOXXX");
 			}

@@ -9,17 +9,17 @@ namespace App.Ui
 
         public FloatPropertyControlBase()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.source = null;
                 // Runs after source is cleared, so the target starts disabled.
                 base.UpdateEnabledState();
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -66,8 +66,7 @@ namespace App.Ui
             }
             else
             {
-                object[] objArray = new object[] { sender, e };
-                base.BeginInvoke(new EventHandler(this.Source_Changed), objArray);
+                base.BeginInvoke(new EventHandler(this.Source_Changed), new object[] { sender, e });
             }
         }
 

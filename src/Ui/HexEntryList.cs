@@ -29,8 +29,7 @@ namespace App.Ui
                 string str = "";
                 for (int index = 0; index < this.entries.Count; index++)
                 {
-                    object[] item = new object[] { this.entries[index].Name, this.entries[index].GetHexValue() };
-                    str = str + string.Format("{0}:{1}", item);
+                    str = str + string.Format("{0}:{1}", new object[] { this.entries[index].Name, this.entries[index].GetHexValue() });
                     if (index < this.entries.Count - 1)
                     {
                         str = string.Concat(str, "-");

@@ -27,15 +27,15 @@ namespace App.Ui
 		public HistoryLevel(AbstractProperty source, AbstractProperty changed, FlashMode kind, string info)
 			: base("HistoryLevel", null)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				Initialize(source, changed, kind, info);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -45,15 +45,15 @@ namespace App.Ui
 		public HistoryLevel(AbstractProperty source, AbstractProperty changed, FlashMode kind)
 			: base("HistoryLevel", null)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				Initialize(source, changed, kind, null);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -70,8 +70,7 @@ namespace App.Ui
 			{
 				// The changed property is stored as an id relative to source, so that it can be
 				// found again inside Node with FindByFullId.
-				string id = source.GetIdPath(changed);
-				changedId = new StringProperty("HyChgedID", id, owner);
+				changedId = new StringProperty("HyChgedID", source.GetIdPath(changed), owner);
 			}
 			else
 			{
@@ -123,13 +122,11 @@ namespace App.Ui
 				// is exposed in its place.
 				if (changedId.GetStringValue() == "HistoryLevelUnknownProperty")
 				{
-					IntProperty item = new IntProperty(changedId.GetStringValue(), 0, owner);
-					list.Add(item);
+					list.Add(new IntProperty(changedId.GetStringValue(), 0, owner));
 				}
 				else
 				{
-					AbstractProperty item2 = Node.FindByFullId(changedId.GetStringValue());
-					list.Add(item2);
+					list.Add(Node.FindByFullId(changedId.GetStringValue()));
 				}
 			}
 			else
@@ -156,8 +153,7 @@ namespace App.Ui
 		public override string ToString()
 		{
 			string text = null;
-			int num = category.GetIntValue();
-			switch (num)
+			switch (category.GetIntValue())
 			{
 			case 1:
 				text = OloLocalize.Translations.@_("New");
@@ -191,8 +187,7 @@ namespace App.Ui
 		{
 			HistoryEntryInfo info = new HistoryEntryInfo();
 			info.kind = (FlashMode)category.GetIntValue();
-			System.DateTime dateTime = timestamp.GetDateTimeValue();
-			info.timestamp = dateTime;
+			info.timestamp = timestamp.GetDateTimeValue();
 			info.user = user.GetStringValue();
 			info.comment = comment.GetStringValue();
 			info.machineInfo = machineInfo.GetStringValue();

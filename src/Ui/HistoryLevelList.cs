@@ -19,12 +19,12 @@ namespace App.Ui
 		/// </summary>
 		public override AbstractProperty CreateItem()
 		{
-			int num = GetChildCount();
-			if (num == 0)
+			int count = GetChildCount();
+			if (count == 0)
 			{
 				return new HistoryLevel(SourceNode, null, FlashMode.Value1);
 			}
-			return new HistoryLevel((GetChild(num - 1) as HistoryLevel).Node, null, FlashMode.Value1);
+			return new HistoryLevel((GetChild(count - 1) as HistoryLevel).Node, null, FlashMode.Value1);
 		}
 	}
 }

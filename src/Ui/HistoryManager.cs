@@ -20,15 +20,15 @@ namespace App.Ui
 		public HistoryManager(ActionQueue queue)
 			: base("History", null)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				actionQueue = queue;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -108,15 +108,15 @@ namespace App.Ui
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 209, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOnGzgEYzsvHiYnbJSPmyYnUWeNcsOJDcnmBzxfSIGdlqagIwnaaoOyJIJWKhrbKKyuNgpMioricOLOXXX");
 			}
-			int num = levels.GetChildCount() - 1;
-			if (num > CurrentLevel)
+			int last = levels.GetChildCount() - 1;
+			if (last > CurrentLevel)
 			{
 				do
 				{
-					levels.RemoveChildAt(num);
-					num--;
+					levels.RemoveChildAt(last);
+					last--;
 				}
-				while (num > CurrentLevel);
+				while (last > CurrentLevel);
 			}
 			levels.Append(level);
 			currentLevel.SetIntValue(levels.GetChildCount() - 1);
@@ -143,15 +143,15 @@ namespace App.Ui
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 233, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOtcHVpdQBVOBFiDnIqMTXuXcGPTYNqxZLZVLnJSyRPXUmwGztQMFacSeglIjwswzASLlaaWGFewydwooCOLOXXX");
 			}
-			int num = levels.GetChildCount() - 1;
-			if (num >= CurrentLevel)
+			int last = levels.GetChildCount() - 1;
+			if (last >= CurrentLevel)
 			{
 				do
 				{
-					levels.RemoveChildAt(num);
-					num--;
+					levels.RemoveChildAt(last);
+					last--;
 				}
-				while (num >= CurrentLevel);
+				while (last >= CurrentLevel);
 			}
 			levels.Append(level);
 			currentLevel.SetIntValue(levels.GetChildCount() - 1);
@@ -324,7 +324,7 @@ namespace App.Ui
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 502, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOQQTeKtPyPqaLGhfpUarMjyyVNvcsrnnaDnNFkGiLfsnjjCSTDjiDNDyoTyqVKZbAZugKhWAKZDRshmPxOLOXXX");
 			}
-			int num;
+			int i;
 			HistoryLevel previous = null;
 			// Level 0 has no predecessor, so its previous value stays null.
 			if (index != 0)
@@ -336,12 +336,11 @@ namespace App.Ui
 			if (level.GetKind() == FlashMode.Value4)
 			{
 				info.versionNumber = 0;
-				for (num = 0; num <= index; num++)
+				for (i = 0; i <= index; i++)
 				{
-					if ((levels.GetChild(num) as HistoryLevel).GetKind() == FlashMode.Value4)
+					if ((levels.GetChild(i) as HistoryLevel).GetKind() == FlashMode.Value4)
 					{
-						HistoryEntryInfo counted = info;
-						counted.versionNumber++;
+						info.versionNumber++;
 					}
 				}
 			}

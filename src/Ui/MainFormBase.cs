@@ -14,16 +14,16 @@ namespace App.Ui
 
         public MainFormBase()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.exitHandlers = new ChangeNotifier();
                 base.FormClosing += new FormClosingEventHandler(this.MainFormBase_FormClosing);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
