@@ -23,7 +23,7 @@ namespace App.Ui
         protected bool recentFilesReset;
         private string title;
 
-        protected ApplicationBase() : base("Application", (HistoryManager)null)
+        protected ApplicationBase() : base("Application", null)
         {
             bool constructed = false;
             int major = 0;

@@ -102,7 +102,7 @@ namespace App.Ui
                     this.timer = new System.Timers.Timer()
                     {
                         AutoReset = false,
-                        Interval = (double)this.delay
+                        Interval = this.delay
                     };
                     this.timer.Elapsed += new ElapsedEventHandler(this.timer_Elapsed);
                     this.timer.Enabled = true;

@@ -24,7 +24,7 @@ namespace App.Ui
 		/// The version defaults to -1, which the reader refuses, so a header without one is not
 		/// accepted.
 		/// </summary>
-		public FileSection(string id) : base(id, (HistoryManager)null)
+		public FileSection(string id) : base(id, null)
 		{
 			FileId = new StringProperty("FileID", "", null);
 			Append(FileId);

@@ -16,7 +16,7 @@ namespace App.Ui
 			byte[] digest = sha1.ComputeHash(bytes);
 			// The top bit is masked off so the first four digest bytes give a value from 0 to
 			// 0x7FFFFFFF. Non-ASCII characters are encoded as '?', so they collide.
-			return (uint)(((uint)(digest[0] & 127) << 24) + ((uint)digest[1] << 16) + ((uint)digest[2] << 8) + (uint)digest[3]);
+			return ((uint)(digest[0] & 127) << 24) + ((uint)digest[1] << 16) + ((uint)digest[2] << 8) + digest[3];
 		}
 
 		public static string NewGuidText()

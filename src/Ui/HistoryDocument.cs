@@ -14,7 +14,7 @@ namespace App.Ui {
       protected abstract string GetDocumentKind();
 
       public HistoryDocument( string pID, bool pHistorySupport,
-                              bool pUndoSupport, int pMaxUndoLevel ) : base( pID, (HistoryManager)null )
+                              bool pUndoSupport, int pMaxUndoLevel ) : base( pID, null )
       {
          bool constructed = false;
          try

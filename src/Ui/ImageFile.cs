@@ -41,7 +41,7 @@ namespace App.Ui
 			Bitmap bitmap = this.Thumbnail;
 			if (bitmap != null)
 			{
-				((IDisposable)bitmap).Dispose();
+				bitmap.Dispose();
 				// Clearing the field keeps a second Dispose call from disposing the same bitmap
 				// again.
 				this.Thumbnail = null;
@@ -63,7 +63,7 @@ namespace App.Ui
 			this.Processed = false;
 			// This starts a fresh result with no exception, so lastResult is never null once the
 			// constructor has run.
-			this.lastResult = new FileErrorInfo(this.SourcePath, (Exception)null, this.Format);
+			this.lastResult = new FileErrorInfo(this.SourcePath, null, this.Format);
 		}
 
 		public virtual void OpenFile([MarshalAs(UnmanagedType.U1)] bool preview, WhiteBalance mode, ref FileErrorInfo result)
