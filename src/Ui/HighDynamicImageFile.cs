@@ -36,7 +36,7 @@ namespace App.Ui {
                 image = this.LoadImage(whiteBalance, ref retryInfo);
                 // The retry's info replaces the first only when its Category is nonzero. The retry's
                 // image is returned either way.
-                if (retryInfo.Category != 0) {
+                if (retryInfo.Category != ExposureMode.Value0) {
                     errorInfo = retryInfo;
                 }
             }
