@@ -192,15 +192,15 @@ namespace App.Ui
 			checked
 			{
 				List<string> list = new List<string>();
-				int num = 0;
-				if (num < this.cursor)
+				int i = 0;
+				if (i < this.cursor)
 				{
 					do
 					{
-						list.Add(this.actions[num].GetDescription());
-						num++;
+						list.Add(this.actions[i].GetDescription());
+						i++;
 					}
-					while (num < this.cursor);
+					while (i < this.cursor);
 				}
 				return list;
 			}
@@ -211,15 +211,15 @@ namespace App.Ui
 			checked
 			{
 				List<string> list = new List<string>();
-				int num = this.cursor;
-				if (num < this.actions.Count)
+				int i = this.cursor;
+				if (i < this.actions.Count)
 				{
 					do
 					{
-						list.Add(this.actions[num].GetDescription());
-						num++;
+						list.Add(this.actions[i].GetDescription());
+						i++;
 					}
-					while (num < this.actions.Count);
+					while (i < this.actions.Count);
 				}
 				return list;
 			}

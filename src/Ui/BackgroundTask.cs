@@ -169,9 +169,9 @@ namespace App.Ui
 			this.ReportProgress(pPercent, null);
 		}
 
-		public virtual void SetMessage(string pTitle)
+		public virtual void SetMessage(string pMessage)
 		{
-			this.message = pTitle;
+			this.message = pMessage;
 		}
 
 		public virtual void RunAsync(object pArg)

@@ -6,7 +6,7 @@ namespace App.Ui
 {
 	internal abstract partial class EnumProperty : PropertyBase
 	{
-		public EnumProperty(string finalName, string groupName, Type type, int value, HistoryManager history) : base(finalName, groupName, history)
+		public EnumProperty(string id, string label, Type type, int value, HistoryManager history) : base(id, label, history)
 		{
 			bool initialized = false;
 			try
