@@ -218,7 +218,7 @@ namespace App.Presets
 							{
 								if (this.usePreset && preset == null)
 								{
-									throw new AppException2(Translations.InternalError, "fSelectedPreset cannot be null when fUsePreset is true.", 206, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+									throw new InvalidOperationError(Translations.InternalError, "fSelectedPreset cannot be null when fUsePreset is true.", 206, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 								}
 								// Folders are saved to preferences only after every check passes,
 								// so a rejected run leaves stored preferences unchanged.
@@ -229,16 +229,16 @@ namespace App.Presets
 								MainApplication.LogEntry("Batch", "Run");
 								return;
 							}
-							throw new AppException2(Translations.InternalError, "fSaveFormat has an invalid value.", 201, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+							throw new InvalidOperationError(Translations.InternalError, "fSaveFormat has an invalid value.", 201, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 						}
 						else
 						{
-							throw new AppException2(Translations.InternalError, "fDeGhostMode has an invalid value.", 196, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+							throw new InvalidOperationError(Translations.InternalError, "fDeGhostMode has an invalid value.", 196, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 						}
 					}
 					else
 					{
-						throw new AppException2(Translations.InternalError, "fSrcFileTypeFilter has an invalid value.", 191, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
+						throw new InvalidOperationError(Translations.InternalError, "fSrcFileTypeFilter has an invalid value.", 191, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOSCoTuLIuBEWjQQqcZYAGIrjokaeNPYLcsillCPzHfKHoCdMdBkpVeHyRxccSOOLOXXX");
 					}
 				}
 			}
@@ -272,7 +272,7 @@ namespace App.Presets
 				List<ImageFile> files = new List<ImageFile>();
 				foreach (string current in list)
 				{
-					ImageFile imageFile = this.app.LoadResource(current);
+					ImageFile imageFile = this.app.CreateImageFile(current);
 					// Unspecified accepts JPEG, TIFF and RAW. Radiance and OpenEXR files are only
 					// taken when that type is chosen explicitly.
 					if (imageFile != null && imageFile is JpegImageFile && (this.sourceFileType == SourceFileType.Unspecified || this.sourceFileType == SourceFileType.Jpeg))
@@ -422,20 +422,20 @@ namespace App.Presets
 					{
 						try
 						{
-							if (imageSet[0] is BatchSource)
+							if (imageSet[0] is LowDynamicImageFile)
 							{
-								this.currentProject = HdrProject.CreateFromBatch(true, true, 100, (BatchSource)imageSet[0]);
+								this.currentProject = HdrProject.CreateFromBatch(true, true, 100, (LowDynamicImageFile)imageSet[0]);
 							}
-							else if (imageSet[0] is FileSource)
+							else if (imageSet[0] is HighDynamicImageFile)
 							{
-								this.currentProject = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)imageSet[0]);
+								this.currentProject = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)imageSet[0]);
 							}
 							else
 							{
-								throw new AppException2(Translations.InternalError, "Cannot create module from unsupported file type.", 470, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLODAueVXxTgqzlVtjvCSziAlHIxPKwgSkFGMnLClgTBYEugLkrcOLOXXX");
+								throw new InvalidOperationError(Translations.InternalError, "Cannot create module from unsupported file type.", 470, "XXXOLOZUknkcjDidXrOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLODAueVXxTgqzlVtjvCSziAlHIxPKwgSkFGMnLClgTBYEugLkrcOLOXXX");
 							}
 						}
-						catch (ExportCancelledError)
+						catch (OutOfMemoryError)
 						{
 							this.Fail(Translations.@_("Cannot create project. Not enough memory to complete operation."));
 							return;
@@ -478,7 +478,7 @@ namespace App.Presets
 						{
 							this.currentProject = HdrProject.CreateFromLightroom(true, true, 100, selection);
 						}
-						catch (ExportCancelledError)
+						catch (OutOfMemoryError)
 						{
 							this.Fail(Translations.@_("Cannot create project. Not enough memory to complete operation."));
 							return;
@@ -616,13 +616,13 @@ namespace App.Presets
 			FileErrorInfo errorInfo = null;
 			// Output takes its name from the first file of the current set. currentSetIndex - 1 is
 			// the 0-based index of the active set.
-			string fileTitle = this.imageSets[this.currentSetIndex - 1][0].GetSourceExtension();
+			string fileTitle = this.imageSets[this.currentSetIndex - 1][0].GetSourceBaseName();
 			string basePath = this.destinationDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? (this.destinationDirectory + fileTitle) : (this.destinationDirectory + Path.DirectorySeparatorChar + fileTitle);
 			FileFormat format = null;
 			switch (this.saveFormat)
 			{
 			case 0:
-				format = new ContrastFeature();
+				format = new JpegFileFormat();
 				break;
 			case 1:
 				format = new TiffSaveFormat();
@@ -634,7 +634,7 @@ namespace App.Presets
 			savedPath = null;
 			// The file is reserved with the chosen extension first. The actual export then writes
 			// to the path that comes back, which may differ from basePath.
-			errorInfo = FileHelper.SaveFile(basePath, suffix, extension, WhiteBalance.Value1, format, ref savedPath);
+			errorInfo = FileHelper.ChooseSavePath(basePath, suffix, extension, WhiteBalance.Value1, format, ref savedPath);
 			if (errorInfo.Category != ExposureMode.Value0)
 			{
 				string text = Translations.@_("Error saving file.") + " " + errorInfo.Details;

@@ -167,7 +167,7 @@ namespace App.Presets
 			ImageDocument project = null;
 			try
 			{
-				ExportFile projectFile = imageFile as ExportFile;
+				SerializedFile projectFile = imageFile as SerializedFile;
 				if (projectFile != null)
 				{
 					string kind = projectFile.GetSubFamily();
@@ -184,16 +184,16 @@ namespace App.Presets
 						project = HdrProject.CreateFromProjectFile(true, true, 100, projectFile);
 					}
 				}
-				else if (imageFile is BatchSource)
+				else if (imageFile is LowDynamicImageFile)
 				{
-					project = HdrProject.CreateFromBatch(true, true, 100, (BatchSource)imageFile);
+					project = HdrProject.CreateFromBatch(true, true, 100, (LowDynamicImageFile)imageFile);
 				}
-				else if (imageFile is FileSource)
+				else if (imageFile is HighDynamicImageFile)
 				{
-					project = HdrProject.CreateFromHdriFile(true, true, 100, (FileSource)imageFile);
+					project = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)imageFile);
 				}
 			}
-			catch (ExportCancelledError)
+			catch (OutOfMemoryError)
 			{
 				MessageDialog.ShowWarning(Translations._("Cannot open file. Not enough memory to complete operation."), Translations._("File Error:"));
 				return;
@@ -348,7 +348,7 @@ namespace App.Presets
 			foreach (string path in session.GetSelectedFiles())
 			{
 				ImageFile page = GetLoadedPage(browser.IndexOfPage(path));
-				if (page is BatchSource)
+				if (page is LowDynamicImageFile)
 				{
 					items.Add(new ImageItem(page));
 				}
@@ -510,7 +510,7 @@ namespace App.Presets
 					break;
 				}
 			}
-			catch (ExportCancelledError)
+			catch (OutOfMemoryError)
 			{
 				MessageDialog.ShowWarning(Translations._("Cannot create project. Not enough memory to complete operation."), Translations._("Image Selection"));
 				return;
@@ -556,7 +556,7 @@ namespace App.Presets
 				}
 				path = dialog.FileName;
 			}
-			ImageFile imageFile = application.LoadResource(path);
+			ImageFile imageFile = application.CreateImageFile(path);
 			if (imageFile == null)
 			{
 				return;

@@ -38,7 +38,7 @@ namespace App.Presets
 		private Panel Tool_Panel;
 		private SplitContainer HistoryPreset_SplitContainer;
 		private Panel Preset_Panel;
-		private Control2 cToolPanel1;
+		private cToolPanel cToolPanel1;
 		private Label BInfoLabel;
 		private Label GInfoLabel;
 		private Label RInfoLabel;
@@ -64,7 +64,7 @@ namespace App.Presets
                 isModuleBound = false;
                 // Registers the exit handler so a dirty project gets a chance to be confirmed and
                 // closed before the application quits.
-                application.Options.Subscribe(new VoidCallback(OnApplicationExit));
+                application.ExitHandlers.Subscribe(new VoidCallback(OnApplicationExit));
 
 
                 {
@@ -134,13 +134,13 @@ namespace App.Presets
                 // expands it.
                 HistoryPreset_SplitContainer.Panel1Collapsed = true;
                 Tools_TableLayoutPanel.BackColor = ThemeColors.ToolColumnBackColor;
-                HistoryPreset_SplitContainer.Panel1MinSize = presetPanel.fToolPanel.method_13();
-                HistoryPreset_SplitContainer.Panel2MinSize = fHistoryPanel.fToolPanel.method_13();
+                HistoryPreset_SplitContainer.Panel1MinSize = presetPanel.fToolPanel.GetHeaderHeight();
+                HistoryPreset_SplitContainer.Panel2MinSize = fHistoryPanel.fToolPanel.GetHeaderHeight();
                 // -1 means no splitter distance is saved; UpdateSplitter restores a saved value
                 // only when it is not -1.
                 savedSplitterDistance = -1;
-                presetPanel.fToolPanel.method_10(new EventHandler(OnToolPanelToggled));
-                fHistoryPanel.fToolPanel.method_10(new EventHandler(OnToolPanelToggled));
+                presetPanel.fToolPanel.AddToggled(new EventHandler(OnToolPanelToggled));
+                fHistoryPanel.fToolPanel.AddToggled(new EventHandler(OnToolPanelToggled));
 
 
 
@@ -180,7 +180,7 @@ namespace App.Presets
 			this.Tools_TableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
 			this.Tool_Scroll_panel = new System.Windows.Forms.Panel();
 			this.Tool_Panel = new System.Windows.Forms.Panel();
-			this.cToolPanel1 = new App.Ui.Control2();
+			this.cToolPanel1 = new App.Ui.cToolPanel();
 			this.HistogramPanel = new System.Windows.Forms.Panel();
 			this.BInfoLabel = new System.Windows.Forms.Label();
 			this.GInfoLabel = new System.Windows.Forms.Label();
@@ -195,7 +195,7 @@ namespace App.Presets
             this.Left_panel.SuspendLayout();
 			this.Tools_TableLayoutPanel.SuspendLayout();
             this.Tool_Scroll_panel.SuspendLayout();
-			this.cToolPanel1.method_3().SuspendLayout();
+			this.cToolPanel1.GetContent().SuspendLayout();
             this.cToolPanel1.SuspendLayout();
 			this.SuspendLayout();
 
@@ -334,27 +334,27 @@ namespace App.Presets
             // 
             // cToolPanel1
             // 
-            this.cToolPanel1.method_5(false);
-            this.cToolPanel1.method_3().method_3(16);
-            this.cToolPanel1.method_3().Controls.Add(this.HistogramPanel);
-            this.cToolPanel1.method_3().Controls.Add(this.BInfoLabel);
-            this.cToolPanel1.method_3().Controls.Add(this.GInfoLabel);
-            this.cToolPanel1.method_3().Controls.Add(this.RInfoLabel);
-            this.cToolPanel1.method_3().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.cToolPanel1.method_3().method_0(16);
-            this.cToolPanel1.method_3().Margin = new Padding(0);
-            this.cToolPanel1.method_3().Name = "fPanel1";
-            this.cToolPanel1.method_3().method_1(16);
-            this.cToolPanel1.method_3().TabIndex = 1;
-            this.cToolPanel1.method_3().method_2(16);
-            this.cToolPanel1.method_6("Info");
-            this.cToolPanel1.method_7(false);
-            this.cToolPanel1.method_8(null);
-            this.cToolPanel1.method_9(null);
+            this.cToolPanel1.SetCollapsed(false);
+            this.cToolPanel1.GetContent().SetBottomPadding(16);
+            this.cToolPanel1.GetContent().Controls.Add(this.HistogramPanel);
+            this.cToolPanel1.GetContent().Controls.Add(this.BInfoLabel);
+            this.cToolPanel1.GetContent().Controls.Add(this.GInfoLabel);
+            this.cToolPanel1.GetContent().Controls.Add(this.RInfoLabel);
+            this.cToolPanel1.GetContent().Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.cToolPanel1.GetContent().SetLeftPadding(16);
+            this.cToolPanel1.GetContent().Margin = new Padding(0);
+            this.cToolPanel1.GetContent().Name = "fPanel1";
+            this.cToolPanel1.GetContent().SetRightPadding(16);
+            this.cToolPanel1.GetContent().TabIndex = 1;
+            this.cToolPanel1.GetContent().SetTopPadding(16);
+            this.cToolPanel1.SetTitle("Info");
+            this.cToolPanel1.SetShowImage(false);
+            this.cToolPanel1.SetExpandedImage(null);
+            this.cToolPanel1.SetCollapsedImage(null);
             this.cToolPanel1.Location = new Point(0, 0);
             this.cToolPanel1.Margin = new Padding(0);
             this.cToolPanel1.Name = "cToolPanel1";
-            this.cToolPanel1.vmethod_2(new Size(306, 169));
+            this.cToolPanel1.SetExpandedSize(new Size(306, 169));
             this.cToolPanel1.TabIndex = 4;
             this.cToolPanel1.Text = "cToolPanel21";
             // 
@@ -409,14 +409,14 @@ namespace App.Presets
             this.Tools_TableLayoutPanel.ResumeLayout(false);
             this.Tool_Scroll_panel.ResumeLayout(false);
             this.Tool_Scroll_panel.PerformLayout();
-            this.cToolPanel1.method_3().ResumeLayout(false);
+            this.cToolPanel1.GetContent().ResumeLayout(false);
             this.cToolPanel1.ResumeLayout(false);
             this.ResumeLayout(false);
 		}
 
 		/// <summary>
 		/// On exit a dirty project switches the active room first so the user sees what the close
-		/// prompt is about. If the user refuses to close, the main form is shown again and the
+		/// prompt is about. If the user refuses to close, the exit is cancelled and the
 		/// project stays bound.
 		/// </summary>
 		private void OnApplicationExit()
@@ -431,7 +431,7 @@ namespace App.Presets
 					}
 					if (!currentModule.ConfirmClose())
 					{
-						application.ShowMainForm();
+						application.CancelExit();
 					}
 					else
 					{
@@ -480,7 +480,7 @@ namespace App.Presets
 		{
 			if (isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 786, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOSzVRCFchHJMSJZCXEXzFGNujmICDUvrTuoBxNDpUoGtIzDvvHScykkmUtgNvOHULCTtQbshRtnFOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Bind, a module is already bound.", 786, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOSzVRCFchHJMSJZCXEXzFGNujmICDUvrTuoBxNDpUoGtIzDvvHScykkmUtgNvOHULCTtQbshRtnFOLOXXX");
 			}
 			currentModule = denoiseProject;
 			denoiseProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
@@ -506,7 +506,7 @@ namespace App.Presets
 		{
 			if (isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 713, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOCcgTNWKgQmnBdhkBkVFrVuIzaFJrygEuRsCpDpbjcMQvFxebBNicaoWHSnXQvwTLwNxweQgGaeaOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Bind, a module is already bound.", 713, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOCcgTNWKgQmnBdhkBkVFrVuIzaFJrygEuRsCpDpbjcMQvFxebBNicaoWHSnXQvwTLwNxweQgGaeaOLOXXX");
 			}
 			currentModule = hdrProject;
 			hdrProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
@@ -542,7 +542,7 @@ namespace App.Presets
 		{
 			if (isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Bind, a module is already bound.", 657, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLODHiuNRXGDLNWoVUIeYphrVLNOYSRjICitqcWtyPigtIlDyisoJfhTgsBYHwCaVpFNKYblAGlhgOLOXXX");
 			}
 			currentModule = relightProject;
 			relightProject.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
@@ -625,7 +625,7 @@ namespace App.Presets
 		{
 			if (!isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
 			}
 			relightProject.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			relightProject.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
@@ -646,7 +646,7 @@ namespace App.Presets
 		{
 			if (!isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
 			}
 			hdrProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			hdrProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
@@ -675,7 +675,7 @@ namespace App.Presets
 		{
 			if (!isModuleBound)
 			{
-				throw new AppException2(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
 			}
 			denoiseProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
 			denoiseProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
@@ -718,7 +718,7 @@ namespace App.Presets
 				UnbindRelight(relightProject);
 				return;
 			}
-			throw new AppException2(Translations.InternalError, "Cannot Unbind an unknown module type.", 854, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOOIoGvBwxuqcVqtoTEOoLETDjeceIORLkDBfghyHKGXhkGqOLOXXX");
+			throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind an unknown module type.", 854, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOOIoGvBwxuqcVqtoTEOoLETDjeceIORLkDBfghyHKGXhkGqOLOXXX");
 		}
 		/// <summary>
 		/// Tool_Panel holds at most one tool control; the current one is swapped out only when a
@@ -903,7 +903,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1249, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOTNUSqRtucaZefydjRVDOaahigOKwRBOcKFPGDfFTLATAAnAIAGLspOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1249, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOTNUSqRtucaZefydjRVDOaahigOKwRBOcKFPGDfFTLATAAnAIAGLspOLOXXX");
 			}
 			if (!force && !module.ConfirmClose())
 			{
@@ -934,7 +934,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1285, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOlPuTmFfVjQMzjzBVcaCcinoUoEroKabUnhTmJYZvhDZufkOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1285, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOlPuTmFfVjQMzjzBVcaCcinoUoEroKabUnhTmJYZvhDZufkOLOXXX");
 			}
 			module.SaveAs();
 		}
@@ -943,7 +943,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1296, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOgFQOiGuzHCBpSpzyxPaXIQbkmAIWSzwpEkmjLIDFxIRQpKvjRLOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1296, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOgFQOiGuzHCBpSpzyxPaXIQbkmAIWSzwpEkmjLIDFxIRQpKvjRLOLOXXX");
 			}
 			module.ExportImageDialog();
 		}
@@ -952,7 +952,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1307, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOBYtSAwlYCHBbiLxwgCwyuQWCHzhWRbpCjBXRJecNRCPBgbBmJXOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1307, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOBYtSAwlYCHBbiLxwgCwyuQWCHzhWRbpCjBXRJecNRCPBgbBmJXOLOXXX");
 			}
 			module.ExportProjectDialog();
 		}
@@ -973,11 +973,11 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1333, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1333, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
 			}
 			if ((hdrProject = (module as HdrProject)) == null)
 			{
-				throw new AppException2(Translations.InternalError, "Current module is not an HDRModule.", 1339, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "Current module is not an HDRModule.", 1339, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOtjaNBhVkcCMErcVwduDSexQHeOMHRBpflFqOPcVuEAvKLvslCOLOXXX");
 			}
 			hdrProject.ShowSaveDialog();
 		}
@@ -986,7 +986,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1351, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOVfVxoNKlPguPRtdAhEKhPaYwjzWpsUmBSnknKhAjhWbyArIBdDIyomVNMKQOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1351, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOVfVxoNKlPguPRtdAhEKhPaYwjzWpsUmBSnknKhAjhWbyArIBdDIyomVNMKQOLOXXX");
 			}
 			module.OpenInExternalEditor();
 		}
@@ -995,7 +995,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module == null)
 			{
-				throw new AppException2(Translations.InternalError, "fModule is null.", 1363, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOGYCFBbtJhIqkqadHqnJkLBrdXNezHXdSnHzucYkhnANwOLOXXX");
+				throw new InvalidOperationError(Translations.InternalError, "fModule is null.", 1363, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOGYCFBbtJhIqkqadHqnJkLBrdXNezHXdSnHzucYkhnANwOLOXXX");
 			}
 			module.SaveDocument();
 		}
@@ -1094,7 +1094,7 @@ namespace App.Presets
 			imageToolBar.Zoom_ToolStripButton.Enabled = photoView.ZoomEnabled;
 		}
 		/// <summary>
-		/// An ExportCancelledError from the rotation is caught and reported through a dialog; the
+		/// An OutOfMemoryError from the rotation is caught and reported through a dialog; the
 		/// view is refreshed only when rotation succeeds.
 		/// </summary>
 		private void OnRotate90Clicked(object sender, EventArgs e)
@@ -1106,13 +1106,13 @@ namespace App.Presets
 				{
 					currentModule.GetRenderer().RotateClockwise();
 				}
-				catch(ExportCancelledError)
+				catch(OutOfMemoryError)
 				{
 					cancelled = true;
 				}
 				if (cancelled)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 				}
 				else
 				{
@@ -1129,13 +1129,13 @@ namespace App.Presets
 				{
 					currentModule.GetRenderer().RotateCounterClockwise();
 				}
-				catch (ExportCancelledError)
+				catch (OutOfMemoryError)
 				{
 					cancelled = true;
 				}
 				if (cancelled)
 				{
-					new ExportCancelledDialog().ShowDialog();
+					new OutOfMemoryDialog().ShowDialog();
 				}
 				else
 				{
@@ -1297,7 +1297,7 @@ namespace App.Presets
 				{
 					return;
 				}
-				imageFile = application.LoadResource(files[0]);
+				imageFile = application.CreateImageFile(files[0]);
 				if (imageFile == null)
 				{
 					return;
@@ -1354,7 +1354,7 @@ namespace App.Presets
         {
             if (HistoryPreset_SplitContainer.Panel1Collapsed)
                 return;
-            if (!presetPanel.fToolPanel.method_4() && !fHistoryPanel.fToolPanel.method_4())
+            if (!presetPanel.fToolPanel.IsCollapsed() && !fHistoryPanel.fToolPanel.IsCollapsed())
             {
                 if (savedSplitterDistance != -1)
                 {
@@ -1362,29 +1362,29 @@ namespace App.Presets
                     savedSplitterDistance = -1;
                 }
             }
-            if (presetPanel.fToolPanel.method_4())
+            if (presetPanel.fToolPanel.IsCollapsed())
             {
                 if (savedSplitterDistance == -1)
                 {
                     savedSplitterDistance = HistoryPreset_SplitContainer.SplitterDistance;
                 }
-                HistoryPreset_SplitContainer.SplitterDistance = presetPanel.fToolPanel.method_13() + HistoryPreset_SplitContainer.SplitterWidth;
+                HistoryPreset_SplitContainer.SplitterDistance = presetPanel.fToolPanel.GetHeaderHeight() + HistoryPreset_SplitContainer.SplitterWidth;
             }
-            else if (fHistoryPanel.fToolPanel.method_4())
+            else if (fHistoryPanel.fToolPanel.IsCollapsed())
             {
                 if (savedSplitterDistance == -1)
                 {
                     savedSplitterDistance = HistoryPreset_SplitContainer.SplitterDistance;
                 }
-                int splitterDistance = HistoryPreset_SplitContainer.Height - fHistoryPanel.fToolPanel.method_13();
+                int splitterDistance = HistoryPreset_SplitContainer.Height - fHistoryPanel.fToolPanel.GetHeaderHeight();
                 HistoryPreset_SplitContainer.SplitterDistance = splitterDistance - HistoryPreset_SplitContainer.SplitterWidth;
             }
-            HistoryPreset_SplitContainer.IsSplitterFixed = presetPanel.fToolPanel.method_4() || fHistoryPanel.fToolPanel.method_4();
+            HistoryPreset_SplitContainer.IsSplitterFixed = presetPanel.fToolPanel.IsCollapsed() || fHistoryPanel.fToolPanel.IsCollapsed();
         }
 
 		private void LocalizeLabels()
 		{
-            cToolPanel1.method_6(Translations._("Info"));
+            cToolPanel1.SetTitle(Translations._("Info"));
             BInfoLabel.Text = Translations._("B:") + " ";
             GInfoLabel.Text = Translations._("G:") + " ";
             RInfoLabel.Text = Translations._("R:") + " ";

@@ -173,7 +173,7 @@ namespace App.Presets
 			string extension = fileType.GetExtensions()[0];
 			string suffix = GetFileSuffix();
 			string savedPath = null;
-			FileErrorInfo result = FileHelper.SaveFile(basePath, suffix, extension, errorMode, fileType, ref savedPath);
+			FileErrorInfo result = FileHelper.ChooseSavePath(basePath, suffix, extension, errorMode, fileType, ref savedPath);
 			ExposureMode status = result.Category;
 			if (status == ExposureMode.Value0 || status == ExposureMode.Value7)
 			{
@@ -264,7 +264,7 @@ namespace App.Presets
 		/// Same flow as the selection path, but align and de-ghost keep their defaults of 0. The
 		/// batch must yield a first image.
 		/// </summary>
-		public static HdrProject CreateFromBatch([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, BatchSource source)
+		public static HdrProject CreateFromBatch([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, LowDynamicImageFile source)
 		{
 			bool dirty = true;
 			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
@@ -300,16 +300,16 @@ namespace App.Presets
 		/// Loads an existing project. SuppressRefresh stays on while the file writes into the
 		/// history, so loading does not mark the document dirty or trigger an autosave.
 		/// </summary>
-		public static HdrProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile file)
+		public static HdrProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, SerializedFile file)
 		{
 			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
 			project.LoadFile(file.GetSourcePath());
 			int version = 0;
 			project.SuppressRefresh = true;
 			FileErrorInfo error = null;
-			file.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.SuppressRefresh = false;
-			// The error info is read without a null check. SaveAndCommit must set it.
+			// The error info is read without a null check. LoadAndAddToRecent must set it.
 			ExposureMode status = error.Category;
 			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
 			{
@@ -331,7 +331,7 @@ namespace App.Presets
 			return project;
 		}
 
-		public static HdrProject CreateFromHdriFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, FileSource source)
+		public static HdrProject CreateFromHdriFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, HighDynamicImageFile source)
 		{
 			bool dirty = true;
 			HdrProject project = new HdrProject(historySupport, undoSupport, maxUndoLevel);
@@ -367,7 +367,7 @@ namespace App.Presets
 		{
 			string path = HdrParams.Stack.GetItem(0).ImageProperty.GetPathValue();
 			WorkingPath = path;
-			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
+			ImageFile imageFile = MainApplication.GetInstance().CreateImageFile(path);
 			if (imageFile != null)
 			{
 				int raw = (imageFile is LowDynamicRawFile) ? 1 : 0;

@@ -18,7 +18,7 @@ abstract internal class ImageDocument : HistoryDocument {
    /// <summary>
    /// Created lazily on the first autosave, so it stays null for documents that never autosave.
    /// </summary>
-   protected AutoSaveTimer AutoSaveTimer;
+   protected ElapsedTimer AutoSaveTimer;
    protected bool HasHistory;
    protected bool IsNew;
    protected ProjectFile DocumentFile;
@@ -160,7 +160,7 @@ abstract internal class ImageDocument : HistoryDocument {
       FileErrorInfo result = null;
       // The thumbnail is disposed as soon as the commit returns.
       using( Bitmap thumbnail = GetRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
-         result = DocumentFile.SaveBitmapAndCommit( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
+         result = DocumentFile.SaveAndAddToRecent( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
       }
 
       ExposureMode status = result.Category;
@@ -235,7 +235,7 @@ abstract internal class ImageDocument : HistoryDocument {
       // The first call creates the timer and saves at once. Later calls save only after at least
       // 30000 ms, which is 30 seconds.
       if( AutoSaveTimer == null ) {
-         AutoSaveTimer = new AutoSaveTimer();
+         AutoSaveTimer = new ElapsedTimer();
       }
       else if( AutoSaveTimer.GetElapsedMilliseconds() < 30000L ) {
          return;
@@ -256,7 +256,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // show file save dialog
       saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
 
       // Filter indices are 1-based. For exports, 1 is TIFF and 2 is JPEG.
@@ -366,7 +366,7 @@ abstract internal class ImageDocument : HistoryDocument {
       exporter.SetArtistInfo( pArtistInfo );
 
       MetaDataReader metaData = new MetaDataReader();
-      metaData.SetMetaDataSource( MainApplication.GetInstance().LoadResource( WorkingPath ) );
+      metaData.SetMetaDataSource( MainApplication.GetInstance().CreateImageFile( WorkingPath ) );
       exporter.SetMetaDataReader( metaData );
 
       ImagePyramid pyramid = GetRenderer();
@@ -413,7 +413,7 @@ abstract internal class ImageDocument : HistoryDocument {
    //--------------------------------------------------------------------------------------
    public bool ExportImageDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
       saveFileDialog1.Filter = ImageExporter.GetFileFilter();
@@ -448,7 +448,7 @@ abstract internal class ImageDocument : HistoryDocument {
       exporter.SetArtistInfo( pArtistInfo );
 
       MetaDataReader metaData = new MetaDataReader();
-      metaData.SetMetaDataSource( MainApplication.GetInstance().LoadResource( WorkingPath ) );
+      metaData.SetMetaDataSource( MainApplication.GetInstance().CreateImageFile( WorkingPath ) );
       exporter.SetMetaDataReader( metaData );
 
       // The order here differs from ExportImage: the panel is paused before the pyramid is
@@ -488,7 +488,7 @@ abstract internal class ImageDocument : HistoryDocument {
    //--------------------------------------------------------------------------------------
    public bool ExportProjectDialog() {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       saveFileDialog1.DefaultExt = JpegExporter.GetFileExtension();
       saveFileDialog1.Filter = JpegExporter.GetFileFilter();
@@ -512,7 +512,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.Title = Translations._( "Export to External Editor" );
-      saveFileDialog1.FileName = DocumentFile.GetSourceExtension();
+      saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       // The default ToggleState selects TIFF. Any other value selects JPEG.
       if( fileType == default( ToggleState ) ) {

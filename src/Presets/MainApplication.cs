@@ -98,7 +98,7 @@ namespace App.Presets
             return "pe";
         }
 
-        public override Form0 CreateMainForm()
+        public override MainFormBase CreateMainForm()
         {
             MainForm form = new MainForm(this, this.commandHistory);
             this.mainWindow = form;
@@ -113,10 +113,10 @@ namespace App.Presets
         {
             List<FileFormat> list = new List<FileFormat>();
             list.Add(new RawFileFormat());
-            list.Add(new ContrastFeature());
+            list.Add(new JpegFileFormat());
             list.Add(new TiffSaveFormat());
-            list.Add(new ClipboardFeature());
-            list.Add(new ExportFeature());
+            list.Add(new OpenExrFileFormat());
+            list.Add(new RadianceFileFormat());
             list.Add(new ProjectFileType(this));
             return list;
         }
@@ -172,7 +172,7 @@ namespace App.Presets
                     }
                     return this.browseRoomView;
             }
-            throw new AppException2(Translations.InternalError, "Invalid room ID", 0xde, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOCNwvoYtqDrklQoSWpFgAkrSVeOsmKPOsybsAAzyijwNaLihJGCZwIhwZOWKDauVlumDmKSylqtglHsTUWUaabGzLnqmcaiKOOLOXXX");
+            throw new InvalidOperationError(Translations.InternalError, "Invalid room ID", 0xde, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOCNwvoYtqDrklQoSWpFgAkrSVeOsmKPOsybsAAzyijwNaLihJGCZwIhwZOWKDauVlumDmKSylqtglHsTUWUaabGzLnqmcaiKOOLOXXX");
         }
 
         public void ClearHistory()
@@ -201,13 +201,13 @@ namespace App.Presets
             }
             string path = ApplicationBase.GetDataDirectory();
             path = Path.Combine(path, "Preferences.pref");
-            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).SaveBitmapAtomically(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
+            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
             // Only Value0 counts as success. Any other status becomes a localized error that
             // names the data directory path.
             if (result.Category != ExposureMode.Value0)
             {
                 string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), path);
-                throw new AppException2(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
+                throw new InvalidOperationError(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
             }
         }
 
@@ -222,7 +222,7 @@ namespace App.Presets
             path = Path.Combine(path, "Preferences.pref");
             int count = 0;
             FileErrorInfo result = null;
-            (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).TrySave(this.preferences, this.preferences.GetFormatVersion(), 1, ref count, WhiteBalance.Value1, ref result);
+            (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Load(this.preferences, this.preferences.GetFormatVersion(), 1, ref count, WhiteBalance.Value1, ref result);
             // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
             // defaults are written out at once. Value0 means it loaded. Any other status becomes
             // an access error.
@@ -231,7 +231,7 @@ namespace App.Presets
                 case ExposureMode.Value9:
                     {
                         string message = string.Format(Translations._("Configuration file 'Preferences.pref' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), path);
-                        throw new AppException2(message, message, result.Error, 0x137, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
+                        throw new InvalidOperationError(message, message, result.Error, 0x137, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
                     }
                 case ExposureMode.Value1:
                     // preferences is already set at this point, so SavePreferences does not call
@@ -244,7 +244,7 @@ namespace App.Presets
             }
             {
                 string message = string.Format(Translations._("Unable to read configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), path);
-                throw new AppException2(message, message, result.Error, 0x13e, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
+                throw new InvalidOperationError(message, message, result.Error, 0x13e, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
             }
         }
 
@@ -468,7 +468,7 @@ namespace App.Presets
             // Rejects null and empty names before they are passed on to LogEntry.
             if (string.IsNullOrEmpty(cameraName))
             {
-                throw new ArgumentNullError(Translations.InternalError, "pCameraName cannot be null nor empty.", 0x2b7, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOwBkfgyVpfeELIvnDmFpentTLwLBhdYfnpfrBVToTAJdqrGKeETUJeYtrXqQPQGeRBgpGNxmEzRHIlOtBARxMtOLOXXX");
+                throw new ArgumentError(Translations.InternalError, "pCameraName cannot be null nor empty.", 0x2b7, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOwBkfgyVpfeELIvnDmFpentTLwLBhdYfnpfrBVToTAJdqrGKeETUJeYtrXqQPQGeRBgpGNxmEzRHIlOtBARxMtOLOXXX");
             }
             LogEntry("Camera", cameraName);
         }

@@ -13,7 +13,7 @@ using App.Ui;
 using AboutDialogs;
 
 namespace App.Presets {
-	internal class MainForm : Form0 {
+	internal class MainForm : MainFormBase {
 
 		public ActionQueue commandHistory;
 		public MainApplication app;
@@ -592,7 +592,7 @@ namespace App.Presets {
 						// Loading stops at the first bad file with a warning. No project is built
 						// from a partial set.
 						foreach( var filename in request.files) {
-							ImageFile image = app.LoadResource( filename);
+							ImageFile image = app.CreateImageFile( filename);
 							if( image == null) {
 								MessageDialog.ShowWarning( String.Format( OloLocalize.Translations.@_("Imported file '{0}' is not supported."), filename), OloLocalize.Translations.@_("Import error"));
 								return;
@@ -638,7 +638,7 @@ namespace App.Presets {
 								try {
 									hdrProject = HdrProject.CreateFromLightroom( true, true, 100, selection);
 								}
-								catch( ExportCancelledError) {
+								catch( OutOfMemoryError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create HDR Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
@@ -660,7 +660,7 @@ namespace App.Presets {
 								try {
 									relightProject = RelightProject.CreateFromLightroom( true, true, 100, selection);
 								}
-								catch( ExportCancelledError) {
+								catch( OutOfMemoryError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
@@ -681,7 +681,7 @@ namespace App.Presets {
 								try {
 									denoiseProject = DenoiseProject.CreateDenoiseFromLightroom( true, true, 100, selection, selection.GetAutoAlign());
 								}
-								catch( ExportCancelledError) {
+								catch( OutOfMemoryError) {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
@@ -846,7 +846,7 @@ namespace App.Presets {
 				break;
 				
 				default:
-					throw new AppException2( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1046, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOfRqFcSdFapIbfiDXzWLrUyXusFeUBoEJxyDpLxzlrvSoVzEfKKiRGgmOLOXXX");
+					throw new InvalidOperationError( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1046, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOfRqFcSdFapIbfiDXzWLrUyXusFeUBoEJxyDpLxzlrvSoVzEfKKiRGgmOLOXXX");
 			}
 			Text = text;
 		}
@@ -930,7 +930,7 @@ namespace App.Presets {
 				break;
 
 				default:
-					throw new AppException2( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1334, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOQArplaiFGSxMKAlRMPadOfHYVkocRtaQLtZzEldCFRcEOubvkeqUJCzwEslVDnwieeOOOLOXXX");
+					throw new InvalidOperationError( OloLocalize.Translations.InternalError, "Invalid Workshop number.", 1334, "XXXOLOWLmHYeUqpYDfCrOLOXXX", "Fri Nov 22 18:45:33 2019", "XXXOLOQArplaiFGSxMKAlRMPadOfHYVkocRtaQLtZzEldCFRcEOubvkeqUJCzwEslVDnwieeOOOLOXXX");
 			}
 			// ActiveRoom is assigned only when it differs, so reselecting the current room does
 			// not trigger another room change.

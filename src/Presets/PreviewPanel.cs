@@ -7,7 +7,7 @@ namespace App.Presets
 	internal partial class PreviewPanel : System.Windows.Forms.Panel
 	{
 		private System.Windows.Forms.Form m_Form;
-		private readonly App.Ui.AutoSaveTimer m_clickTimer;
+		private readonly App.Ui.ElapsedTimer m_clickTimer;
 		private int m_Panning_X;
 		private int m_Panning_Y;
 		private bool m_FastRendering;
@@ -37,7 +37,7 @@ namespace App.Presets
 		/// <param name="parentForm">Reference to the parent form that contains the panel</param>
 		public PreviewPanel(System.Windows.Forms.Form parentForm)
 		{
-			m_clickTimer = new App.Ui.AutoSaveTimer();
+			m_clickTimer = new App.Ui.ElapsedTimer();
 			// This flag is set only once the last step has succeeded. If anything throws before
 			// that, the finally block disposes the half-built panel before the exception leaves
 			// the constructor.
@@ -121,7 +121,7 @@ namespace App.Presets
 			ResetView();
 			if (!(this.m_enable))
 			{
-				throw new App.Ui.AppException2(OloLocalize.Translations.InternalError,"Cannot set renderer when fRenderingEnabled is false.", 109, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOvsHzLWPNcuiccIdAivxhUhDSazXdrSoiUycFShLTflGWYYKWmreqCuAzukJeLfAgihJEchQetqUOJBhYfoVCRSekOLOXXX");
+				throw new App.Ui.InvalidOperationError(OloLocalize.Translations.InternalError,"Cannot set renderer when fRenderingEnabled is false.", 109, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOvsHzLWPNcuiccIdAivxhUhDSazXdrSoiUycFShLTflGWYYKWmreqCuAzukJeLfAgihJEchQetqUOJBhYfoVCRSekOLOXXX");
 			}
 			// The handlers are detached from the previous source before the field is replaced.
 			// Otherwise the old source would keep calling into this panel and repainting it for an
@@ -974,7 +974,7 @@ namespace App.Presets
 			{
 				if (!(this.m_fZoomEnabled))
 				{
-					throw new App.Ui.AppException2(OloLocalize.Translations.InternalError,"Cannot set fFullViewMode to false when Zooming is disabled", 925, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOzQgngIvSBtacAxRlFattpQTdhMsxQowiACaaJnpEzgpjpEwEdadfXKHisWKsDbzPYpPuiOLOXXX");
+					throw new App.Ui.InvalidOperationError(OloLocalize.Translations.InternalError,"Cannot set fFullViewMode to false when Zooming is disabled", 925, "XXXOLOdpCOmLAHHVyXIlEDhqlOLOXXX", "Tue Nov  5 16:12:10 2019", "XXXOLOzQgngIvSBtacAxRlFattpQTdhMsxQowiACaaJnpEzgpjpEwEdadfXKHisWKsDbzPYpPuiOLOXXX");
 				}
 
 				//Translation and offset computing

@@ -157,7 +157,7 @@ namespace App.Presets
 			string extension = fileType.GetExtensions()[0];
 			string suffix = this.GetSuffix();
 			string savedPath = null;
-			FileErrorInfo error = FileHelper.SaveFile(sourcePath, suffix, extension, mode, fileType, ref savedPath);
+			FileErrorInfo error = FileHelper.ChooseSavePath(sourcePath, suffix, extension, mode, fileType, ref savedPath);
 			ExposureMode status = error.Category;
 			if (status == default(ExposureMode) || status == ExposureMode.Value7)
 			{
@@ -232,7 +232,7 @@ namespace App.Presets
 		/// <summary>
 		/// Returns null, after disposing the project, when loading the session fails.
 		/// </summary>
-		public static RelightProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, ExportFile exportFile)
+		public static RelightProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, SerializedFile exportFile)
 		{
 			MainApplication.LogEntry("Project", "ReLight");
 			RelightProject project = new RelightProject(historySupport, undoSupport, maxUndoLevel);
@@ -241,7 +241,7 @@ namespace App.Presets
 			// Suppresses the dirty flag and auto-save while the session replays into the history.
 			project.isLoading = true;
 			FileErrorInfo error = null;
-			exportFile.SaveAndCommit(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			exportFile.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
 			project.isLoading = false;
 			ExposureMode status = error.Category;
 			if (status != default(ExposureMode) && status != ExposureMode.Value7)
@@ -265,7 +265,7 @@ namespace App.Presets
 		{
 			string path = this.Params.Stack.GetItem(0).ImageProperty.GetPathValue();
 			this.WorkingPath = path;
-			ImageFile imageFile = MainApplication.GetInstance().LoadResource(path);
+			ImageFile imageFile = MainApplication.GetInstance().CreateImageFile(path);
 			if (imageFile != null)
 			{
 				this.isRawSource = (imageFile as LowDynamicRawFile != null);

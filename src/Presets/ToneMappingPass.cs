@@ -57,7 +57,7 @@ namespace App.Presets
 			catch (Exception ex)
 			{
 				error = (ex is AppException) ? ((AppException)ex).GetMessage() : ex.Message;
-				outOfMemory = ex is ExportCancelledError;
+				outOfMemory = ex is OutOfMemoryError;
 				if (loaded != null)
 				{
 					loaded.Dispose();
@@ -88,19 +88,19 @@ namespace App.Presets
 					StackImageItem item = stack.GetItem(i);
 					FileErrorInfo info = null;
 					ExportSettings read = null;
-					using (ImageFile file = MainApplication.GetInstance().LoadResource(item.ImageProperty.GetPathValue()))
+					using (ImageFile file = MainApplication.GetInstance().CreateImageFile(item.ImageProperty.GetPathValue()))
 					{
-						if (file is FileSource && count == 1)
+						if (file is HighDynamicImageFile && count == 1)
 						{
-							read = ((FileSource)file).LoadImage(WhiteBalance.Value1, ref info);
+							read = ((HighDynamicImageFile)file).LoadImage(WhiteBalance.Value1, ref info);
 							if (read != null)
 							{
 								return read;
 							}
 						}
-						else if (file is BatchSource)
+						else if (file is LowDynamicImageFile)
 						{
-							read = ((BatchSource)file).ReadFloatImage(ref info);
+							read = ((LowDynamicImageFile)file).ReadFloatImage(ref info);
 						}
 					}
 					if (read == null)

@@ -15,7 +15,7 @@ namespace App.Ui
     {
         private RecentFilesOption recentFiles;
         private PreferenceFile recentFilesConfig;
-        private static Form0 mainForm;
+        private static MainFormBase mainForm;
         private static int instanceCount = 0;
         private static string appName;
         private long recentFilesLoadTime;
@@ -23,9 +23,9 @@ namespace App.Ui
         protected bool recentFilesReset;
         private string title;
 
-        protected ApplicationBase() : base("Application", (HistoryManager)null)
+        protected ApplicationBase() : base("Application", null)
         {
-            bool flag = false;
+            bool constructed = false;
             int major = 0;
             int minor = 0;
             int build = 0;
@@ -37,7 +37,7 @@ namespace App.Ui
                 instanceCount++;
                 if (instanceCount > 1)
                 {
-                    throw new AppException2(Translations.InternalError, "Cannot instanciate cApplication more than once.", 215, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOtnYiLZdCWOxOxSSMmqsjmqDyXFnUBZKjLVkEKOafIMqDkTrXHCIOLOXXX");
+                    throw new InvalidOperationError(Translations.InternalError, "Cannot instanciate cApplication more than once.", 215, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOtnYiLZdCWOxOxSSMmqsjmqDyXFnUBZKjLVkEKOafIMqDkTrXHCIOLOXXX");
                 }
                 // Cached in a static so the static dialog helpers can prefix captions with the app
                 // name without an instance.
@@ -53,11 +53,11 @@ namespace App.Ui
                 this.Append(new IntProperty("MinorV", minor, null));
                 // Set only after every step has succeeded, so the finally block disposes the base
                 // object just when an exception escaped.
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -71,23 +71,23 @@ namespace App.Ui
         /// </summary>
         private void LoadRecentFiles(Control owner)
         {
-            string str;
+            string path;
             FileErrorInfo error = null;
             this.recentFiles = new RecentFilesOption(owner, this.GetFileProviders(), null);
-            str = GetDataDirectory();
-            str = Path.Combine(str, "RecentFiles.cfg");
+            path = GetDataDirectory();
+            path = Path.Combine(path, "RecentFiles.cfg");
             PreferenceFileFactory factory = new PreferenceFileFactory(this);
-            this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
-            AutoSaveTimer timer = new AutoSaveTimer();
+            this.recentFilesConfig = factory.CreateFile(path) as PreferenceFile;
+            ElapsedTimer timer = new ElapsedTimer();
             timer.Start();
             int version = 0;
             // Reads section "RecentFiles" at version 1 into the list; failure is reported through
             // error rather than thrown.
-            this.recentFilesConfig.TrySave(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
-            ExposureMode result = error.Category;
+            this.recentFilesConfig.Load(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
+            ExposureMode category = error.Category;
             // This error kind is handled by writing a fresh file from the new, empty list and
             // flagging the reset, so later runs find a valid file.
-            if (result == ExposureMode.Value1)
+            if (category == ExposureMode.Value1)
             {
                 this.recentFilesReset = true;
                 this.SaveRecentFiles();
@@ -96,16 +96,16 @@ namespace App.Ui
             {
                 // A corrupted file gets its own message that points the user at the file path, and
                 // it is checked before the generic case.
-                if (result == ExposureMode.Value9)
+                if (category == ExposureMode.Value9)
                 {
-                    string message = string.Format(Translations.@_("Configuration file 'RecentFiles.cfg' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), str);
-                    throw new AppException2(message, message, error.Error, 0x1d7, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
+                    string message = string.Format(Translations.@_("Configuration file 'RecentFiles.cfg' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), path);
+                    throw new InvalidOperationError(message, message, error.Error, 0x1d7, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
                 }
                 // Any other non-default error kind is treated as an access problem.
-                if (result != default(ExposureMode))
+                if (category != default(ExposureMode))
                 {
-                    string str3 = string.Format(Translations.@_("Unable to read configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
-                    throw new AppException2(str3, str3, error.Error, 0x1de, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
+                    string message = string.Format(Translations.@_("Unable to read configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), path);
+                    throw new InvalidOperationError(message, message, error.Error, 0x1de, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
                 }
             }
             // Time taken by the load, measured from the timer started before the read.
@@ -118,18 +118,18 @@ namespace App.Ui
         /// </summary>
         private void SaveRecentFiles()
         {
-            string str = GetDataDirectory();
-            str = Path.Combine(str, "RecentFiles.cfg");
+            string path = GetDataDirectory();
+            path = Path.Combine(path, "RecentFiles.cfg");
             if (this.recentFilesConfig == null)
             {
                 PreferenceFileFactory factory = new PreferenceFileFactory(this);
-                this.recentFilesConfig = factory.CreateFile(str) as PreferenceFile;
+                this.recentFilesConfig = factory.CreateFile(path) as PreferenceFile;
             }
-            FileErrorInfo error = this.recentFilesConfig.SaveBitmapAtomically(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
+            FileErrorInfo error = this.recentFilesConfig.Save(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
             if (error.Category != default(ExposureMode))
             {
-                string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), str);
-                throw new AppException2(message, message, error.Error, 0x1fb, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOPCBXwssfQwMvTdkThrUMTroSsDQXyqpECVrdyUcQVJKVzjtjBLijNnPwRfSOLOXXX");
+                string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), path);
+                throw new InvalidOperationError(message, message, error.Error, 0x1fb, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOPCBXwssfQwMvTdkThrUMTroSsDQXyqpECVrdyUcQVJKVzjtjBLijNnPwRfSOLOXXX");
             }
         }
 
@@ -181,16 +181,15 @@ namespace App.Ui
         {
             if (this.recentFiles == null)
             {
-                Form0 owner = mainForm;
-                this.LoadRecentFiles(owner);
+                this.LoadRecentFiles(mainForm);
             }
             this.recentFiles.RegisterFile(fileName);
             this.SaveRecentFiles();
         }
 
-        public void ShowMainForm()
+        public void CancelExit()
         {
-            mainForm.AllowClose();
+            mainForm.CancelClose();
         }
 
         /// <summary>
@@ -233,7 +232,7 @@ namespace App.Ui
             return Screen.PrimaryScreen.Bounds.Height;
         }
 
-        public static Form0 GetMainForm()
+        public static MainFormBase GetMainForm()
         {
             return mainForm;
         }
@@ -250,7 +249,7 @@ namespace App.Ui
         /// </summary>
         public static void ReportException(Exception exception)
         {
-            Form0 form = mainForm;
+            MainFormBase form = mainForm;
             if (mainForm.InvokeRequired)
             {
                 form.BeginInvoke(new ExceptionInvokeDelegate(ApplicationBase.ReportException), new object[] { exception });
@@ -274,7 +273,7 @@ namespace App.Ui
             return null;
         }
 
-        public virtual ImageFile LoadResource(string fileName)
+        public virtual ImageFile CreateImageFile(string fileName)
         {
             ImageFile file = null;
             FileFormat format = this.FindProvider(fileName);
@@ -293,7 +292,7 @@ namespace App.Ui
             string productVersion = Application.ProductVersion;
             if (!ApplicationBase.TryParseVersion(productVersion, ",", ref major, ref minor, ref build, ref revision) && !ApplicationBase.TryParseVersion(productVersion, ".", ref major, ref minor, ref build, ref revision))
             {
-                throw new AppException2(Translations.InternalError, "Unable to parse application version.", 0x282, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOkTYrEYMCfrKCiuvcPViDCLmgaQxMfvgNuWQbmTZdvkPoPETLxiQokAvNRGEehMlEKjcsKwwxlBfyMXjrwIIyOPOLOXXX");
+                throw new InvalidOperationError(Translations.InternalError, "Unable to parse application version.", 0x282, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOkTYrEYMCfrKCiuvcPViDCLmgaQxMfvgNuWQbmTZdvkPoPETLxiQokAvNRGEehMlEKjcsKwwxlBfyMXjrwIIyOPOLOXXX");
             }
         }
 
@@ -411,12 +410,12 @@ namespace App.Ui
             Exception current = exception;
             Exception inner = null;
             // At most 10 inner levels are followed, which guards against very deep or cyclic
-            // chains. AppException exposes its inner exception through method_1 instead of
+            // chains. AppException exposes its inner exception through GetInner instead of
             // InnerException.
-            for (int num = 0; num < 10; num++)
+            for (int level = 0; level < 10; level++)
             {
                 AppException wrapped = current as AppException;
-                inner = (wrapped != null) ? wrapped.method_1() : current.InnerException;
+                inner = (wrapped != null) ? wrapped.GetInner() : current.InnerException;
                 if (inner == null)
                 {
                     return str;
@@ -504,45 +503,45 @@ namespace App.Ui
             }
             // For exceptions raised in native code, the native details come first, then the
             // managed rethrow that follows.
-            if (exception.method_6())
+            if (exception.IsNative())
             {
                 str = str + "** Exception in native code:" + Environment.NewLine + Environment.NewLine;
                 str = str + "Native Type:" + Environment.NewLine + "  ";
-                if (string.IsNullOrEmpty(exception.method_8()))
+                if (string.IsNullOrEmpty(exception.GetNativeType()))
                 {
                     str = str + "Exception report failure. Unable to retrieve exception native type.";
                 }
                 else
                 {
-                    str = str + exception.method_8();
+                    str = str + exception.GetNativeType();
                 }
                 str = str + Environment.NewLine + Environment.NewLine;
                 str = str + "Message:" + Environment.NewLine + "  ";
-                if (string.IsNullOrEmpty(exception.method_7()))
+                if (string.IsNullOrEmpty(exception.GetNativeMessage()))
                 {
                     str = str + "Exception report failure. Exception message is null or empty.";
                 }
                 else
                 {
-                    str = str + exception.method_7();
+                    str = str + exception.GetNativeMessage();
                 }
                 str = str + Environment.NewLine + Environment.NewLine;
                 str = str + "At:" + Environment.NewLine + "  ";
-                if (string.IsNullOrEmpty(exception.method_12()))
+                if (string.IsNullOrEmpty(exception.GetNativeFunction()))
                 {
                     str = str + "Exception report failure. Exception Function Signature is null or empty";
                 }
                 else
                 {
-                    str = str + exception.method_12();
+                    str = str + exception.GetNativeFunction();
                 }
                 str = str + Environment.NewLine + Environment.NewLine;
                 str = str + "In:" + Environment.NewLine + "  ";
                 // File and timestamp must both be present; the middle value is shown in
                 // parentheses, for example "file(12), stamp".
-                if (!string.IsNullOrEmpty(exception.method_10()) && !string.IsNullOrEmpty(exception.method_11()))
+                if (!string.IsNullOrEmpty(exception.GetNativeFile()) && !string.IsNullOrEmpty(exception.GetNativeTimestamp()))
                 {
-                    str = str + string.Format("{0}({1}), {2}", exception.method_10(), exception.method_9(), exception.method_11());
+                    str = str + string.Format("{0}({1}), {2}", exception.GetNativeFile(), exception.GetNativeLine(), exception.GetNativeTimestamp());
                 }
                 else
                 {
@@ -572,19 +571,19 @@ namespace App.Ui
             }
             str = str + Environment.NewLine + Environment.NewLine;
             str = str + "At:" + Environment.NewLine + "  ";
-            if (string.IsNullOrEmpty(exception.method_5()))
+            if (string.IsNullOrEmpty(exception.GetFunction()))
             {
                 str = str + "Exception report failure. Exception Function Signature is null or empty";
             }
             else
             {
-                str = str + exception.method_5();
+                str = str + exception.GetFunction();
             }
             str = str + Environment.NewLine + Environment.NewLine;
             str = str + "In:" + Environment.NewLine + "  ";
-            if (!string.IsNullOrEmpty(exception.method_3()) && !string.IsNullOrEmpty(exception.method_4()))
+            if (!string.IsNullOrEmpty(exception.GetFile()) && !string.IsNullOrEmpty(exception.GetTimestamp()))
             {
-                str = str + string.Format("{0}({1}), {2}", exception.method_3(), exception.method_2(), exception.method_4());
+                str = str + string.Format("{0}({1}), {2}", exception.GetFile(), exception.GetLine(), exception.GetTimestamp());
             }
             else
             {
@@ -615,11 +614,11 @@ namespace App.Ui
             }
         }
 
-        public ChangeNotifier Options
+        public ChangeNotifier ExitHandlers
         {
             get
             {
-                return mainForm.session;
+                return mainForm.exitHandlers;
             }
         }
 
@@ -658,7 +657,7 @@ namespace App.Ui
         {
             return false;
         }
-        public abstract Form0 CreateMainForm();
+        public abstract MainFormBase CreateMainForm();
         public abstract List<FileFormat> GetFileProviders();
 
         private delegate void ExceptionInvokeDelegate(Exception exception);

@@ -18,7 +18,7 @@ namespace App.Ui
 
 		protected DoWorkEventHandler doWork;
 
-		protected SenderEventHandler progressChanged;
+		protected ProgressEventHandler progressChanged;
 
 		private BackgroundWorker worker;
 
@@ -169,9 +169,9 @@ namespace App.Ui
 			this.ReportProgress(pPercent, null);
 		}
 
-		public virtual void SetMessage(string pTitle)
+		public virtual void SetMessage(string pMessage)
 		{
-			this.message = pTitle;
+			this.message = pMessage;
 		}
 
 		public virtual void RunAsync(object pArg)

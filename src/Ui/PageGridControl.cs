@@ -182,7 +182,7 @@ namespace App.Ui
 					else
 					{
 						result = "\n" + imageFile.GetSourcePath() + "\n";
-						result = result + "\n" + imageFile.GetLoadedPath() + "\n";
+						result = result + "\n" + imageFile.GetResultTitle() + "\n";
 					}
 				}
 				else
@@ -227,7 +227,7 @@ namespace App.Ui
 			}
 			else if (imageFile.IsProcessed())
 			{
-				System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetLoadedPath(), this.Font, imageArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.WordBreak);
+				System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetResultTitle(), this.Font, imageArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.WordBreak);
 			}
 			Rectangle textArea = new Rectangle(cell.X + 2, cell.Bottom - textHeight, cell.Width - 4, textHeight);
 			System.Windows.Forms.TextRenderer.DrawText(graphics, imageFile.GetSourceName(), this.Font, textArea, this.ForeColor, System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.EndEllipsis);

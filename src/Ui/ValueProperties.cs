@@ -77,12 +77,12 @@ namespace App.Ui
 				// throws before the type is checked.
 				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
+					throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 278, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
 				IntProperty source = pFrom as IntProperty;
 				if (source == null)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cLongProperty^ type", 286, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cLongProperty^ type", 286, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLORrAMJMnYsXDQGmpXwkEFmhshUPjHcRCnFlQUuNrIgjfCPgCuGnOdOZBbnuskINCBXryiXPCqLBJcUeshlTtWnThRPvKEWOLOXXX");
 				}
 				int value = source.mCurrent;
 				// RaiseChanged runs only on a real change, so restoring an identical value leaves the
@@ -216,12 +216,12 @@ namespace App.Ui
 			{
 				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
+					throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 505, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
 				}
 				FloatProperty source = pFrom as FloatProperty;
 				if (source == null)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cFloatProperty^ type", 513, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cFloatProperty^ type", 513, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPJbhQalNvrmLEdGnJpwhPxlCQJivhTccHnBhtaEQLGkZhUAltrIBotIiuRuinaPTrCaiTcDxMUVkytiSxMlELhOPZRlPOsOLOXXX");
 				}
 				float value = source.mCurrent;
 				if (mCurrent != value)
@@ -368,12 +368,12 @@ namespace App.Ui
 			{
 				if (GetId() != pFrom.GetId())
 				{
-					throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
+					throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 741, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
 				}
 				BoolProperty source = pFrom as BoolProperty;
 				if (source == null)
 				{
-					throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cBoolProperty^ type", 749, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
+					throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cBoolProperty^ type", 749, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOjRgjqRlAUKFsPKHtcgupMEgtsaQHkVHedDSEcFkpslTdBYOQBWQdOmWJQBQhqjjIUDaOJlwxISdtcjlEczbMZwyDOwqIaOLOXXX");
 				}
 				bool value = source.mCurrent;
 				if (mCurrent != value)
@@ -521,12 +521,12 @@ namespace App.Ui
 		{
 			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
+				throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 973, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
 			}
 			StringProperty source = pFrom as StringProperty;
 			if (source == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cStringProperty^ type", 981, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cStringProperty^ type", 981, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnauktKaVDTVxmeKydKWMldovUFObffyNBQAoCgJEFAPzfKlaFgvTDWqPzjCoWiaRlEHHOnwYaiIyOwgqTyLdCgxQeTfPqGpOLOXXX");
 			}
 			// The value is copied through the virtual setter, so subclasses that override
 			// SetStringValue see restores as well.
@@ -621,12 +621,12 @@ namespace App.Ui
 		{
 			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
+				throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1163, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
 			}
 			DateTimeProperty source = pFrom as DateTimeProperty;
 			if (source == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cDateTimeProperty^ type", 1171, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cDateTimeProperty^ type", 1171, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOyqumJJxjAFFecpPMTzbsDikfWEHoPHkELwcFfuJoFDqKQWuERjKFETOwuYxYHchpgBPnwiDhbURcQVAhUKvphppFsLjAPkweIOLOXXX");
 			}
 			SetDateTimeValue(source.mCurrent);
 		}
@@ -834,12 +834,12 @@ namespace App.Ui
 		{
 			if (GetId() != pFrom.GetId())
 			{
-				throw new ArgumentNullError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
+				throw new ArgumentError(Translations.InternalError, $"The ID '{pFrom.GetId()}' of the parameter pFrom should be equal to '{GetId()}'", 1520, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
 			}
 			PathProperty source = pFrom as PathProperty;
 			if (source == null)
 			{
-				throw new ArgumentNullError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cPathProperty^ type", 1528, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
+				throw new ArgumentError(Translations.InternalError, "Argument type is wrong. The parameter pFrom should be of the cPathProperty^ type", 1528, "XXXOLOZobRYnqNNDpivPCPuVtpMcOeHSlpqEJUKSdcZkYHmPbZfWNbkPDfvazyAwxHfEHFpRnExOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOWApzpLbrSDmalewCkqPLGSfadrRwPuGdAmgfznZbCuUNNKWdQDqgslAuuoxmVSmVSdFZwvkEOTAANdnzSlHDVwzECUvFVOLOXXX");
 			}
 			// The value is copied through the virtual setter, so overrides of SetPathValue also
 			// apply to restores.
@@ -861,7 +861,7 @@ namespace App.Ui
 				// The path is stored relative to the folder that holds the project file, so a
 				// project folder can be moved without breaking the link. ReadFrom resolves it back
 				// against the same folder.
-				string relativePath = FileHelper.GetPathRelativeToStationDir(path, projectPath);
+				string relativePath = FileHelper.GetRelativePath(path, projectPath);
 				pFile.WriteString(GetId(), relativePath);
 				pFile.NestingDepth--;
 			}

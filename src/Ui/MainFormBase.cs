@@ -7,23 +7,23 @@ namespace App.Ui
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
 
-    internal class Form0 : Form
+    internal class MainFormBase : Form
     {
         private bool cancelClose;
-        public ChangeNotifier session;
+        public ChangeNotifier exitHandlers;
 
-        public Form0()
+        public MainFormBase()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
-                this.session = new ChangeNotifier();
-                base.FormClosing += new FormClosingEventHandler(this.Form0_FormClosing);
-                flag = true;
+                this.exitHandlers = new ChangeNotifier();
+                base.FormClosing += new FormClosingEventHandler(this.MainFormBase_FormClosing);
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -32,16 +32,16 @@ namespace App.Ui
 
         public void WrapAndThrow(Exception exception)
         {
-            throw new ExportError(exception);
+            throw new WorkerThreadError(exception);
         }
 
-        private void Form0_FormClosing(object sender, FormClosingEventArgs e)
+        private void MainFormBase_FormClosing(object sender, FormClosingEventArgs e)
         {
             e.Cancel = false;
             try
             {
                 this.cancelClose = false;
-                this.session.Raise();
+                this.exitHandlers.Raise();
                 e.Cancel = this.cancelClose;
             }
             catch (Exception)
@@ -51,7 +51,7 @@ namespace App.Ui
             }
         }
 
-        public void AllowClose()
+        public void CancelClose()
         {
             this.cancelClose = true;
         }

@@ -3,8 +3,8 @@ using System;
 using System.Windows.Forms;
 
 namespace App.Ui {
-    internal abstract class FileSource : ImageFile {
-        public FileSource(string path, FileFormat format) : base(path, format) {
+    internal abstract class HighDynamicImageFile : ImageFile {
+        public HighDynamicImageFile(string path, FileFormat format) : base(path, format) {
         }
         
         /// <summary>
@@ -27,16 +27,16 @@ namespace App.Ui {
             } catch (System.Exception caught) {
                 exception = caught;
             }
-            info = new FileErrorInfo(this.SourcePath, exception, Registry);
+            info = new FileErrorInfo(this.SourcePath, exception, Format);
             errorInfo = info;
-            info.HandleError2(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
+            info.HandleError(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
             current = errorInfo;
             if (current.Category == ExposureMode.Value7) {
                 SetPath(current.NewPath);
                 image = this.LoadImage(whiteBalance, ref retryInfo);
                 // The retry's info replaces the first only when its Category is nonzero. The retry's
                 // image is returned either way.
-                if (retryInfo.Category != 0) {
+                if (retryInfo.Category != ExposureMode.Value0) {
                     errorInfo = retryInfo;
                 }
             }
@@ -50,7 +50,7 @@ namespace App.Ui {
         protected abstract App.Color.ExportSettings ReadImage();
 
         public override string GetDisplayName() {
-            return FileSource.DefaultFormatName();
+            return HighDynamicImageFile.DefaultFormatName();
         }
     }
 }
