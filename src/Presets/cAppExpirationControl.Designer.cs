@@ -54,10 +54,10 @@ internal class cAppExpirationControl : UserControl
 		label3.Text = "Please, visit Bravador web site to get the latest version:";
 
 		cWebLinkControl1.AutoSize = true;
-		cWebLinkControl1.method_3(false);
-		cWebLinkControl1.method_1(true);
-		cWebLinkControl1.method_2(null);
-		cWebLinkControl1.method_4(null);
+		cWebLinkControl1.SetAlwaysUnderline(false);
+		cWebLinkControl1.SetOpenOnClick(true);
+		cWebLinkControl1.SetImage(null);
+		cWebLinkControl1.SetHoverImage(null);
 		cWebLinkControl1.Location = new Point(112, 114);
 		cWebLinkControl1.Name = "cWebLinkControl1";
 		cWebLinkControl1.Size = new Size(89, 13);

@@ -17,12 +17,12 @@ namespace App.Ui
 		/// <summary>
 		/// Opens the address in the browser when the link is clicked.
 		/// </summary>
-		public void method_1( bool open)
+		public void SetOpenOnClick( bool open)
 		{
 			openOnClick = open;
 		}
 
-		public void method_2( object newImage)
+		public void SetImage( object newImage)
 		{
 			image = newImage as Image;
 			Image = image;
@@ -31,12 +31,12 @@ namespace App.Ui
 		/// <summary>
 		/// Underlines the link always, or only while the mouse is over it.
 		/// </summary>
-		public void method_3( bool alwaysUnderline)
+		public void SetAlwaysUnderline( bool alwaysUnderline)
 		{
 			LinkBehavior = alwaysUnderline ? LinkBehavior.AlwaysUnderline : LinkBehavior.HoverUnderline;
 		}
 
-		public void method_4( object newHoverImage)
+		public void SetHoverImage( object newHoverImage)
 		{
 			hoverImage = newHoverImage as Image;
 		}
