@@ -484,8 +484,8 @@ namespace App.Presets
 			}
 			currentModule = denoiseProject;
 			denoiseProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
-			denoiseProject.Engine.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			denoiseProject.Engine.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.AddRenderProgressHandler(0, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.AddRenderProgressHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(ansTools);
 			denoiseProject.RenderGate = photoView;
 			photoView.SetImageSource(denoiseProject.Engine);
@@ -510,8 +510,8 @@ namespace App.Presets
 			}
 			currentModule = hdrProject;
 			hdrProject.Engine.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
-			hdrProject.Engine.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			hdrProject.Engine.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.AddRenderProgressHandler(0, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.AddRenderProgressHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(tmTools);
 			hdrProject.RenderGate = photoView;
 			photoView.SetImageSource(hdrProject.Engine);
@@ -546,8 +546,8 @@ namespace App.Presets
 			}
 			currentModule = relightProject;
 			relightProject.Renderer.GetLevel(0).AddChanged(new EventHandler(OnModuleProcessed));
-			relightProject.Renderer.AddOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			relightProject.Renderer.AddOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.AddRenderProgressHandler(0, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.AddRenderProgressHandler(1, new VoidCallback(OnRenderUpdated));
 			ShowToolControl(rlTools);
 			relightProject.RenderGate = photoView;
 			photoView.SetImageSource(relightProject.Renderer);
@@ -628,8 +628,8 @@ namespace App.Presets
 				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 942, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOyGHlocAqBUbxlLTwdhspmPaywhgzRtRgbnrqKiNthkSpcDFVMdIEpjjEoUDmQpbdbBFbOLOXXX");
 			}
 			relightProject.Renderer.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
-			relightProject.Renderer.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			relightProject.Renderer.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.RemoveRenderProgressHandler(0, new VoidCallback(OnRenderUpdated));
+			relightProject.Renderer.RemoveRenderProgressHandler(1, new VoidCallback(OnRenderUpdated));
 
 			relightProject.RenderGate = null;
 			photoView.SetImageSource(null);
@@ -649,8 +649,8 @@ namespace App.Presets
 				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 899, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOXIsQnQCEbiWdaaOLAAAuTRRxAkhkNIGbTkEERNDHFnTwVipiUKVxRVZSQHYaBArcPNVsEOLOXXX");
 			}
 			hdrProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
-			hdrProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			hdrProject.Engine.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.RemoveRenderProgressHandler(0, new VoidCallback(OnRenderUpdated));
+			hdrProject.Engine.RemoveRenderProgressHandler(1, new VoidCallback(OnRenderUpdated));
 
 			hdrProject.RenderGate = null;
 			photoView.SetImageSource(null);
@@ -678,8 +678,8 @@ namespace App.Presets
 				throw new InvalidOperationError(Translations.InternalError, "Cannot Unbind, no module is bound.", 863, "XXXOLOVfDLonFlASdOiOfpstQTkumbAlpuaPHSTzdeSCAxRJOOJDRefRqvxbpemgWEFtZPOLOXXX", "Fri Nov 15 15:36:45 2019", "XXXOLOHEeNYfhREwLZrDasTlPIyBwirRWnfDfRHbHqpsjvFTRdnEpUcjluzealbjiWKilwFEJILOLOXXX");
 			}
 			denoiseProject.Engine.GetLevel(0).RemoveChanged(new EventHandler(OnModuleProcessed));
-			denoiseProject.Engine.RemoveOffsetHandler(0, new VoidCallback(OnRenderUpdated));
-			denoiseProject.Engine.RemoveOffsetHandler(1, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.RemoveRenderProgressHandler(0, new VoidCallback(OnRenderUpdated));
+			denoiseProject.Engine.RemoveRenderProgressHandler(1, new VoidCallback(OnRenderUpdated));
 			denoiseProject.RenderGate = null;
 			photoView.SetImageSource(null);
 			histogramPreview.SetRenderer(null);
@@ -852,7 +852,7 @@ namespace App.Presets
 		{
             ImageDocument module = currentModule;
 			// Ready means progress has reached 1 and processing did not end in the Value3 state.
-			return module != null && module.GetRenderer().GetScale(0) >= 1f && currentModule.GetRenderer().GetState(0) != QualityLevel.Value3;
+			return module != null && module.GetRenderer().GetLoadProgress(0) >= 1f && currentModule.GetRenderer().GetState(0) != QualityLevel.Value3;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool HasUnsavedChanges()

@@ -38,12 +38,12 @@ namespace App.Presets
 		{
 			if (renderer != null)
 			{
-				renderer.RemoveOffsetHandler(1, OnRendererChanged);
+				renderer.RemoveRenderProgressHandler(1, OnRendererChanged);
 			}
 			renderer = newRenderer;
 			if (newRenderer != null)
 			{
-				renderer.AddOffsetHandler(1, OnRendererChanged);
+				renderer.AddRenderProgressHandler(1, OnRendererChanged);
 			}
 			Invalidate();
 		}
@@ -66,7 +66,7 @@ namespace App.Presets
 			{
 				return;
 			}
-			PreviewBitmapSource source = renderer.GetPreviewImage();
+			PreviewBitmapSource source = renderer.GetHistogram();
 			if (source != null)
 			{
 				// The histogram is stretched to the whole panel, so a different aspect ratio

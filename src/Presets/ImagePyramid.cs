@@ -65,28 +65,28 @@ namespace App.Presets {
 			base.RaiseChanged();
 		}
 
-		/// <summary>Adds a scale handler to the given level.</summary>
+		/// <summary>Adds a load-progress handler to the given level.</summary>
 		///
 		/// <param name="level">The level.</param>
 		/// <param name="handler">The handler.</param>
-		public virtual void AddScaleHandler(int level, VoidCallback handler)
+		public virtual void AddLoadProgressHandler(int level, VoidCallback handler)
 		{
 			levels[level].loadProgressChanged.Subscribe(handler);
 		}
 
-		/// <summary>Removes a scale handler from the given level.</summary>
+		/// <summary>Removes a load-progress handler from the given level.</summary>
 		///
 		/// <param name="level">The level.</param>
 		/// <param name="handler">The handler.</param>
-		public virtual void RemoveScaleHandler(int level, VoidCallback handler)
+		public virtual void RemoveLoadProgressHandler(int level, VoidCallback handler)
 		{
 			levels[level].loadProgressChanged.Unsubscribe(handler);
 		}
 
-		/// <summary>Gets the scale of the given level.</summary>
+		/// <summary>Gets the load progress of the given level.</summary>
 		///
 		/// <param name="level">The level.</param>
-		public virtual float GetScale(int level)
+		public virtual float GetLoadProgress(int level)
 		{
 			return levels[level].GetLoadProgress();
 		}
@@ -154,8 +154,8 @@ namespace App.Presets {
 			return thumbnail;
 		}
 
-		/// <summary>Gets the preview image of level 1.</summary>
-		public virtual PreviewBitmapSource GetPreviewImage()
+		/// <summary>Gets the histogram of level 1.</summary>
+		public virtual PreviewBitmapSource GetHistogram()
 		{
 			PyramidLevel pyramidLevel = levels[1];
 			if (pyramidLevel.state == QualityLevel.Value2) {
@@ -251,20 +251,20 @@ namespace App.Presets {
 			}
 		}
 
-		/// <summary>Adds an offset handler to the given level.</summary>
+		/// <summary>Adds a render-progress handler to the given level.</summary>
 		///
 		/// <param name="level">The level.</param>
 		/// <param name="handler">The handler.</param>
-		public virtual void AddOffsetHandler(int level, VoidCallback handler)
+		public virtual void AddRenderProgressHandler(int level, VoidCallback handler)
 		{
 			levels[level].renderProgressChanged.Subscribe(handler);
 		}
 
-		/// <summary>Removes an offset handler from the given level.</summary>
+		/// <summary>Removes a render-progress handler from the given level.</summary>
 		///
 		/// <param name="level">The level.</param>
 		/// <param name="handler">The handler.</param>
-		public virtual void RemoveOffsetHandler(int level, VoidCallback handler)
+		public virtual void RemoveRenderProgressHandler(int level, VoidCallback handler)
 		{
 			levels[level].renderProgressChanged.Unsubscribe(handler);
 		}

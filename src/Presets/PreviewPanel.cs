@@ -128,8 +128,8 @@ namespace App.Presets
 			// image that is no longer shown.
 			if (m_renderer != null)
 			{
-				m_renderer.RemoveScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
-				m_renderer.RemoveOffsetHandler(0, new App.Ui.VoidCallback(this.OnRenderProgressChanged));
+				m_renderer.RemoveLoadProgressHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
+				m_renderer.RemoveRenderProgressHandler(0, new App.Ui.VoidCallback(this.OnRenderProgressChanged));
 
 				m_renderer.SetSizeProvider(1, null);
 				m_renderer.RemoveChangedListener(new System.EventHandler(this.OnRendererChanged));
@@ -146,8 +146,8 @@ namespace App.Presets
 				source.SetSuspended(0, true);
 				m_renderer.SetSuspended(1, false);
 
-				source.AddScaleHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
-				source.AddOffsetHandler(0,new App.Ui.VoidCallback(this.OnRenderProgressChanged));
+				source.AddLoadProgressHandler(0,new App.Ui.VoidCallback(this.OnLoadProgressChanged));
+				source.AddRenderProgressHandler(0,new App.Ui.VoidCallback(this.OnRenderProgressChanged));
 				// Level 1 asks this panel for its target size through GetImageSize, so the scaled
 				// level always follows the current fitted size.
 				source.SetSizeProvider(1, new PyramidLevel.SizeProvider(GetImageSize));
@@ -240,7 +240,7 @@ namespace App.Presets
 			else if (m_renderer.GetState(0) != QualityLevel.Value3 && m_renderer.GetState(1) != QualityLevel.Value3)
 			{
 				//if the image is ready
-				if (m_renderer.GetState(0) != QualityLevel.Value2 && !(m_renderer.GetScale(0) < 1f))
+				if (m_renderer.GetState(0) != QualityLevel.Value2 && !(m_renderer.GetLoadProgress(0) < 1f))
 				{
 					//if we are in full view mode
 					if (this.m_FitMode)
@@ -436,7 +436,7 @@ namespace App.Presets
 				}
 				else
 				{
-					string text_display = m_renderer.GetLabel(0) + "\n " + m_renderer.GetScale(0).ToString("P0");
+					string text_display = m_renderer.GetLabel(0) + "\n " + m_renderer.GetLoadProgress(0).ToString("P0");
 					DrawCenteredText(e, text_display);
 				}
 			}
