@@ -346,7 +346,7 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Level 0 is processed before the levels are re-initialized. The project's orientation
+        /// Level 0 is turned before the levels are re-initialized. The project's orientation
         /// then turns 90 degrees clockwise.
         /// </summary>
         public override void RotateClockwise()
@@ -362,7 +362,7 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Refreshes level 0, re-initializes the levels and turns the project's orientation 90
+        /// Turns level 0, re-initializes the levels and turns the project's orientation 90
         /// degrees counter-clockwise.
         /// </summary>
         public override void RotateCounterClockwise()
@@ -377,7 +377,7 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Flushes levels 0 and 1, so at least two levels must exist or this throws
+        /// Mirrors levels 0 and 1, so at least two levels must exist or this throws
         /// IndexOutOfRangeException. The project's orientation is then mirrored left-right.
         /// </summary>
         public override void FlipHorizontal()
@@ -393,7 +393,7 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Resets levels 0 and 1, which also needs at least two levels, and then mirrors the
+        /// Mirrors levels 0 and 1, which also needs at least two levels, and then mirrors the
         /// project's orientation top-bottom.
         /// </summary>
         public override void FlipVertical()
