@@ -14,12 +14,12 @@ namespace App.Ui
     /// </summary>
     internal class cHistoryPanel : UserControl, IMessageFilter
     {
-        private App.Ui.cHistoryControl historyControl;
-        private App.Ui.HistoryManager timeline;
+        private cHistoryControl historyControl;
+        private HistoryManager timeline;
         private int replayIndex;
         private int savedLevel;
         private Timer replayTimer;
-        public App.Ui.cToolPanel fToolPanel;
+        public cToolPanel fToolPanel;
         private ActionButton AddVersion_button;
         private ActionButton Play_button;
         private Panel History_Panel;
@@ -40,7 +40,7 @@ namespace App.Ui
                 this.Localize();
                 // The history control is created after InitializeComponent so History_Panel
                 // already exists to host it.
-                this.historyControl = new App.Ui.cHistoryControl();
+                this.historyControl = new cHistoryControl();
                 base.SuspendLayout();
                 this.historyControl.SuspendLayout();
                 this.historyControl.Dock = DockStyle.Fill;
@@ -148,7 +148,7 @@ namespace App.Ui
         /// <summary>
         /// Passing null disables both buttons; the click handlers still check for null as well.
         /// </summary>
-        public void SetTimeline(App.Ui.HistoryManager historyManager)
+        public void SetTimeline(HistoryManager historyManager)
         {
             this.timeline = historyManager;
             this.historyControl.SetHistory(historyManager);
@@ -170,7 +170,7 @@ namespace App.Ui
 
         private void AddVersion_button_Click(object sender, EventArgs e)
         {
-            App.Ui.HistoryManager manager = this.timeline;
+            HistoryManager manager = this.timeline;
             if (manager != null)
             {
                 manager.InsertVersionAtCurrent();
@@ -181,7 +181,7 @@ namespace App.Ui
         {
             // Ignores clicks while a replay is running, so savedLevel is not overwritten with a
             // mid-replay level.
-            App.Ui.HistoryManager manager = this.timeline;
+            HistoryManager manager = this.timeline;
             if ((manager != null) && !this.IsReplaying)
             {
                 this.replayIndex = 0;
@@ -200,7 +200,7 @@ namespace App.Ui
 
         private void ReplayTimer_Tick(object sender, EventArgs e)
         {
-            App.Ui.HistoryManager manager = this.timeline;
+            HistoryManager manager = this.timeline;
             if (manager != null)
             {
                 // A level with a non-empty comment halts the timer and shows the comment; Cancel
@@ -209,7 +209,7 @@ namespace App.Ui
                 {
                     this.replayTimer.Stop();
                     this.timeline.CurrentLevel = this.replayIndex;
-                    int pressedButton = App.Ui.ApplicationBase.ShowIconMessageWithExtra(null, Translations.@_("Timeline comment:"), this.timeline.GetLevelComment(this.replayIndex), Translations._p("Dialog button", "OK"), Translations._p("Dialog button", "Cancel"), 0, 1);
+                    int pressedButton = ApplicationBase.ShowIconMessageWithExtra(null, Translations.@_("Timeline comment:"), this.timeline.GetLevelComment(this.replayIndex), Translations._p("Dialog button", "OK"), Translations._p("Dialog button", "Cancel"), 0, 1);
                     // Advanced before the end check, so with 3 levels the replay ends after
                     // showing index 2.
                     this.replayIndex++;
