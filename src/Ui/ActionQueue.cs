@@ -79,11 +79,10 @@ namespace App.Ui
 		
 		public void Undo()
 		{
-			int num = this.cursor;
 			// At cursor 0 this does nothing, but Changed is still raised.
-			if (num > 0)
+			if (this.cursor > 0)
 			{
-				if (!this.actions[num - 1].IsUndoable)
+				if (!this.actions[this.cursor - 1].IsUndoable)
 				{
 					throw new InvalidOperationError(Translations.InternalError, "Cannot undo an action that is not undoable.", 185, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOzpCJDorHCnfCzOaAlbApZlkAFnJbsFSJpZRCTIKIdvwwabmAcxOLOXXX");
 				}
@@ -105,11 +104,10 @@ namespace App.Ui
 		
 		public void Redo()
 		{
-			int num = this.cursor;
 			// At the end of the list this does nothing, but Changed is still raised.
-			if (num < this.actions.Count)
+			if (this.cursor < this.actions.Count)
 			{
-				if (!this.actions[num].IsRedoable)
+				if (!this.actions[this.cursor].IsRedoable)
 				{
 					throw new InvalidOperationError(Translations.InternalError, "Cannot redo an action that is not redoable.", 220, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOnddnBloCIGBwVFpgYsDwbywIizuREHCUgFtHtallYjVWGBxGyCOLOXXX");
 				}
@@ -139,22 +137,21 @@ namespace App.Ui
 		
 		public string GetUndoText()
 		{
-			int num = this.cursor;
-			if (num <= 0)
+			if (this.cursor <= 0)
 			{
 				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. No undo in list.", 311, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
 			}
-			if (!this.actions[num - 1].IsUndoable)
+			if (!this.actions[this.cursor - 1].IsUndoable)
 			{
 				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Undo.", 317, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOPmoTOTvIJfgRKdTIlAyyVfLmAcaomucxnyZBoeFhVlRBsfbVjFNcfVIsKUtpqNCwAfLZOwhRsOOLOXXX");
 			}
-			string text = this.actions[this.cursor - 1].GetDescription();
+			string description = this.actions[this.cursor - 1].GetDescription();
 			string result;
 			// A null description is returned as an empty string. The history lists keep null as
 			// is.
-			if (text != null)
+			if (description != null)
 			{
-				result = text;
+				result = description;
 			}
 			else
 			{
@@ -165,20 +162,19 @@ namespace App.Ui
 		
 		public string GetRedoText()
 		{
-			int num = this.cursor;
-			if (num >= this.actions.Count)
+			if (this.cursor >= this.actions.Count)
 			{
 				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. No redo in list.", 333, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
 			}
-			if (!this.actions[num].IsRedoable)
+			if (!this.actions[this.cursor].IsRedoable)
 			{
 				throw new InvalidOperationError(Translations.InternalError, "Cannot get Undo/Redo string. Action cannot Redo.", 339, "XXXOLOnVlEHGVLAuAXMOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOcuALRYOaIbtuFUKeNrwlfUgDmCpRJtocoUxdvCnLzInorNmKZfcGeWxnaDEyKwchzvQrgecAymOLOXXX");
 			}
-			string text = this.actions[this.cursor].GetDescription();
+			string description = this.actions[this.cursor].GetDescription();
 			string result;
-			if (text != null)
+			if (description != null)
 			{
-				result = text;
+				result = description;
 			}
 			else
 			{
@@ -231,8 +227,7 @@ namespace App.Ui
 			{
 				if (this.cursor < this.actions.Count)
 				{
-					int num = this.cursor;
-					this.actions.RemoveRange(num, this.actions.Count - num);
+					this.actions.RemoveRange(this.cursor, this.actions.Count - this.cursor);
 				}
 			}
 		}
