@@ -814,10 +814,7 @@ namespace App.Presets
 			}
 			if (base.InvokeRequired)
 			{
-				object[] array = new object[2];
-				array[0] = sender;
-				array[1] = e;
-				base.BeginInvoke(new EventHandler(OnModuleProcessed), array);
+				base.BeginInvoke(new EventHandler(OnModuleProcessed), new object[] { sender, e });
 				return;
 			}
             ImageDocument module = currentModule;
@@ -867,10 +864,7 @@ namespace App.Presets
 		{
 			if (base.InvokeRequired)
 			{
-				object[] array = new object[2];
-				array[0] = sender;
-				array[1] = e;
-				base.BeginInvoke(new EventHandler(OnModuleDirtyChanged), array);
+				base.BeginInvoke(new EventHandler(OnModuleDirtyChanged), new object[] { sender, e });
 				return;
 			}
 			application.mainWindow.UpdateMenuState();
@@ -885,10 +879,7 @@ namespace App.Presets
 		{
 			if (base.InvokeRequired)
 			{
-				object[] array = new object[2];
-				array[0] = sender;
-				array[1] = e;
-				base.BeginInvoke(new EventHandler(OnModuleFileLoaded), array);
+				base.BeginInvoke(new EventHandler(OnModuleFileLoaded), new object[] { sender, e });
 				return;
 			}
 			application.mainWindow.UpdateWindowTitle();

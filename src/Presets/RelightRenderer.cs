@@ -192,21 +192,21 @@ namespace App.Presets
 				hueToIntensityCurve.AddPointCore(0.0945f, 0.5f);
 				hueToIntensityCurve.AddPointCore(0.8932f, 0.5f);
 				Append(curve);
-				for (int num = 0; num < levels.Length; num++)
+				for (int i = 0; i < levels.Length; i++)
 				{
 					// Cleared before the attempt so a failed constructor call leaves null here,
 					// never an older entry; the catch below disposes only the levels already
 					// built.
-					levels[num] = null;
+					levels[i] = null;
 					try
 					{
-						levels[num] = new StageInstance(project, num);
+						levels[i] = new StageInstance(project, i);
 					}
 					catch (Exception)
 					{
-						// Walks back over levels 0 to num-1 only; the level that threw was never
+						// Walks back over levels 0 to i-1 only; the level that threw was never
 						// stored, so it holds no resource to release here.
-						for (int previous = num - 1; previous >= 0; previous--)
+						for (int previous = i - 1; previous >= 0; previous--)
 						{
 							IDisposable disposable = levels[previous] as IDisposable;
 							if (disposable != null)
