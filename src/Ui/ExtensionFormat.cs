@@ -21,9 +21,7 @@ namespace App.Ui {
 		public override string[] GetExtensions()
 		{
 			// A fresh array is returned on each call, so callers may change it freely.
-			string[] array = new System.String[1];
-			array[0] = extension;
-			return array;
+			return new string[] { extension };
 		}
 	}
 }
