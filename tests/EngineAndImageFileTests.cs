@@ -143,7 +143,7 @@ namespace App.Tests
 			Assert.Equal(WorkflowState.Finished, exif.GetOrientation());
 			Assert.Equal(new[] { 0.008f, 400f }, new[] { exif.ExposureTime(), exif.Iso() });
 			FileErrorInfo info = null;
-			using (ExportSettings image = file.ReadFloatImage(ref info))
+			using (HdrImage image = file.ReadFloatImage(ref info))
 				Assert.Equal(new[] { 48, 20 }, new[] { image.GetWidth(), image.GetHeight() });
 		}
 
@@ -159,7 +159,7 @@ namespace App.Tests
 			file.GetImageSize(ref w, ref h);
 			Assert.Equal(new[] { 48, 64 }, new[] { w, h });
 			FileErrorInfo info = null;
-			using (ExportSettings image = file.ReadFloatImage(ref info))
+			using (HdrImage image = file.ReadFloatImage(ref info))
 				Assert.Equal(new[] { 48, 64 }, new[] { image.GetWidth(), image.GetHeight() });
 		}
 

@@ -19,7 +19,7 @@ namespace App.Color
 
 		private string path;
 
-		private ExportSettings image;
+		private HdrImage image;
 
 		private CompassDirection status;
 
@@ -35,7 +35,7 @@ namespace App.Color
 			return "OpenEXR (*.exr)|*.exr";
 		}
 
-		public ExrExporter(string applicationName, string path, ExportSettings image)
+		public ExrExporter(string applicationName, string path, HdrImage image)
 		{
 			if (applicationName == null)
 			{

@@ -20,7 +20,7 @@ namespace App.Color
 
 		private string path;
 
-		private ExportSettings image;
+		private HdrImage image;
 
 		private CompassDirection status;
 
@@ -36,7 +36,7 @@ namespace App.Color
 			return "Radiance (*.hdr)|*.hdr";
 		}
 
-		public HdrExporter(string applicationName, string path, ExportSettings image)
+		public HdrExporter(string applicationName, string path, HdrImage image)
 		{
 			if (applicationName == null)
 			{

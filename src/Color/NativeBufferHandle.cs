@@ -88,7 +88,7 @@ namespace App.Color
             }
         }
 
-        public unsafe void SetLightImage(ExportSettings image, int index)
+        public unsafe void SetLightImage(HdrImage image, int index)
         {
             void* error = null;
             NativeCall4(&error, this.nativeObject, image.GetPointer(), index, false);

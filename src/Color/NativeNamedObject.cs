@@ -57,14 +57,14 @@ namespace App.Color
 		}
 
 		/// <summary>The decoded image, linear float RGB in the stored orientation, or null.</summary>
-		public ExportSettings Read(ref int status)
+		public HdrImage Read(ref int status)
 		{
 			void* error = null;
 			int result = 0;
 			void* image = JSLejiSihI_yxcBovlFao_3(&error, nativeInstance, &result);
 			NativeError.Check(error);
 			status = result;
-			return image == null ? null : ExportSettings.Wrap(image, true);
+			return image == null ? null : HdrImage.Wrap(image, true);
 		}
 
 		/// <summary>The file's EXIF entries (an empty list when it has none).</summary>

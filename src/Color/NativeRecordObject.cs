@@ -39,12 +39,12 @@ namespace App.Color
 		/// Reads the file at path (a native ANSI string) into a new HDR image, or returns null and
 		/// leaves the reason in GetError.
 		/// </summary>
-		public ExportSettings Read(sbyte* path)
+		public HdrImage Read(sbyte* path)
 		{
 			void* context = null;
 			void* image = MvrXNIGclT_OkPIqqmJYv_3(&context, nativeInstance, path);
 			NativeError.Check(context);
-			return image == null ? null : ExportSettings.Wrap(image, true);
+			return image == null ? null : HdrImage.Wrap(image, true);
 		}
 
 		/// <summary>Status of the last Read or Write: 0 ok, 1 out of memory, 2 or more unreadable or not written.</summary>
@@ -57,7 +57,7 @@ namespace App.Color
 		}
 
 		/// <summary>Writes image to path, reporting progress 0..100 through progress (may be null).</summary>
-		public void Write(sbyte* path, ExportSettings image, BackgroundTask.ProgressHandler progress)
+		public void Write(sbyte* path, HdrImage image, BackgroundTask.ProgressHandler progress)
 		{
 			void* context = null;
 			MvrXNIGclT_zfFPmmWGqr_5(&context, nativeInstance, path, image.GetPointer(), progress);

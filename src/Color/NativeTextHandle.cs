@@ -69,14 +69,14 @@ namespace App.Color
         }
 
         /// <summary>The demosaiced image, linear and upright, or null.</summary>
-        public unsafe ExportSettings Read(ref int status)
+        public unsafe HdrImage Read(ref int status)
         {
             void* error = null;
             int result = 0;
             void* image = NativeCall5(&error, this.nativeObject, &result);
             NativeError.Check(error);
             status = result;
-            return image == null ? null : ExportSettings.Wrap(image, true);
+            return image == null ? null : HdrImage.Wrap(image, true);
         }
 
         /// <summary>The file's EXIF entries, or null when it cannot be read as a raw file.</summary>

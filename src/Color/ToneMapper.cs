@@ -34,7 +34,7 @@ namespace App.Color
 		/// Merges same-sized linear images (values in [0, 1]) into one HDR image;
 		/// each image's offset is its exposure value relative to the reference image.
 		/// </summary>
-		public static unsafe ExportSettings Merge(ExportSettings[] images, float[] offsets)
+		public static unsafe HdrImage Merge(HdrImage[] images, float[] offsets)
 		{
 			void*[] pointers = new void*[images.Length];
 			for (int i = 0; i < images.Length; i++)
@@ -49,7 +49,7 @@ namespace App.Color
 				merged = ToneMap_Merge(&error, images.Length, p, o);
 			}
 			NativeError.Check(error);
-			return ExportSettings.Wrap(merged, true);
+			return HdrImage.Wrap(merged, true);
 		}
 
 		/// <summary>
@@ -59,7 +59,7 @@ namespace App.Color
 		/// fraction of the larger side; 0 = global compression); curves: the LL,
 		/// SS, HH, HS and HL curves, 256 samples each.
 		/// </summary>
-		public static unsafe void Render(ExportSettings image, void* bitmap, float[] settings, float[] curves)
+		public static unsafe void Render(HdrImage image, void* bitmap, float[] settings, float[] curves)
 		{
 			void* error = null;
 			fixed (float* s = settings)
@@ -71,7 +71,7 @@ namespace App.Color
 		}
 
 		/// <summary>The geometric mean of the image's luminance.</summary>
-		public static unsafe float LogAverage(ExportSettings image)
+		public static unsafe float LogAverage(HdrImage image)
 		{
 			void* error = null;
 			float result = ToneMap_LogAverage(&error, image.GetPointer());
@@ -79,7 +79,7 @@ namespace App.Color
 			return result;
 		}
 
-		public static unsafe bool Chromaticity(ExportSettings image, int x, int y, ref float cx, ref float cy)
+		public static unsafe bool Chromaticity(HdrImage image, int x, int y, ref float cx, ref float cy)
 		{
 			void* error = null;
 			float u, v;

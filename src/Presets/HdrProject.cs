@@ -533,7 +533,7 @@ namespace App.Presets
 			Engine.UnloadLevel(0);
 			try
 			{
-				ExportSettings settings = Engine.GetRenderOutput();
+				HdrImage settings = Engine.GetRenderOutput();
 				new ExrExporter(MainApplication.GetInstance().GetDisplayName(), path, settings).Export();
 			}
 			finally
@@ -560,7 +560,7 @@ namespace App.Presets
 			Engine.UnloadLevel(0);
 			try
 			{
-				ExportSettings settings = Engine.GetRenderOutput();
+				HdrImage settings = Engine.GetRenderOutput();
 				new HdrExporter(MainApplication.GetInstance().GetDisplayName(), path, settings).Export();
 			}
 			finally

@@ -420,7 +420,7 @@ namespace App.Presets
         /// Returns the export output of level 0, the top pass. It throws while that level's quality
         /// is Value2, meaning the renderer is not ready.
         /// </summary>
-        public Color.ExportSettings GetRenderOutput()
+        public Color.HdrImage GetRenderOutput()
         {
             checked
             {

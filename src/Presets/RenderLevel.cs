@@ -40,7 +40,7 @@ namespace App.Presets
 		}
 
 		/// <summary>The level's (first) source image, null until it is read.</summary>
-		protected abstract ExportSettings Source { get; }
+		protected abstract HdrImage Source { get; }
 
 		/// <summary>The renderer's level 0.</summary>
 		protected abstract RenderLevel Top { get; }

@@ -17,7 +17,7 @@ namespace App.Presets
 	{
 		private RelightProject project;
 
-		private ExportSettings[] lights;
+		private HdrImage[] lights;
 
 		private NativeBufferHandle engine;
 
@@ -26,7 +26,7 @@ namespace App.Presets
 			this.project = project;
 		}
 
-		protected override ExportSettings Source
+		protected override HdrImage Source
 		{
 			get { return lights != null ? lights[0] : null; }
 		}
@@ -44,7 +44,7 @@ namespace App.Presets
 		protected override void LoadSource(DelayedWorker worker, object workState)
 		{
 			HdrImageStack stack = project.Params.Stack;
-			ExportSettings[] read = new ExportSettings[Math.Min(stack.GetChildCount(), RelightRenderer.StageCount)];
+			HdrImage[] read = new HdrImage[Math.Min(stack.GetChildCount(), RelightRenderer.StageCount)];
 			string error = null;
 			try
 			{
@@ -65,7 +65,7 @@ namespace App.Presets
 					SetLights(read);
 					return true;
 				}
-				foreach (ExportSettings image in read)
+				foreach (HdrImage image in read)
 				{
 					image?.Dispose();
 				}
@@ -73,10 +73,10 @@ namespace App.Presets
 			}, error, QualityLevel.Value3);
 		}
 
-		private ExportSettings ReadLight(StackImageItem item, ref string error)
+		private HdrImage ReadLight(StackImageItem item, ref string error)
 		{
 			FileErrorInfo info = null;
-			ExportSettings image = null;
+			HdrImage image = null;
 			string path = item.ImageProperty.GetPathValue();
 			using (ImageFile file = MainApplication.GetInstance().CreateImageFile(path))
 			{
@@ -98,9 +98,9 @@ namespace App.Presets
 			if (offset != 0f)
 			{
 				// A merge of the one image scales it by its exposure offset.
-				using (ExportSettings unscaled = image)
+				using (HdrImage unscaled = image)
 				{
-					image = ToneMapper.Merge(new ExportSettings[] { unscaled }, new float[] { offset });
+					image = ToneMapper.Merge(new HdrImage[] { unscaled }, new float[] { offset });
 				}
 			}
 			image.ApplyOrientation((int)project.GetOrientation());
@@ -108,7 +108,7 @@ namespace App.Presets
 		}
 
 		/// <summary>Makes the images the level's lights (the engine refers to them).</summary>
-		private void SetLights(ExportSettings[] images)
+		private void SetLights(HdrImage[] images)
 		{
 			if (engine == null)
 			{
@@ -128,7 +128,7 @@ namespace App.Presets
 			if (lights != null)
 			{
 				engine.Clear();
-				foreach (ExportSettings image in lights)
+				foreach (HdrImage image in lights)
 				{
 					image.Dispose();
 				}
@@ -138,8 +138,8 @@ namespace App.Presets
 
 		protected override void Resample(RenderLevel top, Size size)
 		{
-			ExportSettings[] full = ((StageInstance)top).lights;
-			ExportSettings[] resized = new ExportSettings[full.Length];
+			HdrImage[] full = ((StageInstance)top).lights;
+			HdrImage[] resized = new HdrImage[full.Length];
 			for (int i = 0; i < resized.Length; i++)
 			{
 				resized[i] = full[i].Resize(size.Width, size.Height, true);

@@ -17,7 +17,7 @@ namespace App.Presets
 	{
 		private HdrProject project;
 
-		private ExportSettings image;
+		private HdrImage image;
 
 		private float logAverage;
 
@@ -26,7 +26,7 @@ namespace App.Presets
 			this.project = project;
 		}
 
-		protected override ExportSettings Source
+		protected override HdrImage Source
 		{
 			get { return image; }
 		}
@@ -42,7 +42,7 @@ namespace App.Presets
 		/// </summary>
 		protected override void LoadSource(DelayedWorker worker, object workState)
 		{
-			ExportSettings loaded = null;
+			HdrImage loaded = null;
 			string error = null;
 			bool outOfMemory = false;
 			try
@@ -75,11 +75,11 @@ namespace App.Presets
 			}, error, outOfMemory ? QualityLevel.Value4 : QualityLevel.Value3);
 		}
 
-		private ExportSettings ReadStack(ref string error)
+		private HdrImage ReadStack(ref string error)
 		{
 			HdrImageStack stack = project.HdrParams.Stack;
 			int count = stack.GetChildCount();
-			List<ExportSettings> images = new List<ExportSettings>();
+			List<HdrImage> images = new List<HdrImage>();
 			float[] offsets = new float[count];
 			try
 			{
@@ -87,7 +87,7 @@ namespace App.Presets
 				{
 					StackImageItem item = stack.GetItem(i);
 					FileErrorInfo info = null;
-					ExportSettings read = null;
+					HdrImage read = null;
 					using (ImageFile file = MainApplication.GetInstance().CreateImageFile(item.ImageProperty.GetPathValue()))
 					{
 						if (file is HighDynamicImageFile && count == 1)
@@ -116,7 +116,7 @@ namespace App.Presets
 			}
 			finally
 			{
-				foreach (ExportSettings read in images)
+				foreach (HdrImage read in images)
 				{
 					read.Dispose();
 				}
@@ -195,7 +195,7 @@ namespace App.Presets
 		}
 
 		/// <summary>The level's HDR image (at level 0 the full-size source, for the HDR exports).</summary>
-		public ExportSettings GetOutput()
+		public HdrImage GetOutput()
 		{
 			return image;
 		}

@@ -12,8 +12,8 @@ namespace App.Ui {
         /// choice of ExposureMode.Value7 switches to the new path and loads again, repeating for as
         /// long as that choice is made.
         /// </summary>
-        public App.Color.ExportSettings LoadImage(WhiteBalance whiteBalance, ref FileErrorInfo errorInfo) {
-            App.Color.ExportSettings image;
+        public App.Color.HdrImage LoadImage(WhiteBalance whiteBalance, ref FileErrorInfo errorInfo) {
+            App.Color.HdrImage image;
             FileErrorInfo info;
             FileErrorInfo retryInfo;
             FileErrorInfo current;
@@ -47,7 +47,7 @@ namespace App.Ui {
             return "HDRImage";
         }
 
-        protected abstract App.Color.ExportSettings ReadImage();
+        protected abstract App.Color.HdrImage ReadImage();
 
         public override string GetDisplayName() {
             return HighDynamicImageFile.DefaultFormatName();

@@ -107,15 +107,15 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Decodes the whole file into a new HDR float image (App.Color.ExportSettings: linear RGB,
+		/// Decodes the whole file into a new HDR float image (App.Color.HdrImage: linear RGB,
 		/// 0 to 1, rows top-down) that the caller disposes. TIFF and JPEG pixels keep their stored
 		/// orientation (the EXIF orientation is GetMetaData().GetOrientation()); a raw file comes out
 		/// upright, white-balanced, in sRGB primaries. info always receives the outcome; on failure
 		/// (missing, unreadable or corrupted file, out of memory) the result is null and info says why.
 		/// </summary>
-		public ExportSettings ReadFloatImage(ref FileErrorInfo info)
+		public HdrImage ReadFloatImage(ref FileErrorInfo info)
 		{
-			ExportSettings image = null;
+			HdrImage image = null;
 			Exception exception = null;
 			try
 			{

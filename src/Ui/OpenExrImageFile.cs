@@ -19,10 +19,10 @@ namespace App.Ui {
             return null;
         }
 
-        protected override ExportSettings ReadImage() {
+        protected override HdrImage ReadImage() {
             NativeCallbackObject reader;
             InputFormat status;
-            ExportSettings image;
+            HdrImage image;
             image = null;
             FileErrorInfo info = null;
             // The file is opened and closed before the native reader is given the path, so a

@@ -19,10 +19,10 @@ namespace App.Ui {
             return null;
         }
 
-        protected override ExportSettings ReadImage() {
+        protected override HdrImage ReadImage() {
             NativeRecordObject reader;
             OutputFormat status;
-            ExportSettings image;
+            HdrImage image;
             FileErrorInfo info = null;
             // The file is opened and closed before the native reader sees the path, so a missing
             // or unreadable file fails through the shared file helper.

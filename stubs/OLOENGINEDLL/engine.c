@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native image engine OLOENGINEDLL: the shared helpers, the HDR float image
- * (ExportSettings), the 8-bit BGR and 16-bit RGB bitmaps (PreviewBitmapSource, RenderedImage16),
+ * (HdrImage), the 8-bit BGR and 16-bit RGB bitmaps (PreviewBitmapSource, RenderedImage16),
  * the standard colour spaces (DisplayColorProfile), the EXIF orientation arithmetic (ModeMapper)
  * and the release entries of the wrappers that own no other entry here.
  */
@@ -65,7 +65,7 @@ void ldr_bitmap_free(LdrBitmap *bitmap)
 
 static const char out_of_memory[] = "Out of memory in the image engine.";
 
-/* ---- ExportSettings: the HDR float image ---- */
+/* ---- HdrImage: the HDR float image ---- */
 
 void Delete_crfZhwlSad(void **error, void *instance)
 {

@@ -3,20 +3,20 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace App.Color;
-internal partial class ExportSettings : IDisposable
+internal partial class HdrImage : IDisposable
 {
     private bool ownsNativeInstance;
     private unsafe void* nativeInstance;
 
-    protected unsafe ExportSettings(void* pNativeInstance, [MarshalAs(UnmanagedType.U1)] bool pNativeInstanceOwned)
+    protected unsafe HdrImage(void* pNativeInstance, [MarshalAs(UnmanagedType.U1)] bool pNativeInstanceOwned)
     {
         ownsNativeInstance = pNativeInstanceOwned;
         nativeInstance = pNativeInstance;
     }
 
-    public static unsafe ExportSettings Wrap(void* instance, [MarshalAs(UnmanagedType.U1)] bool owned)
+    public static unsafe HdrImage Wrap(void* instance, [MarshalAs(UnmanagedType.U1)] bool owned)
     {
-        return new ExportSettings(instance, owned);
+        return new HdrImage(instance, owned);
     }
 
     [MethodImpl(MethodImplOptions.ForwardRef)]
@@ -76,7 +76,7 @@ internal partial class ExportSettings : IDisposable
     }
 
     /// <summary>A new black HDR image of width x height (linear float RGB).</summary>
-    public unsafe ExportSettings(int width, int height)
+    public unsafe HdrImage(int width, int height)
     {
         void* error = null;
         void* instance = New_crfZhwlSad_2(&error, width, height);
@@ -105,7 +105,7 @@ internal partial class ExportSettings : IDisposable
     /// A new image resampled to width x height; highQuality averages the covered pixels (box
     /// filter), else each pixel is the nearest one.
     /// </summary>
-    public unsafe ExportSettings Resize(int width, int height, bool highQuality)
+    public unsafe HdrImage Resize(int width, int height, bool highQuality)
     {
         void* error = null;
         void* instance = crfZhwlSad_kVSREIXhlG_11(&error, nativeInstance, width, height, highQuality);
@@ -178,7 +178,7 @@ internal partial class ExportSettings : IDisposable
         GC.SuppressFinalize(this);
     }
 
-    ~ExportSettings()
+    ~HdrImage()
     {
         Dispose(false);
     }
