@@ -261,9 +261,9 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // Filter indices are 1-based. For exports, 1 is TIFF and 2 is JPEG.
       if( IsExport ) {
-         saveFileDialog1.Filter = ImageExporter.GetFileFilter();
+         saveFileDialog1.Filter = TiffExporter.GetFileFilter();
          saveFileDialog1.Filter += "|" + JpegExporter.GetFileFilter();
-         saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
+         saveFileDialog1.DefaultExt = TiffExporter.GetFileExtension();
 
          if( saveFileDialog1.ShowDialog() == DialogResult.OK ) {
             // saved an image, count
@@ -276,7 +276,7 @@ abstract internal class ImageDocument : HistoryDocument {
             // A file name whose extension does not match the chosen filter saves nothing and
             // returns false.
             if( saveFileDialog1.FilterIndex == 1 ) {
-               if( FileHelper.ValidateExtension( saveFileDialog1.FileName, ImageExporter.GetFileExtension() ) ) {
+               if( FileHelper.ValidateExtension( saveFileDialog1.FileName, TiffExporter.GetFileExtension() ) ) {
                   res = ExportImageWithPreferences( saveFileDialog1.FileName );
                }
                else {
@@ -298,7 +298,7 @@ abstract internal class ImageDocument : HistoryDocument {
          ProjectFileType fileType = new ProjectFileType( MainApplication.GetInstance() );
 
          saveFileDialog1.Filter = String.Format( "{0} (*{1})|*{1}", fileType.GetDescription(), fileType.GetExtensions()[0] );
-         saveFileDialog1.Filter += "|" + ImageExporter.GetFileFilter();
+         saveFileDialog1.Filter += "|" + TiffExporter.GetFileFilter();
          saveFileDialog1.Filter += "|" + JpegExporter.GetFileFilter();
          saveFileDialog1.DefaultExt = fileType.GetExtensions()[0];
 
@@ -325,7 +325,7 @@ abstract internal class ImageDocument : HistoryDocument {
             }
             else if( saveFileDialog1.FilterIndex == 2 ) {
                // the filter for saving the image
-               if( FileHelper.ValidateExtension( saveFileDialog1.FileName, ImageExporter.GetFileExtension() ) ) {
+               if( FileHelper.ValidateExtension( saveFileDialog1.FileName, TiffExporter.GetFileExtension() ) ) {
                   res = ExportImageWithPreferences( saveFileDialog1.FileName );
                }
                else {
@@ -361,7 +361,7 @@ abstract internal class ImageDocument : HistoryDocument {
       if( MainApplication.GetInstance().AreCommandsEnabled() )
          return false;
 
-      ImageExporter exporter = new ImageExporter( MainApplication.GetInstance().GetDisplayName() );
+      TiffExporter exporter = new TiffExporter( MainApplication.GetInstance().GetDisplayName() );
       exporter.SetExportSettings( pSettings );
       exporter.SetArtistInfo( pArtistInfo );
 
@@ -415,12 +415,12 @@ abstract internal class ImageDocument : HistoryDocument {
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
-      saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
-      saveFileDialog1.Filter = ImageExporter.GetFileFilter();
+      saveFileDialog1.DefaultExt = TiffExporter.GetFileExtension();
+      saveFileDialog1.Filter = TiffExporter.GetFileFilter();
 
       bool res = false;
       if( saveFileDialog1.ShowDialog() == DialogResult.OK ) {
-         if( FileHelper.ValidateExtension( saveFileDialog1.FileName, ImageExporter.GetFileExtension() ) ) {
+         if( FileHelper.ValidateExtension( saveFileDialog1.FileName, TiffExporter.GetFileExtension() ) ) {
             res = ExportImageWithPreferences( saveFileDialog1.FileName );
          }
          else {
@@ -516,8 +516,8 @@ abstract internal class ImageDocument : HistoryDocument {
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
       // The default ToggleState selects TIFF. Any other value selects JPEG.
       if( fileType == default( ToggleState ) ) {
-         saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
-         saveFileDialog1.Filter = ImageExporter.GetFileFilter();
+         saveFileDialog1.DefaultExt = TiffExporter.GetFileExtension();
+         saveFileDialog1.Filter = TiffExporter.GetFileFilter();
       }
       else {
          saveFileDialog1.DefaultExt = JpegExporter.GetFileExtension();
@@ -529,7 +529,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       bool exported;
       if( fileType == default( ToggleState ) ) {
-         if( !FileHelper.ValidateExtension( saveFileDialog1.FileName, ImageExporter.GetFileExtension() ) )
+         if( !FileHelper.ValidateExtension( saveFileDialog1.FileName, TiffExporter.GetFileExtension() ) )
             return;
          exported = ExportImageWithPreferences( saveFileDialog1.FileName );
       }

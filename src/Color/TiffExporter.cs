@@ -11,7 +11,7 @@ namespace App.Color
 	/// 8 or 16 bits and the write with thumbnail and tags on a background task behind a progress
 	/// dialog.
 	/// </summary>
-	internal class ImageExporter : ImageExporterBase
+	internal class TiffExporter : ImageExporterBase
 	{
 		private TiffExportSettings settings;
 
@@ -31,7 +31,7 @@ namespace App.Color
 
 		private CompassDirection exportStatus;
 
-		public ImageExporter(string applicationName)
+		public TiffExporter(string applicationName)
 		{
 			this.applicationName = applicationName;
 		}
