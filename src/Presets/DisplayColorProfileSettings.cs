@@ -54,7 +54,7 @@ namespace App.Presets
                             {
                                 // LoadProfile sets hasError and errorMessage through its ref
                                 // arguments, so on this path those fields come from the loader.
-                                this.profile = EmptyState.LoadProfile(this.monitorIccPath, ref this.hasError, ref this.errorMessage);
+                                this.profile = IccProfileLoader.LoadProfile(this.monitorIccPath, ref this.hasError, ref this.errorMessage);
                                 return;
                             }
                             // No monitor profile was found, so Profile stays null and HasError is
@@ -67,7 +67,7 @@ namespace App.Presets
                     case ReadMode.Value1:
                         if (!string.IsNullOrEmpty(this.iccFileName))
                         {
-                            this.profile = EmptyState.LoadProfile(this.iccFileName, ref this.hasError, ref this.errorMessage);
+                            this.profile = IccProfileLoader.LoadProfile(this.iccFileName, ref this.hasError, ref this.errorMessage);
                             return;
                         }
                         this.profile = null;

@@ -9,7 +9,7 @@ namespace App.Color
 	/// not one loaded from the file, because the engine's DisplayColorProfile has no entry that
 	/// loads a file.
 	/// </summary>
-	internal class EmptyState
+	internal class IccProfileLoader
 	{
 		/// <summary>
 		/// Reads the 128-byte ICC header: the size it declares must fit the file and bytes 36-39
