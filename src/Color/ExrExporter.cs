@@ -94,7 +94,7 @@ namespace App.Color
 			worker.ReportProgressValue(0f);
 			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
-				NativeCallbackObject writer = new NativeCallbackObject();
+				ExrFile writer = new ExrFile();
 				writer.Write(nativePath.NativeBuffer, image, worker.progressHandler);
 				// Only Fourth counts as success. Third and any unexpected code become failure
 				// states, so new codes fall back to failure, never to success.

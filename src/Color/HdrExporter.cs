@@ -97,7 +97,7 @@ namespace App.Color
 			// the result check have both finished.
 			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
-				NativeRecordObject writer = new NativeRecordObject();
+				RadianceFile writer = new RadianceFile();
 				writer.Write(nativePath.NativeBuffer, image, worker.progressHandler);
 				// Only Stage1 maps to success. Stage2 and any other code give the two failure
 				// states, so an unknown code counts as a failure.

@@ -20,7 +20,7 @@ namespace App.Ui {
         }
 
         protected override HdrImage ReadImage() {
-            NativeCallbackObject reader;
+            ExrFile reader;
             InputFormat status;
             HdrImage image;
             image = null;
@@ -30,7 +30,7 @@ namespace App.Ui {
             FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref info, null);
             stream.Close();
             stream.Dispose();
-            reader = new NativeCallbackObject();
+            reader = new ExrFile();
             // The native reader expects a null-terminated ANSI path. This buffer is released as
             // soon as Read returns.
             IntPtr hglobal = Marshal.StringToHGlobalAnsi(this.GetSourcePath());

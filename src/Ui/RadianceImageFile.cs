@@ -20,7 +20,7 @@ namespace App.Ui {
         }
 
         protected override HdrImage ReadImage() {
-            NativeRecordObject reader;
+            RadianceFile reader;
             OutputFormat status;
             HdrImage image;
             FileErrorInfo info = null;
@@ -29,7 +29,7 @@ namespace App.Ui {
             FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref info, null);
             stream.Close();
             stream.Dispose();
-            reader = new NativeRecordObject();
+            reader = new RadianceFile();
             // The native reader takes a null-terminated ANSI path. This buffer is freed once Read
             // returns.
             IntPtr hglobal = Marshal.StringToHGlobalAnsi(this.GetSourcePath());

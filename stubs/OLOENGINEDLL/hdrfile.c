@@ -1,8 +1,8 @@
 /*
  * Stand-in for the native image engine OLOENGINEDLL: the HDR file readers/writers.
- * OpenEXR (NativeCallbackObject) goes through Debian's OpenEXRCore C API: scanline files with any
+ * OpenEXR (ExrFile) goes through Debian's OpenEXRCore C API: scanline files with any
  * compression the library decodes, R,G,B or Y channels; written as float R,G,B with ZIP compression.
- * Radiance .hdr (NativeRecordObject) is plain C RGBE: flat and run-length encoded scanlines are
+ * Radiance .hdr (RadianceFile) is plain C RGBE: flat and run-length encoded scanlines are
  * read; files are written run-length encoded.
  * Status of the last Read/Write: 0 ok, 1 out of memory, 2 unreadable / corrupt / cannot write.
  */

@@ -4,7 +4,7 @@ using App.Ui;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeRecordObject : IDisposable
+	internal unsafe partial class RadianceFile : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -26,7 +26,7 @@ namespace App.Color
 		private static extern void MvrXNIGclT_zfFPmmWGqr_5(void** context, void* instance, sbyte* text, void* other, BackgroundTask.ProgressHandler progressHandler);
 
 		/// <summary>A Radiance .hdr reader and writer.</summary>
-		public NativeRecordObject()
+		public RadianceFile()
 		{
 			void* context = null;
 			void* instance = New_MvrXNIGclT_2(&context);
@@ -86,7 +86,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeRecordObject()
+		~RadianceFile()
 		{
 			Dispose(false);
 		}

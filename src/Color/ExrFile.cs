@@ -4,7 +4,7 @@ using App.Ui;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeCallbackObject : IDisposable
+	internal unsafe partial class ExrFile : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -26,7 +26,7 @@ namespace App.Color
 		private static extern void UOjrLDcJii_zfFPmmWGqr_5(void** context, void* instance, sbyte* text, void* other, BackgroundTask.ProgressHandler progressHandler);
 
 		/// <summary>A OpenEXR reader and writer.</summary>
-		public NativeCallbackObject()
+		public ExrFile()
 		{
 			void* context = null;
 			void* instance = New_UOjrLDcJii_2(&context);
@@ -86,7 +86,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeCallbackObject()
+		~ExrFile()
 		{
 			Dispose(false);
 		}
