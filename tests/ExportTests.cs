@@ -37,7 +37,7 @@ namespace App.Tests
 						p[2] = (byte)(x < 32 ? 210 : 30);
 					}
 				using (ImageBuffer buffer = image.ToImageBuffer(false))
-				using (NativeSceneObject writer = new NativeSceneObject(source, buffer, 95f))
+				using (JpegWriter writer = new JpegWriter(source, buffer, 95f))
 				{
 					writer.SetCamera("Maker", "Cam 1");
 					writer.SetExposureTime(1 / 60.0);

@@ -171,7 +171,7 @@ namespace App.Color
 			{
 				this.renderCallback(8, (CompressionMode)this.settings.GetColorSpace(), ref buffer);
 				this.backgroundTask.ReportProgressValue(50f);
-				using (NativeSceneObject writer = new NativeSceneObject(this.filePath, buffer, this.settings.GetJpegQuality()))
+				using (JpegWriter writer = new JpegWriter(this.filePath, buffer, this.settings.GetJpegQuality()))
 				{
 					writer.SetColorSpace((int)this.settings.GetColorSpace());
 					writer.SetResolution(this.settings.GetResolution(), (int)this.settings.GetResolutionUnit());

@@ -142,7 +142,7 @@ namespace App.Color
 			{
 				this.renderCallback(this.settings.GetBitDepth(), (CompressionMode)this.settings.GetColorSpace(), ref buffer);
 				this.backgroundTask.ReportProgressValue(50f);
-				using (NativeCallbackHandle writer = new NativeCallbackHandle(this.filePath, buffer, (int)this.settings.GetCompression()))
+				using (TiffWriter writer = new TiffWriter(this.filePath, buffer, (int)this.settings.GetCompression()))
 				{
 					if (this.thumbnail != null)
 					{

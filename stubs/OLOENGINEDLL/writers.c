@@ -1,7 +1,7 @@
 /*
- * Stand-in for the native image engine OLOENGINEDLL: the TIFF writer (NativeCallbackHandle, via
+ * Stand-in for the native image engine OLOENGINEDLL: the TIFF writer (TiffWriter, via
  * libtiff: 8 or 16 bits per sample RGB, LZW or no compression, an optional reduced-size thumbnail
- * as second directory) and the JPEG writer (NativeSceneObject, via libjpeg with the given quality).
+ * as second directory) and the JPEG writer (JpegWriter, via libjpeg with the given quality).
  * Both take the bitmap to write as its cBitmapLDR base (an LdrBitmap) and store the tags they are
  * given: camera, software, date, artist and copyright as image tags, the exposure values, the date
  * taken and the colour space (EXIF ColorSpace: sRGB or uncalibrated; no ICC profile) in an EXIF

@@ -4,7 +4,7 @@ using App.Ui;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeSceneObject : IDisposable
+	internal unsafe partial class JpegWriter : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -56,7 +56,7 @@ namespace App.Color
 		private static extern int IlMYLGhIvY_FAFbrzaCcI_15(void** context, void* instance, BackgroundTask.CancelQuery cancelQuery, BackgroundTask.ProgressHandler progressHandler, float float1, float float2);
 
 		/// <summary>A JPEG writer for image to path at quality 0..100.</summary>
-		public NativeSceneObject(string path, ImageBuffer image, float quality)
+		public JpegWriter(string path, ImageBuffer image, float quality)
 		{
 			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
@@ -204,7 +204,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeSceneObject()
+		~JpegWriter()
 		{
 			Dispose(false);
 		}

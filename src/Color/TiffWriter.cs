@@ -7,7 +7,7 @@ namespace App.Color
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal partial class NativeCallbackHandle : IDisposable
+    internal partial class TiffWriter : IDisposable
     {
         private bool released;
         private unsafe void* nativeObject;
@@ -62,7 +62,7 @@ namespace App.Color
         private static extern unsafe int NativeCall16(void** error, void* instance, BackgroundTask.CancelQuery cancelQuery, BackgroundTask.ProgressHandler progressHandler, float value1, float value2);
 
         /// <summary>A TIFF writer for image (8 or 16 bits) to path; compression 0 none, 1 LZW.</summary>
-        public unsafe NativeCallbackHandle(string path, ImageBuffer image, int compression)
+        public unsafe TiffWriter(string path, ImageBuffer image, int compression)
         {
             using (NativeStringHolder nativePath = new NativeStringHolder(path))
             {
@@ -233,7 +233,7 @@ namespace App.Color
             GC.SuppressFinalize(this);
         }
 
-        ~NativeCallbackHandle()
+        ~TiffWriter()
         {
             this.Dispose(false);
         }
