@@ -78,7 +78,7 @@ namespace App.Tests
 		/// <summary>A tag of the file as the program's EXIF reader lists it (text or SHORT), or null.</summary>
 		private static unsafe string Tag(string path, ushort wanted)
 		{
-			using (NativeNamedObject reader = new NativeNamedObject(path))
+			using (TiffJpegReader reader = new TiffJpegReader(path))
 			using (NativeHandleWrapper list = reader.GetMetaData())
 				for (NativeDataReader entry = list.GetFirst(); entry != null; entry = entry.GetNext())
 				{

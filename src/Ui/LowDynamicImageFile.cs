@@ -42,8 +42,8 @@ namespace App.Ui
 			using (FileStream stream = FileHelper.OpenFile(SourcePath, FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
 			{
 				int width = 0, height = 0;
-				ThrowOnStatus(NativeNamedObject.GetImageSize(SourcePath, ref width, ref height), SourcePath);
-				using (NativeNamedObject reader = new NativeNamedObject(SourcePath))
+				ThrowOnStatus(TiffJpegReader.GetImageSize(SourcePath, ref width, ref height), SourcePath);
+				using (TiffJpegReader reader = new TiffJpegReader(SourcePath))
 				using (NativeHandleWrapper list = reader.GetMetaData())
 				{
 					imageInfo = ExifRecord.FromNative(list);
@@ -65,7 +65,7 @@ namespace App.Ui
 		/// <summary>Returns -1 for both sides when the file cannot be read.</summary>
 		public virtual void GetImageSize(ref int width, ref int height)
 		{
-			if (NativeNamedObject.GetImageSize(SourcePath, ref width, ref height) != 0)
+			if (TiffJpegReader.GetImageSize(SourcePath, ref width, ref height) != 0)
 			{
 				width = -1;
 				height = -1;
@@ -126,14 +126,14 @@ namespace App.Ui
 				int status = 0;
 				if (CanReadDirectly())
 				{
-					using (NativeTextHandle reader = new NativeTextHandle(SourcePath))
+					using (CameraRawReader reader = new CameraRawReader(SourcePath))
 					{
 						image = reader.Read(ref status);
 					}
 				}
 				else
 				{
-					using (NativeNamedObject reader = new NativeNamedObject(SourcePath))
+					using (TiffJpegReader reader = new TiffJpegReader(SourcePath))
 					{
 						image = reader.Read(ref status);
 					}

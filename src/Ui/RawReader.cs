@@ -7,14 +7,14 @@ namespace App.Ui
 	/// <summary>Reads a camera raw file's EXIF record and embedded preview through the engine's raw reader.</summary>
 	internal class RawReader : IDisposable
 	{
-		private NativeTextHandle reader;
+		private CameraRawReader reader;
 
 		private string path;
 
 		public RawReader(string path)
 		{
 			this.path = path;
-			reader = new NativeTextHandle(path);
+			reader = new CameraRawReader(path);
 		}
 
 		/// <summary>

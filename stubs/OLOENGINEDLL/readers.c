@@ -1,6 +1,6 @@
 /*
  * Part of the OLOENGINEDLL stand-in (see engine.h): the image-file readers.
- * NativeNamedObject (JSLejiSihI) reads TIFF (libtiff) and JPEG (libjpeg) files; NativeTextHandle
+ * TiffJpegReader (JSLejiSihI) reads TIFF (libtiff) and JPEG (libjpeg) files; CameraRawReader
  * (KHrDXzJIdX) reads camera raw files through LibRaw, with their embedded preview. Both decode to
  * a linear float HdrImage (RGB 0..1; TIFF/JPEG samples are taken as sRGB-encoded, a raw file comes
  * out white-balanced, in sRGB primaries and upright) and give the file's metadata as a list of

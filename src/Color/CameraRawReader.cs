@@ -4,7 +4,7 @@ namespace App.Color
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal partial class NativeTextHandle : IDisposable
+    internal partial class CameraRawReader : IDisposable
     {
         private bool released;
         private unsafe void* nativeObject;
@@ -32,7 +32,7 @@ namespace App.Color
         /// The engine's camera-raw reader (LibRaw) for the file at path; it keeps only the path, so
         /// each call below reads the file again. status: 0 ok, 1 out of memory, 2 unreadable.
         /// </summary>
-        public unsafe NativeTextHandle(string path)
+        public unsafe CameraRawReader(string path)
         {
             using (App.Ui.NativeStringHolder nativePath = new App.Ui.NativeStringHolder(path))
             {
@@ -106,7 +106,7 @@ namespace App.Color
             GC.SuppressFinalize(this);
         }
 
-        ~NativeTextHandle()
+        ~CameraRawReader()
         {
             this.Dispose(false);
         }

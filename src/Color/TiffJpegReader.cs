@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeNamedObject : IDisposable
+	internal unsafe partial class TiffJpegReader : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -31,7 +31,7 @@ namespace App.Color
 		/// The engine's TIFF/JPEG reader for the file at path; it keeps only the path, so each call
 		/// below reads the file again. status: 0 ok, 1 out of memory, 2 unreadable.
 		/// </summary>
-		public NativeNamedObject(string path)
+		public TiffJpegReader(string path)
 		{
 			using (App.Ui.NativeStringHolder nativePath = new App.Ui.NativeStringHolder(path))
 			{
@@ -102,7 +102,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeNamedObject()
+		~TiffJpegReader()
 		{
 			Dispose(false);
 		}
