@@ -79,8 +79,8 @@ namespace App.Tests
 		private static unsafe string Tag(string path, ushort wanted)
 		{
 			using (TiffJpegReader reader = new TiffJpegReader(path))
-			using (NativeHandleWrapper list = reader.GetMetaData())
-				for (NativeDataReader entry = list.GetFirst(); entry != null; entry = entry.GetNext())
+			using (ExifEntryList list = reader.GetMetaData())
+				for (ExifEntry entry = list.GetFirst(); entry != null; entry = entry.GetNext())
 				{
 					byte* value = entry.GetValue(out int ifd, out ushort tag, out int type, out int count);
 					if (tag == wanted)

@@ -80,12 +80,12 @@ namespace App.Color
         }
 
         /// <summary>The file's EXIF entries, or null when it cannot be read as a raw file.</summary>
-        public unsafe NativeHandleWrapper GetMetaData()
+        public unsafe ExifEntryList GetMetaData()
         {
             void* error = null;
             void* list = NativeCall6(&error, this.nativeObject);
             NativeError.Check(error);
-            return list == null ? null : NativeHandleWrapper.FromNative(list, true);
+            return list == null ? null : ExifEntryList.FromNative(list, true);
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

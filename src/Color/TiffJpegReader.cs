@@ -68,12 +68,12 @@ namespace App.Color
 		}
 
 		/// <summary>The file's EXIF entries (an empty list when it has none).</summary>
-		public NativeHandleWrapper GetMetaData()
+		public ExifEntryList GetMetaData()
 		{
 			void* error = null;
 			void* list = JSLejiSihI_eySVqkFQZp_5(&error, nativeInstance);
 			NativeError.Check(error);
-			return NativeHandleWrapper.FromNative(list, true);
+			return ExifEntryList.FromNative(list, true);
 		}
 
 		/// <summary>Reads only the image size; returns the status.</summary>

@@ -144,13 +144,13 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Reads the entries of a reader's metadata list (see NativeDataReader.GetValue); the date
+		/// Reads the entries of a reader's metadata list (see ExifEntry.GetValue); the date
 		/// taken wins over the file date, a size in the Exif IFD over the image's own.
 		/// </summary>
-		public static unsafe MetaData FromNative(NativeHandleWrapper list)
+		public static unsafe MetaData FromNative(ExifEntryList list)
 		{
 			ExifRecord info = new MetaData();
-			for (NativeDataReader entry = list.GetFirst(); entry != null; entry = entry.GetNext())
+			for (ExifEntry entry = list.GetFirst(); entry != null; entry = entry.GetNext())
 			{
 				int ifd, type, count;
 				ushort tag;

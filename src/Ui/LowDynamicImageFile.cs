@@ -44,7 +44,7 @@ namespace App.Ui
 				int width = 0, height = 0;
 				ThrowOnStatus(TiffJpegReader.GetImageSize(SourcePath, ref width, ref height), SourcePath);
 				using (TiffJpegReader reader = new TiffJpegReader(SourcePath))
-				using (NativeHandleWrapper list = reader.GetMetaData())
+				using (ExifEntryList list = reader.GetMetaData())
 				{
 					imageInfo = ExifRecord.FromNative(list);
 				}

@@ -23,7 +23,7 @@ namespace App.Ui
 		/// </summary>
 		public ReadResult ReadInfo(ref ExifRecord info)
 		{
-			using (NativeHandleWrapper list = reader.GetMetaData())
+			using (ExifEntryList list = reader.GetMetaData())
 			{
 				LowDynamicImageFile.ThrowOnStatus(list == null ? (int)ReadResult.Unreadable : 0, path);
 				info = ExifRecord.FromNative(list);

@@ -4,7 +4,7 @@
  * (KHrDXzJIdX) reads camera raw files through LibRaw, with their embedded preview. Both decode to
  * a linear float HdrImage (RGB 0..1; TIFF/JPEG samples are taken as sRGB-encoded, a raw file comes
  * out white-balanced, in sRGB primaries and upright) and give the file's metadata as a list of
- * EXIF entries: NativeHandleWrapper (DFJAxBZNLi) is the list, NativeDataReader (zhCigvooPH) one
+ * EXIF entries: ExifEntryList (DFJAxBZNLi) is the list, ExifEntry (zhCigvooPH) one
  * entry (IFD 0 = image, 1 = Exif; tag; TIFF type; count; value in host byte order, little-endian).
  * Status codes: 0 ok, 1 out of memory, 2 unreadable.
  */

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeHandleWrapper : IDisposable
+	internal unsafe partial class ExifEntryList : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -15,12 +15,12 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "DFJAxBZNLi_SoeLaumaWW_2")]
 		private static extern void* DFJAxBZNLi_SoeLaumaWW_2(void** context, void* instance);
 
-		public static NativeHandleWrapper FromNative(void* pNativeInstance, bool pNativeInstanceOwned)
+		public static ExifEntryList FromNative(void* pNativeInstance, bool pNativeInstanceOwned)
 		{
-			return new NativeHandleWrapper(pNativeInstance, pNativeInstanceOwned);
+			return new ExifEntryList(pNativeInstance, pNativeInstanceOwned);
 		}
 
-		protected NativeHandleWrapper(void* pNativeInstance, bool pNativeInstanceOwned)
+		protected ExifEntryList(void* pNativeInstance, bool pNativeInstanceOwned)
 		{
 			ownsNativeInstance = pNativeInstanceOwned;
 			nativeInstance = pNativeInstance;
@@ -44,12 +44,12 @@ namespace App.Color
 		/// The first entry of this list of EXIF entries, or null when it is empty. The entries belong
 		/// to the list and live as long as it does.
 		/// </summary>
-		public NativeDataReader GetFirst()
+		public ExifEntry GetFirst()
 		{
 			void* error = null;
 			void* entry = DFJAxBZNLi_SoeLaumaWW_2(&error, nativeInstance);
 			NativeError.Check(error);
-			return entry == null ? null : NativeDataReader.FromNative(entry, false);
+			return entry == null ? null : ExifEntry.FromNative(entry, false);
 		}
 
 		protected virtual void Dispose(bool disposing)
@@ -63,7 +63,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeHandleWrapper()
+		~ExifEntryList()
 		{
 			Dispose(false);
 		}

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeDataReader : IDisposable
+	internal unsafe partial class ExifEntry : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -18,12 +18,12 @@ namespace App.Color
 		[DllImport("OLOENGINEDLL.dll", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false, EntryPoint = "zhCigvooPH_QvSLPdwxLE_3")]
 		private static extern byte* zhCigvooPH_QvSLPdwxLE_3(void** context, void* instance, int* intResult1, ushort* ushortResult, int* intResult2, int* intResult3);
 
-		public static NativeDataReader FromNative(void* pNativeInstance, bool pNativeInstanceOwned)
+		public static ExifEntry FromNative(void* pNativeInstance, bool pNativeInstanceOwned)
 		{
-			return new NativeDataReader(pNativeInstance, pNativeInstanceOwned);
+			return new ExifEntry(pNativeInstance, pNativeInstanceOwned);
 		}
 
-		protected NativeDataReader(void* pNativeInstance, bool pNativeInstanceOwned)
+		protected ExifEntry(void* pNativeInstance, bool pNativeInstanceOwned)
 		{
 			ownsNativeInstance = pNativeInstanceOwned;
 			nativeInstance = pNativeInstance;
@@ -44,7 +44,7 @@ namespace App.Color
 		}
 
 		/// <summary>The next entry of the list, or null after the last one.</summary>
-		public NativeDataReader GetNext()
+		public ExifEntry GetNext()
 		{
 			void* error = null;
 			void* entry = zhCigvooPH_IMIvzussBG_2(&error, nativeInstance);
@@ -81,7 +81,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeDataReader()
+		~ExifEntry()
 		{
 			Dispose(false);
 		}
