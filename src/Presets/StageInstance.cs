@@ -11,7 +11,7 @@ namespace App.Presets
 	/// one light group (at most six). Level 0 reads them on a worker thread, at full size and in the
 	/// project's orientation, and renders the export images; level 1 renders copies resampled to
 	/// the size its provider asks for (the screen preview) and the histogram. Rendering goes through
-	/// the ReLight engine (NativeBufferHandle) with the stage's light and grading settings.
+	/// the ReLight engine (RelightEngine) with the stage's light and grading settings.
 	/// </summary>
 	internal class StageInstance : RenderLevel
 	{
@@ -19,7 +19,7 @@ namespace App.Presets
 
 		private HdrImage[] lights;
 
-		private NativeBufferHandle engine;
+		private RelightEngine engine;
 
 		public StageInstance(RelightProject project, int levelIndex) : base(levelIndex)
 		{
@@ -112,7 +112,7 @@ namespace App.Presets
 		{
 			if (engine == null)
 			{
-				engine = new NativeBufferHandle();
+				engine = new RelightEngine();
 			}
 			DropLights();
 			lights = images;

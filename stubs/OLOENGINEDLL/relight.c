@@ -1,6 +1,6 @@
 /*
  * Part of the OLOENGINEDLL stand-in (see engine.h): the ReLight render engine (class zFhWdqfZgc,
- * managed wrapper NativeBufferHandle). It mixes the images of up to six light groups of one
+ * managed wrapper RelightEngine). It mixes the images of up to six light groups of one
  * scene, each with its own intensity (in EV) and colour: as the average of the lights, or, when
  * one image is named the ambient light, as that image plus what each other image adds to it.
  * The mix is graded into 8-bit or 16-bit bitmaps by the tone-mapping pass (tonemap.c).

@@ -4,7 +4,7 @@ namespace App.Color
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal partial class NativeBufferHandle : IDisposable
+    internal partial class RelightEngine : IDisposable
     {
         private bool released;
         private unsafe void* nativeObject;
@@ -66,7 +66,7 @@ namespace App.Color
         /// six light groups and grades the mix into the preview and export bitmaps. The engine only
         /// refers to the light images, so they must live until they are replaced or Clear is called.
         /// </summary>
-        public unsafe NativeBufferHandle()
+        public unsafe RelightEngine()
         {
             void* error = null;
             this.nativeObject = NativeNew(&error);
@@ -204,7 +204,7 @@ namespace App.Color
             GC.SuppressFinalize(this);
         }
 
-        ~NativeBufferHandle()
+        ~RelightEngine()
         {
             this.Dispose(false);
         }
