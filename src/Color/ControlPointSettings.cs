@@ -11,7 +11,7 @@ namespace App.Color
 		
 		public static int MaxPointCount = 10;
 		
-		private NativeTransform curveModel;
+		private CurveModel curveModel;
 		
 		private IntProperty interpolationMode;
 		
@@ -24,7 +24,7 @@ namespace App.Color
 		/// half-built instance never keeps its children registered.
 		/// </summary>
 		public ControlPointSettings(string name, string caption, PriorityLevel mode, HistoryManager historyManager) : base(name, caption, historyManager) { try {
-			this.curveModel = new NativeTransform();
+			this.curveModel = new CurveModel();
 			this.curveModel.SetMode((int)mode);
 			// The count starts at 2, which is the floor TryRemovePoint enforces.
 			this.pointCount = new IntProperty("CPCount", 2, this.owner);
@@ -233,7 +233,7 @@ namespace App.Color
 		/// <summary>
 		/// Returns the live model, not a copy. It becomes null once this object is disposed.
 		/// </summary>
-		public NativeTransform GetCurveModel()
+		public CurveModel GetCurveModel()
 		{
 			return this.curveModel;
 		}

@@ -1,6 +1,6 @@
 /*
- * Stand-in for the native image engine OLOENGINEDLL: the curve model (NativeTransform, the
- * managed CurveModel) - control points kept sorted by x with their tangents, evaluated as a
+ * Stand-in for the native image engine OLOENGINEDLL: the curve model (CurveModel, the
+ * managed wrapper) - control points kept sorted by x with their tangents, evaluated as a
  * linear, monotone cubic or periodic (hue) curve through the points.
  */
 #include <math.h>

@@ -49,7 +49,7 @@ typedef struct CurvePoint
 
 #define CURVE_MAX_POINTS 32
 
-/* Tone/hue curve (NativeTransform); points sorted by x, the first at x 0 and the last at x 1.
+/* Tone/hue curve (CurveModel); points sorted by x, the first at x 0 and the last at x 1.
  * mode 0 linear, 1 and 2 smooth (monotone cubic), 3 smooth and periodic (hue curves). */
 typedef struct Curve
 {

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace App.Color;
-internal partial class NativeTransform : IDisposable
+internal partial class CurveModel : IDisposable
 {
     private bool ownsNativeInstance;
     private unsafe void* nativeInstance;
@@ -91,7 +91,7 @@ internal partial class NativeTransform : IDisposable
     }
 
     /// <summary>A new curve through (0,0) and (1,1), mode 1 (smooth).</summary>
-    public unsafe NativeTransform()
+    public unsafe CurveModel()
     {
         void* error = null;
         void* instance = New_fdYHGBgtwT_2(&error);
@@ -251,7 +251,7 @@ internal partial class NativeTransform : IDisposable
         GC.SuppressFinalize(this);
     }
 
-    ~NativeTransform()
+    ~CurveModel()
     {
         Dispose(false);
     }
