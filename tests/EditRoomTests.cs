@@ -60,7 +60,7 @@ namespace App.Tests
 			using (HdrProject project = Open(WriteScene()))
 			{
 				int[] before = Pixel(project, 1, 4, 4);
-				PreviewBitmapSource histogram = project.Engine.GetPreviewImage();
+				Bitmap8 histogram = project.Engine.GetPreviewImage();
 				Assert.Equal(new Size(256, 100), new Size(histogram.GetWidth(), histogram.GetHeight()));
 				Assert.True(project.Engine.BaseExposure.TrySetFloatValue(1.5f));
 				int[] after = Pixel(project, 1, 4, 4);

@@ -167,7 +167,7 @@ namespace App.Tests
 		public unsafe void Bgr8BitmapReachesAGdiBitmapWithItsPixels()
 		{
 			using (var profile = DisplayColorProfile.CreateStandard(0))
-			using (var image = new PreviewBitmapSource(5, 3, profile))
+			using (var image = new Bitmap8(5, 3, profile))
 			{
 				Assert.Equal(0, image.GetStride() % 4);
 				for (int y = 0; y < 3; y++) for (int i = 0; i < 15; i++) image.GetPixels()[y * image.GetStride() + i] = (byte)(y * 40 + i * 10);

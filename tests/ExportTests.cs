@@ -26,7 +26,7 @@ namespace App.Tests
 			TestApp.Start();
 			folder = TestApp.NewFolder();
 			string source = Path.Combine(folder, "src.jpg");
-			using (PreviewBitmapSource image = new PreviewBitmapSource(64, 48, null))
+			using (Bitmap8 image = new Bitmap8(64, 48, null))
 			{
 				for (int y = 0; y < 48; y++)
 					for (int x = 0; x < 64; x++)

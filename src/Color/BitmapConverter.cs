@@ -6,7 +6,7 @@ using App.Ui;
 
 namespace App.Color {
 	class BitmapConverter {
-		unsafe public static Bitmap ToBitmap(PreviewBitmapSource image) {
+		unsafe public static Bitmap ToBitmap(Bitmap8 image) {
 			if (image == null)
 				throw new NullArgumentError(OloLocalize.Translations.InternalError, "The argument pBGR8 cannot be null.", 192, "XXXOLOSNoimmCmkfoUzicNhUIeOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOocfyFSNDMLLgAFJcIUoobqeGpBlmeqEJQqUShtrLgkoncTysZtRmnjdevvTCqGboiOcEoKbKIsjhZTyuEMQBPCqKYxEMgtEjBMuryjERsQIwpNMBOLOXXX");
 

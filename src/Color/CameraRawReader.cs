@@ -58,14 +58,14 @@ namespace App.Color
         }
 
         /// <summary>The embedded preview as an 8-bit BGR bitmap in the sensor's orientation, or null.</summary>
-        public unsafe PreviewBitmapSource ReadPreview(ref int status)
+        public unsafe Bitmap8 ReadPreview(ref int status)
         {
             void* error = null;
             int result = 0;
             void* bitmap = NativeCall3(&error, this.nativeObject, &result);
             NativeError.Check(error);
             status = result;
-            return bitmap == null ? null : PreviewBitmapSource.Wrap(bitmap, true);
+            return bitmap == null ? null : Bitmap8.Wrap(bitmap, true);
         }
 
         /// <summary>The demosaiced image, linear and upright, or null.</summary>

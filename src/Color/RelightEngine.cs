@@ -96,14 +96,14 @@ namespace App.Color
         }
 
         /// <summary>Renders the graded mix into a bitmap of the light images' size.</summary>
-        public unsafe void Render(PreviewBitmapSource bitmap)
+        public unsafe void Render(Bitmap8 bitmap)
         {
             void* error = null;
             NativeCall5(&error, this.nativeObject, bitmap.GetPointer());
             NativeError.Check(error);
         }
 
-        public unsafe void Render(RenderedImage16 bitmap)
+        public unsafe void Render(Bitmap16 bitmap)
         {
             void* error = null;
             NativeCall6(&error, this.nativeObject, bitmap.GetPointer());

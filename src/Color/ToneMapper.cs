@@ -94,7 +94,7 @@ namespace App.Color
 		}
 
 		/// <summary>Draws the histogram of an 8-bit bitmap into another one.</summary>
-		public static unsafe void Histogram(PreviewBitmapSource bitmap, PreviewBitmapSource histogram)
+		public static unsafe void Histogram(Bitmap8 bitmap, Bitmap8 histogram)
 		{
 			void* error = null;
 			ToneMap_Histogram(&error, bitmap.GetPointer(), histogram.GetPointer());

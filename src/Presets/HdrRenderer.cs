@@ -411,7 +411,7 @@ namespace App.Presets
         /// <summary>
         /// Passes straight through to the base pyramid.
         /// </summary>
-        public override Color.PreviewBitmapSource GetRenderedImage(int levelIndex)
+        public override Color.Bitmap8 GetRenderedImage(int levelIndex)
         {
             return base.GetRenderedImage(levelIndex);
         }

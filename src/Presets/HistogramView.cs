@@ -66,7 +66,7 @@ namespace App.Presets
 			{
 				return;
 			}
-			PreviewBitmapSource source = renderer.GetPreviewImage();
+			Bitmap8 source = renderer.GetPreviewImage();
 			if (source != null)
 			{
 				// The histogram is stretched to the whole panel, so a different aspect ratio

@@ -112,7 +112,7 @@ namespace App.Presets {
 		/// <summary>Gets the rendered image of the specified level.</summary>
 		///
 		/// <param name="level">The level.</param>
-		public virtual PreviewBitmapSource GetRenderedImage(int level)
+		public virtual Bitmap8 GetRenderedImage(int level)
 		{
 			PyramidLevel pyramidLevel = levels[level];
 			// Value2 marks a level with no size provider, so rendering is refused.
@@ -130,7 +130,7 @@ namespace App.Presets {
 		public virtual Bitmap GetThumbnail(int size)
 		{
 			Bitmap result;
-			PreviewBitmapSource source;
+			Bitmap8 source;
 			Bitmap thumbnail = null;
 			try {
 				result = null;
@@ -155,7 +155,7 @@ namespace App.Presets {
 		}
 
 		/// <summary>Gets the preview image of level 1.</summary>
-		public virtual PreviewBitmapSource GetPreviewImage()
+		public virtual Bitmap8 GetPreviewImage()
 		{
 			PyramidLevel pyramidLevel = levels[1];
 			if (pyramidLevel.state == QualityLevel.Value2) {

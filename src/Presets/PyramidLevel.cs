@@ -46,10 +46,10 @@ namespace App.Presets {
 		public abstract void Invalidate();
 
 		/// <summary>Returns the inner 8 bit image</summary>
-		public abstract PreviewBitmapSource GetImage8();
+		public abstract Bitmap8 GetImage8();
 
 		/// <summary>Returns the inner 16 bit image</summary>
-		public abstract RenderedImage16 GetImage16();
+		public abstract Bitmap16 GetImage16();
 
 		public abstract void EnsureLoaded();
 
@@ -65,7 +65,7 @@ namespace App.Presets {
 
 		public abstract void FlipVertical();
 
-		public abstract PreviewBitmapSource GetHistogram();
+		public abstract Bitmap8 GetHistogram();
 
 		/// <summary>Reads the rendered pixel at the given coordinate.</summary>
 		///

@@ -275,7 +275,7 @@ namespace App.Presets
 			project.SetOrientation((WorkflowState)state);
 		}
 
-		public override PreviewBitmapSource GetRenderedImage(int index)
+		public override Bitmap8 GetRenderedImage(int index)
 		{
 			return base.GetRenderedImage(index);
 		}

@@ -17,13 +17,13 @@ namespace App.Presets
 	{
 		protected int sourceVersion;
 
-		protected PreviewBitmapSource image8;
+		protected Bitmap8 image8;
 
-		protected RenderedImage16 image16;
+		protected Bitmap16 image16;
 
 		private Size image16Size;
 
-		private PreviewBitmapSource histogram;
+		private Bitmap8 histogram;
 
 		private int renderedBits;
 
@@ -111,12 +111,12 @@ namespace App.Presets
 			RaiseChanged(this, EventArgs.Empty);
 		}
 
-		public override PreviewBitmapSource GetImage8()
+		public override Bitmap8 GetImage8()
 		{
 			return image8;
 		}
 
-		public override RenderedImage16 GetImage16()
+		public override Bitmap16 GetImage16()
 		{
 			return image16;
 		}
@@ -207,7 +207,7 @@ namespace App.Presets
 				if (image16 == null || image16Size != new Size(width, height))
 				{
 					ReleaseImage16();
-					image16 = new RenderedImage16(width, height, 0);
+					image16 = new Bitmap16(width, height, 0);
 					image16Size = new Size(width, height);
 				}
 				Draw(true);
@@ -217,7 +217,7 @@ namespace App.Presets
 				if (image8 == null || image8.GetWidth() != width || image8.GetHeight() != height)
 				{
 					ReleaseImage8();
-					image8 = new PreviewBitmapSource(width, height, DisplayProfile());
+					image8 = new Bitmap8(width, height, DisplayProfile());
 				}
 				Draw(false);
 				ReleaseHistogram();
@@ -332,13 +332,13 @@ namespace App.Presets
 		}
 
 		/// <summary>The histogram of the rendered image, made on demand.</summary>
-		public override PreviewBitmapSource GetHistogram()
+		public override Bitmap8 GetHistogram()
 		{
 			lock (this)
 			{
 				if (histogram == null && image8 != null && state == QualityLevel.Value0)
 				{
-					histogram = new PreviewBitmapSource(256, 100, DisplayProfile());
+					histogram = new Bitmap8(256, 100, DisplayProfile());
 					ToneMapper.Histogram(image8, histogram);
 				}
 				return histogram;

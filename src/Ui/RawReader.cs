@@ -35,7 +35,7 @@ namespace App.Ui
 		public ReadResult ReadPreview(ref Bitmap preview)
 		{
 			int status = 0;
-			using (PreviewBitmapSource bitmap = reader.ReadPreview(ref status))
+			using (Bitmap8 bitmap = reader.ReadPreview(ref status))
 			{
 				if (bitmap != null)
 				{

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native image engine OLOENGINEDLL: the shared helpers, the HDR float image
- * (HdrImage), the 8-bit BGR and 16-bit RGB bitmaps (PreviewBitmapSource, RenderedImage16),
+ * (HdrImage), the 8-bit BGR and 16-bit RGB bitmaps (Bitmap8, Bitmap16),
  * the standard colour spaces (DisplayColorProfile), the EXIF orientation arithmetic (ModeMapper)
  * and the release entries of the wrappers that own no other entry here.
  */
@@ -190,7 +190,7 @@ void crfZhwlSad_KQDRQpwwoJ_16(void **error, void *instance) { hdr_transform(erro
 void crfZhwlSad_LuXsuRqmfp_17(void **error, void *instance) { hdr_transform(error, instance, FLIP_X); }
 void crfZhwlSad_ZeOIJkwTKQ_18(void **error, void *instance) { hdr_transform(error, instance, FLIP_Y); }
 
-/* ---- PreviewBitmapSource (8-bit B,G,R) and RenderedImage16 (16-bit R,G,B) ---- */
+/* ---- Bitmap8 (8-bit B,G,R) and Bitmap16 (16-bit R,G,B) ---- */
 
 static ColorProfile standard_profiles[3] = { { 0 }, { 1 }, { 2 } };
 

@@ -3,20 +3,20 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace App.Color;
-internal partial class PreviewBitmapSource : IDisposable
+internal partial class Bitmap8 : IDisposable
 {
     private bool ownsNativeInstance;
     private unsafe void* nativeInstance;
 
-    protected unsafe PreviewBitmapSource(void* pNativeInstance, [MarshalAs(UnmanagedType.U1)] bool pNativeInstanceOwned)
+    protected unsafe Bitmap8(void* pNativeInstance, [MarshalAs(UnmanagedType.U1)] bool pNativeInstanceOwned)
     {
         ownsNativeInstance = pNativeInstanceOwned;
         nativeInstance = pNativeInstance;
     }
 
-    public static unsafe PreviewBitmapSource Wrap(void* instance, [MarshalAs(UnmanagedType.U1)] bool owned)
+    public static unsafe Bitmap8 Wrap(void* instance, [MarshalAs(UnmanagedType.U1)] bool owned)
     {
-        return new PreviewBitmapSource(instance, owned);
+        return new Bitmap8(instance, owned);
     }
 
     [MethodImpl(MethodImplOptions.ForwardRef)]
@@ -62,7 +62,7 @@ internal partial class PreviewBitmapSource : IDisposable
     }
 
     /// <summary>A new black width x height bitmap of B,G,R bytes in the given colour space.</summary>
-    public unsafe PreviewBitmapSource(int width, int height, DisplayColorProfile profile)
+    public unsafe Bitmap8(int width, int height, DisplayColorProfile profile)
     {
         void* error = null;
         void* instance = New_HwzzWnfxYQ_3(&error, width, height, profile == null ? null : profile.GetPointer());
@@ -143,7 +143,7 @@ internal partial class PreviewBitmapSource : IDisposable
         GC.SuppressFinalize(this);
     }
 
-    ~PreviewBitmapSource()
+    ~Bitmap8()
     {
         Dispose(false);
     }

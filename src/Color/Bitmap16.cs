@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace App.Color;
-internal partial class RenderedImage16 : IDisposable
+internal partial class Bitmap16 : IDisposable
 {
     private bool ownsNativeInstance;
     private unsafe void* nativeInstance;
@@ -47,7 +47,7 @@ internal partial class RenderedImage16 : IDisposable
     }
 
     /// <summary>A new black width x height bitmap of 16-bit R,G,B samples in standard colour space colorSpace (0..2).</summary>
-    public unsafe RenderedImage16(int width, int height, int colorSpace)
+    public unsafe Bitmap16(int width, int height, int colorSpace)
     {
         void* error = null;
         void* instance = New_GfboKxAHUb_2(&error, width, height, colorSpace);
@@ -92,7 +92,7 @@ internal partial class RenderedImage16 : IDisposable
         GC.SuppressFinalize(this);
     }
 
-    ~RenderedImage16()
+    ~Bitmap16()
     {
         Dispose(false);
     }
