@@ -356,7 +356,7 @@ namespace App.Presets
                 this.levels[0].RotateRight();
                 this.RaiseChanged();
                 // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
-                int value = Color.ModeMapper.GetStartedMode((int)this.project.GetOrientation());
+                int value = Color.OrientationMapper.AfterRotateClockwise((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
@@ -371,7 +371,7 @@ namespace App.Presets
             {
                 this.levels[0].RotateLeft();
                 this.RaiseChanged();
-                int value = Color.ModeMapper.GetStoppedMode((int)this.project.GetOrientation());
+                int value = Color.OrientationMapper.AfterRotateCounterClockwise((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
@@ -387,7 +387,7 @@ namespace App.Presets
                 this.levels[0].FlipHorizontal();
                 this.levels[1].FlipHorizontal();
                 this.RaiseChanged();
-                int value = Color.ModeMapper.GetPausedMode((int)this.project.GetOrientation());
+                int value = Color.OrientationMapper.AfterFlipHorizontal((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }
@@ -403,7 +403,7 @@ namespace App.Presets
                 this.levels[0].FlipVertical();
                 this.levels[1].FlipVertical();
                 this.RaiseChanged();
-                int value = Color.ModeMapper.GetResumedMode((int)this.project.GetOrientation());
+                int value = Color.OrientationMapper.AfterFlipVertical((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.WorkflowState)value);
             }
         }

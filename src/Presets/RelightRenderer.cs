@@ -244,7 +244,7 @@ namespace App.Presets
 			RaiseChanged();
 			// The state goes through int for the mapping and is cast back, so the mapper must
 			// return a value WorkflowState can hold.
-			int state = ModeMapper.GetStartedMode((int)project.GetOrientation());
+			int state = OrientationMapper.AfterRotateClockwise((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
@@ -252,7 +252,7 @@ namespace App.Presets
 		{
 			levels[0].RotateLeft();
 			RaiseChanged();
-			int state = ModeMapper.GetStoppedMode((int)project.GetOrientation());
+			int state = OrientationMapper.AfterRotateCounterClockwise((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
@@ -262,7 +262,7 @@ namespace App.Presets
 			// The flips act on the first two levels; the rotations act only on level 0.
 			levels[1].FlipHorizontal();
 			RaiseChanged();
-			int state = ModeMapper.GetPausedMode((int)project.GetOrientation());
+			int state = OrientationMapper.AfterFlipHorizontal((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 
@@ -271,7 +271,7 @@ namespace App.Presets
 			levels[0].FlipVertical();
 			levels[1].FlipVertical();
 			RaiseChanged();
-			int state = ModeMapper.GetResumedMode((int)project.GetOrientation());
+			int state = OrientationMapper.AfterFlipVertical((int)project.GetOrientation());
 			project.SetOrientation((WorkflowState)state);
 		}
 

@@ -1,8 +1,8 @@
 /*
  * Stand-in for the native image engine OLOENGINEDLL: the shared helpers, the HDR float image
- * (HdrImage), the 8-bit BGR and 16-bit RGB bitmaps (Bitmap8, Bitmap16),
- * the standard colour spaces (DisplayColorProfile), the EXIF orientation arithmetic (ModeMapper)
- * and the release entries of the wrappers that own no other entry here.
+ * (HdrImage), the 8-bit BGR and 16-bit RGB bitmaps (Bitmap8, Bitmap16), the standard colour
+ * spaces (DisplayColorProfile), the EXIF orientation arithmetic (OrientationMapper) and the
+ * release entries of the wrappers that own no other entry here.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -240,7 +240,7 @@ void *ZeDLTzjYDP_UNkrQGzZkx_2(void **error, int index)
 	return profile;
 }
 
-/* ---- ModeMapper: the EXIF orientation after turning an image of orientation o (0 = 1) ---- */
+/* ---- OrientationMapper: the EXIF orientation after turning an image of orientation o (0 = 1) ---- */
 
 static int orientation_after(void **error, int o, const int table[9])
 {

@@ -4,7 +4,7 @@ namespace App.Color
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal partial class ModeMapper : IDisposable
+    internal partial class OrientationMapper : IDisposable
     {
         private bool released;
         private unsafe void* nativeObject;
@@ -26,9 +26,9 @@ namespace App.Color
         private static extern unsafe int NativeCall5(void** error, int value);
 
         // EXIF orientation (WorkflowState 1..8, 0 taken as 1) after turning an image of the given
-        // orientation: Paused = mirrored left-right, Resumed = mirrored top-bottom, Started = turned
-        // 90 degrees clockwise, Stopped = turned 90 degrees counter-clockwise.
-        public static unsafe int GetPausedMode(int orientation)
+        // orientation: mirrored left-right (FlipHorizontal) or top-bottom (FlipVertical), or turned
+        // 90 degrees clockwise or counter-clockwise.
+        public static unsafe int AfterFlipHorizontal(int orientation)
         {
             void* error = null;
             int result = NativeCall2(&error, orientation);
@@ -36,7 +36,7 @@ namespace App.Color
             return result;
         }
 
-        public static unsafe int GetResumedMode(int orientation)
+        public static unsafe int AfterFlipVertical(int orientation)
         {
             void* error = null;
             int result = NativeCall3(&error, orientation);
@@ -44,7 +44,7 @@ namespace App.Color
             return result;
         }
 
-        public static unsafe int GetStartedMode(int orientation)
+        public static unsafe int AfterRotateClockwise(int orientation)
         {
             void* error = null;
             int result = NativeCall4(&error, orientation);
@@ -52,7 +52,7 @@ namespace App.Color
             return result;
         }
 
-        public static unsafe int GetStoppedMode(int orientation)
+        public static unsafe int AfterRotateCounterClockwise(int orientation)
         {
             void* error = null;
             int result = NativeCall5(&error, orientation);
@@ -89,7 +89,7 @@ namespace App.Color
             GC.SuppressFinalize(this);
         }
 
-        ~ModeMapper()
+        ~OrientationMapper()
         {
             this.Dispose(false);
         }
