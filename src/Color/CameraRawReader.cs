@@ -6,7 +6,7 @@ namespace App.Color
 
     internal partial class CameraRawReader : IDisposable
     {
-        private bool released;
+        private bool ownsNativeInstance;
         private unsafe void* nativeObject;
 
         [DllImport("OLOENGINEDLL.dll", EntryPoint="Delete_KHrDXzJIdX")]
@@ -40,7 +40,7 @@ namespace App.Color
                 this.nativeObject = NativeNew(&error, nativePath.NativeBuffer);
                 NativeError.Check(error);
             }
-            this.released = true;
+            this.ownsNativeInstance = true;
         }
 
         private unsafe void ReleaseNative()
@@ -49,7 +49,7 @@ namespace App.Color
             {
                 void* instance = this.nativeObject;
                 this.nativeObject = null;
-                if (this.released)
+                if (this.ownsNativeInstance)
                 {
                     void* error = null;
                     NativeDelete(&error, instance);

@@ -6,7 +6,7 @@ namespace App.Color
 
     internal partial class NativeMatrixHandle : IDisposable
     {
-        private bool released;
+        private bool ownsNativeInstance;
         private unsafe void* nativeObject;
 
         [DllImport("OLOENGINEDLL.dll", EntryPoint="Delete_KbXKiqVUvS")]
@@ -30,7 +30,7 @@ namespace App.Color
         {
             void* instance = this.nativeObject;
             this.nativeObject = null;
-            if (instance != null && this.released)
+            if (instance != null && this.ownsNativeInstance)
             {
                 void* error = null;
                 NativeDelete(&error, instance);

@@ -6,7 +6,7 @@ namespace App.Color
 
     internal partial class RelightEngine : IDisposable
     {
-        private bool released;
+        private bool ownsNativeInstance;
         private unsafe void* nativeObject;
 
         [DllImport("OLOENGINEDLL.dll", EntryPoint="Delete_zFhWdqfZgc")]
@@ -71,7 +71,7 @@ namespace App.Color
             void* error = null;
             this.nativeObject = NativeNew(&error);
             NativeError.Check(error);
-            this.released = true;
+            this.ownsNativeInstance = true;
         }
 
         private unsafe void ReleaseNative()
@@ -80,7 +80,7 @@ namespace App.Color
             {
                 void* instance = this.nativeObject;
                 this.nativeObject = null;
-                if (this.released)
+                if (this.ownsNativeInstance)
                 {
                     void* error = null;
                     NativeDelete(&error, instance);

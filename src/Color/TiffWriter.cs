@@ -9,7 +9,7 @@ namespace App.Color
 
     internal partial class TiffWriter : IDisposable
     {
-        private bool released;
+        private bool ownsNativeInstance;
         private unsafe void* nativeObject;
 
         [DllImport("OLOENGINEDLL.dll", EntryPoint="Delete_ppOBVXfiKL")]
@@ -69,7 +69,7 @@ namespace App.Color
                 void* error = null;
                 void* instance = NativeNew(&error, nativePath.NativeBuffer, image.GetPointer(), compression);
                 NativeError.Check(error);
-                this.released = true;
+                this.ownsNativeInstance = true;
                 this.nativeObject = instance;
             }
         }
@@ -208,7 +208,7 @@ namespace App.Color
         {
             void* instance = this.nativeObject;
             this.nativeObject = null;
-            if (instance != null && this.released)
+            if (instance != null && this.ownsNativeInstance)
             {
                 void* error = null;
                 NativeDelete(&error, instance);
