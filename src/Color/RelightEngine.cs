@@ -149,7 +149,7 @@ namespace App.Color
         }
 
         /// <summary>The CIE xy chromaticity of the last mix of the lights at a pixel.</summary>
-        public unsafe bool TryReadStats(int x, int y, ref float chromaX, ref float chromaY)
+        public unsafe bool Chromaticity(int x, int y, ref float chromaX, ref float chromaY)
         {
             void* error = null;
             float cx = 0f, cy = 0f;

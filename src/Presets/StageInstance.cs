@@ -189,7 +189,7 @@ namespace App.Presets
 		{
 			lock (this)
 			{
-				return lights != null && engine.TryReadStats(x, y, ref first, ref second);
+				return lights != null && engine.Chromaticity(x, y, ref first, ref second);
 			}
 		}
 
