@@ -143,7 +143,7 @@ namespace App.Tests
 			Assert.Equal(WorkflowState.Finished, exif.GetOrientation());
 			Assert.Equal(new[] { 0.008f, 400f }, new[] { exif.ExposureTime(), exif.Iso() });
 			FileErrorInfo info = null;
-			using (ExportSettings image = file.ReadFloatImage(ref info))
+			using (HdrImage image = file.ReadFloatImage(ref info))
 				Assert.Equal(new[] { 48, 20 }, new[] { image.GetWidth(), image.GetHeight() });
 		}
 
@@ -159,7 +159,7 @@ namespace App.Tests
 			file.GetImageSize(ref w, ref h);
 			Assert.Equal(new[] { 48, 64 }, new[] { w, h });
 			FileErrorInfo info = null;
-			using (ExportSettings image = file.ReadFloatImage(ref info))
+			using (HdrImage image = file.ReadFloatImage(ref info))
 				Assert.Equal(new[] { 48, 64 }, new[] { image.GetWidth(), image.GetHeight() });
 		}
 
@@ -167,7 +167,7 @@ namespace App.Tests
 		public unsafe void Bgr8BitmapReachesAGdiBitmapWithItsPixels()
 		{
 			using (var profile = DisplayColorProfile.CreateStandard(0))
-			using (var image = new PreviewBitmapSource(5, 3, profile))
+			using (var image = new Bitmap8(5, 3, profile))
 			{
 				Assert.Equal(0, image.GetStride() % 4);
 				for (int y = 0; y < 3; y++) for (int i = 0; i < 15; i++) image.GetPixels()[y * image.GetStride() + i] = (byte)(y * 40 + i * 10);

@@ -26,7 +26,7 @@ namespace App.Tests
 			TestApp.Start();
 			folder = TestApp.NewFolder();
 			string source = Path.Combine(folder, "src.jpg");
-			using (PreviewBitmapSource image = new PreviewBitmapSource(64, 48, null))
+			using (Bitmap8 image = new Bitmap8(64, 48, null))
 			{
 				for (int y = 0; y < 48; y++)
 					for (int x = 0; x < 64; x++)
@@ -37,7 +37,7 @@ namespace App.Tests
 						p[2] = (byte)(x < 32 ? 210 : 30);
 					}
 				using (ImageBuffer buffer = image.ToImageBuffer(false))
-				using (NativeSceneObject writer = new NativeSceneObject(source, buffer, 95f))
+				using (JpegWriter writer = new JpegWriter(source, buffer, 95f))
 				{
 					writer.SetCamera("Maker", "Cam 1");
 					writer.SetExposureTime(1 / 60.0);
@@ -78,9 +78,9 @@ namespace App.Tests
 		/// <summary>A tag of the file as the program's EXIF reader lists it (text or SHORT), or null.</summary>
 		private static unsafe string Tag(string path, ushort wanted)
 		{
-			using (NativeNamedObject reader = new NativeNamedObject(path))
-			using (NativeHandleWrapper list = reader.GetMetaData())
-				for (NativeDataReader entry = list.GetFirst(); entry != null; entry = entry.GetNext())
+			using (TiffJpegReader reader = new TiffJpegReader(path))
+			using (ExifEntryList list = reader.GetMetaData())
+				for (ExifEntry entry = list.GetFirst(); entry != null; entry = entry.GetNext())
 				{
 					byte* value = entry.GetValue(out int ifd, out ushort tag, out int type, out int count);
 					if (tag == wanted)

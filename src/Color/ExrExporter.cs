@@ -19,7 +19,7 @@ namespace App.Color
 
 		private string path;
 
-		private ExportSettings image;
+		private HdrImage image;
 
 		private CompassDirection status;
 
@@ -35,7 +35,7 @@ namespace App.Color
 			return "OpenEXR (*.exr)|*.exr";
 		}
 
-		public ExrExporter(string applicationName, string path, ExportSettings image)
+		public ExrExporter(string applicationName, string path, HdrImage image)
 		{
 			if (applicationName == null)
 			{
@@ -94,7 +94,7 @@ namespace App.Color
 			worker.ReportProgressValue(0f);
 			using (NativeStringHolder nativePath = new NativeStringHolder(path))
 			{
-				NativeCallbackObject writer = new NativeCallbackObject();
+				ExrFile writer = new ExrFile();
 				writer.Write(nativePath.NativeBuffer, image, worker.progressHandler);
 				// Only Fourth counts as success. Third and any unexpected code become failure
 				// states, so new codes fall back to failure, never to success.

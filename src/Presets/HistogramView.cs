@@ -66,7 +66,7 @@ namespace App.Presets
 			{
 				return;
 			}
-			PreviewBitmapSource source = renderer.GetHistogram();
+			Bitmap8 source = renderer.GetHistogram();
 			if (source != null)
 			{
 				// The histogram is stretched to the whole panel, so a different aspect ratio

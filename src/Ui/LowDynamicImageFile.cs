@@ -42,9 +42,9 @@ namespace App.Ui
 			using (FileStream stream = FileHelper.OpenFile(SourcePath, FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
 			{
 				int width = 0, height = 0;
-				ThrowOnStatus(NativeNamedObject.GetImageSize(SourcePath, ref width, ref height), SourcePath);
-				using (NativeNamedObject reader = new NativeNamedObject(SourcePath))
-				using (NativeHandleWrapper list = reader.GetMetaData())
+				ThrowOnStatus(TiffJpegReader.GetImageSize(SourcePath, ref width, ref height), SourcePath);
+				using (TiffJpegReader reader = new TiffJpegReader(SourcePath))
+				using (ExifEntryList list = reader.GetMetaData())
 				{
 					imageInfo = ExifRecord.FromNative(list);
 				}
@@ -65,7 +65,7 @@ namespace App.Ui
 		/// <summary>Returns -1 for both sides when the file cannot be read.</summary>
 		public virtual void GetImageSize(ref int width, ref int height)
 		{
-			if (NativeNamedObject.GetImageSize(SourcePath, ref width, ref height) != 0)
+			if (TiffJpegReader.GetImageSize(SourcePath, ref width, ref height) != 0)
 			{
 				width = -1;
 				height = -1;
@@ -107,15 +107,15 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Decodes the whole file into a new HDR float image (App.Color.ExportSettings: linear RGB,
+		/// Decodes the whole file into a new HDR float image (App.Color.HdrImage: linear RGB,
 		/// 0 to 1, rows top-down) that the caller disposes. TIFF and JPEG pixels keep their stored
 		/// orientation (the EXIF orientation is GetMetaData().GetOrientation()); a raw file comes out
 		/// upright, white-balanced, in sRGB primaries. info always receives the outcome; on failure
 		/// (missing, unreadable or corrupted file, out of memory) the result is null and info says why.
 		/// </summary>
-		public ExportSettings ReadFloatImage(ref FileErrorInfo info)
+		public HdrImage ReadFloatImage(ref FileErrorInfo info)
 		{
-			ExportSettings image = null;
+			HdrImage image = null;
 			Exception exception = null;
 			try
 			{
@@ -126,14 +126,14 @@ namespace App.Ui
 				int status = 0;
 				if (CanReadDirectly())
 				{
-					using (NativeTextHandle reader = new NativeTextHandle(SourcePath))
+					using (CameraRawReader reader = new CameraRawReader(SourcePath))
 					{
 						image = reader.Read(ref status);
 					}
 				}
 				else
 				{
-					using (NativeNamedObject reader = new NativeNamedObject(SourcePath))
+					using (TiffJpegReader reader = new TiffJpegReader(SourcePath))
 					{
 						image = reader.Read(ref status);
 					}

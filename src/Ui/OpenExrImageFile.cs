@@ -19,10 +19,10 @@ namespace App.Ui {
             return null;
         }
 
-        protected override ExportSettings ReadImage() {
-            NativeCallbackObject reader;
+        protected override HdrImage ReadImage() {
+            ExrFile reader;
             InputFormat status;
-            ExportSettings image;
+            HdrImage image;
             image = null;
             FileErrorInfo info = null;
             // The file is opened and closed before the native reader is given the path, so a
@@ -30,7 +30,7 @@ namespace App.Ui {
             FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref info, null);
             stream.Close();
             stream.Dispose();
-            reader = new NativeCallbackObject();
+            reader = new ExrFile();
             // The native reader expects a null-terminated ANSI path. This buffer is released as
             // soon as Read returns.
             IntPtr hglobal = Marshal.StringToHGlobalAnsi(this.GetSourcePath());

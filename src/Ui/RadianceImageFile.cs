@@ -19,17 +19,17 @@ namespace App.Ui {
             return null;
         }
 
-        protected override ExportSettings ReadImage() {
-            NativeRecordObject reader;
+        protected override HdrImage ReadImage() {
+            RadianceFile reader;
             OutputFormat status;
-            ExportSettings image;
+            HdrImage image;
             FileErrorInfo info = null;
             // The file is opened and closed before the native reader sees the path, so a missing
             // or unreadable file fails through the shared file helper.
             FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref info, null);
             stream.Close();
             stream.Dispose();
-            reader = new NativeRecordObject();
+            reader = new RadianceFile();
             // The native reader takes a null-terminated ANSI path. This buffer is freed once Read
             // returns.
             IntPtr hglobal = Marshal.StringToHGlobalAnsi(this.GetSourcePath());

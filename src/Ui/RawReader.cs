@@ -7,14 +7,14 @@ namespace App.Ui
 	/// <summary>Reads a camera raw file's EXIF record and embedded preview through the engine's raw reader.</summary>
 	internal class RawReader : IDisposable
 	{
-		private NativeTextHandle reader;
+		private CameraRawReader reader;
 
 		private string path;
 
 		public RawReader(string path)
 		{
 			this.path = path;
-			reader = new NativeTextHandle(path);
+			reader = new CameraRawReader(path);
 		}
 
 		/// <summary>
@@ -23,7 +23,7 @@ namespace App.Ui
 		/// </summary>
 		public ReadResult ReadInfo(ref ExifRecord info)
 		{
-			using (NativeHandleWrapper list = reader.GetMetaData())
+			using (ExifEntryList list = reader.GetMetaData())
 			{
 				LowDynamicImageFile.ThrowOnStatus(list == null ? (int)ReadResult.Unreadable : 0, path);
 				info = ExifRecord.FromNative(list);
@@ -35,7 +35,7 @@ namespace App.Ui
 		public ReadResult ReadPreview(ref Bitmap preview)
 		{
 			int status = 0;
-			using (PreviewBitmapSource bitmap = reader.ReadPreview(ref status))
+			using (Bitmap8 bitmap = reader.ReadPreview(ref status))
 			{
 				if (bitmap != null)
 				{

@@ -1,8 +1,8 @@
 /*
  * Stand-in for the native image engine OLOENGINEDLL: the shared helpers, the HDR float image
- * (ExportSettings), the 8-bit BGR and 16-bit RGB bitmaps (PreviewBitmapSource, RenderedImage16),
- * the standard colour spaces (DisplayColorProfile), the EXIF orientation arithmetic (ModeMapper)
- * and the release entries of the wrappers that own no other entry here.
+ * (HdrImage), the 8-bit BGR and 16-bit RGB bitmaps (Bitmap8, Bitmap16), the standard colour
+ * spaces (DisplayColorProfile), the EXIF orientation arithmetic (OrientationMapper) and the
+ * release entries of the wrappers that own no other entry here.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -65,7 +65,7 @@ void ldr_bitmap_free(LdrBitmap *bitmap)
 
 static const char out_of_memory[] = "Out of memory in the image engine.";
 
-/* ---- ExportSettings: the HDR float image ---- */
+/* ---- HdrImage: the HDR float image ---- */
 
 void Delete_crfZhwlSad(void **error, void *instance)
 {
@@ -190,7 +190,7 @@ void crfZhwlSad_KQDRQpwwoJ_16(void **error, void *instance) { hdr_transform(erro
 void crfZhwlSad_LuXsuRqmfp_17(void **error, void *instance) { hdr_transform(error, instance, FLIP_X); }
 void crfZhwlSad_ZeOIJkwTKQ_18(void **error, void *instance) { hdr_transform(error, instance, FLIP_Y); }
 
-/* ---- PreviewBitmapSource (8-bit B,G,R) and RenderedImage16 (16-bit R,G,B) ---- */
+/* ---- Bitmap8 (8-bit B,G,R) and Bitmap16 (16-bit R,G,B) ---- */
 
 static ColorProfile standard_profiles[3] = { { 0 }, { 1 }, { 2 } };
 
@@ -240,7 +240,7 @@ void *ZeDLTzjYDP_UNkrQGzZkx_2(void **error, int index)
 	return profile;
 }
 
-/* ---- ModeMapper: the EXIF orientation after turning an image of orientation o (0 = 1) ---- */
+/* ---- OrientationMapper: the EXIF orientation after turning an image of orientation o (0 = 1) ---- */
 
 static int orientation_after(void **error, int o, const int table[9])
 {

@@ -4,9 +4,9 @@ namespace App.Color
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal partial class NativeBufferHandle : IDisposable
+    internal partial class RelightEngine : IDisposable
     {
-        private bool released;
+        private bool ownsNativeInstance;
         private unsafe void* nativeObject;
 
         [DllImport("OLOENGINEDLL.dll", EntryPoint="Delete_zFhWdqfZgc")]
@@ -66,12 +66,12 @@ namespace App.Color
         /// six light groups and grades the mix into the preview and export bitmaps. The engine only
         /// refers to the light images, so they must live until they are replaced or Clear is called.
         /// </summary>
-        public unsafe NativeBufferHandle()
+        public unsafe RelightEngine()
         {
             void* error = null;
             this.nativeObject = NativeNew(&error);
             NativeError.Check(error);
-            this.released = true;
+            this.ownsNativeInstance = true;
         }
 
         private unsafe void ReleaseNative()
@@ -80,7 +80,7 @@ namespace App.Color
             {
                 void* instance = this.nativeObject;
                 this.nativeObject = null;
-                if (this.released)
+                if (this.ownsNativeInstance)
                 {
                     void* error = null;
                     NativeDelete(&error, instance);
@@ -88,7 +88,7 @@ namespace App.Color
             }
         }
 
-        public unsafe void SetLightImage(ExportSettings image, int index)
+        public unsafe void SetLightImage(HdrImage image, int index)
         {
             void* error = null;
             NativeCall4(&error, this.nativeObject, image.GetPointer(), index, false);
@@ -96,14 +96,14 @@ namespace App.Color
         }
 
         /// <summary>Renders the graded mix into a bitmap of the light images' size.</summary>
-        public unsafe void Render(PreviewBitmapSource bitmap)
+        public unsafe void Render(Bitmap8 bitmap)
         {
             void* error = null;
             NativeCall5(&error, this.nativeObject, bitmap.GetPointer());
             NativeError.Check(error);
         }
 
-        public unsafe void Render(RenderedImage16 bitmap)
+        public unsafe void Render(Bitmap16 bitmap)
         {
             void* error = null;
             NativeCall6(&error, this.nativeObject, bitmap.GetPointer());
@@ -149,7 +149,7 @@ namespace App.Color
         }
 
         /// <summary>The CIE xy chromaticity of the last mix of the lights at a pixel.</summary>
-        public unsafe bool TryReadStats(int x, int y, ref float chromaX, ref float chromaY)
+        public unsafe bool Chromaticity(int x, int y, ref float chromaX, ref float chromaY)
         {
             void* error = null;
             float cx = 0f, cy = 0f;
@@ -204,7 +204,7 @@ namespace App.Color
             GC.SuppressFinalize(this);
         }
 
-        ~NativeBufferHandle()
+        ~RelightEngine()
         {
             this.Dispose(false);
         }

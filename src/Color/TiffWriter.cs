@@ -7,9 +7,9 @@ namespace App.Color
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal partial class NativeCallbackHandle : IDisposable
+    internal partial class TiffWriter : IDisposable
     {
-        private bool released;
+        private bool ownsNativeInstance;
         private unsafe void* nativeObject;
 
         [DllImport("OLOENGINEDLL.dll", EntryPoint="Delete_ppOBVXfiKL")]
@@ -62,14 +62,14 @@ namespace App.Color
         private static extern unsafe int NativeCall16(void** error, void* instance, BackgroundTask.CancelQuery cancelQuery, BackgroundTask.ProgressHandler progressHandler, float value1, float value2);
 
         /// <summary>A TIFF writer for image (8 or 16 bits) to path; compression 0 none, 1 LZW.</summary>
-        public unsafe NativeCallbackHandle(string path, ImageBuffer image, int compression)
+        public unsafe TiffWriter(string path, ImageBuffer image, int compression)
         {
             using (NativeStringHolder nativePath = new NativeStringHolder(path))
             {
                 void* error = null;
                 void* instance = NativeNew(&error, nativePath.NativeBuffer, image.GetPointer(), compression);
                 NativeError.Check(error);
-                this.released = true;
+                this.ownsNativeInstance = true;
                 this.nativeObject = instance;
             }
         }
@@ -208,7 +208,7 @@ namespace App.Color
         {
             void* instance = this.nativeObject;
             this.nativeObject = null;
-            if (instance != null && this.released)
+            if (instance != null && this.ownsNativeInstance)
             {
                 void* error = null;
                 NativeDelete(&error, instance);
@@ -233,7 +233,7 @@ namespace App.Color
             GC.SuppressFinalize(this);
         }
 
-        ~NativeCallbackHandle()
+        ~TiffWriter()
         {
             this.Dispose(false);
         }

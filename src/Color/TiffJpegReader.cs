@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace App.Color
 {
-	internal unsafe partial class NativeNamedObject : IDisposable
+	internal unsafe partial class TiffJpegReader : IDisposable
 	{
 		private bool ownsNativeInstance;
 
@@ -31,7 +31,7 @@ namespace App.Color
 		/// The engine's TIFF/JPEG reader for the file at path; it keeps only the path, so each call
 		/// below reads the file again. status: 0 ok, 1 out of memory, 2 unreadable.
 		/// </summary>
-		public NativeNamedObject(string path)
+		public TiffJpegReader(string path)
 		{
 			using (App.Ui.NativeStringHolder nativePath = new App.Ui.NativeStringHolder(path))
 			{
@@ -57,23 +57,23 @@ namespace App.Color
 		}
 
 		/// <summary>The decoded image, linear float RGB in the stored orientation, or null.</summary>
-		public ExportSettings Read(ref int status)
+		public HdrImage Read(ref int status)
 		{
 			void* error = null;
 			int result = 0;
 			void* image = JSLejiSihI_yxcBovlFao_3(&error, nativeInstance, &result);
 			NativeError.Check(error);
 			status = result;
-			return image == null ? null : ExportSettings.Wrap(image, true);
+			return image == null ? null : HdrImage.Wrap(image, true);
 		}
 
 		/// <summary>The file's EXIF entries (an empty list when it has none).</summary>
-		public NativeHandleWrapper GetMetaData()
+		public ExifEntryList GetMetaData()
 		{
 			void* error = null;
 			void* list = JSLejiSihI_eySVqkFQZp_5(&error, nativeInstance);
 			NativeError.Check(error);
-			return NativeHandleWrapper.FromNative(list, true);
+			return ExifEntryList.FromNative(list, true);
 		}
 
 		/// <summary>Reads only the image size; returns the status.</summary>
@@ -102,7 +102,7 @@ namespace App.Color
 			GC.SuppressFinalize(this);
 		}
 
-		~NativeNamedObject()
+		~TiffJpegReader()
 		{
 			Dispose(false);
 		}

@@ -4,9 +4,9 @@ namespace App.Color
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    internal partial class NativeTextHandle : IDisposable
+    internal partial class CameraRawReader : IDisposable
     {
-        private bool released;
+        private bool ownsNativeInstance;
         private unsafe void* nativeObject;
 
         [DllImport("OLOENGINEDLL.dll", EntryPoint="Delete_KHrDXzJIdX")]
@@ -32,7 +32,7 @@ namespace App.Color
         /// The engine's camera-raw reader (LibRaw) for the file at path; it keeps only the path, so
         /// each call below reads the file again. status: 0 ok, 1 out of memory, 2 unreadable.
         /// </summary>
-        public unsafe NativeTextHandle(string path)
+        public unsafe CameraRawReader(string path)
         {
             using (App.Ui.NativeStringHolder nativePath = new App.Ui.NativeStringHolder(path))
             {
@@ -40,7 +40,7 @@ namespace App.Color
                 this.nativeObject = NativeNew(&error, nativePath.NativeBuffer);
                 NativeError.Check(error);
             }
-            this.released = true;
+            this.ownsNativeInstance = true;
         }
 
         private unsafe void ReleaseNative()
@@ -49,7 +49,7 @@ namespace App.Color
             {
                 void* instance = this.nativeObject;
                 this.nativeObject = null;
-                if (this.released)
+                if (this.ownsNativeInstance)
                 {
                     void* error = null;
                     NativeDelete(&error, instance);
@@ -58,34 +58,34 @@ namespace App.Color
         }
 
         /// <summary>The embedded preview as an 8-bit BGR bitmap in the sensor's orientation, or null.</summary>
-        public unsafe PreviewBitmapSource ReadPreview(ref int status)
+        public unsafe Bitmap8 ReadPreview(ref int status)
         {
             void* error = null;
             int result = 0;
             void* bitmap = NativeCall3(&error, this.nativeObject, &result);
             NativeError.Check(error);
             status = result;
-            return bitmap == null ? null : PreviewBitmapSource.Wrap(bitmap, true);
+            return bitmap == null ? null : Bitmap8.Wrap(bitmap, true);
         }
 
         /// <summary>The demosaiced image, linear and upright, or null.</summary>
-        public unsafe ExportSettings Read(ref int status)
+        public unsafe HdrImage Read(ref int status)
         {
             void* error = null;
             int result = 0;
             void* image = NativeCall5(&error, this.nativeObject, &result);
             NativeError.Check(error);
             status = result;
-            return image == null ? null : ExportSettings.Wrap(image, true);
+            return image == null ? null : HdrImage.Wrap(image, true);
         }
 
         /// <summary>The file's EXIF entries, or null when it cannot be read as a raw file.</summary>
-        public unsafe NativeHandleWrapper GetMetaData()
+        public unsafe ExifEntryList GetMetaData()
         {
             void* error = null;
             void* list = NativeCall6(&error, this.nativeObject);
             NativeError.Check(error);
-            return list == null ? null : NativeHandleWrapper.FromNative(list, true);
+            return list == null ? null : ExifEntryList.FromNative(list, true);
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -106,7 +106,7 @@ namespace App.Color
             GC.SuppressFinalize(this);
         }
 
-        ~NativeTextHandle()
+        ~CameraRawReader()
         {
             this.Dispose(false);
         }
