@@ -123,10 +123,10 @@ namespace App.Tests
 			HdrProject project = Open(WriteScene());
 			float x = 0, y = 0;
 			int[] grey = Pixel(project, 1, 10, 6);
-			Assert.True(project.Engine.TryReadStats(1, 14, 1, ref x, ref y));
+			Assert.True(project.Engine.TryReadChromaticity(1, 14, 1, ref x, ref y));
 			project.Engine.SetWhiteBalancePoint(x, y);
 			Assert.True(Pixel(project, 1, 10, 6)[2] > grey[2] + 20, "a red white makes grey blue");
-			Assert.True(project.Engine.TryReadStats(1, 10, 6, ref x, ref y));
+			Assert.True(project.Engine.TryReadChromaticity(1, 10, 6, ref x, ref y));
 			Assert.Equal(0.3127, x, 3);
 			Assert.Equal(0.3290, y, 3);
 			project.Engine.SetWhiteBalancePoint(x, y);

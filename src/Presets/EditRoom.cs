@@ -1020,20 +1020,20 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// A left click while white-balance picking is on maps the view point to source-image
-		/// coordinates; clicks outside the image are ignored.
+		/// A left click while white-balance picking is on takes the chromaticity under the view
+		/// point as the white point; clicks outside the image are ignored.
 		/// </summary>
 		private void photoView_MouseClick(object sender, MouseEventArgs e)
 		{
-			float sourceY = 0f;
-			float sourceX = 0f;
+			float whiteY = 0f;
+			float whiteX = 0f;
 			if (isPickingWhiteBalance)
 			{
 				if (e.Button == MouseButtons.Left)
 				{
-                    if (photoView.TryGetSourcePoint(e.X, e.Y, ref sourceX, ref sourceY))
+                    if (photoView.TryGetChromaticity(e.X, e.Y, ref whiteX, ref whiteY))
 					{
-                        currentModule.GetRenderer().SetWhiteBalancePoint(sourceX, sourceY);
+                        currentModule.GetRenderer().SetWhiteBalancePoint(whiteX, whiteY);
 					}
 				}
 			}

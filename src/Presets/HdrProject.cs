@@ -533,8 +533,8 @@ namespace App.Presets
 			Engine.UnloadLevel(0);
 			try
 			{
-				HdrImage settings = Engine.GetRenderOutput();
-				new ExrExporter(MainApplication.GetInstance().GetDisplayName(), path, settings).Export();
+				HdrImage image = Engine.GetRenderOutput();
+				new ExrExporter(MainApplication.GetInstance().GetDisplayName(), path, image).Export();
 			}
 			finally
 			{
@@ -560,8 +560,8 @@ namespace App.Presets
 			Engine.UnloadLevel(0);
 			try
 			{
-				HdrImage settings = Engine.GetRenderOutput();
-				new HdrExporter(MainApplication.GetInstance().GetDisplayName(), path, settings).Export();
+				HdrImage image = Engine.GetRenderOutput();
+				new HdrExporter(MainApplication.GetInstance().GetDisplayName(), path, image).Export();
 			}
 			finally
 			{

@@ -172,12 +172,12 @@ namespace App.Presets {
 			return levels[level].TryReadPixels(x, y, red, green, blue);
 		}
 
-		/// <summary>Reads values at the given coordinate on the given level.</summary>
+		/// <summary>Reads the CIE xy chromaticity at the given coordinate on the given level.</summary>
 		///
 		/// <returns>If the function was successful</returns>
-		public virtual bool TryReadStats(int level, int x, int y, ref float first, ref float second)
+		public virtual bool TryReadChromaticity(int level, int x, int y, ref float chromaX, ref float chromaY)
 		{
-			return levels[level].TryReadStats(x, y, ref first, ref second);
+			return levels[level].TryReadChromaticity(x, y, ref chromaX, ref chromaY);
 		}
 
 		/// <summary>Releases all levels.</summary>

@@ -835,14 +835,14 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// Function to use to retrieve the values of an image point displayed in the panel
+		/// Function to use to retrieve the chromaticity of an image point displayed in the panel
 		/// </summary>
 		/// <param name="screenX"></param>
 		/// <param name="screenY"></param>
-		/// <param name="firstValue"></param>
-		/// <param name="secondValue"></param>
+		/// <param name="chromaX"></param>
+		/// <param name="chromaY"></param>
 		/// <returns></returns>
-		public bool TryGetSourcePoint(int screenX, int screenY, ref float firstValue, ref float secondValue)
+		public bool TryGetChromaticity(int screenX, int screenY, ref float chromaX, ref float chromaY)
 		{
 			if (!m_enable)
 			{
@@ -861,14 +861,14 @@ namespace App.Presets
 			{
 				int int_X = screenX - (this.Width - m_size_integral.Width) / 2;
 				int int_Y = screenY - (this.Height - m_size_integral.Height) / 2;
-				return m_renderer.TryReadStats(1, int_X, int_Y, ref firstValue, ref secondValue);
+				return m_renderer.TryReadChromaticity(1, int_X, int_Y, ref chromaX, ref chromaY);
 			}
 			else
 			{
 				System.Drawing.Size currentSize = m_renderer.GetSize(0);
 				int int_X = screenX - (this.Width - currentSize.Width) / 2 - m_Panning_X;
 				int int_Y = screenY - (this.Height - currentSize.Height) / 2 - m_Panning_Y;
-				return m_renderer.TryReadStats(0, int_X, int_Y, ref firstValue, ref secondValue);
+				return m_renderer.TryReadChromaticity(0, int_X, int_Y, ref chromaX, ref chromaY);
 			}
 		}
 

@@ -72,10 +72,10 @@ namespace App.Presets {
 		/// <returns>If the function was successful.</returns>
 		public abstract unsafe bool TryReadPixels(int x, int y, float* red, float* green, float* blue);
 
-		/// <summary>Reads values at the given coordinate.</summary>
+		/// <summary>Reads the CIE xy chromaticity at the given coordinate.</summary>
 		///
 		/// <returns>If the function was successful.</returns>
-		public abstract bool TryReadStats(int x, int y, ref float first, ref float second);
+		public abstract bool TryReadChromaticity(int x, int y, ref float chromaX, ref float chromaY);
 
 		/// <summary>Gets the render size for this level.</summary>
 		///

@@ -185,11 +185,11 @@ namespace App.Presets
 		}
 
 		/// <summary>The CIE xy chromaticity of the mixed lights at the pixel.</summary>
-		public override bool TryReadStats(int x, int y, ref float first, ref float second)
+		public override bool TryReadChromaticity(int x, int y, ref float chromaX, ref float chromaY)
 		{
 			lock (this)
 			{
-				return lights != null && engine.Chromaticity(x, y, ref first, ref second);
+				return lights != null && engine.Chromaticity(x, y, ref chromaX, ref chromaY);
 			}
 		}
 

@@ -186,11 +186,11 @@ namespace App.Presets
 		}
 
 		/// <summary>The CIE xy chromaticity of the scene at the pixel.</summary>
-		public override bool TryReadStats(int x, int y, ref float first, ref float second)
+		public override bool TryReadChromaticity(int x, int y, ref float chromaX, ref float chromaY)
 		{
 			lock (this)
 			{
-				return image != null && ToneMapper.Chromaticity(image, x, y, ref first, ref second);
+				return image != null && ToneMapper.Chromaticity(image, x, y, ref chromaX, ref chromaY);
 			}
 		}
 
