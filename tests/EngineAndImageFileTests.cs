@@ -94,8 +94,8 @@ namespace App.Tests
 		{
 			FileErrorInfo info = null;
 			File.WriteAllText(Path.Combine(Dir, "text.exr"), "not an image at all");
-			Assert.Null(((HighDynamicImageFile)TestApp.Start().CreateImageFile(Path.Combine(Dir, "text.exr"))).LoadImage(WhiteBalance.Value1, ref info));
-			Assert.Equal(ExposureMode.Value9, info.Category);
+			Assert.Null(((HighDynamicImageFile)TestApp.Start().CreateImageFile(Path.Combine(Dir, "text.exr"))).LoadImage(ErrorHandlingMode.Value1, ref info));
+			Assert.Equal(FileErrorCategory.Value9, info.Category);
 			Assert.Contains("corrupted", info.Details);
 			File.WriteAllText(Path.Combine(Dir, "text.nef"), "not an image at all");
 			LowDynamicImageFile bad = Open<LowDynamicImageFile>(Path.Combine(Dir, "text.nef")), missing = Open<LowDynamicImageFile>(Path.Combine(Dir, "missing.tif"));
@@ -104,7 +104,7 @@ namespace App.Tests
 			Assert.True(missing.IsInaccessible() && missing.IsProcessed());
 			Assert.Equal("File not found", missing.GetResultTitle());
 			Assert.Null(missing.ReadFloatImage(ref info));
-			Assert.NotEqual(ExposureMode.Value0, info.Category);
+			Assert.NotEqual(FileErrorCategory.Value0, info.Category);
 		}
 
 		[Fact]

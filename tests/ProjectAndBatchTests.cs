@@ -74,7 +74,7 @@ namespace App.Tests
 				string path = Path.Combine(dir, project.DocumentName);
 				// File›Save of a new project commits through WriteProjectFile once its dialog has
 				// confirmed the proposed name beside the first image.
-				typeof(ImageDocument).GetMethod("WriteProjectFile", Hidden).Invoke(project, new object[] { WhiteBalance.Value3 });
+				typeof(ImageDocument).GetMethod("WriteProjectFile", Hidden).Invoke(project, new object[] { ErrorHandlingMode.Value3 });
 				Assert.True(app.editRoomView.CloseModule(true));
 
 				project = Open(app, path);
@@ -146,9 +146,9 @@ namespace App.Tests
 			File.WriteAllText(path, "not a project file");
 			ImageFile file = app.CreateImageFile(path);
 			FileErrorInfo info = null;
-			file.OpenFile(true, WhiteBalance.Value1, ref info);
+			file.OpenFile(true, ErrorHandlingMode.Value1, ref info);
 			Assert.True(file.IsCorrupted());
-			Assert.Equal(ExposureMode.Value9, info.Category);
+			Assert.Equal(FileErrorCategory.Value9, info.Category);
 			Assert.Equal("Invalid file format", info.Title);
 			Assert.Equal(string.Format("Unknown file header found while reading the '{0}' file.", path), info.Details);
 		}

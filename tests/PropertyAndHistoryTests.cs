@@ -259,14 +259,14 @@ namespace App.Tests
 			history.MoveToLevel(2);
 			string path = Path.Combine(Path.GetTempPath(), "history-" + Guid.NewGuid().ToString("N") + ".pref");
 			PreferenceFile file = (PreferenceFile)new PreferenceFileFactory(app).CreateFile(path);
-			Assert.Equal(ExposureMode.Value0, file.Save(history, "Test", 1, new Bitmap(8, 8), WhiteBalance.Value1).Category);
+			Assert.Equal(FileErrorCategory.Value0, file.Save(history, "Test", 1, new Bitmap(8, 8), ErrorHandlingMode.Value1).Category);
 			HistoryManager read;
 			ActionQueue readQueue;
 			AbstractProperty readNode = Tracked(out read, out readQueue);
 			int version = 0;
 			FileErrorInfo error = null;
-			file.Load(read, "Test", 1, ref version, WhiteBalance.Value1, ref error);
-			Assert.Equal(ExposureMode.Value0, error.Category);
+			file.Load(read, "Test", 1, ref version, ErrorHandlingMode.Value1, ref error);
+			Assert.Equal(FileErrorCategory.Value0, error.Category);
 			Assert.Equal(5, read.LevelCount);
 			Assert.Equal(2, read.CurrentLevel);
 			Assert.Equal(FlashMode.Value4, read.GetLevelKind(3));

@@ -133,7 +133,7 @@ namespace App.Tests
 		{
 			ImageFile file = Start().CreateImageFile(path);
 			FileErrorInfo info = null;
-			file.OpenFile(true, WhiteBalance.Value1, ref info);
+			file.OpenFile(true, ErrorHandlingMode.Value1, ref info);
 			return file;
 		}
 

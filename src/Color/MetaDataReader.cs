@@ -27,7 +27,7 @@ namespace App.Color
 			if (batchSource != null) {
 				// Load reports errors through this reference. It is not examined afterwards.
 				FileErrorInfo errorInfo = null;
-				batchSource.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+				batchSource.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
 				return batchSource.GetMetaData();
 			}
 			return new MetaData();

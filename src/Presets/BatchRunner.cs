@@ -449,8 +449,8 @@ namespace App.Presets
 							errorInfo = null;
 							// Multi-image sets are loaded first so read errors stop the batch
 							// before alignment or deghosting work begins.
-							current.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
-							if (errorInfo.Category != ExposureMode.Value0)
+							current.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
+							if (errorInfo.Category != FileErrorCategory.Value0)
 							{
 								this.Fail(string.Format(Translations.@_("Error reading file: '{0}'."), current.GetSourcePath()) + " " + errorInfo.Details);
 								return;
@@ -634,8 +634,8 @@ namespace App.Presets
 			savedPath = null;
 			// The file is reserved with the chosen extension first. The actual export then writes
 			// to the path that comes back, which may differ from basePath.
-			errorInfo = FileHelper.ChooseSavePath(basePath, suffix, extension, WhiteBalance.Value1, format, ref savedPath);
-			if (errorInfo.Category != ExposureMode.Value0)
+			errorInfo = FileHelper.ChooseSavePath(basePath, suffix, extension, ErrorHandlingMode.Value1, format, ref savedPath);
+			if (errorInfo.Category != FileErrorCategory.Value0)
 			{
 				string text = Translations.@_("Error saving file.") + " " + errorInfo.Details;
 				this.hasError = true;

@@ -562,8 +562,8 @@ namespace App.Presets
 				return;
 			}
 			FileErrorInfo errorInfo = null;
-			imageFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
-			if (errorInfo.Category != ExposureMode.Value0 || imageFile.IsInaccessible() || imageFile.IsCorrupted())
+			imageFile.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
+			if (errorInfo.Category != FileErrorCategory.Value0 || imageFile.IsInaccessible() || imageFile.IsCorrupted())
 			{
 				MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 				return;

@@ -75,8 +75,8 @@ namespace App.Presets
 				StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 				basePath = firstItem.ImageProperty.GetPathValue();
 			}
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
+			FileErrorCategory status = project.CreateProjectFile(basePath, ErrorHandlingMode.Value2).Category;
+			if (status != FileErrorCategory.Value0 && status != FileErrorCategory.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();
 				return null;
@@ -103,10 +103,10 @@ namespace App.Presets
 			int version = 0;
 			project.SuppressRefresh = true;
 			FileErrorInfo error = null;
-			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, ErrorHandlingMode.Value2, ref error);
 			project.SuppressRefresh = false;
-			ExposureMode status = error.Category;
-			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
+			FileErrorCategory status = error.Category;
+			if (status != FileErrorCategory.Value0 && status != FileErrorCategory.Value7)
 			{
 				((System.IDisposable)project)?.Dispose();
 				return null;

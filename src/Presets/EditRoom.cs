@@ -1303,10 +1303,10 @@ namespace App.Presets
 					return;
 				}
                 FileErrorInfo errorInfo = null;
-				imageFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+				imageFile.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
 				// A nonzero error code or either rejection check on the loaded file shows a
 				// warning and stops before the file is handed on.
-				if (errorInfo.Category != ExposureMode.Value0)
+				if (errorInfo.Category != FileErrorCategory.Value0)
 				{
 					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 					return;

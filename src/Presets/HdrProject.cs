@@ -167,15 +167,15 @@ namespace App.Presets
 		/// of the project file type. Status Value0 and Value7 both count as success. Only then does the
 		/// document take the saved path and raise the loaded event.
 		/// </summary>
-		protected FileErrorInfo CreateProjectFile(string basePath, WhiteBalance errorMode)
+		protected FileErrorInfo CreateProjectFile(string basePath, ErrorHandlingMode errorMode)
 		{
 			ProjectFileType fileType = new ProjectFileType(MainApplication.GetInstance());
 			string extension = fileType.GetExtensions()[0];
 			string suffix = GetFileSuffix();
 			string savedPath = null;
 			FileErrorInfo result = FileHelper.ChooseSavePath(basePath, suffix, extension, errorMode, fileType, ref savedPath);
-			ExposureMode status = result.Category;
-			if (status == ExposureMode.Value0 || status == ExposureMode.Value7)
+			FileErrorCategory status = result.Category;
+			if (status == FileErrorCategory.Value0 || status == FileErrorCategory.Value7)
 			{
 				DocumentFile = fileType.CreateFile(savedPath) as ProjectFile;
 				RaiseFileLoaded();
@@ -235,8 +235,8 @@ namespace App.Presets
 				StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 				basePath = firstItem.ImageProperty.GetPathValue();
 			}
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
+			FileErrorCategory status = project.CreateProjectFile(basePath, ErrorHandlingMode.Value2).Category;
+			if (status != FileErrorCategory.Value0 && status != FileErrorCategory.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
@@ -282,8 +282,8 @@ namespace App.Presets
 			project.Orientation.SetIntValue((int)source.GetMetaData().GetOrientation());
 			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 			string basePath = firstItem.ImageProperty.GetPathValue();
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
+			FileErrorCategory status = project.CreateProjectFile(basePath, ErrorHandlingMode.Value2).Category;
+			if (status != FileErrorCategory.Value0 && status != FileErrorCategory.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
@@ -307,11 +307,11 @@ namespace App.Presets
 			int version = 0;
 			project.SuppressRefresh = true;
 			FileErrorInfo error = null;
-			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, ErrorHandlingMode.Value2, ref error);
 			project.SuppressRefresh = false;
 			// The error info is read without a null check. LoadAndAddToRecent must set it.
-			ExposureMode status = error.Category;
-			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
+			FileErrorCategory status = error.Category;
+			if (status != FileErrorCategory.Value0 && status != FileErrorCategory.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;
@@ -345,8 +345,8 @@ namespace App.Presets
 			project.Orientation.SetIntValue(1);
 			StackImageItem firstItem = project.HdrParams.Stack.GetChild(0) as StackImageItem;
 			string basePath = firstItem.ImageProperty.GetPathValue();
-			ExposureMode status = project.CreateProjectFile(basePath, WhiteBalance.Value2).Category;
-			if (status != ExposureMode.Value0 && status != ExposureMode.Value7)
+			FileErrorCategory status = project.CreateProjectFile(basePath, ErrorHandlingMode.Value2).Category;
+			if (status != FileErrorCategory.Value0 && status != FileErrorCategory.Value7)
 			{
 				((IDisposable)project)?.Dispose();
 				return null;

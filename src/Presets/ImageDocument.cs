@@ -100,8 +100,8 @@ abstract internal class ImageDocument : HistoryDocument {
       // Documents with history first try a silent save in mode Value1. The user is asked only when
       // that save returns a status other than default or Value7.
       if( HasHistory ) {
-         ExposureMode status = WriteProjectFile( WhiteBalance.Value1 ).Category;
-         askUser = status != default( ExposureMode ) && status != ExposureMode.Value7;
+         FileErrorCategory status = WriteProjectFile( ErrorHandlingMode.Value1 ).Category;
+         askUser = status != default( FileErrorCategory ) && status != FileErrorCategory.Value7;
       }
 
       if( !HasHistory || askUser ) {
@@ -156,17 +156,17 @@ abstract internal class ImageDocument : HistoryDocument {
    }
 
    //=====================================================================================
-   protected FileErrorInfo WriteProjectFile( WhiteBalance mode ) {
+   protected FileErrorInfo WriteProjectFile( ErrorHandlingMode mode ) {
       FileErrorInfo result = null;
       // The thumbnail is disposed as soon as the commit returns.
       using( Bitmap thumbnail = GetRenderer().GetThumbnail( ImageFile.DefaultSize ) ) {
          result = DocumentFile.SaveAndAddToRecent( this, GetDocumentKind(), GetChannelCount(), thumbnail, mode );
       }
 
-      ExposureMode status = result.Category;
+      FileErrorCategory status = result.Category;
       // Default and Value7 both count as a successful save. Only then is the dirty flag cleared
       // and DirtyChanged raised.
-      if( status == default( ExposureMode ) || status == ExposureMode.Value7 ) {
+      if( status == default( FileErrorCategory ) || status == FileErrorCategory.Value7 ) {
          if( DirtyFlag ) {
             DirtyFlag = false;
             IsNew = false;
@@ -217,8 +217,8 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // Projects commit in mode Value3. Exports go through the save-as dialog instead.
       if( !IsExport ) {
-         ExposureMode status = WriteProjectFile( WhiteBalance.Value3 ).Category;
-         if( status != default( ExposureMode ) && status != ExposureMode.Value7 )
+         FileErrorCategory status = WriteProjectFile( ErrorHandlingMode.Value3 ).Category;
+         if( status != default( FileErrorCategory ) && status != FileErrorCategory.Value7 )
             retVal = false;
       }
       else {
@@ -243,7 +243,7 @@ abstract internal class ImageDocument : HistoryDocument {
 
       // The save result is ignored here. The timer restarts even if the save failed, so the next
       // attempt comes 30 s later.
-      WriteProjectFile( WhiteBalance.Value3 );
+      WriteProjectFile( ErrorHandlingMode.Value3 );
       AutoSaveTimer.Stop();
       AutoSaveTimer.Reset();
       AutoSaveTimer.Start();
@@ -317,7 +317,7 @@ abstract internal class ImageDocument : HistoryDocument {
                   LoadFile( saveFileDialog1.FileName );
                   // Only Value0 counts as success here, which is stricter than the success test in
                   // WriteProjectFile.
-                  res = ( WriteProjectFile( WhiteBalance.Value3 ).Category == ExposureMode.Value0 );
+                  res = ( WriteProjectFile( ErrorHandlingMode.Value3 ).Category == FileErrorCategory.Value0 );
                }
                else {
                   res = false;

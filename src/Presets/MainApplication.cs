@@ -201,10 +201,10 @@ namespace App.Presets
             }
             string path = ApplicationBase.GetDataDirectory();
             path = Path.Combine(path, "Preferences.pref");
-            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, WhiteBalance.Value1);
+            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, ErrorHandlingMode.Value1);
             // Only Value0 counts as success. Any other status becomes a localized error that
             // names the data directory path.
-            if (result.Category != ExposureMode.Value0)
+            if (result.Category != FileErrorCategory.Value0)
             {
                 string message = string.Format(Translations._("Unable to save configuration file 'Preferences.pref'. Please verify that you have access to '{0}'."), path);
                 throw new InvalidOperationError(message, message, result.Error, 0x113, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOJsqEzFkWXnzPxoZouQWbMaNotfiRfaohjiVbbnNJCIkYUahVsAKlYsrburTQEjolsrOLOXXX");
@@ -222,24 +222,24 @@ namespace App.Presets
             path = Path.Combine(path, "Preferences.pref");
             int count = 0;
             FileErrorInfo result = null;
-            (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Load(this.preferences, this.preferences.GetFormatVersion(), 1, ref count, WhiteBalance.Value1, ref result);
+            (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Load(this.preferences, this.preferences.GetFormatVersion(), 1, ref count, ErrorHandlingMode.Value1, ref result);
             // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
             // defaults are written out at once. Value0 means it loaded. Any other status becomes
             // an access error.
             switch (result.Category)
             {
-                case ExposureMode.Value9:
+                case FileErrorCategory.Value9:
                     {
                         string message = string.Format(Translations._("Configuration file 'Preferences.pref' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), path);
                         throw new InvalidOperationError(message, message, result.Error, 0x137, "XXXOLOAgliNpQFPBVoEbZUJMbTFrGfuOLOXXX", "Tue Oct 29 19:12:55 2019", "XXXOLOKFfgMmsZJEKnURbblngmBavgnwpusgktWRszsLWnYFxaePKhpHbkyvzMzjyLMzdVIstkdriPOLOXXX");
                     }
-                case ExposureMode.Value1:
+                case FileErrorCategory.Value1:
                     // preferences is already set at this point, so SavePreferences does not call
                     // LoadPreferences again and there is no loop.
                     this.SavePreferences();
                     return;
 
-                case ExposureMode.Value0:
+                case FileErrorCategory.Value0:
                     return;
             }
             {

@@ -603,8 +603,8 @@ namespace App.Presets {
 								return;
 							}
 							FileErrorInfo error = null;
-							image.OpenFile( true, WhiteBalance.Value1, ref error);
-							if( error.Category != ExposureMode.Value0) {
+							image.OpenFile( true, ErrorHandlingMode.Value1, ref error);
+							if( error.Category != FileErrorCategory.Value0) {
 								MessageDialog.ShowWarning( String.Concat( String.Format( OloLocalize.Translations.@_("Error reading file: '{0}'."), image.GetSourceName()), " ", error.Details), OloLocalize.Translations.@_("Import error"));
 								return;
 							}

@@ -120,8 +120,8 @@ internal class ProjectPreset : AbstractProperty
             return null;
         }
         FileErrorInfo errorInfo = null;
-        exportFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
-        if (errorInfo.Category != ExposureMode.Value0)
+        exportFile.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
+        if (errorInfo.Category != FileErrorCategory.Value0)
         {
             return null;
         }
@@ -133,8 +133,8 @@ internal class ProjectPreset : AbstractProperty
         ProjectPreset preset = new ProjectPreset(Translations._("Name"));
         errorInfo = null;
         int count = 0;
-        exportFile.Load(preset, ProjectPreset.PresetTypeId(), 1, ref count, WhiteBalance.Value1, ref errorInfo);
-        if (errorInfo.Category != ExposureMode.Value0)
+        exportFile.Load(preset, ProjectPreset.PresetTypeId(), 1, ref count, ErrorHandlingMode.Value1, ref errorInfo);
+        if (errorInfo.Category != FileErrorCategory.Value0)
         {
             return null;
         }
@@ -176,7 +176,7 @@ internal class ProjectPreset : AbstractProperty
         ProjectFile file = new ProjectFileType(MainApplication.GetInstance()).CreateFile(this.path) as ProjectFile;
         try
         {
-            file.Save(this, ProjectPreset.PresetTypeId(), 1, null, WhiteBalance.Value0);
+            file.Save(this, ProjectPreset.PresetTypeId(), 1, null, ErrorHandlingMode.Value0);
         }
         catch (Exception)
         {

@@ -151,15 +151,15 @@ namespace App.Presets
 		/// Saves beside sourcePath using the suffix and the first project-file extension; on a
 		/// default result or Value7 the new path becomes the document file.
 		/// </summary>
-		private FileErrorInfo SaveNewProject(string sourcePath, WhiteBalance mode)
+		private FileErrorInfo SaveNewProject(string sourcePath, ErrorHandlingMode mode)
 		{
 			ProjectFileType fileType = new ProjectFileType(MainApplication.GetInstance());
 			string extension = fileType.GetExtensions()[0];
 			string suffix = this.GetSuffix();
 			string savedPath = null;
 			FileErrorInfo error = FileHelper.ChooseSavePath(sourcePath, suffix, extension, mode, fileType, ref savedPath);
-			ExposureMode status = error.Category;
-			if (status == default(ExposureMode) || status == ExposureMode.Value7)
+			FileErrorCategory status = error.Category;
+			if (status == default(FileErrorCategory) || status == FileErrorCategory.Value7)
 			{
 				this.DocumentFile = (fileType.CreateFile(savedPath) as ProjectFile);
 				this.RaiseFileLoaded();
@@ -211,8 +211,8 @@ namespace App.Presets
 			{
 				basePath = (project.Params.Stack.GetChild(0) as StackImageItem).ImageProperty.GetPathValue();
 			}
-			ExposureMode status = project.SaveNewProject(basePath, WhiteBalance.Value2).Category;
-			if (status != default(ExposureMode) && status != ExposureMode.Value7)
+			FileErrorCategory status = project.SaveNewProject(basePath, ErrorHandlingMode.Value2).Category;
+			if (status != default(FileErrorCategory) && status != FileErrorCategory.Value7)
 			{
 				if (project != null)
 				{
@@ -241,10 +241,10 @@ namespace App.Presets
 			// Suppresses the dirty flag and auto-save while the session replays into the history.
 			project.isLoading = true;
 			FileErrorInfo error = null;
-			exportFile.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, WhiteBalance.Value2, ref error);
+			exportFile.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, ErrorHandlingMode.Value2, ref error);
 			project.isLoading = false;
-			ExposureMode status = error.Category;
-			if (status != default(ExposureMode) && status != ExposureMode.Value7)
+			FileErrorCategory status = error.Category;
+			if (status != default(FileErrorCategory) && status != FileErrorCategory.Value7)
 			{
 				if (project != null)
 				{

@@ -82,7 +82,7 @@ namespace App.Presets
 			{
 				if (file is HighDynamicImageFile)
 				{
-					image = ((HighDynamicImageFile)file).LoadImage(WhiteBalance.Value1, ref info);
+					image = ((HighDynamicImageFile)file).LoadImage(ErrorHandlingMode.Value1, ref info);
 				}
 				else if (file is LowDynamicImageFile)
 				{
@@ -91,7 +91,7 @@ namespace App.Presets
 			}
 			if (image == null)
 			{
-				error = (info != null && info.Category != ExposureMode.Value0) ? info.Title + " " + info.Details : string.Format(Translations._("Error reading file: '{0}'."), path);
+				error = (info != null && info.Category != FileErrorCategory.Value0) ? info.Title + " " + info.Details : string.Format(Translations._("Error reading file: '{0}'."), path);
 				return null;
 			}
 			float offset = item.EvProperty.GetFloatValue();

@@ -92,7 +92,7 @@ namespace App.Presets
 					{
 						if (file is HighDynamicImageFile && count == 1)
 						{
-							read = ((HighDynamicImageFile)file).LoadImage(WhiteBalance.Value1, ref info);
+							read = ((HighDynamicImageFile)file).LoadImage(ErrorHandlingMode.Value1, ref info);
 							if (read != null)
 							{
 								return read;
@@ -105,7 +105,7 @@ namespace App.Presets
 					}
 					if (read == null)
 					{
-						error = (info != null && info.Category != ExposureMode.Value0) ? info.Title + " " + info.Details : string.Format(Translations._("Error reading file: '{0}'."), item.ImageProperty.GetPathValue());
+						error = (info != null && info.Category != FileErrorCategory.Value0) ? info.Title + " " + info.Details : string.Format(Translations._("Error reading file: '{0}'."), item.ImageProperty.GetPathValue());
 						return null;
 					}
 					images.Add(read);

@@ -83,11 +83,11 @@ namespace App.Ui
             int version = 0;
             // Reads section "RecentFiles" at version 1 into the list; failure is reported through
             // error rather than thrown.
-            this.recentFilesConfig.Load(this.recentFiles, "RecentFiles", 1, ref version, WhiteBalance.Value1, ref error);
-            ExposureMode category = error.Category;
+            this.recentFilesConfig.Load(this.recentFiles, "RecentFiles", 1, ref version, ErrorHandlingMode.Value1, ref error);
+            FileErrorCategory category = error.Category;
             // This error kind is handled by writing a fresh file from the new, empty list and
             // flagging the reset, so later runs find a valid file.
-            if (category == ExposureMode.Value1)
+            if (category == FileErrorCategory.Value1)
             {
                 this.recentFilesReset = true;
                 this.SaveRecentFiles();
@@ -96,13 +96,13 @@ namespace App.Ui
             {
                 // A corrupted file gets its own message that points the user at the file path, and
                 // it is checked before the generic case.
-                if (category == ExposureMode.Value9)
+                if (category == FileErrorCategory.Value9)
                 {
                     string message = string.Format(Translations.@_("Configuration file 'RecentFiles.cfg' is corrupted. You can try to manually delete the file located at '{0}' and restart the application."), path);
                     throw new InvalidOperationError(message, message, error.Error, 0x1d7, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
                 }
                 // Any other non-default error kind is treated as an access problem.
-                if (category != default(ExposureMode))
+                if (category != default(FileErrorCategory))
                 {
                     string message = string.Format(Translations.@_("Unable to read configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), path);
                     throw new InvalidOperationError(message, message, error.Error, 0x1de, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLORyVRvHrhbkBvbXyJASQqYmGhzLCoQzIohMxKSWgJxDCICOWVIgrhCsvPLSirlHdTHCwOkejnjOjhjzMDmxYZExiGpyhLOFOLOXXX");
@@ -125,8 +125,8 @@ namespace App.Ui
                 PreferenceFileFactory factory = new PreferenceFileFactory(this);
                 this.recentFilesConfig = factory.CreateFile(path) as PreferenceFile;
             }
-            FileErrorInfo error = this.recentFilesConfig.Save(this.recentFiles, "RecentFiles", 1, null, WhiteBalance.Value1);
-            if (error.Category != default(ExposureMode))
+            FileErrorInfo error = this.recentFilesConfig.Save(this.recentFiles, "RecentFiles", 1, null, ErrorHandlingMode.Value1);
+            if (error.Category != default(FileErrorCategory))
             {
                 string message = string.Format(Translations.@_("Unable to save configuration file 'RecentFiles.cfg'. Please verify that you have access to '{0}'."), path);
                 throw new InvalidOperationError(message, message, error.Error, 0x1fb, "XXXOLOAedJLMueSsnsohSQqPOLOXXX", "Tue Oct 29 12:34:59 2019", "XXXOLOPCBXwssfQwMvTdkThrUMTroSsDQXyqpECVrdyUcQVJKVzjtjBLijNnPwRfSOLOXXX");

@@ -11,7 +11,7 @@ namespace App.Ui
 		/// Declaration order is not value order here; members are matched by their explicit
 		/// numbers, so reordering lines is harmless.
 		/// </summary>
-		internal enum ExposureMode
+		internal enum FileErrorCategory
 		{
 			Value10 = 10,
 			Value9 = 9,
@@ -26,7 +26,7 @@ namespace App.Ui
 			Value5 = 5
 		}
 
-		internal enum WhiteBalance
+		internal enum ErrorHandlingMode
 		{
 			Value3 = 3,
 			Value2 = 2,

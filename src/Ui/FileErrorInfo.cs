@@ -13,7 +13,7 @@ namespace App.Ui
 	internal class FileErrorInfo
 	{
 		public Exception Error;
-		public ExposureMode Category;
+		public FileErrorCategory Category;
 		public string Title;
 		public string Details;
 		public string FilePath;
@@ -23,7 +23,7 @@ namespace App.Ui
 		{
 			if (error == null)
 			{
-				Initialize(ExposureMode.Value0, null, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value0, null, filePath, fileFormat);
 				return;
 			}
 			try
@@ -35,53 +35,53 @@ namespace App.Ui
 			}
 			catch (FileNotFoundException ex)
 			{
-				Initialize(ExposureMode.Value1, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value1, ex, filePath, fileFormat);
 			}
 			catch (DirectoryNotFoundException ex)
 			{
-				Initialize(ExposureMode.Value2, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value2, ex, filePath, fileFormat);
 			}
 			catch (UnauthorizedAccessException ex)
 			{
-				Initialize(ExposureMode.Value3, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value3, ex, filePath, fileFormat);
 			}
 			catch (PathTooLongException ex)
 			{
-				Initialize(ExposureMode.Value4, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value4, ex, filePath, fileFormat);
 			}
 			catch (IOException ex)
 			{
 				// Any other IOException ends up here, after its more specific subclasses above.
-				Initialize(ExposureMode.Value5, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value5, ex, filePath, fileFormat);
 			}
 			catch (ArgumentNullException ex)
 			{
-				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value6, ex, filePath, fileFormat);
 			}
 			catch (NotSupportedException ex)
 			{
-				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value6, ex, filePath, fileFormat);
 			}
 			catch (ArgumentException ex)
 			{
-				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value6, ex, filePath, fileFormat);
 			}
 			catch (CorruptedFileException ex)
 			{
-				Initialize(ExposureMode.Value9, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value9, ex, filePath, fileFormat);
 			}
 			catch (ReadCanceledException ex)
 			{
-				Initialize(ExposureMode.Value8, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value8, ex, filePath, fileFormat);
 			}
 			catch (OutOfMemoryError ex)
 			{
-				Initialize(ExposureMode.Value10, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value10, ex, filePath, fileFormat);
 			}
 			catch (Exception ex)
 			{
 				// Anything not matched above is reported as an internal error.
-				Initialize(ExposureMode.Value6, ex, filePath, fileFormat);
+				Initialize(FileErrorCategory.Value6, ex, filePath, fileFormat);
 			}
 		}
 		public static FileErrorInfo CreateFileNotFound(string filePath, FileFormat fileFormat)
@@ -89,13 +89,13 @@ namespace App.Ui
 			// The base constructor sets the empty category first; Initialize then overwrites every
 			// field.
 			FileErrorInfo errorInfo = new FileErrorInfo(filePath, null, fileFormat);
-			errorInfo.Initialize(ExposureMode.Value1, new FileNotFoundException(), filePath, fileFormat);
+			errorInfo.Initialize(FileErrorCategory.Value1, new FileNotFoundException(), filePath, fileFormat);
 			return errorInfo;
 		}
-		private void Initialize(ExposureMode category, Exception error, string filePath, FileFormat fileFormat)
+		private void Initialize(FileErrorCategory category, Exception error, string filePath, FileFormat fileFormat)
 		{
 			// Every field is reset so Initialize can be called again on an existing instance.
-			Category = ExposureMode.Value0;
+			Category = FileErrorCategory.Value0;
 			Title = "";
 			Details = "";
 			FilePath = filePath;
@@ -120,69 +120,69 @@ namespace App.Ui
 			switch (category)
 			{
 				// This category keeps its fixed details text and ignores the exception message.
-				case ExposureMode.Value10:
+				case FileErrorCategory.Value10:
 					Title = Translations.@_("Out of memory");
 					Details = Translations.@_("Not enough memory to complete operation.");
 					break;
-				case ExposureMode.Value9:
+				case FileErrorCategory.Value9:
 					Title = Translations.@_("Invalid file format");
 					break;
-				case ExposureMode.Value8:
+				case FileErrorCategory.Value8:
 					Title = Translations.@_("User cancel");
 					break;
 				// Value7 means a new path was chosen, so there is nothing to display.
-				case ExposureMode.Value7:
+				case FileErrorCategory.Value7:
 					Title = "";
 					Details = "";
 					break;
-				case ExposureMode.Value4:
+				case FileErrorCategory.Value4:
 					Title = Translations.@_("Path too long");
 					break;
-				case ExposureMode.Value3:
+				case FileErrorCategory.Value3:
 					Title = Translations.@_("Unauthorized access");
 					break;
-				case ExposureMode.Value2:
+				case FileErrorCategory.Value2:
 					Title = Translations.@_("Directory not found");
 					break;
-				case ExposureMode.Value1:
+				case FileErrorCategory.Value1:
 					Title = Translations.@_("File not found");
 					break;
-				case ExposureMode.Value0:
+				case FileErrorCategory.Value0:
 				{
 					break;
 				}
-				case ExposureMode.Value6:
+				case FileErrorCategory.Value6:
 					Title = Translations.@_("Internal error");
 					break;
-				case ExposureMode.Value5:
+				case FileErrorCategory.Value5:
 					Title = Translations.@_("File error");
 					break;
 				default:
 					throw new ArgumentError(Translations.InternalError, "The argument pCategory is invalid in cIOError::Initialize().", 195, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOaSZwOmYUqmmhGmDcDfJjJrQIaJCqMQXNCKyUkkbhxiddlKvDPDkClrZmsAlrAgBxzsjJIlSyjRPlFKpNmUyFQawmoVgAYsdynjENYCkudsSnXIArniEjddhLtynsxiplzqBdaURyUgmZywubmNJEaMIdlUqjZDOLOXXX");
 			}
 		}
-		public void HandleError(WhiteBalance errorHandling, eIOMessageCategory messageCategory)
+		public void HandleError(ErrorHandlingMode errorHandling, eIOMessageCategory messageCategory)
 		{
 			// Value0 means no error; nothing is shown and nothing is thrown.
-			ExposureMode category = Category;
-			if (category == ExposureMode.Value0)
+			FileErrorCategory category = Category;
+			if (category == FileErrorCategory.Value0)
 			{
 				return;
 			}
 			switch (errorHandling)
 			{
-				case WhiteBalance.Value1:
+				case ErrorHandlingMode.Value1:
 					break;
 				// Value3 offers a new path only for the categories where another location can
 				// help; a user cancel (Value8) is never shown again.
-				case WhiteBalance.Value3:
+				case ErrorHandlingMode.Value3:
 					if (messageCategory == eIOMessageCategory.OpeningFile)
 					{
-						if (category == ExposureMode.Value1 || category == ExposureMode.Value2)
+						if (category == FileErrorCategory.Value1 || category == FileErrorCategory.Value2)
 						{
 							ShowDialogAskNewPath(eIOMessageCategory.OpeningFile);
 						}
-						else if (category != ExposureMode.Value8)
+						else if (category != FileErrorCategory.Value8)
 						{
 							ShowDialog(eIOMessageCategory.OpeningFile);
 						}
@@ -191,11 +191,11 @@ namespace App.Ui
 					{
 						// Saving also offers another location for access, I/O and path-length
 						// errors, not just missing files or folders.
-						if (category == ExposureMode.Value1 || category == ExposureMode.Value2 || category == ExposureMode.Value3 || category == ExposureMode.Value5 || category == ExposureMode.Value4)
+						if (category == FileErrorCategory.Value1 || category == FileErrorCategory.Value2 || category == FileErrorCategory.Value3 || category == FileErrorCategory.Value5 || category == FileErrorCategory.Value4)
 						{
 							ShowDialogAskNewPath(eIOMessageCategory.SavingFile);
 						}
-						else if (category != ExposureMode.Value8)
+						else if (category != FileErrorCategory.Value8)
 						{
 							ShowDialog(eIOMessageCategory.SavingFile);
 						}
@@ -205,13 +205,13 @@ namespace App.Ui
 						throw new ArgumentError(Translations.InternalError, "The argument pMessageCategory is invalid in cIOError::HandleError().", 263, "XXXOLOlpfKXuRldgTCLUlGOLOXXX", "Tue Oct 22 18:56:24 2019", "XXXOLOqluQMRdwZeeisBEuQUwXTRoIFQFLdwFawETLPYAGdgeRxMaRjVeLVInSGpmmvhSqIrOQaDpoChEpPrjEfyUAsiVtTSykHVFLBvhzDFdTLwmafnOLOXXX");
 					}
 					break;
-				case WhiteBalance.Value2:
-					if (category != ExposureMode.Value8)
+				case ErrorHandlingMode.Value2:
+					if (category != FileErrorCategory.Value8)
 					{
 						ShowDialog(messageCategory);
 					}
 					break;
-				case WhiteBalance.Value0:
+				case ErrorHandlingMode.Value0:
 					// Value0 handling rethrows the original exception to the caller; rethrowing
 					// this way resets its stack trace.
 					throw Error;
@@ -314,16 +314,16 @@ namespace App.Ui
 							if (openFileDialog.ShowDialog() == DialogResult.OK)
 							{
 								NewPath = openFileDialog.FileName;
-								Category = ExposureMode.Value7;
+								Category = FileErrorCategory.Value7;
 								break;
 							}
 							NewPath = null;
-							Category = ExposureMode.Value8;
+							Category = FileErrorCategory.Value8;
 							break;
 						}
 					}
 					NewPath = null;
-					Category = ExposureMode.Value8;
+					Category = FileErrorCategory.Value8;
 					break;
 				}
 				case eIOMessageCategory.SavingFile:
@@ -339,16 +339,16 @@ namespace App.Ui
 							if (saveFileDialog.ShowDialog() == DialogResult.OK)
 							{
 								NewPath = saveFileDialog.FileName;
-								Category = ExposureMode.Value7;
+								Category = FileErrorCategory.Value7;
 								break;
 							}
 							NewPath = null;
-							Category = ExposureMode.Value8;
+							Category = FileErrorCategory.Value8;
 							break;
 						}
 					}
 					NewPath = null;
-					Category = ExposureMode.Value8;
+					Category = FileErrorCategory.Value8;
 					break;
 				}
 				default:

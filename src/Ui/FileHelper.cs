@@ -27,7 +27,7 @@ namespace App.Ui
 		/// The caller reads the outcome through error; when the user picks another file, the open
 		/// is retried on that path and a failed retry replaces error.
 		/// </summary>
-		public static FileStream OpenFile(string path, FileMode mode, FileAccess access, FileShare share, WhiteBalance errorHandling, ref FileErrorInfo error, FileFormat fileFormat)
+		public static FileStream OpenFile(string path, FileMode mode, FileAccess access, FileShare share, ErrorHandlingMode errorHandling, ref FileErrorInfo error, FileFormat fileFormat)
 		{
 			FileStream fileStream;
 			Exception openError = null;
@@ -47,12 +47,12 @@ namespace App.Ui
 			errorInfo.HandleError(errorHandling, eIOMessageCategory.OpeningFile);
 			FileErrorInfo current;
 			current = error;
-			if (current.Category == ExposureMode.Value7)
+			if (current.Category == FileErrorCategory.Value7)
 			{
 				fileStream = OpenFile(current.NewPath, mode, access, share, errorHandling, ref retryError, fileFormat);
 				// A successful retry leaves error as Value7 with NewPath, so the caller can tell
 				// the file was opened from a new location.
-				if (retryError.Category != ExposureMode.Value0)
+				if (retryError.Category != FileErrorCategory.Value0)
 				{
 					error = retryError;
 				}
@@ -87,7 +87,7 @@ namespace App.Ui
 			}
 			return list;
 		}
-		public static FileErrorInfo ChooseSavePath(string path, string suffix, string extension, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
+		public static FileErrorInfo ChooseSavePath(string path, string suffix, string extension, ErrorHandlingMode errorHandling, FileFormat fileFormat, ref string savePath)
 		{
 			return ChooseUniquePath(path, suffix, extension, true, errorHandling, fileFormat, ref savePath);
 		}
@@ -95,7 +95,7 @@ namespace App.Ui
 		/// On a user-chosen new path the call recurses until it succeeds or is cancelled; savePath
 		/// holds the last result.
 		/// </summary>
-		public static FileErrorInfo ChooseUniquePath(string path, string suffix, string extension, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool checkExisting, WhiteBalance errorHandling, FileFormat fileFormat, ref string savePath)
+		public static FileErrorInfo ChooseUniquePath(string path, string suffix, string extension, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool checkExisting, ErrorHandlingMode errorHandling, FileFormat fileFormat, ref string savePath)
 		{
 			savePath = null;
 			Exception saveError = null;
@@ -108,18 +108,18 @@ namespace App.Ui
 				saveError = ex;
 			}
 			FileErrorInfo errorInfo = new FileErrorInfo(path, saveError, fileFormat);
-			if (errorInfo.Category != ExposureMode.Value0)
+			if (errorInfo.Category != FileErrorCategory.Value0)
 			{
 				errorInfo.HandleError(errorHandling, eIOMessageCategory.SavingFile);
-				if (errorInfo.Category == ExposureMode.Value7)
+				if (errorInfo.Category == FileErrorCategory.Value7)
 				{
 					string newPath = errorInfo.NewPath;
 					errorInfo = ChooseUniquePath(newPath, suffix, extension, checkExisting, errorHandling, fileFormat, ref savePath);
 					// A failed or cancelled retry is returned as it is; a successful one is reported
 					// as Value7 with the new path.
-					if (errorInfo.Category == ExposureMode.Value0)
+					if (errorInfo.Category == FileErrorCategory.Value0)
 					{
-						errorInfo.Category = ExposureMode.Value7;
+						errorInfo.Category = FileErrorCategory.Value7;
 						errorInfo.NewPath = newPath;
 					}
 				}

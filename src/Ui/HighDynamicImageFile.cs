@@ -9,10 +9,10 @@ namespace App.Ui {
         
         /// <summary>
         /// Reads the file and always hands the outcome, success or failure, to the error handler. A
-        /// choice of ExposureMode.Value7 switches to the new path and loads again, repeating for as
+        /// choice of FileErrorCategory.Value7 switches to the new path and loads again, repeating for as
         /// long as that choice is made.
         /// </summary>
-        public App.Color.ExportSettings LoadImage(WhiteBalance whiteBalance, ref FileErrorInfo errorInfo) {
+        public App.Color.ExportSettings LoadImage(ErrorHandlingMode errorHandling, ref FileErrorInfo errorInfo) {
             App.Color.ExportSettings image;
             FileErrorInfo info;
             FileErrorInfo retryInfo;
@@ -29,14 +29,14 @@ namespace App.Ui {
             }
             info = new FileErrorInfo(this.SourcePath, exception, Format);
             errorInfo = info;
-            info.HandleError(whiteBalance, DradaTor.eIOMessageCategory.OpeningFile);
+            info.HandleError(errorHandling, DradaTor.eIOMessageCategory.OpeningFile);
             current = errorInfo;
-            if (current.Category == ExposureMode.Value7) {
+            if (current.Category == FileErrorCategory.Value7) {
                 SetPath(current.NewPath);
-                image = this.LoadImage(whiteBalance, ref retryInfo);
+                image = this.LoadImage(errorHandling, ref retryInfo);
                 // The retry's info replaces the first only when its Category is nonzero. The retry's
                 // image is returned either way.
-                if (retryInfo.Category != ExposureMode.Value0) {
+                if (retryInfo.Category != FileErrorCategory.Value0) {
                     errorInfo = retryInfo;
                 }
             }

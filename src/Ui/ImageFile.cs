@@ -66,7 +66,7 @@ namespace App.Ui
 			this.lastResult = new FileErrorInfo(this.SourcePath, null, this.Format);
 		}
 
-		public virtual void OpenFile([MarshalAs(UnmanagedType.U1)] bool preview, WhiteBalance mode, ref FileErrorInfo result)
+		public virtual void OpenFile([MarshalAs(UnmanagedType.U1)] bool preview, ErrorHandlingMode mode, ref FileErrorInfo result)
 		{
 			FileErrorInfo retryResult = null;
 			try
@@ -99,19 +99,19 @@ namespace App.Ui
 			result = errorInfo;
 			errorInfo.HandleError(mode, eIOMessageCategory.OpeningFile);
 			FileErrorInfo current = result;
-			ExposureMode chosenOption = current.Category;
+			FileErrorCategory chosenOption = current.Category;
 			// The default option counts as a successful load and clears both flags.
-			if (chosenOption == default(ExposureMode))
+			if (chosenOption == default(FileErrorCategory))
 			{
 				this.Inaccessible = false;
 				this.Corrupted = false;
 			}
-			else if (chosenOption == ExposureMode.Value9)
+			else if (chosenOption == FileErrorCategory.Value9)
 			{
 				this.Inaccessible = false;
 				this.Corrupted = true;
 			}
-			else if (chosenOption == ExposureMode.Value7)
+			else if (chosenOption == FileErrorCategory.Value7)
 			{
 				// SetPath resets Processed and lastResult before the retry, and throws if the new
 				// path is unsupported.
@@ -119,7 +119,7 @@ namespace App.Ui
 				// The retry sets the flags for the new path itself. Its result replaces this one
 				// only when it also ended with a non-default option.
 				this.OpenFile(preview, mode, ref retryResult);
-				if (retryResult.Category != default(ExposureMode))
+				if (retryResult.Category != default(FileErrorCategory))
 				{
 					result = retryResult;
 				}

@@ -39,7 +39,7 @@ namespace App.Ui
 		protected override void LoadImage([MarshalAs(UnmanagedType.U1)] bool preview)
 		{
 			FileErrorInfo errorInfo = null;
-			using (FileStream stream = FileHelper.OpenFile(SourcePath, FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
+			using (FileStream stream = FileHelper.OpenFile(SourcePath, FileMode.Open, FileAccess.Read, FileShare.Read, ErrorHandlingMode.Value0, ref errorInfo, null))
 			{
 				int width = 0, height = 0;
 				ThrowOnStatus(NativeNamedObject.GetImageSize(SourcePath, ref width, ref height), SourcePath);
@@ -91,7 +91,7 @@ namespace App.Ui
 			if (imageInfo == null)
 			{
 				FileErrorInfo errorInfo = null;
-				OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+				OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
 			}
 			return (imageInfo as MetaData) ?? new MetaData();
 		}
@@ -120,7 +120,7 @@ namespace App.Ui
 			try
 			{
 				FileErrorInfo openInfo = null;
-				using (FileStream stream = FileHelper.OpenFile(SourcePath, FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref openInfo, null))
+				using (FileStream stream = FileHelper.OpenFile(SourcePath, FileMode.Open, FileAccess.Read, FileShare.Read, ErrorHandlingMode.Value0, ref openInfo, null))
 				{
 				}
 				int status = 0;

@@ -27,7 +27,7 @@ namespace App.Ui
 				FileErrorInfo errorInfo = null;
 				// Opening and closing the file at once checks that it exists and can be read, and
 				// reports errors through FileHelper before the raw reader touches it.
-				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetSourcePath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
+				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetSourcePath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, ErrorHandlingMode.Value0, ref errorInfo, null))
 				{
 				}
 				reader = new RawReader(GetSourcePath());

@@ -27,7 +27,7 @@ namespace App.Ui {
             FileErrorInfo info = null;
             // The file is opened and closed before the native reader is given the path, so a
             // missing or unreadable file fails through the shared file helper.
-            FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref info, null);
+            FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, ErrorHandlingMode.Value0, ref info, null);
             stream.Close();
             stream.Dispose();
             reader = new NativeCallbackObject();

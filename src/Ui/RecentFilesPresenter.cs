@@ -422,7 +422,7 @@ namespace App.Ui
                     if (page.IsProcessed())
                         continue;
                     FileErrorInfo errorInfo = null;
-                    page.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+                    page.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
                     changeTracker.Raise(i);
                 }
             }

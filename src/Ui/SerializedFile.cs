@@ -37,7 +37,7 @@ namespace App.Ui {
 			new TextFileSerializer().Read(blockName, version, catalog, property, SourcePath, ref loadedVersion);
 		}
 
-		public void Load(AbstractProperty property, string blockName, int version, ref int loadedVersion, WhiteBalance mode, ref FileErrorInfo errorInfo)
+		public void Load(AbstractProperty property, string blockName, int version, ref int loadedVersion, ErrorHandlingMode mode, ref FileErrorInfo errorInfo)
 		{
 			FileErrorInfo handled;
 			FileErrorInfo created;
@@ -57,24 +57,24 @@ namespace App.Ui {
 			handled = errorInfo;
 			// Value7 means the user picked a new location; the operation is retried there with a
 			// fresh error record.
-			if (handled.Category == ExposureMode.Value7) {
+			if (handled.Category == FileErrorCategory.Value7) {
 				SetPath(handled.NewPath);
 				Load(property, blockName, version, ref loadedVersion, mode, ref retried);
 				// The retry result replaces the first one only when the retry itself reported a
 				// problem or a relocation.
-				if (retried.Category != default(ExposureMode)) {
+				if (retried.Category != default(FileErrorCategory)) {
 					errorInfo = retried;
 				}
 			}
 		}
 
-		public void LoadAndAddToRecent(AbstractProperty property, string blockName, int version, ref int loadedVersion, WhiteBalance mode, ref FileErrorInfo errorInfo)
+		public void LoadAndAddToRecent(AbstractProperty property, string blockName, int version, ref int loadedVersion, ErrorHandlingMode mode, ref FileErrorInfo errorInfo)
 		{
 			Load(property, blockName, version, ref loadedVersion, mode, ref errorInfo);
-			ExposureMode status = errorInfo.Category;
+			FileErrorCategory status = errorInfo.Category;
 			// The file enters the recent list on success or after relocation, but not on any other
 			// error status.
-			if (status == default(ExposureMode) || status == ExposureMode.Value7) {
+			if (status == default(FileErrorCategory) || status == FileErrorCategory.Value7) {
 				catalog.AddRecentFile(SourcePath);
 			}
 		}
@@ -84,7 +84,7 @@ namespace App.Ui {
 			new TextFileSerializer().Save(blockName, version, catalog, property, path, bitmap);
 		}
 
-		public FileErrorInfo Save(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
+		public FileErrorInfo Save(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, ErrorHandlingMode mode)
 		{
 			FileErrorInfo result;
 			string tempPath = null;
@@ -116,15 +116,15 @@ namespace App.Ui {
 			}
 			result = new FileErrorInfo(SourcePath, error, Format);
 			// Error handling runs only on failure here, unlike Load.
-			if (result.Category != default(ExposureMode)) {
+			if (result.Category != default(FileErrorCategory)) {
 				result.HandleError(mode, DradaTor.eIOMessageCategory.SavingFile);
-				if (result.Category == ExposureMode.Value7) {
+				if (result.Category == FileErrorCategory.Value7) {
 					SetPath(result.NewPath);
 					result = Save(property, blockName, version, bitmap, mode);
-					if (result.Category == default(ExposureMode)) {
+					if (result.Category == default(FileErrorCategory)) {
 						// A successful save after relocation is reported as Value7 with the new
 						// path, so callers still see that the location changed.
-						result.Category = ExposureMode.Value7;
+						result.Category = FileErrorCategory.Value7;
 						result.NewPath = SourcePath;
 					}
 				}
@@ -132,11 +132,11 @@ namespace App.Ui {
 			return result;
 		}
 
-		public FileErrorInfo SaveAndAddToRecent(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, WhiteBalance mode)
+		public FileErrorInfo SaveAndAddToRecent(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, ErrorHandlingMode mode)
 		{
 			FileErrorInfo result = Save(property, blockName, version, bitmap, mode);
-			ExposureMode status = result.Category;
-			if (status == default(ExposureMode) || status == ExposureMode.Value7) {
+			FileErrorCategory status = result.Category;
+			if (status == default(FileErrorCategory) || status == FileErrorCategory.Value7) {
 				catalog.AddRecentFile(SourcePath);
 			}
 			return result;
