@@ -148,7 +148,7 @@ namespace App.Tests
 			Assert.Empty(Session(app).GetSelectedFiles());
 			Assert.Empty(grid.GetSelectedIndices());
 			// Another grid zoomed to the level the room's grid shows gets that cell size too.
-			using (PageGridControl other = new PageGridControl(browser, SharpnessLevel.Value1))
+			using (PageGridControl other = new PageGridControl(browser, ScrollDirection.Value1))
 			{
 				other.SetZoomLevel(Session(app).GetZoomLevel());
 				Assert.Equal(grid.GetViewSize(), other.GetViewSize());

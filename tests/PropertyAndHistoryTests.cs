@@ -230,7 +230,7 @@ namespace App.Tests
 			history.InsertVersionAtCurrent();
 			Assert.Equal(5, history.LevelCount);
 			Assert.Equal(3, history.CurrentLevel);
-			Assert.Equal(FlashMode.Value4, history.GetLevelKind(3));
+			Assert.Equal(HistoryLevelKind.Value4, history.GetLevelKind(3));
 			Assert.Equal(1, history.GetLevelInfo(3).versionNumber);
 			Assert.Equal("Create version", queue.GetUndoText());
 			history.MoveToLevel(4);
@@ -269,7 +269,7 @@ namespace App.Tests
 			Assert.Equal(FileErrorCategory.Value0, error.Category);
 			Assert.Equal(5, read.LevelCount);
 			Assert.Equal(2, read.CurrentLevel);
-			Assert.Equal(FlashMode.Value4, read.GetLevelKind(3));
+			Assert.Equal(HistoryLevelKind.Value4, read.GetLevelKind(3));
 			Assert.Equal(40f, Get(readNode, "Saturation").GetFloatValue());
 			read.MoveToLevel(4);
 			Assert.Equal(25f, Get(readNode, "Saturation").GetFloatValue());
@@ -280,7 +280,7 @@ namespace App.Tests
 			Assert.Equal(1, read.CurrentLevel);
 			read.RemoveVersion(4);
 			Assert.Equal(1, read.CurrentLevel);
-			Assert.Equal(FlashMode.Value4, read.GetLevelKind(3));
+			Assert.Equal(HistoryLevelKind.Value4, read.GetLevelKind(3));
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace App.Presets
 			topPanel.Controls.Add(folderPicker);
 			topPanel.Controls.Add(zoomTrackBar);
 
-			grid = new PageGridControl(session.GetBrowser(), SharpnessLevel.Value1);
+			grid = new PageGridControl(session.GetBrowser(), ScrollDirection.Value1);
 			grid.Dock = DockStyle.Fill;
 			grid.SetZoomLevel(session.GetZoomLevel());
 			grid.selectionNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));

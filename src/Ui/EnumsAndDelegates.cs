@@ -35,10 +35,10 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// FlashMode has no member with value 0, so a default-initialised field holds a value that
-		/// is not among the named members.
+		/// HistoryLevelKind has no member with value 0, so a default-initialised field holds a value
+		/// that is not among the named members.
 		/// </summary>
-		internal enum FlashMode
+		internal enum HistoryLevelKind
 		{
 			Value4 = 4,
 			Value5 = 5,
@@ -68,17 +68,17 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// SharpnessLevel also lacks a 0 member, so default(SharpnessLevel) is unnamed and any
+		/// ScrollDirection also lacks a 0 member, so default(ScrollDirection) is unnamed and any
 		/// check for a defined value should allow for that.
 		/// </summary>
-		internal enum SharpnessLevel
+		internal enum ScrollDirection
 		{
 			Value3 = 3,
 			Value2 = 2,
 			Value1 = 1
 		}
 
-		internal enum ContrastLevel
+		internal enum PaintState
 		{
 			Value2 = 2,
 			Value1 = 1,

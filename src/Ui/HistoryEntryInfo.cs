@@ -6,7 +6,7 @@ namespace App.Ui
 	/// </summary>
 	internal class HistoryEntryInfo
 	{
-		public FlashMode kind;
+		public HistoryLevelKind kind;
 
 		public string title;
 

@@ -24,7 +24,7 @@ namespace App.Ui
 		/// If Initialize throws, the partly built property is disposed in the finally block so that
 		/// its child properties are released.
 		/// </summary>
-		public HistoryLevel(AbstractProperty source, AbstractProperty changed, FlashMode kind, string info)
+		public HistoryLevel(AbstractProperty source, AbstractProperty changed, HistoryLevelKind kind, string info)
 			: base("HistoryLevel", null)
 		{
 			bool constructed = false;
@@ -42,7 +42,7 @@ namespace App.Ui
 			}
 		}
 
-		public HistoryLevel(AbstractProperty source, AbstractProperty changed, FlashMode kind)
+		public HistoryLevel(AbstractProperty source, AbstractProperty changed, HistoryLevelKind kind)
 			: base("HistoryLevel", null)
 		{
 			bool constructed = false;
@@ -60,7 +60,7 @@ namespace App.Ui
 			}
 		}
 
-		private void Initialize(AbstractProperty source, AbstractProperty changed, FlashMode kind, string info)
+		private void Initialize(AbstractProperty source, AbstractProperty changed, HistoryLevelKind kind, string info)
 		{
 			// Each level stores its own full copy, so later edits to the source do not change
 			// recorded levels.
@@ -186,7 +186,7 @@ namespace App.Ui
 		public HistoryEntryInfo ToEntryInfo(AbstractProperty source, HistoryLevel previous)
 		{
 			HistoryEntryInfo info = new HistoryEntryInfo();
-			info.kind = (FlashMode)category.GetIntValue();
+			info.kind = (HistoryLevelKind)category.GetIntValue();
 			info.timestamp = timestamp.GetDateTimeValue();
 			info.user = user.GetStringValue();
 			info.comment = comment.GetStringValue();
@@ -236,9 +236,9 @@ namespace App.Ui
 			return info;
 		}
 
-		public FlashMode GetKind()
+		public HistoryLevelKind GetKind()
 		{
-			return (FlashMode)category.GetIntValue();
+			return (HistoryLevelKind)category.GetIntValue();
 		}
 
 		public void SetComment(string text)

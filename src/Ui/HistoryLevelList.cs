@@ -22,9 +22,9 @@ namespace App.Ui
 			int count = GetChildCount();
 			if (count == 0)
 			{
-				return new HistoryLevel(SourceNode, null, FlashMode.Value1);
+				return new HistoryLevel(SourceNode, null, HistoryLevelKind.Value1);
 			}
-			return new HistoryLevel((GetChild(count - 1) as HistoryLevel).Node, null, FlashMode.Value1);
+			return new HistoryLevel((GetChild(count - 1) as HistoryLevel).Node, null, HistoryLevelKind.Value1);
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace App.Ui
 			savedNode = node;
 			currentLevel = new IntProperty("CurrentLevel", 0, null);
 			levels = new HistoryLevelList(null);
-			levels.Append(new HistoryLevel(node, null, FlashMode.Value1));
+			levels.Append(new HistoryLevel(node, null, HistoryLevelKind.Value1));
 			levels.SourceNode = node.Clone();
 			stopOnComment = new BoolProperty("StopOnComment", false, null);
 			Append(currentLevel);
@@ -64,7 +64,7 @@ namespace App.Ui
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot overwite History first level.", 87, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOOKIWIlbeUCEnWpXbbMnUmNGoDhbRWDlEoTtnEwSiPHvMMclVEanuwJRqaqWEgsLCjmtSFIsTuoghXsyzNOLOXXX");
 			}
 			levels.RemoveChildAt(0);
-			levels.Append(new HistoryLevel(node, null, FlashMode.Value1));
+			levels.Append(new HistoryLevel(node, null, HistoryLevelKind.Value1));
 		}
 
 		public HistoryLevel GetLevel(int index)
@@ -129,7 +129,7 @@ namespace App.Ui
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 150, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOKQQUwMgcgICOPefmuzvoiCoDmfacdYgwlyuiRJpQqCbcRoXDbbewrINhPfsvsxrsSumHglOLOXXX");
 			}
-			AppendLevel(new HistoryLevel(node, changed, FlashMode.Value2));
+			AppendLevel(new HistoryLevel(node, changed, HistoryLevelKind.Value2));
 		}
 
 		/// <summary>
@@ -185,12 +185,12 @@ namespace App.Ui
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 295, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBTbMTDapWhqQUgnwJLhZTkRHeLDmbMrgqIoAamHMgFjHUhesTgjFMaiYQDSikLuDGFGOLOXXX");
 			}
-			if ((levels.GetChild(currentLevel.GetIntValue()) as HistoryLevel).GetKind() == FlashMode.Value5)
+			if ((levels.GetChild(currentLevel.GetIntValue()) as HistoryLevel).GetKind() == HistoryLevelKind.Value5)
 			{
-				ReplaceCurrentLevel(new HistoryLevel(savedNode, null, FlashMode.Value5, text));
+				ReplaceCurrentLevel(new HistoryLevel(savedNode, null, HistoryLevelKind.Value5, text));
 				return;
 			}
-			AppendLevel(new HistoryLevel(savedNode, null, FlashMode.Value5, text));
+			AppendLevel(new HistoryLevel(savedNode, null, HistoryLevelKind.Value5, text));
 		}
 
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -229,7 +229,7 @@ namespace App.Ui
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 359, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOBWstnbKsYOTNufuaryqRwjfHqXlorECUnMlDKEnLLhBfVtKomOLOXXX");
 			}
-			HistoryLevel version = new HistoryLevel((levels.GetChild(index) as HistoryLevel).Node, null, FlashMode.Value4);
+			HistoryLevel version = new HistoryLevel((levels.GetChild(index) as HistoryLevel).Node, null, HistoryLevelKind.Value4);
 			levels.InsertChild(version, index + 1);
 			IntProperty level = currentLevel;
 			// This shift keeps the current index pointing at the same level when the insertion is
@@ -248,7 +248,7 @@ namespace App.Ui
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "SetSavedProperty() must be called before using this method.", 388, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOhztnPHxddrzKBuQofXCDINtAiuRPAIsXbBJHGdfeRxVUpXXyyFysYDmofVlNOLOXXX");
 			}
 			// Only version levels may be removed; the check runs before any command is queued.
-			if (GetLevelKind(index) != FlashMode.Value4)
+			if (GetLevelKind(index) != HistoryLevelKind.Value4)
 			{
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Cannot delete an History level that is not a Version level.", 394, "XXXOLOyoiXVgnRmmGXTuOLOXXX", "Fri Aug 30 08:27:18 2019", "XXXOLOhztnPHxddrzKBuQofXCDINtAiuRPAIsXbBJHGdfeRxVUpXXyyFysYDmofVlNOLOXXX");
 			}
@@ -333,12 +333,12 @@ namespace App.Ui
 			}
 			HistoryLevel level = levels.GetChild(index) as HistoryLevel;
 			HistoryEntryInfo info = level.ToEntryInfo(savedNode, previous);
-			if (level.GetKind() == FlashMode.Value4)
+			if (level.GetKind() == HistoryLevelKind.Value4)
 			{
 				info.versionNumber = 0;
 				for (i = 0; i <= index; i++)
 				{
-					if ((levels.GetChild(i) as HistoryLevel).GetKind() == FlashMode.Value4)
+					if ((levels.GetChild(i) as HistoryLevel).GetKind() == HistoryLevelKind.Value4)
 					{
 						info.versionNumber++;
 					}
@@ -347,7 +347,7 @@ namespace App.Ui
 			return info;
 		}
 
-		public FlashMode GetLevelKind(int index)
+		public HistoryLevelKind GetLevelKind(int index)
 		{
 			if (savedNode == null)
 			{

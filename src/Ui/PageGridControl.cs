@@ -23,7 +23,7 @@ namespace App.Ui
 
 		private bool dimmed;
 
-		public PageGridControl(RecentFilesPresenter filesPresenter, SharpnessLevel scrollDirection) : base(scrollDirection)
+		public PageGridControl(RecentFilesPresenter filesPresenter, ScrollDirection scrollDirection) : base(scrollDirection)
 		{
 			bool constructed = false;
 			try

@@ -27,7 +27,7 @@ namespace App.Ui
 
 		protected bool layoutSuspended;
 
-		private SharpnessLevel direction;
+		private ScrollDirection direction;
 
 		private ToolTip toolTip;
 
@@ -45,14 +45,14 @@ namespace App.Ui
 		/// Only Value1 and Value2 are accepted as scroll directions; any other value throws before
 		/// any field is set.
 		/// </summary>
-		public PagedScrollBase(SharpnessLevel scrollDirection) : base(scrollDirection)
+		public PagedScrollBase(ScrollDirection scrollDirection) : base(scrollDirection)
 		{
 			bool constructed = false;
 			// If construction fails partway, the finally block disposes the base so a half-built
 			// control does not keep its window handle.
 			try
 			{
-				if (scrollDirection != SharpnessLevel.Value2 && scrollDirection != SharpnessLevel.Value1)
+				if (scrollDirection != ScrollDirection.Value2 && scrollDirection != ScrollDirection.Value1)
 				{
 					throw new ArgumentError(OloLocalize.Translations.InternalError, "The pDir argument must be equal to eScrollDirection::Horizontal or eScrollDirection::Vertical.", 26, "XXXOLOpNwKUbReNrUCmkCjtWuyvIbTTsQclZRseiCObITYwlxnRTHehaJorySSpUrohxJDODLwvOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLObYnUFrPeFgSJxIUyRBsnAPvAOunaSKWtVgpdsHRWcLHYvTdWMcUvlgYBUVSSazuFQBbQSQIEJoTsXxHOLOXXX");
 				}
@@ -209,7 +209,7 @@ namespace App.Ui
 
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			if (this.direction == SharpnessLevel.Value1)
+			if (this.direction == ScrollDirection.Value1)
 			{
 				// One wheel notch is 120 units, so each notch scrolls one cell height; integer
 				// division drops partial deltas below 120.
@@ -314,7 +314,7 @@ namespace App.Ui
 			if (topIndex != -1)
 			{
 				Point offset = this.CellToClient(this.GetCellPosition(topIndex));
-				if (this.direction == SharpnessLevel.Value1)
+				if (this.direction == ScrollDirection.Value1)
 				{
 					this.ScrollY = this.ScrollY + offset.Y;
 				}
@@ -374,7 +374,7 @@ namespace App.Ui
 		/// </summary>
 		private int GetColumnCount()
 		{
-			if (this.direction == SharpnessLevel.Value1)
+			if (this.direction == ScrollDirection.Value1)
 			{
 				return Math.Max(1, this.ViewportWidth / Math.Max(1, this.viewSize.Width));
 			}
@@ -394,7 +394,7 @@ namespace App.Ui
 			}
 			this.cellSize = this.viewSize;
 			int columns = this.GetColumnCount();
-			if (this.direction == SharpnessLevel.Value1)
+			if (this.direction == ScrollDirection.Value1)
 			{
 				this.cellSize.Width = Math.Max(this.viewSize.Width, this.ViewportWidth / columns);
 				this.ContentHeight = Math.Max(1, (this.itemCount + columns - 1) / columns * this.cellSize.Height);

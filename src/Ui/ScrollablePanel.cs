@@ -21,18 +21,18 @@ namespace App.Ui {
 		 private Graphics bufferGraphics;			// secondary graphics context for double-buffering
 		 private Bitmap bufferBitmap;				// image used for double-buffering
 		 private bool updatesSuspended;				// are updates suspended?
-		 private ContrastLevel paintState;				// state variable for OnPaint()
+		 private PaintState paintState;				// state variable for OnPaint()
 		 private bool scrollEventsDisabled;					// temporarily disable scroll bar events when we're changing ranges
 
 		protected abstract void DrawContent(Graphics pGraphics, RectangleF pClipRectangleF);
 
-		public ScrollablePanel(SharpnessLevel pDir)
+		public ScrollablePanel(ScrollDirection pDir)
 		{
 			// Value1 creates only the vertical bar, Value2 only the horizontal one, Value3 both;
 			// any other value throws.
-			bool createVertical = (pDir == SharpnessLevel.Value1);
-			bool createHorizontal = (pDir == SharpnessLevel.Value2);
-			bool createBoth = (pDir == SharpnessLevel.Value3);
+			bool createVertical = (pDir == ScrollDirection.Value1);
+			bool createHorizontal = (pDir == ScrollDirection.Value2);
+			bool createBoth = (pDir == ScrollDirection.Value3);
 
 			// With UserPaint and AllPaintingInWmPaint the control paints everything itself, which
 			// together with the empty OnPaintBackground prevents flicker from background erasing.
@@ -59,7 +59,7 @@ namespace App.Ui {
 				verticalScrollBar.LargeChange = this.Height;
 				verticalScrollBar.SmallChange = 5;
 
-				if (pDir == SharpnessLevel.Value3)
+				if (pDir == ScrollDirection.Value3)
 				{
 					verticalScrollBar.Height = this.Height - verticalScrollBar.Width;	// leave room for the horizontal scroll bar
 				}
@@ -89,7 +89,7 @@ namespace App.Ui {
 				horizontalScrollBar.LargeChange = this.Width;
 				horizontalScrollBar.SmallChange = 5;
 
-				if (pDir == SharpnessLevel.Value3)
+				if (pDir == ScrollDirection.Value3)
 				{
 					horizontalScrollBar.Width = this.Width - horizontalScrollBar.Height;	// leave room for the vertical scroll bar
 				}
@@ -215,7 +215,7 @@ namespace App.Ui {
 			{
 				// A full repaint resets paintState so OnPaint redraws everything instead of
 				// shifting the old picture.
-				paintState = ContrastLevel.Value0;
+				paintState = PaintState.Value0;
 				this.Invalidate();
 				this.Update();
 			}
@@ -230,7 +230,7 @@ namespace App.Ui {
 				scrollY = verticalScrollBar.Value;
 				// The state tells OnPaint which axis moved, so it can shift the buffer and redraw
 				// only the exposed strip.
-				paintState = ContrastLevel.Value1;
+				paintState = PaintState.Value1;
 				this.Invalidate();
 				this.Update();
 			}
@@ -241,7 +241,7 @@ namespace App.Ui {
 			if (scrollEventsDisabled == false)
 			{
 				scrollX = horizontalScrollBar.Value;
-				paintState = ContrastLevel.Value2;
+				paintState = PaintState.Value2;
 				this.Invalidate();
 				this.Update();
 			}
@@ -477,7 +477,7 @@ namespace App.Ui {
 			}
 
 			scrollEventsDisabled = false;
-			paintState = ContrastLevel.Value0;
+			paintState = PaintState.Value0;
 		}
 
 		protected override void OnSizeChanged(EventArgs e)
@@ -511,7 +511,7 @@ namespace App.Ui {
 					bufferBitmap.Dispose();
 				bufferBitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
 				bufferGraphics = Graphics.FromImage(bufferBitmap);
-				paintState = ContrastLevel.Value0;
+				paintState = PaintState.Value0;
 			}
 
 			Rectangle all = new Rectangle(0, 0, width, height);
@@ -519,11 +519,11 @@ namespace App.Ui {
 			int deltaY = paintedScrollY - scrollY;
 			int deltaX = paintedScrollX - scrollX;
 
-			if (paintState == ContrastLevel.Value0 || (paintState == ContrastLevel.Value1 && Math.Abs(deltaY) >= height) || (paintState == ContrastLevel.Value2 && Math.Abs(deltaX) >= width))
+			if (paintState == PaintState.Value0 || (paintState == PaintState.Value1 && Math.Abs(deltaY) >= height) || (paintState == PaintState.Value2 && Math.Abs(deltaX) >= width))
 			{
 				dirty = all;
 			}
-			else if (paintState == ContrastLevel.Value1 && deltaY != 0)
+			else if (paintState == PaintState.Value1 && deltaY != 0)
 			{
 				// the Graphics is released while the bits are locked and made again afterwards
 				bufferGraphics.Dispose();
@@ -531,7 +531,7 @@ namespace App.Ui {
 				bufferGraphics = Graphics.FromImage(bufferBitmap);
 				dirty = (deltaY > 0) ? new Rectangle(0, 0, width, deltaY) : new Rectangle(0, height + deltaY, width, -deltaY);
 			}
-			else if (paintState == ContrastLevel.Value2 && deltaX != 0)
+			else if (paintState == PaintState.Value2 && deltaX != 0)
 			{
 				bufferGraphics.Dispose();
 				ShiftBitmapHorizontally(bufferBitmap, deltaX);
@@ -550,7 +550,7 @@ namespace App.Ui {
 			e.Graphics.DrawImageUnscaled(bufferBitmap, 0, 0);
 			paintedScrollX = scrollX;
 			paintedScrollY = scrollY;
-			paintState = ContrastLevel.Value3;
+			paintState = PaintState.Value3;
 		}
 
 		// IDisposable

@@ -109,7 +109,7 @@ namespace App.Ui
 				{
 					Rectangle r = new Rectangle(LevelX(i) - Radius, y - Radius, 2 * Radius, 2 * Radius);
 					Brush brush = (i == timeline.CurrentLevel) ? current : normal;
-					if (timeline.GetLevelKind(i) == FlashMode.Value4)
+					if (timeline.GetLevelKind(i) == HistoryLevelKind.Value4)
 					{
 						g.FillRectangle(brush, r);
 					}
@@ -171,7 +171,7 @@ namespace App.Ui
 			else if (e.Button == MouseButtons.Right)
 			{
 				menuIndex = index;
-				removeItem.Enabled = timeline.GetLevelKind(index) == FlashMode.Value4;
+				removeItem.Enabled = timeline.GetLevelKind(index) == HistoryLevelKind.Value4;
 				levelMenu.Show(this, e.Location);
 			}
 		}
@@ -185,13 +185,13 @@ namespace App.Ui
 			string text;
 			switch (info.kind)
 			{
-			case FlashMode.Value2:
+			case HistoryLevelKind.Value2:
 				text = string.Format("{0}: {1} -> {2}", info.title, info.previousValue, info.currentValue);
 				break;
-			case FlashMode.Value4:
+			case HistoryLevelKind.Value4:
 				text = Translations._("Version {0}", info.versionNumber);
 				break;
-			case FlashMode.Value5:
+			case HistoryLevelKind.Value5:
 				text = Translations._("Preset");
 				break;
 			default:
