@@ -98,14 +98,14 @@ namespace App.Color
 				writer.Write(nativePath.NativeBuffer, image, worker.progressHandler);
 				// Only Fourth counts as success. Third and any unexpected code become failure
 				// states, so new codes fall back to failure, never to success.
-				RankOrder result = (RankOrder)writer.GetError();
-				if (result == RankOrder.Fourth)
+				ExrWriteResult result = (ExrWriteResult)writer.GetError();
+				if (result == ExrWriteResult.Fourth)
 				{
 					status = CompassDirection.West;
 				}
 				else
 				{
-					if (result == RankOrder.Third)
+					if (result == ExrWriteResult.Third)
 					{
 						status = CompassDirection.East;
 					}

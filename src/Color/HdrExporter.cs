@@ -101,14 +101,14 @@ namespace App.Color
 				writer.Write(nativePath.NativeBuffer, image, worker.progressHandler);
 				// Only Stage1 maps to success. Stage2 and any other code give the two failure
 				// states, so an unknown code counts as a failure.
-				StageLevel result = (StageLevel)writer.GetError();
-				if (result == StageLevel.Stage1)
+				RadianceWriteResult result = (RadianceWriteResult)writer.GetError();
+				if (result == RadianceWriteResult.Stage1)
 				{
 					status = CompassDirection.West;
 				}
 				else
 				{
-					if (result == StageLevel.Stage2)
+					if (result == RadianceWriteResult.Stage2)
 					{
 						status = CompassDirection.East;
 					}

@@ -101,7 +101,7 @@ namespace App.Ui
 			Value0 = 0
 		}
 
-		internal enum OutputFormat
+		internal enum RadianceReadResult
 		{
 			Value5 = 5,
 			Value4 = 4,
@@ -111,7 +111,7 @@ namespace App.Ui
 			Value0 = 0
 		}
 
-		internal enum InputFormat
+		internal enum ExrReadResult
 		{
 			Value5 = 5,
 			Value4 = 4,

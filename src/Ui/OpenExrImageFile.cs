@@ -21,7 +21,7 @@ namespace App.Ui {
 
         protected override ExportSettings ReadImage() {
             NativeCallbackObject reader;
-            InputFormat status;
+            ExrReadResult status;
             ExportSettings image;
             image = null;
             FileErrorInfo info = null;
@@ -39,11 +39,11 @@ namespace App.Ui {
             }
             Marshal.FreeHGlobal(hglobal);
             // The error code is read while the reader still exists, before Dispose.
-            status = (InputFormat)reader.GetError();
+            status = (ExrReadResult)reader.GetError();
             reader.Dispose();
             // Value1 is tested before the general nonzero check so that memory exhaustion raises
             // its own error. Every other nonzero code is treated as corruption.
-            if (status == InputFormat.Value1) {
+            if (status == ExrReadResult.Value1) {
                 throw new OutOfMemoryError("Not enough memory to complete operation.", "Out of Memory while reading OpenEXR file.", 323, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
             }
             if (status != 0) {

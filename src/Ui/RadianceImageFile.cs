@@ -21,7 +21,7 @@ namespace App.Ui {
 
         protected override ExportSettings ReadImage() {
             NativeRecordObject reader;
-            OutputFormat status;
+            RadianceReadResult status;
             ExportSettings image;
             FileErrorInfo info = null;
             // The file is opened and closed before the native reader sees the path, so a missing
@@ -38,11 +38,11 @@ namespace App.Ui {
             }
             Marshal.FreeHGlobal(hglobal);
             // The error code is taken while the reader is still alive, before Dispose.
-            status = (OutputFormat)reader.GetError();
+            status = (RadianceReadResult)reader.GetError();
             reader.Dispose();
             // Value1 is checked before the general nonzero test so that running out of memory gets
             // its own error. Any other nonzero code is reported as a corrupted file.
-            if (status == OutputFormat.Value1) {
+            if (status == RadianceReadResult.Value1) {
                 throw new OutOfMemoryError("Not enough memory to complete operation.", "Out of Memory while reading Radiance file.", 191, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOvmnzZPiZNlgVRuOYyAsyhsseOMowwKizGQxOTqQaPsCzKpZEEMqKQTsfGjVGqezDbbHehqWtoeIaEeApKJUytaHCOLOXXX");
             }
             if (status != 0) {
