@@ -18,7 +18,7 @@ namespace App.Tests
 		private static MainApplication App()
 		{
 			MainApplication app = TestApp.Start();
-			app.ActiveRoom = ScanMode.Value1;
+			app.ActiveRoom = Room.Value1;
 			return app;
 		}
 
@@ -66,7 +66,7 @@ namespace App.Tests
 			Assert.Equal(0f, picker.GetImage(1).ExposureOffset);
 			Assert.Equal(-2.0, picker.GetImage(2).ExposureOffset, 3);
 
-			RoomControl room = app.GetRoom(ScanMode.Value1);
+			RoomControl room = app.GetRoom(Room.Value1);
 			Assert.Equal("Edit Exif value in Image Selection List", room.UndoDescription());
 			room.Undo();
 			Assert.False(picker.GetImage(2).ShutterSpeed.HasValue);
@@ -99,7 +99,7 @@ namespace App.Tests
 			Assert.True(Session(app).Picker.IsReady());
 			((Button)Find(app.browseRoomView, OloLocalize.Translations._("Create HDR Project"))).PerformClick();
 			// The stack is sorted by EV, so the brighter 1/30 s shot comes first and names the file.
-			Assert.Equal(ScanMode.Value2, app.ActiveRoom);
+			Assert.Equal(Room.Value2, app.ActiveRoom);
 			Assert.Equal("x1-HDR.ecx", app.editRoomView.GetModuleName());
 			// Creation only reserves the name beside the first image; the first save writes it.
 			Assert.False(File.Exists(Path.Combine(dir, "x1-HDR.ecx")));

@@ -77,7 +77,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			TestApp.CloseProject();
 			HdrProject project = Open(WriteScene());
-			app.ActiveRoom = ScanMode.Value2;
+			app.ActiveRoom = Room.Value2;
 			Assert.True(app.editRoomView.BindModule(project));
 			try
 			{
@@ -175,7 +175,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			TestApp.CloseProject();
 			HdrProject failed = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.CreateImageFile(garbage));
-			app.ActiveRoom = ScanMode.Value2;
+			app.ActiveRoom = Room.Value2;
 			Assert.True(app.editRoomView.BindModule(failed));
 			TestApp.Load(failed.Engine);
 			Assert.True(TestApp.Pump(() => !TestApp.Get<bool>(app.editRoomView, "isModuleBound")));

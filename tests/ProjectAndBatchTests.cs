@@ -47,7 +47,7 @@ namespace App.Tests
 		{
 			Assert.NotNull(project);
 			TestApp.CloseProject();
-			app.ActiveRoom = ScanMode.Value2;
+			app.ActiveRoom = Room.Value2;
 			Assert.True(app.editRoomView.BindModule(project));
 			Assert.True(TestApp.Pump(() => app.editRoomView.IsModuleReady()));
 			return project;

@@ -118,12 +118,12 @@ namespace App.Tests
 			PresetManager manager = new PresetManager();
 			ProjectPreset preset = Find(manager, "Kept");
 			preset.SetIsFavorite(true);
-			preset.SetCategory(ColorChannel.Value3);
+			preset.SetCategory(ProjectPresetCategory.Value3);
 			Assert.True(preset.Save());
 			manager = new PresetManager();
 			preset = Find(manager, "Kept");
 			Assert.True(preset.GetIsFavorite());
-			Assert.Equal(ColorChannel.Value3, preset.GetCategory());
+			Assert.Equal(ProjectPresetCategory.Value3, preset.GetCategory());
 			int files = UserFiles().Length;
 			Assert.True(manager.RemovePreset(false, IndexOf(manager, "Kept")));
 			Assert.Equal(files - 1, UserFiles().Length);
@@ -152,7 +152,7 @@ namespace App.Tests
 			PresetManager manager = new PresetManager();
 			Assert.Equal(count, manager.Count);
 			// A stored category out of range reads as the first one.
-			Assert.Equal(ColorChannel.Value0, Find(manager, "Odd").GetCategory());
+			Assert.Equal(ProjectPresetCategory.Value0, Find(manager, "Odd").GetCategory());
 			File.Delete(garbage);
 			File.Delete(odd);
 		}

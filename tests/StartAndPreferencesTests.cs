@@ -45,7 +45,7 @@ namespace App.Tests
 			TestApp.Pump(() => room.IsModuleReady());
 			try
 			{
-				Assert.Equal(ScanMode.Value2, app.ActiveRoom);
+				Assert.Equal(Room.Value2, app.ActiveRoom);
 				HdrProject project = TestApp.Get<HdrProject>(room, "currentModule");
 				Assert.Equal(2, project.DeGhost.GetIntValue());
 				Assert.Equal(1, project.AutoAlign.GetIntValue());
@@ -65,7 +65,7 @@ namespace App.Tests
 			{
 				app.SetCommandsEnabled(true);
 				room.TryCloseModule();
-				app.ActiveRoom = ScanMode.Value1;
+				app.ActiveRoom = Room.Value1;
 				form.UpdateMenuState();
 				Environment.CurrentDirectory = cwd;
 			}

@@ -155,7 +155,7 @@ namespace App.Presets
 			{
 				if (application.editRoomView.HasUnsavedChanges())
 				{
-					application.ActiveRoom = ScanMode.Value2;
+					application.ActiveRoom = Room.Value2;
 					if (!this.app.editRoomView.TryCloseModule())
 					{
 						BatchRunner.ShowBatchError(Translations.@_("Current document must be closed before creating a new batch."));
@@ -487,7 +487,7 @@ namespace App.Presets
 					if (this.currentProject != null)
 					{
 						this.currentProject.Engine.GetLevel(0).AddChanged(this.OnProjectProcessed);
-						this.app.ActiveRoom = ScanMode.Value2;
+						this.app.ActiveRoom = Room.Value2;
 						if (!this.app.editRoomView.BindModule(this.currentProject))
 						{
 							this.currentProject.Engine.GetLevel(0).RemoveChanged(this.OnProjectProcessed);

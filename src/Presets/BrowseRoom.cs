@@ -148,7 +148,7 @@ namespace App.Presets
 		/// </summary>
 		public void ShowPath(string path)
 		{
-			application.ActiveRoom = ScanMode.Value1;
+			application.ActiveRoom = Room.Value1;
 			bool isFolder = Directory.Exists(path);
 			folderPicker.SetCurrentPath(isFolder ? path : Path.GetDirectoryName(path));
 			if (!isFolder)
@@ -228,7 +228,7 @@ namespace App.Presets
 			{
 				return;
 			}
-			application.ActiveRoom = ScanMode.Value2;
+			application.ActiveRoom = Room.Value2;
 			application.editRoomView.BindModule(project);
 		}
 

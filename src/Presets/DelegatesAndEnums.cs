@@ -15,21 +15,21 @@ namespace App.Presets
 		/// </summary>
 		internal delegate string StringFromBoolCallback([MarshalAs(UnmanagedType.U1)] bool value);
 
-		internal enum ScanMode
+		internal enum Room
 		{
 			Value2 = 2,
 			Value1 = 1,
 			Value0 = 0
 		}
 
-		internal enum ReadMode
+		internal enum DisplayColorSpaceMode
 		{
 			Value2 = 2,
 			Value1 = 1,
 			Value0 = 0
 		}
 
-		internal enum ToggleState
+		internal enum ExternalEditorExportFileType
 		{
 			Value1 = 1,
 			Value0 = 0
@@ -44,7 +44,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum ColorChannel
+		internal enum ProjectPresetCategory
 		{
 			Value12 = 12,
 			Value11 = 11,

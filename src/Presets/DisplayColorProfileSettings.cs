@@ -9,7 +9,7 @@ namespace App.Presets
     {
 
         // Fields
-        private ReadMode colorSpaceMode;
+        private DisplayColorSpaceMode colorSpaceMode;
         private string iccFileName;
         private string monitorIccPath;
         private bool hasError;
@@ -21,7 +21,7 @@ namespace App.Presets
         public DisplayColorProfileSettings()
         {
             this.isLoaded = false;
-            this.colorSpaceMode = ReadMode.Value0;
+            this.colorSpaceMode = DisplayColorSpaceMode.Value0;
             this.iccFileName = null;
             this.monitorIccPath = null;
             this.profile = null;
@@ -40,13 +40,13 @@ namespace App.Presets
                 this.isLoaded = true;
                 switch (this.colorSpaceMode)
                 {
-                    case ReadMode.Value2:
+                    case DisplayColorSpaceMode.Value2:
                         this.profile = DisplayColorProfile.CreateStandard(0);
                         this.hasError = false;
                         this.errorMessage = null;
                         return;
 
-                    case ReadMode.Value0:
+                    case DisplayColorSpaceMode.Value0:
                         {
                             string path = this.FindMonitorIccPath();
                             this.monitorIccPath = path;
@@ -64,7 +64,7 @@ namespace App.Presets
                             this.errorMessage = Translations._("Monitor ICC Profile not found.");
                             return;
                         }
-                    case ReadMode.Value1:
+                    case DisplayColorSpaceMode.Value1:
                         if (!string.IsNullOrEmpty(this.iccFileName))
                         {
                             this.profile = EmptyState.LoadProfile(this.iccFileName, ref this.hasError, ref this.errorMessage);
@@ -116,7 +116,7 @@ namespace App.Presets
             return null;
         }
 
-        public ReadMode ColorSpaceMode
+        public DisplayColorSpaceMode ColorSpaceMode
         {
             get
             {

@@ -427,7 +427,7 @@ namespace App.Presets
                 {
 					if (currentModule.IsDirty)
 					{
-						application.ActiveRoom = ScanMode.Value2;
+						application.ActiveRoom = Room.Value2;
 					}
 					if (!currentModule.ConfirmClose())
 					{

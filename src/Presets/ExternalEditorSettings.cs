@@ -39,7 +39,7 @@ namespace App.Presets
             }
         }
 
-        public ToggleState ExportFileType
+        public ExternalEditorExportFileType ExportFileType
         {
             get
             {
@@ -48,15 +48,15 @@ namespace App.Presets
                 // back as Value0 rather than failing.
                 if (value >= 0 && value <= 1)
                 {
-                    return (ToggleState)value;
+                    return (ExternalEditorExportFileType)value;
                 }
-                return ToggleState.Value0;
+                return ExternalEditorExportFileType.Value0;
             }
             set
             {
                 // The setter is stricter than the getter and rejects out-of-range values, so only
                 // 0 or 1 is ever written.
-                if ((value < ToggleState.Value0) || (value > ToggleState.Value1))
+                if ((value < ExternalEditorExportFileType.Value0) || (value > ExternalEditorExportFileType.Value1))
                 {
                     throw new InvalidOperationError(Translations.InternalError, "fExportFileType.set() unknown eExternalEditorExportFileType value", 0x42, "XXXOLOLgpQIXYKodpwaGnpFgmgXalIekIQVmhtUxchddySKkDdnhgXnITBHTqiJWTFwFxLrjPxEFDXfjLFOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOHrbZLrDilGdlBuIzGzxDRaPeBbRFndKAHVLeNStQNuSWHuktOEenLwsdShHMHlzPCcikmKhTKyABDeSupVsntuMXKxKJothZfnljKdkCwSTZfhdOLOXXX");
                 }

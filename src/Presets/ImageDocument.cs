@@ -508,14 +508,14 @@ abstract internal class ImageDocument : HistoryDocument {
    //=====================================================================================
    public void OpenInExternalEditor() {
       MainApplication oApp = MainApplication.GetInstance();
-      ToggleState fileType = oApp.GetExportFileType();
+      ExternalEditorExportFileType fileType = oApp.GetExportFileType();
 
       SaveFileDialog saveFileDialog1 = new SaveFileDialog();
       saveFileDialog1.Title = Translations._( "Export to External Editor" );
       saveFileDialog1.FileName = DocumentFile.GetSourceBaseName();
       saveFileDialog1.InitialDirectory = Path.GetDirectoryName( DocumentFile.GetSourcePath() );
-      // The default ToggleState selects TIFF. Any other value selects JPEG.
-      if( fileType == default( ToggleState ) ) {
+      // The default ExternalEditorExportFileType selects TIFF. Any other value selects JPEG.
+      if( fileType == default( ExternalEditorExportFileType ) ) {
          saveFileDialog1.DefaultExt = ImageExporter.GetFileExtension();
          saveFileDialog1.Filter = ImageExporter.GetFileFilter();
       }
@@ -528,7 +528,7 @@ abstract internal class ImageDocument : HistoryDocument {
          return;
 
       bool exported;
-      if( fileType == default( ToggleState ) ) {
+      if( fileType == default( ExternalEditorExportFileType ) ) {
          if( !FileHelper.ValidateExtension( saveFileDialog1.FileName, ImageExporter.GetFileExtension() ) )
             return;
          exported = ExportImageWithPreferences( saveFileDialog1.FileName );

@@ -26,7 +26,7 @@ namespace App.Presets
         private PresetManager presetManager;
         private bool reservedFlag;
         private bool commandsEnabled;
-        private ScanMode activeRoom;
+        private Room activeRoom;
         public MainForm mainWindow;
         public int pendingTasks;
         public int busyCount;
@@ -53,7 +53,7 @@ namespace App.Presets
                 this.browseRoomView = null;
                 this.editRoomView = null;
                 this.recentFolders = null;
-                this.activeRoom = ScanMode.Value1;
+                this.activeRoom = Room.Value1;
                 this.pendingTasks = 0;
                 this.busyCount = 0;
                 this.retryCount = 0;
@@ -141,7 +141,7 @@ namespace App.Presets
             return this.GetRoom(this.ActiveRoom);
         }
 
-        public RoomControl GetRoom(ScanMode room)
+        public RoomControl GetRoom(Room room)
         {
             // The edit room is created on every call, even when the browse room is requested, so
             // both exist after the first call.
@@ -151,14 +151,14 @@ namespace App.Presets
             }
             switch (room)
             {
-                case ScanMode.Value2:
+                case Room.Value2:
                     if (this.editRoomView == null)
                     {
                         this.editRoomView = new EditRoom(this);
                     }
                     return this.editRoomView;
 
-                case ScanMode.Value1:
+                case Room.Value1:
                     if (this.browseRoomView == null)
                     {
                         // The recent-folder manager is created once and shared by the browse room. It
@@ -351,7 +351,7 @@ namespace App.Presets
             return null;
         }
 
-        public ToggleState GetExportFileType()
+        public ExternalEditorExportFileType GetExportFileType()
         {
             return this.GetPreferences().externalEditorPrefs.ExportFileType;
         }
@@ -473,7 +473,7 @@ namespace App.Presets
             LogEntry("Camera", cameraName);
         }
 
-        public ScanMode ActiveRoom
+        public Room ActiveRoom
         {
             get
             {

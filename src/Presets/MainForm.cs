@@ -644,7 +644,7 @@ namespace App.Presets {
 								}
 								// The edit room is made active before the project is bound, so the
 								// binding lands in the room that is shown.
-								app.ActiveRoom = ScanMode.Value2;
+								app.ActiveRoom = Room.Value2;
 								app.editRoomView.BindModule( hdrProject);
 								break;
 							}
@@ -664,7 +664,7 @@ namespace App.Presets {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Relight Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								app.ActiveRoom = ScanMode.Value2;
+								app.ActiveRoom = Room.Value2;
 								app.editRoomView.BindModule( relightProject);
 								break;
 							}
@@ -685,7 +685,7 @@ namespace App.Presets {
 									MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot create Denoise Project. Not enough memory to complete operation."), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								app.ActiveRoom = ScanMode.Value2;
+								app.ActiveRoom = Room.Value2;
 								app.editRoomView.BindModule( denoiseProject);
 								break;
 							}
@@ -765,8 +765,8 @@ namespace App.Presets {
 			bool hasChanges;
 			// Outside the edit room, all project-dependent flags are false, so every project
 			// command is disabled.
-			if (app.ActiveRoom == ScanMode.Value2) {
-				EditRoom editRoom = (EditRoom)app.GetRoom(ScanMode.Value2);
+			if (app.ActiveRoom == Room.Value2) {
+				EditRoom editRoom = (EditRoom)app.GetRoom(Room.Value2);
 				isEditRoom = true;
 				flag2 = editRoom.IsModuleReady();
 				hasChanges = editRoom.HasUnsavedChanges();
@@ -820,14 +820,14 @@ namespace App.Presets {
 		public void UpdateWindowTitle() {
 			string text = String.Format("{0} - ", app.GetDisplayName());
 			
-			var editRoom = app.GetRoom( ScanMode.Value2) as EditRoom;
+			var editRoom = app.GetRoom( Room.Value2) as EditRoom;
 			var moduleName = editRoom.GetModuleName();
 			bool hasChanges = editRoom.HasUnsavedChanges();
 
 
 			switch( app.ActiveRoom) {
 
-				case ScanMode.Value2:
+				case Room.Value2:
 				if (!String.IsNullOrEmpty(moduleName))
 				{
 					text += String.Format( OloLocalize.Translations.@_("Edit - {0}"), moduleName);
@@ -841,7 +841,7 @@ namespace App.Presets {
 				}
 				break;
 				
-				case ScanMode.Value1:
+				case Room.Value1:
 				    text += OloLocalize.Translations.@_("Browse");
 				break;
 				
@@ -853,22 +853,22 @@ namespace App.Presets {
 
 		private void BrowseRoomMenuItem_Click( object sender, System.EventArgs e)
 		{
-			SelectRoom( ScanMode.Value1);
+			SelectRoom( Room.Value1);
 		}
 
 		private void EditRoomMenuItem_Click( object sender, System.EventArgs e)
 		{
-			SelectRoom( ScanMode.Value2);
+			SelectRoom( Room.Value2);
 		}
 
 		private void browseWorkspaceToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			SelectRoom( ScanMode.Value1);
+			SelectRoom( Room.Value1);
 		}
 
 		private void editWorkspaceToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			SelectRoom( ScanMode.Value2);
+			SelectRoom( Room.Value2);
 		}
 
 		private void contentsHelpToolStripMenuItem_Click( object sender, System.EventArgs e)
@@ -904,14 +904,14 @@ namespace App.Presets {
 		/// Tools item is disabled so it cannot be chosen again. An unknown room throws before any
 		/// state changes.
 		/// </summary>
-		private void SelectRoom( ScanMode room)
+		private void SelectRoom( Room room)
 		{
 			BrowseRoomMenuItem.Checked = false;
 			EditRoomMenuItem.Checked = false;
 			
 			switch( room) {
 				
-				case ScanMode.Value2:
+				case Room.Value2:
 				BrowseRoomMenuItem.Checked = false;
 				EditRoomMenuItem.Checked = true;
 				browseWorkspaceToolStripMenuItem.Checked = false;
@@ -920,7 +920,7 @@ namespace App.Presets {
 				editWorkspaceToolStripMenuItem.Enabled = false;
 				break;
 				
-				case ScanMode.Value1:
+				case Room.Value1:
 				BrowseRoomMenuItem.Checked = true;
 				EditRoomMenuItem.Checked = false;
 				browseWorkspaceToolStripMenuItem.Checked = true;
@@ -938,37 +938,37 @@ namespace App.Presets {
 				app.ActiveRoom = room;
 			}
 			// The edit tool strip in the top bar is visible only in the edit room.
-			EditRoomToolsContainerPanel.Visible = room == ScanMode.Value2;
+			EditRoomToolsContainerPanel.Visible = room == Room.Value2;
 		}
 
 		private void saveAsToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
+			EditRoom room = (EditRoom) app.GetRoom( Room.Value2);
 			room.SaveModuleAs();
 		}
 
 		private void ExportToTiffToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
+			EditRoom room = (EditRoom) app.GetRoom( Room.Value2);
 			room.ExportToTiff();
 		}
 		
 		private void ExportToJpegToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
+			EditRoom room = (EditRoom) app.GetRoom( Room.Value2);
 			room.ExportToJpeg();
 		}
 		
 		private void ExportToHDRToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			EditRoom room = (EditRoom) app.GetRoom( ScanMode.Value2);
+			EditRoom room = (EditRoom) app.GetRoom( Room.Value2);
 			room.ExportToHdr();
 		}
 
 		private void ExportToApp_ToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			MainApplication.LogEntry( "Export To", "External App");
-			EditRoom editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
+			EditRoom editRoom = (EditRoom) app.GetRoom( Room.Value2);
 			editRoom.ExportToExternalEditor();
 		}
 
@@ -1023,7 +1023,7 @@ namespace App.Presets {
 		private void DisplayColorSpaceStripMenuItem_Click( object sender, System.EventArgs e)
 		{
 			if( app.EditDisplayColorProfile()) {
-				var editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
+				var editRoom = (EditRoom) app.GetRoom( Room.Value2);
 				editRoom.RefreshPhoto();
 			}
 		}
@@ -1059,18 +1059,18 @@ namespace App.Presets {
 
 		private void closeToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			var editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
+			var editRoom = (EditRoom) app.GetRoom( Room.Value2);
 			// Only a confirmed close returns to the browse room. A refused close leaves the edit
 			// room active.
 			if( editRoom.TryCloseModule())
 			{
-				SelectRoom( ScanMode.Value1);
+				SelectRoom( Room.Value1);
 			}
 		}
 
 		private void saveToolStripMenuItem_Click( object sender, System.EventArgs e)
 		{
-			EditRoom editRoom = (EditRoom) app.GetRoom( ScanMode.Value2);
+			EditRoom editRoom = (EditRoom) app.GetRoom( Room.Value2);
 			editRoom.SaveModule();
 		}
 

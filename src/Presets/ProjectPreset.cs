@@ -271,24 +271,24 @@ internal class ProjectPreset : AbstractProperty
     /// Value0, because the uint cast turns a negative into a large number.
     /// </summary>
     [SpecialName]
-    public ColorChannel GetCategory()
+    public ProjectPresetCategory GetCategory()
     {
-        ColorChannel result;
+        ProjectPresetCategory result;
         if ((uint)this.categoryProperty.GetIntValue() <= 12u)
         {
-            result = (ColorChannel)this.categoryProperty.GetIntValue();
+            result = (ProjectPresetCategory)this.categoryProperty.GetIntValue();
         }
         else
         {
-            result = ColorChannel.Value0;
+            result = ProjectPresetCategory.Value0;
         }
         return result;
     }
 
     [SpecialName]
-    public void SetCategory(ColorChannel category)
+    public void SetCategory(ProjectPresetCategory category)
     {
-        if (category < 0 || category > ColorChannel.Value12)
+        if (category < 0 || category > ProjectPresetCategory.Value12)
         {
             throw new InvalidOperationError(Translations.InternalError, "fCategory.set() unknown eProjectPresetCategory value", 0xB0, "XXXOLOhQUkpPSqHNnaCLFbvWTZpsHaWMejbFJEFjRVLFEERpyMpitXZeFrDWixQxPffRraoPNvBjOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOPZuboMTuIxVAhzAyOpvgLsQMZOqXbeOiPeraTBwlmHQUTGVYeSFLEbNCwcTUSjyFZhEEhQrdespObEuzJiZJstlUfmmvOLOXXX");
         }

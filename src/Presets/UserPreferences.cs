@@ -137,7 +137,7 @@ namespace App.Presets
 		{
 			iccFileName = new StringProperty("IccFileName", "", null);
 			Append(iccFileName);
-			colorSpaceMode = new IntProperty("ColorSpaceMode", (int)ReadMode.Value0, null);
+			colorSpaceMode = new IntProperty("ColorSpaceMode", (int)DisplayColorSpaceMode.Value0, null);
 			Append(colorSpaceMode);
 		}
 
@@ -149,9 +149,9 @@ namespace App.Presets
 			set { iccFileName.SetStringValue(value ?? ""); }
 		}
 
-		public ReadMode ColorSpaceMode
+		public DisplayColorSpaceMode ColorSpaceMode
 		{
-			get { return (ReadMode)colorSpaceMode.GetIntValue(); }
+			get { return (DisplayColorSpaceMode)colorSpaceMode.GetIntValue(); }
 			set { colorSpaceMode.SetIntValue((int)value); }
 		}
 	}

@@ -28,7 +28,7 @@ namespace App.Presets
 		{
 			this.settings = settings;
 			TableLayoutPanel table = ExportOptionsControl.CreateTable(this, 3);
-			// The radio buttons stand in the order of the ReadMode values 0, 1, 2.
+			// The radio buttons stand in the order of the DisplayColorSpaceMode values 0, 1, 2.
 			Monitor_RadioButton = AddRadioButton(table, Translations._("Use the monitor profile"));
 			IccFile_RadioButton = AddRadioButton(table, Translations._("Use this ICC profile:"));
 			IccFile_TextBox = new TextBox();
@@ -81,7 +81,7 @@ namespace App.Presets
 		private void OnChanged(object sender, EventArgs e)
 		{
 			settings.IccFileName = IccFile_TextBox.Text;
-			settings.ColorSpaceMode = Monitor_RadioButton.Checked ? ReadMode.Value0 : (IccFile_RadioButton.Checked ? ReadMode.Value1 : ReadMode.Value2);
+			settings.ColorSpaceMode = Monitor_RadioButton.Checked ? DisplayColorSpaceMode.Value0 : (IccFile_RadioButton.Checked ? DisplayColorSpaceMode.Value1 : DisplayColorSpaceMode.Value2);
 			UpdateStatus();
 		}
 

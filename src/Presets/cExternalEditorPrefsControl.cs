@@ -52,7 +52,7 @@ namespace App.Presets
 		public void SaveSettings(ExternalEditorSettings settings)
 		{
 			settings.EditorPath = EditorPath_TextBox.Text;
-			settings.ExportFileType = (ToggleState)FileType_ComboBox.SelectedIndex;
+			settings.ExportFileType = (ExternalEditorExportFileType)FileType_ComboBox.SelectedIndex;
 		}
 	}
 }

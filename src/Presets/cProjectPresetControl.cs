@@ -57,7 +57,7 @@ namespace App.Presets
 
 		private PresetManager presets;
 
-		private ColorChannel category;
+		private ProjectPresetCategory category;
 
 		private PresetFilter filter;
 
@@ -92,7 +92,7 @@ namespace App.Presets
 				menuIndex = -1;
 				updatingMenu = false;
 				filter = PresetFilter.All;
-				category = ColorChannel.Value0;
+				category = ProjectPresetCategory.Value0;
 				PresetListView view = new PresetListView();
 				presetList = view;
 				Scroll_Panel.Controls.Add(view);
@@ -273,7 +273,7 @@ namespace App.Presets
 						{
 							throw new InvalidOperationError(Translations.InternalError, "fCategoryFilter has in unknown eProjectPresetCategory value.", 361, "XXXOLObKtorZyrRzsgDTsUuTiFjeTffpaGzPWWAWELkkflFGgZttwnhBNiOWEjhTBfjMbXlYNVDocsGFntmOLOXXX", "Wed Oct 23 10:50:20 2019", "XXXOLOxJWmhwEpDdyoXSmyqROmaRiOiSLenelzQntMPFazGMHdhMaYAaBrxyrCHFJsBsHAhjsRECgPccHjiYUgQZgrFCAluXAGsiiytRSmLwRtooUZAdnfZeCnLdGqfkkrwErErCRlOOLOXXX");
 						}
-						category = (ColorChannel)categoryIndex;
+						category = (ProjectPresetCategory)categoryIndex;
 					}
 					break;
 			}

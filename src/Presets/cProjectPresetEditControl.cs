@@ -65,7 +65,7 @@ namespace App.Presets
 			preset.SetName(Name_TextBox.Text);
 			// The stored name is shown from now on, not a translated factory name.
 			preset.SetDisplayName(null);
-			preset.SetCategory((ColorChannel)Category_ComboBox.SelectedIndex);
+			preset.SetCategory((ProjectPresetCategory)Category_ComboBox.SelectedIndex);
 		}
 	}
 }
