@@ -167,7 +167,7 @@ namespace App.Tests
 			foreach (string path in new[] { garbage, garbage + ".missing.hdr" })
 				using (HdrProject project = Open(path))
 				{
-					Assert.Equal(QualityLevel.Value3, project.Engine.GetState(0));
+					Assert.Equal(LevelState.Value3, project.Engine.GetState(0));
 					Assert.Contains(Path.GetFileName(path), project.Engine.GetLabel(0));
 					Assert.True(project.Engine.GetSize(0).IsEmpty);
 				}

@@ -65,7 +65,7 @@ namespace App.Tests
 			RelightProject project = RelightProject.CreateFromLightroom(true, true, 100, TestApp.Selection(Jpeg(folder, "a.jpg", 160, 0), second));
 			File.WriteAllText(second, "not an image");
 			TestApp.Load(project.Renderer);
-			Assert.Equal(QualityLevel.Value3, project.Renderer.GetState(0));
+			Assert.Equal(LevelState.Value3, project.Renderer.GetState(0));
 			Assert.Contains("b.jpg", project.Renderer.GetLabel(0));
 			project.Dispose();
 		}

@@ -90,7 +90,7 @@ namespace App.Tests
 		public static void Load(ImagePyramid level)
 		{
 			level.InvalidateBaseLevel();
-			Pump(() => !level.GetSize(0).IsEmpty || level.GetState(0) == QualityLevel.Value3);
+			Pump(() => !level.GetSize(0).IsEmpty || level.GetState(0) == LevelState.Value3);
 		}
 
 		public static string NewFolder()

@@ -557,7 +557,7 @@ namespace App.Presets
 			// Half a step marks a processed but unsaved set. For example, with 4 sets, set 2
 			// processed gives (4000-1000)/8 = 375 of 1000.
 			this.progressControl.Batch_ProgressBar.Value = (this.currentSetIndex * 2000 - 1000) / (this.imageSets.Count * 2);
-			if (this.currentProject.GetRenderer().GetState(0) == QualityLevel.Value3)
+			if (this.currentProject.GetRenderer().GetState(0) == LevelState.Value3)
 			{
 				string text = Translations.@_("Cannot create project.") + " ";
 				if (!string.IsNullOrEmpty(this.currentProject.GetRenderer().GetLabel(0)))

@@ -35,7 +35,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum QualityLevel
+		internal enum LevelState
 		{
 			Value4 = 4,
 			Value3 = 3,

@@ -825,7 +825,7 @@ namespace App.Presets
 			{
 				// A Value3 quality level is treated as a failed preprocessing run: the error text,
 				// if any, is shown and the project is unbound.
-				if (module.GetRenderer().GetState(0) == QualityLevel.Value3)
+				if (module.GetRenderer().GetState(0) == LevelState.Value3)
 				{
 					string text = currentModule.GetRenderer().GetLabel(0);
 					if (!string.IsNullOrEmpty(text))
@@ -852,7 +852,7 @@ namespace App.Presets
 		{
             ImageDocument module = currentModule;
 			// Ready means progress has reached 1 and processing did not end in the Value3 state.
-			return module != null && module.GetRenderer().GetScale(0) >= 1f && currentModule.GetRenderer().GetState(0) != QualityLevel.Value3;
+			return module != null && module.GetRenderer().GetScale(0) >= 1f && currentModule.GetRenderer().GetState(0) != LevelState.Value3;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool HasUnsavedChanges()

@@ -425,7 +425,7 @@ namespace App.Presets
             checked
             {
                 PyramidLevel level = this.levels[0];
-                if (level.state == QualityLevel.Value2)
+                if (level.state == LevelState.Value2)
                 {
                     throw new Ui.InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 277, "XXXOLOFQAbIwIcRIBXCJsFZiOLOXXX", "Wed Oct 23 15:23:54 2019", "XXXOLOKBqJwtERcqfCEMubxuHwUSQqkQNdEIaINdLylUoZsuJkjXIrxvCflHGdKKLAdAveTDFanGcSvBslYLiBKJMuzvVNplHhOLOXXX");
                 }

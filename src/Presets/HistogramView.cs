@@ -54,7 +54,7 @@ namespace App.Presets
 		private void OnRendererChanged()
 		{
 			ImagePyramid current = renderer;
-			if (current != null && current.GetState(1) == QualityLevel.Value0)
+			if (current != null && current.GetState(1) == LevelState.Value0)
 			{
 				Refresh();
 			}
@@ -62,7 +62,7 @@ namespace App.Presets
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			if (renderer == null || renderer.GetState(1) != QualityLevel.Value0)
+			if (renderer == null || renderer.GetState(1) != LevelState.Value0)
 			{
 				return;
 			}

@@ -94,7 +94,7 @@ namespace App.Presets {
 		/// <summary>Gets the state of the given level.</summary>
 		///
 		/// <param name="level">The level.</param>
-		public virtual QualityLevel GetState(int level)
+		public virtual LevelState GetState(int level)
 		{
 			return levels[level].state;
 		}
@@ -116,7 +116,7 @@ namespace App.Presets {
 		{
 			PyramidLevel pyramidLevel = levels[level];
 			// Value2 marks a level with no size provider, so rendering is refused.
-			if (pyramidLevel.state == QualityLevel.Value2) {
+			if (pyramidLevel.state == LevelState.Value2) {
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 261, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOxWDZWXyUyPQKfUOAraokJdneYCnzGzKrEpyuvxgnIdjgjhpKxPzrryKpwqvdQTqhYhzhOVnkkJHKflTGJZmmJwVHvOkcpwCOLOXXX");
 			}
 			return pyramidLevel.GetImage8();
@@ -136,10 +136,10 @@ namespace App.Presets {
 				result = null;
 				// Level 1 is loaded on demand when it is in Value1, and the image is used only
 				// once it reaches the default state.
-				if (GetState(1) == QualityLevel.Value1) {
+				if (GetState(1) == LevelState.Value1) {
 					LoadLevel(1);
 				}
-				if (GetState(1) == default(QualityLevel)) {
+				if (GetState(1) == default(LevelState)) {
 					source = GetRenderedImage(1);
 					if (null != source) {
 						result = BitmapConverter.ToBitmap(source);
@@ -158,7 +158,7 @@ namespace App.Presets {
 		public virtual PreviewBitmapSource GetPreviewImage()
 		{
 			PyramidLevel pyramidLevel = levels[1];
-			if (pyramidLevel.state == QualityLevel.Value2) {
+			if (pyramidLevel.state == LevelState.Value2) {
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "Invalid operation, the renderer is not ready to render.", 356, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOjrHKoMkNTEwkReKywenxkJkitKLdDOYkWhhRdLrGkldpgoONqvISZRZMqpweeEAttrYqVFkqpNQhoVWSehAmZulPSFfpefqoyOLOXXX");
 			}
 			return pyramidLevel.GetHistogram();
@@ -227,10 +227,10 @@ namespace App.Presets {
 			try {
 				levels[0].EnsureLoaded();
 				PyramidLevel level = levels[0];
-				QualityLevel state = level.state;
+				LevelState state = level.state;
 				// The default state means rendering finished; any other state after loading is a
 				// failure.
-				if (state == default(QualityLevel)) {
+				if (state == default(LevelState)) {
 					// Depths other than 8 and 16 return a null buffer without throwing.
 					if (bitsPerChannel == 8) {
 						buffer = level.GetImage8().ToImageBuffer(false);
@@ -240,7 +240,7 @@ namespace App.Presets {
 				} else {
 					// Value4 is reported as running out of memory and raised as a cancellation, so
 					// it can be told apart from other failures.
-					if (state == QualityLevel.Value4) {
+					if (state == LevelState.Value4) {
 						throw new OutOfMemoryError(OloLocalize.Translations.InternalError, "Out of memory during export rendering.", 518, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOonFRHrJqVohSYWPBwNXLjZicCTPhJsQgyrpQTWrJauGOMeDEljeDDGWkGltILUeqDDcZdvuKYxmvIckBtUDHsgZVFHMJTaposWKdGoetdRvoGaYWxcuRGJIMTngOvIKOLOXXX");
 					}
 					throw new AppException(OloLocalize.Translations.InternalError, "Failure during export rendering.", 522, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOonFRHrJqVohSYWPBwNXLjZicCTPhJsQgyrpQTWrJauGOMeDEljeDDGWkGltILUeqDDcZdvuKYxmvIckBtUDHsgZVFHMJTaposWKdGoetdRvoGaYWxcuRGJIMTngOvIKOLOXXX");

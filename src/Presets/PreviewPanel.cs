@@ -183,7 +183,7 @@ namespace App.Presets
 				{
 					// The display size is recomputed only when level 0 is in neither of these two
 					// states. In those states the paint path shows text instead of the image.
-					if (renderer.GetState(0) != QualityLevel.Value3 && m_renderer.GetState(0) != QualityLevel.Value2)
+					if (renderer.GetState(0) != LevelState.Value3 && m_renderer.GetState(0) != LevelState.Value2)
 					{
 						ComputeDisplaySize();
 					}
@@ -204,7 +204,7 @@ namespace App.Presets
 				{
 					// A change of render progress needs a repaint only in these two states, which are
 					// the ones the zoom branch of OnPaint draws or reports.
-					if (renderer.GetState(0) == default(QualityLevel) || m_renderer.GetState(0) == QualityLevel.Value4)
+					if (renderer.GetState(0) == default(LevelState) || m_renderer.GetState(0) == LevelState.Value4)
 					{
 						Invalidate();
 					}
@@ -237,10 +237,10 @@ namespace App.Presets
 			{
 				base.OnPaint(e);
 			}
-			else if (m_renderer.GetState(0) != QualityLevel.Value3 && m_renderer.GetState(1) != QualityLevel.Value3)
+			else if (m_renderer.GetState(0) != LevelState.Value3 && m_renderer.GetState(1) != LevelState.Value3)
 			{
 				//if the image is ready
-				if (m_renderer.GetState(0) != QualityLevel.Value2 && !(m_renderer.GetScale(0) < 1f))
+				if (m_renderer.GetState(0) != LevelState.Value2 && !(m_renderer.GetScale(0) < 1f))
 				{
 					//if we are in full view mode
 					if (this.m_FitMode)
@@ -249,7 +249,7 @@ namespace App.Presets
 						//the scaled level is loaded
 						m_renderer.LoadLevel(1);
 
-						if (m_renderer.GetState(1) == QualityLevel.Value4)
+						if (m_renderer.GetState(1) == LevelState.Value4)
 						{
 							DrawOutOfMemory(e);
 						}
@@ -282,9 +282,9 @@ namespace App.Presets
 					else
 					{
 						//we are in zoom mode
-						if (m_renderer.GetState(0) == default(QualityLevel) && !m_dragged)
+						if (m_renderer.GetState(0) == default(LevelState) && !m_dragged)
 						{
-							if (m_renderer.GetState(0) == default(QualityLevel))
+							if (m_renderer.GetState(0) == default(LevelState))
 							{
 								//zoom on the full size image
 								System.Drawing.Bitmap bmp_temp = App.Color.BitmapConverter.ToBitmap(m_renderer.GetRenderedImage(0));
@@ -352,14 +352,14 @@ namespace App.Presets
 								if(bmp_temp!=null)
 									bmp_temp.Dispose();
 							}
-							else if (m_renderer.GetState(0) == QualityLevel.Value4)
+							else if (m_renderer.GetState(0) == LevelState.Value4)
 							{
 								DrawOutOfMemory(e);
 							}
 						}
 						else
 						{
-							if (m_renderer.GetState(0) == QualityLevel.Value1)
+							if (m_renderer.GetState(0) == LevelState.Value1)
 							{
 								m_renderer.LoadLevel(0);
 							}
@@ -367,7 +367,7 @@ namespace App.Presets
 							//the scaled level is loaded
 							m_renderer.LoadLevel(1);
 
-							if (m_renderer.GetState(1) == QualityLevel.Value4)
+							if (m_renderer.GetState(1) == LevelState.Value4)
 							{
 								DrawOutOfMemory(e);
 							}
@@ -419,7 +419,7 @@ namespace App.Presets
 								}
 								else
 								{
-									if (m_renderer.GetState(0) == QualityLevel.Value4)
+									if (m_renderer.GetState(0) == LevelState.Value4)
 									{
 										DrawBottomText(e, OloLocalize.Translations.@_("Out of Memory"));
 									}
@@ -464,7 +464,7 @@ namespace App.Presets
 				ImagePyramid renderer = m_renderer;
 				if (renderer != null)
 				{
-					if (renderer.GetState(0) != QualityLevel.Value2)
+					if (renderer.GetState(0) != LevelState.Value2)
 					{
 						if (!m_frozen)
 						{
@@ -505,7 +505,7 @@ namespace App.Presets
 				ImagePyramid renderer = m_renderer;
 				if (renderer != null)
 				{
-					if (renderer.GetState(0) != QualityLevel.Value2)
+					if (renderer.GetState(0) != LevelState.Value2)
 					{
 						//if the double click time has not elapsed
 						long elapsed = m_clickTimer.GetElapsedMilliseconds();
@@ -537,7 +537,7 @@ namespace App.Presets
 				ImagePyramid renderer = m_renderer;
 				if (renderer != null)
 				{
-					if (renderer.GetState(0) != QualityLevel.Value2)
+					if (renderer.GetState(0) != LevelState.Value2)
 					{
 						//if the button is pressed
 						if (mea.Button == System.Windows.Forms.MouseButtons.Left && !m_FitMode && (!m_frozen))
@@ -812,7 +812,7 @@ namespace App.Presets
 			{
 				return false;
 			}
-			if (renderer.GetState(0) == QualityLevel.Value2)
+			if (renderer.GetState(0) == LevelState.Value2)
 			{
 				return false;
 			}
@@ -853,7 +853,7 @@ namespace App.Presets
 			{
 				return false;
 			}
-			if (renderer.GetState(0) == QualityLevel.Value2)
+			if (renderer.GetState(0) == LevelState.Value2)
 			{
 				return false;
 			}

@@ -32,7 +32,7 @@ namespace App.Presets {
 		public float renderProgress;
 
 		/// <summary>Indicates the current state of the level.</summary>
-		public QualityLevel state;
+		public LevelState state;
 
 		/// <summary>
 		/// Only set through ImagePyramid.SetSuspended in this code; the level itself never reads it
@@ -101,7 +101,7 @@ namespace App.Presets {
 		public PyramidLevel(int levelIndex)
 		{
 			this.levelIndex = levelIndex;
-			state = QualityLevel.Value2;
+			state = LevelState.Value2;
 			isSuspended = false;
 			sizeProvider = null;
 			loadProgressChanged = new ChangeNotifier();
@@ -112,8 +112,8 @@ namespace App.Presets {
 		{
 			// Initialize only moves a level out of the default state, so a level still in Value2
 			// stays there.
-			if (state == default(QualityLevel)) {
-				state = QualityLevel.Value1;
+			if (state == default(LevelState)) {
+				state = LevelState.Value1;
 			}
 		}
 
@@ -165,7 +165,7 @@ namespace App.Presets {
 			sizeProvider = provider;
 			// Unloading before swapping the provider drops images rendered at the old size; the
 			// level is then marked Value1 so it will load again.
-			state = QualityLevel.Value1;
+			state = LevelState.Value1;
 		}
 
 		/// <summary>Render size.</summary>

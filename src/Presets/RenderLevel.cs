@@ -76,9 +76,9 @@ namespace App.Presets
 					}
 					return;
 				}
-				if (state == QualityLevel.Value0)
+				if (state == LevelState.Value0)
 				{
-					state = QualityLevel.Value1;
+					state = LevelState.Value1;
 				}
 			}
 		}
@@ -92,14 +92,14 @@ namespace App.Presets
 		/// Ends the worker's reading: when keep takes what was read, the level is processed (state
 		/// Value1), else it shows the error in the failure state.
 		/// </summary>
-		protected void Loaded(Func<bool> keep, string error, QualityLevel failure)
+		protected void Loaded(Func<bool> keep, string error, LevelState failure)
 		{
 			lock (this)
 			{
 				if (keep())
 				{
 					label = "";
-					state = QualityLevel.Value1;
+					state = LevelState.Value1;
 				}
 				else
 				{
@@ -146,7 +146,7 @@ namespace App.Presets
 				catch (OutOfMemoryError)
 				{
 					Unload();
-					state = QualityLevel.Value4;
+					state = LevelState.Value4;
 					rendered = true;
 				}
 			}
@@ -158,7 +158,7 @@ namespace App.Presets
 
 		private bool RenderTop()
 		{
-			if (Source == null || (state == QualityLevel.Value0 && renderedBits == bitsPerChannel))
+			if (Source == null || (state == LevelState.Value0 && renderedBits == bitsPerChannel))
 			{
 				return false;
 			}
@@ -170,16 +170,16 @@ namespace App.Presets
 		{
 			if (sizeProvider == null)
 			{
-				state = QualityLevel.Value2;
+				state = LevelState.Value2;
 				return false;
 			}
 			RenderLevel top = Top;
 			Size size = sizeProvider();
 			if (top.Source == null || size.Width <= 0 || size.Height <= 0)
 			{
-				if (top.state == QualityLevel.Value4)
+				if (top.state == LevelState.Value4)
 				{
-					state = QualityLevel.Value4;
+					state = LevelState.Value4;
 				}
 				return false;
 			}
@@ -187,9 +187,9 @@ namespace App.Presets
 			{
 				Resample(top, size);
 				sourceVersion = top.sourceVersion;
-				state = QualityLevel.Value1;
+				state = LevelState.Value1;
 			}
-			else if (state == QualityLevel.Value0)
+			else if (state == LevelState.Value0)
 			{
 				return false;
 			}
@@ -223,7 +223,7 @@ namespace App.Presets
 				ReleaseHistogram();
 			}
 			renderedBits = bits;
-			state = QualityLevel.Value0;
+			state = LevelState.Value0;
 		}
 
 		/// <summary>The curves sampled at 256 points each, one after the other.</summary>
@@ -252,9 +252,9 @@ namespace App.Presets
 				ReleaseImage8();
 				ReleaseImage16();
 				ReleaseHistogram();
-				if (state == QualityLevel.Value0 || state == QualityLevel.Value4)
+				if (state == LevelState.Value0 || state == LevelState.Value4)
 				{
-					state = QualityLevel.Value1;
+					state = LevelState.Value1;
 				}
 			}
 		}
@@ -336,7 +336,7 @@ namespace App.Presets
 		{
 			lock (this)
 			{
-				if (histogram == null && image8 != null && state == QualityLevel.Value0)
+				if (histogram == null && image8 != null && state == LevelState.Value0)
 				{
 					histogram = new PreviewBitmapSource(256, 100, DisplayProfile());
 					ToneMapper.Histogram(image8, histogram);
@@ -350,7 +350,7 @@ namespace App.Presets
 		{
 			lock (this)
 			{
-				if (state != QualityLevel.Value0 || image8 == null || x < 0 || y < 0 || x >= image8.GetWidth() || y >= image8.GetHeight())
+				if (state != LevelState.Value0 || image8 == null || x < 0 || y < 0 || x >= image8.GetWidth() || y >= image8.GetHeight())
 				{
 					return false;
 				}
@@ -375,9 +375,9 @@ namespace App.Presets
 			lock (this)
 			{
 				this.bitsPerChannel = bitsPerChannel;
-				if (state == QualityLevel.Value0 && renderedBits != bitsPerChannel)
+				if (state == LevelState.Value0 && renderedBits != bitsPerChannel)
 				{
-					state = QualityLevel.Value1;
+					state = LevelState.Value1;
 				}
 			}
 		}

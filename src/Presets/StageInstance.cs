@@ -70,7 +70,7 @@ namespace App.Presets
 					image?.Dispose();
 				}
 				return false;
-			}, error, QualityLevel.Value3);
+			}, error, LevelState.Value3);
 		}
 
 		private ExportSettings ReadLight(StackImageItem item, ref string error)

@@ -72,7 +72,7 @@ namespace App.Presets
 					sourceVersion++;
 				}
 				return loaded != null;
-			}, error, outOfMemory ? QualityLevel.Value4 : QualityLevel.Value3);
+			}, error, outOfMemory ? LevelState.Value4 : LevelState.Value3);
 		}
 
 		private ExportSettings ReadStack(ref string error)
