@@ -87,9 +87,9 @@ namespace App.Tests
 		{
 			ImportRequest request = new ImportRequest();
 			request.Parse(new[] { "-Denoise", "-align", "1", "-export", "-out", "/tmp/x", "a.tif", "b.tif", "c.tif" });
-			Assert.Equal(PriorityLevel.Value0, request.status);
-			Assert.Equal(AlignmentMode.Value3, request.action);
-			Assert.Equal(DisplayMode.Value2, request.projectKind);
+			Assert.Equal(ImportRequestStatus.Value0, request.status);
+			Assert.Equal(ImportAction.Value3, request.action);
+			Assert.Equal(ProjectKind.Value2, request.projectKind);
 			Assert.Equal(new[] { "a.tif", "b.tif", "c.tif" }, request.files);
 			Assert.Equal(1, request.align);
 			Assert.True(request.isExport);
@@ -97,14 +97,14 @@ namespace App.Tests
 
 			request = new ImportRequest();
 			request.Parse(new[] { "/photos" });
-			Assert.Equal(PriorityLevel.Value0, request.status);
-			Assert.Equal(AlignmentMode.Value1, request.action);
+			Assert.Equal(ImportRequestStatus.Value0, request.status);
+			Assert.Equal(ImportAction.Value1, request.action);
 
 			foreach (var bad in new[] { new[] { "-hdr", "-fast", "a.tif" }, new[] { "-hdr", "a.tif", "-deghost", "3" }, new[] { "-hdr", "a.tif", "-out" }, new[] { "-relight" } })
 			{
 				request = new ImportRequest();
 				request.Parse(bad);
-				Assert.NotEqual(PriorityLevel.Value0, request.status);
+				Assert.NotEqual(ImportRequestStatus.Value0, request.status);
 			}
 		}
 

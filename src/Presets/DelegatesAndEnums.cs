@@ -61,7 +61,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum PriorityLevel
+		internal enum ImportRequestStatus
 		{
 			Value6 = 6,
 			Value5 = 5,
@@ -72,7 +72,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum AlignmentMode
+		internal enum ImportAction
 		{
 			Value3 = 3,
 			Value2 = 2,
@@ -80,7 +80,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum DisplayMode
+		internal enum ProjectKind
 		{
 			Value2 = 2,
 			Value1 = 1,

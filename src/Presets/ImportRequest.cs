@@ -18,9 +18,9 @@ namespace App.Presets
 	/// </summary>
 	internal class ImportRequest
 	{
-		public PriorityLevel status;
-		public AlignmentMode action;
-		public DisplayMode projectKind;
+		public ImportRequestStatus status;
+		public ImportAction action;
+		public ProjectKind projectKind;
 		public List<string> files = new List<string>();
 		public int align;
 		public int deghost;
@@ -29,15 +29,15 @@ namespace App.Presets
 
 		public void Parse( string[] args)
 		{
-			action = AlignmentMode.Value1;
+			action = ImportAction.Value1;
 			for( int i = 0; i < args.Length; i++) {
 				string option = args[i].ToLowerInvariant();
 				switch( option) {
 					case "-hdr":
 					case "-relight":
 					case "-denoise":
-						action = AlignmentMode.Value3;
-						projectKind = (option == "-hdr") ? DisplayMode.Value0 : (option == "-relight") ? DisplayMode.Value1 : DisplayMode.Value2;
+						action = ImportAction.Value3;
+						projectKind = (option == "-hdr") ? ProjectKind.Value0 : (option == "-relight") ? ProjectKind.Value1 : ProjectKind.Value2;
 						break;
 					case "-export":
 						isExport = true;
@@ -46,7 +46,7 @@ namespace App.Presets
 					case "-deghost":
 					case "-out":
 						if( i + 1 >= args.Length) {
-							status = PriorityLevel.Value2;
+							status = ImportRequestStatus.Value2;
 							return;
 						}
 						string value = args[++i];
@@ -54,7 +54,7 @@ namespace App.Presets
 							outputFolder = value;
 						}
 						else if( !int.TryParse( value, out int number) || number < 0 || number > ((option == "-align") ? 1 : 2)) {
-							status = PriorityLevel.Value2;
+							status = ImportRequestStatus.Value2;
 							return;
 						}
 						else if( option == "-align") {
@@ -66,7 +66,7 @@ namespace App.Presets
 						break;
 					default:
 						if( option.StartsWith( "-")) {
-							status = PriorityLevel.Value1;
+							status = ImportRequestStatus.Value1;
 							return;
 						}
 						files.Add( args[i]);
@@ -74,7 +74,7 @@ namespace App.Presets
 				}
 			}
 			if( files.Count == 0) {
-				status = PriorityLevel.Value3;
+				status = ImportRequestStatus.Value3;
 			}
 		}
 	}

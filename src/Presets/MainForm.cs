@@ -564,14 +564,14 @@ namespace App.Presets {
 		{
 			ImportRequest request = new ImportRequest();
 			request.Parse( filenames);
-			// Any parse status other than PriorityLevel.Value0 stops the import with one generic warning.
-			if( request.status != PriorityLevel.Value0) {
+			// Any parse status other than ImportRequestStatus.Value0 stops the import with one generic warning.
+			if( request.status != ImportRequestStatus.Value0) {
 				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
 			}
 			else {
 				switch( request.action) {
 				
-					case AlignmentMode.Value1:
+					case ImportAction.Value1:
 					{
 						List<string> paths = request.files;
 						// Only the first path is used. An empty list or an empty first path does
@@ -582,7 +582,7 @@ namespace App.Presets {
 						break;
 					}
 
-					case AlignmentMode.Value3:
+					case ImportAction.Value3:
 					{
 						MainApplication.LogEntry( "LRPlugin", "Run");
 						Activate();
@@ -622,7 +622,7 @@ namespace App.Presets {
 						// of request fields. The relight case does not apply the read-only flag or
 						// the selected index.
 						switch( request.projectKind) {
-							case DisplayMode.Value0:
+							case ProjectKind.Value0:
 							{
 								if( !selection.IsReady()) {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", selection.GetDescription()), OloLocalize.Translations.@_("Import error"));
@@ -648,7 +648,7 @@ namespace App.Presets {
 								app.editRoomView.BindModule( hdrProject);
 								break;
 							}
-							case DisplayMode.Value1:
+							case ProjectKind.Value1:
 							{
 								if( !selection.IsReadyForRelight()) {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Relight project."), " ", selection.GetRelightStatus()), OloLocalize.Translations.@_("Import error"));
@@ -668,7 +668,7 @@ namespace App.Presets {
 								app.editRoomView.BindModule( relightProject);
 								break;
 							}
-							case DisplayMode.Value2:
+							case ProjectKind.Value2:
 							{
 								if( !selection.IsReadyForDenoise()) {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create Denoise Project."), " ", selection.GetDenoiseStatus()), OloLocalize.Translations.@_("Import error"));
