@@ -102,15 +102,15 @@ namespace App.Tests
 			{
 				int[] red = Pixel(project, 0, 30, 2);
 				project.Engine.RotateClockwise();
-				Assert.Equal(WorkflowState.TimedOut, project.GetOrientation());
+				Assert.Equal(ExifOrientation.TimedOut, project.GetOrientation());
 				Assert.Equal(new Size(16, 32), project.Engine.GetSize(0));
 				Assert.Equal(red, Pixel(project, 0, 13, 30));
 				for (int i = 0; i < 3; i++)
 					project.Engine.RotateClockwise();
-				Assert.Equal(WorkflowState.Started, project.GetOrientation());
+				Assert.Equal(ExifOrientation.Started, project.GetOrientation());
 				Assert.Equal(red, Pixel(project, 0, 30, 2));
 				project.Engine.FlipHorizontal();
-				Assert.Equal(WorkflowState.Pending, project.GetOrientation());
+				Assert.Equal(ExifOrientation.Pending, project.GetOrientation());
 				Assert.Equal(red, Pixel(project, 0, 1, 2));
 			}
 		}

@@ -8,7 +8,7 @@ using App.Color;
 using App.Presets;
 using App.Ui;
 using Xunit;
-using Level = App.Color.PriorityLevel;
+using Level = App.Color.CurveInterpolationMode;
 
 namespace App.Tests
 {
@@ -118,7 +118,7 @@ namespace App.Tests
 			Assert.Equal(new Size(200, 125), files[0].GetThumbnail().Size);
 			Assert.Equal(new Size(125, 200), files[2].GetThumbnail().Size);
 			MetaData exif = files[2].GetMetaData();
-			Assert.Equal(WorkflowState.TimedOut, exif.GetOrientation());
+			Assert.Equal(ExifOrientation.TimedOut, exif.GetOrientation());
 			Assert.Equal(new[] { 0.005f, 8f, 200f, 0f }, new[] { exif.ExposureTime(), exif.FNumber(), exif.Iso(), exif.ExposureBias() });
 			Assert.Equal("Jpeg Cam", exif.GetCameraName());
 
@@ -126,7 +126,7 @@ namespace App.Tests
 			selection.AddImages(files.Select(f => new ImageItem(f)).ToList());
 			Assert.True(selection.IsReady() && selection.IsExposureComputed());
 			Assert.Equal(new[] { -1f, 1f, 0f }, Enumerable.Range(0, 3).Select(i => (float)Math.Round(selection.GetImage(i).ExposureOffset, 3)));
-			Assert.Equal(WorkflowState.TimedOut, selection.GetImage(2).Orientation);
+			Assert.Equal(ExifOrientation.TimedOut, selection.GetImage(2).Orientation);
 			selection.SetUseExposureCompensation(true);
 			Assert.Equal(new[] { -2f, 2f, 0f }, Enumerable.Range(0, 3).Select(i => selection.GetImage(i).ExposureOffset));
 		}
@@ -140,7 +140,7 @@ namespace App.Tests
 			Assert.Equal(new[] { 48, 20 }, new[] { w, h });
 			Assert.Equal(new Size(83, 200), file.GetThumbnail().Size);
 			MetaData exif = file.GetMetaData();
-			Assert.Equal(WorkflowState.Finished, exif.GetOrientation());
+			Assert.Equal(ExifOrientation.Finished, exif.GetOrientation());
 			Assert.Equal(new[] { 0.008f, 400f }, new[] { exif.ExposureTime(), exif.Iso() });
 			FileErrorInfo info = null;
 			using (ExportSettings image = file.ReadFloatImage(ref info))

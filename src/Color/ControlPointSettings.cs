@@ -23,7 +23,7 @@ namespace App.Color
 		/// The constructor disposes the curve model and the base and rethrows on any failure, so a
 		/// half-built instance never keeps its children registered.
 		/// </summary>
-		public ControlPointSettings(string name, string caption, PriorityLevel mode, HistoryManager historyManager) : base(name, caption, historyManager) { try {
+		public ControlPointSettings(string name, string caption, CurveInterpolationMode mode, HistoryManager historyManager) : base(name, caption, historyManager) { try {
 			this.curveModel = new NativeTransform();
 			this.curveModel.SetMode((int)mode);
 			// The count starts at 2, which is the floor TryRemovePoint enforces.
@@ -195,12 +195,12 @@ namespace App.Color
 		/// <summary>
 		/// The mode is read back from the curve model, not from the interpolationMode property.
 		/// </summary>
-		public PriorityLevel GetInterpolationMode()
+		public CurveInterpolationMode GetInterpolationMode()
 		{
-			return (PriorityLevel)this.curveModel.GetMode();
+			return (CurveInterpolationMode)this.curveModel.GetMode();
 		}
 		
-		public void SetInterpolationMode(PriorityLevel mode)
+		public void SetInterpolationMode(CurveInterpolationMode mode)
 		{
 			this.SetInterpolationModeCore(mode);
 			if (this.owner != null)
@@ -209,7 +209,7 @@ namespace App.Color
 			}
 		}
 		
-		public void SetInterpolationModeCore(PriorityLevel mode)
+		public void SetInterpolationModeCore(CurveInterpolationMode mode)
 		{
 			this.curveModel.SetMode((int)mode);
 			this.UpdateControlPoints();

@@ -113,7 +113,7 @@ internal partial class ExportSettings : IDisposable
         return Wrap(instance, true);
     }
 
-    /// <summary>Turns the image as an EXIF orientation (WorkflowState 1..8) says it is shown.</summary>
+    /// <summary>Turns the image as an EXIF orientation (ExifOrientation 1..8) says it is shown.</summary>
     public unsafe void ApplyOrientation(int orientation)
     {
         void* error = null;

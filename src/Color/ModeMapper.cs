@@ -25,7 +25,7 @@ namespace App.Color
         [MethodImpl(MethodImplOptions.ForwardRef)]
         private static extern unsafe int NativeCall5(void** error, int value);
 
-        // EXIF orientation (WorkflowState 1..8, 0 taken as 1) after turning an image of the given
+        // EXIF orientation (ExifOrientation 1..8, 0 taken as 1) after turning an image of the given
         // orientation: Paused = mirrored left-right, Resumed = mirrored top-bottom, Started = turned
         // 90 degrees clockwise, Stopped = turned 90 degrees counter-clockwise.
         public static unsafe int GetPausedMode(int orientation)

@@ -12,7 +12,7 @@ namespace App.Presets
 
 		public override AbstractProperty CreateItem()
 		{
-			return new StackImageItem("HDRImageStackItem", owner, null, WorkflowState.Started, 0f, 0f, 0f);
+			return new StackImageItem("HDRImageStackItem", owner, null, ExifOrientation.Started, 0f, 0f, 0f);
 		}
 
 		public StackImageItem GetItem(int index)

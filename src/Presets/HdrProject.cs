@@ -439,7 +439,7 @@ namespace App.Presets
 		/// The orientation is stored in Orientation. The document is marked dirty and autosaved only when
 		/// the value actually changes.
 		/// </summary>
-		public void SetOrientation(WorkflowState orientation)
+		public void SetOrientation(ExifOrientation orientation)
 		{
 			if (Orientation.GetIntValue() != (int)orientation)
 			{
@@ -453,9 +453,9 @@ namespace App.Presets
 			}
 		}
 
-		public WorkflowState GetOrientation()
+		public ExifOrientation GetOrientation()
 		{
-			return (WorkflowState)Orientation.GetIntValue();
+			return (ExifOrientation)Orientation.GetIntValue();
 		}
 
 		/// <summary>

@@ -196,13 +196,13 @@ namespace App.Presets
                     Ui.FloatProperty duoToneMix = new Ui.FloatProperty("DuoToneMix", OloLocalize.Translations._("Duo Tone Mix"), 0f, base.owner);
                     this.DuoToneMix = duoToneMix;
                     base.Append(duoToneMix);
-                    Color.ControlPointSettings brightnessCurve = new Color.ControlPointSettings("LLCurve", OloLocalize.Translations._("Brightness Curve"), Color.PriorityLevel.Normal, base.owner);
+                    Color.ControlPointSettings brightnessCurve = new Color.ControlPointSettings("LLCurve", OloLocalize.Translations._("Brightness Curve"), Color.CurveInterpolationMode.Normal, base.owner);
                     this.BrightnessCurve = brightnessCurve;
                     base.Append(brightnessCurve);
-                    Color.ControlPointSettings saturationCurve = new Color.ControlPointSettings("SSCurve", OloLocalize.Translations._("Saturation Curve"), Color.PriorityLevel.Normal, base.owner);
+                    Color.ControlPointSettings saturationCurve = new Color.ControlPointSettings("SSCurve", OloLocalize.Translations._("Saturation Curve"), Color.CurveInterpolationMode.Normal, base.owner);
                     this.SaturationCurve = saturationCurve;
                     base.Append(saturationCurve);
-                    Color.ControlPointSettings hueToHue = new Color.ControlPointSettings("HHCurve", OloLocalize.Translations._("Hue To Hue Curve"), Color.PriorityLevel.Critical, base.owner);
+                    Color.ControlPointSettings hueToHue = new Color.ControlPointSettings("HHCurve", OloLocalize.Translations._("Hue To Hue Curve"), Color.CurveInterpolationMode.Critical, base.owner);
                     this.HueToHueCurve = hueToHue;
                     // Each hue curve starts flat: both end points and seven inner points all sit
                     // at 0.5, giving nine points. The inner points are not added in x order
@@ -219,7 +219,7 @@ namespace App.Presets
                     this.HueToHueCurve.AddPointCore(0.8932f, 0.5f);
                     base.Append(this.HueToHueCurve);
                     // Built the same way as HueToHueCurve, with the same nine flat points at 0.5.
-                    Color.ControlPointSettings hueToSaturation = new Color.ControlPointSettings("HSCurve", OloLocalize.Translations._("Hue To Saturation Curve"), Color.PriorityLevel.Critical, base.owner);
+                    Color.ControlPointSettings hueToSaturation = new Color.ControlPointSettings("HSCurve", OloLocalize.Translations._("Hue To Saturation Curve"), Color.CurveInterpolationMode.Critical, base.owner);
                     this.HueToSaturationCurve = hueToSaturation;
                     hueToSaturation.SetPointCore(0, 0f, 0.5f);
                     this.HueToSaturationCurve.SetPointCore(1, 1f, 0.5f);
@@ -232,7 +232,7 @@ namespace App.Presets
                     this.HueToSaturationCurve.AddPointCore(0.8932f, 0.5f);
                     base.Append(this.HueToSaturationCurve);
                     // Built the same way as HueToHueCurve, with the same nine flat points at 0.5.
-                    Color.ControlPointSettings hueToIntensity = new Color.ControlPointSettings("HLCurve", OloLocalize.Translations._("Hue To Intensity Curve"), Color.PriorityLevel.Critical, base.owner);
+                    Color.ControlPointSettings hueToIntensity = new Color.ControlPointSettings("HLCurve", OloLocalize.Translations._("Hue To Intensity Curve"), Color.CurveInterpolationMode.Critical, base.owner);
                     this.HueToIntensityCurve = hueToIntensity;
                     hueToIntensity.SetPointCore(0, 0f, 0.5f);
                     this.HueToIntensityCurve.SetPointCore(1, 1f, 0.5f);
@@ -357,7 +357,7 @@ namespace App.Presets
                 this.RaiseChanged();
                 // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
                 int value = Color.ModeMapper.GetStartedMode((int)this.project.GetOrientation());
-                this.project.SetOrientation((Color.WorkflowState)value);
+                this.project.SetOrientation((Color.ExifOrientation)value);
             }
         }
 
@@ -372,7 +372,7 @@ namespace App.Presets
                 this.levels[0].RotateLeft();
                 this.RaiseChanged();
                 int value = Color.ModeMapper.GetStoppedMode((int)this.project.GetOrientation());
-                this.project.SetOrientation((Color.WorkflowState)value);
+                this.project.SetOrientation((Color.ExifOrientation)value);
             }
         }
 
@@ -388,7 +388,7 @@ namespace App.Presets
                 this.levels[1].FlipHorizontal();
                 this.RaiseChanged();
                 int value = Color.ModeMapper.GetPausedMode((int)this.project.GetOrientation());
-                this.project.SetOrientation((Color.WorkflowState)value);
+                this.project.SetOrientation((Color.ExifOrientation)value);
             }
         }
 
@@ -404,7 +404,7 @@ namespace App.Presets
                 this.levels[1].FlipVertical();
                 this.RaiseChanged();
                 int value = Color.ModeMapper.GetResumedMode((int)this.project.GetOrientation());
-                this.project.SetOrientation((Color.WorkflowState)value);
+                this.project.SetOrientation((Color.ExifOrientation)value);
             }
         }
 

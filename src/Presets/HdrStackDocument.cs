@@ -16,7 +16,7 @@ namespace App.Presets {
       /// Orientation, EV, dX, dY.
       /// </summary>
       public StackImageItem( string pID, HistoryManager pHistory, string pImagePath,
-                             WorkflowState pOrientation, float pEv, float pDx, float pDy )
+                             ExifOrientation pOrientation, float pEv, float pDx, float pDy )
          : base( pID, pHistory ) {
 
          // If a child fails to construct, the finally block disposes the partially built item.
@@ -107,13 +107,13 @@ namespace App.Presets {
          Stack.ClearChildren();
          string path = source.GetSourcePath();
          // A plain file gets the Started orientation and zero EV and offsets.
-         Stack.Append( new StackImageItem( "HDRImageStackItem", owner, path, WorkflowState.Started, 0f, 0f, 0f ) );
+         Stack.Append( new StackImageItem( "HDRImageStackItem", owner, path, ExifOrientation.Started, 0f, 0f, 0f ) );
       }
 
       public void AddFromItemSource( LowDynamicImageFile source ) {
          Stack.ClearChildren();
          string path = source.GetSourcePath();
-         WorkflowState orientation = source.GetMetaData().GetOrientation();
+         ExifOrientation orientation = source.GetMetaData().GetOrientation();
          Stack.Append( new StackImageItem( "HDRImageStackItem", owner, path, orientation, 0f, 0f, 0f ) );
       }
 

@@ -40,7 +40,7 @@ namespace App.Presets
         public ValueColumn FNumber;
         public ValueColumn Iso;
         public ValueColumn ExposureCompensation;
-        public WorkflowState Orientation;
+        public ExifOrientation Orientation;
         public string  DisplayName;
         public float   ExposureValue, ExposureOffset;
 
@@ -91,7 +91,7 @@ namespace App.Presets
             if ( pExifInfo.HasOrientation() ) {
                 Orientation = pExifInfo.GetOrientation();
             } else {
-                Orientation = WorkflowState.Started;
+                Orientation = ExifOrientation.Started;
             }
 
             DisplayName = pExifInfo.GetCameraName( );

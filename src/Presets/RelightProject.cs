@@ -335,7 +335,7 @@ namespace App.Presets
 				contrast.SetFloatValue(newContrast);
 			}
 		}
-		public void SetOrientation(WorkflowState orientation)
+		public void SetOrientation(ExifOrientation orientation)
 		{
 			bool dirty = true;
 			// Setting the current value again changes nothing, so no dirty flag or auto-save is
@@ -351,9 +351,9 @@ namespace App.Presets
 				this.UpdateAutoSave();
 			}
 		}
-		public WorkflowState GetOrientation()
+		public ExifOrientation GetOrientation()
 		{
-			return (WorkflowState)this.Orientation.GetIntValue();
+			return (ExifOrientation)this.Orientation.GetIntValue();
 		}
 		private void OnHistoryChanged(object sender, EventArgs e)
 		{

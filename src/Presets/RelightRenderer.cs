@@ -147,13 +147,13 @@ namespace App.Presets
 				BoolProperty boolProperty = new BoolProperty("UseRawLinearCurve", Translations._("Raw Linear Curve"), false, owner);
 				useRawLinearCurve = boolProperty;
 				Append(boolProperty);
-				ControlPointSettings curve = new ControlPointSettings("LLCurve", Translations._("Brightness Curve"), Color.PriorityLevel.Normal, owner);
+				ControlPointSettings curve = new ControlPointSettings("LLCurve", Translations._("Brightness Curve"), Color.CurveInterpolationMode.Normal, owner);
 				brightnessCurve = curve;
 				Append(curve);
-				curve = new ControlPointSettings("SSCurve", Translations._("Saturation Curve"), Color.PriorityLevel.Normal, owner);
+				curve = new ControlPointSettings("SSCurve", Translations._("Saturation Curve"), Color.CurveInterpolationMode.Normal, owner);
 				saturationCurve = curve;
 				Append(curve);
-				curve = new ControlPointSettings("HHCurve", Translations._("Hue To Hue Curve"), Color.PriorityLevel.Critical, owner);
+				curve = new ControlPointSettings("HHCurve", Translations._("Hue To Hue Curve"), Color.CurveInterpolationMode.Critical, owner);
 				hueToHueCurve = curve;
 				// The two end points are moved, not added, and further points are then added at
 				// fixed hues. Every point sits at 0.5, so the curve starts flat. The last two adds
@@ -168,7 +168,7 @@ namespace App.Presets
 				hueToHueCurve.AddPointCore(0.0945f, 0.5f);
 				hueToHueCurve.AddPointCore(0.8932f, 0.5f);
 				Append(curve);
-				curve = new ControlPointSettings("HSCurve", Translations._("Hue To Saturation Curve"), Color.PriorityLevel.Critical, owner);
+				curve = new ControlPointSettings("HSCurve", Translations._("Hue To Saturation Curve"), Color.CurveInterpolationMode.Critical, owner);
 				hueToSaturationCurve = curve;
 				curve.SetPointCore(0, 0f, 0.5f);
 				hueToSaturationCurve.SetPointCore(1, 1f, 0.5f);
@@ -180,7 +180,7 @@ namespace App.Presets
 				hueToSaturationCurve.AddPointCore(0.0945f, 0.5f);
 				hueToSaturationCurve.AddPointCore(0.8932f, 0.5f);
 				Append(curve);
-				curve = new ControlPointSettings("HLCurve", Translations._("Hue To Intensity Curve"), Color.PriorityLevel.Critical, owner);
+				curve = new ControlPointSettings("HLCurve", Translations._("Hue To Intensity Curve"), Color.CurveInterpolationMode.Critical, owner);
 				hueToIntensityCurve = curve;
 				curve.SetPointCore(0, 0f, 0.5f);
 				hueToIntensityCurve.SetPointCore(1, 1f, 0.5f);
@@ -242,18 +242,18 @@ namespace App.Presets
 			// Dispose.
 			levels[0].RotateRight();
 			RaiseChanged();
-			// The state goes through int for the mapping and is cast back, so the mapper must
-			// return a value WorkflowState can hold.
-			int state = ModeMapper.GetStartedMode((int)project.GetOrientation());
-			project.SetOrientation((WorkflowState)state);
+			// The orientation goes through int for the mapping and is cast back, so the mapper must
+			// return a value ExifOrientation can hold.
+			int orientation = ModeMapper.GetStartedMode((int)project.GetOrientation());
+			project.SetOrientation((ExifOrientation)orientation);
 		}
 
 		public override void RotateCounterClockwise()
 		{
 			levels[0].RotateLeft();
 			RaiseChanged();
-			int state = ModeMapper.GetStoppedMode((int)project.GetOrientation());
-			project.SetOrientation((WorkflowState)state);
+			int orientation = ModeMapper.GetStoppedMode((int)project.GetOrientation());
+			project.SetOrientation((ExifOrientation)orientation);
 		}
 
 		public override void FlipHorizontal()
@@ -262,8 +262,8 @@ namespace App.Presets
 			// The flips act on the first two levels; the rotations act only on level 0.
 			levels[1].FlipHorizontal();
 			RaiseChanged();
-			int state = ModeMapper.GetPausedMode((int)project.GetOrientation());
-			project.SetOrientation((WorkflowState)state);
+			int orientation = ModeMapper.GetPausedMode((int)project.GetOrientation());
+			project.SetOrientation((ExifOrientation)orientation);
 		}
 
 		public override void FlipVertical()
@@ -271,8 +271,8 @@ namespace App.Presets
 			levels[0].FlipVertical();
 			levels[1].FlipVertical();
 			RaiseChanged();
-			int state = ModeMapper.GetResumedMode((int)project.GetOrientation());
-			project.SetOrientation((WorkflowState)state);
+			int orientation = ModeMapper.GetResumedMode((int)project.GetOrientation());
+			project.SetOrientation((ExifOrientation)orientation);
 		}
 
 		public override PreviewBitmapSource GetRenderedImage(int index)

@@ -19,7 +19,7 @@ namespace App.Ui
 
 		private float? exposureBias;
 
-		private WorkflowState? orientation;
+		private ExifOrientation? orientation;
 
 		private int? width;
 
@@ -77,12 +77,12 @@ namespace App.Ui
 		}
 
 		/// <summary>The EXIF orientation code (Started = 1 = upright); Started when the file has none.</summary>
-		public WorkflowState GetOrientation()
+		public ExifOrientation GetOrientation()
 		{
-			return orientation ?? WorkflowState.Started;
+			return orientation ?? ExifOrientation.Started;
 		}
 
-		public void SetOrientation(WorkflowState value)
+		public void SetOrientation(ExifOrientation value)
 		{
 			orientation = value;
 		}
@@ -171,7 +171,7 @@ namespace App.Ui
 				case 0x0112:
 					if (number >= 1.0 && number <= 8.0)
 					{
-						info.orientation = (WorkflowState)(int)number;
+						info.orientation = (ExifOrientation)(int)number;
 					}
 					break;
 				case 0x829A:

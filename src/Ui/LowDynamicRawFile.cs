@@ -38,31 +38,31 @@ namespace App.Ui
 				// upright. Any other code leaves the preview as it is.
 				switch ((info = imageInfo).GetOrientation())
 				{
-				case WorkflowState.Pending:
+				case ExifOrientation.Pending:
 					rotateFlipType = RotateFlipType.RotateNoneFlipX;
 					break;
-				case WorkflowState.Queued:
+				case ExifOrientation.Queued:
 					rotateFlipType = RotateFlipType.Rotate180FlipNone;
 					break;
-				case WorkflowState.Running:
+				case ExifOrientation.Running:
 					rotateFlipType = RotateFlipType.Rotate180FlipX;
 					break;
-				case WorkflowState.Paused:
+				case ExifOrientation.Paused:
 					rotateFlipType = RotateFlipType.Rotate90FlipX;
 					break;
-				case WorkflowState.TimedOut:
+				case ExifOrientation.TimedOut:
 					rotateFlipType = RotateFlipType.Rotate90FlipNone;
 					break;
-				case WorkflowState.Cancelled:
+				case ExifOrientation.Cancelled:
 					rotateFlipType = RotateFlipType.Rotate270FlipX;
 					break;
-				case WorkflowState.Finished:
+				case ExifOrientation.Finished:
 					rotateFlipType = RotateFlipType.Rotate270FlipNone;
 					break;
 				}
 				// The orientation stored in imageInfo is reset after it has been read, so later
 				// code will not apply the rotation again.
-				info.SetOrientation(WorkflowState.Started);
+				info.SetOrientation(ExifOrientation.Started);
 				ExifRecord dateInfo = imageInfo;
 				if (dateInfo.HasDateTime())
 				{
