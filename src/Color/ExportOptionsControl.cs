@@ -101,16 +101,16 @@ namespace App.Color
 			return comboBox;
 		}
 
-		protected void LoadCommon(SizeClass colorSpace, int resolution, PanelState unit)
+		protected void LoadCommon(ExportColorSpace colorSpace, int resolution, ResolutionUnit unit)
 		{
 			ColorSpace_ComboBox.SelectedIndex = (int)colorSpace;
 			Resolution_Numeric.Value = System.Math.Max(1, System.Math.Min(100000, resolution));
-			ResolutionUnit_ComboBox.SelectedIndex = (unit == PanelState.Opened) ? 1 : 0;
+			ResolutionUnit_ComboBox.SelectedIndex = (unit == ResolutionUnit.Opened) ? 1 : 0;
 		}
 
-		protected PanelState GetResolutionUnit()
+		protected ResolutionUnit GetResolutionUnit()
 		{
-			return (ResolutionUnit_ComboBox.SelectedIndex == 1) ? PanelState.Opened : PanelState.Closed;
+			return (ResolutionUnit_ComboBox.SelectedIndex == 1) ? ResolutionUnit.Opened : ResolutionUnit.Closed;
 		}
 
 		public void LoadArtistInfo(ArtistInfo artistInfo)

@@ -21,7 +21,7 @@ namespace App.Color
 
 		private ExportSettings image;
 
-		private CompassDirection status;
+		private ExportStatus status;
 
 		[SpecialName]
 		public static string GetFileExtension()
@@ -53,7 +53,7 @@ namespace App.Color
 			this.path = path;
 			this.image = image;
 			// West is the success state. Export treats any other value as a failed write.
-			status = CompassDirection.West;
+			status = ExportStatus.West;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -80,7 +80,7 @@ namespace App.Color
 			}
 			// This is reached only when the worker threw nothing. A writer that returns a failure
 			// code without throwing still gets the error message box below.
-			if (status == CompassDirection.West)
+			if (status == ExportStatus.West)
 			{
 				return true;
 			}
@@ -101,17 +101,17 @@ namespace App.Color
 				ExrWriteResult result = (ExrWriteResult)writer.GetError();
 				if (result == ExrWriteResult.Fourth)
 				{
-					status = CompassDirection.West;
+					status = ExportStatus.West;
 				}
 				else
 				{
 					if (result == ExrWriteResult.Third)
 					{
-						status = CompassDirection.East;
+						status = ExportStatus.East;
 					}
 					else
 					{
-						status = CompassDirection.South;
+						status = ExportStatus.South;
 					}
 				}
 			}

@@ -22,7 +22,7 @@ namespace App.Color
 
 		private ExportSettings image;
 
-		private CompassDirection status;
+		private ExportStatus status;
 
 		[SpecialName]
 		public static string GetFileExtension()
@@ -55,7 +55,7 @@ namespace App.Color
 			this.image = image;
 			// West is the only value that makes Export return true. A failed write must set status
 			// to something else.
-			status = CompassDirection.West;
+			status = ExportStatus.West;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -81,7 +81,7 @@ namespace App.Color
 			}
 			// A write can fail without any exception. That failure only shows up here, through
 			// status.
-			if (status == CompassDirection.West)
+			if (status == ExportStatus.West)
 			{
 				return true;
 			}
@@ -104,17 +104,17 @@ namespace App.Color
 				RadianceWriteResult result = (RadianceWriteResult)writer.GetError();
 				if (result == RadianceWriteResult.Stage1)
 				{
-					status = CompassDirection.West;
+					status = ExportStatus.West;
 				}
 				else
 				{
 					if (result == RadianceWriteResult.Stage2)
 					{
-						status = CompassDirection.East;
+						status = ExportStatus.East;
 					}
 					else
 					{
-						status = CompassDirection.South;
+						status = ExportStatus.South;
 					}
 				}
 			}

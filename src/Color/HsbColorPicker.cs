@@ -14,7 +14,7 @@ namespace App.Color
 	/// </summary>
 	internal class HsbColorPicker : UserControl
 	{
-		private ChecksumMode mode;
+		private HsbPickerMode mode;
 
 		private HueTrack hueTrack;
 
@@ -44,7 +44,7 @@ namespace App.Color
 				hue = 0f;
 				saturation = 0f;
 				brightness = 1f;
-				mode = ChecksumMode.Value1;
+				mode = HsbPickerMode.Value1;
 				ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(HsbColorPicker));
 				backImage = (Image)componentResourceManager.GetObject("HSBControlBack");
 				Size = new Size(112, 112);
@@ -82,7 +82,7 @@ namespace App.Color
 			// 168 control scales by 1.5.
 			float scale = (float)(Math.Min(Width, Height) / 112.0);
 			graphics.ScaleTransform(scale, scale);
-			if (mode == ChecksumMode.Value1)
+			if (mode == HsbPickerMode.Value1)
 			{
 				graphics.DrawImage(backImage, 0, 0, 112, 112);
 			}
@@ -97,7 +97,7 @@ namespace App.Color
 			}
 			Pen pen = new Pen(System.Drawing.Color.Black, 1f);
 			Pen pen2 = new Pen(System.Drawing.Color.Black, 2f);
-			if (mode == ChecksumMode.Value1)
+			if (mode == HsbPickerMode.Value1)
 			{
 				graphics.SmoothingMode = SmoothingMode.None;
 				graphics.DrawImage(backImage, 0, 0, 112, 112);

@@ -29,7 +29,7 @@ namespace App.Color
 
 		private string applicationName;
 
-		private CompassDirection exportStatus;
+		private ExportStatus exportStatus;
 
 		public ImageExporter(string applicationName)
 		{
@@ -109,7 +109,7 @@ namespace App.Color
 				}
 				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in TiffExporter thread.", completed.Error);
 			}
-			if (this.exportStatus != CompassDirection.North)
+			if (this.exportStatus != ExportStatus.North)
 			{
 				ApplicationBase.ShowIconMessage(SystemIcons.Exclamation, OloLocalize.Translations.@_("Tiff Export Error:"), OloLocalize.Translations.@_("Error while saving Tiff file."), OloLocalize.Translations._p("Dialog button", "OK"));
 				return false;
@@ -140,7 +140,7 @@ namespace App.Color
 			ImageBuffer buffer = null;
 			try
 			{
-				this.renderCallback(this.settings.GetBitDepth(), (CompressionMode)this.settings.GetColorSpace(), ref buffer);
+				this.renderCallback(this.settings.GetBitDepth(), (RenderColorSpace)this.settings.GetColorSpace(), ref buffer);
 				this.backgroundTask.ReportProgressValue(50f);
 				using (NativeCallbackHandle writer = new NativeCallbackHandle(this.filePath, buffer, (int)this.settings.GetCompression()))
 				{
@@ -156,7 +156,7 @@ namespace App.Color
 					{
 						throw new OutOfMemoryError(OloLocalize.Translations.@_("Not enough memory to complete operation."), "Out of memory while writing the Tiff file.", 0, null, null, null);
 					}
-					this.exportStatus = (result == 0) ? CompassDirection.North : CompassDirection.South;
+					this.exportStatus = (result == 0) ? ExportStatus.North : ExportStatus.South;
 				}
 			}
 			finally

@@ -7,7 +7,7 @@ namespace App.Color
 		/// <summary>
 		/// Renderers receive the context by reference so they can update it for the caller.
 		/// </summary>
-		public delegate void RenderCallback(int index, CompressionMode mode, ref ImageBuffer context);
+		public delegate void RenderCallback(int index, RenderColorSpace colorSpace, ref ImageBuffer context);
 
 		/// <summary>
 		/// Hands the writer's setters the tags of an exported file: the program, the time of the

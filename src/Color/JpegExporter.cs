@@ -25,7 +25,7 @@ namespace App.Color
 		
 		protected string applicationName;
 		
-		private CompassDirection exportStatus;
+		private ExportStatus exportStatus;
 		
 		/// <summary>
 		/// The application name is written into the file as the software that made it.
@@ -150,7 +150,7 @@ namespace App.Color
 				// original as the inner exception.
 				throw new WorkerThreadError(OloLocalize.Translations.InternalError, "An error occurred in JpegExporter thread.", completed.Error);
 			}
-			else if (this.exportStatus != CompassDirection.North)
+			else if (this.exportStatus != ExportStatus.North)
 			{
 				ApplicationBase.ShowIconMessage(SystemIcons.Exclamation, OloLocalize.Translations.@_("Jpeg Export Error:"), OloLocalize.Translations.@_("Error while saving Jpeg file."), OloLocalize.Translations._p("Dialog button", "OK"));
 				return false;
@@ -169,7 +169,7 @@ namespace App.Color
 			ImageBuffer buffer = null;
 			try
 			{
-				this.renderCallback(8, (CompressionMode)this.settings.GetColorSpace(), ref buffer);
+				this.renderCallback(8, (RenderColorSpace)this.settings.GetColorSpace(), ref buffer);
 				this.backgroundTask.ReportProgressValue(50f);
 				using (NativeSceneObject writer = new NativeSceneObject(this.filePath, buffer, this.settings.GetJpegQuality()))
 				{
@@ -181,7 +181,7 @@ namespace App.Color
 					{
 						throw new OutOfMemoryError(OloLocalize.Translations.@_("Not enough memory to complete operation."), "Out of memory while writing the Jpeg file.", 0, null, null, null);
 					}
-					this.exportStatus = (result == 0) ? CompassDirection.North : CompassDirection.South;
+					this.exportStatus = (result == 0) ? ExportStatus.North : ExportStatus.South;
 				}
 			}
 			finally

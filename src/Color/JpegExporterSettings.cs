@@ -33,23 +33,23 @@ namespace App.Color
 		} catch { base.Dispose(true); throw; }}
 		
 		/// <summary>
-		/// Stored values outside 0 to 2 read back as SizeClass.Small, and the unsigned cast makes
-		/// negative values fall into that case too.
+		/// Stored values outside 0 to 2 read back as ExportColorSpace.Small, and the unsigned cast
+		/// makes negative values fall into that case too.
 		/// </summary>
-		public SizeClass GetColorSpace()
+		public ExportColorSpace GetColorSpace()
 		{
 			if ((uint)this.colorSpace.GetIntValue() <= 2u)
 			{
-				return (SizeClass)this.colorSpace.GetIntValue();
+				return (ExportColorSpace)this.colorSpace.GetIntValue();
 			}
-			return SizeClass.Small;
+			return ExportColorSpace.Small;
 		}
 		
 		/// <summary>
 		/// Only 0 to 2 can be stored, so the fallback in GetColorSpace is reached only through
 		/// other writes to the child property.
 		/// </summary>
-		public void SetColorSpace(SizeClass value)
+		public void SetColorSpace(ExportColorSpace value)
 		{
 			if ((int)value < 0 || (int)value > 2)
 			{
@@ -71,21 +71,21 @@ namespace App.Color
 			this.resolution.SetIntValue(value);
 		}
 		
-		public PanelState GetResolutionUnit()
+		public ResolutionUnit GetResolutionUnit()
 		{
 			// Subtracting 2 and comparing unsigned accepts exactly 2 and 3. For example, 1 becomes
 			// a large unsigned value, so it falls back to Closed.
 			if ((uint)(this.resolutionUnit.GetIntValue() - 2) <= 1u)
 			{
-				return (PanelState)this.resolutionUnit.GetIntValue();
+				return (ResolutionUnit)this.resolutionUnit.GetIntValue();
 			}
-			return PanelState.Closed;
+			return ResolutionUnit.Closed;
 		}
 		
 		/// <summary>
 		/// Only 2 and 3 are accepted, matching the range GetResolutionUnit reads back.
 		/// </summary>
-		public void SetResolutionUnit(PanelState value)
+		public void SetResolutionUnit(ResolutionUnit value)
 		{
 			if ((int)value < 2 || (int)value > 3)
 			{

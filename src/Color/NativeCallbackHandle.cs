@@ -90,7 +90,7 @@ namespace App.Color
             }
         }
 
-        /// <summary>Standard colour space index (SizeClass 0..2) of the pixels.</summary>
+        /// <summary>Standard colour space index (ExportColorSpace 0..2) of the pixels.</summary>
         public unsafe void SetColorSpace(int colorSpace)
         {
             void* error = null;
@@ -98,7 +98,7 @@ namespace App.Color
             NativeError.Check(error);
         }
 
-        /// <summary>Resolution in pixels per unit; unit 2 = inch, 3 = centimetre (PanelState).</summary>
+        /// <summary>Resolution in pixels per unit; unit 2 = inch, 3 = centimetre (ResolutionUnit).</summary>
         public unsafe void SetResolution(float resolution, int unit)
         {
             void* error = null;

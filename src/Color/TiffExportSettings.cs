@@ -19,18 +19,18 @@ namespace App.Color
 
 		public IntProperty compressionSetting;
 
-		public SizeClass GetColorSpace()
+		public ExportColorSpace GetColorSpace()
 		{
 			// A stored value outside 0..2 returns Small, so a bad or old saved value never becomes
 			// an undefined enum.
 			if (colorSpaceSetting.GetIntValue() >= 0 && colorSpaceSetting.GetIntValue() <= 2)
 			{
-				return (SizeClass)colorSpaceSetting.GetIntValue();
+				return (ExportColorSpace)colorSpaceSetting.GetIntValue();
 			}
-			return SizeClass.Small;
+			return ExportColorSpace.Small;
 		}
 
-		public void SetColorSpace(SizeClass colorSpace)
+		public void SetColorSpace(ExportColorSpace colorSpace)
 		{
 			// The setter throws where the getter only falls back, so the code itself never stores
 			// an invalid value.
@@ -65,18 +65,18 @@ namespace App.Color
 			resolutionSetting.SetIntValue(resolution);
 		}
 
-		public PanelState GetResolutionUnit()
+		public ResolutionUnit GetResolutionUnit()
 		{
 			// The valid range is 2..3. For example a stored value of 1 gives -1 and returns
 			// Closed, and 4 gives 2 and also returns Closed.
 			if (resolutionUnitSetting.GetIntValue() - 2 >= 0 && resolutionUnitSetting.GetIntValue() - 2 <= 1)
 			{
-				return (PanelState)resolutionUnitSetting.GetIntValue();
+				return (ResolutionUnit)resolutionUnitSetting.GetIntValue();
 			}
-			return PanelState.Closed;
+			return ResolutionUnit.Closed;
 		}
 
-		public void SetResolutionUnit(PanelState resolutionUnit)
+		public void SetResolutionUnit(ResolutionUnit resolutionUnit)
 		{
 			if ((int)resolutionUnit < 2 || (int)resolutionUnit > 3)
 			{
@@ -85,17 +85,17 @@ namespace App.Color
 			resolutionUnitSetting.SetIntValue((int)resolutionUnit);
 		}
 
-		public ToggleState GetCompression()
+		public TiffCompression GetCompression()
 		{
 			// Only 0 and 1 are valid. Anything else reads as Enabled.
 			if (compressionSetting.GetIntValue() >= 0 && compressionSetting.GetIntValue() <= 1)
 			{
-				return (ToggleState)compressionSetting.GetIntValue();
+				return (TiffCompression)compressionSetting.GetIntValue();
 			}
-			return ToggleState.Enabled;
+			return TiffCompression.Enabled;
 		}
 
-		public void SetCompression(ToggleState compression)
+		public void SetCompression(TiffCompression compression)
 		{
 			if ((int)compression < 0 || (int)compression > 1)
 			{

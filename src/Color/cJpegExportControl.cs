@@ -28,7 +28,7 @@ namespace App.Color
 		public void SaveSettings(JpegExporterSettings settings)
 		{
 			settings.SetJpegQuality((float)Quality_Numeric.Value);
-			settings.SetColorSpace((SizeClass)ColorSpace_ComboBox.SelectedIndex);
+			settings.SetColorSpace((ExportColorSpace)ColorSpace_ComboBox.SelectedIndex);
 			settings.SetResolution((int)Resolution_Numeric.Value);
 			settings.SetResolutionUnit(GetResolutionUnit());
 		}

@@ -30,8 +30,8 @@ namespace App.Color
 		public void SaveSettings(TiffExportSettings settings)
 		{
 			settings.SetBitDepth((BitDepth_ComboBox.SelectedIndex == 1) ? 16 : 8);
-			settings.SetCompression((ToggleState)Compression_ComboBox.SelectedIndex);
-			settings.SetColorSpace((SizeClass)ColorSpace_ComboBox.SelectedIndex);
+			settings.SetCompression((TiffCompression)Compression_ComboBox.SelectedIndex);
+			settings.SetColorSpace((ExportColorSpace)ColorSpace_ComboBox.SelectedIndex);
 			settings.SetResolution((int)Resolution_Numeric.Value);
 			settings.SetResolutionUnit(GetResolutionUnit());
 		}

@@ -216,14 +216,14 @@ namespace App.Presets {
 		/// <summary>Renders the base level for export.</summary>
 		///
 		/// <param name="bitsPerChannel">The bits per channel (8 or 16).</param>
-		/// <param name="mode">The mode used while rendering.</param>
+		/// <param name="colorSpace">The colour space to render in.</param>
 		/// <param name="buffer">The resulting image.</param>
-		public void ExportLevel(int bitsPerChannel, CompressionMode mode, ref ImageBuffer buffer)
+		public void ExportLevel(int bitsPerChannel, RenderColorSpace colorSpace, ref ImageBuffer buffer)
 		{
 			buffer = null;
-			// The base level is unlocked with the requested mode and depth for the duration of the
-			// export.
-			levels[0].SetLock(false, mode, bitsPerChannel);
+			// The base level is unlocked with the requested colour space and depth for the duration
+			// of the export.
+			levels[0].SetLock(false, colorSpace, bitsPerChannel);
 			try {
 				levels[0].EnsureLoaded();
 				PyramidLevel level = levels[0];
@@ -247,7 +247,7 @@ namespace App.Presets {
 				}
 			} finally {
 				// The lock is restored to the 8 bit, Value0 setting even when rendering throws.
-				levels[0].SetLock(true, CompressionMode.Value0, 8);
+				levels[0].SetLock(true, RenderColorSpace.Value0, 8);
 			}
 		}
 

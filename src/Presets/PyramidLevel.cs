@@ -85,9 +85,9 @@ namespace App.Presets {
 		/// <summary>Locks or unlocks rendering access.</summary>
 		///
 		/// <param name="locked">If true, lock access.</param>
-		/// <param name="mode">The required mode.</param>
+		/// <param name="colorSpace">The required colour space.</param>
 		/// <param name="bitsPerChannel">The bits per channel requirement (8 or 16).</param>
-		public abstract void SetLock(bool locked, CompressionMode mode, int bitsPerChannel);
+		public abstract void SetLock(bool locked, RenderColorSpace colorSpace, int bitsPerChannel);
 
 		public abstract void Release();
 

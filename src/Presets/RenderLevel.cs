@@ -370,7 +370,7 @@ namespace App.Presets
 			}
 		}
 
-		public override void SetLock(bool locked, CompressionMode mode, int bitsPerChannel)
+		public override void SetLock(bool locked, RenderColorSpace colorSpace, int bitsPerChannel)
 		{
 			lock (this)
 			{

@@ -7,16 +7,20 @@ using Microsoft.VisualBasic.CompilerServices;
 namespace App.Color
 {
 		/// <summary>
+		/// How an HsbColorPicker draws; Value1 shows the hue ring and the saturation bar.
 		/// Values are explicit, so persisted or exchanged integers keep their meaning only while
 		/// these numbers stay unchanged.
 		/// </summary>
-		internal enum ChecksumMode
+		internal enum HsbPickerMode
 		{
 			Value1 = 1,
 			Value0 = 0
 		}
 
-		internal enum CompressionMode
+		/// <summary>
+		/// The colour space an export is rendered in; the exporters pass their ExportColorSpace.
+		/// </summary>
+		internal enum RenderColorSpace
 		{
 			Value2 = 2,
 			Value1 = 1,
