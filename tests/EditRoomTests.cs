@@ -77,7 +77,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			TestApp.CloseProject();
 			HdrProject project = Open(WriteScene());
-			app.ActiveRoom = ScanMode.Value2;
+			app.ActiveRoom = Room.Value2;
 			Assert.True(app.editRoomView.BindModule(project));
 			try
 			{
@@ -102,15 +102,15 @@ namespace App.Tests
 			{
 				int[] red = Pixel(project, 0, 30, 2);
 				project.Engine.RotateClockwise();
-				Assert.Equal(WorkflowState.TimedOut, project.GetOrientation());
+				Assert.Equal(ExifOrientation.TimedOut, project.GetOrientation());
 				Assert.Equal(new Size(16, 32), project.Engine.GetSize(0));
 				Assert.Equal(red, Pixel(project, 0, 13, 30));
 				for (int i = 0; i < 3; i++)
 					project.Engine.RotateClockwise();
-				Assert.Equal(WorkflowState.Started, project.GetOrientation());
+				Assert.Equal(ExifOrientation.Started, project.GetOrientation());
 				Assert.Equal(red, Pixel(project, 0, 30, 2));
 				project.Engine.FlipHorizontal();
-				Assert.Equal(WorkflowState.Pending, project.GetOrientation());
+				Assert.Equal(ExifOrientation.Pending, project.GetOrientation());
 				Assert.Equal(red, Pixel(project, 0, 1, 2));
 			}
 		}
@@ -167,7 +167,7 @@ namespace App.Tests
 			foreach (string path in new[] { garbage, garbage + ".missing.hdr" })
 				using (HdrProject project = Open(path))
 				{
-					Assert.Equal(QualityLevel.Value3, project.Engine.GetState(0));
+					Assert.Equal(LevelState.Value3, project.Engine.GetState(0));
 					Assert.Contains(Path.GetFileName(path), project.Engine.GetLabel(0));
 					Assert.True(project.Engine.GetSize(0).IsEmpty);
 				}
@@ -175,7 +175,7 @@ namespace App.Tests
 			MainApplication app = TestApp.Start();
 			TestApp.CloseProject();
 			HdrProject failed = HdrProject.CreateFromHdriFile(true, true, 100, (HighDynamicImageFile)app.CreateImageFile(garbage));
-			app.ActiveRoom = ScanMode.Value2;
+			app.ActiveRoom = Room.Value2;
 			Assert.True(app.editRoomView.BindModule(failed));
 			TestApp.Load(failed.Engine);
 			Assert.True(TestApp.Pump(() => !TestApp.Get<bool>(app.editRoomView, "isModuleBound")));

@@ -155,7 +155,7 @@ namespace App.Presets
 			{
 				if (application.editRoomView.HasUnsavedChanges())
 				{
-					application.ActiveRoom = ScanMode.Value2;
+					application.ActiveRoom = Room.Value2;
 					if (!this.app.editRoomView.TryCloseModule())
 					{
 						BatchRunner.ShowBatchError(Translations.@_("Current document must be closed before creating a new batch."));
@@ -449,8 +449,8 @@ namespace App.Presets
 							errorInfo = null;
 							// Multi-image sets are loaded first so read errors stop the batch
 							// before alignment or deghosting work begins.
-							current.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
-							if (errorInfo.Category != ExposureMode.Value0)
+							current.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
+							if (errorInfo.Category != FileErrorCategory.Value0)
 							{
 								this.Fail(string.Format(Translations.@_("Error reading file: '{0}'."), current.GetSourcePath()) + " " + errorInfo.Details);
 								return;
@@ -487,7 +487,7 @@ namespace App.Presets
 					if (this.currentProject != null)
 					{
 						this.currentProject.Engine.GetLevel(0).AddChanged(this.OnProjectProcessed);
-						this.app.ActiveRoom = ScanMode.Value2;
+						this.app.ActiveRoom = Room.Value2;
 						if (!this.app.editRoomView.BindModule(this.currentProject))
 						{
 							this.currentProject.Engine.GetLevel(0).RemoveChanged(this.OnProjectProcessed);
@@ -557,7 +557,7 @@ namespace App.Presets
 			// Half a step marks a processed but unsaved set. For example, with 4 sets, set 2
 			// processed gives (4000-1000)/8 = 375 of 1000.
 			this.progressControl.Batch_ProgressBar.Value = (this.currentSetIndex * 2000 - 1000) / (this.imageSets.Count * 2);
-			if (this.currentProject.GetRenderer().GetState(0) == QualityLevel.Value3)
+			if (this.currentProject.GetRenderer().GetState(0) == LevelState.Value3)
 			{
 				string text = Translations.@_("Cannot create project.") + " ";
 				if (!string.IsNullOrEmpty(this.currentProject.GetRenderer().GetLabel(0)))
@@ -634,8 +634,8 @@ namespace App.Presets
 			savedPath = null;
 			// The file is reserved with the chosen extension first. The actual export then writes
 			// to the path that comes back, which may differ from basePath.
-			errorInfo = FileHelper.ChooseSavePath(basePath, suffix, extension, WhiteBalance.Value1, format, ref savedPath);
-			if (errorInfo.Category != ExposureMode.Value0)
+			errorInfo = FileHelper.ChooseSavePath(basePath, suffix, extension, ErrorHandlingMode.Value1, format, ref savedPath);
+			if (errorInfo.Category != FileErrorCategory.Value0)
 			{
 				string text = Translations.@_("Error saving file.") + " " + errorInfo.Details;
 				this.hasError = true;

@@ -56,7 +56,7 @@ namespace App.Presets
 			topPanel.Controls.Add(folderPicker);
 			topPanel.Controls.Add(zoomTrackBar);
 
-			grid = new PageGridControl(session.GetBrowser(), SharpnessLevel.Value1);
+			grid = new PageGridControl(session.GetBrowser(), ScrollDirection.Value1);
 			grid.Dock = DockStyle.Fill;
 			grid.SetZoomLevel(session.GetZoomLevel());
 			grid.selectionNotifier.AddHandler(new CountCallback(OnGridSelectionChanged));
@@ -148,7 +148,7 @@ namespace App.Presets
 		/// </summary>
 		public void ShowPath(string path)
 		{
-			application.ActiveRoom = ScanMode.Value1;
+			application.ActiveRoom = Room.Value1;
 			bool isFolder = Directory.Exists(path);
 			folderPicker.SetCurrentPath(isFolder ? path : Path.GetDirectoryName(path));
 			if (!isFolder)
@@ -228,7 +228,7 @@ namespace App.Presets
 			{
 				return;
 			}
-			application.ActiveRoom = ScanMode.Value2;
+			application.ActiveRoom = Room.Value2;
 			application.editRoomView.BindModule(project);
 		}
 
@@ -562,8 +562,8 @@ namespace App.Presets
 				return;
 			}
 			FileErrorInfo errorInfo = null;
-			imageFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
-			if (errorInfo.Category != ExposureMode.Value0 || imageFile.IsInaccessible() || imageFile.IsCorrupted())
+			imageFile.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
+			if (errorInfo.Category != FileErrorCategory.Value0 || imageFile.IsInaccessible() || imageFile.IsCorrupted())
 			{
 				MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 				return;

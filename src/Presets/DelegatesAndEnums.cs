@@ -15,27 +15,27 @@ namespace App.Presets
 		/// </summary>
 		internal delegate string StringFromBoolCallback([MarshalAs(UnmanagedType.U1)] bool value);
 
-		internal enum ScanMode
+		internal enum Room
 		{
 			Value2 = 2,
 			Value1 = 1,
 			Value0 = 0
 		}
 
-		internal enum ReadMode
+		internal enum DisplayColorSpaceMode
 		{
 			Value2 = 2,
 			Value1 = 1,
 			Value0 = 0
 		}
 
-		internal enum ToggleState
+		internal enum ExternalEditorExportFileType
 		{
 			Value1 = 1,
 			Value0 = 0
 		}
 
-		internal enum QualityLevel
+		internal enum LevelState
 		{
 			Value4 = 4,
 			Value3 = 3,
@@ -44,7 +44,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum ColorChannel
+		internal enum ProjectPresetCategory
 		{
 			Value12 = 12,
 			Value11 = 11,
@@ -61,7 +61,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum PriorityLevel
+		internal enum ImportRequestStatus
 		{
 			Value6 = 6,
 			Value5 = 5,
@@ -72,7 +72,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum AlignmentMode
+		internal enum ImportAction
 		{
 			Value3 = 3,
 			Value2 = 2,
@@ -80,7 +80,7 @@ namespace App.Presets
 			Value0 = 0
 		}
 
-		internal enum DisplayMode
+		internal enum ProjectKind
 		{
 			Value2 = 2,
 			Value1 = 1,

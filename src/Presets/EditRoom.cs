@@ -427,7 +427,7 @@ namespace App.Presets
                 {
 					if (currentModule.IsDirty)
 					{
-						application.ActiveRoom = ScanMode.Value2;
+						application.ActiveRoom = Room.Value2;
 					}
 					if (!currentModule.ConfirmClose())
 					{
@@ -822,7 +822,7 @@ namespace App.Presets
 			{
 				// A Value3 quality level is treated as a failed preprocessing run: the error text,
 				// if any, is shown and the project is unbound.
-				if (module.GetRenderer().GetState(0) == QualityLevel.Value3)
+				if (module.GetRenderer().GetState(0) == LevelState.Value3)
 				{
 					string text = currentModule.GetRenderer().GetLabel(0);
 					if (!string.IsNullOrEmpty(text))
@@ -849,7 +849,7 @@ namespace App.Presets
 		{
             ImageDocument module = currentModule;
 			// Ready means progress has reached 1 and processing did not end in the Value3 state.
-			return module != null && module.GetRenderer().GetLoadProgress(0) >= 1f && currentModule.GetRenderer().GetState(0) != QualityLevel.Value3;
+			return module != null && module.GetRenderer().GetLoadProgress(0) >= 1f && currentModule.GetRenderer().GetState(0) != LevelState.Value3;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
         public bool HasUnsavedChanges()
@@ -1294,10 +1294,10 @@ namespace App.Presets
 					return;
 				}
                 FileErrorInfo errorInfo = null;
-				imageFile.OpenFile(true, WhiteBalance.Value1, ref errorInfo);
+				imageFile.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
 				// A nonzero error code or either rejection check on the loaded file shows a
 				// warning and stops before the file is handed on.
-				if (errorInfo.Category != ExposureMode.Value0)
+				if (errorInfo.Category != FileErrorCategory.Value0)
 				{
 					MessageDialog.ShowWarning(string.Format(Translations._("Error reading file: '{0}'."), imageFile.GetSourceName()) + " " + errorInfo.Details, Translations._("File Error:"));
 					return;

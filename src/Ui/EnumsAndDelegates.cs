@@ -11,7 +11,7 @@ namespace App.Ui
 		/// Declaration order is not value order here; members are matched by their explicit
 		/// numbers, so reordering lines is harmless.
 		/// </summary>
-		internal enum ExposureMode
+		internal enum FileErrorCategory
 		{
 			Value10 = 10,
 			Value9 = 9,
@@ -26,7 +26,7 @@ namespace App.Ui
 			Value5 = 5
 		}
 
-		internal enum WhiteBalance
+		internal enum ErrorHandlingMode
 		{
 			Value3 = 3,
 			Value2 = 2,
@@ -35,10 +35,10 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// FlashMode has no member with value 0, so a default-initialised field holds a value that
-		/// is not among the named members.
+		/// HistoryLevelKind has no member with value 0, so a default-initialised field holds a value
+		/// that is not among the named members.
 		/// </summary>
-		internal enum FlashMode
+		internal enum HistoryLevelKind
 		{
 			Value4 = 4,
 			Value5 = 5,
@@ -68,17 +68,17 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// SharpnessLevel also lacks a 0 member, so default(SharpnessLevel) is unnamed and any
+		/// ScrollDirection also lacks a 0 member, so default(ScrollDirection) is unnamed and any
 		/// check for a defined value should allow for that.
 		/// </summary>
-		internal enum SharpnessLevel
+		internal enum ScrollDirection
 		{
 			Value3 = 3,
 			Value2 = 2,
 			Value1 = 1
 		}
 
-		internal enum ContrastLevel
+		internal enum PaintState
 		{
 			Value2 = 2,
 			Value1 = 1,
@@ -101,7 +101,7 @@ namespace App.Ui
 			Value0 = 0
 		}
 
-		internal enum OutputFormat
+		internal enum RadianceReadResult
 		{
 			Value5 = 5,
 			Value4 = 4,
@@ -111,7 +111,7 @@ namespace App.Ui
 			Value0 = 0
 		}
 
-		internal enum InputFormat
+		internal enum ExrReadResult
 		{
 			Value5 = 5,
 			Value4 = 4,

@@ -27,7 +27,7 @@ namespace App.Ui
 				FileErrorInfo errorInfo = null;
 				// Opening and closing the file at once checks that it exists and can be read, and
 				// reports errors through FileHelper before the raw reader touches it.
-				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetSourcePath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, WhiteBalance.Value0, ref errorInfo, null))
+				using (System.IO.FileStream fileStream = FileHelper.OpenFile(GetSourcePath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, ErrorHandlingMode.Value0, ref errorInfo, null))
 				{
 				}
 				reader = new RawReader(GetSourcePath());
@@ -38,31 +38,31 @@ namespace App.Ui
 				// upright. Any other code leaves the preview as it is.
 				switch ((info = imageInfo).GetOrientation())
 				{
-				case WorkflowState.Pending:
+				case ExifOrientation.Pending:
 					rotateFlipType = RotateFlipType.RotateNoneFlipX;
 					break;
-				case WorkflowState.Queued:
+				case ExifOrientation.Queued:
 					rotateFlipType = RotateFlipType.Rotate180FlipNone;
 					break;
-				case WorkflowState.Running:
+				case ExifOrientation.Running:
 					rotateFlipType = RotateFlipType.Rotate180FlipX;
 					break;
-				case WorkflowState.Paused:
+				case ExifOrientation.Paused:
 					rotateFlipType = RotateFlipType.Rotate90FlipX;
 					break;
-				case WorkflowState.TimedOut:
+				case ExifOrientation.TimedOut:
 					rotateFlipType = RotateFlipType.Rotate90FlipNone;
 					break;
-				case WorkflowState.Cancelled:
+				case ExifOrientation.Cancelled:
 					rotateFlipType = RotateFlipType.Rotate270FlipX;
 					break;
-				case WorkflowState.Finished:
+				case ExifOrientation.Finished:
 					rotateFlipType = RotateFlipType.Rotate270FlipNone;
 					break;
 				}
 				// The orientation stored in imageInfo is reset after it has been read, so later
 				// code will not apply the rotation again.
-				info.SetOrientation(WorkflowState.Started);
+				info.SetOrientation(ExifOrientation.Started);
 				ExifRecord dateInfo = imageInfo;
 				if (dateInfo.HasDateTime())
 				{

@@ -21,13 +21,13 @@ namespace App.Ui {
 
         protected override HdrImage ReadImage() {
             ExrFile reader;
-            InputFormat status;
+            ExrReadResult status;
             HdrImage image;
             image = null;
             FileErrorInfo info = null;
             // The file is opened and closed before the native reader is given the path, so a
             // missing or unreadable file fails through the shared file helper.
-            FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, WhiteBalance.Value0, ref info, null);
+            FileStream stream = FileHelper.OpenFile(this.GetSourcePath(), FileMode.Open, FileAccess.Read, FileShare.Read, ErrorHandlingMode.Value0, ref info, null);
             stream.Close();
             stream.Dispose();
             reader = new ExrFile();
@@ -39,11 +39,11 @@ namespace App.Ui {
             }
             Marshal.FreeHGlobal(hglobal);
             // The error code is read while the reader still exists, before Dispose.
-            status = (InputFormat)reader.GetError();
+            status = (ExrReadResult)reader.GetError();
             reader.Dispose();
             // Value1 is tested before the general nonzero check so that memory exhaustion raises
             // its own error. Every other nonzero code is treated as corruption.
-            if (status == InputFormat.Value1) {
+            if (status == ExrReadResult.Value1) {
                 throw new OutOfMemoryError("Not enough memory to complete operation.", "Out of Memory while reading OpenEXR file.", 323, "XXXOLOBzyWKazsOXHdmsfvgDBPsjWFUGFhsQFgSJkAZSudcccAWClnvUoaWtdJsdVLbhDFgynQWGUeElsOLOXXX", "Mon Jul 22 19:18:04 2019", "XXXOLOgBHtHCISXuEkYkAKiFsnLIeVevDMRLwXLCrgLSXpMzwZmhyFZrHackEsBUJTbtyHwVRFRIKeHosUBIniwpwPAFYOLOXXX");
             }
             if (status != 0) {
