@@ -71,9 +71,9 @@ namespace App.Color
 			exportControl.LoadSettings(this.settings);
 			exportControl.LoadArtistInfo(this.artistInfo);
 			cOloDialog dialog = new cOloDialog();
-			dialog.SetButtons(NoiseLevel.Value2);
+			dialog.SetButtons(DialogButtons.Value2);
 			dialog.SetContent(exportControl);
-			dialog.SetIcon(FocusMode.Value5);
+			dialog.SetIcon(DialogIcon.Value5);
 			dialog.SetMessage(OloLocalize.Translations.@_("Tiff export settings:"));
 			dialog.SetTitle(OloLocalize.Translations.@_("Tiff export"));
 			dialog.SetResizable(true);

@@ -166,9 +166,9 @@ namespace App.Presets
 				this.sourceDirectory = settings.Batch.GetSourceDirectory();
 				this.destinationDirectory = settings.Batch.GetDestinationDirectory();
 				cOloDialog dialog = new cOloDialog();
-				dialog.SetButtons(NoiseLevel.Value2);
+				dialog.SetButtons(DialogButtons.Value2);
 				dialog.SetContent(this.batchControl);
-				dialog.SetIcon(FocusMode.Value5);
+				dialog.SetIcon(DialogIcon.Value5);
 				dialog.SetMessage(Translations.@_("Batch settings:"));
 				dialog.SetTitle(Translations.@_("Batch"));
 				dialog.SetResizable(true);

@@ -270,9 +270,9 @@ namespace App.Presets
             this.EnsureDisplayColorProfileSettings();
             cDisplayColorSpaceControl ctrl = new cDisplayColorSpaceControl(this.displayColorProfileSettings);
             dialog = new cOloDialog();
-            dialog.SetButtons(NoiseLevel.Value2);
+            dialog.SetButtons(DialogButtons.Value2);
             dialog.SetContent(ctrl);
-            dialog.SetIcon(FocusMode.Value5);
+            dialog.SetIcon(DialogIcon.Value5);
             dialog.SetMessage(Translations._("Display color profile settings:"));
             dialog.SetTitle(Translations._("Display color profile"));
             dialog.SetResizable(true);
@@ -316,9 +316,9 @@ namespace App.Presets
             cExternalEditorPrefsControl control = new cExternalEditorPrefsControl();
             control.LoadSettings(settings.externalEditorPrefs);
             dialog = new cOloDialog();
-            dialog.SetButtons(NoiseLevel.Value2);
+            dialog.SetButtons(DialogButtons.Value2);
             dialog.SetContent(control);
-            dialog.SetIcon(FocusMode.Value5);
+            dialog.SetIcon(DialogIcon.Value5);
             dialog.SetMessage(Translations._("External Editor Preferences:"));
             dialog.SetTitle(Translations._("External Editor Preferences"));
             dialog.SetResizable(true);
@@ -394,9 +394,9 @@ namespace App.Presets
             }
             control.SetSelectedIndex(index);
             dialog = new cOloDialog();
-            dialog.SetButtons(NoiseLevel.Value2);
+            dialog.SetButtons(DialogButtons.Value2);
             dialog.SetContent(control);
-            dialog.SetIcon(FocusMode.Value5);
+            dialog.SetIcon(DialogIcon.Value5);
             dialog.SetMessage(Translations._("Language Preferences:"));
             dialog.SetTitle(Translations._("Language Preferences"));
             dialog.SetResizable(true);

@@ -516,9 +516,9 @@ namespace App.Presets {
 			// The expiry dialog is modal and the window closes after it is dismissed.
 			if( ExpiryGuard.IsExpired()) {
 				cOloDialog expiredDialog = new cOloDialog();
-				expiredDialog.SetButtons( NoiseLevel.Value0);
+				expiredDialog.SetButtons( DialogButtons.Value0);
 				expiredDialog.SetContent(new cAppExpirationControl( app.GetDisplayName()));
-				expiredDialog.SetIcon( FocusMode.Value2);
+				expiredDialog.SetIcon( DialogIcon.Value2);
 				expiredDialog.SetMessage( String.Format(  OloLocalize.Translations.@_("{0} expired"), app.GetDisplayName()));
 				expiredDialog.SetTitle( app.GetDisplayName());
 				expiredDialog.SetResizable( false);
@@ -1121,9 +1121,9 @@ namespace App.Presets {
 			{
 				var gettingStartedControl = new cBrowseGettingStartedControl();
 				var dialog = new cOloDialog();
-				dialog.SetButtons(NoiseLevel.Value0);
+				dialog.SetButtons(DialogButtons.Value0);
 				dialog.SetContent(gettingStartedControl);
-				dialog.SetIcon(FocusMode.Value2);
+				dialog.SetIcon(DialogIcon.Value2);
 				dialog.SetMessage(OloLocalize.Translations.@_("How to create a new project:"));
 				dialog.SetTitle(OloLocalize.Translations.@_("Getting started"));
 				dialog.SetResizable(false);

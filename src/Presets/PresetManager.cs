@@ -292,9 +292,9 @@ namespace App.Presets
                 cProjectPresetEditControl control = new cProjectPresetEditControl();
                 control.LoadValues(preset);
                 cOloDialog dialog = new cOloDialog();
-                dialog.SetButtons(NoiseLevel.Value2);
+                dialog.SetButtons(DialogButtons.Value2);
                 dialog.SetContent(control);
-                dialog.SetIcon(FocusMode.Value5);
+                dialog.SetIcon(DialogIcon.Value5);
                 if (isEdit)
                 {
                     dialog.SetMessage(OloLocalize.Translations.@_("Edit preset:"));

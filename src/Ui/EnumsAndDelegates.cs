@@ -46,7 +46,7 @@ namespace App.Ui
 			Value1 = 1
 		}
 
-		internal enum FocusMode
+		internal enum DialogIcon
 		{
 			Value6 = 6,
 			Value4 = 4,
@@ -58,7 +58,7 @@ namespace App.Ui
 			Value1 = 1
 		}
 
-		internal enum NoiseLevel
+		internal enum DialogButtons
 		{
 			Value0 = 0,
 			Value4 = 4,

@@ -11,7 +11,7 @@ namespace App.Ui
     {
         private cMessageControl messageControl;
 
-        protected MessageDialog(string message, string heading, string caption, FocusMode icon) : base()
+        protected MessageDialog(string message, string heading, string caption, DialogIcon icon) : base()
         {
             // constructed stays false if any setup call throws, so the finally block disposes the
             // half-built dialog instead of leaking it.
@@ -23,7 +23,7 @@ namespace App.Ui
                 control.Message_Label.Text = message;
                 // Default noise level; the question entry points replace it after
                 // construction.
-                base.SetButtons(NoiseLevel.Value0);
+                base.SetButtons(DialogButtons.Value0);
                 base.SetResizable(true);
                 base.SetContent(this.messageControl);
                 // The message control is kept out of the tab order.
@@ -42,7 +42,7 @@ namespace App.Ui
             }
         }
 
-        protected static DialogResult ShowCore(string message, string heading, string caption, FocusMode icon)
+        protected static DialogResult ShowCore(string message, string heading, string caption, DialogIcon icon)
         {
             using (MessageDialog dialog = new MessageDialog(message, heading, caption, icon))
             {
@@ -52,17 +52,17 @@ namespace App.Ui
 
         public static DialogResult ShowInformation(string message, string heading)
         {
-            return ShowCore(message, heading, null, FocusMode.Value2);
+            return ShowCore(message, heading, null, DialogIcon.Value2);
         }
 
         public static DialogResult ShowInformationWithCaption(string message, string heading, string caption)
         {
-            return ShowCore(message, heading, caption, FocusMode.Value2);
+            return ShowCore(message, heading, caption, DialogIcon.Value2);
         }
 
         public static DialogResult ShowWarning(string message, string heading)
         {
-            return ShowCore(message, heading, null, FocusMode.Value4);
+            return ShowCore(message, heading, null, DialogIcon.Value4);
         }
 
         public static DialogResult ShowYesNoQuestion(string message, string heading)
@@ -71,14 +71,14 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Yes/no questions use FocusMode.Value3 and NoiseLevel.Value4, set after the constructor has
+        /// Yes/no questions use DialogIcon.Value3 and DialogButtons.Value4, set after the constructor has
         /// applied Value0, so this call must follow construction.
         /// </summary>
         public static DialogResult ShowYesNoQuestionWithCaption(string message, string heading, string caption)
         {
-            using (MessageDialog dialog = new MessageDialog(message, heading, caption, FocusMode.Value3))
+            using (MessageDialog dialog = new MessageDialog(message, heading, caption, DialogIcon.Value3))
             {
-                dialog.SetButtons(NoiseLevel.Value4);
+                dialog.SetButtons(DialogButtons.Value4);
                 return dialog.ShowDialog();
             }
         }
@@ -89,13 +89,13 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Questions share Value3 with yes/no questions but use NoiseLevel.Value3.
+        /// Questions share Value3 with yes/no questions but use DialogButtons.Value3.
         /// </summary>
         public static DialogResult ShowQuestionWithCaption(string message, string heading, string caption)
         {
-            using (MessageDialog dialog = new MessageDialog(message, heading, caption, FocusMode.Value3))
+            using (MessageDialog dialog = new MessageDialog(message, heading, caption, DialogIcon.Value3))
             {
-                dialog.SetButtons(NoiseLevel.Value3);
+                dialog.SetButtons(DialogButtons.Value3);
                 return dialog.ShowDialog();
             }
         }

@@ -10,7 +10,7 @@ namespace App.Ui
 			cMessageControl messageControl = new cMessageControl();
 			messageControl.Message_Label.Text = OloLocalize.Translations._( "Not enough memory to complete operation.");
 			SetContent( messageControl);
-			SetIcon( FocusMode.Value4);
+			SetIcon( DialogIcon.Value4);
 			SetMessage( OloLocalize.Translations._( "Out of Memory:"));
 			SetTitle( OloLocalize.Translations._( "Out of Memory"));
 		}

@@ -34,7 +34,7 @@ namespace App.Ui
                 base.CancelButton = base.Button1;
                 base.SetResizable(true);
                 base.SetMessage(OloLocalize.Translations._("Please wait..."));
-                base.SetIcon(FocusMode.Value2);
+                base.SetIcon(DialogIcon.Value2);
                 ProgressBar newProgressBar = new ProgressBar();
                 this.progressBar = newProgressBar;
                 this.progressBar.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);

@@ -224,9 +224,9 @@ namespace App.Ui
 			panel.Controls.Add(commentBox);
 			panel.Controls.Add(stopBox);
 			cOloDialog dialog = new cOloDialog();
-			dialog.SetButtons(NoiseLevel.Value2);
+			dialog.SetButtons(DialogButtons.Value2);
 			dialog.SetContent(panel);
-			dialog.SetIcon(FocusMode.Value5);
+			dialog.SetIcon(DialogIcon.Value5);
 			dialog.SetMessage(Translations._("Timeline comment:"));
 			dialog.SetTitle(Translations._("Timeline comment"));
 			dialog.SetResizable(true);

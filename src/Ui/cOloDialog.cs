@@ -56,7 +56,7 @@ namespace App.Ui
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.CenterParent;
 			ClientSize = new Size( 300, 140);
-			SetButtons( NoiseLevel.Value0);
+			SetButtons( DialogButtons.Value0);
 		}
 
 		private Button AddButton()
@@ -72,7 +72,7 @@ namespace App.Ui
 		/// Value0 OK, Value1 Cancel, Value2 OK/Cancel, Value3 Yes/No/Cancel, Value4 Yes/No. The
 		/// first button is the accept button, the last one the cancel button.
 		/// </summary>
-		public void SetButtons( NoiseLevel buttons)
+		public void SetButtons( DialogButtons buttons)
 		{
 			string ok = OloLocalize.Translations._p( "Dialog button", "OK");
 			string cancel = OloLocalize.Translations._p( "Dialog button", "Cancel");
@@ -81,10 +81,10 @@ namespace App.Ui
 			string[] texts;
 			DialogResult[] results;
 			switch( buttons) {
-				case NoiseLevel.Value1: texts = new string[] { cancel }; results = new DialogResult[] { DialogResult.Cancel }; break;
-				case NoiseLevel.Value2: texts = new string[] { ok, cancel }; results = new DialogResult[] { DialogResult.OK, DialogResult.Cancel }; break;
-				case NoiseLevel.Value3: texts = new string[] { yes, no, cancel }; results = new DialogResult[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }; break;
-				case NoiseLevel.Value4: texts = new string[] { yes, no }; results = new DialogResult[] { DialogResult.Yes, DialogResult.No }; break;
+				case DialogButtons.Value1: texts = new string[] { cancel }; results = new DialogResult[] { DialogResult.Cancel }; break;
+				case DialogButtons.Value2: texts = new string[] { ok, cancel }; results = new DialogResult[] { DialogResult.OK, DialogResult.Cancel }; break;
+				case DialogButtons.Value3: texts = new string[] { yes, no, cancel }; results = new DialogResult[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }; break;
+				case DialogButtons.Value4: texts = new string[] { yes, no }; results = new DialogResult[] { DialogResult.Yes, DialogResult.No }; break;
 				default: texts = new string[] { ok }; results = new DialogResult[] { DialogResult.OK }; break;
 			}
 			Button[] all = { Button1, Button2, Button3 };
@@ -124,13 +124,13 @@ namespace App.Ui
 		/// Value1 error, Value2 information, Value3 question, Value4 warning; any other value shows
 		/// no icon.
 		/// </summary>
-		public void SetIcon( FocusMode mode)
+		public void SetIcon( DialogIcon mode)
 		{
 			switch( mode) {
-				case FocusMode.Value1: SetIcon( SystemIcons.Error); break;
-				case FocusMode.Value2: SetIcon( SystemIcons.Information); break;
-				case FocusMode.Value3: SetIcon( SystemIcons.Question); break;
-				case FocusMode.Value4: SetIcon( SystemIcons.Warning); break;
+				case DialogIcon.Value1: SetIcon( SystemIcons.Error); break;
+				case DialogIcon.Value2: SetIcon( SystemIcons.Information); break;
+				case DialogIcon.Value3: SetIcon( SystemIcons.Question); break;
+				case DialogIcon.Value4: SetIcon( SystemIcons.Warning); break;
 				default: SetIcon( null); break;
 			}
 		}
