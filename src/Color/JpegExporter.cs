@@ -139,8 +139,8 @@ namespace App.Color
 			RunWorkerCompletedEventArgs completed = this.backgroundTask.RunWithDialog(OloLocalize.Translations.@_("Saving Jpeg file:"));
 			if (completed.Error != null)
 			{
-				// Cancellation is reported as an error of this type. The user sees a dialog, and
-				// the method returns false without throwing.
+				// Running out of memory is reported as an error of this type. The user sees a
+				// dialog, and the method returns false without throwing.
 				if (completed.Error is OutOfMemoryError)
 				{
 					new OutOfMemoryDialog().ShowDialog();

@@ -14,8 +14,8 @@ namespace App.Color
 		}
 		
 		/// <summary>
-		/// Throws if no source has been set. A LowDynamicImageFile is loaded before its metadata is read,
-		/// and any other source yields an empty MetaData.
+		/// Throws if no source has been set. A LowDynamicImageFile is loaded before its metadata is
+		/// read, and any other source yields an empty MetaData.
 		/// </summary>
 		public MetaData ReadMetaData()
 		{
@@ -23,12 +23,12 @@ namespace App.Color
 			if (source == null) {
 				throw new InvalidOperationError(OloLocalize.Translations.InternalError, "f_MetaDataSourceFile is null", 19, "XXXOLOgkWALdCfpcnHIeETwlNNDjtOLOXXX", "Wed Jul 24 15:14:38 2019", "XXXOLOVjIpbVBPooCNcJNLAOOOEWHXSFYFRAAUTCtnMzFWFqqyVUenJwmOjoxoepyBwVMPPFZxCcwRBZLcmbxsHLJVBTMzQOLOXXX");
 			}
-			LowDynamicImageFile batchSource = source as LowDynamicImageFile;
-			if (batchSource != null) {
+			LowDynamicImageFile imageFile = source as LowDynamicImageFile;
+			if (imageFile != null) {
 				// Load reports errors through this reference. It is not examined afterwards.
 				FileErrorInfo errorInfo = null;
-				batchSource.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
-				return batchSource.GetMetaData();
+				imageFile.OpenFile(true, ErrorHandlingMode.Value1, ref errorInfo);
+				return imageFile.GetMetaData();
 			}
 			return new MetaData();
 		}

@@ -7,8 +7,8 @@ namespace App.Color
 	/// <summary>
 	/// Reads the `void** error` out-parameter every image engine entry takes: null means success,
 	/// else it points at the engine's own message (never freed here). A message that starts with
-	/// "Out of memory" becomes an OutOfMemoryError, any
-	/// other an AppException carrying the message as its native site.
+	/// "Out of memory" becomes an OutOfMemoryError, any other an AppException carrying the
+	/// message as its native site.
 	/// </summary>
 	internal static class NativeError
 	{

@@ -5,9 +5,9 @@ using App.Ui;
 namespace App.Color
 {
 	/// <summary>
-	/// A value track drawn by HsbColorPicker in its design units: a range, a value, a thumb that can be
-	/// dragged, a focus state, and flags telling the owner to repaint or that the value was changed
-	/// by dragging.
+	/// A value track drawn by HsbColorPicker in its design units: a range, a value, a thumb that can
+	/// be dragged, a focus state, and flags telling the owner to repaint or that the value was
+	/// changed by dragging.
 	/// </summary>
 	internal abstract class SliderTrack
 	{

@@ -106,8 +106,8 @@ namespace App.Color
 
 		public TiffExportSettings() : base("TiffExporterSettings", null)
 		{
-			// If building any property throws, initialized stays false and the partly built object is
-			// disposed.
+			// If building any property throws, initialized stays false and the partly built object
+			// is disposed.
 			bool initialized = false;
 			try
 			{
