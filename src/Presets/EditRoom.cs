@@ -820,7 +820,7 @@ namespace App.Presets
             ImageDocument module = currentModule;
 			if (module != null)
 			{
-				// A Value3 quality level is treated as a failed preprocessing run: the error text,
+				// A Value3 level state is treated as a failed preprocessing run: the error text,
 				// if any, is shown and the project is unbound.
 				if (module.GetRenderer().GetState(0) == LevelState.Value3)
 				{
@@ -1092,16 +1092,16 @@ namespace App.Presets
 		{
 			if (currentModule != null)
 			{
-				bool cancelled = false;
+				bool outOfMemory = false;
 				try
 				{
 					currentModule.GetRenderer().RotateClockwise();
 				}
 				catch(OutOfMemoryError)
 				{
-					cancelled = true;
+					outOfMemory = true;
 				}
-				if (cancelled)
+				if (outOfMemory)
 				{
 					new OutOfMemoryDialog().ShowDialog();
 				}
@@ -1115,16 +1115,16 @@ namespace App.Presets
 		{
 			if (currentModule != null)
 			{
-				bool cancelled = false;
+				bool outOfMemory = false;
 				try
 				{
 					currentModule.GetRenderer().RotateCounterClockwise();
 				}
 				catch (OutOfMemoryError)
 				{
-					cancelled = true;
+					outOfMemory = true;
 				}
-				if (cancelled)
+				if (outOfMemory)
 				{
 					new OutOfMemoryDialog().ShowDialog();
 				}

@@ -417,7 +417,7 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Returns the export output of level 0, the top pass. It throws while that level's quality
+        /// Returns the export output of level 0, the top pass. It throws while that level's state
         /// is Value2, meaning the renderer is not ready.
         /// </summary>
         public Color.HdrImage GetRenderOutput()
@@ -434,7 +434,7 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Here the picked image coordinates are written to the white balance point. The value goes
+        /// Here the picked chromaticity is written to the white balance point. The value goes
         /// through the property, so the history manager records it.
         /// </summary>
         public override void SetWhiteBalancePoint(float x, float y)

@@ -238,8 +238,8 @@ namespace App.Presets {
 						buffer = level.GetImage16().ToImageBuffer(false);
 					}
 				} else {
-					// Value4 is reported as running out of memory and raised as a cancellation, so
-					// it can be told apart from other failures.
+					// Value4 is reported as running out of memory and raised as an OutOfMemoryError,
+					// so it can be told apart from other failures.
 					if (state == LevelState.Value4) {
 						throw new OutOfMemoryError(OloLocalize.Translations.InternalError, "Out of memory during export rendering.", 518, "XXXOLOmwDqjrhIJGYZbiSOLOXXX", "Wed Jul 24 15:14:39 2019", "XXXOLOonFRHrJqVohSYWPBwNXLjZicCTPhJsQgyrpQTWrJauGOMeDEljeDDGWkGltILUeqDDcZdvuKYxmvIckBtUDHsgZVFHMJTaposWKdGoetdRvoGaYWxcuRGJIMTngOvIKOLOXXX");
 					}

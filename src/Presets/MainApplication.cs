@@ -201,7 +201,7 @@ namespace App.Presets
             }
             string path = ApplicationBase.GetDataDirectory();
             path = Path.Combine(path, "Preferences.pref");
-            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Save(this.preferences, this.preferences.GetFormatVersion(), 1, null, ErrorHandlingMode.Value1);
+            FileErrorInfo result = (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Save(this.preferences, this.preferences.GetFileId(), 1, null, ErrorHandlingMode.Value1);
             // Only Value0 counts as success. Any other status becomes a localized error that
             // names the data directory path.
             if (result.Category != FileErrorCategory.Value0)
@@ -220,9 +220,9 @@ namespace App.Presets
             this.preferences = new UserPreferences(null);
             string path = ApplicationBase.GetDataDirectory();
             path = Path.Combine(path, "Preferences.pref");
-            int count = 0;
+            int loadedVersion = 0;
             FileErrorInfo result = null;
-            (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Load(this.preferences, this.preferences.GetFormatVersion(), 1, ref count, ErrorHandlingMode.Value1, ref result);
+            (new PreferenceFileFactory(this).CreateFile(path) as PreferenceFile).Load(this.preferences, this.preferences.GetFileId(), 1, ref loadedVersion, ErrorHandlingMode.Value1, ref result);
             // Value9 means a corrupt file and throws. Value1 means the file was not there, so the
             // defaults are written out at once. Value0 means it loaded. Any other status becomes
             // an access error.

@@ -619,8 +619,8 @@ namespace App.Presets {
 						selection.AddImages( files);
 
 						// Each project kind runs its own readiness check and copies its own subset
-						// of request fields. The relight case does not apply the read-only flag or
-						// the selected index.
+						// of request fields. The relight case does not apply the auto-align setting
+						// or the de-ghost mode.
 						switch( request.projectKind) {
 							case ProjectKind.Value0:
 							{
@@ -628,8 +628,8 @@ namespace App.Presets {
 									MessageDialog.ShowWarning( String.Concat( OloLocalize.Translations.@_("Cannot create HDR Project."), " ", selection.GetDescription()), OloLocalize.Translations.@_("Import error"));
 									return;
 								}
-								// A request value of exactly 1 means read-only. Any other number
-								// leaves the selection editable.
+								// A request value of exactly 1 turns auto-align on. Any other number
+								// leaves it off.
 								selection.SetAutoAlign( request.align == 1);
 								selection.SetDeghostMode( request.deghost);
 								selection.IsExport = request.isExport;

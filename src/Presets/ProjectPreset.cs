@@ -132,8 +132,8 @@ internal class ProjectPreset : AbstractProperty
         // The placeholder name is replaced by the stored values read in the next step.
         ProjectPreset preset = new ProjectPreset(Translations._("Name"));
         errorInfo = null;
-        int count = 0;
-        exportFile.Load(preset, ProjectPreset.PresetTypeId(), 1, ref count, ErrorHandlingMode.Value1, ref errorInfo);
+        int loadedVersion = 0;
+        exportFile.Load(preset, ProjectPreset.PresetTypeId(), 1, ref loadedVersion, ErrorHandlingMode.Value1, ref errorInfo);
         if (errorInfo.Category != FileErrorCategory.Value0)
         {
             return null;

@@ -230,18 +230,19 @@ namespace App.Presets
 			return project;
 		}
 		/// <summary>
-		/// Returns null, after disposing the project, when loading the session fails.
+		/// Returns null, after disposing the project, when loading the project file fails.
 		/// </summary>
-		public static RelightProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, SerializedFile exportFile)
+		public static RelightProject CreateFromProjectFile([MarshalAs(UnmanagedType.U1)] bool historySupport, [MarshalAs(UnmanagedType.U1)] bool undoSupport, int maxUndoLevel, SerializedFile file)
 		{
 			MainApplication.LogEntry("Project", "ReLight");
 			RelightProject project = new RelightProject(historySupport, undoSupport, maxUndoLevel);
-			project.LoadFile(exportFile.GetSourcePath());
+			project.LoadFile(file.GetSourcePath());
 			int version = 0;
-			// Suppresses the dirty flag and auto-save while the session replays into the history.
+			// Suppresses the dirty flag and auto-save while the project file replays into the
+			// history.
 			project.isLoading = true;
 			FileErrorInfo error = null;
-			exportFile.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, ErrorHandlingMode.Value2, ref error);
+			file.LoadAndAddToRecent(project, project.GetDocumentKind(), project.GetChannelCount(), ref version, ErrorHandlingMode.Value2, ref error);
 			project.isLoading = false;
 			FileErrorCategory status = error.Category;
 			if (status != default(FileErrorCategory) && status != FileErrorCategory.Value7)

@@ -87,14 +87,14 @@ namespace App.Presets
 			}
 		}
 
-		public RelightRenderer(string name, HistoryManager history, int index, RelightProject hdrProject) : base(name, history, index)
+		public RelightRenderer(string name, HistoryManager history, int levelCount, RelightProject relightProject) : base(name, history, levelCount)
 		{
 			float defaultX = 0f;
 			float defaultY = 0f;
 			bool completed = false;
 			try
 			{
-				project = hdrProject;
+				project = relightProject;
 				intensityLevels = new FloatProperty[6];
 				intensityLevels[0] = new FloatProperty("RLIntensity0", Translations._("Intensity0"), 0f, owner);
 				Append(intensityLevels[0]);
@@ -281,7 +281,7 @@ namespace App.Presets
 		}
 
 		/// <summary>
-		/// The picked image position is passed on to the white balance parameter.
+		/// The picked chromaticity is passed on to the white balance parameter.
 		/// </summary>
 		public override void SetWhiteBalancePoint(float x, float y)
 		{

@@ -63,7 +63,7 @@ namespace App.Presets
 		/// <summary>
 		/// The file ID written into the header of Preferences.pref and checked when it is read.
 		/// </summary>
-		public string GetFormatVersion()
+		public string GetFileId()
 		{
 			return "Preferences";
 		}
