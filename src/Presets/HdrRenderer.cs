@@ -353,7 +353,7 @@ namespace App.Presets
         {
             checked
             {
-                this.levels[0].RotateRight();
+                this.levels[0].RotateClockwise();
                 this.RaiseChanged();
                 // checked makes an out-of-range enum-to-int cast throw instead of wrapping.
                 int value = Color.OrientationMapper.AfterRotateClockwise((int)this.project.GetOrientation());
@@ -369,7 +369,7 @@ namespace App.Presets
         {
             checked
             {
-                this.levels[0].RotateLeft();
+                this.levels[0].RotateCounterClockwise();
                 this.RaiseChanged();
                 int value = Color.OrientationMapper.AfterRotateCounterClockwise((int)this.project.GetOrientation());
                 this.project.SetOrientation((Color.ExifOrientation)value);

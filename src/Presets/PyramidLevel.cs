@@ -57,9 +57,9 @@ namespace App.Presets {
 
 		public abstract void Unload();
 
-		public abstract void RotateRight();
+		public abstract void RotateClockwise();
 
-		public abstract void RotateLeft();
+		public abstract void RotateCounterClockwise();
 
 		public abstract void FlipHorizontal();
 

@@ -240,7 +240,7 @@ namespace App.Presets
 			// RaiseChanged (which re-initializes the levels), then map the current orientation to a new one. Levels 0 and 1
 			// must exist, so these are only valid after the constructor has finished and before
 			// Dispose.
-			levels[0].RotateRight();
+			levels[0].RotateClockwise();
 			RaiseChanged();
 			// The orientation goes through int for the mapping and is cast back, so the mapper must
 			// return a value ExifOrientation can hold.
@@ -250,7 +250,7 @@ namespace App.Presets
 
 		public override void RotateCounterClockwise()
 		{
-			levels[0].RotateLeft();
+			levels[0].RotateCounterClockwise();
 			RaiseChanged();
 			int orientation = OrientationMapper.AfterRotateCounterClockwise((int)project.GetOrientation());
 			project.SetOrientation((ExifOrientation)orientation);

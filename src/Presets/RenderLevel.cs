@@ -287,13 +287,13 @@ namespace App.Presets
 		}
 
 		/// <summary>Rotates the source 90 degrees clockwise.</summary>
-		public override void RotateRight()
+		public override void RotateClockwise()
 		{
 			Orient(0);
 		}
 
 		/// <summary>Rotates the source 90 degrees counter-clockwise.</summary>
-		public override void RotateLeft()
+		public override void RotateCounterClockwise()
 		{
 			Orient(1);
 		}
