@@ -140,7 +140,7 @@ namespace App.Ui
 	}
 
 	/// <summary>
-	/// An argument that is null, out of range or of the wrong identity.
+	/// An argument that is not valid: null, empty, badly formed or of the wrong identity.
 	/// </summary>
 	internal class ArgumentError : AppException
 	{

@@ -9,8 +9,8 @@ namespace App.Ui {
         
         /// <summary>
         /// Reads the file and always hands the outcome, success or failure, to the error handler. A
-        /// choice of FileErrorCategory.Value7 switches to the new path and loads again, repeating for as
-        /// long as that choice is made.
+        /// choice of FileErrorCategory.Value7 switches to the new path and loads again, repeating
+        /// for as long as that choice is made.
         /// </summary>
         public App.Color.HdrImage LoadImage(ErrorHandlingMode errorHandling, ref FileErrorInfo errorInfo) {
             App.Color.HdrImage image;

@@ -51,8 +51,8 @@ namespace App.Ui
 
 		/// <summary>
 		/// Returns false and leaves the form untouched unless both saved width and height are
-		/// positive. Bounds go through FitToWorkingArea before being applied, and the window state is set
-		/// after the bounds.
+		/// positive. Bounds go through FitToWorkingArea before being applied, and the window state is
+		/// set after the bounds.
 		/// </summary>
 		public bool RestoreWindow(Form form)
 		{

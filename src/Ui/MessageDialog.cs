@@ -21,7 +21,7 @@ namespace App.Ui
                 cMessageControl control = new cMessageControl();
                 this.messageControl = control;
                 control.Message_Label.Text = message;
-                // Default noise level; the question entry points replace it after
+                // Default buttons; the question entry points replace them after
                 // construction.
                 base.SetButtons(DialogButtons.Value0);
                 base.SetResizable(true);
@@ -71,8 +71,8 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Yes/no questions use DialogIcon.Value3 and DialogButtons.Value4, set after the constructor has
-        /// applied Value0, so this call must follow construction.
+        /// Yes/no questions use DialogIcon.Value3 and DialogButtons.Value4; the buttons are set
+        /// after the constructor has applied Value0, so this call must follow construction.
         /// </summary>
         public static DialogResult ShowYesNoQuestionWithCaption(string message, string heading, string caption)
         {
@@ -89,7 +89,7 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Questions share Value3 with yes/no questions but use DialogButtons.Value3.
+        /// Questions share DialogIcon.Value3 with yes/no questions but use DialogButtons.Value3.
         /// </summary>
         public static DialogResult ShowQuestionWithCaption(string message, string heading, string caption)
         {

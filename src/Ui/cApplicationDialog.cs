@@ -6,8 +6,8 @@ namespace App.Ui
 {
 	/// <summary>
 	/// Dialog with a caption, a content (a control or a text) and up to three buttons with their
-	/// own texts. GetPressedButton gives the index of the button pressed; closing the window counts as the
-	/// cancel button.
+	/// own texts. GetPressedButton gives the index of the button pressed; closing the window counts
+	/// as the cancel button.
 	/// </summary>
 	internal class cApplicationDialog : cOloDialog
 	{

@@ -33,7 +33,7 @@ namespace App.Ui
         {
             // If construction fails, the finally block disposes the control instead of leaving it
             // partly built.
-            bool initialized = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
@@ -51,11 +51,11 @@ namespace App.Ui
                 this.historyControl.SizeChanged += new EventHandler(this.HistoryControl_SizeChanged);
                 this.IsReplaying = false;
                 Application.AddMessageFilter(this);
-                initialized = true;
+                constructed = true;
             }
             finally
             {
-                if (!initialized)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -187,9 +187,9 @@ namespace App.Ui
                 this.replayIndex = 0;
                 // Restored when the replay ends or is stopped.
                 this.savedLevel = manager.CurrentLevel;
-                string title = Translations.@_("Replay timeline:");
+                string heading = Translations.@_("Replay timeline:");
                 // The information box is modal, so the timer only starts after the user closes it.
-                MessageDialog.ShowInformation(Translations.@_("Press 'esc' key to stop."), title);
+                MessageDialog.ShowInformation(Translations.@_("Press 'esc' key to stop."), heading);
                 this.IsReplaying = true;
                 // Raised at the start as well as at the end, so listeners see both changes of
                 // IsReplaying.

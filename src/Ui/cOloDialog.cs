@@ -124,9 +124,9 @@ namespace App.Ui
 		/// Value1 error, Value2 information, Value3 question, Value4 warning; any other value shows
 		/// no icon.
 		/// </summary>
-		public void SetIcon( DialogIcon mode)
+		public void SetIcon( DialogIcon dialogIcon)
 		{
-			switch( mode) {
+			switch( dialogIcon) {
 				case DialogIcon.Value1: SetIcon( SystemIcons.Error); break;
 				case DialogIcon.Value2: SetIcon( SystemIcons.Information); break;
 				case DialogIcon.Value3: SetIcon( SystemIcons.Question); break;
