@@ -222,9 +222,9 @@ namespace App.Presets
 				break;
 			}
 			string basePath;
-			// An export selection with an output folder saves into that folder under the name FromLightroom.
-			// For example, "C:\Out" and "C:\Out\" both give "C:\Out\FromLightroom". Otherwise the
-			// project is saved beside the first stack image.
+			// An export selection with an output folder saves into that folder under the name
+			// FromLightroom. For example, "C:\Out" and "C:\Out\" both give "C:\Out\FromLightroom".
+			// Otherwise the project is saved beside the first stack image.
 			if (selection.IsExport && !string.IsNullOrEmpty(selection.OutputFolder))
 			{
 				string folder = selection.OutputFolder.Trim();

@@ -50,8 +50,8 @@ namespace App.Presets
         }
 
         /// <summary>
-        /// Accepts only LowDynamicImageFile inputs and throws for any other ImageFile. EXIF fields that are
-        /// absent stay at 0 with HasValue false, so the user can enter them later.
+        /// Accepts only LowDynamicImageFile inputs and throws for any other ImageFile. EXIF fields
+        /// that are absent stay at 0 with HasValue false, so the user can enter them later.
         /// </summary>
         public ImageItem( ImageFile pInfo ) {
             LowDynamicImageFile pImageInfo;

@@ -564,7 +564,8 @@ namespace App.Presets {
 		{
 			ImportRequest request = new ImportRequest();
 			request.Parse( filenames);
-			// Any parse status other than ImportRequestStatus.Value0 stops the import with one generic warning.
+			// Any parse status other than ImportRequestStatus.Value0 stops the import with one
+			// generic warning.
 			if( request.status != ImportRequestStatus.Value0) {
 				MessageDialog.ShowWarning( OloLocalize.Translations.@_("Cannot import file."), OloLocalize.Translations.@_("Import error"));
 			}

@@ -236,10 +236,10 @@ namespace App.Presets
 
 		public override void RotateClockwise()
 		{
-			// RotateClockwise, RotateCounterClockwise, FlipHorizontal and FlipVertical all touch the levels first, then call
-			// RaiseChanged (which re-initializes the levels), then map the current orientation to a new one. Levels 0 and 1
-			// must exist, so these are only valid after the constructor has finished and before
-			// Dispose.
+			// RotateClockwise, RotateCounterClockwise, FlipHorizontal and FlipVertical all touch the
+			// levels first, then call RaiseChanged (which re-initializes the levels), then map the
+			// current orientation to a new one. Levels 0 and 1 must exist, so these are only valid
+			// after the constructor has finished and before Dispose.
 			levels[0].RotateClockwise();
 			RaiseChanged();
 			// The orientation goes through int for the mapping and is cast back, so the mapper must
