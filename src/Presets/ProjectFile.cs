@@ -1,13 +1,13 @@
 namespace App.Presets {
 	internal class ProjectFile : App.Ui.SerializedFile {
-		public ProjectFile(App.Ui.ApplicationBase catalog, string path, App.Ui.ExtensionFormat format)
+		public ProjectFile(App.Ui.ApplicationBase application, string path, App.Ui.ExtensionFormat format)
 			: base(path, format)
 		{
-			// The catalog passed here replaces the one taken from the format in the base
+			// The application passed here replaces the one taken from the format in the base
 			// constructor.
 			bool constructed = false;
 			try {
-				this.catalog = catalog;
+				this.application = application;
 				constructed = true;
 			} finally {
 				if (!constructed) {
@@ -45,7 +45,7 @@ namespace App.Presets {
 		/// <summary>Reads only the file header: the document kind, its version, the writer and the thumbnail.</summary>
 		protected override void LoadImage([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool preview)
 		{
-			App.Ui.FileSection header = new App.Ui.TextFileSerializer().ReadHeader(catalog, SourcePath);
+			App.Ui.FileSection header = new App.Ui.TextFileSerializer().ReadHeader(application, SourcePath);
 			fileId = header.FileId;
 			fileVersion = header.FileVersion;
 			appId = header.AppId;

@@ -5,8 +5,8 @@ namespace App.Presets {
 		/// The description text depends on the application name, so it is built on each call rather
 		/// than stored.
 		/// </summary>
-		public ProjectFileType(App.Ui.ApplicationBase catalog)
-			: base(catalog, ".ecx")
+		public ProjectFileType(App.Ui.ApplicationBase application)
+			: base(application, ".ecx")
 		{
 		}
 
@@ -25,7 +25,7 @@ namespace App.Presets {
 		public override App.Ui.ImageFile CreateFile(string path)
 		{
 			// Each call returns a new file object that the caller must dispose.
-			return new ProjectFile(catalog, path, this);
+			return new ProjectFile(application, path, this);
 		}
 	}
 }

@@ -5,13 +5,13 @@ namespace App.Ui {
 		protected string extension;
 
 		/// <summary>
-		/// Project files read the catalog from this field during construction.
+		/// Project files read the application from this field during construction.
 		/// </summary>
-		public ApplicationBase catalog;
+		public ApplicationBase application;
 
-		public ExtensionFormat(ApplicationBase catalog, string extension)
+		public ExtensionFormat(ApplicationBase application, string extension)
 		{
-			this.catalog = catalog;
+			this.application = application;
 			this.extension = extension;
 		}
 

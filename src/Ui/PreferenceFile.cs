@@ -26,7 +26,7 @@ namespace App.Ui
 		/// </summary>
 		protected override void LoadImage(bool preview)
 		{
-			new TextFileSerializer().ReadHeader(catalog, SourcePath).Dispose();
+			new TextFileSerializer().ReadHeader(application, SourcePath).Dispose();
 		}
 	}
 }

@@ -5,8 +5,8 @@ namespace App.Ui
 	/// </summary>
 	internal class PreferenceFileFactory : ExtensionFormat
 	{
-		public PreferenceFileFactory(ApplicationBase catalog)
-			: base(catalog, ".pref")
+		public PreferenceFileFactory(ApplicationBase application)
+			: base(application, ".pref")
 		{
 		}
 
@@ -17,7 +17,7 @@ namespace App.Ui
 
 		public override string GetDescription()
 		{
-			return string.Format(OloLocalize.Translations._("{0} Configuration File"), catalog.GetAppName());
+			return string.Format(OloLocalize.Translations._("{0} Configuration File"), application.GetAppName());
 		}
 
 		public override ImageFile CreateFile(string path)

@@ -1,7 +1,7 @@
 namespace App.Ui {
 	/// <summary>Document file stored through the text serializer.</summary>
 	internal abstract class SerializedFile : ImageFile {
-		protected ApplicationBase catalog;
+		protected ApplicationBase application;
 
 		protected StringProperty fileId;
 
@@ -18,11 +18,11 @@ namespace App.Ui {
 		public SerializedFile(string path, ExtensionFormat format)
 			: base(path, format)
 		{
-			// If assigning the catalog throws, the base part is disposed so a half-built object
+			// If assigning the application throws, the base part is disposed so a half-built object
 			// does not keep its resources.
 			bool constructed = false;
 			try {
-				catalog = format.catalog;
+				application = format.application;
 				constructed = true;
 			} finally {
 				if (!constructed) {
@@ -34,7 +34,7 @@ namespace App.Ui {
 		protected virtual void ReadProperty(AbstractProperty property, string blockName, int version, ref int loadedVersion)
 		{
 			// The serializer reads the block into property and sets loadedVersion.
-			new TextFileSerializer().Read(blockName, version, catalog, property, SourcePath, ref loadedVersion);
+			new TextFileSerializer().Read(blockName, version, application, property, SourcePath, ref loadedVersion);
 		}
 
 		public void Load(AbstractProperty property, string blockName, int version, ref int loadedVersion, ErrorHandlingMode mode, ref FileErrorInfo errorInfo)
@@ -75,13 +75,13 @@ namespace App.Ui {
 			// The file enters the recent list on success or after relocation, but not on any other
 			// error status.
 			if (status == default(FileErrorCategory) || status == FileErrorCategory.Value7) {
-				catalog.AddRecentFile(SourcePath);
+				application.AddRecentFile(SourcePath);
 			}
 		}
 
 		protected virtual void WriteFile(string path, AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap)
 		{
-			new TextFileSerializer().Save(blockName, version, catalog, property, path, bitmap);
+			new TextFileSerializer().Save(blockName, version, application, property, path, bitmap);
 		}
 
 		public FileErrorInfo Save(AbstractProperty property, string blockName, int version, System.Drawing.Bitmap bitmap, ErrorHandlingMode mode)
@@ -137,7 +137,7 @@ namespace App.Ui {
 			FileErrorInfo result = Save(property, blockName, version, bitmap, mode);
 			FileErrorCategory status = result.Category;
 			if (status == default(FileErrorCategory) || status == FileErrorCategory.Value7) {
-				catalog.AddRecentFile(SourcePath);
+				application.AddRecentFile(SourcePath);
 			}
 			return result;
 		}
